@@ -1,0 +1,118 @@
+using ParatiePlus.Util;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
+using System.Collections.Generic;
+
+namespace ParatiePlus.Service.Core.Impl
+{
+    public partial class MainModelService : IMainModelService
+    {
+        /// <summary>
+        /// Builds a complete first-stage design section; passing nowallelement skips the wall
+        /// element, the design assumption and the element activation, leaving only the bare wall.
+        /// </summary>
+        public DesignSection CreateDefaultDesignSection(string name, bool nowallelement = false)
+        {
+            var addesignsection = new DesignSection();
+            addesignsection.Id = GuidGenerator.GenerateNewGuid();
+            addesignsection.Name = name;
+            // Preset extents are given in SI and converted to the project units, e.g. -15 to 15
+            // horizontally and -30 to 10 vertically before conversion.
+            addesignsection.XMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-15), UomSystemEnum.si, _project.ProjectUom).Value);
+            addesignsection.XMax = new PhysicalLength(UomSystem.Convert(new PhysicalLength(15), UomSystemEnum.si, _project.ProjectUom).Value);
+            addesignsection.ZMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-30), UomSystemEnum.si, _project.ProjectUom).Value);
+            addesignsection.ZMax = new PhysicalLength(UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.si, _project.ProjectUom).Value);
+            addesignsection.Axisymm = false;
+            // Takes the first project stratigraphy, so the project must hold at least one or
+            // indexing throws.
+            addesignsection.Stratigraphy = _project.StratigraphyList[0];
+            addesignsection.AnalysisProperty = CreateDefaultAnalysisProperty();
+            addesignsection.DesignProperty = CreateDefaultDesignProperty();
+            // The stage must exist and belong to the section before the wall and wall element are
+            // activated on it.
+            var addstage = CreateNewStage(addesignsection);
+            AddStageToDesignSection(addstage, addesignsection);
+            // WAll
+            var addwall = new Wall(GuidGenerator.GenerateNewGuid());
+            addwall.Name = "Left Wall";
+            addwall.X = new PhysicalLength(0);
+            addwall.WallPlacement = WallPlacementEnum.Back;
+            addwall.ExitCosine = new PhysicalPure(1);
+            addesignsection.WallLeft = addwall;
+            // attivo il muro al primo stage
+            ServiceLocator.ActivationService.CreateNewWallActivation(addstage, addwall);
+            // WAllELEMENT
+            if (!nowallelement)
+            {
+                var wallelementadd = ServiceLocator.WallElementService.CreateDefaultWallElement(addwall, null);
+                addesignsection.StructuralElementList.Add(wallelementadd);
+
+                // The nominal assumption is added to a list that starts empty here, so index 0 is
+                // the one just added and becomes the application's current assumption.
+                addesignsection.DesignAssumptionList.Add(ServiceLocator.DesignAssumptionService.CreateNominalDesignAssumption());
+                ServiceLocator.ApplicationService.CurrentDesignAssumption = addesignsection.DesignAssumptionList[0];
+
+                ServiceLocator.ActivationService.CreateNewWallElementActivation(addstage, wallelementadd);
+            }
+
+            //topline di default
+            var addtopline = new TopLine(GuidGenerator.GenerateNewGuid());
+
+            // The ground line is flat at elevation 0, split at the wall: one part from XMin to the
+            // wall and one from the wall to XMax, sharing the wall point.
+            addtopline.TopLineParts = new List<TopLinePart>();
+            var toplinepart = new TopLinePart(GuidGenerator.GenerateNewGuid());
+            toplinepart.TopLinePartType = TopLinePartTypeEnum.AboveWall;
+            toplinepart.Points = new List<PointXZ>();
+            toplinepart.Points.Add(new PointXZ(addesignsection.XMin.Value.Value, 0.0));
+            // Uses the wall X as given, without unit conversion; a value of 0 is the same in any
+            // unit.
+            toplinepart.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
+            addtopline.TopLineParts.Add(toplinepart);
+            var toplinepart2 = new TopLinePart(GuidGenerator.GenerateNewGuid());
+            toplinepart2.TopLinePartType = TopLinePartTypeEnum.BehindWall;
+            toplinepart2.Points = new List<PointXZ>();
+            toplinepart2.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
+            toplinepart2.Points.Add(new PointXZ( addesignsection.XMax.Value.Value, 0.0));
+            addtopline.TopLineParts.Add(toplinepart2);
+            // The top line must be set on the stage before the layers are cut and the slope angle
+            // is set, since both act on the stage.
+            addstage.TopLine = addtopline;
+
+            // Vado a fare il cut del terreno che  nel loading c'è per default
+            CutLayers(addstage);
+            //topline slope
+            ServiceLocator.TopLineService.SetSlopeAngleForTopLine(addstage);
+
+            var water = new Water(GuidGenerator.GenerateNewGuid());
+            water.WaterType = WaterTypeEnum.No;
+            water.LiningLeftWall = false;
+            water.LiningRightWall = false;
+            water.ZBalanceLeftBottomFlag = true;
+            water.ZBalanceRightBottomFlag = true;
+            water.SameMiddleWaterLineElevation = false;
+            water.WaterLineParts = new List<WaterLinePart>();
+            var waterpartadd = new WaterLinePart(GuidGenerator.GenerateNewGuid());
+            waterpartadd.WaterLinePartType = WaterLinePartTypeEnum.LeftWall;
+            // The default water level of -5 is converted like the extents, with both sides of the
+            // wall at the same elevation.
+            waterpartadd.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.si, _project.ProjectUom).Value);
+            water.WaterLineParts.Add(waterpartadd);
+            var waterpartadd2 = new WaterLinePart(GuidGenerator.GenerateNewGuid());
+            waterpartadd2.WaterLinePartType = WaterLinePartTypeEnum.RightWall;
+            waterpartadd2.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.si, _project.ProjectUom).Value);
+            water.WaterLineParts.Add(waterpartadd2);
+            addstage.Water = water;
+
+            //surcharge
+            addstage.Surcharges = new Surcharges(GuidGenerator.GenerateNewGuid());
+
+            // The analysis stratigraphy must exist before SetDefaultAnalysisStratigraphy fills it.
+            addesignsection.AnalysisStratigraphy = new AnalysisStratigraphy(GuidGenerator.GenerateNewGuid());
+            SetDefaultAnalysisStratigraphy(addesignsection);
+
+            return addesignsection;
+        }
+    }
+}

@@ -1,0 +1,640 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+
+namespace ParatiePlus.Service.Core.Impl
+{
+	public partial class ReportService : IReportService
+	{
+		/// <summary>
+		/// Appends the stages chapter of the report and returns it as markup: a level-1 heading,
+		/// then, for each active design assumption and each stage ticked in VspTable, one level-2
+		/// section per enabled drawing option. The ref counters carry numbering across calls.
+		/// imageCount keeps file names unique in tempFolder, and lev1/lev2 drive the heading
+		/// numbers. Every PNG written is added to pathImageList so the caller can pick the files
+		/// up.
+		/// </summary>
+		public string CreateVspDescription(ParatiePlusModel.Model.ModelObject.DesignSection designSection, ParatiePlus.Util.ReportOptions reportOptions, string tempFolder, ref int tableCount, ref int imageCount, ref List<string> pathImageList, ref int lev1, ref int lev2, ref int lev3, ref int lev4)
+		{
+			// zoom and num are filled by GetPngImage through ref and passed straight to
+			// CreateImage. They are shared by every drawing in this method, so each image is
+			// placed with the values from its own render.
+			double zoom = 0.0;
+			double num = 0.0;
+			string text = string.Empty;
+			string text2 = "img_";
+			string text3 = ".png";
+			string text4 = string.Empty;
+			// The chapter number is lev1 followed by a dot. lev2 restarts at 1, so the first
+			// section below is numbered lev1.1.
+			if (reportOptions.AutomaticNumberingTitles)
+			{
+				text4 = lev1.ToString() + ".";
+				lev2 = 1;
+			}
+			text += this.CreateTextWithHeading1(text4 + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Stages", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()));
+			// Starting page box for a drawing: num2 is the height and num3 the width, as assigned
+			// to stageView.Height and Width below. Every drawing section resets both, because the
+			// aspect fit below shrinks one of them in place.
+			double num2 = 577.982992;
+			double num3 = 514.0459848;
+			// With no design section, only the chapter heading is returned.
+			if (designSection != null)
+			{
+				// num4 counts only active assumptions, and it is the row index into VspTable. The
+				// table rows must therefore list the active assumptions in the same order as
+				// DesignAssumptionList, with inactive ones left out.
+				int num4 = -1;
+				foreach (ParatiePlusModel.Model.ModelObject.DesignAssumption designAssumption in designSection.DesignAssumptionList)
+				{
+					if (designAssumption.IsActive)
+					{
+						num4++;
+						// An assumption whose section has no stage list adds nothing. num4 has
+						// already advanced, so the row mapping of later assumptions is kept.
+						if (designSection.StageList != null)
+						{
+							// num5 is the stage position in StageList. It advances for every
+							// stage, ticked or not, so it stays aligned with the table columns.
+							int num5 = -1;
+							foreach (ParatiePlusModel.Model.ModelObject.Stage stage in designSection.StageList)
+							{
+								num5++;
+								// Stage columns start at index 1, so column 0 of each row is never
+								// read as a stage flag. The cell must hold a boxed bool, or the
+								// cast throws.
+								if ((bool)reportOptions.VspTable.Rows[num4][num5 + 1])
+								{
+									// Section 1 draws the slope-stability input conditions of the
+									// stage and then lists its analysis settings as text.
+									if (reportOptions.VspDatiInputVsp)
+									{
+										// Progress moves one step per drawing section. The shared
+										// event is set and then reset around the increment, so a
+										// waiter wakes on each step and the counter changes while
+										// it is signalled.
+										this._resetEvent.Set();
+										this._currentPercentage++;
+										this._resetEvent.Reset();
+										num2 = 577.982992;
+										num3 = 514.0459848;
+										text4 = string.Empty;
+										if (reportOptions.AutomaticNumberingTitles)
+										{
+											// Section numbers have the form lev1.lev2. with a
+											// trailing space. lev2 then advances, so every enabled
+											// section takes the next number, whichever options
+											// produce it.
+											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											lev2++;
+										}
+										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilityConditions", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions.DrawSlopeStabilityConditions = true;
+										graphicOptions.DrawSoilSummaryTable = false;
+										// The aspect ratio comes from the extent of the stage's
+										// parent. For example, 40 wide by 20 high gives 2.0. The
+										// page box is then narrowed so the drawing keeps that
+										// shape.
+										double num6 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double num7 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double num8 = num6 / num7;
+										// If the ratio is below 1 (taller than wide), the width is
+										// scaled down and the height kept. For 10 by 20, the ratio
+										// is 0.5 and the width becomes 514.0459848 × 0.5 ≈ 257.02
+										// while the height stays 577.98. Otherwise the height
+										// becomes width / ratio, so a ratio of 2.0 gives about
+										// 257.02 for the height.
+										if (num8 < 1.0)
+										{
+											num3 *= num8;
+										}
+										else
+										{
+											num2 = num3 / num8;
+										}
+										// The view is fitted to the design section extents inside
+										// the box computed above, which was sized from the stage
+										// parent extents. Width is passed before height here.
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										// The input drawing is built without a design assumption,
+										// because it shows stage data only. The result drawings
+										// below pass the assumption whose results they show.
+										ParatiePlus.Drawing.View.StageView stageView = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo, graphicOptions, null);
+										try
+										{
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											// Fitted is set before InitView, and the size is set
+											// after it. GetPngImage then renders at scale 1.0 and
+											// reports the zoom and num used.
+											stageView.InitView();
+											stageView.Height = num2;
+											stageView.Width = num3;
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref zoom, ref num, false);
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											// imageCount is raised before it is used, so files run
+											// img_1.png, img_2.png and so on across the whole
+											// report. FileMode.Create overwrites a file of the
+											// same name left in tempFolder.
+											imageCount++;
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											{
+												binaryWriter.Write(pngImage);
+											}
+											// CreateImage receives only the file name, not the
+											// full path. The markup refers to the image relative
+											// to tempFolder, while pathImageList keeps the full
+											// path.
+											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+										}
+										catch (ThreadAbortException ex)
+										{
+											this.logger.Error(ex.Message, ex);
+										}
+										finally
+										{
+											// The finally block runs whether or not the render
+											// succeeded, so the view model is also destroyed when
+											// an exception other than ThreadAbortException leaves
+											// the block.
+											if (stageView != null)
+											{
+												(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											}
+										}
+										// The analysis settings follow the drawing, even when the
+										// render above logged an error. The method name is written
+										// through the enum's ToString, not a localized label.
+										text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_SlopeStabilityMethod + ": " + stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod.ToString());
+										// Only the four listed surface methods produce a
+										// definition line. Any other enum value leaves it out,
+										// along with its method-specific parameters below.
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.CENTER_RADIUS)
+										{
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_CriticalSurfaceDefinition + ": " + ParatiePlusLocalization.ReportWizardRes.MethodCENTER_RADIUS);
+										}
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.INTERVALS)
+										{
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_CriticalSurfaceDefinition + ": " + ParatiePlusLocalization.ReportWizardRes.MethodINTERVALS);
+										}
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
+										{
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_CriticalSurfaceDefinition + ": " + ParatiePlusLocalization.ReportWizardRes.MethodITERATIVE_SEARCH_GRID);
+										}
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.POLYLINE)
+										{
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_CriticalSurfaceDefinition + ": " + ParatiePlusLocalization.ReportWizardRes.MethodPOLYLINE);
+										}
+										// The slice width is listed for every method. Like the
+										// other numbers here, it uses the current culture's
+										// ToString formatting without rounding.
+										text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_DeltaSlice + ": " + stage.SlopeStabilityAnalysisProperty.DeltaSlice.Value.Value.ToString());
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.CENTER_RADIUS)
+										{
+											// Any '#' placeholders are stripped from the centre
+											// labels before they are printed.
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_Xcenter.Replace("#", "") + ": " + stage.SlopeStabilityAnalysisProperty.X.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_Zcenter.Replace("#", "") + ": " + stage.SlopeStabilityAnalysisProperty.Z.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_MinRadius + ": " + stage.SlopeStabilityAnalysisProperty.MinR.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_MaxRadius + ": " + stage.SlopeStabilityAnalysisProperty.MaxR.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_NumberRadius + ": " + stage.SlopeStabilityAnalysisProperty.RadiusNumber.Value.Value.ToString());
+										}
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.INTERVALS)
+										{
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_StartLeft + ": " + stage.SlopeStabilityAnalysisProperty.XStartIntervalLeft.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_EndLeft + ": " + stage.SlopeStabilityAnalysisProperty.XEndIntervalLeft.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_StartRight + ": " + stage.SlopeStabilityAnalysisProperty.XStartIntervalRight.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_EndRight + ": " + stage.SlopeStabilityAnalysisProperty.XEndIntervalRight.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_MaxRadius + ": " + stage.SlopeStabilityAnalysisProperty.MaxRadius.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_StartIntervalNumber + ": " + stage.SlopeStabilityAnalysisProperty.StartIntervalNumber.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_EndIntervalNumber + ": " + stage.SlopeStabilityAnalysisProperty.EndIntervalNumber.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_IntervalNumberRadius + ": " + stage.SlopeStabilityAnalysisProperty.IntervalRadiusNumber.Value.Value.ToString());
+										}
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
+										{
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_ZQuoteForMaxRadius + ": " + stage.SlopeStabilityAnalysisProperty.ZminForMaxRadiusGrid.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_DminForMinRadiusGrid + ": " + stage.SlopeStabilityAnalysisProperty.DminForMinRadiusGrid.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_NumberRadius + ": " + stage.SlopeStabilityAnalysisProperty.RadiusNumberGrid.Value.Value.ToString());
+											text += this.CreateTextParagraph(ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Label_GridDensity + ": " + stage.SlopeStabilityAnalysisProperty.GridDensity.Value.Value.ToString());
+											// The four grid corner points A to D are printed with
+											// fixed, unlocalized labels.
+											text += this.CreateTextParagraph(" A :  X=" + stage.SlopeStabilityAnalysisProperty.PointA.X.Value.Value.ToString() + ", Z=" + stage.SlopeStabilityAnalysisProperty.PointA.Z.Value.Value.ToString());
+											text += this.CreateTextParagraph(" B :  X=" + stage.SlopeStabilityAnalysisProperty.PointB.X.Value.Value.ToString() + ", Z=" + stage.SlopeStabilityAnalysisProperty.PointB.Z.Value.Value.ToString());
+											text += this.CreateTextParagraph(" C :  X=" + stage.SlopeStabilityAnalysisProperty.PointC.X.Value.Value.ToString() + ", Z=" + stage.SlopeStabilityAnalysisProperty.PointC.Z.Value.Value.ToString());
+											text += this.CreateTextParagraph(" D :  X=" + stage.SlopeStabilityAnalysisProperty.PointD.X.Value.Value.ToString() + ", Z=" + stage.SlopeStabilityAnalysisProperty.PointD.Z.Value.Value.ToString());
+										}
+										if (stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.POLYLINE)
+										{
+											// Polyline points are rounded to two decimals, so
+											// 3.14159 prints as 3.14. An empty point list adds no
+											// lines.
+											foreach (ParatiePlusModel.Model.PointGrid pointGrid in stage.SlopeStabilityAnalysisProperty.PolylinePointGrids)
+											{
+												text += this.CreateTextParagraph("  X " + Math.Round(pointGrid.Point.X.Value.Value, 2).ToString() + " Z " + Math.Round(pointGrid.Point.Z.Value.Value, 2).ToString());
+											}
+										}
+										// An empty paragraph followed by a page break closes the
+										// section, so each drawing starts on its own page.
+										text += this.CreateTextParagraph("");
+										text += this.CreateBreakPage(false);
+									}
+									// Section 2 draws only the critical surface from the
+									// assumption's results. It uses the same box reset, numbering
+									// and file pattern as section 1.
+									if (reportOptions.VspDisegnaSuperficeCritica)
+									{
+										this._resetEvent.Set();
+										this._currentPercentage++;
+										this._resetEvent.Reset();
+										num2 = 577.982992;
+										num3 = 514.0459848;
+										text4 = string.Empty;
+										if (reportOptions.AutomaticNumberingTitles)
+										{
+											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											lev2++;
+										}
+										// Result headings start with the localized word for graph,
+										// followed by the drawing title, the assumption name and
+										// the stage name. The literal "Design Assumption" and
+										// "Stage" words are not localized.
+										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawResultSlopeStabilityCriticalSurface", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextParagraph("");
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions2 = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions2.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions2.DrawSoilSummaryTable = false;
+										double num9 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double num10 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double num11 = num9 / num10;
+										if (num11 < 1.0)
+										{
+											num3 *= num11;
+										}
+										else
+										{
+											num2 = num3 / num11;
+										}
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo2 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										// Result views need the assumption so they can draw its
+										// computed surfaces and forces for this stage.
+										ParatiePlus.Drawing.View.StageView stageView2 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo2, graphicOptions2, designAssumption);
+										try
+										{
+											(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView2.InitView();
+											stageView2.Height = num2;
+											stageView2.Width = num3;
+											byte[] pngImage2 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView2, 1.0, ref zoom, ref num, false);
+											(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											imageCount++;
+											using (BinaryWriter binaryWriter2 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											{
+												binaryWriter2.Write(pngImage2);
+											}
+											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+										}
+										catch (ThreadAbortException ex2)
+										{
+											this.logger.Error(ex2.Message, ex2);
+										}
+										finally
+										{
+											if (stageView2 != null)
+											{
+												(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											}
+										}
+										text += this.CreateBreakPage(false);
+									}
+									// Section 3 draws all searched surfaces together with the
+									// factor-of-safety contour.
+									if (reportOptions.VspDisegnatuttelesuperfice)
+									{
+										this._resetEvent.Set();
+										this._currentPercentage++;
+										this._resetEvent.Reset();
+										num2 = 577.982992;
+										num3 = 514.0459848;
+										text4 = string.Empty;
+										if (reportOptions.AutomaticNumberingTitles)
+										{
+											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											lev2++;
+										}
+										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilityCriticalSurfaces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextParagraph("");
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions3 = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions3.DrawSlopeStabilityCriticalSurfaces = true;
+										graphicOptions3.DrawSlopeStabilityFoSContour = true;
+										graphicOptions3.DrawSoilSummaryTable = false;
+										double num12 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double num13 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double num14 = num12 / num13;
+										if (num14 < 1.0)
+										{
+											num3 *= num14;
+										}
+										else
+										{
+											num2 = num3 / num14;
+										}
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo3 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView3 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo3, graphicOptions3, designAssumption);
+										try
+										{
+											(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView3.InitView();
+											stageView3.Height = num2;
+											stageView3.Width = num3;
+											byte[] pngImage3 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView3, 1.0, ref zoom, ref num, false);
+											(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											imageCount++;
+											using (BinaryWriter binaryWriter3 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											{
+												binaryWriter3.Write(pngImage3);
+											}
+											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+										}
+										catch (ThreadAbortException ex3)
+										{
+											this.logger.Error(ex3.Message, ex3);
+										}
+										finally
+										{
+											if (stageView3 != null)
+											{
+												(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											}
+										}
+										text += this.CreateBreakPage(false);
+									}
+									// Section 4 draws the critical surface together with the slice
+									// Ei forces.
+									if (reportOptions.VspForzeComprensineConci)
+									{
+										this._resetEvent.Set();
+										this._currentPercentage++;
+										this._resetEvent.Reset();
+										num2 = 577.982992;
+										num3 = 514.0459848;
+										text4 = string.Empty;
+										if (reportOptions.AutomaticNumberingTitles)
+										{
+											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											lev2++;
+										}
+										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceEiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextParagraph("");
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions4 = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions4.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions4.DrawSlopeStabilitySliceEiForces = true;
+										graphicOptions4.DrawSoilSummaryTable = false;
+										double num15 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double num16 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double num17 = num15 / num16;
+										if (num17 < 1.0)
+										{
+											num3 *= num17;
+										}
+										else
+										{
+											num2 = num3 / num17;
+										}
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo4 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView4 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo4, graphicOptions4, designAssumption);
+										try
+										{
+											(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView4.InitView();
+											stageView4.Height = num2;
+											stageView4.Width = num3;
+											byte[] pngImage4 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView4, 1.0, ref zoom, ref num, false);
+											(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											imageCount++;
+											using (BinaryWriter binaryWriter4 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											{
+												binaryWriter4.Write(pngImage4);
+											}
+											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+										}
+										catch (ThreadAbortException ex4)
+										{
+											this.logger.Error(ex4.Message, ex4);
+										}
+										finally
+										{
+											if (stageView4 != null)
+											{
+												(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											}
+										}
+										text += this.CreateBreakPage(false);
+									}
+									// Section 5 draws the slice Xi forces. It is produced only
+									// when the stage method is FellenuisAndSpencer. For other
+									// methods the section is skipped entirely: no progress step,
+									// no heading number and no image.
+									if (reportOptions.VspForzadiTagliFraConci && stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == ParatiePlusModel.Model.SlopeStabilityMethodTypeEnum.FellenuisAndSpencer)
+									{
+										this._resetEvent.Set();
+										this._currentPercentage++;
+										this._resetEvent.Reset();
+										num2 = 577.982992;
+										num3 = 514.0459848;
+										text4 = string.Empty;
+										if (reportOptions.AutomaticNumberingTitles)
+										{
+											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											lev2++;
+										}
+										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceXiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextParagraph("");
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions5 = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions5.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions5.DrawSlopeStabilitySliceXiForces = true;
+										graphicOptions5.DrawSoilSummaryTable = false;
+										double num18 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double num19 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double num20 = num18 / num19;
+										if (num20 < 1.0)
+										{
+											num3 *= num20;
+										}
+										else
+										{
+											num2 = num3 / num20;
+										}
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo5 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView5 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo5, graphicOptions5, designAssumption);
+										try
+										{
+											(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView5.InitView();
+											stageView5.Height = num2;
+											stageView5.Width = num3;
+											byte[] pngImage5 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView5, 1.0, ref zoom, ref num, false);
+											(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											imageCount++;
+											using (BinaryWriter binaryWriter5 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											{
+												binaryWriter5.Write(pngImage5);
+											}
+											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+										}
+										catch (ThreadAbortException ex5)
+										{
+											this.logger.Error(ex5.Message, ex5);
+										}
+										finally
+										{
+											if (stageView5 != null)
+											{
+												(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											}
+										}
+										text += this.CreateBreakPage(false);
+									}
+									// Section 6 draws the critical surface together with the slice
+									// Np forces.
+									if (reportOptions.VspSforziComprensioneNbaseConcio)
+									{
+										this._resetEvent.Set();
+										this._currentPercentage++;
+										this._resetEvent.Reset();
+										num2 = 577.982992;
+										num3 = 514.0459848;
+										text4 = string.Empty;
+										if (reportOptions.AutomaticNumberingTitles)
+										{
+											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											lev2++;
+										}
+										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceNpForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextParagraph("");
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions6 = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions6.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions6.DrawSlopeStabilitySliceNpForces = true;
+										graphicOptions6.DrawSoilSummaryTable = false;
+										double num21 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double num22 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double num23 = num21 / num22;
+										if (num23 < 1.0)
+										{
+											num3 *= num23;
+										}
+										else
+										{
+											num2 = num3 / num23;
+										}
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo6 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView6 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo6, graphicOptions6, designAssumption);
+										try
+										{
+											(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView6.InitView();
+											stageView6.Height = num2;
+											stageView6.Width = num3;
+											byte[] pngImage6 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView6, 1.0, ref zoom, ref num, false);
+											(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											imageCount++;
+											using (BinaryWriter binaryWriter6 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											{
+												binaryWriter6.Write(pngImage6);
+											}
+											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+										}
+										catch (ThreadAbortException ex6)
+										{
+											this.logger.Error(ex6.Message, ex6);
+										}
+										finally
+										{
+											if (stageView6 != null)
+											{
+												(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											}
+										}
+										text += this.CreateBreakPage(false);
+									}
+									// Section 7 draws the critical surface together with the slice
+									// Sm forces.
+									if (reportOptions.VspSforziTagliomobilitatobaseConcio)
+									{
+										this._resetEvent.Set();
+										this._currentPercentage++;
+										this._resetEvent.Reset();
+										num2 = 577.982992;
+										num3 = 514.0459848;
+										text4 = string.Empty;
+										if (reportOptions.AutomaticNumberingTitles)
+										{
+											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											lev2++;
+										}
+										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceSmForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextParagraph("");
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions7 = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions7.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions7.DrawSlopeStabilitySliceSmForces = true;
+										graphicOptions7.DrawSoilSummaryTable = false;
+										double num24 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double num25 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double num26 = num24 / num25;
+										if (num26 < 1.0)
+										{
+											num3 *= num26;
+										}
+										else
+										{
+											num2 = num3 / num26;
+										}
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo7 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView7 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo7, graphicOptions7, designAssumption);
+										try
+										{
+											(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView7.InitView();
+											stageView7.Height = num2;
+											stageView7.Width = num3;
+											byte[] pngImage7 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView7, 1.0, ref zoom, ref num, false);
+											(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											imageCount++;
+											using (BinaryWriter binaryWriter7 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											{
+												binaryWriter7.Write(pngImage7);
+											}
+											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+										}
+										catch (ThreadAbortException ex7)
+										{
+											this.logger.Error(ex7.Message, ex7);
+										}
+										finally
+										{
+											if (stageView7 != null)
+											{
+												(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											}
+										}
+										text += this.CreateBreakPage(false);
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+			// lev2 is left one past the last section number used. The caller decides how lev1
+			// moves on.
+			return text;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace ParatiePlus.TranferObject
+{
+    /// <summary>
+    /// Custom is the only member that is not a standard use class.
+    /// </summary>
+    public enum NTC_ClasseUsoEnum
+    {
+        I,
+        II,
+        III,
+        IV,
+        Custom
+    }
+}

@@ -1,0 +1,126 @@
+namespace ParatiePlus.TransferObject
+{
+    /// <summary>
+    /// Each trailing comment gives the member's numeric value. SHOW_RESULT_SOIL_APPCOHE_P is fixed
+    /// at 41, and every member after it counts on from that value.
+    /// </summary>
+    public enum UserRequestTypeEnum
+    {
+        /// <summary>
+        /// A member inserted before SHOW_RESULT_SOIL_APPCOHE_P makes the member just before it also
+        /// equal 41. Add new members at the end instead.
+        /// </summary>
+        UNKNOWN // 0
+        , FIT_TO_VIEW // 1
+        , ALWAYS_FIT_TO_VIEW // 2
+        , RESET_VIEW // 3
+        , PIN_GRAPHS_SCALE // 4
+        , SHOW_GRID// 5
+        , SHOW_ALWAYS_GRID_RESULT // 6
+        , SHOW_MAX_MIN_ON_RESULT // 7
+        , SHOW_POINT // 8
+        , SHOW_SNAPPOINT // 9
+        , SHOW_ZOOM1_1 // 10
+        , SHOW_ANALYSIS_STRATIGRAPHY // 11
+        , SHOW_ANALYSIS_TOPLINE_KA // 12
+        , SHOW_ANALYSIS_TOPLINE_KP // 13
+        , HIDE_EXTRAINFO // 14
+        , DISABLE_TEXTURES // 15
+        , DISABLE_COLORS // 16
+
+        , SHOW_RESULT_ENVELOPE// 17
+        , SHOW_RESULT_DISPLACEMENT// 18
+        , SHOW_RESULT_BEAM_MOMENT// 19
+        , SHOW_RESULT_BEAM_SHEAR// 20
+        , SHOW_RESULT_BEAM_HOOP_FORCE// 21
+        , SHOW_RESULT_BEAM_AXIAL// 22
+        , SHOW_RESULT_SLAB_MOMENT// 23
+        , SHOW_RESULT_SLAB_SHEAR// 24
+        , SHOW_RESULT_ONE_LEG_MOMENT // 25
+        , SHOW_RESULT_ONE_LEG_SHEAR // 26
+        , SHOW_RESULT_AXIAL_LEFT_LEG // 27
+        , SHOW_RESULT_AXIAL_RIGHT_LEG // 28
+        , SHOW_RESULT_CWALL_MOMENT // 29
+        , SHOW_RESULT_JOINT_UNIT_SHEAR_FORCE // 30
+        , SHOW_RESULT_JOINT_PLASTIC_DEFORMATION // 31
+        , SHOW_RESULT_STRUCTURAL_ELEMENT // 32
+
+        , SHOW_RESULT_SOIL_SIGMAV // 33
+        , SHOW_RESULT_SOIL_SIGMAH // 34
+        , SHOW_RESULT_SOIL_PORE // 35
+        , SHOW_RESULT_SOIL_GRADIENT // 36
+        , SHOW_RESULT_SOIL_USTAR // 37
+
+        , SHOW_RESULT_SOIL_SU_A // 38
+        , SHOW_RESULT_SOIL_SU_P // 39 
+        , SHOW_RESULT_SOIL_APPCOHE_A // 40
+        , SHOW_RESULT_SOIL_APPCOHE_P // 41
+        = 41
+        , SHOW_RESULT_THRUST_SUMMARY // 42
+
+        , SHOW_RESULT_TSF_MOMENT // 43
+        , SHOW_RESULT_TSF_SHEAR // 44
+        , SHOW_RESULT_CRACK_WIDTH // 45
+        , SHOW_RESULT_TSF_CONCRETE // 46
+        , SHOW_RESULT_TSF_REBAR // 47
+
+        , SHOW_RESULT_CAVER_MOMENT // 48
+
+        , SHOW_RESULT_RATIO_MOMENT // 49
+        , SHOW_RESULT_RATIO_SHEAR // 50
+        , SHOW_RESULT_STLW_CAPACITY //51
+
+        , SHOW_RESULT_SPAN_BUCKLING_RATIO // 52
+        , SHOW_RESULT_SPAN_LATERAL_BUCKLING_RATIO // 53
+
+        //GEO - Seepage
+        , SHOW_RESULT_SEEPAGE_TOTAL_PRESSURES // 54
+        , SHOW_RESULT_SEEPAGE_EXCESS_PRESSURES // 55
+        , SHOW_RESULT_SEEPAGE_CONTOUR_PRESSURES // 56
+        , SHOW_RESULT_SEEPAGE_ARROWS // 57
+        , SHOW_RESULT_SEEPAGE_MESH // 58
+        , SHOW_BOUNDARY_CONDITIONS // 59
+
+        //GEO - Slope Stability
+        , SHOW_SLOPE_STABILITY_CONDITIONS // 60
+        , SHOW_RESULT_SLOPE_STABILITY // 61
+        , SHOW_RESULT_SLOPE_STABILITY_CRITICAL_SURFACE // 62
+        , SHOW_RESULT_SLOPE_STABILITY_NEXT_CRITICAL_SURFACE // 63
+        , SHOW_RESULT_SLOPE_STABILITY_PREVIOUS_CRITICAL_SURFACE // 64
+        , SHOW_RESULT_SLOPE_STABILITY_SELECTED_CRITICAL_SURFACE // 65
+        , SHOW_RESULT_SLOPE_STABILITY_CRITICAL_SURFACES // 66
+        , SHOW_RESULT_SLOPE_STABILITY_FOS_CONTOUR // 67
+        , SHOW_RESULT_SLOPE_STABILITY_SLICE_EI_FORCES // 68
+        , SHOW_RESULT_SLOPE_STABILITY_SLICE_XI_FORCES // 69
+        , SHOW_RESULT_SLOPE_STABILITY_GEO_ELEMENT_RESULTS // 70
+        , SHOW_RESULT_SLOPE_STABILITY_SLICE_SM_FORCES // 71
+        , SHOW_RESULT_SLOPE_STABILITY_SLICE_NP_FORCES // 72
+
+        // GEO - Settlements
+        , SHOW_RESULT_SETTLEMENT_KJHH // 73
+        , SHOW_RESULT_SETTLEMENT_PPLUS // 74
+        , SHOW_RESULT_SETTLEMENT_BOONEWESTLAND // 75
+
+        //Global
+        , LANGUAGE_CHANGE // 76
+        , UOM_CHANGE // 77
+        , CLOSE_STARTUP_VIEW // 78
+        , ABORT_OPERATION // 79
+        , SHOW_SOIL_SUMMARY_TABLE // 80
+        , RESET_INTERFACE //81
+        , SHOW_RESULT_SOIL_ZTAU //82
+        , SHOW_RESULT_SOIL_EVC //83
+        , SHOW_RESULT_SOIL_EUR //84
+        , SHOW_RESULT_SOIL_EU //85
+        , SHOW_RESULT_SOIL_KU //86
+        , RESET_DIAGRAMS //87
+        , VISIBILITY //88
+        , SHOW_RESULT_SOIL_PEQ //89
+        , SHOW_RESULT_SOIL_KVC //90
+        , SHOW_RESULT_SOIL_KUR  //91
+        , UPDATE_DIAGRAMS_SCALE // 92
+        , REDRAW_VIEW //93
+        , LICENSE_MANAGER // 94
+        , DEMO_MODE // 95
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace ParatiePlus.UI.Converter
+{
+	/// <summary>
+	/// Returns true only when every bound value is false, so any true input disables; an empty
+	/// array returns true.
+	/// </summary>
+	public class BooleanInverterMultiConverter : IMultiValueConverter
+	{
+		public object Convert(object[] value, Type targetType, object parameter, CultureInfo culture)
+		{
+			for (int i = 0; i < value.Length; i++)
+			{
+				bool b;
+				object o = value[i];
+				if (o is bool)
+				{
+					b = (bool)o;
+					if (b)
+					{
+						return false;
+					}
+				}
+				else
+				{
+					// Any non-bool input throws, including DependencyProperty.UnsetValue while a
+					// binding is still unresolved.
+					throw new Exception("Wrong Value Type: not bool");
+				}
+			}
+			return true;
+		}
+
+		public object[] ConvertBack(object value, Type[] targetType, object parameter, CultureInfo culture)
+		{
+			throw new NotSupportedException();
+		}
+	}
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Globalization;
+using System.Windows.Controls;
+using System.Windows.Data;
+using log4net;
+using ParatiePlusModel.Model;
+
+namespace ParatiePlus.UI.Converter {
+    /// <summary>
+    /// Radio-button mapping between the water type and the parameters "linear", "tabular" and
+    /// "custom". It is true only for the matching button.
+    /// </summary>
+    public class WaterTypeEnumConverter : IValueConverter {
+        private static readonly ILog Logger = LogManager.GetLogger(typeof(WaterTypeEnumConverter));
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
+            var isConverted = false;
+            if (null != value && null != parameter) {
+                // Nothing catches here, so a value of another type throws InvalidCastException to
+                // the binding.
+                var value_ = (WaterTypeEnum)value;
+                switch (parameter.ToString()) {
+                    case "linear":
+                        isConverted = value_ == WaterTypeEnum.LINEAR;
+                        break;
+                    case "tabular":
+                        isConverted = value_ == WaterTypeEnum.TABULAR;
+                        break;
+                    case "custom":
+                        isConverted = value_ == WaterTypeEnum.CUSTOM;
+                        break;
+                }
+            }
+
+            Logger.Debug("WaterTypeEnumConverter from:" + value?.ToString() + " to:" +
+                         isConverted.ToString());
+            return isConverted;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
+            // Returns the type named by the parameter whatever the checked state. An unknown name
+            // gives null.
+            switch (parameter.ToString()) {
+                case "linear":
+                    return WaterTypeEnum.LINEAR;
+                case "tabular":
+                    return WaterTypeEnum.TABULAR;
+                case "custom":
+                    return WaterTypeEnum.CUSTOM;
+                default:
+                    return null;
+            }
+            
+        }
+    }
+}

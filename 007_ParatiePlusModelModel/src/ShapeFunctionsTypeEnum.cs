@@ -1,0 +1,11 @@
+namespace ParatiePlusModel.Model
+{
+    public enum ShapeFunctionsTypeEnum
+    {
+        /// <summary>
+        /// CONSTANT is zero, so it is the default value.
+        /// </summary>
+        CONSTANT,
+        SINUSOIDAL
+    }
+}

@@ -1,0 +1,14 @@
+namespace ParatiePlusModel.Model
+{
+    public enum SoilLayerTypeEnum
+    {
+        /// <summary>
+        /// HORIZONTAL is zero, so it is the default value.
+        /// </summary>
+        HORIZONTAL,
+
+        POLYLINE,
+
+        LENS
+    }
+}
