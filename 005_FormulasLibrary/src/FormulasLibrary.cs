@@ -129,7 +129,7 @@ namespace FormulasLibrary
             }
 
             var gravity = new PhysicalAcceleration(UomSystem.Convert(new PhysicalAcceleration(9.81),
-                UomSystemEnum.SI,
+                UomSystemEnum.M_KN_S_K,
                 ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
             return ag * gravity * S * heta * F0 * mySd;
         }
@@ -466,7 +466,7 @@ namespace FormulasLibrary
             var gamma = new
                 PhysicalUnitWeight(UomSystem.Convert(new
                         PhysicalUnitWeight(10),
-                    UomSystemEnum.SI,
+                    UomSystemEnum.M_KN_S_K,
                     currentUom));
             if (amax != null && amax.Value.HasValue &&
                 gamma != null)
@@ -531,20 +531,20 @@ namespace FormulasLibrary
         /// </summary>
         public static void SetTolerance(UomSystemEnum uom)
         {
-            if (uom == UomSystemEnum.SI)
+            if (uom == UomSystemEnum.M_KN_S_K)
             {
                 Tolerance = ToleranceInMeter;
                 PeldeRo_Tolerance =
                     PeldeRo_ToleranceInMeter;
             }
-            else if (uom == UomSystemEnum.English)
+            else if (uom == UomSystemEnum.FT_KIPS_S_F)
             {
                 Tolerance = ToleranceInMeter *
                     UomSystem.GetFactor_Length("ft");
                 PeldeRo_Tolerance = PeldeRo_ToleranceInMeter *
                     UomSystem.GetFactor_Length("ft");
             }
-            else if (uom == UomSystemEnum.Metric)
+            else if (uom == UomSystemEnum.CM_KN_S_K)
             {
                 Tolerance = ToleranceInMeter *
                     UomSystem.GetFactor_Length("cm");
@@ -553,7 +553,7 @@ namespace FormulasLibrary
             }
             else
             {
-                if (uom != UomSystemEnum.French)
+                if (uom != UomSystemEnum.IN_LB_S_K)
                 {
                     return;
                 }
@@ -594,7 +594,7 @@ namespace FormulasLibrary
             }
 
             if (wallSection.SectionType ==
-                WallSectionTypeEnum.SteelSheetPile &&
+                WallSectionTypeEnum.SHEETPILES &&
                 wallSection.SheetPileProfile != null)
             {
                 // For U-shaped sheet piles the reducing factor applies to the thickness
@@ -638,7 +638,7 @@ namespace FormulasLibrary
             }
 
             if (wallSection.SectionType ==
-                WallSectionTypeEnum.SteelSheetPile)
+                WallSectionTypeEnum.SHEETPILES)
             {
                 if (wallSection.SheetPileProfile != null)
                 {
@@ -649,14 +649,14 @@ namespace FormulasLibrary
             }
 
             if (wallSection.SectionType ==
-                WallSectionTypeEnum.Custom)
+                WallSectionTypeEnum.GENERIC)
             {
                 return wallSection.CustomMaterial;
             }
 
             // A section with no steel is referred to concrete; any section with steel is referred
             // to steel.
-            if (wallSection.SteelSectionType == SteelSectionTypeEnum.NoSteel)
+            if (wallSection.SteelSectionType == SteelSectionTypeEnum.None)
             {
                 if (wallSection.ConcreteMaterial !=
                     null)
@@ -693,7 +693,7 @@ namespace FormulasLibrary
             try
             {
                 if (combinedWallSection.SectionType ==
-                    WallSectionTypeEnum.Custom)
+                    WallSectionTypeEnum.GENERIC)
                 {
                     if (combinedWallSection.CustomDistance !=
                         null)
@@ -703,7 +703,7 @@ namespace FormulasLibrary
                     }
                 }
                 else if (combinedWallSection.SectionType ==
-                         WallSectionTypeEnum.ConcreteCrossSection)
+                         WallSectionTypeEnum.SOLID_OR_PILES)
                 {
                     if (combinedWallSection.ConcreteDistance != null)
                     {
@@ -712,7 +712,7 @@ namespace FormulasLibrary
                     }
                 }
                 else if (combinedWallSection.SectionType ==
-                         WallSectionTypeEnum.SteelSheetPile)
+                         WallSectionTypeEnum.SHEETPILES)
                 {
                     if (combinedWallSection.SheetPileProfile != null &&
                         combinedWallSection.SheetPileProfile.CombiWallDistance !=
@@ -740,7 +740,7 @@ namespace FormulasLibrary
             try
             {
                 if (combinedWallSection.SectionType ==
-                    WallSectionTypeEnum.Custom)
+                    WallSectionTypeEnum.GENERIC)
                 {
                     if (combinedWallSection.CustomArea != null)
                     {
@@ -749,7 +749,7 @@ namespace FormulasLibrary
                     }
                 }
                 else if (combinedWallSection.SectionType ==
-                         WallSectionTypeEnum.ConcreteCrossSection)
+                         WallSectionTypeEnum.SOLID_OR_PILES)
                 {
                     if (combinedWallSection.ConcreteDistance != null)
                     {
@@ -758,7 +758,7 @@ namespace FormulasLibrary
                     }
                 }
                 else if (combinedWallSection.SectionType ==
-                         WallSectionTypeEnum.SteelSheetPile)
+                         WallSectionTypeEnum.SHEETPILES)
                 {
                     if (combinedWallSection.SheetPileProfile != null &&
                         combinedWallSection.SheetPileProfile.CombiWallArea !=
@@ -792,7 +792,7 @@ namespace FormulasLibrary
             }
 
             if (wallSection.SectionType ==
-                WallSectionTypeEnum.Custom)
+                WallSectionTypeEnum.GENERIC)
             {
                 if (choice == 1)
                 {
@@ -834,14 +834,14 @@ namespace FormulasLibrary
             var internalMeasure = 0.0;
             // Sheet-pile sections never count concrete, whatever ConcreteSectionType says.
             hasConcrete = wallSection.ConcreteSectionType !=
-                          ConcreteSectionTypeEnum.NoConcrete &&
+                          ConcreteSectionTypeEnum.None &&
                           wallSection.SectionType !=
-                          WallSectionTypeEnum.SteelSheetPile;
+                          WallSectionTypeEnum.SHEETPILES;
             if (hasConcrete)
             {
                 switch (wallSection.ConcreteSectionType)
                 {
-                    case ConcreteSectionTypeEnum.SecantPiles:
+                    case ConcreteSectionTypeEnum.Secant:
                         if (choice == 1)
                         {
                             concreteMeasure = (double)GetUnitAreaForConcreteSecant(wallSection);
@@ -855,7 +855,7 @@ namespace FormulasLibrary
 
                         concreteMeasure = (double)GetUnitInertiaForConcreteSecant(wallSection);
                         break;
-                    case ConcreteSectionTypeEnum.Diaphragm:
+                    case ConcreteSectionTypeEnum.Solid:
                         if (choice == 1)
                         {
                             concreteMeasure = (double)GetUnitAreaForConcreteSolid(wallSection);
@@ -869,7 +869,7 @@ namespace FormulasLibrary
 
                         concreteMeasure = (double)GetUnitInertiaForConcreteSolid(wallSection);
                         break;
-                    case ConcreteSectionTypeEnum.TangentPiles:
+                    case ConcreteSectionTypeEnum.Tangent:
                         if (choice == 1)
                         {
                             concreteMeasure = (double)GetUnitAreaForConcreteTangent(wallSection);
@@ -883,7 +883,7 @@ namespace FormulasLibrary
 
                         concreteMeasure = (double)GetUnitInertiaForConcreteTangent(wallSection);
                         break;
-                    case ConcreteSectionTypeEnum.TShape:
+                    case ConcreteSectionTypeEnum.Tshape:
                         if (choice == 1)
                         {
                             concreteMeasure = (double)GetUnitAreaForConcreteTshape(wallSection);
@@ -901,7 +901,7 @@ namespace FormulasLibrary
             }
 
             if (wallSection.SectionType ==
-                WallSectionTypeEnum.SteelSheetPile)
+                WallSectionTypeEnum.SHEETPILES)
             {
                 if (choice == 1)
                 {
@@ -917,12 +917,12 @@ namespace FormulasLibrary
             else
             {
                 hasSteel = wallSection.SteelSectionType !=
-                    SteelSectionTypeEnum.NoSteel;
+                    SteelSectionTypeEnum.None;
                 switch (wallSection.SteelSectionType)
                 {
-                    case SteelSectionTypeEnum.HProfile:
-                    case SteelSectionTypeEnum.IProfile:
-                    case SteelSectionTypeEnum.CustomProfile:
+                    case SteelSectionTypeEnum.I:
+                    case SteelSectionTypeEnum.C:
+                    case SteelSectionTypeEnum.CC:
                         if (choice == 1)
                         {
                             steelMeasure = (double)GetUnitAreaForSteelProfile(wallSection);
@@ -936,7 +936,7 @@ namespace FormulasLibrary
 
                         steelMeasure = (double)GetUnitInertiaForSteelProfile(wallSection);
                         break;
-                    case SteelSectionTypeEnum.SteelPipeWithConcrete:
+                    case SteelSectionTypeEnum.O:
                         if (choice == 1)
                         {
                             steelMeasure = (double)GetUnitAreaForSteelPipe(wallSection);
@@ -950,7 +950,7 @@ namespace FormulasLibrary
 
                         steelMeasure = (double)GetUnitInertiaForSteelPipe(wallSection);
                         break;
-                    case SteelSectionTypeEnum.SteelPipeWithGrout:
+                    case SteelSectionTypeEnum.BAR:
                         if (choice == 1)
                         {
                             steelMeasure = (double)GetUnitAreaForSteelPipe(wallSection);
@@ -1224,10 +1224,10 @@ namespace FormulasLibrary
                         wallSection.SteelSpacing.Value.Value;
                 }
 
-                // An IProfile counts the section twice per spacing, for both inertia and area. The
+                // An I profile counts the section twice per spacing, for both inertia and area. The
                 // other profile types count it once.
                 if (wallSection.SteelSectionType ==
-                    SteelSectionTypeEnum.IProfile)
+                    SteelSectionTypeEnum.I)
                 {
                     inertia *= 2.0;
                 }
@@ -1677,7 +1677,7 @@ namespace FormulasLibrary
                 }
 
                 if (wallSection.SteelSectionType ==
-                    SteelSectionTypeEnum.IProfile)
+                    SteelSectionTypeEnum.I)
                 {
                     area *= 2.0;
                 }
@@ -2306,7 +2306,7 @@ namespace FormulasLibrary
             else
             {
                 if (groutingMethod ==
-                    TieBack.TiebackGroutingMethodEnum.NoPressure &&
+                    TieBack.TiebackGroutingMethodEnum.GRAVITY_GROUTING &&
                     soil.Soil.BondTiebackAlfaGravity != null &&
                     soil.Soil.BondTiebackQskinuGravity != null)
                 {
@@ -2317,7 +2317,7 @@ namespace FormulasLibrary
                 }
 
                 if (groutingMethod ==
-                    TieBack.TiebackGroutingMethodEnum.Gin &&
+                    TieBack.TiebackGroutingMethodEnum.IGU &&
                     soil.Soil.BondTiebackAlfaIGU != null &&
                     soil.Soil.BondTiebackQskinuIGU != null)
                 {
@@ -2327,7 +2327,7 @@ namespace FormulasLibrary
                 }
 
                 if (groutingMethod ==
-                    TieBack.TiebackGroutingMethodEnum.Irs &&
+                    TieBack.TiebackGroutingMethodEnum.IRS &&
                     soil.Soil.BondTiebackAlfaIRS != null &&
                     soil.Soil.BondTiebackQskinuIRS != null)
                 {
@@ -2619,7 +2619,7 @@ namespace FormulasLibrary
                 {
                     if (stratigraphy.SoilLayers[layerIndex]
                             .SoilLayerType ==
-                        SoilLayerTypeEnum.Horizontal)
+                        SoilLayerTypeEnum.HORIZONTAL)
                     {
                         var projected =
                             new
@@ -2638,7 +2638,7 @@ namespace FormulasLibrary
                     }
                     else if (stratigraphy.SoilLayers[layerIndex]
                                  .SoilLayerType ==
-                             SoilLayerTypeEnum.Vertical)
+                             SoilLayerTypeEnum.POLYLINE)
                     {
                         for (var pointIndex = 0;
                              pointIndex <

@@ -1,4 +1,5 @@
 using ParatiePlusModel.Model.PhysicalQuantities;
+using ParatiePlusModel.Model.ModelObject;
 
 namespace ParatiePlusModel.Model;
 

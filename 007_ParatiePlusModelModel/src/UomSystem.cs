@@ -102,7 +102,7 @@ namespace ParatiePlusModel.Model
         /// </summary>
         public static string GetUomLabel(PhysicalTypeEnum physicalType, UomSystemEnum uomSystem)
         {
-            if (uomSystem == UomSystemEnum.SI)
+            if (uomSystem == UomSystemEnum.M_KN_S_K)
             {
                 if (physicalType == PhysicalTypeEnum.PRESSURE)
                 {
@@ -781,7 +781,7 @@ namespace ParatiePlusModel.Model
         {
             double[] factor = new double[4];
 
-            if (uomSystem == UomSystemEnum.SI)
+            if (uomSystem == UomSystemEnum.M_KN_S_K)
             {
                 factor[0] = GetFactor_Length(qual: "m");
                 factor[1] = GetFactor_Force(qual: "kN");

@@ -4,6 +4,7 @@ namespace SolreNix
     {
         void RegisterView(ILogView view);
         void Log(LogType logType, string message);
+        void Log(LogType logType, string message, LogLevel logLevel);
     
     }
 

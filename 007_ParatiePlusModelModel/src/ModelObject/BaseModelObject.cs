@@ -1,10 +1,8 @@
 using System;
-using System.Windows.Media.Media3D;
 using System.Xml.Serialization;
 using log4net;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Runtime.Serialization;
-using ParatiePlusModel.Model.View;
 
 namespace ParatiePlusModel.Model.ModelObject
 {

@@ -131,7 +131,7 @@ namespace ParatiePlusModel.Model.ModelObject
         {
             get
             {
-                if (!_showVisible.HasValue) { _showVisible = this.Show.ShowVisible; }
+                if (!_showVisible.HasValue) { _showVisible = Show.ShowVisible; }
                 return _showVisible;
             }
             set { _showVisible = value; }
@@ -142,7 +142,7 @@ namespace ParatiePlusModel.Model.ModelObject
         /// </summary>
         public void OnDeserialization(object sender)
         {
-            _showVisible = this.Show.ShowVisible;
+            _showVisible = Show.ShowVisible;
         }
     }
 }

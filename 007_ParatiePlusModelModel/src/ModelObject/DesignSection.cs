@@ -383,26 +383,26 @@ namespace ParatiePlusModel.Model.ModelObject
                 // element regardless of ignoreVisibility.
                 if (wall.ReinforcementCage != null && wall.ReinforcementCage.LongitudinalReinforcements.Count > 0)
                 {
-                    reinforcementVisibility = (wallSection.SteelRebarMaterial != null) && (ignoreVisibility || wallSection.SteelRebarMaterial.IsVisible.Value);
+                    reinforcementVisibility = (wallSection.SteelRebarMaterial != null) && (ignoreVisibility || wallSection.SteelRebarMaterial.IsVisible.Value.Value);
                 }
 
                 bool concreteVisibility = true;
                 if (wallSection.ConcreteMaterial != null)
-                    concreteVisibility = ignoreVisibility || wallSection.ConcreteMaterial.IsVisible.Value;
+                    concreteVisibility = ignoreVisibility || wallSection.ConcreteMaterial.IsVisible.Value.Value;
 
                 // The lagging concrete is only checked while the main concrete is still visible,
                 // so either one being hidden hides the element.
                 if (concreteVisibility && wallSection.LaggingConcreteMaterial != null)
-                    concreteVisibility = ignoreVisibility || wallSection.LaggingConcreteMaterial.IsVisible.Value;
+                    concreteVisibility = ignoreVisibility || wallSection.LaggingConcreteMaterial.IsVisible.Value.Value;
 
                 bool steelVisibility = true;
                 if (wallSection.SteelMaterial != null)
-                    steelVisibility = ignoreVisibility || wallSection.SteelMaterial.IsVisible.Value;
+                    steelVisibility = ignoreVisibility || wallSection.SteelMaterial.IsVisible.Value.Value;
 
                 // For wall elements the owning wall must be enabled even when ignoreVisibility is
                 // set. The element's own flag and its section's flag are always read, so
                 // ignoreVisibility never overrides them in this branch.
-                bool visible=  (wall.Wall.IsEnabled && (ignoreVisibility || wall.Wall.IsVisible.Value) && wall.IsVisible.Value && wallSection.IsVisible.Value);
+                bool visible=  (wall.Wall.IsEnabled && (ignoreVisibility || wall.Wall.IsVisible.Value.Value) && wall.IsVisible.Value.Value && wallSection.IsVisible.Value.Value);
                 return visible
                     && concreteVisibility
                     && reinforcementVisibility
@@ -415,14 +415,14 @@ namespace ParatiePlusModel.Model.ModelObject
                 // With ignoreVisibility set, the ring shows if its wall is enabled or visible.
                 // Without it, the wall's flag is only computed here and not used by the checks
                 // below, so only the ring, its section and its materials decide.
-                bool visible = (annular.Wall.IsEnabled && ignoreVisibility) || annular.Wall.IsVisible.Value;
+                bool visible = (annular.Wall.IsEnabled && ignoreVisibility) || annular.Wall.IsVisible.Value.Value;
                 if (visible && ignoreVisibility)
                     return true;
 
-                if (annular.IsVisible.Value && annular.Section.IsVisible.Value)
+                if (annular.IsVisible.Value.Value && annular.Section.IsVisible.Value.Value)
                 {
-                    if ((annular.Section.ConcreteMaterial == null || annular.Section.ConcreteMaterial.IsVisible.Value) &&
-                                (annular.Section.SteelMaterial == null || annular.Section.SteelMaterial.IsVisible.Value))
+                    if ((annular.Section.ConcreteMaterial == null || annular.Section.ConcreteMaterial.IsVisible.Value.Value) &&
+                                (annular.Section.SteelMaterial == null || annular.Section.SteelMaterial.IsVisible.Value.Value))
                         return true;
                 }
                 return false;
@@ -516,21 +516,21 @@ namespace ParatiePlusModel.Model.ModelObject
                     // disabled or missing wall leaves the tieback's visibility to its own flags.
                     // With ignoreVisibility set, every tieback is visible.
                     if (tie.Wall != null && tie.Wall.IsEnabled)
-                        visible = visible && tie.Wall.IsVisible.Value;
+                        visible = visible && tie.Wall.IsVisible.Value.Value;
 
                     if (visible)
-                        visible = visible && tie.IsVisible.Value;
+                        visible = visible && tie.IsVisible.Value.Value;
 
                     // Each later check runs only while the result is still true, so the first
                     // hidden flag decides.
                     if (visible && tie.Section.GroutConcreteMaterial != null)
-                        visible = visible && tie.Section.GroutConcreteMaterial.IsVisible.Value;
+                        visible = visible && tie.Section.GroutConcreteMaterial.IsVisible.Value.Value;
 
                     if (visible && tie.Section.StrandRebarMaterial != null)
-                        visible = visible && tie.Section.StrandRebarMaterial.IsVisible.Value;
+                        visible = visible && tie.Section.StrandRebarMaterial.IsVisible.Value.Value;
 
                     if (visible)
-                        visible = visible && tie.Section.IsVisible.Value;
+                        visible = visible && tie.Section.IsVisible.Value.Value;
                 }
 
                 return visible;

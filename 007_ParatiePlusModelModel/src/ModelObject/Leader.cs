@@ -57,7 +57,7 @@ namespace ParatiePlusModel.Model.ModelObject
             {
                 // Filled from Show on the first read only; later changes to Show are not picked up
                 // until OnDeserialization runs again.
-                if (!_showVisible.HasValue) { _showVisible = this.Show.ShowVisible; }
+                if (!_showVisible.HasValue) { _showVisible = Show.ShowVisible; }
                 return _showVisible;
             }
             set { _showVisible = value; }
@@ -68,7 +68,7 @@ namespace ParatiePlusModel.Model.ModelObject
         /// </summary>
         public void OnDeserialization(object sender)
         {
-            _showVisible = this.Show.ShowVisible;
+            _showVisible = Show.ShowVisible;
         }
     }
 }

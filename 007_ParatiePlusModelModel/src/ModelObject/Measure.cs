@@ -47,7 +47,7 @@ namespace ParatiePlusModel.Model.ModelObject
             get
             {
                 // Cached from Show on the first read; a later explicit set replaces it.
-                if (!_showVisible.HasValue) { _showVisible = this.Show.ShowVisible; }
+                if (!_showVisible.HasValue) { _showVisible = Show.ShowVisible; }
                 return _showVisible;
             }
             set { _showVisible = value; }
@@ -58,7 +58,7 @@ namespace ParatiePlusModel.Model.ModelObject
         /// </summary>
         public void OnDeserialization(object sender)
         {
-            _showVisible = this.Show.ShowVisible;
+            _showVisible = Show.ShowVisible;
         }
     }
 }

@@ -1,7 +1,6 @@
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Windows.Media;
-using static ParatiePlusLocalization.LocalizationManager;
 
 namespace ParatiePlusModel.Model.ModelObject
 {

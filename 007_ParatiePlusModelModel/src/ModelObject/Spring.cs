@@ -1,5 +1,4 @@
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.View;
 
 namespace ParatiePlusModel.Model.ModelObject
 {

@@ -54,11 +54,11 @@ namespace ParatiePlusModel.Model.ModelObject
             if (WalerSectionType != other.WalerSectionType)
                 return false;
 
-            // Only the fields of the selected type are dereferenced. For STEEL_AND_CONCRETE, a
+            // Only the fields of the selected type are dereferenced. For RECTANGULAR, a
             // null Width, Height, rebar or stirrup value throws.
             switch (WalerSectionType)
             {
-                case WalerSectionTypeEnum.STEEL_AND_CONCRETE:
+                case WalerSectionTypeEnum.RECTANGULAR:
                     if (ConcreteMaterial != other.ConcreteMaterial)
                         return false;
                     // The raw doubles are compared exactly, with no tolerance.
@@ -83,11 +83,10 @@ namespace ParatiePlusModel.Model.ModelObject
                     if (StirrupsNumber.Value.Value != other.StirrupsNumber.Value.Value)
                         return false;
                     break;
-                // Timber and aluminium sections are stored in the steel fields, so they are
-                // compared the same way as steel.
-                case WalerSectionTypeEnum.STEEL:
-                case WalerSectionTypeEnum.TIMBER:
-                case WalerSectionTypeEnum.ALUMINIUM:
+                // The steel profile sections are compared by their steel fields.
+                case WalerSectionTypeEnum.CC:
+                case WalerSectionTypeEnum.H:
+                case WalerSectionTypeEnum.HH:
                     if (SteelMaterial != other.SteelMaterial)
                         return false;
                     if (SteelProfile != other.SteelProfile)

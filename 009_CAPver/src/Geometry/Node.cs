@@ -124,12 +124,12 @@ namespace CAPver.Geometry
                 if (MsdLeft > 0)
                 {
                     cover = LeftBeamSection.TopCover;
-                    val = LeftBeamSection.GetMyForAxial(0, ref ssr, upper: true, CheckByAction: true);
+                    val = LeftBeamSection.GetMyForAxial(0, ref ssr, positive: true, earthquake: true);
                 }
                 else 
                 {
                     cover = LeftBeamSection.BottomCover;
-                    val = LeftBeamSection.GetMyForAxial(0, ref ssr, upper: false, CheckByAction: true);
+                    val = LeftBeamSection.GetMyForAxial(0, ref ssr, positive: false, earthquake: true);
                 }
                 // BeamToVerity is a bit mask: 1 for the left beam, 2 for the right, 3 for both,
                 // set when the acting moment is below the section's resisting moment.
@@ -145,12 +145,12 @@ namespace CAPver.Geometry
                 if (MsdRight > 0)
                 {
                     cover = RightBeamSection.TopCover;
-                    val = RightBeamSection.GetMyForAxial(0, ref ssr, upper: true, CheckByAction: true);
+                    val = RightBeamSection.GetMyForAxial(0, ref ssr, positive: true, earthquake: true);
                 }
                 else
                 {
                     cover = RightBeamSection.BottomCover;
-                    val = RightBeamSection.GetMyForAxial(0, ref ssr, upper: false, CheckByAction: true);
+                    val = RightBeamSection.GetMyForAxial(0, ref ssr, positive: false, earthquake: true);
                 }
                 if (Math.Abs(MsdRight) < Math.Abs(val.Item1))
                 {
@@ -283,16 +283,16 @@ namespace CAPver.Geometry
             {
                 // Face moments are scaled to the axis using a lever of span/3; e.g. span 6, Hc 0.4
                 // gives the factor 2 / (2 - 0.2) = 1.11.
-                Mc1 = this.LeftBeamSection.GetMyForAxial(0, ref ssr, upper: true, CheckByAction: true).My * (LeftBeamSpan / 3) / (LeftBeamSpan / 3 - Hc / 2);
-                Mc2 = -this.LeftBeamSection.GetMyForAxial(0, ref ssr, upper: false, CheckByAction: true).My * (LeftBeamSpan / 3) / (LeftBeamSpan / 3 - Hc / 2);
+                Mc1 = this.LeftBeamSection.GetMyForAxial(0, ref ssr, positive: true, earthquake: true).My * (LeftBeamSpan / 3) / (LeftBeamSpan / 3 - Hc / 2);
+                Mc2 = -this.LeftBeamSection.GetMyForAxial(0, ref ssr, positive: false, earthquake: true).My * (LeftBeamSpan / 3) / (LeftBeamSpan / 3 - Hc / 2);
                 Hb = this.LeftBeamSection.H;
                 numBeams++;
                 Lb = LeftBeamSpan;
             }
             if (this.RightBeamSection != null)
             {
-                Mc1 -= this.RightBeamSection.GetMyForAxial(0, ref ssr, upper: false, CheckByAction: true).My * (RightBeamSpan / 3) / (RightBeamSpan / 3 - Hc / 2);
-                Mc2 += this.RightBeamSection.GetMyForAxial(0, ref ssr, upper: true, CheckByAction: true).My * (RightBeamSpan / 3) / (RightBeamSpan / 3 - Hc / 2);
+                Mc1 -= this.RightBeamSection.GetMyForAxial(0, ref ssr, positive: false, earthquake: true).My * (RightBeamSpan / 3) / (RightBeamSpan / 3 - Hc / 2);
+                Mc2 += this.RightBeamSection.GetMyForAxial(0, ref ssr, positive: true, earthquake: true).My * (RightBeamSpan / 3) / (RightBeamSpan / 3 - Hc / 2);
                 Hb += this.RightBeamSection.H;
                 numBeams++;
                 Lb += RightBeamSpan;
@@ -325,15 +325,15 @@ namespace CAPver.Geometry
                 // Column resisting moments use each column's own axial load, with the sign
                 // reversed for compression, scaled by half the column height; Mb1 scales the upper
                 // column by the lower height.
-                Mb1 = -this.UpperColumnSection.GetMyForAxial(-NsdUpper, ref ssr, upper: false, CheckByAction: true).My * (this.LowerColumnHeight / 2) / (this.LowerColumnHeight / 2 - Hb / 2);
-                Mb2 = this.UpperColumnSection.GetMyForAxial(-NsdUpper, ref ssr, upper: true, CheckByAction: true).My * (this.UpperColumnHeight / 2) / (this.UpperColumnHeight / 2 - Hb / 2);
+                Mb1 = -this.UpperColumnSection.GetMyForAxial(-NsdUpper, ref ssr, positive: false, earthquake: true).My * (this.LowerColumnHeight / 2) / (this.LowerColumnHeight / 2 - Hb / 2);
+                Mb2 = this.UpperColumnSection.GetMyForAxial(-NsdUpper, ref ssr, positive: true, earthquake: true).My * (this.UpperColumnHeight / 2) / (this.UpperColumnHeight / 2 - Hb / 2);
             }
             if (this.LowerColumnSection != null)
             {
                 if (Hc == 0)
                     Hc = this.LowerColumnSection.H;
-                Mb1 += this.LowerColumnSection.GetMyForAxial(-NsdLower, ref ssr, upper: true, CheckByAction: true).My * (this.LowerColumnHeight / 2) / (this.LowerColumnHeight / 2 - Hb / 2);
-                Mb2 -= this.LowerColumnSection.GetMyForAxial(-NsdLower, ref ssr, upper: false, CheckByAction: true).My * (this.UpperColumnHeight / 2) / (this.UpperColumnHeight / 2 - Hb / 2);
+                Mb1 += this.LowerColumnSection.GetMyForAxial(-NsdLower, ref ssr, positive: true, earthquake: true).My * (this.LowerColumnHeight / 2) / (this.LowerColumnHeight / 2 - Hb / 2);
+                Mb2 -= this.LowerColumnSection.GetMyForAxial(-NsdLower, ref ssr, positive: false, earthquake: true).My * (this.UpperColumnHeight / 2) / (this.UpperColumnHeight / 2 - Hb / 2);
             }
             double Mb = Math.Min(Mb1, Mb2);
             // H0 is the sum of the column heights, halved only when both columns are present with

@@ -155,14 +155,14 @@ namespace CAPver.Materials
 
         /// <summary>
         /// Compression is negative strain and negative stress. The law in ForceLawType overrides
-        /// LawType unless it is NULL. Strain past epsCu, scaled by strainTolerance, returns zero
+        /// LawType unless it is NONE. Strain past epsCu, scaled by strainTolerance, returns zero
         /// stress, which StressStrainResults reads as exceedance.
         /// </summary>
         public override double Stress(ref double eps0)
         {
             double eps = Math.Abs(eps0);
 
-            switch (ForceLawType == StressStrainLawType.NULL ? LawType : ForceLawType)
+            switch (ForceLawType == StressStrainLawType.NONE ? LawType : ForceLawType)
             {
                 case StressStrainLawType.PARABOLIC_RECTANGLE:
                     // A local eta shadows the eta property here.
@@ -231,7 +231,7 @@ namespace CAPver.Materials
         {
             double eps = Math.Abs(eps0);
 
-            switch (ForceLawType == StressStrainLawType.NULL ? LawType : ForceLawType)
+            switch (ForceLawType == StressStrainLawType.NONE ? LawType : ForceLawType)
             {
                 case StressStrainLawType.PARABOLIC_RECTANGLE:
                     double eta = eps / epsC2;

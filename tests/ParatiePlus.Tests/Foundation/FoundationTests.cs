@@ -1,0 +1,46 @@
+using System;
+using CAPver.Geometry;
+using CAPver.Materials;
+using CAPver.StressAndStrain;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.PhysicalQuantities;
+using Xunit;
+
+namespace ParatiePlus.Tests.Foundation
+{
+    public class FoundationTests
+    {
+        [Fact]
+        public void RectangularSectionMomentCapacityMatchesHandCalculation()
+        {
+            // As the program's WallElementService asks CAPver: a 1.0 x 0.5 strip, bars 0.05 from the face.
+            var concrete = new Concrete(StressStrainLawType.PARABOLIC_RECTANGLE) { fck = 30 };
+            var steel = new Steel { fyk = 450, Es = 200000, LawType = StressStrainLawType.BILINEAR };
+            Section section = new RSection(1.0, 0.5, concrete);
+            section.AddRebars(5, 0.02, -0.45, 0.05, 0.45, 0.05, steel);
+            StressStrainResults results = null;
+
+            double my = Math.Abs(section.GetMyForAxial(0, ref results, false).My);
+
+            // T = As fyd = 5 pi 0.01^2 450/1.15 = 0.6147; x = T / (0.8095 fcd b) with fcd = 0.85 30 / 1.5;
+            // M = T (d - 0.416 x), d = 0.45.
+            double t = 5 * Math.PI * 1e-4 * 450 / 1.15;
+            double x = t / (0.8095 * 17.0);
+            Assert.InRange(my, 0.97 * t * (0.45 - 0.416 * x), 1.03 * t * (0.45 - 0.416 * x));
+        }
+
+        [Fact]
+        public void MononobeOkabeWithoutQuakeOrInclinationIsRankine()
+        {
+            double ka = FormulasLibrary.FormulasLibrary.CalculateKaMononobeOkabeInDegrees(30, 0, 0);
+            Assert.Equal(Math.Round(Math.Pow(Math.Tan(Math.PI / 6), 2), 3), ka);
+        }
+
+        [Fact]
+        public void PressureConvertsFromMetricToImperial()
+        {
+            double? psi = UomSystem.Convert(new PhysicalPressure(100), UomSystemEnum.M_KN_S_K, UomSystemEnum.IN_LB_S_K);
+            Assert.Equal(14.504, psi.Value, 2);
+        }
+    }
+}
