@@ -691,7 +691,7 @@ namespace seep
                         // released on both the error path and the success path, after getCoo and
                         // getInc have read it.
                         TrimeshErrorCodes ret = (TrimeshErrorCodes)tmesh(points, nn, myptTemp, nponly, elementKind, maxarea, ref meshnpt, ref meshnele);
-                        if (ret != TrimeshErrorCodes.TRIMESH_SUCCESS)
+                        if (ret != TrimeshErrorCodes.NOERRORSFROMTRIMESH)
                         {
                             freeMemory();
                             throw new ApplicationException("tmesh error number = " + ret.ToString());

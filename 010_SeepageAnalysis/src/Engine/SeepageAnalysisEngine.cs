@@ -33,11 +33,11 @@ namespace SeepageAnalysis.Engine
             WeakReferenceMessenger.Default.Send(new ClearLogMessage());
             using (new CultureGuard(System.Globalization.CultureInfo.InvariantCulture))
             {
-                LogService.Instance.Log(LogType.General,"Seepage Analysis starts " + DateTime.Now.ToShortTimeString()
+                LogService.Instance.Log(LogType.SYSTEM,"Seepage Analysis starts " + DateTime.Now.ToShortTimeString()
                     + " for stage " + stage.Name);
                 
                 // Creates mesh
-                LogService.Instance.Log(LogType.General,"Creating mesh for stage " + stage.Name);
+                LogService.Instance.Log(LogType.SYSTEM,"Creating mesh for stage " + stage.Name);
                 seep.Mesh mesh = CreateMeshForStage(project, stage, seepageMesh);
 
                 // Runs seepage analysis
@@ -58,7 +58,7 @@ namespace SeepageAnalysis.Engine
                 if (!Directory.Exists(temporaryJobDirectory))
                     Directory.CreateDirectory(temporaryJobDirectory);
                 
-		        LogService.Instance.Log(LogType.General,"Creating temporary folder " + tempFolderForStage);
+		        LogService.Instance.Log(LogType.SYSTEM,"Creating temporary folder " + tempFolderForStage);
                 
                 // The working directory is changed because the solver writes its files relative to
                 // the current directory. This changes it process-wide and it is not restored.
@@ -77,7 +77,7 @@ namespace SeepageAnalysis.Engine
                     output = mesh.seepage();
                     output.XMLSerialize(Path.Combine(temporaryJobDirectory, "output.xml"));
                     
-                    LogService.Instance.Log(LogType.General,"Acquiring Seepage results");
+                    LogService.Instance.Log(LogType.SYSTEM,"Acquiring Seepage results");
                     // Serializza i risultati e restituisce anche all'engine di paratie
                     
                     results = FillSeepageResult(output);
@@ -89,7 +89,7 @@ namespace SeepageAnalysis.Engine
                 }
                 catch (System.Exception ex)
                 {
-                    LogService.Instance.Log(LogType.General,"Unexpected error on Seepage analysis in stage " + stage.Name + "\r\n" + ex.Message, LogLevel.Error);
+                    LogService.Instance.Log(LogType.SYSTEM,"Unexpected error on Seepage analysis in stage " + stage.Name + "\r\n" + ex.Message, LogLevel.ERROR);
                     logger.Error(ex.Message, ex);
                     ELE_PRESSURE_CLEAR();           // FORCE DLL CLEANUP
                     // Rethrowing with throw ex resets the exception's stack trace to this point;
@@ -330,7 +330,7 @@ namespace SeepageAnalysis.Engine
             // below may override some of them.
             seep.Mesh mesh = new seep.Mesh(seepPoints, seepLines, seepSurfaces, seepWellpoints, 10, 0, 20e-2, 0, 0, 0, false, true, 40, 1e-3, false, "stress", 0);
             // Unit weight of water is 10 in SI, converted into the project's unit system.
-            mesh.gammaw = UomSystem.Convert(new PhysicalUnitWeight((double)10), UomSystemEnum.SI, project.ProjectUom).Value;
+            mesh.gammaw = UomSystem.Convert(new PhysicalUnitWeight((double)10), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
 
             // A null, missing or zero mesh size keeps the default from the constructor; the
             // maximum-area check below follows the same rule.
@@ -599,7 +599,7 @@ namespace SeepageAnalysis.Engine
                 SoilLayerStageDependentData sData = designSection.StageSoilLayerStageDependentData[s][soilLayerIndex];
                 Soil modifiedSoil = null;
 
-                if (wall.WallPlacement == WallPlacementEnum.WallLeft)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     modifiedSoil = drive ? sData.ModifiedSoilLeftDrive : sData.ModifiedSoilLeftResistant;
                 }
@@ -640,7 +640,7 @@ namespace SeepageAnalysis.Engine
                 SoilLayerStageDependentData sData = designSection.StageSoilLayerStageDependentData[s][soilLayerIndex];
                 Soil modifiedSoil = null;
 
-                if (wall.WallPlacement == WallPlacementEnum.WallLeft)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     modifiedSoil = drive ? sData.ModifiedSoilLeftDrive : sData.ModifiedSoilLeftResistant;
                 }
@@ -666,7 +666,7 @@ namespace SeepageAnalysis.Engine
             double leftZwt = double.MinValue;
             foreach(WaterLinePart waterLinePart in water.WaterLineParts)
             {
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.Left)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                 {
                     if(waterLinePart.Elevation.Value.Value  > leftZwt)
                     {
@@ -682,7 +682,7 @@ namespace SeepageAnalysis.Engine
             double rightZwt = double.MinValue;
             foreach(WaterLinePart waterLinePart in water.WaterLineParts)
             {
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.Right)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                 {
                     if(waterLinePart.Elevation.Value.Value  > rightZwt)
                     {
