@@ -6,9 +6,7 @@ namespace ParatiePlus
     using System.Windows;
     using System.Windows.Markup;
     using ActiproSoftware.Ribbon.Wpf;
-    using Backstage;
     using ActiproSoftware.Windows.Themes;
-    using ParatiePlus.UI.Usercontrol;
     using ActiproSoftware.Windows.Applications;
     using ParatiePlus.UI.View;
     using ParatiePlus.Util;

@@ -2,7 +2,6 @@ using ParatiePlus.Util;
 
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.DataTypes;
 
 namespace ParatiePlus.Command;
 

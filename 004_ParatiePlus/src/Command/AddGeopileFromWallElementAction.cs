@@ -3,7 +3,6 @@ using log4net;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 
-using ParatiePlusModel.Model.DataTypes;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 

@@ -1,6 +1,3 @@
-using ParatieCAD.Persistency.Util;
-using ParatiePlus.Analysis;
-using ParatiePlus.Resources.Language;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
@@ -10,8 +7,6 @@ using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ParatiePlusModel.Extension;
-using ParatiePlusModel.Model.ModelItem.Data;
 
 namespace ParatiePlus.Command
 {

@@ -2,7 +2,6 @@ using log4net;
 using ParatiePlus;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
-using ParatiePlusModel.Analysis;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

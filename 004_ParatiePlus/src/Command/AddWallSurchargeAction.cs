@@ -1,12 +1,8 @@
 using log4net;
-using ParatiePlusModel.Analysis;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.Util;
-using ParatiePlus.Localization;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModel.Model;
-using ParatiePlus.Util.Analysis;
-using ParatiePlusModel.Util;
 
 namespace ParatiePlus.Command
 {

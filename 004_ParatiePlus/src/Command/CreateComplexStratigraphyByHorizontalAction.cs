@@ -1,6 +1,6 @@
 using log4net;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlus.Util.ServiceLocator;
+using static ParatiePlus.Util.ServiceLocator;
 using System.Collections.Generic;
 
 namespace ParatiePlus.Command

@@ -2,7 +2,7 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using log4net;
 using System.Collections.Generic;
-using ParatiePlus.Util.ServiceLocator;
+using static ParatiePlus.Util.ServiceLocator;
 
 namespace ParatiePlus.Command
 {

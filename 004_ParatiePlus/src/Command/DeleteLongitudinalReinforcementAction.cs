@@ -1,8 +1,6 @@
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Utility;
 using ParatiePlusModel.Model;
-using ParatiePlusModelAnalyzer.Factory.ModelFactory;
 using System.Collections.Generic;
 using log4net;
 using ParatiePlusModel.Model.PhysicalQuantities;

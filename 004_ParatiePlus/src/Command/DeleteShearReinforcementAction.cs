@@ -1,6 +1,5 @@
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModelAnalyzer.Factory.ModelFactory;
 using log4net;
 using ParatiePlusModel.Model;
 

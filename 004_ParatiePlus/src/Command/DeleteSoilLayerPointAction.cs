@@ -2,8 +2,6 @@ using log4net;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModelAnalyzer.Factory.ModelFactory;
-using ParatiePlusModel.Utility;
 
 namespace ParatiePlus.Command
 {

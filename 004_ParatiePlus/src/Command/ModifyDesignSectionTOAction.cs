@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
-using ParatiePlusModel.Logging;
 using ParatiePlusModel.Model.ModelObject;
 using System.Collections.Generic;
 using System.Windows;

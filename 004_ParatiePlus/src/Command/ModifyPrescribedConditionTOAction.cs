@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.Dialog;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;

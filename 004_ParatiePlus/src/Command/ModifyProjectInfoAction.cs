@@ -1,12 +1,10 @@
 using log4net;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
-using ParatiePlus.Resources;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.UI;
-using ParatiePlus.UI.CrossSection.DrawObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.Command

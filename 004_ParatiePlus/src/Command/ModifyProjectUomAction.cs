@@ -1,9 +1,6 @@
 using log4net;
-using ParatiePlus.TabItemControl.DesignSection;
 using ParatiePlus.UI;
-using ParatiePlus.UI.CrossSection.DrawObject;
 using ParatiePlus.Util;
-using ParatiePlus.Resources;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

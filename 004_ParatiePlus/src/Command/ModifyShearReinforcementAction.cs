@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
-using ParatiePlus.Resources;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 

@@ -6,7 +6,6 @@ using ParatiePlusModel.Model.ModelObject;
 using System;
 using System.Collections.Generic;
 using CommunityToolkit.Mvvm.Messaging;
-using ParatiePlus.MVVM.Utils.MessageManager;
 
 namespace ParatiePlus.Command
 {

@@ -1,12 +1,10 @@
 using log4net;
-using ParatiePlus.Resources;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using System.Collections.Generic;
 using System.Windows;
-using ParatiePlus.Entity;
 
 namespace ParatiePlus.Command
 {

@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.Resources;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;

@@ -1,11 +1,9 @@
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
-using ParatiePlusModel.Extensions;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Utilities;
 using System.Windows;
 
 namespace ParatiePlus.Command

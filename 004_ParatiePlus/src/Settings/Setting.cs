@@ -1,8 +1,5 @@
 using log4net;
-using ParatiePlus.Model.Settings;
-using ParatiePlus.Resources;
 using ParatiePlus.Util;
-using ParatiePlus.ViewModel.Section.Parameters;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,5 +1,4 @@
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.ResultData;
 
 namespace ParatiePlus.TranferObject
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.ModelManager;
 
 namespace ParatiePlus.TransferObject
 {

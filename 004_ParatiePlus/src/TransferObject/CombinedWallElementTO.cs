@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.Utility;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 

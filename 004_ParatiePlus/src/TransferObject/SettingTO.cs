@@ -3,7 +3,6 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlus.Settings;
 using System.Collections.Generic;
 using System.Linq;
-using ParatiePlusModel.Misc;
 
 #nullable enable
 

@@ -1,4 +1,3 @@
-using ParatiePlusModel.Misc;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 

@@ -1,4 +1,3 @@
-using ParatiePlus.Util.TransferObject;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Media;
-using ParatiePlusModel.DataBase;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.ImageData;
 using ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.TransferObject

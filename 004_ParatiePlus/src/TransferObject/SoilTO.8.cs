@@ -1,18 +1,10 @@
 using log4net;
-using ParatieAnalysis.Model.ModelObject;
-using ParatieAnalysis.Model.ModelOutput;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Model;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.DataAccess;
-using ParatiePlusModel.Model.ExecutionContext;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelResult;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Spreadsheets;
-using ParatiePlusModel.Model.Util;
 using System;
 using System.CodeDom;
 using System.Collections.Generic;
@@ -22,7 +14,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Media;
-using static ParatiePlus.Model.CurveInterceptModel;
 
 namespace ParatiePlus.TransferObject
 {

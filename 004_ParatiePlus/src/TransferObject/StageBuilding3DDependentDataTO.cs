@@ -1,5 +1,4 @@
 using ParatiePlus.Util;
-using ParatiePlus.Util.Localization;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

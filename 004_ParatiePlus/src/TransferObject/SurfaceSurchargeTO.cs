@@ -1,7 +1,6 @@
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Generic;
-using ParatiePlus.Resources;
 using System.Windows;
 using ParatiePlus.UI.ViewModel;
 

@@ -1,7 +1,5 @@
-using ParatiePlusModel.Model.CrossSections;
 using ParatiePlusModel.Model.ModelObject;
 using System.Collections.Generic;
-using ParatiePlus.Resources;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using log4net;
 

@@ -1,4 +1,3 @@
-using ParatiePlus.Services;
 using ParatiePlus.Settings;
 using System.Windows;
 using System.Windows.Controls;

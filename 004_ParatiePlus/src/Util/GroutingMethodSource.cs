@@ -1,4 +1,4 @@
-using ParatiePlusModel.Model.ModelObject.TieBack;
+using static ParatiePlusModel.Model.ModelObject.TieBack;
 using System;
 using System.Collections.Generic;
 using System.Linq;

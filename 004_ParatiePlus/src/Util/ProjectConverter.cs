@@ -6,9 +6,6 @@ using System.Windows;
 using ActiproSoftware.Windows.Controls.Docking;
 using CommunityToolkit.Mvvm.Messaging;
 using ParatiePlus.Event;
-using ParatiePlus.View;
-using ParatiePlus.View.Layout;
-using ParatiePlus.View.Utility;
 using ParatiePlus.Properties;
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlusModel.Model;
@@ -16,14 +13,10 @@ using ParatiePlusModel.Model.ModelObject;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using ActiproSoftware.Windows.Themes;
-using ParatiePlus.Analysis;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
-using ParatiePlusModel.Service;
 using log4net;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ModelChecker;
-using ModelChecker.Model;
 
 namespace ParatiePlus.Util
 {

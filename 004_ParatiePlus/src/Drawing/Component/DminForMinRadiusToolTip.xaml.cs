@@ -1,5 +1,4 @@
 using ParatiePlus.TransferObject;
-using ParatiePlus.Util.language;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@ using System.Windows.Media;
 
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UserControls.TreeItem;
 using ParatiePlus.Util;
 
 using ParatiePlusModel.Model;

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using ParatiePlus.TransferObject;
-using ParatiePlus.UserControls.TreeItem;
 using ParatiePlus.Util;
 
 using ParatiePlusModel.Model;

@@ -1,16 +1,13 @@
 using ParatiePlus.Drawing.Figure;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlus.Util.ServiceLocator;
-using ParatiePlus.Drawing.Figure.FigureOperations;
+using static ParatiePlus.Util.ServiceLocator;
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.Command;
 using ParatiePlusLocalization;
 using System.Windows.Controls;
 using System.Windows;
-using ParatiePlusModel.Repository.Version19;
 using ParatiePlus.TransferObject;
-using ParatiePlus.service.Validator;
 using System.Windows.Shapes;
 
 namespace ParatiePlus.Drawing.ContextMenu

@@ -4,7 +4,6 @@ using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Properties;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Enum;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

@@ -1,16 +1,13 @@
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.Command;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.Figure.DesignSection;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.View.DesignSection;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows.Controls;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Math;
 using System.Windows;
 using ParatiePlus.Drawing;
 using System.Windows.Shapes;

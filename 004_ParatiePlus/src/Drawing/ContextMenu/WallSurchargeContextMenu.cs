@@ -1,10 +1,8 @@
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.Command;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.Figure.DesignSection;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.View.DesignSection;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;

@@ -2,7 +2,6 @@ using ParatiePlus.Drawing.Figure;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Types;
 using System.Transactions;
 
 namespace ParatiePlus.Drawing.DrawingObject

@@ -1,6 +1,5 @@
 using log4net;
 using log4net.Repository.Hierarchy;
-using ParatiePlus.ConfigModel;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;

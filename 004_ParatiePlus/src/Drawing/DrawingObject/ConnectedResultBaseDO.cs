@@ -2,7 +2,6 @@ using log4net;
 using log4net.Core;
 using ParatiePlus.Command;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.GraphInfo;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;

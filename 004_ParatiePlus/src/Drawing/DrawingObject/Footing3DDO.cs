@@ -14,7 +14,6 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Util;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

@@ -2,7 +2,6 @@ using ParatiePlus.Command;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
-using ParatiePlus.View.Geometry;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -15,7 +15,6 @@ using OxyPlot.Annotations;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModel.Model;
-using static ParatiePlusModel.Model.ModelObject.LoadsConditions;
 
 using Colors = System.Windows.Media.Colors;
 using TextBox = System.Windows.Controls.TextBox;

@@ -1,11 +1,8 @@
 using log4net;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.MessageHandler;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Thread;
-using ParatiePlusModel.Misc;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;

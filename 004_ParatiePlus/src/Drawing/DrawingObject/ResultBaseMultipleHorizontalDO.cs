@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Presentation.Grid.View;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;

@@ -1,10 +1,8 @@
 using log4net;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Presentation.Grid.View;
 using ParatiePlus.TransferObject;
 using ParatiePlusLocalization;
 using ParatiePlusModel;
-using ParatiePlusModel.Model.PModel2D;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@ using log4net;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
 using ParatieAnalysis.Result;
-using ParatieAnalysis.Result.ResultGetter;
 using ParatiePlusModel.Model.ModelObject;
 using System.Collections.Generic;
 using System.Windows.Controls;

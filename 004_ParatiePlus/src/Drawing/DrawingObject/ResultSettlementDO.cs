@@ -1,7 +1,6 @@
 using log4net;
 using ParatieAnalysis.Result;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.Handler;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;

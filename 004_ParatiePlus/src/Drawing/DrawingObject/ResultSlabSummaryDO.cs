@@ -1,7 +1,6 @@
 using log4net;
 using ParatieAnalysis.Output;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.Handler;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
 using ParatiePlus.TransferObject;

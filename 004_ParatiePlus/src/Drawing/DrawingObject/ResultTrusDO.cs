@@ -1,17 +1,14 @@
 using log4net;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Cad.TransferObject;
 using ParatieAnalysis.Output;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Utils;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Util;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Util;
 
 using System.Windows;
 using System.Windows.Controls;

@@ -1,16 +1,13 @@
 using log4net;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Cad.TransferObject;
 using ParatieAnalysis.Output;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Utils;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Util;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Util;
 
 using System.Windows;
 using System.Windows.Controls;

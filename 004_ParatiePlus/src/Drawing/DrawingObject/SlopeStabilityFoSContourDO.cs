@@ -1,18 +1,14 @@
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Localization.Manager;
 using ParatiePlus.Util;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.Structure;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using ParatiePlusModel.Model.Utility;
 using QuaveVia;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlus.MapProvider;
 using log4net;
 
 namespace ParatiePlus.Drawing.DrawingObject

@@ -1,6 +1,5 @@
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.TransferObject;
-using ParatiePlus.View.Control.AnalysisInput;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

@@ -1,12 +1,10 @@
 using log4net;
 using log4net.Repository.Hierarchy;
 using ParatiePlus.Command;
-using ParatiePlus.Dialog;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Load;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;

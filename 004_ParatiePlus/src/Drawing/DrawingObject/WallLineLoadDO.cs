@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ParatiePlusModel.Analysis.Interface;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

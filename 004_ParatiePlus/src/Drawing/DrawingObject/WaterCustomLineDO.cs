@@ -4,7 +4,6 @@ using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
-using ParatiePlusLocalization.Properties;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

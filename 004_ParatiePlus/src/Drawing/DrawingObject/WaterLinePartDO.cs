@@ -2,8 +2,6 @@ using log4net;
 using ParatiePlus.Command;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.ModelService;
-using ParatiePlus.ModelService.UomService;
 using ParatiePlus.Properties;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;

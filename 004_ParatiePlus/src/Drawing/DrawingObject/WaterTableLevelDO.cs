@@ -6,7 +6,6 @@ using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Serialization;
 using MouseButtonState = System.Windows.Input.MouseButtonState;
 
 namespace ParatiePlus.Drawing.DrawingObject;

@@ -7,7 +7,6 @@ using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Serialization;
 
 namespace ParatiePlus.Drawing.DrawingObject;
 

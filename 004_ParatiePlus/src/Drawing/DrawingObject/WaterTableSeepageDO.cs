@@ -9,7 +9,6 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Serialization;
 using SeepageAnalysis.Output;
 
 namespace ParatiePlus.Drawing.DrawingObject;

@@ -1,13 +1,11 @@
 using log4net;
 using ParatiePlus.Command;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.TransferObject.List;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.Util;
 using System;
 using System.Windows;
 using System.Windows.Controls;

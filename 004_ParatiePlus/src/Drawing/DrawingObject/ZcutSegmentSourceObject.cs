@@ -4,7 +4,6 @@ using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.Util;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

@@ -3,7 +3,6 @@ using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Entity;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

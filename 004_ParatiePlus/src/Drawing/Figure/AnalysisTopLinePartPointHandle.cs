@@ -4,10 +4,8 @@ using System.Windows.Controls;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Attachments;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Util.Command;
 using ParatiePlusModel.Model.ModelObject;
 
 namespace ParatiePlus.Drawing.Figure

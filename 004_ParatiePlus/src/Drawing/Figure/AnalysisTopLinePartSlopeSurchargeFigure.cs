@@ -2,7 +2,6 @@ using OxyPlot;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Attachments;
 using ParatiePlusModel.Model;
 using ParatiePlusModelAnalyzer;
 using System;

@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.Def;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;

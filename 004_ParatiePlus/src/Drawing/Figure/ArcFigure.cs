@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Service.Core.Impl;
-using ParatiePlus.UI.Mediator;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;

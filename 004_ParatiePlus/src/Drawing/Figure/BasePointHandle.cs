@@ -1,4 +1,3 @@
-using ParatiePlus.Commands.Drawing;
 using ParatiePlus.Drawing.Util;
 using ParatiePlusModel.Model;
 using System.Windows;

@@ -4,7 +4,6 @@ using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
-using ParatiePlusModel.IO;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

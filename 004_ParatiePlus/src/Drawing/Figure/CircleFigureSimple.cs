@@ -1,6 +1,4 @@
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.UI.Public;
-using ParatiePlus.UI.Public.Util.Signals;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using System.Windows;

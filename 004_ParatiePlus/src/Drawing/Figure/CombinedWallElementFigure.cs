@@ -1,8 +1,6 @@
-using ParatiePlus.DBManager;
 using ParatiePlus.Drawing.ContextMenu;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Localization;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

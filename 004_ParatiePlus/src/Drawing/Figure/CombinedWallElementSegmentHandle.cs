@@ -1,4 +1,3 @@
-using ParatiePlus.DBManager;
 using ParatiePlus.Drawing.ContextMenu;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;

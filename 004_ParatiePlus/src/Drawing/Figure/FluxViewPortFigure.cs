@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.DependencyInjection;
 using log4net;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Language;
 using ParatiePlus.Util;
 using ParatiePlus.UI.View;
 using ParatiePlusModel.Model.ModelObject;

@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Language;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

@@ -7,10 +7,8 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlusModel.Model.ModelManager;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using ParatiePlus.Language;
 using ParatiePlus.Util;
 using ParatiePlus.UI.View;
 

@@ -1,4 +1,3 @@
-using ParatiePlus.Default;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;

@@ -3,7 +3,6 @@ using log4net;
 using netDxf;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Language;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlus.UI.View;

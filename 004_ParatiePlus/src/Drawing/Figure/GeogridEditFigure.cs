@@ -1,8 +1,6 @@
-using ParatiePlus.Default;
 using ParatiePlus.Drawing.ContextMenu;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Resources;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

@@ -1,9 +1,7 @@
 using OxyPlot;
-using Paratie.Drawing.ColorManager;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Model;
 using ParatiePlus.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlusLocalization;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using log4net;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Resources.Localization;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

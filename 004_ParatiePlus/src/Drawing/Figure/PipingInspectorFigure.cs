@@ -1,18 +1,14 @@
 using ActiproSoftware.UI.Xaml.Controls.Docking;
-using ParatiePlus.Drawing.DrawingInteraction;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.Util;
 using QuaveVia;
-using QuaveVia.CeAS_Utility;
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
-using ParatiePlus.Message;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.FixedSettings;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 

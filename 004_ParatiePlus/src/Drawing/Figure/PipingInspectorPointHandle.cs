@@ -1,4 +1,3 @@
-using ParatiePlus.Drawing.DrawingInteraction;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using log4net;

@@ -1,10 +1,8 @@
-using ParatiePlus.Drawing.DrawingInteraction;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using log4net;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Utility;
 using System.Windows.Controls;
 using System.Windows.Media;
 

@@ -5,7 +5,6 @@ using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
-using ParatiePlusModel.Messaging;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.Analysis;
 using ParatiePlusModel.Model.ModelObject;

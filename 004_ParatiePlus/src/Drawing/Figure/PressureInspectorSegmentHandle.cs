@@ -1,4 +1,3 @@
-using ParatiePlus.Scene;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

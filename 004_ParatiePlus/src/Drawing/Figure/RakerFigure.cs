@@ -3,7 +3,6 @@ using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.ContextMenu;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Mediator;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

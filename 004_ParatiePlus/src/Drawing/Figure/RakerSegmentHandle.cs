@@ -1,5 +1,4 @@
 using ParatiePlus.Drawing.Component;
-using ParatiePlus.Scene;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

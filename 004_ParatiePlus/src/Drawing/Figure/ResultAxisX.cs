@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatieAnalysis.Mesh;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.PhysicalQuantities;

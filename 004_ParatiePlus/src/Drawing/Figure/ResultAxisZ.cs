@@ -9,13 +9,8 @@ using System.Windows.Shapes;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlusLocalization;
 using ParatiePlus.Drawing.Util;
-using ParatiePlusModel.Model.Analyzer;
-using ParatiePlusModel.Model.Components;
-using ParatiePlusModel.Model.Components.Emme;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Utils;
-using ParatiePlusModel.ViewModels;
 
 namespace ParatiePlus.Drawing.Figure;
 

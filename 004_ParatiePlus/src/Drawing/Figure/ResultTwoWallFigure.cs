@@ -9,7 +9,6 @@ using ParatieAnalysis.Result;
 using Wall = ParatiePlusModel.Model.ModelObject.Wall;
 using Point = System.Windows.Point;
 using Polygon = System.Windows.Shapes.Polygon;
-using ParatiePlus.Enumerations;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;

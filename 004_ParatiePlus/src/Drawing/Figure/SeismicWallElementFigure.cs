@@ -12,7 +12,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using ParatiePlus.Util;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Model;
 using ParatieAnalysis.Utils;
 using ParatieAnalysis.Input;
 using ParatiePlusModel;

@@ -1,11 +1,8 @@
 using log4net;
-using Paratie;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.View;
-using ParatiePlus.Model.Util;
 using ParatiePlus.Util;
-using ParatiePlus.UI.Util;
 using ParatiePlus.UI.View;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.TransferObject;
@@ -18,7 +15,6 @@ using System.Windows.Resources;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using ParatiePlusModel.Model;
-using ParatiePlus.UI.Drawing.Component;
 using DrawingPoint = System.Windows.Point;
 
 namespace ParatiePlus.Drawing.Figure

@@ -3,7 +3,6 @@ using ParatiePlus.Drawing.ContextMenu;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
-using ParatiePlus.Manager;
 using ParatiePlus.UI;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

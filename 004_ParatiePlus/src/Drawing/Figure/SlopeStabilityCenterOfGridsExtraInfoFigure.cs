@@ -1,8 +1,6 @@
 using QuaveVia.PeldeRo_Utility;
-using ParatiePlus.ComponentModel;
 using ParatiePlus.Drawing;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.ViewModel;
 using ParatiePlusLocalization;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;

@@ -1,5 +1,4 @@
 using QuaveVia;
-using ParatiePlus.Model.Geometry;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using System.Collections.Generic;

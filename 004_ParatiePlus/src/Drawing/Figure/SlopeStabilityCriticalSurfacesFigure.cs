@@ -1,10 +1,7 @@
 using QuaveVia;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.Exceptions;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Model.Geometry;
-using ParatiePlus.UI.UserControler.SlopeStability;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;

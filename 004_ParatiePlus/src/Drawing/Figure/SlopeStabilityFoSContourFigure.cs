@@ -3,7 +3,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using QuaveVia;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.Exceptions;
 using ParatiePlus.Drawing.Util;
 using ParatiePlusModel.Model.PhysicalQuantities;
 

@@ -1,7 +1,5 @@
 using ParatiePlus.Drawing.Component;
-using ParatiePlus.Drawing.Controler.SlopeStability.PropertiesGriglia;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Model.Geometry;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

@@ -8,7 +8,6 @@ using ParatiePlusModel.Model.ModelObject;
 
 using System.Windows.Input;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlus.UI.ViewLogic;
 using ParatiePlusLocalization;
 using ParatiePlus.Service.Core;
 using ParatiePlus.Drawing.Util;

@@ -20,7 +20,6 @@ namespace ParatiePlus.Drawing.Figure
 
     using ParatiePlus.Drawing.DrawingObject;
     using ParatiePlus.TransferObject;
-    using ParatiePlus.TransferObject.Mapper;
 
     /// <summary>
     /// Draws one strut as a bond-boundary outline, two optional bearing beams, and a bar whose

@@ -9,7 +9,6 @@ using ParatiePlusModel.Model.ModelObject;
 
 namespace ParatiePlus.Drawing.Figure
 {
-    using ParatiePlus.TransferObject.Mapper;
 
 
     /// <summary>

@@ -15,7 +15,6 @@ using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 using DrawingObject = ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.ModelObjectStyle;
 
 namespace ParatiePlus.Drawing.Figure
 {

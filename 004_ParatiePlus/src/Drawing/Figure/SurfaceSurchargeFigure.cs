@@ -1,7 +1,5 @@
 using log4net;
-using ParatiePlus.Drawing.Command;
 using ParatiePlus.Drawing.ContextMenu;
-using ParatiePlus.Drawing.Dialog;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Properties;
@@ -20,7 +18,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using static ParatiePlusLocalization.LocalizationManager;
 
 namespace ParatiePlus.Drawing.Figure
 {

@@ -1,10 +1,8 @@
 using log4net;
-using ParatiePlus.Drawing.Command;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UIModel;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using System.Windows.Controls;

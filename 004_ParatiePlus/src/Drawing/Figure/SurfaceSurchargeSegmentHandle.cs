@@ -1,11 +1,9 @@
 using log4net;
-using ParatiePlus.Drawing.Command;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlus.UIModel;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Controls;
-using ParatiePlusModel.Model.State;
 
 namespace ParatiePlus.Drawing.Figure {
     /// <summary>

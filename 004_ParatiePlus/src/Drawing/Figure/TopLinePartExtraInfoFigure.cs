@@ -3,7 +3,6 @@ using ParatiePlus.Drawing.Util;
 using ParatiePlusModel.Model;
 using System.Windows.Controls;
 using System.Windows.Media;
-using static ParatiePlusLocalization.WaterLevelExtraInfoFigureRes;
 
 namespace ParatiePlus.Drawing.Figure
 {

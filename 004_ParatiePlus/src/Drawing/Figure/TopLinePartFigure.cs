@@ -14,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using static ParatiePlusLocalization.WaterLevelExtraInfoFigureRes;
 
 namespace ParatiePlus.Drawing.Figure
 {

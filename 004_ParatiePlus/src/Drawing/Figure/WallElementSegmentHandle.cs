@@ -3,7 +3,6 @@ namespace ParatiePlus.Drawing.Figure;
 using System.Windows.Controls;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Helper;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.State;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;

@@ -1,6 +1,5 @@
 using log4net;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.State;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;

@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.Application.ApplicationService;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -8,21 +7,15 @@ using System.Windows.Shapes;
 using ParatiePlus.Drawing.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Util;
 using ParatiePlus.TransferObject;
-using ParatiePlus.Domain.MainModelService;
 using ParatiePlus.Util;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.ContextMenu;
 using ParatiePlusLocalization;
-using ParatiePlus.Domain.WaterLineService;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.ViewModel.Dialog;
-using ParatiePlusModel.Utils;
 using System.Windows;
 using ParatiePlusModelAnalyzer;
-using ParatiePlus.Domain;
 
 namespace ParatiePlus.Drawing.Figure
 {

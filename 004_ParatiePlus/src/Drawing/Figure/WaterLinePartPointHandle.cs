@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.Application.ApplicationService;
 using ParatiePlus.Drawing.Component;
 using System.Windows.Controls;
 using System.Reflection;
@@ -9,10 +8,7 @@ using ParatiePlus.TransferObject;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Utils;
-using ParatiePlus.Domain.MainModelService;
 using ParatiePlus.Util;
-using ParatiePlusModel.Service.FoundationIntegrationService;
 
 namespace ParatiePlus.Drawing.Figure
 {

@@ -1,4 +1,3 @@
-using ParatiePlus.Application.ApplicationService;
 using log4net;
 using System.Windows.Controls;
 using ParatiePlus.Drawing.Component;
@@ -6,7 +5,6 @@ using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Utils;
 
 namespace ParatiePlus.Drawing.Figure
 {

@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.Application.ApplicationService;
 using ParatiePlus.Drawing.ContextMenu;
 using System.Windows.Controls;
 using System.Reflection;
@@ -9,7 +8,6 @@ using ParatiePlus.TransferObject;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Utils;
 
 namespace ParatiePlus.Drawing.Figure
 {

@@ -1,12 +1,8 @@
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.ViewNavigationContainer;
 using ParatiePlus.Util;
-using ParatiePlus.Util.ServiceLocator;
-using ParatiePlus.ViewModel;
-using ParatiePlusModel.Constant;
-using ParatiePlusModel.Manager;
+using static ParatiePlus.Util.ServiceLocator;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows;

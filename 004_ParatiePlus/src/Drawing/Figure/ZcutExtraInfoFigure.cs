@@ -1,12 +1,7 @@
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.Managers;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.ViewNavigationContainer;
 using ParatiePlus.Util;
-using ParatiePlusModel.Adapter;
-using ParatiePlusModel.Constant;
-using ParatiePlusModel.Manager;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelChecker;

@@ -1,10 +1,7 @@
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.ViewNavigationContainer;
 using ParatiePlus.Util;
-using ParatiePlus.Util.ServiceLocator;
-using ParatiePlusModel.Constant;
-using ParatiePlusModel.Manager;
+using static ParatiePlus.Util.ServiceLocator;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows;

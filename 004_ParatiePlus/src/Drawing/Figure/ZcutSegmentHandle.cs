@@ -2,28 +2,17 @@ using System.Collections.Generic;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
-using ParatiePlusModel.Adapter;
-using ParatiePlusModel.Constant;
-using ParatiePlusModel.Manager;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModelChecker;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ParatiePlus.UI.Common;
-using ParatiePlus.UI.ViewNavigationContainer;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlus.DataLayer;
-using ParatiePlus.DataLayer.LightObject;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlus.Behavior;
-using ParatiePlus.Drawing.Managers;
-using ParatiePlusModel.Util;
 using static ParatiePlus.Util.NumericUtils;
-using ParatiePlus.Model;
 
 namespace ParatiePlus.Drawing.Figure
 {

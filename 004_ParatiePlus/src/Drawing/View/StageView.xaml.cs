@@ -1,4 +1,3 @@
-using ParatiePlus.Drawing.Selection;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.ViewModel;
 using System.Windows.Controls;

@@ -1,10 +1,8 @@
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.IView;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
-using ParatiePlus.Util.IService;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,15 +1,11 @@
 using CommunityToolkit.Mvvm.Messaging;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Helper;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
-using ParatiePlusModel.Interfaces;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.FactoryMethod;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

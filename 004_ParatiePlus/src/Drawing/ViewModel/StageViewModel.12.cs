@@ -9,21 +9,16 @@ using System.Linq;
 
 using GuiLabs.Undo;
 
-using ParatiePlusModel.Model.ComponentsContainer;
 using ParatiePlusModel.Model.ModelObject;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Drawing.Graphic;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlus.Util.ServiceLocator;
+using static ParatiePlus.Util.ServiceLocator;
 using ParatiePlus.Drawing.View;
-using ParatiePlus.Drawing.EventHandler.ViewModel;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.DrawingObject.Seepage;
 
-using static ParatiePlus.Drawing.ViewModel.SeepageEnvelopeHandler;
 using ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.Drawing.ViewModel

@@ -1,27 +1,15 @@
 using Microsoft.Win32;
-using ParatiePlus.Configuration;
-using ParatiePlus.Document;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.Input;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Drawing.VisitorPattern;
-using ParatiePlus.Drawing.Commands;
-using ParatiePlus.Drawing.Commands.Actions;
-using ParatiePlus.Drawing.Commands.CommandsDrawing;
-using ParatiePlus.Drawing.Enums;
-using ParatiePlus.Interface;
 using ParatiePlus.Service.Core.Impl;
-using ParatiePlus.Resources;
 using ParatiePlus.Util;
 using ParatiePlus.UI.ViewModel;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Enumerator;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusLocalization;
-using SlopeStabilityModule.Service;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -34,17 +22,7 @@ using System.Windows.Media;
 using VerificationModule.Result;
 using VerificationModule.Service;
 
-using SeepageAnalysis.EC;
-using WPFToolkit.Extended;
 
-using ParatiePlus.Drawing.Util.GraphicParameterContainers;
-using ParatiePlus.Drawing.DrawingIterationDataContainer;
-using ParatiePlus.UI.Window;
-using ParatieAnalysis.Vertical.Results;
-using ParatieAnalysis.Vertical.AdheranceForce;
-using ParatieAnalysis.Vertical.EarthPressure;
-using ParatiePlusModel.Model.UserObjects;
-using VerificationModule.Vertical;
 using GuiLabs.Undo;
 
 namespace ParatiePlus.Drawing.ViewModel

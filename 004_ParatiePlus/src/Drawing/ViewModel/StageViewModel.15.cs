@@ -13,7 +13,6 @@ using ParatiePlusModel.Model;
 using ParatieAnalysis.Service;
 using VerificationModule.Service;
 using System.Windows;
-using ParatiePlus.UI.Control.Dialog;
 using ParatiePlus.Service.Core.Impl;
 
 namespace ParatiePlus.Drawing.ViewModel

@@ -1,17 +1,12 @@
 using ActiproSoftware.Windows.Shapes;
 using GuiLabs.Undo;
 using netDxf;
-using ParatiePlus.Drawing.DrawingComponent;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.DrawingOperation.DrawingOperationSET;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Log;
-using ParatiePlus.Util.ParatieAnalysis.Service;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.Load;
 using System;
 using System.Collections.Generic;
 using System.Linq;

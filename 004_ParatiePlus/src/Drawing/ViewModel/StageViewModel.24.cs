@@ -11,7 +11,6 @@ using ParatieAnalysis.Result;
 using VerificationModule.Result;
 using ParatieAnalysis.Service;
 using SeepageAnalysis.Output;
-using SlopeStabilityModule.Result; // Aggiunto per il namespace dei risultati
 
 namespace ParatiePlus.Drawing.ViewModel
 {

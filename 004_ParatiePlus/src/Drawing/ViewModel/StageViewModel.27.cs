@@ -4,27 +4,20 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ParatiePlus.Drawing.CustomInspector;
 using System.Collections.Generic;
 using ParatiePlus.Drawing.View;
-using ParatiePlus.UI.Control;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatieAnalysis.Result;
-using ParatieAnalysis.ResultSlopeStability;
 using System.Collections.Concurrent;
-using ParatieAnalysis.ResultEarthQuake;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using Point = System.Windows.Point;
 using Clipper2Lib;
-using ParatiePlus.UI.Parameters;
 using System.Text.Json;
-using ParatiePlusModel.Model.Building;
-using ParatiePlus.Drawing.Layers;
 
 namespace ParatiePlus.Drawing.ViewModel
 {

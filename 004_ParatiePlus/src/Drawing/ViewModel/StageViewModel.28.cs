@@ -3,17 +3,13 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Xml.Linq;
 using ParatiePlus.Drawing.DrawingObject;
-using ParatiePlus.Drawing.Environment;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.View;
 using ParatiePlus.Event;
-using ParatiePlus.ModelEx;
-using ParatiePlus.Service.Interface;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
-using ParatiePlusLocalization.Container;
 using ParatiePlusModel.Model.ModelObject;
 using System;
 using System.Collections.Generic;
@@ -21,18 +17,10 @@ using System.IO;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using ActiproSoftware.Windows.Controls;
-using VerificationModule.Options;
 using VerificationModule.Result;
-using ParatiePlus.Resources;
-using SlopeStabilityModule.Result;
 using ActiproSoftware.Windows.Extensions;
 using CommunityToolkit.Mvvm.Messaging;
-using ParatiePlus.Drawing.Command;
-using ParatiePlus.TransferObject.Selection;
-using ParatiePlusModel.Model.IO;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.ModelObject.ConstraintObject;
-using ParatiePlusModel.Model.ModelObject.LoadObject;
 
 namespace ParatiePlus.Drawing.ViewModel
 {

@@ -2,7 +2,6 @@ using log4net;
 using ParatiePlus.Command;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Figure;
-using ParatiePlus.Drawing.UserControls;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;

@@ -7,17 +7,11 @@ using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.View;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Utils;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model;
 using ParatieAnalysis.Result;
 using ParatiePlus.Util;
 using ParatiePlus.Command;
-using PropertiesGridWindow;
-using PropertiesGridWindow.Model.ModelObject;
-using FaceSlide3d;
-using ParatiePlus.Util.Data;
-using ParatiePlusModel.Model.General;
 
 namespace ParatiePlus.Drawing.ViewModel
 {

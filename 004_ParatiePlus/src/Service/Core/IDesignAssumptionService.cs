@@ -1,10 +1,8 @@
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Persistence.Core;
 using System.Collections.Generic;
 
-using static ParatiePlusModel.Persistence.Constants;
 
 namespace ParatiePlus.Service.Core
 {

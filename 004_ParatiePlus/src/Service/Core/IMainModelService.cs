@@ -1,4 +1,3 @@
-using ParatiePlus.Profiler.Json;
 using ParatiePlusModel.Model.Analysis;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Service;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlus.Service;

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection.PortableExecutable;
 using System.Windows;
-using VerificationModule.CommomObject;
 using VerificationModule.Service;
 
 namespace ParatiePlus.Service.Core

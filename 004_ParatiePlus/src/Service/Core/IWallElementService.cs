@@ -2,7 +2,6 @@ using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using SlopeStabilityModule.HelperClasses;
 using VerificationModule.Output;
 using VerificationModule.Service;
 

@@ -25,7 +25,6 @@ using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.Queue;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
-using ParatiePlusModel.Model.FilenameExtension;
 
 
 namespace ParatiePlus.Service.Engine

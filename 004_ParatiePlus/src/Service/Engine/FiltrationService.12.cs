@@ -1,12 +1,9 @@
-using PRIDABEX.UI.Util;
 using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Materials;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using static ParatiePlus.Service.ScriptFactory;
 using ReactiveMovementTransferObject = ParatiePlus.TranferObject.ReactiveMovementTO2D;
 
 namespace ParatiePlus.Service.Engine

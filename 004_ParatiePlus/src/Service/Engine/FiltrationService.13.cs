@@ -1,5 +1,3 @@
-using ParatiePlus.Exceptions.Service;
-using ParatiePlus.Service.Entity;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

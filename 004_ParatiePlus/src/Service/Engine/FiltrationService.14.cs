@@ -1,4 +1,3 @@
-using QuaveVia.Model;
 using log4net;
 using ParatiePlus;
 using ParatiePlus.TranferObject;

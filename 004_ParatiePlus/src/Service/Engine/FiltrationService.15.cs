@@ -1,17 +1,10 @@
 using SolreNix;
 using FormulasLibrary;
-using ParatiePlus.ServiceInterface;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.FiltrationModel;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelView;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.ResultModel;
-using ParatieAnalysis.Parati_result_Reader;
-using ParatieAnalysis.Verification_VerificationTree_;
-using ParatieModelAnalyzer;
 using ParatiePlus.TranferObject;
 using System;
 using System.Collections.Generic;
@@ -19,10 +12,6 @@ using System.Linq;
 using ParatieAnalysis;
 using System.Runtime.InteropServices.ComTypes;
 using Microsoft.Web.WebView2.Core;
-using ParatiePlus.ServiceInterface.Engine;
-using ParatiePlus.TranferObject.FlacLogicHandler;
-using ParatiePlus.Service.Engine.Flac3D;
-using ParatieEventiEccezionali;
 
 namespace ParatiePlus.Service.Engine
 {

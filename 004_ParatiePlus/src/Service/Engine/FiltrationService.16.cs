@@ -1,17 +1,12 @@
 using System.IO.Compression;
 using System.Runtime.CompilerServices;
 using FormulasLibrary;
-using Localization;
 using log4net;
 using ParatieAnalysis;
-using ParatieAnalysis.Flac2DAnalysisResults;
-using ParatiePlus.Service.ExportService.Verification;
 using ParatiePlus.TranferObject;
-using ParatiePlus.View.WindowView;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModelAnalyzer.DataAnalyzers;
 using ParatiePlusModelChecker;
 using PhysicalBase = ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase;
 using ProcessModuleHandler = VerificationModule.Handlers.ProcessModuleHandler;

@@ -3,19 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using ActiproSoftware.Windows.Extensions;
 using OxyPlot.Annotations;
-using ParatiePlus.DataProvider;
-using ParatiePlus.Service.Template;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
-using ParatiePlusModel.ContainerObject;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Base;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModelAnalyzer.PhaseAnalyser;
-using ParatiePlusModelChecker.GeometryChecker;
-using ParatiePlusModelChecker.GeometryCollector;
 
 namespace ParatiePlus.Service.Engine;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 
-using QuaveVia.Core;
 
-using ParatiePlus.Service.Engine.Structures;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 

@@ -1,15 +1,10 @@
 using ParatiePlusModel;
-using static ParatiePlusModel.ModelApplication;
-using static ParatiePlusModel.ModelApplication.ModelApplicationSetting;
-using static ParatiePlusModel.ModelApplication.LithologicalTable;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Config;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 using ParatiePlus.Service;
 using ParatiePlus.Service.Engine;
-using ParatiePlus.Service.Project;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 using System;

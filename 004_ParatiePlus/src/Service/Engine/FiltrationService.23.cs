@@ -12,13 +12,10 @@ using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModelAnalyzer;
 using CommunityToolkit.Mvvm.Messaging;
-using ParatiePlus.TransferObject.Seepage;
-using SeepageAnalysis.Model;
 using SeepageAnalysis.Output;
 using FormulasLibrary;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Linq;
-using ParatiePlus.DialogModule;
 using log4net;
 using System.Runtime.CompilerServices;
 

@@ -4,8 +4,6 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusLocalization.Resource;
-using ParatiePlusModel.Constant;
 using ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.Service.Engine

@@ -1,13 +1,10 @@
 using ActiproSoftware.Extensions;
 using Clipper2Lib;
-using DXF.Colors;
 using log4net;
 using log4net.Plugin;
 using netDxf.Header;
 using netDxf.Tables;
 using netDxf.Units;
-using ParatiePlus.Config;
-using ParatiePlus.Log;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel;

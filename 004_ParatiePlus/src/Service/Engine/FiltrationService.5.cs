@@ -4,13 +4,9 @@ using System.Linq;
 using System.Windows.Documents;
 using Clipper2Lib;
 using FormulasLibrary;
-using ParatiePlusLocalization.Langs;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusModelAnalyzer.Flac2DMeshChecker;
-using ParatiePlusModelChecker.Model;
-using ParatiePlusUI.ViewModel;
 
 namespace ParatiePlus.Service.Engine
 {

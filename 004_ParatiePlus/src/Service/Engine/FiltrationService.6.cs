@@ -6,17 +6,11 @@ using log4net;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.TO;
 using ParatiePlusLocalization;
 using ParatiePlus.TranferObject;
-using ParatiePlusModel.Model.Enumerations;
 using ParatiePlusModel;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Globalization;
-using ParatiePlusModel.Model.IphysicalInterfaces;
-using ParatiePlus.Model;
-using ParatiePlus.Service.ModelStatusEvaluator;
-using Seep2D.Module.Utilities;
 using ParatieAnalysis.Utils;
 
 namespace ParatiePlus.Service.Engine

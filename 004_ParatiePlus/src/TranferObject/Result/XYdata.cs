@@ -3,7 +3,6 @@ using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
 using ParatieAnalysis.Utils;
 using ParatiePlus.Service.Engine;
-using ParatiePlus.Service.ModelObjectService;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;

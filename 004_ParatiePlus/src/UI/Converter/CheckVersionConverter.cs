@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using ParatiePlus.Util.ServiceLocator;
+using static ParatiePlus.Util.ServiceLocator;
 
 namespace ParatiePlus.UI.Converter
 {

@@ -1,4 +1,4 @@
-using ParatiePlus.UI.ViewModel.XYplotsViewModel;
+using static ParatiePlus.UI.ViewModel.XYplotsViewModel;
 using ParatiePlusModel.Model.ModelObject;
 using System;
 using System.Windows.Data;

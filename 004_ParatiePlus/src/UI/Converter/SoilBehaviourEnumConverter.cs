@@ -1,4 +1,3 @@
-using ParatiePlus.UI.Pages;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using System;

@@ -1,6 +1,4 @@
 using ParatiePlus.Util;
-using ParatiePlusModel.Common;
-using ParatiePlusModel.Model.Geometry;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Windows.Data;

@@ -1,4 +1,3 @@
-using ParatiePlus.UI.Utility.CrossSectionDesigner;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Linq;

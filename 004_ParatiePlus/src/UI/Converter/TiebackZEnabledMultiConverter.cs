@@ -1,4 +1,3 @@
-using QuaveVia.CeAS_Utility;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

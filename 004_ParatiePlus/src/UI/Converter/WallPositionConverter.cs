@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using log4net;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.ImperfectionLoads;
 using ParatiePlusModel.Model.ModelObject;
 
 namespace ParatiePlus.UI.Converter {

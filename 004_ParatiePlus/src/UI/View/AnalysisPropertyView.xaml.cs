@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ParatiePlusLocalization;
 using System.Windows.Controls.Primitives;
-using ParatiePlus.UI.Helpers;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

@@ -2,7 +2,6 @@
 using log4net;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
-using ParatiePlus.UI.Helpers;
 using ParatiePlus.UI.ViewModel;
 using System;
 using System.Globalization;

@@ -1,6 +1,5 @@
 #region Using
 using log4net;
-using ParatiePlus.Infrastructure;
 using ParatiePlus.UI.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

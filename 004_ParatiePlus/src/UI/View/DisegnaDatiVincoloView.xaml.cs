@@ -1,9 +1,5 @@
-using Civil.Enums;
-using ParatiePlus.DrawingTools;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlus.UI.ViewModel.Drawing;
-using ParatiePlusModel.Model.Drawing;
 using System;
 using System.Linq;
 using System.Windows;

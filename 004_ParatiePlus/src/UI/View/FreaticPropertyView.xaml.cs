@@ -1,6 +1,4 @@
-using ParatiePlus.PDF;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.View.Report;
 using ParatiePlus.UI.ViewModel;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using ParatiePlus.UI.View.Matrix;
 using ParatiePlus.UI.ViewModel;
 using System.Windows;
 

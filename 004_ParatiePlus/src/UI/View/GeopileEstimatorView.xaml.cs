@@ -6,7 +6,6 @@ using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Common;
 
 using System.Windows;
 using System.Windows.Controls;

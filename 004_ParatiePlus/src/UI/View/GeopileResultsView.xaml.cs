@@ -2,8 +2,6 @@ using OxyPlot;
 
 using ParatiePlus.Util;
 
-using ParatiePlusModel.Model.Common;
-using ParatiePlusModel.Model.Results;
 
 using System.Windows;
 using System.Windows.Controls;

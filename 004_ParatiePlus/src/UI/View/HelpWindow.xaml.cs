@@ -1,6 +1,5 @@
 using ActiproSoftware.Windows.Controls.Grids;
 using Microsoft.Web.WebView2.Core;
-using ParatiePlus.Presentation;
 using ParatiePlus.UI.ViewModel;
 using System;
 using System.Diagnostics;

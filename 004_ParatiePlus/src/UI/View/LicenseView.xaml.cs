@@ -4,8 +4,7 @@ using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlus.Presentation;
-using ParatiePlus.Util.ServiceLocator;
+using static ParatiePlus.Util.ServiceLocator;
 
 namespace ParatiePlus.UI.View
 {

@@ -3,14 +3,7 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Enum;
 using System.Windows.Input;
-using ParatiePlus.UI.Helper;
-using ParatiePlus.UI.Helper.Command;
-using ParatiePlusModel.Controller;
-using ParatiePlusModel.Model.GUI.Model.Project;
-using ParatiePlusModel.Model.State;
-using ParatiePlusModel.Model.GUI.Model;
 
 namespace ParatiePlus.UI.View
 {

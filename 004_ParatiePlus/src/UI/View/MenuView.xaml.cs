@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Globalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using static ParatiePlus.Misc.MainHelper;
 
 namespace ParatiePlus.UI.View
 {

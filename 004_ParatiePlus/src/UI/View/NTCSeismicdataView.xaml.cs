@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static SlopeStabilityModule.SlopeStabilityModuleData;
 
 namespace ParatiePlus.UI.View
 {

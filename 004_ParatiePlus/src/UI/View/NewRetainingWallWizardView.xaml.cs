@@ -1,4 +1,3 @@
-using ParatiePlus.Navigation;
 using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;

@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using System;
 using System.Data.OleDb;
 using System.Collections.ObjectModel;
-using static ParatiePlusModel.Model.Enum;
 using SolreNix;
 using System.ComponentModel.Design;
 using ParatiePlusModel.Model;

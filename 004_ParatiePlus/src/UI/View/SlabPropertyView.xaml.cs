@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using static ParatiePlusModel.Model.Enum;
 using System.Globalization;
 using ParatiePlus.UI.Converter;
 

@@ -12,7 +12,6 @@ using System.Collections.Concurrent;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static ParatiePlusModel.Model.Enum;
 
 namespace ParatiePlus.UI.View
 {

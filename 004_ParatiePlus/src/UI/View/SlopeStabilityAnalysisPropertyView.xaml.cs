@@ -2,12 +2,10 @@ using log4net;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using SlopeStabilityModule.SlopeStabilityUtility;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static ParatiePlusModel.Model.Enum;
 using SolreNix;
 
 namespace ParatiePlus.UI.View {

@@ -2,7 +2,6 @@ using ParatiePlus.Event;
 using ParatiePlus.TransferObject;
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
-using ParatiePlusModel.Model.ModelCalculation;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows;
 

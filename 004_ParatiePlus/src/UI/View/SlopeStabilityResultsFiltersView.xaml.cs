@@ -1,7 +1,6 @@
 using ParatiePlus.TransferObject;
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
-using ParatiePlusModel.Model.Command;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.Event;
 using System.Windows;

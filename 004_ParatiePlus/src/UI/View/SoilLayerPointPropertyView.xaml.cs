@@ -1,15 +1,8 @@
 using System.Windows;
 using log4net;
-using ParatiePlusModel.Model.Enum;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlusModel.Model.Command.SoilWall;
-using ParatiePlusModel.Model.Log;
-using ParatiePlusModel.Model.Command;
-using ParatiePlusModel.Model.Command.Geometry;
-using ParatiePlusModel.Model.ModelCalculation;
-using ParatiePlusModel.Model.Utility;
 using ParatiePlusModel.Model;
 
 namespace ParatiePlus.UI.View

@@ -1,4 +1,3 @@
-using ParatiePlus.TransferObject.Mapping;
 using ParatiePlusLocalization;
 using System;
 using System.Linq;

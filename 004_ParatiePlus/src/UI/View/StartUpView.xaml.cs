@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using ParatiePlus.Util;
-using ParatiePlus.View.Util;
 using Path = System.IO.Path;
 using log4net;
 

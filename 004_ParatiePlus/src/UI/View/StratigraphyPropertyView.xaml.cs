@@ -4,11 +4,9 @@ using System.Linq;
 
 using System.Windows;
 using System.Windows.Controls;
-using ParatiePlus.MasterRes;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.UI.View;
-using ParatiePlus.View.Util;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows.Input;
 using ParatiePlusLocalization;

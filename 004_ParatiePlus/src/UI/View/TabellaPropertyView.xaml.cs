@@ -1,10 +1,8 @@
 using ParatiePlus.Command;
-using ParatiePlus.NewModel;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelView;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Globalization;
 using System.Windows;

@@ -1,7 +1,5 @@
 using ParatiePlus.Command;
-using ParatiePlus.NewModel;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Service;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

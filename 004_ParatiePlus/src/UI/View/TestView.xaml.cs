@@ -1,6 +1,5 @@
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlusModel.Model.Event;
 using System.Windows;
 
 namespace ParatiePlus.UI.View

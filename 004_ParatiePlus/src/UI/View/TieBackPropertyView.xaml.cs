@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ParatiePlus.Util;
-using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using ActiproSoftware.Windows.Controls.Primitives;
 using Microsoft.Win32;
-using ParatiePlus.UI.Component.Model;
 using ParatiePlus.UI.Component.View;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

@@ -1,12 +1,10 @@
 using ActiproSoftware.Windows.Controls.Primitives;
 using log4net;
 using ParatiePlus;
-using ParatiePlus.Model;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using PropertiesModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

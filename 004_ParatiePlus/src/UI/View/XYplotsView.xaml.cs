@@ -1,6 +1,5 @@
 using log4net;
 using Microsoft.Win32;
-using ParatiePlus.Model.DataAccess;
 using ParatiePlus.UI.ViewModel;
 using System;
 using System.Data;

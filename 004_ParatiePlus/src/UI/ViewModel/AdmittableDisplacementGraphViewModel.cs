@@ -4,7 +4,6 @@ using ParatiePlus.Event;
 using ParatiePlus.UI.View;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatieVerification.Calcoli;
 using System;
 using System.Collections.Generic;
 using System.Windows;

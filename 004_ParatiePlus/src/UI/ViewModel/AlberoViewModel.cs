@@ -1,8 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using log4net;
 using ParatiePlus.Command;
-using ParatiePlus.Model;
-using ParatiePlus.Property;
 using ParatiePlus.Service.Core;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

@@ -14,7 +14,6 @@ using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 
-using ParatiePlusModel.Adapter.Level2;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,10 +1,8 @@
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Service;
 using ParatiePlus.UI.View;
-using ParatiePlus.Util.Algorithm;
-using ParatiePlus.Util.ServiceLocator;
+using static ParatiePlus.Util.ServiceLocator;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -4,24 +4,19 @@ using Microsoft.Extensions.DependencyInjection;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.ViewModel.Wizard;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModelAnalyzer;
 using SeepageAnalysis;
-using SlopeStabilityModule.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using ParatiePlus.UI.View.GridColumnHolder;
-using ParatiePlus.UI.Wizard;
 using log4net.Appender;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.UserDefinedBaseObjects;
 
 namespace ParatiePlus.UI.ViewModel
 {

@@ -4,7 +4,6 @@ using log4net.Repository.Hierarchy;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.Views.Dialog;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;

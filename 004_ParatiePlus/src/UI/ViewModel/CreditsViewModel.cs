@@ -4,7 +4,7 @@ using ParatiePlus.UI.View;
 using log4net;
 using System;
 using System.Diagnostics;
-using ParatiePlus.Util.ServiceLocator;
+using static ParatiePlus.Util.ServiceLocator;
 using CommunityToolkit.Mvvm.Input;
 using Window = System.Windows.Window;
 

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
-using ParatiePlus.DAO.Service;
 using ParatiePlus.Event;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;

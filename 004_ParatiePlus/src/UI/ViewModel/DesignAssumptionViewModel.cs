@@ -7,7 +7,6 @@ using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.EF;
 using ParatiePlusModel.Model.ModelObject;
 using System;
 using ParatiePlusLocalization;

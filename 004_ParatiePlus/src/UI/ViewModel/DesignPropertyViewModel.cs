@@ -6,11 +6,8 @@ using ParatiePlus.Command;
 using ParatiePlus.Event;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
-using ParatiePlus.UI.Util;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Mapper;
-using ParatiePlus.Util.Serialize;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
@@ -27,8 +24,6 @@ using System.Windows.Shapes;
 using Application = System.Windows.Application;
 using Point = System.Windows.Point;
 using IOPath = System.IO.Path;
-using static ParatiePlus.UI.Windows.GPPViewerWindow;
-using ParatiePlusModel.Io.VerificationModuleModel.TransferObject;
 
 namespace ParatiePlus.UI.ViewModel
 {

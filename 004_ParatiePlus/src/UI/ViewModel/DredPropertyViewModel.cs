@@ -1,4 +1,3 @@
-using ParatiePlus.Resources;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

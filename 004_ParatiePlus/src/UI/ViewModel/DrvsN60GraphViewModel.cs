@@ -1,6 +1,5 @@
 using ParatiePlus.Event;
 using ParatiePlus.UI.View;
-using ParatiePlusModel.Model.Config;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Generic;
 using System.Windows;
@@ -9,12 +8,8 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using GuiLabs.Undo;
 using log4net;
-using ParatiePlus.Event.ThreadMessaging;
-using ParatiePlus.UI.BusinessModel;
-using ParatiePlus.UI.ViewModel.DTO;
 
 using ParatiePlusLocalization;
-using ParatiePlusModel.Model.Rules;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using System;

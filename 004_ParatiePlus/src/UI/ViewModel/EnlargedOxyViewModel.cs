@@ -3,7 +3,6 @@ using log4net;
 using OxyPlot;
 using OxyPlot.Series;
 using OxyPlot.Axes;
-using ParatiePlusLocalization.utility;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model;
 using ParatiePlus.Util;

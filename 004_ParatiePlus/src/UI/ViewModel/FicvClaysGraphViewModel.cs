@@ -3,8 +3,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using log4net;
 using ParatiePlus.Event;
 using ParatiePlus.UI.View;
-using ParatiePlus.Utility.Event;
-using ParatiePlus.Utility.Messaging;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;

@@ -13,8 +13,6 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 
 using ParatiePlusLocalization;
 
-using ParatiePlus.UI.Configuration;
-using ParatiePlus.Resources;
 using System.Windows.Controls;
 using System.Windows;
 using ParatiePlus.UI.View;

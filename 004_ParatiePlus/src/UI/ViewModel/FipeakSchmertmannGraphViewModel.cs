@@ -2,9 +2,7 @@ using ActiproSoftware.Windows.Controls.Grids.Cells;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using Paratie.ViewModel;
 using ParatiePlus.Event;
-using ParatiePlus.Globalization;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
@@ -14,7 +12,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Diagnostics;
 using log4net;
-using ParatiePlus.UI.Message;
 using System.Linq;
 using static System.Net.Mime.MediaTypeNames;
 
@@ -25,8 +22,6 @@ using System.Windows.Controls;
 using Clipper2Lib;
 
 using System.Windows.Automation.Peers;
-using ParatiePlusModel.Model.Entities;
-using ParatiePlusModel.Model.Entities.Structures;
 using ClosedXML.Excel;
 using ParatiePlus.UI.View;
 

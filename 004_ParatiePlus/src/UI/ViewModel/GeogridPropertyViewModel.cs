@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using log4net;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Util;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;

@@ -1,12 +1,7 @@
 using ParatiePlus.Event;
-using ParatiePlus.Model;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.OpenCascadeGeometry;
-using ParatiePlusModel.Model.StructuralElement;
-using ParatiePlusModel.Model.StructuralSection;
-using ParatiePlusModel.Model.Vector;
 using GuiLabs.Undo;
 
 using System;

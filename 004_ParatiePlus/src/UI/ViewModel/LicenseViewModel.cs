@@ -1,8 +1,5 @@
 using log4net;
-using ParatiePlus.Controller.Command;
-using ParatiePlus.Model.Analysis;
 using ParatiePlus.UI.View;
-using ParatiePlus.Utils;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

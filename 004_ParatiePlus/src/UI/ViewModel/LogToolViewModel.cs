@@ -4,8 +4,6 @@ using log4net;
 using ParatiePlus.Event;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.View.Help;
-using ParatiePlus.Utils;
 using ParatiePlusLocalization;
 using ParatieAnalysis.Utils;
 using System;

@@ -15,7 +15,6 @@ using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusWpfUI;
 using Environment = ParatiePlusModel.Model.Environment;
 
 namespace ParatiePlus.UI.ViewModel

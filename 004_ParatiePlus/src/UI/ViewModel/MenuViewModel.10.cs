@@ -2,13 +2,11 @@ using System;
 using CommunityToolkit.Mvvm.ComponentModel;
 using ParatiePlus.Event;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Utilities.Constants.ConfigurationKeys;
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using static ParatiePlus.Util.ServiceLocator;
 using ActiproSoftware.Text;
-using ParatiePlus.DefaultSettings;
 using ParatiePlus.Properties;
 
 using log4net;
@@ -18,7 +16,6 @@ using ParatiePlus.Service.Core.Impl;
 using System.Linq;
 using OxyPlot;
 using QuaveVia;
-using QuaveVia.ExportConfiguration;
 using CommunityToolkit.Mvvm.Messaging;
 using SlopeStabilityModule;
 

@@ -8,19 +8,15 @@ using ParatiePlus.UI.Component.View;
 using ParatieAnalysis;
 using ParatiePlusLocalization;
 
-using ParatiePlus.Service.Core.Interface;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Linq;
-using ParatiePlus.FileContext.Nova;
 
-using ParatiePlus.FileContext;
 using ParatiePlus.Service.Engine;
 using ParatiePlusModel.Model.ModelObject;
 using ActiproSoftware.Windows;
 using System.Xml.Linq;
-using ParatiePlusModel.Model.DataObject;
 using ParatiePlus.UI.Component;
 using System.Windows.Controls.Primitives;
 using ParatiePlus.Service.Core.Impl;

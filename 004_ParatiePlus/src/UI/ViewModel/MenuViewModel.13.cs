@@ -1,15 +1,11 @@
 using ParatiePlus.Service.Core;
 using ParatiePlus.Service.Core.Impl;
-using ParatiePlus.Service.Utility;
 using ParatiePlus.UI.Component.View;
-using ParatiePlus.UI.Utility;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel;
-using ParatiePlusModel.Model.CoreService;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

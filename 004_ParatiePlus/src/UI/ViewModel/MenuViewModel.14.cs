@@ -7,7 +7,6 @@ using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.StructuralElement;
 using ParatiePlusModelAnalyzer;
 using log4net;
 using ParatiePlusLocalization;

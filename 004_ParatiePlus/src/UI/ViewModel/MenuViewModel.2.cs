@@ -11,7 +11,6 @@ using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlus.BusinessLogic;
 using ParatiePlus.Command;
 using ParatiePlusModel.Model.Analysis;
 using System.Collections.ObjectModel;

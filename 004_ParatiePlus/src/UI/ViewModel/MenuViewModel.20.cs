@@ -1,16 +1,10 @@
 using CommunityToolkit.Mvvm.Input;
-using ParatieAnalysisModel.Model;
 using ParatiePlus.Command;
-using ParatiePlus.Model;
 using ParatiePlus.Service.Core.Impl;
-using ParatiePlus.Service.Core.Service;
-using ParatiePlus.Service.ResultsEnvelope;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
-using ParatiePlus.UI.Controls.Wpf;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
-using ParatiePlusEnvironment;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.Analysis;

@@ -3,23 +3,13 @@ using System.Windows;
 using CommunityToolkit.Mvvm.Input;
 using log4net;
 using ParatiePlus.Command;
-using ParatiePlus.Module.Help;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Creator;
-using ParatiePlus.UI.TreeViewComponent;
-using ParatiePlus.UI.TreeViewComponent.Generators.Building;
-using ParatiePlus.UI.TreeViewComponent.Generators.Geopile;
-using ParatiePlus.UI.TreeViewComponent.Generators.Stratigraphy;
-using ParatiePlus.UI.TreeViewComponent.Generators.TieBackGenerator;
-using ParatiePlus.UI.TreeViewComponent.Nodes;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Utils;
-using ParatiePlusModel.Model.Utils.Message;
 
 namespace ParatiePlus.UI.ViewModel;
 

@@ -7,7 +7,6 @@ using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.View;
 using ParatiePlusModel.Model;
 using ParatiePlusModel;
 using ParatiePlusModelAnalyzer;

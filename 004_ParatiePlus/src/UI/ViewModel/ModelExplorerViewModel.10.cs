@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using ParatiePlus.Util;
 using ParatiePlus.TransferObject;
 using Microsoft.Extensions.DependencyInjection;
-using ParatiePlus.BusinessObject;
 
 namespace ParatiePlus.UI.ViewModel
 {

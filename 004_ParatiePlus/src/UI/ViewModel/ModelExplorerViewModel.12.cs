@@ -1,5 +1,4 @@
 using ActiproSoftware.Windows.Controls;
-using ParatiePlus.BL.Model;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;

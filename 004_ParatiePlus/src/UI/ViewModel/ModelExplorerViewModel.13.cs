@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using ParatiePlus.View.Library;
 using ParatiePlus.Drawing.Util;
 using System.Windows.Controls;
-using ParatiePlus.UI.Tool.Commands;
-using ParatiePlusModel.Global;
-using ParatiePlusModel.Utility;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Parati;
 using System.Runtime.CompilerServices;
 using ParatiePlusModel.Model.ModelObject;
 using System.Xml.Serialization;

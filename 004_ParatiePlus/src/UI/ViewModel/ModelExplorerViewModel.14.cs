@@ -4,40 +4,29 @@ using System.Windows.Controls;
 using System.Linq;
 
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.Util;
 using ParatiePlus.Util;
-using ParatiePlus.Drawing.Controller;
-using ParatiePlus.Drawing.Controller.Command;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.ViewModel;
 using ParatiePlusLocalization;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Util;
 using ParatiePlusModel.Model.ModelObject;
 
 using Tasks = System.Threading.Tasks;
-using ParatiePlusModel.Service;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls.Backstage;
 using ActiproSoftware.Windows.Controls.Grids.Primitives;
 using ActiproSoftware.Windows.Media;
 using ActiproSoftware.Windows.Controls.Spinners;
-using ParatiePlusModel.Model.ModelObject.Pilings;
 using ActiproSoftware.Windows.Controls.Navigation;
 using CommunityToolkit.Mvvm.Input;
 using ActiproSoftware.Windows.Controls.Docking;
 using System.Windows.Controls.Primitives;
 using ParatiePlus.UI.ViewModel;
 using System.Data.OleDb;
-using ParatiePlus.Drawing.ViewObject;
-using ParatiePlus.Drawing.Control;
-using ParatiePlus.ViewModel;
-using ParatiePlus.Drawing.Util.ParastComponent;
 using log4net.Plugin;
 using static System.Net.Mime.MediaTypeNames;
 using ParatiePlusModelChecker;
 using System.Xml.Serialization;
-using ParatiePlusModel.Model.ModelObject.Analysis;
 
 namespace ParatiePlus.UI.ViewModel
 {

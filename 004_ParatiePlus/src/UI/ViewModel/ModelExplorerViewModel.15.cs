@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using log4net;
 using ParatiePlus.Drawing.ViewModel;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.LocalizationService;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;

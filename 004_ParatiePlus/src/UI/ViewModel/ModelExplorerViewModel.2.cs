@@ -2,20 +2,13 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Security.Principal;
-using ParatiePlus.Communication.Controller;
-using ParatiePlus.Drawing.Controller;
 using ParatiePlus.Drawing.ViewModel;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.UI.View;
-using ParatiePlus.Model.Utilities;
 using System.Windows.Controls;
 using Point = System.Windows.Point;
 using OxyPlot;
-using ParatiePlus.Model;
-using ParatieAnalysis.FixedSupport;
-using ParatiePlus.UI.Utils;
 using FileFolderPath = ParatiePlus.UI.Utils.FileFolderPath;
-using ParatiePlus.UI.GridStageClasses;
 
 namespace ParatiePlus.UI.ViewModel
 {

@@ -1,9 +1,7 @@
 using GuiLabs.Undo;
 using log4net.Repository.Hierarchy;
-using ParatiePlus.Configuration;
 using ParatiePlus.Drawing.View;
 using ParatiePlus.Drawing.ViewModel;
-using ParatiePlus.Drawing.View.Command;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
@@ -12,7 +10,6 @@ using ParatiePlus.Service.Core;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlus.ClipperWrapper.Enum;
 using netDxf;
 using log4net;
 using log4net.Config;

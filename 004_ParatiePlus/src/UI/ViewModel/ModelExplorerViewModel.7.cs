@@ -8,7 +8,6 @@ using ParatiePlus.Drawing.ViewModel;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Util;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using CommunityToolkit.Mvvm.Input;

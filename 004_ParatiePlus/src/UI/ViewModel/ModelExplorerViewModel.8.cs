@@ -1,13 +1,11 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ParatiePlus.CAP;
 using ParatiePlus.Command;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.ViewModel;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.View.SPA;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
@@ -15,7 +13,6 @@ using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusModelAnalyzer.Model;
 using log4net;
 using CommunityToolkit.Mvvm.Input;
 

@@ -1,12 +1,8 @@
-using ParatiePlus.Analysis.TransferModel;
-using ParatiePlus.DAL;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Util;
 using System;
 using ParatiePlusLocalization;
-using ParatiePlusModel.Model.Util;
 
 namespace ParatiePlus.UI.ViewModel
 {

@@ -11,39 +11,13 @@ using CommunityToolkit.Mvvm.Input;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 
 using ParatiePlus.Drawing.ViewModel;
-using ParatiePlus.Drawing.Shapes.TunnelShapes;
-using ParatiePlus.UndoRedo.Commands;
-using ParatiePlus.UI.Skin;
 using ParatiePlus.Util;
-using ParatiePlus.Utilities.LogMessages;
-using ParatiePlus.Utilities.Constants;
-using ParatiePlus.Utilities.LibraryUtils;
-using ParatiePlus.Utilities.ModelUtils;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.Utilities.ServiceLocator;
-using ParatiePlus.Utilities.DesignSectionUtils;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.ViewModel.drawingProperty;
-using ParatiePlus.Drawing.ViewModel.feedbackDrawing;
-using ParatiePlus.UI.ViewModel.Services;
-using ParatiePlus.Utilities.StratigraphyUtils;
-using ParatiePlus.Utilities.Show;
-using ParatiePlus.Services.CamilleService.Factory;
-using ParatiePlus.Services.CamilleService.Loader;
-using ParatiePlus.UI.ViewModel.DesignSectionControl;
 
 using ParatiePlusModel.Model.ModelObject;
-using CommonStructures.Maths;
-using ParatiePlus.Utilities.Panic;
-using ParatiePlus.Utilities.Cot;
-using ParatiePlus.UI.ViewModel.SeepageAnalysis;
-using ParatiePlus.App;
-using SolreNix.BaseUtilities;
-using ParatiePlus.Utilities;
-using ParatiePlus.Drawing.Shapes.WaterShapes;
-using ParatiePlus.UI.ViewModel.modelExplorerItemFolderProperty;
-using ParatiePlus.Utilities.Drawing;
-using ParatiePlusModel.Show;
+using static ParatiePlus.App;
+using static ParatiePlusModel.Show;
 
 namespace ParatiePlus.UI.ViewModel
 {

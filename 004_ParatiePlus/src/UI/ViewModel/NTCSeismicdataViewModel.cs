@@ -4,13 +4,11 @@ using System.Diagnostics;
 using System.Linq;
 using CommunityToolkit.Mvvm.Input;
 
-using ParatiePlus.UI.Mvvm;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 using ParatiePlus.UI.View;
 using System.Windows.Shapes;
 using System.Windows.Media;
-using ParatiePlusModel.Model.UndoRedo;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows.Controls;
 using System.Windows;

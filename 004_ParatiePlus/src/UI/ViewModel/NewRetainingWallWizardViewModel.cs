@@ -28,7 +28,6 @@ using ParatiePlus.Util;
 
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Errors;
 using ParatiePlusModel.Model.PhysicalQuantities;
 
 using CommunityToolkit.Mvvm.Input;

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.TranferObject;
 using System.Windows;
 using ParatiePlus.UI.View;
-using ParatiePlus.DataStructApi;
 using System.Runtime.CompilerServices;
 
 namespace ParatiePlus.UI.ViewModel

@@ -5,7 +5,6 @@ using ParatiePlus.Command;
 using ParatiePlus.Event;
 using ParatiePlus.TranferObject;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using System;

@@ -10,7 +10,6 @@ using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Flac;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

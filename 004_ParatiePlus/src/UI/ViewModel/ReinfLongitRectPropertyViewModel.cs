@@ -1,7 +1,6 @@
 using log4net;
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.Command;
-using ParatiePlus.Drawing.Annotations;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
@@ -24,7 +23,6 @@ using OxyPlot.Axes;
 using OxyPlot.Legends;
 using OxyPlot.Series;
 using OxyPlot.Wpf;
-using ParatieAnalysis.FEModel;
 using Environment = ParatiePlusModel.Model.Environment;
 
 namespace ParatiePlus.UI.ViewModel

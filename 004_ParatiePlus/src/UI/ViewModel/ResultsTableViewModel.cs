@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using log4net;
-using ParatiePlus.UI.ViewModel.Base;
 using ParatiePlusModel.Model.ModelObject;
 using ParatieAnalysis.Result;
 using System.Collections.ObjectModel;

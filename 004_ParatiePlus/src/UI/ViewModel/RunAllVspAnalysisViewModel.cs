@@ -5,7 +5,6 @@ using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.View;
 using System;
 using System.Collections.Generic;
 using System.Data;

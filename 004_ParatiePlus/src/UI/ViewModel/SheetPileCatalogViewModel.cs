@@ -19,7 +19,6 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Utils;
 
 namespace ParatiePlus.UI.ViewModel;
 

@@ -18,7 +18,6 @@ using ParatiePlusModel.Model.ModelObject;
 
 using ParatiePlusModel.Model.PhysicalQuantities;
 
-using ParatiePlus.UI.Util;
 using ParatiePlusLocalization;
 
 namespace ParatiePlus.UI.ViewModel

@@ -11,7 +11,6 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Util.Interfaces;
 using ParatiePlus.TransferObject; // NOSONAR
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.Converter;

@@ -5,7 +5,6 @@ using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
-using ParatiePlus.IO.ImportExport;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

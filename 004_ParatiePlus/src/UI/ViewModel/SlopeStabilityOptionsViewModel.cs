@@ -4,8 +4,6 @@ using ParatiePlusModel.Model;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.UI;
-using ParatiePlusModel.Model.Interface;
-using ParatiePlusModel.Model.Physics;
 using QuaveVia;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -13,7 +11,6 @@ using ParatiePlus.Event;
 using ParatiePlus.Util;
 using ParatiePlus.Command;
 using ParatiePlusLocalization;
-using ParatiePlus.Module.SlopeStability;
 using System;
 using log4net;
 

@@ -7,9 +7,6 @@ using ParatiePlusModel.Model;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlus.Event;
-using ParatiePlusModel.Model.Physics;
-using ParatiePlus.DocumentModel.ModelObject;
-using ParatiePlusModel.Model.Interface;
 using System;
 
 namespace ParatiePlus.UI.ViewModel

@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.Event;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Other.GridLock;
-using ParatiePlus.UI.Other.UndoRedo.Actions;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;

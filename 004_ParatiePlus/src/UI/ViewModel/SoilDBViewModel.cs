@@ -17,8 +17,6 @@ using ParatiePlus.UI.View;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.Util;
-using ParatiePlusModel.Model.Utility;
-using ParatiePlus.UI.Util;
 using log4net;
 using System.Windows.Controls;
 using ParatiePlusLocalization;

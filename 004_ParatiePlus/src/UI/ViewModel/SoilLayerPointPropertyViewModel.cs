@@ -8,7 +8,6 @@ using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.DataStructure;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Collections.Generic;

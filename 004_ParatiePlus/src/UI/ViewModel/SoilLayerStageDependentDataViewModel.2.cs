@@ -8,7 +8,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using log4net;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
-using ParatiePlus.UI.Interop;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
@@ -16,7 +15,6 @@ using ParatiePlus.UI.Component.Converter;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows.Data;
-using ParatiePlus.UI.Ribbons;
 
 namespace ParatiePlus.UI.ViewModel
 {

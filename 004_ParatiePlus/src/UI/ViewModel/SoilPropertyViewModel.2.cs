@@ -13,12 +13,10 @@ using System.Windows.Input;
 using System.Windows;
 using ParatiePlus.Command;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlus.Confinement;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModel.Model;
 using Microsoft.Win32;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusModel.Util;
 using ParatiePlusLocalization;
 
 namespace ParatiePlus.UI.ViewModel

@@ -13,7 +13,6 @@ using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.ModelUtil;
 
 namespace ParatiePlus.UI.ViewModel {
 

@@ -1,14 +1,12 @@
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.UI.Component.Formula;
 using ParatiePlus.UI.Component.View;
-using ParatiePlus.UI.Extensions;
 using ParatiePlus.UI.View;
 using ParatiePlus.TransferObject;
-using ParatiePlus.ViewModel;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.UomSystem;
+using static ParatiePlusModel.Model.UomSystem;
 using ParatiePlusModel.Model.UomSystem.Extension;
 using System;
 using System.Collections.ObjectModel;

@@ -16,8 +16,6 @@ using System.Windows;
 using ParatiePlusLocalization;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using ParatiePlusModel.Graphics2D;
-using static SeepageAnalysis.SeepageAnalysisPeldeRo.FemEnginePeldeRo.FemFunctionsEnum;
 namespace ParatiePlus.UI.ViewModel
 {
     public partial class SoilPropertyViewModel : MvvmlightCompatViewModel

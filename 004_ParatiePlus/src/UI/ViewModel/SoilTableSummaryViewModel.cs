@@ -1,12 +1,6 @@
 using SolreNix;
-using ParatiePlus.ApplicationService;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component;
-using ParatiePlus.UI.Component.Model;
-using ParatiePlus.UI.Component.Model.ApplicationObject;
-using ParatiePlus.UI.Option;
-using ParatiePlus.UI.View.Shared;
-using ParatiePlus.UI.ViewModel.Shared;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModelChecker;

@@ -5,7 +5,6 @@ using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.StructuralElements;
 using log4net;
 using ParatiePlusLocalization;
 

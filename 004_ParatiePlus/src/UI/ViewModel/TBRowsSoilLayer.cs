@@ -3,7 +3,6 @@ using System.Windows;
 using ParatiePlus.TransferObject;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlus.Manager;
 using System.Collections.Generic;
 using ParatiePlusModel.Model;
 using ProjectConstants = ParatiePlusModel.Model.Constants.Constants;

@@ -3,8 +3,6 @@ using log4net;
 using Microsoft.Extensions.DependencyInjection;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
-using ParatiePlus.UI.Model.CoordinateAndUnit;
-using ParatiePlus.Util.FileManager;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModel.Model.ModelObject;
@@ -12,13 +10,9 @@ using System;
 using System.Collections.Generic;
 using netDxf;
 using netDxf.Entities;
-using ParatiePlusModel.Environment;
 using ParatiePlus.Command;
 using netDxf.Collections;
-using ParatiePlus.UI.GuiGeometry;
 using System.Windows.Media;
-using ParatiePlus.UI.Model.General;
-using ParatiePlusModel.Geometry;
 
 
 namespace ParatiePlus.UI.ViewModel

@@ -17,7 +17,6 @@ using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 using FormulasLibrary;
-using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using System.Collections.Generic;
 using ParatieAnalysis.Utils;
 

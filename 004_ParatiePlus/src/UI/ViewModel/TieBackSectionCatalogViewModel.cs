@@ -8,7 +8,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
-using ParatiePlus.UI.Message;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;

@@ -13,7 +13,6 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using VerificationModule.Output;
-using ParatiePlusModel.Util;
 using System.Xml.Serialization;
 
 namespace ParatiePlus.UI.ViewModel

@@ -13,7 +13,6 @@ using ParatiePlus.UI.View;
 
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Load;
 using ParatiePlusModel.Model.ModelObject;
 
 using log4net;
@@ -23,10 +22,8 @@ using CommunityToolkit.Mvvm.Input;
 using System.Windows.Controls;
 using System.Windows.Data;
 using GuiLabs.Undo;
-using ParatiePlusModel.Model.Window;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusModel.Model.ModelObject.Layer;
 using ParatiePlusLocalization;
 
 

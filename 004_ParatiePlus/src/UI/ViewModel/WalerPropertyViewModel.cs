@@ -13,17 +13,12 @@ using System.Windows;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
 using System.Windows.Controls;
-using ParatiePlus.HtmlChart;
 using ParatiePlus.Event;
 using ParatiePlus.Util;
 using VerificationModule.Utils;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Diagnostics;
 using OxyPlot.Series;
-using ParatiePlus.Report;
-using ParatiePlusModel.Report;
-using ParatiePlus.Report.Waler;
-using CapRinforzato;
 
 namespace ParatiePlus.UI.ViewModel
 {

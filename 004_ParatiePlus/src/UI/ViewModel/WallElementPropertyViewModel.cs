@@ -7,7 +7,6 @@ using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
-using ParatiePlusModel.Model.ConstantValues;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;

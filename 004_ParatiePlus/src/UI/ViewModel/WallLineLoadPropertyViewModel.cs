@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using ParatieAnalysis.Utils;
 using ParatiePlus.Command;
-using ParatiePlus.Message;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlus.UI.View;

@@ -1,9 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using ParatieAnalysis.Utils;
 using ParatiePlus.Command;
-using ParatiePlus.Message;
 using ParatiePlus.TransferObject;
-using ParatiePlus.UI.Common;
 using ParatiePlus.UI.Component.Validation;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

@@ -14,7 +14,6 @@ using ParatiePlus.TranferObject.Result;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.View;
-using ParatiePlus.UI.ViewModel.Helper;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;

@@ -7,7 +7,6 @@ using log4net;
 using ParatiePlus.Event;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
-using ParatiePlusModel.Helper;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,10 +1,7 @@
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
-using ParatiePlus.Drawing.Manager;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Service.Core;
-using ParatiePlus.Service.Modulo;
-using ParatiePlus.Service.Modulo.Impl;
 using ParatiePlus.TransferObject;
 using System.Collections.Generic;
 

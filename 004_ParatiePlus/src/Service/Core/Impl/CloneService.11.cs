@@ -1,4 +1,3 @@
-using ParatiePlus.Model.Analysis.CAP;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,8 +1,5 @@
-using ParatiePlus.Component.Cap;
-using ParatiePlus.Core.UndoRedo;
 using ParatiePlus.UI.View;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlus.UI.ViewModelWrapper.Object3D;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ParatiePlus.Service.Core;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.GlobalEnums;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 

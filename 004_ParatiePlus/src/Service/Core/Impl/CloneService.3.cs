@@ -1,8 +1,5 @@
-using ParatiePlusModel.Language.DataExchange;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Service;
-using ParatiePlusModel.Service.Events;
 using System.Collections.Generic;
 
 namespace ParatiePlus.Service.Core.Impl

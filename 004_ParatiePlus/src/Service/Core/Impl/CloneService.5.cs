@@ -1,15 +1,8 @@
-using QuaveVia.Manager.Utilities;
 using CommunityToolkit.Mvvm.DependencyInjection;
-using ParatiePlus.Service.Interface;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.DataModel.Geometry;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelUnit;
-using ParatiePlusModel.TableObject.Table;
 using System.Windows.Media.Media3D;
-using ParatiePlusModel.Model.ModelObject.Combination;
-using ParatiePlusModel.Model.ModelObject.UserMacro;
 using ParatiePlus.Util;
 
 namespace ParatiePlus.Service.Core.Impl

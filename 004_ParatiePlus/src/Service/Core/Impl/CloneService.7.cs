@@ -1,5 +1,4 @@
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.ModelElement;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;

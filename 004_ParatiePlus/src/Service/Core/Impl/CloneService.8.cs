@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ParatiePlus.Service.Interface;
 using ParatiePlusModel.Model;
 using System.Text;
-using ParatiePlusModel.Model.LoadCases.Validation;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel;
 using System.Data.Common;

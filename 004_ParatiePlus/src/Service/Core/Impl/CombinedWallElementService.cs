@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
-using ParatiePlus.Model.Enumeration;
 using ParatiePlus.Service.Core;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;

@@ -3,8 +3,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using ICSharpCode.SharpZipLib.Zip;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
-using ParatiePlus.Localization;
-using ParatiePlus.Pub.SoilRecord;
 using ParatiePlus.Service;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;

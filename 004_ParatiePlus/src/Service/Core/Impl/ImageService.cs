@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows;
 using System.Drawing;
 using ParatiePlus.Util;
-using Model.Util;
 using ParatiePlus.Event;
 using ParatiePlusModel.Model.ModelObject;
 

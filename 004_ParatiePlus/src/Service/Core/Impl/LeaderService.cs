@@ -3,7 +3,6 @@ using log4net;
 using ParatiePlus.Event;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.Util;
-using ParatiePlus.ViewModel.Core;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using System.Collections.Generic;

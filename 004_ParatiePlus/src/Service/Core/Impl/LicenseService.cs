@@ -1,5 +1,3 @@
-using QuaveVia.Module;
-using QuaveVia.VersionHelper;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Win32;
 using ParatiePlus.Event;

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using CommunityToolkit.Mvvm.Messaging;
 using ParatiePlus.Event;
-using ParatiePlus.Service.Algorithm;
-using ParatiePlus.Service.Command;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.SoilLinear;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModelChecker.Model;
 using log4net;
 using ParatiePlus.TransferObject;
-using ParatiePlusModelAnalyzer.Model.Analyzer;
 using Clipper2Lib;
 
 namespace ParatiePlus.Service.Core.Impl

@@ -1,14 +1,8 @@
-using ParatiePlus.Interface;
-using ParatiePlus.Resource.Localization;
 using ParatiePlus.Util;
 using ParatiePlusModel;
-using ParatiePlusModel.Interface;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.LoadCase;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModelChecker.Interface;
-using ParatiePlus.Rules;
 using System;
 using System.Linq;
 using System.Windows.Media.Media3D;

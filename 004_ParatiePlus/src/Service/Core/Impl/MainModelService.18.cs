@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using ParatiePlus.Util;
 using ParatieAnalysis;
-using ParatieAnalysis.ModelAdapter;
 using ParatiePlus.Service.Core;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Serialization;
-using ParatiePlusModel.Model.Util;
 
 namespace ParatiePlus.Service.Core.Impl
 {

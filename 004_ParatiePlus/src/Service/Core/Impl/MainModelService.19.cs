@@ -1,6 +1,5 @@
 using log4net;
 using CommunityToolkit.Mvvm.Messaging;
-using ParatiePlusLocalization.Localization;
 using ParatiePlus.Event;
 using ParatiePlus.Service.Core;
 using ParatiePlus.Util;

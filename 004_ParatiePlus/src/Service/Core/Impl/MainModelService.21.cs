@@ -8,7 +8,6 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ParatiePlusModel.Model.ModelObject.GenericSection;
 
 namespace ParatiePlus.Service.Core.Impl
 {

@@ -6,21 +6,15 @@ using System.Xml.Serialization;
 using log4net;
 using GuiLabs.Undo;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Exceptions;
-using ParatiePlusModel.Model.Database;
-using ParatiePlusModel.Model.BaseTypes;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Service;
 
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Concurrent;
 using ParatieAnalysis.Service;
-using ParatiePlusModelAnalyzer.Model;
 using ParatiePlusLocalization;
 using ParatiePlus.Util;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
-using ParatiePlus.Service.Database.Dao;
 
 
 namespace ParatiePlus.Service.Core.Impl

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using ParatiePlus.Event;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Utility.Log;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace ParatiePlus.Service.Core.Impl

@@ -1,35 +1,23 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Web.WebView2.Wpf;
-using ParatieAnalysis.Models;
-using ParatiePlus.Config;
-using ParatiePlus.ControlBar;
-using ParatiePlus.Core;
 using ParatiePlus.Event;
-using ParatiePlus.Service.Io.Core;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Database;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Utils;
-using ParatieVerifications;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using WPFToolkit.Extended.Command;
 using log4net;
-using ParatieAnalysis.Analysis;
 using ParatieAnalysis.Utils;
 using System.Diagnostics;
-using ParatiePlus.Action.Core;
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using Drawing = System.Drawing;
 using VerificationModule.Settings;
 using System.Linq.Expressions;
-using ParatiePlusModel.Model.ModelObject.StandardLibrary;
 
 namespace ParatiePlus.Service.Core.Impl
 {

@@ -5,13 +5,6 @@ using System.Collections.Generic;
 
 using ParatiePlus.Util;
 using ParatiePlus.TransferObject;
-using ParatieAnalysis.Proxy.Interface;
-using ParatieAnalysis.TransferModel;
-using ParatieAnalysis.Analyzer;
-using ParatieAnalysis.Analyzer.ExcavationAnalysis.Results;
-using ParatieAnalysis.Proxy.ClassTransferModel;
-using ParatieAnalysisProxy;
-using ResAElab.ModelExchange.Messages;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using OxyPlot.Wpf;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
-using ParatiePlus.Service.Api;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

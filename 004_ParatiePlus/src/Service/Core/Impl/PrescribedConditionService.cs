@@ -5,8 +5,6 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Result;
-using ParatiePlusModel.Model.Result.General;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,8 +1,6 @@
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
-using ParatiePlusModel.Intf.Service;
 using ParatiePlusModel.Model;
-using ParatiePlusServices.Intf;
 using System;
 
 namespace ParatiePlus.Service.Core.Impl

@@ -1,9 +1,7 @@
 using ParatiePlus.Util;
-using ParatiePlus.Model;
 using ParatiePlus.Drawing.View;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.ViewModel;
-using ParatiePlus.Analysis.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -11,7 +9,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using ActiproSoftware.Windows.Data;
-using ParatiePlus.GUI;
 using ParatiePlusLocalization;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;

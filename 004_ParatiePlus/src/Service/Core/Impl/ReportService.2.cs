@@ -1,11 +1,8 @@
 using log4net;
 using System.Text;
-using ParatieAnalysis.Model.ModelObject.Strutture;
-using ParatieAnalysis.Service.Reports;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.Settings;
 using System.Windows.Media.Imaging;
 
 namespace ParatiePlus.Service.Core.Impl

@@ -1,5 +1,4 @@
 using ParatiePlus.Drawing;
-using ParatiePlus.Drawing.Data;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.View;

@@ -14,7 +14,6 @@ using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using seep.model;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,7 +23,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using VerificationModule.Request;
 using VerificationModule.Result;
 using VerificationModule.Service;
 

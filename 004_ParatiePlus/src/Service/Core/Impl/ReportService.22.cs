@@ -1,11 +1,5 @@
-using ParatiePlus.Model.Converters;
-using ParatiePlus.Service.Core.Export;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.BackAnalysis;
-using ParatiePlusModel.Model.ModelObject.Room;
-using ParatiePlusModel.Model.Service;
-using ParatiePlusModel.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

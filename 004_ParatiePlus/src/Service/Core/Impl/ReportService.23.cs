@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlus.IModule;
 using System.Text;
 using Environment = ParatiePlusModel.Model.Environment;
 

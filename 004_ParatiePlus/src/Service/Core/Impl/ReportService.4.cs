@@ -1,15 +1,9 @@
-using ParatiePlus.Service.Interface;
-using ParatiePlus.SIMModel;
-using ParatiePlus.SIMModel.SIM.Section;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using ParatieAnalysis.Result;
-using ParatiePlus.Service.Core.Dispatcher;
-using ParatiePlus.SIMModel.SIM.Model;
 using ParatiePlus.Util;
-using ParatieStructuralElements;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using Model = ParatiePlusModel.Model;

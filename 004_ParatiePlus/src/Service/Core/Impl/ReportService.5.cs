@@ -3,14 +3,11 @@ using System.Text;
 using System.IO;
 using ParatieAnalysis;
 using ParatieAnalysis.Result;
-using ParatieAnalysis.Result.Element.Truss;
-using ParatiePlus.Database;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusService.Util;
 using SeepageAnalysis;
 using Microsoft.Win32.SafeHandles;
 using ClosedXML.Excel;
@@ -18,8 +15,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using ActiproSoftware.Windows.Data;
 using System.Windows.Ink;
 using System.Linq;
-using static ParatiePlus.Service.Core.Util.EnumeratorUtil;
-using ParatiePlus.Service.Messages;
 
 namespace ParatiePlus.Service.Core.Impl
 {

@@ -12,16 +12,12 @@ using OxyPlot;
 using OxyPlot.Series;
 using OxyPlot.Wpf;
 using ParatieAnalysis.Output;
-using ParatieAnalysis.Process;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Message.MessageTypes;
-using ParatiePlusModel.Model.ModelObject.PileModelObject;
-using ParatiePlus.Service.Interface;
 using ParatiePlus.Util;
 
 namespace ParatiePlus.Service.Core.Impl

@@ -10,9 +10,7 @@ using ParatieAnalysis.Result;
 using System.Text;
 using ParatiePlusModelAnalyzer;
 using ParatiePlus.Util;
-using ParatiePlusModel.Service.Core;
 using VerificationModule.Service;
-using ParatieAnalysis.ParatieAnalysis;
 using ParatieAnalysis.Output;
 using ClosedXML.Excel;
 

@@ -1,18 +1,11 @@
 using CommunityToolkit.Mvvm.Messaging;
-using ParatiePlus.Component;
-using ParatiePlus.Data.Dao;
 using ParatiePlus.Service.Core;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.Util;
-using ParatiePlus.Util.Xml;
-using ParatieVerificationModule.Strutture;
-using ParatieVerificationModule.Utile;
-using ParatieVerificationModule.Validators;
 using System.Collections;
 using System.Globalization;
 using System.IO.Compression;
 using System.Text;
-using VerificationModule.Strutture;
 
 namespace ParatiePlus.Service.Core.Impl
 {

@@ -1,10 +1,7 @@
-using ParatiePlus.Model;
-using ParatiePlus.Service.Core.Factory;
 using ParatiePlus.UI.View;
 using ICSharpCode.SharpZipLib.Zip;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Context;
 using ParatiePlusModel.Model.ModelObject;
 using ParatieAnalysis;
 using System;
@@ -25,7 +22,6 @@ using OxyPlot;
 using System.Xml.Linq;
 using System.Windows.Threading;
 using System.Windows.Media;
-using ParatiePlusModel.Infrastructure.Serialization;
 namespace ParatiePlus.Service.Core.Impl
 {
     /// <summary>

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using log4net;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
-using ParatiePlus.Service.Interface;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;

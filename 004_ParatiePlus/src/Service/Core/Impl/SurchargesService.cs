@@ -1,9 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
-using ParatiePlus.Actions;
 using ParatiePlus.Event;
-using ParatiePlus.ModelUtility;
-using ParatiePlus.Project;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel;

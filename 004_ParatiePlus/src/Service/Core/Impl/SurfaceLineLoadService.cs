@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
 using ParatiePlus.Event;
-using ParatiePlus.Project;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

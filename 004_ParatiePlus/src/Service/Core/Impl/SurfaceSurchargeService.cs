@@ -3,7 +3,6 @@ using System.Linq;
 using log4net;
 using ParatiePlus.Event;
 using ParatiePlus.Util;
-using ParatiePlus.Undo;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -4,7 +4,6 @@ using System.Text.Json.Serialization;
 using System.Xml.Serialization;
 using ParatiePlus.Util;
 using ParatiePlus.TransferObject;
-using ParatiePlus.Model.Settings;
  
 namespace ParatiePlus.Service.Core.Impl
 {

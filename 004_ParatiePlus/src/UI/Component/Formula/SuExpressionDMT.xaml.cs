@@ -1,7 +1,6 @@
 #region Using
 
 using System.Windows.Controls;
-using ParatiePlus.UI.Component.UserControls;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 
