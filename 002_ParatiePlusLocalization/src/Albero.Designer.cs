@@ -9,7 +9,7 @@ namespace ParatiePlusLocalization {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Albero {
+    public class Albero {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -47,85 +47,85 @@ namespace ParatiePlusLocalization {
             }
         }
         
-        internal static string AnnularRings {
+        public static string AnnularRings {
             get {
                 return ResourceManager.GetString("AnnularRings", resourceCulture);
             }
         }
         
-        internal static string CombinedWallElements {
+        public static string CombinedWallElements {
             get {
                 return ResourceManager.GetString("CombinedWallElements", resourceCulture);
             }
         }
         
-        internal static string FixedSupports {
+        public static string FixedSupports {
             get {
                 return ResourceManager.GetString("FixedSupports", resourceCulture);
             }
         }
         
-        internal static string ObjectTree {
+        public static string ObjectTree {
             get {
                 return ResourceManager.GetString("ObjectTree", resourceCulture);
             }
         }
         
-        internal static string Rakers {
+        public static string Rakers {
             get {
                 return ResourceManager.GetString("Rakers", resourceCulture);
             }
         }
         
-        internal static string Slabs {
+        public static string Slabs {
             get {
                 return ResourceManager.GetString("Slabs", resourceCulture);
             }
         }
         
-        internal static string SlipRestraint {
+        public static string SlipRestraint {
             get {
                 return ResourceManager.GetString("SlipRestraint", resourceCulture);
             }
         }
         
-        internal static string Springs {
+        public static string Springs {
             get {
                 return ResourceManager.GetString("Springs", resourceCulture);
             }
         }
         
-        internal static string Struts {
+        public static string Struts {
             get {
                 return ResourceManager.GetString("Struts", resourceCulture);
             }
         }
         
-        internal static string SurfaceSurcharges {
+        public static string SurfaceSurcharges {
             get {
                 return ResourceManager.GetString("SurfaceSurcharges", resourceCulture);
             }
         }
         
-        internal static string Tiebacks {
+        public static string Tiebacks {
             get {
                 return ResourceManager.GetString("Tiebacks", resourceCulture);
             }
         }
         
-        internal static string WallElements {
+        public static string WallElements {
             get {
                 return ResourceManager.GetString("WallElements", resourceCulture);
             }
         }
         
-        internal static string WallLineLoads {
+        public static string WallLineLoads {
             get {
                 return ResourceManager.GetString("WallLineLoads", resourceCulture);
             }
         }
         
-        internal static string WallSurcharges {
+        public static string WallSurcharges {
             get {
                 return ResourceManager.GetString("WallSurcharges", resourceCulture);
             }

@@ -16,7 +16,7 @@ namespace ParatiePlusLocalization {
         private static global::System.Globalization.CultureInfo resourceCulture;
         
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal AnalysisToolRes() {
+        public AnalysisToolRes() {
         }
         
         /// <summary>

@@ -1,0 +1,59 @@
+namespace ParatiePlusLocalization {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCode()]
+    public class FormulasRes {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal FormulasRes() {
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if ((resourceMan == null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ParatiePlusLocalization.FormulasRes", typeof(FormulasRes).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        public static string JamiolkovskiRelation_Description {
+            get {
+                return ResourceManager.GetString("JamiolkovskiRelation_Description", resourceCulture);
+            }
+        }
+
+        public static string JamiolkovskiRelation_Title {
+            get {
+                return ResourceManager.GetString("JamiolkovskiRelation_Title", resourceCulture);
+            }
+        }
+
+        public static string LiaoWithmanRelation_Description {
+            get {
+                return ResourceManager.GetString("LiaoWithmanRelation_Description", resourceCulture);
+            }
+        }
+
+        public static string LiaoWithmanRelation_Title {
+            get {
+                return ResourceManager.GetString("LiaoWithmanRelation_Title", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,59 @@
+namespace ParatiePlusLocalization {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCode()]
+    public class ReinforcementRebarFigureRes {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal ReinforcementRebarFigureRes() {
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if ((resourceMan == null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ParatiePlusLocalization.ReinforcementRebarFigureRes", typeof(ReinforcementRebarFigureRes).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        public static string AddLeftRebarCommand {
+            get {
+                return ResourceManager.GetString("AddLeftRebarCommand", resourceCulture);
+            }
+        }
+
+        public static string AddRebarCommand {
+            get {
+                return ResourceManager.GetString("AddRebarCommand", resourceCulture);
+            }
+        }
+
+        public static string AddRightRebarCommand {
+            get {
+                return ResourceManager.GetString("AddRightRebarCommand", resourceCulture);
+            }
+        }
+
+        public static string AddShearCommand {
+            get {
+                return ResourceManager.GetString("AddShearCommand", resourceCulture);
+            }
+        }
+    }
+}

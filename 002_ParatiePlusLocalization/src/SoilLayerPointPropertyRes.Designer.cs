@@ -1,0 +1,59 @@
+namespace ParatiePlusLocalization {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCode()]
+    public class SoilLayerPointPropertyRes {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal SoilLayerPointPropertyRes() {
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if ((resourceMan == null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ParatiePlusLocalization.SoilLayerPointPropertyRes", typeof(SoilLayerPointPropertyRes).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        public static string WrongExtension_Message {
+            get {
+                return ResourceManager.GetString("WrongExtension_Message", resourceCulture);
+            }
+        }
+
+        public static string WrongLens_Message {
+            get {
+                return ResourceManager.GetString("WrongLens_Message", resourceCulture);
+            }
+        }
+
+        public static string WrongPoints_Caption {
+            get {
+                return ResourceManager.GetString("WrongPoints_Caption", resourceCulture);
+            }
+        }
+
+        public static string WrongPoints_Message {
+            get {
+                return ResourceManager.GetString("WrongPoints_Message", resourceCulture);
+            }
+        }
+    }
+}
