@@ -1,5 +1,4 @@
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ParametersManagement;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ParatiePlusLocalization;

@@ -4,15 +4,10 @@ using Clipper2Lib;
 using FormulasLibrary;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using Section = ParatiePlusModel.Model.ModelObject.Section;
 using log4net;
-using ParatiePlusModel.Util.DataTableUtil;
-using ParatiePlusModel.Util;
 using ParatiePlusLocalization;
-using ParatiePlusModel.Util.ModelDatabase;
 using System.Collections.Generic;
 using System.Linq;
-using ParatiePlusModel.Util.ClipperTranslator;
 
 namespace ParatiePlusModelAnalyzer
 {
@@ -68,21 +63,21 @@ namespace ParatiePlusModelAnalyzer
                 double dx;
                 if (topPointOnX1.X.Value > topPointOnX2.X.Value)
                 {
-                    dx = topPointOnX1.X.Value - topPointOnX2.X.Value;
+                    dx = topPointOnX1.X.Value.Value - topPointOnX2.X.Value.Value;
                 }
                 else
                 {
-                    dx = topPointOnX2.X.Value - topPointOnX1.X.Value;
+                    dx = topPointOnX2.X.Value.Value - topPointOnX1.X.Value.Value;
                 }
 
                 double dz;
                 if (topPointOnX1.Z.Value > topPointOnX2.Z.Value)
                 {
-                    dz = topPointOnX1.Z.Value - topPointOnX2.Z.Value;
+                    dz = topPointOnX1.Z.Value.Value - topPointOnX2.Z.Value.Value;
                 }
                 else
                 {
-                    dz = topPointOnX2.Z.Value - topPointOnX1.Z.Value;
+                    dz = topPointOnX2.Z.Value.Value - topPointOnX1.Z.Value.Value;
                 }
 
                 double d = Math.Sqrt(dx * dx + dz * dz);
@@ -162,7 +157,7 @@ namespace ParatiePlusModelAnalyzer
                 {
                     PointXZ soilNailsStart = bulkPoints[i];
                     PointXZ soilNailsEnd = new PointXZ();
-                    if (soilNailsStart.X.Value >= x1 - FormulasLibrary.FormulasLibrary.CeAS_Tolerance && soilNailsStart.X.Value <= x2 + FormulasLibrary.FormulasLibrary.CeAS_Tolerance)
+                    if (soilNailsStart.X.Value >= x1 - FormulasLibrary.FormulasLibrary.Tolerance && soilNailsStart.X.Value <= x2 + FormulasLibrary.FormulasLibrary.Tolerance)
                     {
                         soilNailsEnd.X = new PhysicalLength(soilNailsStart.X + Math.Cos(theta) * geogrid.Length);
                         soilNailsEnd.Z = new PhysicalLength(soilNailsStart.Z - Math.Sin(theta) * geogrid.Length);
@@ -192,7 +187,7 @@ namespace ParatiePlusModelAnalyzer
                 if (element is WallElement)
                 {
                     WallElement wallElement = element as WallElement;
-                    if (wallElement.Section.SectionType == WallSectionTypeEnum.FlexRebar)
+                    if (wallElement.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                     {
                         if (wallElement.Section.SteelMaterial != null)
                         {
@@ -205,7 +200,7 @@ namespace ParatiePlusModelAnalyzer
                                 materialList.Add(wallElement.Section.ConcreteMaterial.Id, wallElement.Section.ConcreteMaterial);
                         }
                     }
-                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.Sheetpile)
+                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
                     {
                         if (wallElement.Section.SteelMaterial != null)
                         {
@@ -213,7 +208,7 @@ namespace ParatiePlusModelAnalyzer
                                 materialList.Add(wallElement.Section.SteelMaterial.Id, wallElement.Section.SteelMaterial);
                         }
                     }
-                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.Customized)
+                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.GENERIC)
                     {
                         if (wallElement.Section.CustomMaterial != null)
                         {
@@ -226,7 +221,7 @@ namespace ParatiePlusModelAnalyzer
                 {
                     CombinedWallElement wallElement = element as CombinedWallElement;
 
-                    if (wallElement.Section.SectionType == WallSectionTypeEnum.FlexRebar)
+                    if (wallElement.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                     {
                         if (wallElement.Section.ConcreteMaterial != null)
                         {
@@ -240,7 +235,7 @@ namespace ParatiePlusModelAnalyzer
                         }
 
                     }
-                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.Sheetpile)
+                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
                     {
                         if (wallElement.Section.SteelMaterial != null)
                         {
@@ -248,7 +243,7 @@ namespace ParatiePlusModelAnalyzer
                                 materialList.Add(wallElement.Section.SteelMaterial.Id, wallElement.Section.SteelMaterial);
                         }
                     }
-                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.Customized)
+                    else if (wallElement.Section.SectionType == WallSectionTypeEnum.GENERIC)
                     {
                         if (wallElement.Section.CustomMaterial != null)
                         {
@@ -354,7 +349,7 @@ namespace ParatiePlusModelAnalyzer
                 {
                     // For a Right part, or a Both part on a non-Inner wall, the slope is taken at
                     // the end of the point list; otherwise at the start.
-                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Right || (topLinePart.TopLinePartType == TopLinePartTypeEnum.Both && wall.WallPlacement != WallPlacementEnum.Inner))
+                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.RIGHT || (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE && wall.WallPlacement != WallPlacementEnum.RIGHT))
                     {
                         int iPoint = topLinePart.Points.Count - 1;
                         point2 = topLinePart.Points[iPoint];
@@ -374,7 +369,7 @@ namespace ParatiePlusModelAnalyzer
                     }
                     // If the part is Left (or Both with an Inner wall) this branch overrides the
                     // one above.
-                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Left || (topLinePart.TopLinePartType == TopLinePartTypeEnum.Both && wall.WallPlacement == WallPlacementEnum.Inner))
+                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.LEFT || (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE && wall.WallPlacement == WallPlacementEnum.RIGHT))
                     {
                         int iPoint = 0;
                         point2 = topLinePart.Points[iPoint];

@@ -32,7 +32,7 @@ namespace ParatiePlusModelAnalyzer
             DesignSection section = stage.Parent;
             bool bothWallsEnabled = section.WallLeft != null && section.WallLeft.IsEnabled
             && section.WallRight != null && section.WallRight.IsEnabled;
-            bool leftWall = wall.WallPlacement == WallPlacementEnum.Left;
+            bool leftWall = wall.WallPlacement == WallPlacementEnum.LEFT;
             double exitDirection = wall.ExitCosine.Value.Value;
 
             WaterLinePart waterLinePart;
@@ -47,27 +47,27 @@ namespace ParatiePlusModelAnalyzer
             {
                 switch (waterLinePa.WaterLinePartType)
                 {
-                    case WaterLinePartTypeEnum.LeftSide:
+                    case WaterLinePartTypeEnum.LEFT:
                         {
                             waterLinePartLeftSide = waterLinePa;
                             break;
                         }
-                    case WaterLinePartTypeEnum.ActiveLeft:
+                    case WaterLinePartTypeEnum.MIDDLE_LEFT:
                         {
                             waterLinePartActiveLeft = waterLinePa;
                             break;
                         }
-                    case WaterLinePartTypeEnum.ActiveRight:
+                    case WaterLinePartTypeEnum.MIDDLE_RIGHT:
                         {
                             waterLinePartActiveRight = waterLinePa;
                             break;
                         }
-                    case WaterLinePartTypeEnum.RightSide:
+                    case WaterLinePartTypeEnum.RIGHT:
                         {
                             waterLinePartRightSide = waterLinePa;
                             break;
                         }
-                    case WaterLinePartTypeEnum.Internal:
+                    case WaterLinePartTypeEnum.MIDDLE:
                         {
                             waterLinePartInternalToWall = waterLinePa;
                             break;
@@ -136,7 +136,7 @@ namespace ParatiePlusModelAnalyzer
             TopLine topline = stage.TopLine;
             bool bothWallsEnabled = section.WallLeft != null && section.WallLeft.IsEnabled
             && section.WallRight != null && section.WallRight.IsEnabled;
-            bool leftWall = wall.WallPlacement == WallPlacementEnum.Left;
+            bool leftWall = wall.WallPlacement == WallPlacementEnum.LEFT;
             double exitDirection = wall.ExitCosine.Value.Value;
 
             TopLinePart topLinePart;
@@ -149,17 +149,17 @@ namespace ParatiePlusModelAnalyzer
             {
                 switch (topLinePa.TopLinePartType)
                 {
-                    case TopLinePartTypeEnum.LeftSide:
+                    case TopLinePartTypeEnum.LEFT:
                         {
                             topLinePartLeftSide = topLinePa;
                             break;
                         }
-                    case TopLinePartTypeEnum.Internal:
+                    case TopLinePartTypeEnum.MIDDLE:
                         {
                             topLinePartInternal = topLinePa;
                             break;
                         }
-                    case TopLinePartTypeEnum.RightSide:
+                    case TopLinePartTypeEnum.RIGHT:
                         {
                             topLinePartRightSide = topLinePa;
                             break;
@@ -208,11 +208,11 @@ namespace ParatiePlusModelAnalyzer
 
             foreach (ParatiePlusModel.Model.ModelObject.TopLinePart topLinePa in stage.TopLine.TopLineParts)
             {
-                if (topLinePa.TopLinePartType == ParatiePlusModel.Model.TopLinePartTypeEnum.LeftSide)
+                if (topLinePa.TopLinePartType == ParatiePlusModel.Model.TopLinePartTypeEnum.LEFT)
                 {
                     topLinePartLeftSide = topLinePa;
                 }
-                else if (topLinePa.TopLinePartType == ParatiePlusModel.Model.TopLinePartTypeEnum.Internal)
+                else if (topLinePa.TopLinePartType == ParatiePlusModel.Model.TopLinePartTypeEnum.MIDDLE)
                 {
                     topLinePartInternal = topLinePa;
                 }
@@ -251,7 +251,7 @@ namespace ParatiePlusModelAnalyzer
                 double elevOnLeftR = GetElevationOnLeft(topLinePartInternal);
                 double elevOnRightR = GetElevationOnRight(topLinePartRightSide);
 
-                if (wall.WallPlacement == WallPlacementEnum.Left)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     if (wall.ExitCosine.Value.Value == 1)
                     {

@@ -51,7 +51,7 @@ namespace ParatiePlusModelAnalyzer
             // yield (0, 0) rather than null.
             double minZ = 0;
             double maxZ = 0;
-            if (stage.Water.WaterType == WaterTypeEnum.WaterLines)
+            if (stage.Water.WaterType == WaterTypeEnum.LINEAR)
             {
                 WaterLinePart inLargeLeft = null;
                 WaterLinePart inSmallLeft = null;
@@ -61,19 +61,19 @@ namespace ParatiePlusModelAnalyzer
 
                 foreach (var part in stage.Water.WaterLineParts)
                 {
-                    if (part.WaterLinePartType == WaterLinePartTypeEnum.InLargeLeft)
+                    if (part.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                     {
                         inLargeLeft = part;
                     }
-                    else if (part.WaterLinePartType == WaterLinePartTypeEnum.InSmallLeft)
+                    else if (part.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT)
                     {
                         inSmallLeft = part;
                     }
-                    else if (part.WaterLinePartType == WaterLinePartTypeEnum.InSmallRight)
+                    else if (part.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                     {
                         inSmallRight = part;
                     }
-                    else if (part.WaterLinePartType == WaterLinePartTypeEnum.InBoth)
+                    else if (part.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                     {
 
                         // One InBoth part sets both inner sides; a later InSmallLeft or
@@ -122,7 +122,7 @@ namespace ParatiePlusModelAnalyzer
                     // With two walls, each wall pairs its outer line with the inner line on its
                     // own side; the inner line is the high side unless the exit cosine is exactly
                     // 1.
-                    if (wall.WallPlacement == WallPlacementEnum.WallLeft)
+                    if (wall.WallPlacement == WallPlacementEnum.LEFT)
                     {
                         if (wall.ExitCosine.Value.Value == 1)
                         {
@@ -150,7 +150,7 @@ namespace ParatiePlusModelAnalyzer
                     }
                 }
             }
-            else if (stage.Water.WaterType == WaterTypeEnum.FreeForm)
+            else if (stage.Water.WaterType == WaterTypeEnum.CUSTOM)
             {
                 double siltMinZElevation=stage.Parent.ZMin.Value.Value;
                 double siltMaxZElevation= stage.Parent.ZMax.Value.Value;
@@ -390,11 +390,11 @@ namespace ParatiePlusModelAnalyzer
                 return new PhysicalLength(0);
             }
 
-            if (wallSection.SectionType == WallSectionTypeEnum.SheetPile)
+            if (wallSection.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 return wallSection.SheetPileProfile.H;
             }
-            else if (wallSection.SectionType == WallSectionTypeEnum.Custom)
+            else if (wallSection.SectionType == WallSectionTypeEnum.GENERIC)
             {
                 if (wallSection.CustomArea != null)
                 {
@@ -406,7 +406,7 @@ namespace ParatiePlusModelAnalyzer
              
                 return new PhysicalLength(0);
             }
-            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Trimmed)
+            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
             {
                 double webValue =
                     (wallSection.ConcreteFrontThickness != null && wallSection.ConcreteFrontThickness.Value
@@ -419,26 +419,26 @@ namespace ParatiePlusModelAnalyzer
                         : 0;
                 return new PhysicalLength(webValue + frontValue);
             }
-            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Diaphragm
+            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Solid
             )
             {
                 return wallSection.ConcreteThickness;
             }
-            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Piles
-                     || wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.InclinedPiles)
+            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent
+                     || wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Secant)
             {
                 return wallSection.ConcreteDiameter;
             }
             else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.None)
             {
-                if (wallSection.SteelSectionType == SteelSectionTypeEnum.Pipe ||
-                    wallSection.SteelSectionType == SteelSectionTypeEnum.PipeToSoilFrictionAngle)
+                if (wallSection.SteelSectionType == SteelSectionTypeEnum.O ||
+                    wallSection.SteelSectionType == SteelSectionTypeEnum.BAR)
                 {
                     return wallSection.SteelODiameter;
                 }
-                else if (wallSection.SteelSectionType == SteelSectionTypeEnum.Ipe ||
-                         wallSection.SteelSectionType == SteelSectionTypeEnum.Ipb ||
-                         wallSection.SteelSectionType == SteelSectionTypeEnum.Hea)
+                else if (wallSection.SteelSectionType == SteelSectionTypeEnum.I ||
+                         wallSection.SteelSectionType == SteelSectionTypeEnum.C ||
+                         wallSection.SteelSectionType == SteelSectionTypeEnum.CC)
                 {
                     return wallSection.SteelSection.D;
                 }
@@ -458,15 +458,15 @@ namespace ParatiePlusModelAnalyzer
                 return new PhysicalLength(0);
             }
 
-            if (wallSection.SectionType == WallSectionTypeEnum.Custom && wallSection.CustomArea != null)
+            if (wallSection.SectionType == WallSectionTypeEnum.GENERIC && wallSection.CustomArea != null)
             {
                 return new PhysicalLength(wallSection.CustomArea.Value);
             }
-            else if (wallSection.SectionType == WallSectionTypeEnum.SheetPile && wallSection.SheetPileProfile != null)
+            else if (wallSection.SectionType == WallSectionTypeEnum.SHEETPILES && wallSection.SheetPileProfile != null)
             {
                 return new PhysicalLength(wallSection.SheetPileProfile.H.Value);
             }
-            else if (wallSection.SectionType == WallSectionTypeEnum.Concrete)
+            else if (wallSection.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
             {
                 double webValue = (wallSection.ConcreteDiameter != null && wallSection.ConcreteDiameter.Value.HasValue)
                     ? wallSection.ConcreteDiameter.Value.Value
@@ -500,7 +500,7 @@ namespace ParatiePlusModelAnalyzer
                 double rightWallX = designSection.WallRight.X.Value.Value;
                 switch (excavationType)
                 {
-                    case ProblemTypeEnum.PassiveSide:
+                    case ProblemTypeEnum.LeftSideExcavation:
                         // In the passive case, a load starting between the walls goes to the left
                         // wall even if it runs past the right wall; only a load starting at or
                         // beyond the right wall goes to the right wall.
@@ -514,7 +514,7 @@ namespace ParatiePlusModelAnalyzer
                         }
 
                         break;
-                    case ProblemTypeEnum.ActiveSide:
+                    case ProblemTypeEnum.RightSideExcavation:
                         if (endX <= leftWallX)
                         {
               
@@ -525,7 +525,7 @@ namespace ParatiePlusModelAnalyzer
                             foundWalls.Add(designSection.WallRight);
                         }
                         break;
-                    case ProblemTypeEnum.SingleSide:
+                    case ProblemTypeEnum.FacingWalls:
                         if (endX <= leftWallX)
                         {
                             foundWalls.Add(designSection.WallLeft);
@@ -536,7 +536,7 @@ namespace ParatiePlusModelAnalyzer
                         }
 
                         break;
-                    case ProblemTypeEnum.DoubleSide:
+                    case ProblemTypeEnum.BinTypeWalls:
                         if (startX >= leftWallX && endX <= rightWallX)
                         {
                             foundWalls.Add(designSection.WallLeft);
@@ -557,13 +557,13 @@ namespace ParatiePlusModelAnalyzer
 
                 switch (excavationType)
                 {
-                    case ProblemTypeEnum.PassiveSide:
+                    case ProblemTypeEnum.LeftSideExcavation:
                         if (startX >= wallX)
                         {
                             foundWalls.Add(uniqueWall);
                         }
                         break;
-                    case ProblemTypeEnum.ActiveSide:
+                    case ProblemTypeEnum.RightSideExcavation:
                         if (endX <= wallX)
                         {
                             foundWalls.Add(uniqueWall);

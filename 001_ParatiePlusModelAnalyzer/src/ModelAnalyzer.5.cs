@@ -23,7 +23,7 @@ namespace ParatiePlusModelAnalyzer
 
             if (designSection.WallLeft != null && designSection.WallLeft.IsEnabled)
             {
-                WallSlopeContribution wallSlopeContribution = SoilAnalyzer.GetSlopeSurchargeContributionOnWall(designSection.WallLeft, stage);
+                SlopeSurchargeContributionStrip wallSlopeContribution = SoilAnalyzer.GetSlopeSurchargeContributionOnWall(designSection.WallLeft, stage);
 
                 foreach (var item in wallSlopeContribution.ContributionItems)
                 {
@@ -44,7 +44,7 @@ namespace ParatiePlusModelAnalyzer
 
             if (designSection.WallRight != null && designSection.WallRight.IsEnabled)
             {
-                WallSlopeContribution wallSlopeContribution = SoilAnalyzer.GetSlopeSurchargeContributionOnWall(designSection.WallRight, stage);
+                SlopeSurchargeContributionStrip wallSlopeContribution = SoilAnalyzer.GetSlopeSurchargeContributionOnWall(designSection.WallRight, stage);
 
                 foreach (var item in wallSlopeContribution.ContributionItems)
                 {

@@ -570,7 +570,7 @@ namespace ParatiePlusModelAnalyzer
                 var prescribedCondition = kvp.Key;
                 // With ignoreVisibility set, hidden conditions count too. Otherwise IsVisible must
                 // have a value, because the null-forgiving .Value throws when it is null.
-                if (BaseModelObject.ignoreVisibility || prescribedCondition.IsVisible!.Value)
+                if (BaseModelObject.ignoreVisibility || prescribedCondition.IsVisible!.Value.Value)
                 {
                     var stagePrescribedConditionByStageDictionary = kvp.Value;
                     foreach (var k in stagePrescribedConditionByStageDictionary)
@@ -606,7 +606,7 @@ namespace ParatiePlusModelAnalyzer
                 // list has this Id, the IsVisible access below throws unless ignoreVisibility is
                 // set.
                 var surfaceSurchargeFromDesignSection = designSection.SurfaceSurchargeList.FirstOrDefault(x => x.Id == surfaceSurchargeConditionByStageValuePair.Key.Id)!;
-                if (BaseModelObject.ignoreVisibility || surfaceSurchargeFromDesignSection.IsVisible!.Value)
+                if (BaseModelObject.ignoreVisibility || surfaceSurchargeFromDesignSection.IsVisible!.Value.Value)
                 {
                     var stagesForSurfaceSurchargeCondition = surfaceSurchargeConditionByStageValuePair.Value;
                     foreach (var stageForSurfaceSurchargeCondition in stagesForSurfaceSurchargeCondition)
@@ -639,7 +639,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var kvp in designSection.StageFooting3DDependentDataDictionary)
             {
                 var footing3D = kvp.Key;
-                if (BaseModelObject.ignoreVisibility || footing3D.IsVisible!.Value)
+                if (BaseModelObject.ignoreVisibility || footing3D.IsVisible!.Value.Value)
                 {
                     var stageFooting3DDependentData = kvp.Value;
                     foreach (var k in stageFooting3DDependentData)
@@ -669,7 +669,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var kvp in designSection.StageBuilding3DDependentDataDictionary)
             {
                 var building3D = kvp.Key;
-                if (BaseModelObject.ignoreVisibility || building3D.IsVisible!.Value)
+                if (BaseModelObject.ignoreVisibility || building3D.IsVisible!.Value.Value)
                 {
                     var stageBuilding3DDependentData = kvp.Value;
                     foreach (var k in stageBuilding3DDependentData)
@@ -699,7 +699,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var kvp in designSection.StageSurfaceLineLoadDependentDataDictionary)
             {
                 var surfaceLineLoad = kvp.Key;
-                if (BaseModelObject.ignoreVisibility || surfaceLineLoad.IsVisible!.Value)
+                if (BaseModelObject.ignoreVisibility || surfaceLineLoad.IsVisible!.Value.Value)
                 {
                     var stageSurfaceLineLoadDependentData = kvp.Value;
                     foreach (var k in stageSurfaceLineLoadDependentData)
@@ -729,7 +729,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var kvp in designSection.StageWallSurchargeDependentDataDictionary)
             {
                 var wallSurcharge = kvp.Key;
-                if (BaseModelObject.ignoreVisibility || wallSurcharge.IsVisible!.Value)
+                if (BaseModelObject.ignoreVisibility || wallSurcharge.IsVisible!.Value.Value)
                 {
                     var stageWallSurchargeDependentData = kvp.Value;
                     foreach (var k in stageWallSurchargeDependentData)
@@ -759,7 +759,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var kvp in designSection.StageWallLineLoadDependentDataDictionary)
             {
                 var wallLineLoad = kvp.Key;
-                if (BaseModelObject.ignoreVisibility || wallLineLoad.IsVisible!.Value)
+                if (BaseModelObject.ignoreVisibility || wallLineLoad.IsVisible!.Value.Value)
                 {
                     var stageWallLineLoadDependentData = kvp.Value;
                     foreach (var k in stageWallLineLoadDependentData)

@@ -574,19 +574,19 @@ namespace ParatiePlusModelAnalyzer
         public static void SetPrecisionForClipper2(UomSystemEnum uom)
         {
             double uomFactor = 1;
-            if (uom == UomSystemEnum.Uom0)
+            if (uom == UomSystemEnum.M_KN_S_K)
             {
                 PrecisionForClipper2 = ModelAnalyzerConstants.PrecisionForClipper2inMeter;
             }
-            else if (uom == UomSystemEnum.UomCustom0)
+            else if (uom == UomSystemEnum.FT_KIPS_S_F)
             {
                 uomFactor = UomSystem.GetFactor_Length("ft");
             }
-            else if (uom == UomSystemEnum.UomCustom1)
+            else if (uom == UomSystemEnum.CM_KN_S_K)
             {
                 uomFactor = UomSystem.GetFactor_Length("cm");
             }
-            else if (uom == UomSystemEnum.UomCustom2)
+            else if (uom == UomSystemEnum.IN_LB_S_K)
             {
                 uomFactor = UomSystem.GetFactor_Length("in");
             }

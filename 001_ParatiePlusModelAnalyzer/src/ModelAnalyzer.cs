@@ -37,9 +37,9 @@ namespace ParatiePlusModelAnalyzer
                     // Exact floating point equality, so a cosine such as 0.9999999 is treated as a
                     // free edge.
                     if (designSection.WallLeft.ExitCosine.Value.Value == 1)
-                        return ProblemTypeEnum.FullCuttingPlane;
+                        return ProblemTypeEnum.RightSideExcavation;
                     else
-                        return ProblemTypeEnum.FullFreeEdge;
+                        return ProblemTypeEnum.LeftSideExcavation;
                 }
             }
             if (designSection.WallLeft == null || designSection.WallLeft.IsEnabled == false)
@@ -47,9 +47,9 @@ namespace ParatiePlusModelAnalyzer
                 if (designSection.WallRight != null && designSection.WallRight.IsEnabled)
                 {
                     if (designSection.WallRight.ExitCosine.Value.Value == 1)
-                        return ProblemTypeEnum.FullCuttingPlane;
+                        return ProblemTypeEnum.RightSideExcavation;
                     else
-                        return ProblemTypeEnum.FullFreeEdge;
+                        return ProblemTypeEnum.LeftSideExcavation;
                 }
             }
             if (designSection.WallLeft != null && designSection.WallLeft.IsEnabled)
@@ -62,24 +62,24 @@ namespace ParatiePlusModelAnalyzer
                     if (designSection.WallLeft.ExitCosine.Value.Value == 1)
                     {
                         if (designSection.WallRight.ExitCosine.Value.Value == 1)
-                            return ProblemTypeEnum.FullCuttingPlane;
+                            return ProblemTypeEnum.RightSideExcavation;
                         else
-                            return ProblemTypeEnum.CuttingPlaneBothSides;
+                            return ProblemTypeEnum.FacingWalls;
 
                     }
                     else
                     {
                         if (designSection.WallRight.ExitCosine.Value.Value == 1)
-                            return ProblemTypeEnum.FreeEdgeBothSides;
+                            return ProblemTypeEnum.BinTypeWalls;
                         else
-                            return ProblemTypeEnum.FullFreeEdge;
+                            return ProblemTypeEnum.LeftSideExcavation;
                     }
                 }
             }
 
             // Reached only when neither wall is enabled, because every other combination returns
             // above.
-            return ProblemTypeEnum.FullCuttingPlane;
+            return ProblemTypeEnum.RightSideExcavation;
 
         }
 
@@ -143,7 +143,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 if (wall != null && wall.IsEnabled)
                 {
-                    if (wall.WallPlacement == WallPlacementEnum.Left)
+                    if (wall.WallPlacement == WallPlacementEnum.LEFT)
                     {
                         if (stage.Surcharges.DownhillSurchargeLeft.Value.Value != 0)
                             asked = true;
@@ -177,20 +177,20 @@ namespace ParatiePlusModelAnalyzer
         public static Surcharges SetWaterSurcharge(Stage stage, Wall wall, Project project, Surcharges surcharge)
         {
 
-            if ((wall.WallPlacement == WallPlacementEnum.Left && stage.Water.WaterSurchargeLeftWall) ||
-                (wall.WallPlacement == WallPlacementEnum.Right && stage.Water.WaterSurchargeRightWall))
+            if ((wall.WallPlacement == WallPlacementEnum.LEFT && stage.Water.WaterSurchargeLeftWall) ||
+                (wall.WallPlacement == WallPlacementEnum.RIGHT && stage.Water.WaterSurchargeRightWall))
             {
                 var waterElevation = GetWaterElevationAroundWall(stage, wall);
                 var excavartionElevation = GetExcavationElevationAroundWall(wall, stage);
                 // The unit weight of water is fixed at 10 in SI and converted to the project's
                 // unit system, so the pressure comes out in project units.
-                var uw = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.SI, project.ProjectUom));
+                var uw = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, project.ProjectUom));
                 double surchargeValue = 0;
                 double surchargeElevation = 0;
                 // Only static and auto-imported hydrostatic water produce a surcharge. Any other
                 // water type leaves the value at 0, and the surcharge object is returned
                 // unchanged.
-                if (stage.Water.WaterType == WaterTypeEnum.Static || stage.Water.WaterType == WaterTypeEnum.AutoImportHydroStatic)
+                if (stage.Water.WaterType == WaterTypeEnum.LINEAR || stage.Water.WaterType == WaterTypeEnum.CUSTOM)
                 {
                     if (waterElevation.Item1.Value.Value > excavartionElevation.Item1.Value.Value)
                     {
@@ -207,7 +207,7 @@ namespace ParatiePlusModelAnalyzer
                     if (!surcharge.IncludeSurcharges)
                     {
                         surcharge.IncludeSurcharges = true;
-                        if (wall.WallPlacement == WallPlacementEnum.Left)
+                        if (wall.WallPlacement == WallPlacementEnum.LEFT)
                         {
                             surcharge.UphillSurchargeLeft = new PhysicalPressure(0);
                             surcharge.UphillElevationLeft = new PhysicalLength(excavartionElevation.Item2.Value.Value);
@@ -221,7 +221,7 @@ namespace ParatiePlusModelAnalyzer
                     // previewSurcharge is always 0, so Math.Max only keeps the result from going
                     // below zero. The value is already positive at this point.
                     var previewSurcharge = 0d;
-                    if (wall.WallPlacement == WallPlacementEnum.Left)
+                    if (wall.WallPlacement == WallPlacementEnum.LEFT)
                     {
                         surcharge.DownhillSurchargeLeft = new PhysicalPressure(Math.Max(previewSurcharge, surchargeValue));
                         // The downhill surcharge is placed at the excavation elevation, the level
@@ -248,10 +248,10 @@ namespace ParatiePlusModelAnalyzer
             Surcharges result = new Surcharges();
             var waterElevation = GetWaterElevationAroundWall(stage, wall);
             var excavartionElevation = GetExcavationElevationAroundWall(wall, stage);
-            var uw = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.SI, project.ProjectUom));
+            var uw = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, project.ProjectUom));
             double surchargeValue = 0;
             double surchargeElevation = 0;
-            if (stage.Water.WaterType == WaterTypeEnum.Static || stage.Water.WaterType == WaterTypeEnum.AutoImportHydroStatic)
+            if (stage.Water.WaterType == WaterTypeEnum.LINEAR || stage.Water.WaterType == WaterTypeEnum.CUSTOM)
             {
                 if (waterElevation.Item1.Value.Value > excavartionElevation.Item1.Value.Value)
                 {
@@ -266,7 +266,7 @@ namespace ParatiePlusModelAnalyzer
                 if (!result.IncludeSurcharges)
                 {
                     result.IncludeSurcharges = true;
-                    if (wall.WallPlacement == WallPlacementEnum.Left)
+                    if (wall.WallPlacement == WallPlacementEnum.LEFT)
                     {
                         result.UphillSurchargeLeft = new PhysicalPressure(0);
                         result.UphillElevationLeft = new PhysicalLength(excavartionElevation.Item2.Value.Value);
@@ -278,7 +278,7 @@ namespace ParatiePlusModelAnalyzer
                     }
                 }
 
-                if (wall.WallPlacement == WallPlacementEnum.Left)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     result.DownhillSurchargeLeft = new PhysicalPressure(surchargeValue);
                     result.DownhillElevationLeft = new PhysicalLength(surchargeElevation);
@@ -377,7 +377,7 @@ namespace ParatiePlusModelAnalyzer
                     {
                         if (steelSection)
                         {
-                            if (waler.Section.WalerSectionType != WalerSectionTypeEnum.Concrete)
+                            if (waler.Section.WalerSectionType != WalerSectionTypeEnum.RECTANGULAR)
                             {
                                 exist = true;
                             }
@@ -385,7 +385,7 @@ namespace ParatiePlusModelAnalyzer
                         }
                         else
                         {
-                            if (waler.Section.WalerSectionType == WalerSectionTypeEnum.Concrete)
+                            if (waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
                             {
                                 exist = true;
                             }
@@ -459,9 +459,9 @@ namespace ParatiePlusModelAnalyzer
                         GeneralSection section = wallElement.GetSection();
                         // Counts as steel when the wall section is of Steel type, or when a
                         // non-steel section still carries a steel section type.
-                        if ((section.SectionType != WallSectionTypeEnum.Steel &&
+                        if ((section.SectionType != WallSectionTypeEnum.SHEETPILES &&
                              section.SteelSectionType != SteelSectionTypeEnum.None) ||
-                            section.SectionType == WallSectionTypeEnum.Steel)
+                            section.SectionType == WallSectionTypeEnum.SHEETPILES)
                         {
                             result = true;
                             break;
@@ -488,12 +488,12 @@ namespace ParatiePlusModelAnalyzer
                     if (wallElement.Wall.IsEnabled)
                     {
                         GeneralSection section = wallElement.GetSection();
-                        if (section.SectionType != WallSectionTypeEnum.Steel &&
+                        if (section.SectionType != WallSectionTypeEnum.SHEETPILES &&
                             section.SteelSectionType != SteelSectionTypeEnum.None)
                         {
                             cond1 = true;
                         }
-                        if (section.SectionType == WallSectionTypeEnum.Steel)
+                        if (section.SectionType == WallSectionTypeEnum.SHEETPILES)
                         {
                             cond2 = true;
                         }

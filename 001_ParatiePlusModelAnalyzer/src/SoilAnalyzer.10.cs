@@ -142,7 +142,7 @@ namespace ParatiePlusModelAnalyzer
         private static double GetBetaForStage(Stage stage, AnalysisSoilLayer analysisSoilLayer, Wall wall, bool isDriveSide, bool forKa)
         {
             var designSection = stage.Parent;
-            bool isLeftWall = wall.WallPlacement == WallPlacementEnum.Left;
+            bool isLeftWall = wall.WallPlacement == WallPlacementEnum.LEFT;
             double beta = 0;
             // When the exact key is missing, this searches for a key with an equal hash code. If
             // one is found, its data is moved under the caller's instance so later lookups hit
@@ -302,14 +302,14 @@ namespace ParatiePlusModelAnalyzer
             var leftBorderOfDesignSection = designSection.XMin.Value.Value;
             var rightBorderOfDesignSection = designSection.XMax.Value.Value;
             Clipper2Lib.PathD polygon = new Clipper2Lib.PathD();
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Horizontal)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
             {
                 polygon.Add(new Clipper2Lib.PointD(leftBorderOfDesignSection, soilLayer.HorizontalElevation.Value.Value));
                 polygon.Add(new Clipper2Lib.PointD(rightBorderOfDesignSection, soilLayer.HorizontalElevation.Value.Value));
                 polygon.Add(new Clipper2Lib.PointD(rightBorderOfDesignSection, bottomBorderOfDesignSection));
                 polygon.Add(new Clipper2Lib.PointD(leftBorderOfDesignSection, bottomBorderOfDesignSection));
             }
-            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Sloped)
+            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 foreach (var point in soilLayer.Points)
                 {
@@ -375,13 +375,13 @@ namespace ParatiePlusModelAnalyzer
             {
                 switch (tlp.TopLinePartType)
                 {
-                    case TopLinePartTypeEnum.Left:
+                    case TopLinePartTypeEnum.LEFT:
                         leftTopLinePart = tlp;
                         break;
-                    case TopLinePartTypeEnum.Right:
+                    case TopLinePartTypeEnum.RIGHT:
                         rightTopLinePart = tlp;
                         break;
-                    case TopLinePartTypeEnum.Middle:
+                    case TopLinePartTypeEnum.MIDDLE:
                         middleTopLinePart = tlp;
                         break;
                 }
@@ -492,7 +492,7 @@ namespace ParatiePlusModelAnalyzer
             double delta = 0;
             double userDelta;
             // consider left wall for left placed wall and right wall for right placed wall
-            if (wall.WallPlacement == WallPlacementEnum.Left && analysisProperity.DeltaUseLeftWall == DeltaUse.User)
+            if (wall.WallPlacement == WallPlacementEnum.LEFT && analysisProperity.DeltaUseLeftWall == DeltaUse.DELTA_PHI)
             {
                 if (isDriveSide)
                 {
@@ -503,7 +503,7 @@ namespace ParatiePlusModelAnalyzer
                     userDelta = (double)GetDeltaPhiLeftResistOnStage(stage);
                 }
             }
-            else if (wall.WallPlacement == WallPlacementEnum.Right && analysisProperity.DeltaUseRightWall == DeltaUse.User)
+            else if (wall.WallPlacement == WallPlacementEnum.RIGHT && analysisProperity.DeltaUseRightWall == DeltaUse.DELTA_PHI)
             {
                 if (isDriveSide)
                 {
@@ -518,12 +518,12 @@ namespace ParatiePlusModelAnalyzer
             {
                 // The default of User means that any placement other than Left or Right reads
                 // soil.ResistanceDeltaUser.
-                DeltaUse tmpDeltaUse = DeltaUse.User;
-                if (wall.WallPlacement == WallPlacementEnum.Left)
+                DeltaUse tmpDeltaUse = DeltaUse.DELTA_PHI;
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     tmpDeltaUse = analysisProperity.DeltaUseLeftWall;
                 }
-                else if (wall.WallPlacement == WallPlacementEnum.Right)
+                else if (wall.WallPlacement == WallPlacementEnum.RIGHT)
                 {
                     tmpDeltaUse = analysisProperity.DeltaUseRightWall;
                 }
@@ -531,11 +531,11 @@ namespace ParatiePlusModelAnalyzer
                 // leaves delta at whatever was last assigned, which is 0 if the read failed.
                 try
                 {
-                    if (tmpDeltaUse == DeltaUse.Concrete)
+                    if (tmpDeltaUse == DeltaUse.DELTA_CONCRETE)
                     {
                         delta = soil.ResistanceDeltaConcrete.Value.Value;
                     }
-                    else if (tmpDeltaUse == DeltaUse.Steel)
+                    else if (tmpDeltaUse == DeltaUse.DELTA_STEEL)
                     {
                         delta = soil.ResistanceDeltaSteel.Value.Value;
                     }
@@ -566,10 +566,10 @@ namespace ParatiePlusModelAnalyzer
             {
                 switch (analysisProperity.DeltaDependencyKa)
                 {
-                    case DeltaDependency.Tan:
+                    case DeltaDependency.ALWAYS:
                         delta = userDelta * frictionAngle;
                         break;
-                    case DeltaDependency.Constant:
+                    case DeltaDependency.NEVER:
                         delta = 0;
                         break;
                 }
@@ -578,10 +578,10 @@ namespace ParatiePlusModelAnalyzer
             {
                 switch (analysisProperity.DeltaDependencyKp)
                 {
-                    case DeltaDependency.Tan:
+                    case DeltaDependency.ALWAYS:
                         delta = userDelta * frictionAngle;
                         break;
-                    case DeltaDependency.Constant:
+                    case DeltaDependency.NEVER:
                         delta = 0;
                         break;
                 }

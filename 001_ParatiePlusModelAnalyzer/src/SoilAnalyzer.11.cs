@@ -1,6 +1,5 @@
 using FormulasLibrary;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.Extensions;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
@@ -53,7 +52,7 @@ namespace ParatiePlusModelAnalyzer
                 // An uphill coefficient reads the Drive soil on the side where the wall is placed.
                 // Each stage that has a value replaces the previous one, so the last stage up to
                 // the analysed one wins.
-                if (wall.WallPlacement == WallPlacementEnum.OnLeftSide &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayThrustKpcv != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayThrustKpcv.Value;
@@ -63,7 +62,7 @@ namespace ParatiePlusModelAnalyzer
                         wasModified = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.OnRightSide &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayThrustKpcv != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayThrustKpcv.Value;
@@ -103,11 +102,11 @@ namespace ParatiePlusModelAnalyzer
                 }
 
                 //beta
-                if (analysisProperty.BetaDependencyKp == BetaDependency.ActiveProfile || analysisProperty.BetaDependencyKp == BetaDependency.Positive && betaPassiveThrust > 0)
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaPassiveThrust > 0)
                     betaPassiveThrust = 0;
 
                 //delta
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.Active)
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)
                     deltaAngle = 0;
 
                 #region PREVIOUS
@@ -155,7 +154,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[designSectionStage][soilLayerIndex];
 
-                if (wall.WallPlacement == WallPlacementEnum.OnLeftSide &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayThrustKpp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayThrustKpp.Value;
@@ -167,7 +166,7 @@ namespace ParatiePlusModelAnalyzer
                 }
                 // A wall placement that is neither left nor right matches no branch, so only the
                 // soil value or the formula can supply Kp.
-                if (wall.WallPlacement == WallPlacementEnum.OnRightSide &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayThrustKpp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayThrustKpp.Value;
@@ -200,11 +199,11 @@ namespace ParatiePlusModelAnalyzer
                 }
 
                 //beta
-                if (analysisProperty.BetaDependencyKp == BetaDependency.ActiveProfile || analysisProperty.BetaDependencyKp == BetaDependency.Positive && betaPassiveThrust > 0)
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaPassiveThrust > 0)
                     betaPassiveThrust = 0;
 
                 //delta
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.Active)
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)
                     deltaAngle = 0;
 
                 #region PREVIOUS
@@ -249,7 +248,7 @@ namespace ParatiePlusModelAnalyzer
 
                 // On the downhill side, overrides are read from the Resistant soil on the wall's
                 // placement side.
-                if (wall.WallPlacement == WallPlacementEnum.OnLeftSide &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayThrustKpcv != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayThrustKpcv.Value;
@@ -259,7 +258,7 @@ namespace ParatiePlusModelAnalyzer
                         wasModified = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.OnRightSide &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayThrustKpcv != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayThrustKpcv.Value;
@@ -293,11 +292,11 @@ namespace ParatiePlusModelAnalyzer
                 }
 
                 //beta
-                if (analysisProperty.BetaDependencyKp == BetaDependency.ActiveProfile || analysisProperty.BetaDependencyKp == BetaDependency.Positive && betaPassiveThrust > 0)
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaPassiveThrust > 0)
                     betaPassiveThrust = 0;
 
                 //delta
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.Active)
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)
                     deltaAngle = 0;
 
                 #region PREVIOUS
@@ -340,7 +339,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[designSectionStage][soilLayerIndex];
 
-                if (wall.WallPlacement == WallPlacementEnum.OnLeftSide &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayThrustKpp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayThrustKpp.Value;
@@ -350,7 +349,7 @@ namespace ParatiePlusModelAnalyzer
                         wasModified = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.OnRightSide &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayThrustKpp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayThrustKpp.Value;
@@ -383,11 +382,11 @@ namespace ParatiePlusModelAnalyzer
                 }
 
                 //beta
-                if (analysisProperty.BetaDependencyKp == BetaDependency.ActiveProfile || analysisProperty.BetaDependencyKp == BetaDependency.Positive && betaPassiveThrust > 0)
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaPassiveThrust > 0)
                     betaPassiveThrust = 0;
 
                 //delta
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.Active)
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)
                     deltaAngle = 0;
 
                 #region PREVIOUS
@@ -432,7 +431,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[designSectionStage][soilLayerIndex];
 
-                if (wall.WallPlacement == WallPlacementEnum.OnLeftSide &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKp.Value;
@@ -442,7 +441,7 @@ namespace ParatiePlusModelAnalyzer
                         wasModified = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.OnRightSide &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKp.Value;
@@ -477,11 +476,11 @@ namespace ParatiePlusModelAnalyzer
                 }
 
                 //beta
-                if (analysisProperty.BetaDependencyKp == BetaDependency.ActiveProfile || analysisProperty.BetaDependencyKp == BetaDependency.Positive && betaPassiveThrust > 0)
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaPassiveThrust > 0)
                     betaPassiveThrust = 0;
 
                 //delta
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.Active)
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)
                     deltaAngle = 0;
 
                 #region PREVIOUS
@@ -525,7 +524,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[designSectionStage][soilLayerIndex];
 
-                if (wall.WallPlacement == WallPlacementEnum.OnLeftSide &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKp.Value;
@@ -535,7 +534,7 @@ namespace ParatiePlusModelAnalyzer
                         wasModified = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.OnRightSide &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKp != null)
                 {
                     double? tempResult = soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKp.Value;
@@ -578,7 +577,7 @@ namespace ParatiePlusModelAnalyzer
                     // Every regulation method other than EurocodeArt715 falls through to the NTC
                     // design acceleration. A newly added method would therefore use NTC unless it
                     // is listed here.
-                    if (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.EurocodeArt715) //not reference to attachment
+                    if (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.Eurocode) //not reference to attachment
                         kh = FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(designSection.SeismicOptions).Value.Value;
                     else
                         kh = FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(designSection.SeismicOptions).Value.Value;
@@ -598,11 +597,11 @@ namespace ParatiePlusModelAnalyzer
                 }
 
                 //beta
-                if (analysisProperty.BetaDependencyKp == BetaDependency.ActiveProfile || analysisProperty.BetaDependencyKp == BetaDependency.Positive && betaPassiveThrust > 0)
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaPassiveThrust > 0)
                     betaPassiveThrust = 0;
 
                 //delta
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.Active)
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)
                     deltaAngle = 0;
 
                 // Theta takes the place of the deltaPassiveThrust argument that the static

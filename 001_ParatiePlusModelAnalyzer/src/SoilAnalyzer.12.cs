@@ -1,7 +1,6 @@
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Utility;
 using static FormulasLibrary.FormulasLibrary;
 
 namespace ParatiePlusModelAnalyzer
@@ -37,7 +36,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (Stage stagePhase in designSection.StageList)
             {
                 SoilLayerStageDependentData sldsd = designSection.StageSoilLayerStageDependentData[stagePhase][layerIndex];
-                if (wall.WallPlacement == WallPlacementEnum.Left && sldsd.ModifiedSoilLeftResistant != null && sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && sldsd.ModifiedSoilLeftResistant != null && sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp != null)
                 {
                     double? val = sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value;
                     if (val.HasValue)
@@ -46,7 +45,7 @@ namespace ParatiePlusModelAnalyzer
                         isKpSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.Right && sldsd.ModifiedSoilRightResistant != null && sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && sldsd.ModifiedSoilRightResistant != null && sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp != null)
                 {
                     double? val = sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value;
                     if (val.HasValue)
@@ -81,9 +80,9 @@ namespace ParatiePlusModelAnalyzer
                 // The dependency options run after the beta-safe cap. IsNull always sets beta to
                 // zero, and UsePositive sets only a positive beta to zero, so a negative slope is
                 // kept.
-                if (analysisProperty.BetaDependencyKp == BetaDependency.IsNull || (analysisProperty.BetaDependencyKp == BetaDependency.UsePositive && betaAngle > 0))
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || (analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaAngle > 0))
                     betaAngle = 0;
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.IsNull)//Durante i convegni è stato detto di azzerare per le  due condizioni
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)//Durante i convegni è stato detto di azzerare per le  due condizioni
                 {
                     deltaAngleh = 0;
                 }
@@ -114,7 +113,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (Stage stagePhase in designSection.StageList)
             {
                 SoilLayerStageDependentData sldsd = designSection.StageSoilLayerStageDependentData[stagePhase][layerIndex];
-                if (wall.WallPlacement == WallPlacementEnum.Left && sldsd.ModifiedSoilLeftResistant != null && sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && sldsd.ModifiedSoilLeftResistant != null && sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp != null)
                 {
                     double? val = sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value;
                     if (val.HasValue)
@@ -123,7 +122,7 @@ namespace ParatiePlusModelAnalyzer
                         isKpSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.Right && sldsd.ModifiedSoilRightResistant != null && sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && sldsd.ModifiedSoilRightResistant != null && sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp != null)
                 {
                     double? val = sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value;
                     if (val.HasValue)
@@ -156,7 +155,7 @@ namespace ParatiePlusModelAnalyzer
                 // used as given.
                 if (khCurrent == null)
                 {
-                    if (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.Eurocode8)
+                    if (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.Eurocode)
                         kh = CalculateDesignAccelerationForNtc(designSection.SeismicOptions).Value.Value;
                     else
                         kh = CalculateDesignAccelerationForEurocode(designSection.SeismicOptions).Value.Value;
@@ -170,9 +169,9 @@ namespace ParatiePlusModelAnalyzer
                 {
                     betaAngle = frictionAngle;
                 }
-                if (analysisProperty.BetaDependencyKp == BetaDependency.IsNull || (analysisProperty.BetaDependencyKp == BetaDependency.UsePositive && betaAngle > 0))
+                if (analysisProperty.BetaDependencyKp == BetaDependency.NEVER || (analysisProperty.BetaDependencyKp == BetaDependency.CONSERVATIVE && betaAngle > 0))
                     betaAngle = 0;
-                if (analysisProperty.DeltaDependencyKp == DeltaDependency.IsNull)//Durante i convegni è stato detto di azzerare per le  due condizioni
+                if (analysisProperty.DeltaDependencyKp == DeltaDependency.NEVER)//Durante i convegni è stato detto di azzerare per le  due condizioni
                 {
                     deltaAngleh = 0;
                 }

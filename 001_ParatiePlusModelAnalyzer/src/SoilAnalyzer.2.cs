@@ -5,7 +5,6 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using static FormulasLibrary.FormulasLibrary;
-using static ParatiePlusLocalization.Translation;
 
 
 namespace ParatiePlusModelAnalyzer
@@ -133,10 +132,10 @@ namespace ParatiePlusModelAnalyzer
             if (wallWidth * 0.5 < 0.01)
                 wallWidth = 0.02;
 
-            pLst.Add(new PointXZ(coordinateX: wall.X.Value.Value - wallWidth * 0.5, coordinateZ: zTopMax));
-            pLst.Add(new PointXZ(coordinateX: wall.X.Value.Value + wallWidth * 0.5, coordinateZ: zTopMax));
-            pLst.Add(new PointXZ(coordinateX: wall.X.Value.Value + wallWidth * 0.5, coordinateZ: zBottomMax));
-            pLst.Add(new PointXZ(coordinateX: wall.X.Value.Value - wallWidth * 0.5, coordinateZ: zBottomMax));
+            pLst.Add(new PointXZ(x: wall.X.Value.Value - wallWidth * 0.5, z: zTopMax));
+            pLst.Add(new PointXZ(x: wall.X.Value.Value + wallWidth * 0.5, z: zTopMax));
+            pLst.Add(new PointXZ(x: wall.X.Value.Value + wallWidth * 0.5, z: zBottomMax));
+            pLst.Add(new PointXZ(x: wall.X.Value.Value - wallWidth * 0.5, z: zBottomMax));
 
             return pLst;
         }
@@ -229,7 +228,7 @@ namespace ParatiePlusModelAnalyzer
             // level.
             if (isExcavationWithTwoWalls)
             {
-                if (wall.WallPlacement == WallPlacementEnum.Left)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     if (leftSide)
                     {
@@ -270,17 +269,17 @@ namespace ParatiePlusModelAnalyzer
             {
                 // For internal and excavation parts the last matching part wins; for the external
                 // levels the lowest one is kept.
-                if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.InternalPhreaticLevel & considerInternalPhreaticLevel) == true)
+                if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT & considerInternalPhreaticLevel) == true)
                 {
                     quotaMin = waterLinePart.Elevation.Value.Value;
                 }
-                else if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.Excavation & considerExavation) == true)
+                else if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT & considerExavation) == true)
                 {
                     quotaMin = waterLinePart.Elevation.Value.Value;
                 }
-                else if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LeftPhreaticLevel ||
-                        waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RightPhreaticLevel ||
-                        waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.ExternalPhreaticLevel) &
+                else if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT ||
+                        waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT ||
+                        waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE) &
                         considerWaterLevel == true)
                 {
                     quotaMin = Math.Min(quotaMin, waterLinePart.Elevation.Value.Value);

@@ -120,7 +120,7 @@ namespace ParatiePlusModelAnalyzer
                 // the caller gets null.
                 switch (stage.Water.WaterType)
                 {
-                    case WaterTypeEnum.Horizontal:
+                    case WaterTypeEnum.LINEAR:
                         // A horizontal water table uses only the first water line part's
                         // elevation, taken across the full section width.
                         points.Add(new PointD(stage.Parent.XMin.Value.Value, stage.Water.WaterLineParts[0].Elevation.Value.Value));
@@ -128,7 +128,7 @@ namespace ParatiePlusModelAnalyzer
                         points.Add(new PointD(stage.Parent.XMax.Value.Value, stage.Parent.ZMin.Value.Value));
                         points.Add(new PointD(stage.Parent.XMin.Value.Value, stage.Parent.ZMin.Value.Value));
                         break;
-                    case WaterTypeEnum.Polygonal:
+                    case WaterTypeEnum.CUSTOM:
                         for (int i = 0; i < stage.Water.WaterLinePoints.Count; i++)
                         {
                             PointXZ point = stage.Water.WaterLinePoints[i];
@@ -153,7 +153,7 @@ namespace ParatiePlusModelAnalyzer
         {
             // Returns a single clay behaviour shared by every clay soil on every enabled wall side
             // in this stage, or NotSet when they differ.
-            var commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.NotSet;
+            var commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.UNDEFINED;
             var designSection = stage.Parent;
             var stratigraphy = designSection.Stratigraphy;
 
@@ -163,7 +163,7 @@ namespace ParatiePlusModelAnalyzer
             var listOfPhysicalClaySoils = new List<Soil>();
             foreach (var soilLayer in stratigraphy.SoilLayers)
             {
-                if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.Clay)
+                if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                 {
                     listOfPhysicalClaySoils.Add(soilLayer.Soil);
                 }
@@ -181,8 +181,8 @@ namespace ParatiePlusModelAnalyzer
                     if (isLeftWall)
                     {
                         // Left wall
-                        var claBehaviorSoilForDriveSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.Left, true);
-                        var claBehaviorSoilForResistantSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.Left, false);
+                        var claBehaviorSoilForDriveSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.LEFT, true);
+                        var claBehaviorSoilForResistantSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.LEFT, false);
                         if (!listClayBehaviorSoilLeftDrive.Contains(claBehaviorSoilForDriveSide))
                         {
                             listClayBehaviorSoilLeftDrive.Add(claBehaviorSoilForDriveSide);
@@ -197,8 +197,8 @@ namespace ParatiePlusModelAnalyzer
                     if (isRightWall)
                     {
                         // Right wall
-                        var claBehaviorSoilForDriveSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.Right, true);
-                        var claBehaviorSoilForResistantSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.Right, false);
+                        var claBehaviorSoilForDriveSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.RIGHT, true);
+                        var claBehaviorSoilForResistantSide = GetClayBehaviorForSoilInStage(stage, physicalClaySoil, WallPlacementEnum.RIGHT, false);
 
                         if (!listClayBehaviorSoilRightDrive.Contains(claBehaviorSoilForDriveSide))
                         {
@@ -227,7 +227,7 @@ namespace ParatiePlusModelAnalyzer
                     }
                     else
                     {
-                        commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.NotSet;
+                        commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.UNDEFINED;
                     }
                 }
 
@@ -245,7 +245,7 @@ namespace ParatiePlusModelAnalyzer
                     }
                     else
                     {
-                        commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.NotSet;
+                        commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.UNDEFINED;
                     }
                 }
 
@@ -257,7 +257,7 @@ namespace ParatiePlusModelAnalyzer
                     claBehaviorSoilRightCommon.HasValue &&
                     claBehaviorSoilDriveSideLeftCommon.Value != claBehaviorSoilRightCommon.Value)
                 {
-                    commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.NotSet;
+                    commonClayBehaviorForSoilInStage = SoilClayBehaviourEnum.UNDEFINED;
                 }
             }
 
@@ -275,9 +275,9 @@ namespace ParatiePlusModelAnalyzer
         public static SoilClayBehaviourEnum GetClayBehaviorForSoilInStage(Stage stage, Soil soil,
             WallPlacementEnum wallPlacement, bool driveSide)
         {
-            var claySoilBehaviorInStage = SoilClayBehaviourEnum.NotSet;
+            var claySoilBehaviorInStage = SoilClayBehaviourEnum.UNDEFINED;
             // A non-clay soil always yields NotSet, whatever the stage data holds.
-            if (soil.Behaviour == SoilBehaviourEnum.Clay)
+            if (soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 claySoilBehaviorInStage = soil.ClayBehaviour;
                 var designSection = stage.Parent;
@@ -291,7 +291,7 @@ namespace ParatiePlusModelAnalyzer
                     foreach (var soilLayerStageDependentData in stageSoilLayerData)
                     {
                         // Left wall
-                        if (wallPlacement == WallPlacementEnum.Left)
+                        if (wallPlacement == WallPlacementEnum.LEFT)
                         {
                             if (driveSide)
                             {
@@ -377,7 +377,7 @@ namespace ParatiePlusModelAnalyzer
                 double widthAnalysisZone = parameterSizePlus * ((double)designSection.XMax.Value -
                                                                       (double)designSection.XMin.Value);
                 AnalysisSoilLayer currentAnalysisSoilLayer;
-                if (wall.WallPlacement == WallPlacementEnum.Left)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     currentAnalysisSoilLayer = designSection.AnalysisStratigraphy.LeftWallAnalysisLayers[indexAnalysisSoilLayer];
                 }
@@ -398,7 +398,7 @@ namespace ParatiePlusModelAnalyzer
                             // Clay uses its critical-state friction angle and other soils use the
                             // Mohr-Coulomb angle. If that value is unset, the method returns null
                             // instead of a tuple, so callers must handle both shapes.
-                            PhysicalBase iterablePhi = currentAnalysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Clay
+                            PhysicalBase iterablePhi = currentAnalysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY
                                 ? currentAnalysisSoilLayer.SoilLayer.Soil.ResistanceClayFiCV
                                 : currentAnalysisSoilLayer.SoilLayer.Soil.ResistanceMohrCoulombFi;
                             if (iterablePhi.Value == null)

@@ -235,7 +235,7 @@ namespace ParatiePlusModelAnalyzer
             double localZMin = designSection.ZMin.Value.Value;
             List<AnalysisSoilLayer> analysisStratigraphy = [];
 
-            if (wall.WallPlacement == WallPlacementEnum.Left)
+            if (wall.WallPlacement == WallPlacementEnum.LEFT)
             {
                 foreach (AnalysisSoilLayer analysisSoilLayer in designSection.AnalysisStratigraphy.LeftWallAnalysisLayers)
                 {
@@ -281,7 +281,7 @@ namespace ParatiePlusModelAnalyzer
         public static List<AnalysisSoilLayer> GetUsedAnalysisSoilLayersForWall(DesignSection designSection, Wall wall, Project project)
         {
             //Faccio l''intero della curva come iniziale soluzione alla mancata corrispondenza tra il valore di quota del fondo dello scavo e quello del livello di analisi
-            var minDiff = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.SI, project.ProjectUom);
+            var minDiff = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, project.ProjectUom);
             // Converts 0.01 in SI units into the project's units, so the merge threshold is the
             // same physical length in any unit system.
             minDiff = new PhysicalLength((double)minDiff).Value;
@@ -291,7 +291,7 @@ namespace ParatiePlusModelAnalyzer
             if (wall is not null && wall.IsEnabled == true)
             {
                 AnalysisSoilLayer previousAnalysisSoilLayer = null; //prima layer di analisi usato
-                var analysisStratigraphy = wall.WallPlacement == WallPlacementEnum.Left ? designSection.AnalysisStratigraphy.LeftWallAnalysisLayers : designSection.AnalysisStratigraphy.RightWallAnalysisLayers;
+                var analysisStratigraphy = wall.WallPlacement == WallPlacementEnum.LEFT ? designSection.AnalysisStratigraphy.LeftWallAnalysisLayers : designSection.AnalysisStratigraphy.RightWallAnalysisLayers;
                 foreach (AnalysisSoilLayer analysisSoilLayer in analysisStratigraphy)
                 {
                     if (analysisSoilLayer.Used == true)
@@ -343,7 +343,7 @@ namespace ParatiePlusModelAnalyzer
 
             if (wall != null)
             {
-                if (wall.WallPlacement == WallPlacementEnum.Right)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT)
                 {
                     isWallLeftSide = false;
                 }

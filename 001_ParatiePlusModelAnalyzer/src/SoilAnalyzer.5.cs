@@ -5,7 +5,7 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Generic;
 using System;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusModel.Helpers.Uom;
+using ModelObject = ParatiePlusModel.Model.ModelObject;
 using FormulasLibrary;
 
 namespace ParatiePlusModelAnalyzer
@@ -80,7 +80,7 @@ namespace ParatiePlusModelAnalyzer
         /// </summary>
         public static double GetUphillBetaAngleOnWallForStage(ModelObject.Wall wall, ModelObject.Stage stage, AnalysisSoilLayer analysisSoilLayer, bool forKa)
         {
-            return stage.Parent.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.None ? 0 :
+            return stage.Parent.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.SURCHARGE ? 0 :
                 GetBetaForStage(stage, analysisSoilLayer, wall, true, forKa);
         }
 
@@ -146,7 +146,7 @@ namespace ParatiePlusModelAnalyzer
                      }
 
                     PhysicalPure responseFactorAcceleration = designSection.SeismicOptions.ResponseFactorRegulationMethod ==
-                        ResponseFactorRegulationMethodsEnum.Eurocode7 ?
+                        ResponseFactorRegulationMethodsEnum.Eurocode ?
                         FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(designSection.SeismicOptions) :
                         FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(designSection.SeismicOptions);
 
@@ -191,7 +191,7 @@ namespace ParatiePlusModelAnalyzer
                             {
                                 // The water unit weight is 10 kN/m3 in SI, converted to the
                                 // project's units, so it can be subtracted from the soil weights.
-                                double waterUnitWeight = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.SI, project.ProjectUom).Value; // kN/m3
+                                double waterUnitWeight = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value; // kN/m3
                                 PhysicalUnitWeight deltaUnitWeight = new PhysicalUnitWeight(soilLayer.Soil.UnitWeightGammaSat.Value.Value - waterUnitWeight);
                                 // Pervious soil scales by the dry unit weight and impervious soil
                                 // by the saturated one, both over the buoyant weight. Example:
@@ -249,7 +249,7 @@ namespace ParatiePlusModelAnalyzer
                 sinTheta = kh / (1 + beta);
                 if (!dryLayer)
                 {
-                    double waterUnitWeight = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.SI, project.ProjectUom).Value; // kN/m3
+                    double waterUnitWeight = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value; // kN/m3
                     PhysicalUnitWeight deltaUnitWeight = new PhysicalUnitWeight(soilLayer.Soil.UnitWeightGammaSat.Value.Value - waterUnitWeight);
                     if (IsSoilPervious(stage))
                     {
@@ -292,7 +292,7 @@ namespace ParatiePlusModelAnalyzer
                 // The per-stage data is indexed by the layer's position, so each stage's list must
                 // follow the order of SoilLayers.
                 ModelObject.SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIt][index];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayFiCV != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayFiCV != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayFiCV.Value.HasValue)
                     {
@@ -300,7 +300,7 @@ namespace ParatiePlusModelAnalyzer
                         foundStageDependentValue = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayFiCV != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayFiCV != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayFiCV.Value.HasValue)
                     {
@@ -339,7 +339,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (ModelObject.Stage stageIt in designSection.StageList)
             {
                 ModelObject.SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIt][index];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayFiP != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayFiP != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayFiP.Value.HasValue)
                     {
@@ -347,7 +347,7 @@ namespace ParatiePlusModelAnalyzer
                         foundStageDependentValue = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayFiP != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayFiP != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayFiP.Value.HasValue)
                     {
@@ -384,7 +384,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (ModelObject.Stage stageIt in designSection.StageList)
             {
                 ModelObject.SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIt][index];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayFiCV != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayFiCV != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayFiCV.Value.HasValue)
                     {
@@ -392,7 +392,7 @@ namespace ParatiePlusModelAnalyzer
                         foundStageDependentValue = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayFiCV != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayFiCV != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayFiCV.Value.HasValue)
                     {
@@ -430,7 +430,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (ModelObject.Stage stageIt in designSection.StageList)
             {
                 ModelObject.SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIt][index];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayFiP != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayFiP != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayFiP.Value.HasValue)
                     {
@@ -438,7 +438,7 @@ namespace ParatiePlusModelAnalyzer
                         foundStageDependentValue = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayFiP != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayFiP != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayFiP.Value.HasValue)
                     {
@@ -475,7 +475,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (ModelObject.Stage stageIt in designSection.StageList)
             {
                 ModelObject.SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIt][index];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombFi != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombFi != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombFi.Value.HasValue)
                     {
@@ -483,7 +483,7 @@ namespace ParatiePlusModelAnalyzer
                         foundStageDependentValue = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombFi != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombFi != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombFi.Value.HasValue)
                     {

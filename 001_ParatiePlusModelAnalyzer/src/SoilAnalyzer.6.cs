@@ -46,7 +46,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][layerIndex];
                 // A left wall reads only the left resistant modification and a right wall only the
                 // right one. A wall with any other placement keeps the base value.
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant != null &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombFi != null)
                 {
@@ -56,7 +56,7 @@ namespace ParatiePlusModelAnalyzer
                         isValueForStageSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant != null &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombFi != null)
                 {
@@ -120,7 +120,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][layerIndex];
                 // The uphill active coefficient reads the drive-side modifications,
                 // ModifiedSoilLeftDrive or ModifiedSoilRightDrive.
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive != null &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayThrustKacv != null)
                 {
@@ -133,7 +133,7 @@ namespace ParatiePlusModelAnalyzer
                         isValueForStageSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive != null &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayThrustKacv != null)
                 {
@@ -169,15 +169,15 @@ namespace ParatiePlusModelAnalyzer
                 // When beta is independent it is always zeroed. When it is dependent, only a
                 // negative slope is dropped to 0. For example, -5 degrees becomes 0 while +5
                 // degrees is kept. Any other setting keeps beta as computed.
-                if (analysisProperty.BetaDependencyKa == BetaDependency.Independent ||
-                    analysisProperty.BetaDependencyKa == BetaDependency.Dependent &&
+                if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER ||
+                    analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE &&
                     betaWallAngle < 0)
                 {
                     betaWallAngle = 0;
                 }
                 // When delta is independent it is forced to 0, which treats the wall as smooth for
                 // Ka.
-                if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent)
+                if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER)
                 {
                     deltaWallAngle = 0;
                 }
@@ -241,7 +241,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var currentStage in designSection.StageList)
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][layerIndex];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive != null &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClayThrustKap != null)
                 {
@@ -252,7 +252,7 @@ namespace ParatiePlusModelAnalyzer
                         isValueForStageSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive != null &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClayThrustKap != null)
                 {
@@ -281,13 +281,13 @@ namespace ParatiePlusModelAnalyzer
                     analysisSoilLayer.SoilLayer, designAssumption);
                 double deltaWallAngle = GetDeltaOnWallForStageForActiveThrust(wall, stage, clayFrictionAngle, true,
                     analysisSoilLayer.SoilLayer.Soil, designAssumption);
-                if (analysisProperty.BetaDependencyKa == BetaDependency.Independent ||
-                    analysisProperty.BetaDependencyKa == BetaDependency.Dependent &&
+                if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER ||
+                    analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE &&
                     betaWallAngle < 0)
                 {
                     betaWallAngle = 0;
                 }
-                if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent)
+                if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER)
                 {
                     deltaWallAngle = 0;
                 }
@@ -349,7 +349,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][layerIndex];
                 // On the downhill side the modifications come from ModifiedSoilLeftResistant or
                 // ModifiedSoilRightResistant, not from the drive-side data.
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant != null &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayThrustKacv != null)
                 {
@@ -360,7 +360,7 @@ namespace ParatiePlusModelAnalyzer
                         isValueForStageSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant != null &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayThrustKacv != null)
                 {
@@ -388,13 +388,13 @@ namespace ParatiePlusModelAnalyzer
                     analysisSoilLayer.SoilLayer, designAssumption);
                 double deltaWallAngle = GetDeltaOnWallForStageForActiveThrust(wall, stage, clayFrictionAngle, false,
                     analysisSoilLayer.SoilLayer.Soil, designAssumption);
-                if (analysisProperty.BetaDependencyKa == BetaDependency.Independent ||
-                    analysisProperty.BetaDependencyKa == BetaDependency.Dependent &&
+                if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER ||
+                    analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE &&
                     betaWallAngle < 0)
                 {
                     betaWallAngle = 0;
                 }
-                if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent)
+                if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER)
                 {
                     deltaWallAngle = 0;
                 }
@@ -454,7 +454,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var currentStage in designSection.StageList)
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][layerIndex];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant != null &&
                     soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClayThrustKap != null)
                 {
@@ -465,7 +465,7 @@ namespace ParatiePlusModelAnalyzer
                         isValueForStageSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant != null &&
                     soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClayThrustKap != null)
                 {
@@ -492,13 +492,13 @@ namespace ParatiePlusModelAnalyzer
                     analysisSoilLayer.SoilLayer, designAssumption);
                 double deltaWallAngle = GetDeltaOnWallForStageForActiveThrust(wall, stage, clayFrictionAngle, false,
                     analysisSoilLayer.SoilLayer.Soil, designAssumption);
-                if (analysisProperty.BetaDependencyKa == BetaDependency.Independent ||
-                    analysisProperty.BetaDependencyKa == BetaDependency.Dependent &&
+                if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER ||
+                    analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE &&
                     betaWallAngle < 0)
                 {
                     betaWallAngle = 0;
                 }
-                if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent)
+                if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER)
                 {
                     deltaWallAngle = 0;
                 }
@@ -561,7 +561,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (var currentStage in designSection.StageList)
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][layerIndex];
-                if (wall.WallPlacement == WallPlacementEnum.LeftWall &&
+                if (wall.WallPlacement == WallPlacementEnum.LEFT &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive != null &&
                     soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKa != null)
                 {
@@ -572,7 +572,7 @@ namespace ParatiePlusModelAnalyzer
                         isValueForStageSet = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.RightWall &&
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive != null &&
                     soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKa != null)
                 {
@@ -600,13 +600,13 @@ namespace ParatiePlusModelAnalyzer
                 double frictionAngle = GetUphillFrictionAngleOnWallForStage(stage, wall, analysisSoilLayer.SoilLayer, designAssumption);
                 double deltaWallAngle = GetDeltaOnWallForStageForActiveThrust(wall, stage, frictionAngle, true,
                     analysisSoilLayer.SoilLayer.Soil, designAssumption);
-                if (analysisProperty.BetaDependencyKa == BetaDependency.Independent ||
-                    analysisProperty.BetaDependencyKa == BetaDependency.Dependent &&
+                if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER ||
+                    analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE &&
                     betaWallAngle < 0)
                 {
                     betaWallAngle = 0;
                 }
-                if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent)
+                if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER)
                 {
                     deltaWallAngle = 0;
                 }

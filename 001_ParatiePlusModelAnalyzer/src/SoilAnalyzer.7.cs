@@ -4,7 +4,6 @@ using log4net;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Service;
 using System.Windows.Forms;
 
 namespace ParatiePlusModelAnalyzer;
@@ -41,7 +40,7 @@ public static partial class SoilAnalyzer {
 
             // The uphill side reads the Drive modified soil of whichever side the wall is placed
             // on.
-            if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKa != null) {
+            if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKa != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombKa.Value;
 
                 if (value != null) {
@@ -50,7 +49,7 @@ public static partial class SoilAnalyzer {
                 }
             }
 
-            if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKa != null) {
+            if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKa != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombKa.Value;
 
                 if (value != null) {
@@ -79,7 +78,7 @@ public static partial class SoilAnalyzer {
 
             // A khCurrent from the caller wins over the seismic options. Otherwise every method
             // except Eurocode7 goes through the NTC formula.
-            double kh = khCurrent != null ? (double)khCurrent : (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.Eurocode7 ? FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(designSection.SeismicOptions).Value!.Value : FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(designSection.SeismicOptions).Value!.Value);
+            double kh = khCurrent != null ? (double)khCurrent : (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.Eurocode ? FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(designSection.SeismicOptions).Value!.Value : FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(designSection.SeismicOptions).Value!.Value);
 
             // Theta is the seismic angle fed to Mononobe-Okabe. isDry is passed through so theta
             // can depend on water conditions.
@@ -88,11 +87,11 @@ public static partial class SoilAnalyzer {
             // Independent always drops the slope. Smooth drops only a negative beta, so a rising
             // slope still raises Ka. For example, a beta of -10 becomes 0, while a beta of 10
             // stays 10.
-            if (analysisProperty.BetaDependencyKa == BetaDependency.Independent || (analysisProperty.BetaDependencyKa == BetaDependency.Smooth && beta < 0)) {
+            if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER || (analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE && beta < 0)) {
                 beta = 0;
             }
 
-            if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent) {
+            if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER) {
                 delta = 0;
             }
 
@@ -130,7 +129,7 @@ public static partial class SoilAnalyzer {
             SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][soilLayerIndex];
 
             // The downhill side reads the Resistant modified soil rather than the Drive one.
-            if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombKa != null) {
+            if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombKa != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombKa.Value;
 
                 if (value != null) {
@@ -139,7 +138,7 @@ public static partial class SoilAnalyzer {
                 }
             }
 
-            if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombKa != null) {
+            if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombKa != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombKa.Value;
 
                 if (value != null) {
@@ -160,11 +159,11 @@ public static partial class SoilAnalyzer {
             double phi = SoilAnalyzer.GetDownhillFrictionAngleOnWallForStage(stage, wall, analysisSoilLayer.SoilLayer, designAssumption);
             double delta = SoilAnalyzer.GetDeltaOnWallForStageForActiveThrust(wall, stage, phi, false, analysisSoilLayer.SoilLayer.Soil, designAssumption);
 
-            if (analysisProperty.BetaDependencyKa == BetaDependency.Independent || (analysisProperty.BetaDependencyKa == BetaDependency.Smooth && beta < 0)) {
+            if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER || (analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE && beta < 0)) {
                 beta = 0;
             }
 
-            if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent) {
+            if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER) {
                 delta = 0;
             }
 
@@ -199,7 +198,7 @@ public static partial class SoilAnalyzer {
         foreach (Stage currentStage in designSection.StageList) {
             SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][soilLayerIndex];
 
-            if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombKa != null) {
+            if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombKa != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombKa.Value;
 
                 if (value != null) {
@@ -208,7 +207,7 @@ public static partial class SoilAnalyzer {
                 }
             }
 
-            if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombKa != null) {
+            if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombKa != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombKa.Value;
 
                 if (value != null) {
@@ -232,15 +231,15 @@ public static partial class SoilAnalyzer {
                 alfa = designSection.SeismicOptions.VerticalAccelerationUphill.Value!.Value;
             }
 
-            double kh = khCurrent != null ? (double)khCurrent : (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.Eurocode7 ? FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(designSection.SeismicOptions).Value!.Value : FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(designSection.SeismicOptions).Value!.Value);
+            double kh = khCurrent != null ? (double)khCurrent : (designSection.SeismicOptions.ResponseFactorRegulationMethod != ResponseFactorRegulationMethodsEnum.Eurocode ? FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(designSection.SeismicOptions).Value!.Value : FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(designSection.SeismicOptions).Value!.Value);
 
             double theta = SoilAnalyzer.GetThetaOnSoilLayer(kh, alfa, project, wall, stage, analysisSoilLayer.SoilLayer, designAssumption, false, isDry: isDry);
 
-            if (analysisProperty.BetaDependencyKa == BetaDependency.Independent || (analysisProperty.BetaDependencyKa == BetaDependency.Smooth && beta < 0)) {
+            if (analysisProperty.BetaDependencyKa == BetaDependency.NEVER || (analysisProperty.BetaDependencyKa == BetaDependency.CONSERVATIVE && beta < 0)) {
                 beta = 0;
             }
 
-            if (analysisProperty.DeltaDependencyKa == DeltaDependency.Independent) {
+            if (analysisProperty.DeltaDependencyKa == DeltaDependency.NEVER) {
                 delta = 0;
             }
 
@@ -317,7 +316,7 @@ public static partial class SoilAnalyzer {
             SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][soilLayerIndex];
 
             if (uphill) {
-                if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombC != null) {
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombC != null) {
                     var value = soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombC.Value;
 
                     if (value != null) {
@@ -326,7 +325,7 @@ public static partial class SoilAnalyzer {
                     }
                 }
 
-                if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombC != null) {
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombC != null) {
                     var value = soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombC.Value;
 
                     if (value != null) {
@@ -335,7 +334,7 @@ public static partial class SoilAnalyzer {
                     }
                 }
             } else {
-                if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombC != null) {
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombC != null) {
                     var value = soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombC.Value;
 
                     if (value != null) {
@@ -344,7 +343,7 @@ public static partial class SoilAnalyzer {
                     }
                 }
 
-                if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombC != null) {
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombC != null) {
                     var value = soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombC.Value;
 
                     if (value != null) {
@@ -387,7 +386,7 @@ public static partial class SoilAnalyzer {
         foreach (Stage currentStage in designSection.StageList) {
             SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[currentStage][soilLayerIndex];
 
-            if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombC != null) {
+            if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombC != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceMohrCoulombC.Value;
 
                 if (value != null) {
@@ -396,7 +395,7 @@ public static partial class SoilAnalyzer {
                 }
             }
 
-            if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombC != null) {
+            if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombC != null) {
                 var value = soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceMohrCoulombC.Value;
 
                 if (value != null) {

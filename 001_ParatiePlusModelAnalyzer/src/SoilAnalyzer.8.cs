@@ -43,7 +43,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIter][wallId];
                 // Only the side matching the wall's placement is read. The Resistant data feeds
                 // the downhill values, and the Drive data feeds the uphill values.
-                if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombC != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombC != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceMohrCoulombC.Value.HasValue)
                     {
@@ -51,7 +51,7 @@ namespace ParatiePlusModelAnalyzer
                         isOverridden = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombC != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombC != null)
                 {                    
                     if (soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceMohrCoulombC.Value.HasValue)
                     {
@@ -96,7 +96,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (Stage stageIter in designSection.StageList)
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIter][wallId];
-                if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClaySu != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClaySu != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClaySu.Value.HasValue)
                     {
@@ -104,7 +104,7 @@ namespace ParatiePlusModelAnalyzer
                         isOverridden = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClaySu != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClaySu != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClaySu.Value.HasValue)
                     {
@@ -144,7 +144,7 @@ namespace ParatiePlusModelAnalyzer
             foreach (Stage stageIter in designSection.StageList)
             {
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIter][wallId];
-                if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClaySu != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClaySu != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClaySu.Value.HasValue)
                     {
@@ -152,7 +152,7 @@ namespace ParatiePlusModelAnalyzer
                         isOverridden = true;
                     }
                 }
-                if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClaySu != null)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClaySu != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClaySu.Value.HasValue)
                     {
@@ -200,7 +200,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIter][wallId];
                 // A Drive object with only a gradient set overrides the gradient alone. The top
                 // value keeps its base or earlier-stage value.
-                if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftDrive != null) 
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftDrive != null) 
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClaySu != null && soilLayerStageDependentData.ModifiedSoilLeftDrive.ResistanceClaySu.Value.HasValue)
                     {
@@ -215,7 +215,7 @@ namespace ParatiePlusModelAnalyzer
                         isOverridden = true;
                     }
                 }
-                else if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightDrive != null)
+                else if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightDrive != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClaySu != null && soilLayerStageDependentData.ModifiedSoilRightDrive.ResistanceClaySu.Value.HasValue)
                     {
@@ -271,7 +271,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData soilLayerStageDependentData = designSection.StageSoilLayerStageDependentData[stageIter][wallId];
                 // The top value and the gradient are checked separately, and each one found sets
                 // the shared override flag.
-                if (wall.WallPlacement == WallPlacementEnum.Left && soilLayerStageDependentData.ModifiedSoilLeftResistant != null)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && soilLayerStageDependentData.ModifiedSoilLeftResistant != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClaySu != null && soilLayerStageDependentData.ModifiedSoilLeftResistant.ResistanceClaySu.Value.HasValue)
                     {
@@ -284,7 +284,7 @@ namespace ParatiePlusModelAnalyzer
                         isOverridden = true;
                     }
                 }
-                else if (wall.WallPlacement == WallPlacementEnum.Right && soilLayerStageDependentData.ModifiedSoilRightResistant != null)
+                else if (wall.WallPlacement == WallPlacementEnum.RIGHT && soilLayerStageDependentData.ModifiedSoilRightResistant != null)
                 {
                     if (soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClaySu != null && soilLayerStageDependentData.ModifiedSoilRightResistant.ResistanceClaySu.Value.HasValue)
                     {

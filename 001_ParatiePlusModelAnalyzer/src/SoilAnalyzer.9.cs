@@ -2,7 +2,6 @@ using System;
 using Clipper2Lib;
 using FormulasLibrary;
 using log4net.Repository.Hierarchy;
-using ParatiePlusModel.Model.Factory;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModel.Model;
@@ -125,7 +124,7 @@ namespace ParatiePlusModelAnalyzer
                     // A Regular layer's points are only its top boundary, so the polygon is closed
                     // down to the section bottom corners. Other layer types are taken as already
                     // closed outlines.
-                    if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Regular)
+                    if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
                     {
                         rectUp.Add(new PointD(ds_xMax.Value!.Value, ds_zMin.Value!.Value));
                         rectUp.Add(new PointD(ds_xMin.Value!.Value, ds_zMin.Value!.Value));
@@ -149,7 +148,7 @@ namespace ParatiePlusModelAnalyzer
                             rectUp.Add(new PointD(point.X.Value!.Value, point.Z.Value!.Value));
                         }
 
-                        if (soilLayerNew.SoilLayerType == SoilLayerTypeEnum.Regular)
+                        if (soilLayerNew.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
                         {
                             rectUp.Add(new PointD(ds_xMax.Value!.Value, ds_zMin.Value!.Value));
                             rectUp.Add(new PointD(ds_xMin.Value!.Value, ds_zMin.Value!.Value));
@@ -275,8 +274,8 @@ namespace ParatiePlusModelAnalyzer
                 //Se c'è un liner non devo considerare l'acqua come una linea ma come spot. Mi serve il livello iniziale su entrambi i lati e il livello di fondo paratia
                 //Caso di waterLevel lato opposto inferiore
                 bool isLiner = false;
-                if (wall.WallPlacement == WallPlacementEnum.PonentVallValle && stage.Water.LiningLeftWall) isLiner = true;
-                if (wall.WallPlacement == WallPlacementEnum.LevanteMonte && stage.Water.LiningRightWall) isLiner = true;
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && stage.Water.LiningLeftWall) isLiner = true;
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && stage.Water.LiningRightWall) isLiner = true;
                 // With pervious soil the water column reaches down to the wall base. Otherwise
                 // only the free water standing above the excavation level counts.
                 if(ds.SeismicOptions.IsWaterPerviousSoil)

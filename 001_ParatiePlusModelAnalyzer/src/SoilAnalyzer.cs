@@ -28,14 +28,14 @@ namespace ParatiePlusModelAnalyzer
                 // change these elevations.
                 foreach (var subPart in designSection.StageList[0].TopLine.TopLineParts)
                 {
-                    if (subPart.TopLinePartType == TopLinePartTypeEnum.LeftVertical)
+                    if (subPart.TopLinePartType == TopLinePartTypeEnum.LEFT)
                     {
                         // The last point of the left vertical part is taken as the ground level on
                         // the far left; the first point of the right vertical part plays the same
                         // role on the far right.
                         topLineZLeft = subPart.Points[subPart.Points.Count - 1].Z.Value.Value;
                     }
-                    else if (subPart.TopLinePartType == TopLinePartTypeEnum.RightVertical)
+                    else if (subPart.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                     {
                         topLineZRight = subPart.Points[0].Z.Value.Value;
                     }
@@ -109,7 +109,7 @@ namespace ParatiePlusModelAnalyzer
             PhysicalAngle result = null;
             foreach (SoilLayer soilLayer in stage.Parent.Stratigraphy.SoilLayers)
             {
-                var frictionAngle = soilLayer.Soil.Behaviour == SoilBehaviourEnum.Clay ? SoilAnalyzer.GetUphillClayFrictionAngleAtCriticalStateOnWallForStage(stage, wall, soilLayer, designAssumption) : SoilAnalyzer.GetUphillFrictionAngleOnWallForStage(stage, wall, soilLayer, designAssumption);
+                var frictionAngle = soilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY ? SoilAnalyzer.GetUphillClayFrictionAngleAtCriticalStateOnWallForStage(stage, wall, soilLayer, designAssumption) : SoilAnalyzer.GetUphillFrictionAngleOnWallForStage(stage, wall, soilLayer, designAssumption);
                 if (result == null)
                 {
                     result = new PhysicalAngle(frictionAngle);
@@ -152,12 +152,12 @@ namespace ParatiePlusModelAnalyzer
             // of the branches below.
             double? zSoilOnWall = null;
             double zMax = double.MinValue;
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Horizontal)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
             {
                 // A horizontal layer has the same elevation at every x, so x is ignored.
                 return soilLayer.HorizontalElevation.Value.Value;
             }
-            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Polyline)
+            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 Int32 numberOfSubLinesAtX = 0;
 
@@ -196,7 +196,7 @@ namespace ParatiePlusModelAnalyzer
 
                 return zSoilOnWall;
             }
-            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Inclined)
+            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 // Assumes points run left to right; the first segment with left X <= x <= right X
                 // decides the result.
@@ -411,7 +411,7 @@ namespace ParatiePlusModelAnalyzer
             DesignSection designSection = stage.Parent;
 
             double xMax, xMin;
-            if (wall.WallPlacement == WallPlacementEnum.Left)
+            if (wall.WallPlacement == WallPlacementEnum.LEFT)
             {
                 xMin = designSection.XMin.Value.Value;
                 if ((designSection.WallRight != null) && (designSection.WallRight.IsEnabled))
@@ -470,7 +470,7 @@ namespace ParatiePlusModelAnalyzer
         {
             // Only polyline layers can sit on one side; every other layer type is taken as present
             // on both sides.
-            if (analysisSoilLayer.SoilLayer.SoilLayerType != SoilLayerTypeEnum.Polyline)
+            if (analysisSoilLayer.SoilLayer.SoilLayerType != SoilLayerTypeEnum.POLYLINE)
             {
                 return true;
             }
@@ -547,9 +547,9 @@ namespace ParatiePlusModelAnalyzer
             {
                 foreach (SoilLayer soilLayer in designSection.Stratigraphy.SoilLayers)
                 {
-                    if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.Clay)
+                    if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
-                        if (soilLayer.Soil.ClayBehaviour == SoilClayBehaviourEnum.Drained)
+                        if (soilLayer.Soil.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                         {
                             return true;
                         }
@@ -561,10 +561,10 @@ namespace ParatiePlusModelAnalyzer
                             foreach (var data in designSection.StageSoilLayerStageDependentData)
                             {
                                 SoilLayerStageDependentData dependentLayer = data.Value.ElementAt(index);
-                                if (dependentLayer.ModifiedSoilLeftDrive != null && dependentLayer.ModifiedSoilLeftDrive.ClayBehaviour == SoilClayBehaviourEnum.Drained ||
-                                    dependentLayer.ModifiedSoilLeftResistant != null && dependentLayer.ModifiedSoilLeftResistant.ClayBehaviour == SoilClayBehaviourEnum.Drained ||
-                                    dependentLayer.ModifiedSoilRightDrive != null && dependentLayer.ModifiedSoilRightDrive.ClayBehaviour == SoilClayBehaviourEnum.Drained ||
-                                    dependentLayer.ModifiedSoilRightResistant != null && dependentLayer.ModifiedSoilRightResistant.ClayBehaviour == SoilClayBehaviourEnum.Drained)
+                                if (dependentLayer.ModifiedSoilLeftDrive != null && dependentLayer.ModifiedSoilLeftDrive.ClayBehaviour == SoilClayBehaviourEnum.DRAINED ||
+                                    dependentLayer.ModifiedSoilLeftResistant != null && dependentLayer.ModifiedSoilLeftResistant.ClayBehaviour == SoilClayBehaviourEnum.DRAINED ||
+                                    dependentLayer.ModifiedSoilRightDrive != null && dependentLayer.ModifiedSoilRightDrive.ClayBehaviour == SoilClayBehaviourEnum.DRAINED ||
+                                    dependentLayer.ModifiedSoilRightResistant != null && dependentLayer.ModifiedSoilRightResistant.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                                 {
                                     return true;
                                 }

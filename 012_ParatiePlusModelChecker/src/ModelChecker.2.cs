@@ -1,12 +1,8 @@
 using FormulasLibrary;
 using ParatiePlusLocalization;
-using ParatiePlusModel.FundamentalHydrogeology.EffectiveHeadLossRatio;
-using ParatiePlusModel.HydroStratigraphy;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelSoils;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.SoilParameters;
 using System.Collections.Generic;
 using static ParatiePlusModel.Model.ModelObject.Project;
 
@@ -40,7 +36,7 @@ namespace ParatiePlusModelChecker
                 {
                     foreach (AnalysisSoilLayer layer in designSection.AnalysisStratigraphy.LeftWallAnalysisLayers)
                     {
-                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Cohesive && layer.Used)
+                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY && layer.Used)
                         {
                             clayBehaviourExists = true;
                             break;
@@ -51,7 +47,7 @@ namespace ParatiePlusModelChecker
                 {
                     foreach (AnalysisSoilLayer layer in designSection.AnalysisStratigraphy.RightWallAnalysisLayers)
                     {
-                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Cohesive && layer.Used)
+                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY && layer.Used)
                         {
                             clayBehaviourExists = true;
                             break;
@@ -64,7 +60,7 @@ namespace ParatiePlusModelChecker
                 // supplied by the user.
                 if (clayBehaviourExists && designSection.SeismicOptions.IncludeSeismicLoads)
                 {
-                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.GranularSoils)
+                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.Unsuitable, IssueLevelEnum.CriticalError, ModelCheckerRes.SeismicOption, ModelCheckerRes.SeismicOptionForClay, designSection);
                         issues.Add(issue);
@@ -91,7 +87,7 @@ namespace ParatiePlusModelChecker
                 {
                     if (element is WallElement)
                     {
-                        if (element.Wall.WallPlacement != WallPlacementEnum.Left)
+                        if (element.Wall.WallPlacement != WallPlacementEnum.LEFT)
                         {
                             continue;
                         }
@@ -100,7 +96,7 @@ namespace ParatiePlusModelChecker
                     }
                     else if (element is CombinedWallElement)
                     {
-                        if (element.Wall.WallPlacement == WallPlacementEnum.Left)
+                        if (element.Wall.WallPlacement == WallPlacementEnum.LEFT)
                         {
                             hasCombinedWallElement = true;
                             break;
@@ -124,7 +120,7 @@ namespace ParatiePlusModelChecker
                 {
                     if (element is WallElement)
                     {
-                        if (element.Wall.WallPlacement != WallPlacementEnum.Right)
+                        if (element.Wall.WallPlacement != WallPlacementEnum.RIGHT)
                         {
                             continue;
                         }
@@ -133,7 +129,7 @@ namespace ParatiePlusModelChecker
                     }
                     if (element is CombinedWallElement)
                     {
-                        if (element.Wall.WallPlacement == WallPlacementEnum.Right)
+                        if (element.Wall.WallPlacement == WallPlacementEnum.RIGHT)
                         {
                             hasCombinedWallElement = true;
                             break;
@@ -340,7 +336,7 @@ namespace ParatiePlusModelChecker
             // before the comparison, so the check means the same physical size whatever units the
             // project uses. Comparing the raw DeltaMesh value against 0.3 directly would be wrong
             // in any non-SI project.
-            PhysicalLength minDeltaMesh = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.3), UomSystemEnum.SI, project.ProjectUom));
+            PhysicalLength minDeltaMesh = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.3), UomSystemEnum.M_KN_S_K, project.ProjectUom));
             // An unset mesh size raises no issue here; only a defined value larger than the
             // converted limit gives a warning.
             if (analysisProperty.DeltaMesh.Value.HasValue)
@@ -392,7 +388,7 @@ namespace ParatiePlusModelChecker
             // gathers issues for each section can still receive the same warning more than once.
             foreach (DesignSection designSection in project.DesignSectionList)
             {
-                if (designSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.BetaEquivalent && !designSection.Stratigraphy.HorizontalLayers)
+                if (designSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.EQUIVALENT_SLOPE && !designSection.Stratigraphy.HorizontalLayers)
                 {
                     // The issue is attached to the SlopeContribution enum value rather than to the
                     // section, so two sections with the same setting give issues that may compare
@@ -416,7 +412,7 @@ namespace ParatiePlusModelChecker
                         {
                             // Only layers marked Used count; a cohesive soil that is present in
                             // the stratigraphy but not used does not trigger the warning.
-                            if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Cohesive && layer.Used)
+                            if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY && layer.Used)
                             {
                                 clayBehaviourExists = true;
                                 break;
@@ -427,7 +423,7 @@ namespace ParatiePlusModelChecker
                     {
                         foreach (AnalysisSoilLayer layer in designSection.AnalysisStratigraphy.RightWallAnalysisLayers)
                         {
-                            if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Cohesive && layer.Used)
+                            if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY && layer.Used)
                             {
                                 clayBehaviourExists = true;
                                 break;
@@ -453,7 +449,7 @@ namespace ParatiePlusModelChecker
             // The safety factors are checked only when a tieback safety code is selected. A zero
             // in any of them is a critical error because the value is not meant to be zero.
             // Negative values are not checked here.
-            if (designProperty.TiebackSafetyCode != TiebackSafetyCode.NoValue)
+            if (designProperty.TiebackSafetyCode != TiebackSafetyCode.NONE)
             {
                 if (designProperty.Xsi_a3 == 0)
                 {

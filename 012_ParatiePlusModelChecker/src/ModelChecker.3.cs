@@ -1,10 +1,5 @@
-using ElementListManager.Classes;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.ModelBoundaries;
-using ParatiePlusModel.Model.ModelObject.ModelBoundaries.BoundaryConditions;
-using ParatiePlusModel.Model.ModelObject.ModelBoundaries.BoundaryConditions.BoundaryConditionsInternalLoads;
-using ParatiePlusModel.Model.ModelObject.ModelLoads;
 using ParatiePlusModel.Model.PhysicalQuantities;
 namespace ParatiePlusModelChecker
 {
@@ -127,10 +122,10 @@ namespace ParatiePlusModelChecker
                 // When ForcesReduction is chosen, the DisplacementsImpose parameters below are not
                 // inspected, and the reverse also holds. A method value that matches neither enum
                 // member skips both blocks, and only the four common factors are checked.
-                if (seismicOptions.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.ForcesReduction)
+                if (seismicOptions.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Eurocode)
                 {
                     // ResponseFactor
-                    if (seismicOptions.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.Imposed)
+                    if (seismicOptions.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.MANUAL)
                     {
                         if (seismicOptions.ResponseFactor == null || !seismicOptions.ResponseFactor.Value.HasValue)
                         {
@@ -160,7 +155,7 @@ namespace ParatiePlusModelChecker
                     // Calculated mode needs the displacement, Tc and velocity inputs as well as
                     // ResponseFactor. If ResponseFactorCalculationMethod is neither Imposed nor
                     // Calculated, ResponseFactor is not checked at all.
-                    if (seismicOptions.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.Calculated)
+                    if (seismicOptions.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.BY_FORMULA)
                     {
                         // PermanentDesignDisplacement
                         if (seismicOptions.PermanentDesignDisplacement == null || !seismicOptions.PermanentDesignDisplacement.Value.HasValue)
@@ -282,7 +277,7 @@ namespace ParatiePlusModelChecker
                 #region ResponseFactorRegulationMethod is DisplacementsImpose
                 // The checks in this block do not depend on ResponseFactorCalculationMethod, so
                 // ForcesReduction settings left over in the model have no effect here.
-                if (seismicOptions.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.DisplacementsImpose)
+                if (seismicOptions.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Ntc)
                 {
                     // Us
                     if (seismicOptions.Us == null || !seismicOptions.Us.Value.HasValue)
@@ -418,7 +413,7 @@ namespace ParatiePlusModelChecker
                         }
                     }
                     // SeismicMethod is Mononobe-Okabe
-                    if(seismicOptions.SeismicMethod == SeismicMethodEnum.MononobeOkabe)
+                    if(seismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         // The wood pressure percentage is required only for the Mononobe-Okabe
                         // method. Other seismic methods leave it unchecked.

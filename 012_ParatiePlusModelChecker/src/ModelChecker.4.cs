@@ -1,14 +1,7 @@
-using FormulasLibrary.CalculusLibrary;
-using Paratie;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.LoadComponent;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.Object2D;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.PluginsModule;
-using ParatiePlusModel.Model.SupportGeotechProperty;
-using ParatiePlusModelChecker.Verifiers;
 using System.Collections.Generic;
 
 namespace ParatiePlusModelChecker
@@ -397,8 +390,8 @@ namespace ParatiePlusModelChecker
                         {
                             // The concrete wall friction value is needed when either wall uses
                             // CONCRETE. A value of zero or less gives a Tip.
-                            if ((designSection.AnalysisProperty.DeltaUseLeftWall == DeltaUse.CONCRETE) ||
-                                (designSection.AnalysisProperty.DeltaUseRightWall == DeltaUse.CONCRETE))
+                            if ((designSection.AnalysisProperty.DeltaUseLeftWall == DeltaUse.DELTA_CONCRETE) ||
+                                (designSection.AnalysisProperty.DeltaUseRightWall == DeltaUse.DELTA_CONCRETE))
                             {
                                 if (soil.ResistanceDeltaConcrete == null || soil.ResistanceDeltaConcrete.Value == null)
                                 {
@@ -416,8 +409,8 @@ namespace ParatiePlusModelChecker
                                     }
                                 }
                             }
-                            if ((designSection.AnalysisProperty.DeltaUseLeftWall == DeltaUse.STEEL) ||
-                                (designSection.AnalysisProperty.DeltaUseRightWall == DeltaUse.STEEL))
+                            if ((designSection.AnalysisProperty.DeltaUseLeftWall == DeltaUse.DELTA_STEEL) ||
+                                (designSection.AnalysisProperty.DeltaUseRightWall == DeltaUse.DELTA_STEEL))
                             {
                                 if (soil.ResistanceDeltaSteel == null || soil.ResistanceDeltaSteel.Value == null)
                                 {
@@ -437,8 +430,8 @@ namespace ParatiePlusModelChecker
                             }
                             // The user-defined friction value is needed when either wall is set to
                             // USED.
-                            if ((designSection.AnalysisProperty.DeltaUseLeftWall == DeltaUse.USED) ||
-                                (designSection.AnalysisProperty.DeltaUseRightWall == DeltaUse.USED))
+                            if ((designSection.AnalysisProperty.DeltaUseLeftWall == DeltaUse.DELTA_USER) ||
+                                (designSection.AnalysisProperty.DeltaUseRightWall == DeltaUse.DELTA_USER))
                             {
                                 if (soil.ResistanceDeltaUser == null || soil.ResistanceDeltaUser.Value == null)
                                 {
@@ -465,7 +458,7 @@ namespace ParatiePlusModelChecker
 
             // The Eur and Evc moduli are required only for the NONLINEAR elastic model. The other
             // models have their own parameter sets below.
-            if (soil.ElasticProperty == SoilElasticPropertyEnum.NONLINEAR)
+            if (soil.ElasticProperty == SoilElasticPropertyEnum.CONSTANT_MODULI)
             {
                 if (soil.ElasticConstantEur == null || soil.ElasticConstantEur.Value == null)
                 {
@@ -534,7 +527,7 @@ namespace ParatiePlusModelChecker
             // For the EXPONENTIAL model, the Rur/Rvc ratio must be at least 1. Example: 0.8 gives
             // an Error, while 1 passes. This range check runs before the missing-value checks, so
             // its entry comes first.
-            if (soil.ElasticProperty == SoilElasticPropertyEnum.EXPONENTIAL)
+            if (soil.ElasticProperty == SoilElasticPropertyEnum.VARIABLE_MODULI)
             {
                 if (soil.ElasticVariableRurRvc.Value != null)
                 {
@@ -582,7 +575,7 @@ namespace ParatiePlusModelChecker
                     issuesResult.Add(modelCheckIssue);
                 }
             }
-            if (soil.ElasticProperty == SoilElasticPropertyEnum.WINKLER_SPRINGS)
+            if (soil.ElasticProperty == SoilElasticPropertyEnum.WINKLER_CONSTANTS)
             {
                 // Ku is required only for undrained clay. Kur and Kvc are required for every soil
                 // that uses Winkler springs.

@@ -39,7 +39,7 @@ namespace ParatiePlusModelChecker
 
 			// Only one concrete branch applies per element, chosen by ConcreteSectionType. Any
 			// other concrete type adds no concrete issues.
-			if (wallElement.Section.ConcreteSectionType == ConcreteSectionTypeEnum.DiaphragmWall) {
+			if (wallElement.Section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid) {
 				// A missing wrapper and a wrapper with no value are both reported as undefined
 				// (MissingValue). A present value of exactly zero is reported separately below as
 				// Unsuitable, so the two findings never overlap for the same field.
@@ -58,7 +58,7 @@ namespace ParatiePlusModelChecker
 					}
 				}
 			}
-			else if (wallElement.Section.ConcreteSectionType == ConcreteSectionTypeEnum.BoredPileWall) {
+			else if (wallElement.Section.ConcreteSectionType == ConcreteSectionTypeEnum.Secant) {
 				if (wallElement.Section.ConcreteDiameter == null || wallElement.Section.ConcreteDiameter.Value == null)
 				{
 					ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Section_Concrete_Diameter, ModelCheckerRes.UndefinedValue, wallElement);
@@ -80,7 +80,7 @@ namespace ParatiePlusModelChecker
 					}
 				}
 			}
-			else if (wallElement.Section.ConcreteSectionType == ConcreteSectionTypeEnum.ContingousPileWall) {
+			else if (wallElement.Section.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent) {
 				if (wallElement.Section.ConcreteDiameter == null || wallElement.Section.ConcreteDiameter.Value == null)
 				{
 					ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Section_Concrete_Diameter, ModelCheckerRes.UndefinedValue, wallElement);
@@ -106,7 +106,7 @@ namespace ParatiePlusModelChecker
 			// The steel checks are independent of the concrete branch above, so a composite
 			// section can collect issues from both. Tubular and spatial diaphragm sections are
 			// described by outer diameter and thickness instead of a catalogue section.
-			if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.Tubolar || wallElement.Section.SteelSectionType == SteelSectionTypeEnum.SteelSpatialDiaphragmWall) {
+			if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.O || wallElement.Section.SteelSectionType == SteelSectionTypeEnum.BAR) {
 				if (wallElement.Section.SteelMaterial == null)
 				{
 					ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Section_Steel_Material, ModelCheckerRes.UndefinedValue, wallElement);
@@ -131,7 +131,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 			}
-			else if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.SteelBeam) {
+			else if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.I) {
 				if (wallElement.Section.SteelMaterial == null)
 				{
 					ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Section_Steel_Material, ModelCheckerRes.UndefinedValue, wallElement);
@@ -150,7 +150,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 			}
-			else if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.ZProfile) {
+			else if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.C) {
 				if (wallElement.Section.SteelMaterial == null)
 				{
 					ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Section_Steel_Material, ModelCheckerRes.UndefinedValue, wallElement);
@@ -169,7 +169,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 			}
-			else if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.AbularyWall) {
+			else if (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.CC) {
 				if (wallElement.Section.SteelMaterial == null)
 				{
 					ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Section_Steel_Material, ModelCheckerRes.UndefinedValue, wallElement);
@@ -193,7 +193,7 @@ namespace ParatiePlusModelChecker
 			// LaggingMaterialType, while the thickness check applies to every lagging type.
 			if (wallElement.Section.HasLagging)
 			{
-				if (wallElement.Section.LaggingMaterialType == LaggingMaterialTypeEnum.Steel)
+				if (wallElement.Section.LaggingMaterialType == LaggingMaterialTypeEnum.CONCRETE)
 				{
 					if (wallElement.Section.LaggingConcreteMaterial == null)
 					{
@@ -201,7 +201,7 @@ namespace ParatiePlusModelChecker
 						issues.Add(issue);
 					}
 				}
-				else if (wallElement.Section.LaggingMaterialType == LaggingMaterialTypeEnum.Wood)
+				else if (wallElement.Section.LaggingMaterialType == LaggingMaterialTypeEnum.WOOD)
 				{
 					if (wallElement.Section.LaggingWoodMaterial == null)
 					{
@@ -228,7 +228,7 @@ namespace ParatiePlusModelChecker
 
 			// The sheet pile check depends on SectionType, not on the steel type above, so a sheet
 			// pile element can be checked for SteelMaterial twice.
-			if (wallElement.Section.SectionType == WallSectionTypeEnum.SheetPile)
+			if (wallElement.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
 			{
 				if (wallElement.Section.SheetPileProfile == null)
 				{
@@ -356,7 +356,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 
-				if (tieback.Waler.Section.WalerSectionType != WalerSectionTypeEnum.Concrete)
+				if (tieback.Waler.Section.WalerSectionType != WalerSectionTypeEnum.RECTANGULAR)
 				{
 					if (tieback.Waler.Section.SteelMaterial == null)
 					{

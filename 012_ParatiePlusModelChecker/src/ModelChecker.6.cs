@@ -1,9 +1,7 @@
-using ParatiePlusModel.AppLib.ModelCheck;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusLocalization;
 using FormulasLibrary;
-using ParatiePlusModel.Model.FormulasWrapper;
 using ParatiePlusModel;
 
 namespace ParatiePlusModelChecker
@@ -198,7 +196,7 @@ namespace ParatiePlusModelChecker
                     issues.Add(issue);
                 }
                 // walerData
-                if (raker.Waler.Section.WalerSectionType != WalerSectionTypeEnum.Concrete)
+                if (raker.Waler.Section.WalerSectionType != WalerSectionTypeEnum.RECTANGULAR)
                 {
                     if (raker.Waler.Section.SteelMaterial == null)
                     {
@@ -330,7 +328,7 @@ namespace ParatiePlusModelChecker
                     issues.Add(issue);
                 }
                 // walerData
-                if (spring.Waler.Section.WalerSectionType != WalerSectionTypeEnum.Concrete)
+                if (spring.Waler.Section.WalerSectionType != WalerSectionTypeEnum.RECTANGULAR)
                 {
                     if (spring.Waler.Section.SteelMaterial == null)
                     {
@@ -382,7 +380,7 @@ namespace ParatiePlusModelChecker
             List<ModelCheckIssue> issues = new List<ModelCheckIssue>();
 
             //section and materials
-            if (annularRing.Section.AnnularRingSectionType != AnnularRingSectionTypeEnum.Concrete)
+            if (annularRing.Section.AnnularRingSectionType != AnnularRingSectionTypeEnum.RECTANGULAR)
             {
                 // Missing ring-beam section data is reported under MissingValue, while the
                 // matching waler checks use InvalidValue.
@@ -402,7 +400,7 @@ namespace ParatiePlusModelChecker
 
             // This condition is the complement of the one above, so exactly one of the two section
             // checks runs.
-            if (annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.Concrete)
+            if (annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.RECTANGULAR)
             {
                 if (annularRing.Section.ConcreteMaterial == null)
                 {

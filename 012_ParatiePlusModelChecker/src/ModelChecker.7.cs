@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using ParatiePlusModel;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.Actions;
 using FormulasLibrary;
 using ParatiePlusLocalization;
-using ParatiePlusModel.Model.Mesh;
 
 namespace ParatiePlusModelChecker
 {

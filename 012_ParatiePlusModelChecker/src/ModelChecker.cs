@@ -474,7 +474,7 @@ namespace ParatiePlusModelChecker
             // the grout check.
             switch (tiebackSection.TiebackSectionType)
             {
-                case TiebackSectionTypeEnum.STRAND:
+                case TiebackSectionTypeEnum.STRANDS_BARS:
 
 
                     // The diameter, material and count checks for this type run only when this
@@ -520,7 +520,7 @@ namespace ParatiePlusModelChecker
                     }
                     break;
 
-                case TiebackSectionTypeEnum.DYWIDAG:
+                case TiebackSectionTypeEnum.SOLID_BARS:
 
                     // As for the other bar type, the checks in this block apply only when this
                     // diameter object is present.
@@ -565,7 +565,7 @@ namespace ParatiePlusModelChecker
 
                 // For a user-defined section the area and material are checked directly, with no
                 // guard on a diameter object.
-                case TiebackSectionTypeEnum.USERDEFINED:
+                case TiebackSectionTypeEnum.USER_DEFINED:
 
                     //Create an issue containing the modelobject if the user defined strand area is added wrongly
                     if (tiebackSection.StrandArea == null || tiebackSection.StrandArea.Value == null)
