@@ -6,6 +6,7 @@ using System.Linq;
 using QuaveVia;
 using FormulasLibrary;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model;
 using SlopeStabilityModule.Engine;
 using QuaveVia.PeldeRo_Utility;
 
@@ -110,7 +111,7 @@ namespace SlopeStabilityModule.Engine
                 return false;
             }
 
-            if (stage.SlopeStabilityAnalysisProperty.WallContributions == SlopeStabilityWallContributionTypeEnum.LONGTERMCONFIGURATION && PeldeRo_Formulas.CheckIntersectionBetweenWallAndCriticalSurface(stage, criticalSurface))
+            if (stage.SlopeStabilityAnalysisProperty.WallContributions == SlopeStabilityWallContributionTypeEnum.GEOMETRIC_CONSTRAINT && PeldeRo_Formulas.CheckIntersectionBetweenWallAndCriticalSurface(stage, criticalSurface))
             {
                 return false;
             }

@@ -1,8 +1,5 @@
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer.SlopeAnalyzer;
 
 namespace QuaveVia
 {

@@ -101,8 +101,8 @@ namespace QuaveVia
 
             // The step is the mesh spacing capped at 0.5 m in project units, so a coarse mesh
             // still yields points at least every 0.5 m.
-            var dz = Math.Min(designSection.AnalysisProperty.DeltaMesh.Value.Value, UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.Metric, project.ProjectUom).Value);
-            var dzTollerance = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.Metric, project.ProjectUom).Value;
+            var dz = Math.Min(designSection.AnalysisProperty.DeltaMesh.Value.Value, UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            var dzTollerance = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
 
             //Extract elevations form element soil list
             foreach (var soil in designSection.Stratigraphy.SoilLayers)
@@ -196,9 +196,9 @@ namespace QuaveVia
                 bdaz.Z = new PhysicalLength(z);
                 if (elevInfo.Item2 != null)
                 {
-                    if (elevInfo.Item2.Soil.Behaviour == SoilBehaviourEnum.Clay)
+                    if (elevInfo.Item2.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
-                        if (elevInfo.Item2.Soil.ClayBehaviour == SoilClayBehaviourEnum.MohrCoulomb)
+                        if (elevInfo.Item2.Soil.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                         {
                             bdaz.Phi = new PhysicalAngle(elevInfo.Item2.Soil.ResistanceCLAYMohrCoulombFi.Value);
                             bdaz.Cohesion = new PhysicalPressure(elevInfo.Item2.Soil.ResistanceCLAYMohrCoulombC.Value);
@@ -493,7 +493,7 @@ namespace QuaveVia
             var cp = 0d;
 
             // This is the water unit weight, about 10 kN/m3 in metric, converted to project units.
-            var zmed = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.Metric, project.ProjectUom).Value;
+            var zmed = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
 
             var k0left = 0d;
             var k0right = 0d;
@@ -533,7 +533,7 @@ namespace QuaveVia
 
                     var deltateta = fi0_interfaccia;
                     var pi = 90.0;
-                    if (beta.Soil.Soil.Behaviour == SoilBehaviourEnum.Clay && beta.Soil.Soil.ClayBehaviour == SoilClayBehaviourEnum.UnDrained)
+                    if (beta.Soil.Soil.Behaviour == SoilBehaviourEnum.CLAY && beta.Soil.Soil.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
                     {
                         cp = (double)new PhysicalPressure(DesignAssumptionUtils.ApplyDesignAssumptionToUndrainedShearStrength(PeldeRo_Formulas.GetSuAtXZ(beta.Soil, new PointXZ(geopile.X.Value.Value, beta.Z.Value.Value)), da, FS));
                     }
@@ -707,8 +707,8 @@ namespace QuaveVia
 
             //convert unit of measure 
 
-            double vtol = UomSystem.Convert(new PhysicalForcePerUnit(0.01), UomSystemEnum.Metric, project_uom).Value;
-            double mtol = UomSystem.Convert(new PhysicalForce(0.01), UomSystemEnum.Metric, project_uom).Value;
+            double vtol = UomSystem.Convert(new PhysicalForcePerUnit(0.01), UomSystemEnum.M_KN_S_K, project_uom).Value;
+            double mtol = UomSystem.Convert(new PhysicalForce(0.01), UomSystemEnum.M_KN_S_K, project_uom).Value;
             double zr = 0;
 
             nz = z.Length;
@@ -1094,7 +1094,7 @@ namespace QuaveVia
 
             var UOM = ParatiePlusModel.Model.Environment.CurrentUomSystem;
             PhysicalLength width_ = new PhysicalLength(1);
-            var temp = UomSystem.Convert(width_, UomSystemEnum.Metric, UOM).Value;
+            var temp = UomSystem.Convert(width_, UomSystemEnum.M_KN_S_K, UOM).Value;
             width_ = new PhysicalLength(temp);
             scale = width_.Value.Value;
 
@@ -1105,31 +1105,31 @@ namespace QuaveVia
             showEquiFlex = false;
             if (s != null)
             {
-                if (s.SectionType == WallSectionTypeEnum.GeneralReinforcedConcrete)
+                if (s.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                 {
                     switch (s.ConcreteSectionType)
                     {
                         // Piles use the diameter as the width and keep the spacing as the
                         // thickness; for walls and sheet piles isPile is set, which changes the
                         // thickness to one metre below.
-                        case ConcreteSectionTypeEnum.PileRectangular:
-                        case ConcreteSectionTypeEnum.PileCircular:
+                        case ConcreteSectionTypeEnum.Tangent:
+                        case ConcreteSectionTypeEnum.Secant:
                             width = new PhysicalLength(s.ConcreteDiameter.Value.Value);
                             sname = GeopilePropertyRes.Pile;
                             break;
-                        case ConcreteSectionTypeEnum.WallRectangular:
+                        case ConcreteSectionTypeEnum.Solid:
                             width = new PhysicalLength(s.ConcreteThickness.Value.Value);
                             sname = GeopilePropertyRes.Solid;
                             isPile = true;
                             break;
-                        case ConcreteSectionTypeEnum.WallTshaped:
+                        case ConcreteSectionTypeEnum.Tshape:
                             width = new PhysicalLength(s.ConcreteFrontThickness.Value.Value + s.ConcreteWebLength.Value.Value);
                             sname = GeopilePropertyRes.Tshape;
                             isPile = true;
                             break;
                     }
                 }
-                else if (s.SectionType == WallSectionTypeEnum.Sheetpile)
+                else if (s.SectionType == WallSectionTypeEnum.SHEETPILES)
                 {
                     // For sheet piles the width is the equivalent area per unit length of the
                     // section.

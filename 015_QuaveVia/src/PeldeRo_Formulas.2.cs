@@ -1,6 +1,5 @@
 using ParatiePlusLocalization;
 using ParatiePlusModel;
-using ParatiePlusModel.Helper;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -725,7 +724,7 @@ namespace QuaveVia
                                     if (slice.SoilBase == sublayer)
                                     {
                                         slice.BaseSliceMaterialClayBehaviour = sublayer.Soil.ClayBehaviour;
-                                        if (sublayer.Soil.Behaviour != SoilBehaviourEnum.HoekAndBrown)
+                                        if (sublayer.Soil.Behaviour != SoilBehaviourEnum.CLAY)
                                         {
                                             switch (sliceExcavationPosition)
                                             {
@@ -768,8 +767,8 @@ namespace QuaveVia
                                         }
                                         else
                                         {
-                                            // For Hoek and Brown soils only a changed clay
-                                            // behaviour is applied. ANISOTROPIC uses the clay
+                                            // For clay soils only a changed clay
+                                            // behaviour is applied. DRAINED uses the clay
                                             // Mohr–Coulomb parameters, and any other behaviour
                                             // becomes undrained with φ = 0 and c = su.
                                             bool modified = false;
@@ -806,7 +805,7 @@ namespace QuaveVia
                                             }
                                             if (modified)
                                             {
-                                                if (slice.BaseSliceMaterialClayBehaviour == SoilClayBehaviourEnum.ANISOTROPIC)
+                                                if (slice.BaseSliceMaterialClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                                                 {
                                                     slice.Friction = sublayer.Soil.ResistanceCLAYMohrCoulombFi;
                                                     slice.Cohesion = sublayer.Soil.ResistanceCLAYMohrCoulombC;
@@ -829,14 +828,14 @@ namespace QuaveVia
                                             || soilLStagedependData.ModifiedSoilRightDrive != null || soilLStagedependData.ModifiedSoilRightResistant != null
                                             || (slice.Friction != null || slice.Cohesion != null))
                                             break;
-                                        if (sublayer.Soil.Behaviour != SoilBehaviourEnum.HoekAndBrown)
+                                        if (sublayer.Soil.Behaviour != SoilBehaviourEnum.CLAY)
                                         {
                                             slice.Friction = sublayer.Soil.ResistanceMohrCoulombFi;
                                             slice.Cohesion = sublayer.Soil.ResistanceMohrCoulombC;
                                         }
                                         else
                                         {
-                                            if (slice.BaseSliceMaterialClayBehaviour == SoilClayBehaviourEnum.ANISOTROPIC)
+                                            if (slice.BaseSliceMaterialClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                                             {
                                                 slice.Friction = sublayer.Soil.ResistanceCLAYMohrCoulombFi;
                                                 slice.Cohesion = sublayer.Soil.ResistanceCLAYMohrCoulombC;
@@ -864,19 +863,19 @@ namespace QuaveVia
                         // This is the fallback when no staged data matched the base soil.
                         if (slice.Friction == null && slice.Cohesion == null)
                         {
-                            if (slice.SoilBase.Soil.Behaviour != SoilBehaviourEnum.HoekAndBrown)
+                            if (slice.SoilBase.Soil.Behaviour != SoilBehaviourEnum.CLAY)
                             {
                                 slice.Friction = slice.SoilBase.Soil.ResistanceMohrCoulombFi;
                                 slice.Cohesion = slice.SoilBase.Soil.ResistanceMohrCoulombC;
-                                slice.BaseSliceMaterialClayBehaviour = SoilClayBehaviourEnum.ANISOTROPIC;
+                                slice.BaseSliceMaterialClayBehaviour = SoilClayBehaviourEnum.DRAINED;
                             }
                             else
                             {
-                                if (slice.SoilBase.Soil.ClayBehaviour == SoilClayBehaviourEnum.ANISOTROPIC)
+                                if (slice.SoilBase.Soil.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                                 {
                                     slice.Friction = slice.SoilBase.Soil.ResistanceCLAYMohrCoulombFi;
                                     slice.Cohesion = slice.SoilBase.Soil.ResistanceCLAYMohrCoulombC;
-                                    slice.BaseSliceMaterialClayBehaviour = SoilClayBehaviourEnum.ANISOTROPIC;
+                                    slice.BaseSliceMaterialClayBehaviour = SoilClayBehaviourEnum.DRAINED;
                                 }
                                 else
                                 {
@@ -890,7 +889,7 @@ namespace QuaveVia
                         // On a weak plane, strength is replaced only when the base inclination
                         // lies within dip ± variation, with the sign flipped to follow the slice
                         // angle convention.
-                        if (slice.SoilBase.Soil.Behaviour == SoilBehaviourEnum.Weak && slice.SoilBase.Soil.ResistanceWeakPlaneExistance)
+                        if (slice.SoilBase.Soil.Behaviour == SoilBehaviourEnum.ROCK && slice.SoilBase.Soil.ResistanceWeakPlaneExistance)
                         {
                             double a = -slice.SoilBase.Soil.ResistanceDip.Value.Value - slice.SoilBase.Soil.ResistanceDipVariation.Value.Value;
                             double b = -(slice.SoilBase.Soil.ResistanceDip.Value.Value - slice.SoilBase.Soil.ResistanceDipVariation.Value.Value);
@@ -941,7 +940,7 @@ namespace QuaveVia
                             {
                                 foreach (var reinfo in slice.ReinforcementList)
                                 {
-                                    if (reinfo.Type == SliceReinforcementTypeEnum.GEOGRID || reinfo.Type == SliceReinforcementTypeEnum.GEOSYNTHETIC)
+                                    if (reinfo.Type == SliceReinforcementTypeEnum.GEOGRID || reinfo.Type == SliceReinforcementTypeEnum.SOIL_NAIL)
                                     {
                                         geogrid_enabled = true;
                                         break;

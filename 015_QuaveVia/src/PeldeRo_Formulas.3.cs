@@ -251,7 +251,7 @@ namespace QuaveVia
         /// </summary>
         public static bool CheckIntersectionBetweenWallAndCriticalSurface(Stage stage, List<SliceProperties> sliceList, CriticalSurface criticalSurface)
         {
-            if (stage.SlopeStabilityAnalysisProperty.WallContributions == SlopeStabilityWallContributionTypeEnum.AllSurface)
+            if (stage.SlopeStabilityAnalysisProperty.WallContributions == SlopeStabilityWallContributionTypeEnum.GEOMETRIC_CONSTRAINT)
                 if (sliceList.Count > 0)
                 {
                     List<Wall> wall_list = new List<Wall>();
@@ -375,7 +375,7 @@ namespace QuaveVia
             double fDir1Flchen = 0;
             // Solving the equilibrium equations uses a unit shape function regardless of the
             // chosen type.
-            if (property.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.Solving_Equilibrium_equations)
+            if (property.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.JANBU)
             {
                 fDir1Flchen = 1;
             }
@@ -383,8 +383,8 @@ namespace QuaveVia
             {
                 switch (property.ShapeFunctionType)
                 {
-                    case ShapeFunctionsTypeEnum.Doubly_Constant: if (property.Constant != null) { if (property.Constant.Value != null) fDir1Flchen = (double)property.Constant.Value; } break;
-                    case ShapeFunctionsTypeEnum.Sine:
+                    case ShapeFunctionsTypeEnum.CONSTANT: if (property.Constant != null) { if (property.Constant.Value != null) fDir1Flchen = (double)property.Constant.Value; } break;
+                    case ShapeFunctionsTypeEnum.SINUSOIDAL:
                         // Sine shape: sin(pi * t^nu)^mu with t the relative position between the
                         // two intersections; it is 0 at both ends when mu > 0. Equal intersections
                         // divide by zero. Any missing parameter or unlisted type returns 0.
@@ -399,7 +399,7 @@ namespace QuaveVia
         public static double CalculateShapeFunctionRight(double first_intersection_x, double second_intersection_x, double position_right, SlopeStabilityAnalysisProperty property)
         {
             double fDir2Flchen = 0;
-            if (property.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.Solving_Equilibrium_equations)
+            if (property.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.JANBU)
             {
                 fDir2Flchen = 1;
             }
@@ -407,8 +407,8 @@ namespace QuaveVia
             {
                 switch (property.ShapeFunctionType)
                 {
-                    case ShapeFunctionsTypeEnum.Doubly_Constant: if (property.Constant != null) { if (property.Constant.Value != null) fDir2Flchen = (double)property.Constant.Value; } break;
-                    case ShapeFunctionsTypeEnum.Sine:
+                    case ShapeFunctionsTypeEnum.CONSTANT: if (property.Constant != null) { if (property.Constant.Value != null) fDir2Flchen = (double)property.Constant.Value; } break;
+                    case ShapeFunctionsTypeEnum.SINUSOIDAL:
                         // Same sine shape as the left side, evaluated at the right position;
                         // missing parameters return 0.
                         if (property.Nu != null) { if (property.Nu.Value != null && property.Mu != null) { if (property.Mu.Value != null) fDir2Flchen = Math.Pow(Math.Sin(Math.PI * Math.Pow((position_right - first_intersection_x) / (second_intersection_x - first_intersection_x), (double)property.Nu.Value)), (double)property.Mu.Value); } }

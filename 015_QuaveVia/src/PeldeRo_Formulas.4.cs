@@ -5,11 +5,11 @@ using FormulasLibrary;
 using static QuaveVia.SliceProperties;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Linq;
-using static QuaveVia.Calculations;
 using seep;
 using ParatiePlusLocalization;
 using System.Windows;
 using System.Reflection.Metadata;
+using ModelObject = ParatiePlusModel.Model.ModelObject;
 
 
 namespace QuaveVia
@@ -220,7 +220,7 @@ namespace QuaveVia
             var dpfiltmax = (double)new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(0.01), default(UomSystemEnum), deepProject.ProjectUom)).Value;
             if (!water.UseFiltrationAnalysis)
             {
-                if (water.WaterType == WaterTypeEnum.FalsaFalda)
+                if (water.WaterType == WaterTypeEnum.LINEAR)
                 {
                     // Only the first water-line part whose head gives a positive resultant is
                     // used. pFilt takes the pressure at the second end.
@@ -237,7 +237,7 @@ namespace QuaveVia
                         }
                     }
                 }
-                else if (water.WaterType == WaterTypeEnum.Multilinea)
+                else if (water.WaterType == WaterTypeEnum.CUSTOM)
                 {
                     // Each endpoint is located on the water polyline separately. Vertical polyline
                     // segments are skipped because their elevation at a given x is undefined.

@@ -223,37 +223,37 @@ namespace QuaveVia
         public static SlopeStabilityCriticalSurfaceClassification CheckCurrentCriticalSurface(Stage stage, SlopeStabilityResults criticalSurface)
         {
             if (criticalSurface == null)
-                return SlopeStabilityCriticalSurfaceClassification.UnstableSlippingSurface;
+                return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
             if (criticalSurface.Lambda == null || !criticalSurface.Lambda.Value.HasValue || criticalSurface.FS == null || !criticalSurface.FS.Value.HasValue)
-                return SlopeStabilityCriticalSurfaceClassification.UnstableSlippingSurface;
+                return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
 
-            if (stage.SlopeStabilityAnalysisProperty.WallContributions == SlopeStabilityWallContributionTypeEnum.Yes &&
+            if (stage.SlopeStabilityAnalysisProperty.WallContributions == SlopeStabilityWallContributionTypeEnum.GEOMETRIC_CONSTRAINT &&
                 CheckIntersectionBetweenWallAndCriticalSurface(stage, criticalSurface))
-                return SlopeStabilityCriticalSurfaceClassification.UnstableSlippingSurface;
+                return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
 
 
             if (criticalSurface.FS == null || !criticalSurface.FS.Value.HasValue || criticalSurface.Lambda == null || !criticalSurface.Lambda.Value.HasValue)
-                return SlopeStabilityCriticalSurfaceClassification.UnstableSlippingSurface;
+                return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
 
             if (double.IsNaN(criticalSurface.FS.Value.Value) || double.IsInfinity(criticalSurface.FS.Value.Value) ||
                     double.IsNaN(criticalSurface.Lambda.Value.Value) || double.IsInfinity(criticalSurface.Lambda.Value.Value) ||
                     criticalSurface.SlicePropertiesList.Count == 0)
-                return SlopeStabilityCriticalSurfaceClassification.UnstableSlippingSurface;
+                return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
 
             // When the iteration cap is reached, an achieved tolerance within 0.01 makes the
             // surface feasible; any larger tolerance classifies it as stable.
             if (criticalSurface.IterationsNumber >= (int)(double)stage.SlopeStabilityAnalysisProperty.MaxIterationsNumber.Value)
             {
                 if (Math.Abs(criticalSurface.Achieved_tolerance.Value.Value) <= 0.01)
-                    return SlopeStabilityCriticalSurfaceClassification.FeasibleSlippingSurface;
+                    return SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE;
                 else
-                    return SlopeStabilityCriticalSurfaceClassification.StableSlippingSurface;
+                    return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
             }
 
             if (criticalSurface.FS.Value.Value < 0)
-                return SlopeStabilityCriticalSurfaceClassification.StableSlippingSurface;
+                return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
 
-            return SlopeStabilityCriticalSurfaceClassification.NoIteration;
+            return SlopeStabilityCriticalSurfaceClassification.VALID;
         }
         public static bool CheckIntersectionBetweenWallAndCriticalSurface(Stage stage, SlopeStabilityResults criticalSurface)
         {

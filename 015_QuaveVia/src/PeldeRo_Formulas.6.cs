@@ -1,6 +1,5 @@
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.LoadingCombination;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
@@ -8,7 +7,7 @@ using seep;
 using System;
 using System.Collections.Generic;
 using QuaveVia.PeldeRo_Utility;
-using static QuaveVia.PeldeRo_Utility.Geopile_utils;
+using static QuaveVia.Geopile_utils;
 
 namespace QuaveVia
 {
@@ -67,7 +66,7 @@ namespace QuaveVia
             // to 999 so the surface can never be picked as critical.
             if (sliceList == null || sliceList.Count == 0)
             {
-                result.Classification = SlopeStabilityCriticalSurfaceClassification.Unavailable;
+                result.Classification = SlopeStabilityCriticalSurfaceClassification.NOT_AVAILABLE;
                 result.FS = new PhysicalPure(999);
                 if (textToThrow != string.Empty)
                 {
@@ -98,7 +97,7 @@ namespace QuaveVia
             // For Morgenstern-Price the moment centre is always the centre stored on the critical
             // surface, even for a non-circular surface. The sliding direction is +1 when the
             // surface rises from the first slice's top to the last slice's top, and -1 otherwise.
-            if (stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MorgensternPrice)
+            if (stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
             {
                 pointCenterRotation = new PointXZ(
                    criticalSurface.X.Value.Value,
@@ -136,7 +135,7 @@ namespace QuaveVia
                 {
                     // Complete Bishop runs only the force pass (geopilecase 1). firstEquilibrium
                     // == 1 is also what switches on the restart with a larger FS further down.
-                    case SlopeStabilityMethodTypeEnum.CompleteBishop:
+                    case SlopeStabilityMethodTypeEnum.BISHOP:
                         {
                             firstEquilibrium = 1;
                             endEquilibrium = 2;
@@ -165,7 +164,7 @@ namespace QuaveVia
             if (stage.SlopeStabilityAnalysisProperty.CheckSliceBaseVSActivePassiveWedge == true && CheckActivePassiveWedgeForCurrentCriticalSurface(slicesListWithDesignAssumption, delta_x) == false)
             {
 
-                result.Classification = SlopeStabilityCriticalSurfaceClassification.Unavailable;
+                result.Classification = SlopeStabilityCriticalSurfaceClassification.NOT_AVAILABLE;
                 result.FS = new PhysicalPure(999);
                 return result;
             }
@@ -175,7 +174,7 @@ namespace QuaveVia
             // First slice base hits the wall
             if (CheckIntersectionBetweenWallAndCriticalSurface(stage, slicesListWithDesignAssumption, criticalSurface))
             {
-                result.Classification = SlopeStabilityCriticalSurfaceClassification.Unavailable;
+                result.Classification = SlopeStabilityCriticalSurfaceClassification.NOT_AVAILABLE;
                 result.FS = new PhysicalPure(999);
                 return result;
             }
@@ -450,7 +449,7 @@ namespace QuaveVia
                                                 double porePressure;
                                                 // Undrained Coulomb clay is analysed in total
                                                 // stress, so no base pore force is applied.
-                                                if (currentSlice.SoilBase.Soil.Behaviour == SoilBehaviourEnum.Coulomb && currentSlice.SoilBase.Soil.ClayBehaviour == SoilClayBehaviourEnum.Undrained)
+                                                if (currentSlice.SoilBase.Soil.Behaviour == SoilBehaviourEnum.CLAY && currentSlice.SoilBase.Soil.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
                                                 {
                                                     porePressure = 0;
                                                 }
@@ -512,16 +511,16 @@ namespace QuaveVia
                                                     foreach (var item in currentSlice.ReinforcementList)
                                                     {
                                                         double geoelementFactor;
-                                                        // Geogrids and tension cracks are scaled by the
+                                                        // Geogrids and soil nails are scaled by the
                                                         // passive coefficient under test and by the
                                                         // direction-dependent factor. Any other non-tieback
                                                         // element counts in full.
-                                                        if (item.Type == SliceReinforcementTypeEnum.Geogrid ||
-                                                           item.Type == SliceReinforcementTypeEnum.TensionCrack)
+                                                        if (item.Type == SliceReinforcementTypeEnum.GEOGRID ||
+                                                           item.Type == SliceReinforcementTypeEnum.SOIL_NAIL)
                                                         {
                                                             geoelementFactor = coefficient * Geoelementfactor(delta_x, item.Angle);
                                                         }
-                                                        else if (item.Type == SliceReinforcementTypeEnum.Tieback)
+                                                        else if (item.Type == SliceReinforcementTypeEnum.GROUND_ANCHOR_ATTACHED_TO_GEOPILE)
                                                         {
                                                             // A tieback stops the scan of this slice's remaining
                                                             // reinforcements, so elements listed after it add
@@ -582,7 +581,7 @@ namespace QuaveVia
                                                                 {
                                                                     foreach (var listReinforcements in itemSlice.ReinforcementList)
                                                                     {
-                                                                        if (listReinforcements.Type == SliceReinforcementTypeEnum.Tieback &&
+                                                                        if (listReinforcements.Type == SliceReinforcementTypeEnum.GROUND_ANCHOR_ATTACHED_TO_GEOPILE &&
                                                                            listReinforcements.AncestorId == tieback.Id)
                                                                         {
                                                                             tieBackForceOnGeopile = listReinforcements.CurrentLoad(1).Value.Value;
@@ -844,15 +843,15 @@ namespace QuaveVia
                                                         foreach (var item in currentSlice.ReinforcementList)
                                                         {
                                                             double geoelementFactor;
-                                                            if (item.Type == SliceReinforcementTypeEnum.Geogrid ||
-                                                               item.Type == SliceReinforcementTypeEnum.TensionCrack)
+                                                            if (item.Type == SliceReinforcementTypeEnum.GEOGRID ||
+                                                               item.Type == SliceReinforcementTypeEnum.SOIL_NAIL)
                                                             {
                                                                 // In the moment sum, geogrids use the bare
                                                                 // coefficient, without the direction factor applied
                                                                 // in the force terms.
                                                                 geoelementFactor = coefficient;
                                                             }
-                                                            else if (item.Type == SliceReinforcementTypeEnum.Tieback)
+                                                            else if (item.Type == SliceReinforcementTypeEnum.GROUND_ANCHOR_ATTACHED_TO_GEOPILE)
                                                             {
                                                                 break;
                                                             }
@@ -906,12 +905,12 @@ namespace QuaveVia
                                                         foreach (var item in currentSlice.ReinforcementList)
                                                         {
                                                             double geoelementFactor;
-                                                            if (item.Type == SliceReinforcementTypeEnum.Geogrid ||
-                                                               item.Type == SliceReinforcementTypeEnum.TensionCrack)
+                                                            if (item.Type == SliceReinforcementTypeEnum.GEOGRID ||
+                                                               item.Type == SliceReinforcementTypeEnum.SOIL_NAIL)
                                                             {
                                                                 geoelementFactor = coefficient * Geoelementfactor(delta_x, item.Angle);
                                                             }
-                                                            else if (item.Type == SliceReinforcementTypeEnum.Tieback)
+                                                            else if (item.Type == SliceReinforcementTypeEnum.GROUND_ANCHOR_ATTACHED_TO_GEOPILE)
                                                             {
                                                                 break;
                                                             }
@@ -973,7 +972,7 @@ namespace QuaveVia
                                             // surface, so the interslice normals close to zero at
                                             // the far end. Only the stored El/Er values change.
                                             // Xl/Xr and the sums already made stay as they were.
-                                            if (stage.SlopeStabilityAnalysisProperty.AdjustInterSliceForces == true && stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MorgensternPrice)
+                                            if (stage.SlopeStabilityAnalysisProperty.AdjustInterSliceForces == true && stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
                                             {
                                                 double Etot = slicesListWithDesignAssumption[slicesListWithDesignAssumption.Count - 1].Er.Value.Value;
                                                 double refEastX = slicesListWithDesignAssumption[0].X_Initial_CS.Value.Value;
@@ -1331,13 +1330,13 @@ namespace QuaveVia
 
                 switch (result.Classification)
                 {
-                    case SlopeStabilityCriticalSurfaceClassification.Poor:
+                    case SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE:
                         textException = "Poor Tolerance";
                         break;
-                    case SlopeStabilityCriticalSurfaceClassification.Invalid:
+                    case SlopeStabilityCriticalSurfaceClassification.NOT_VALID:
                         textException = "invalid solution";
                         break;
-                    case SlopeStabilityCriticalSurfaceClassification.Unavailable:
+                    case SlopeStabilityCriticalSurfaceClassification.NOT_AVAILABLE:
                         textException = "unavailable";
                         break;
                 }
@@ -1346,7 +1345,7 @@ namespace QuaveVia
             else
             {
                 // Any caught exception overrides the classification and forces the 999 sentinel.
-                result.Classification = SlopeStabilityCriticalSurfaceClassification.Unavailable;
+                result.Classification = SlopeStabilityCriticalSurfaceClassification.NOT_AVAILABLE;
                 result.FS = new PhysicalPure(999);
             }
 

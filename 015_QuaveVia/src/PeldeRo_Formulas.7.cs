@@ -3,8 +3,6 @@ using System.Runtime.InteropServices.ObjectiveC;
 using System.Windows;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Project;
-using ParatiePlusModel.ProjectAccess;
 using Clipper2Lib;  
 using index = System.UInt32;
 

@@ -47,13 +47,13 @@ namespace QuaveVia
             int npore = 0;
             // A tolerance of 0.001 in SI pressure is converted to the current unit system and then
             // wrapped back to the internal value, so it matches the model's pressures.
-            double pressuretoll = UomSystem.Convert(new PhysicalPressure(0.001), UomSystemEnum.InternationalSystemOfUnits, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            double pressuretoll = UomSystem.Convert(new PhysicalPressure(0.001), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
             pressuretoll = (new PhysicalPressure(pressuretoll)).Value.Value; //exported back to system
-            double unit_length = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.InternationalSystemOfUnits, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            double unit_length = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
             unit_length = (new PhysicalLength(unit_length)).Value.Value;
             // The reference unit weight is 10 in SI units. It is converted the same way as the
             // pressure tolerance.
-            double unit_weight = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.InternationalSystemOfUnits, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            double unit_weight = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
             unit_weight = (new PhysicalUnitWeight(unit_weight)).Value.Value;
             double pup = 0;
             double pdown = 0;
@@ -188,9 +188,9 @@ namespace QuaveVia
                     bool claynocohesion = false;
                     if (gdata.BetaData[i].Soil != null)
                     {
-                        if (gdata.BetaData[i].Soil.Soil.Behaviour == SoilBehaviourEnum.Clay)
+                        if (gdata.BetaData[i].Soil.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
-                            if (gdata.BetaData[i].Soil.Soil.ClayBehaviour == SoilClayBehaviourEnum.NoCohesion)
+                            if (gdata.BetaData[i].Soil.Soil.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
                             {
                                 claynocohesion = true;
                             }

@@ -2,26 +2,14 @@ using log4net;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Layout;
-using ParatiePlus.ParatiePlusModelUtilities.CalculationUtilities;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.CalculationUtilities;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer.GroundwaterAnalyzer;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer.SlopeAnalyzer;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer.StructuralAnalyzer;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer.StructuralAnalyzer.Connectors;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Analyzer.SVAnalyzer;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Model.Constants;
 using seep;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Clipper2Lib;
-using ParatiePlusModel.Model.AdvancedModel;
 using System.Reflection.Emit;
-using ParatiePlusModel.ParatiePlusModelAnalyzer.Formulas;
 
 namespace QuaveVia
 {

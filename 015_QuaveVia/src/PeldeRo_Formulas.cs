@@ -1,14 +1,13 @@
 using FormulasLibrary;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.ModelObject.BaseTypes;
-using ParatiePlusModel.Services;
 using ParatiePlusModelAnalyzer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using PhysicalQuantities = ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace QuaveVia
 {
@@ -23,8 +22,8 @@ namespace QuaveVia
                                                 [Out] double[] zz,//2+3
                                                 [Out] double[] fp_monte, double[] fa_monte, double[] fp_valle, double[] fa_valle, double[] f0_monte, double[] Zt,//12+2
                                                 [Out] double[] Ty_un, double nT, double toll, int nMax_it, ref double A, ref double ZA,//2+4+1+2(both)+1
-                                                double[] T0, double[] Z_Z, out int nZ_Z, double[] ZCp, out int nCp,//1+1+3
-                                                double[] vpile, double[] mpile, double[] ppile, out int npts, StringBuilder meccanismo_finale, int meccanismo_finale_MAX_LENGTH, //3+11
+                                                double[] T0, double[] Z_Z, ref int nZ_Z, double[] ZCp, ref int nCp,//1+1+3
+                                                double[] vpile, double[] mpile, double[] ppile, ref int npts, StringBuilder meccanismo_finale, int meccanismo_finale_MAX_LENGTH, //3+11
                                                 int[] Message,//1
                                                 bool enable26); //1
 
@@ -38,8 +37,8 @@ namespace QuaveVia
                                           [Out] double[] bMy, double nMy, double n,//4+3
                                           [Out] double[] zz,//2+2
                                           [Out] double[] fp_monte, double[] fa_monte, double[] fp_valle, double[] fa_valle, double[] Zt,//10+2
-                                          [Out] double[] Ty_un, double nT, double toll, int nMax_it, out bool check, int[] Messaggio,//2+3+1
-                                          [Out] double[] Ty_min, out double My_min);//
+                                          [Out] double[] Ty_un, double nT, double toll, int nMax_it, ref bool check, int[] Messaggio,//2+3+1
+                                          [Out] double[] Ty_min, ref double My_min);//
 
 
         /// <summary>
@@ -85,11 +84,11 @@ namespace QuaveVia
                 SliceProperties item = sp;
                 // Soil
                 // double_behaviour_type rule applied as in ParatiePlus
-                if (sp.SoilBase.Soil.Behaviour == SoilBehaviourEnum.Soil_Clay)
+                if (sp.SoilBase.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                 {
                     // Only drained clay keeps a friction angle. Any other clay behaviour is
                     // handled as undrained below.
-                    if (sp.BaseSliceMaterialClayBehaviour == SoilClayBehaviourEnum.Drained)
+                    if (sp.BaseSliceMaterialClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                     {
                         // Friction and Cohesion must hold values here; an empty Value makes
                         // .Value.Value throw for the whole list.

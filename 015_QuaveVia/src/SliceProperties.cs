@@ -33,7 +33,7 @@ public class SliceProperties
         this.ShapeFunctionLeft = shape_function_left;
         this.ShapeFunctionRight = shapefunction_right;
         this.BaseWaterPressure = baseWaterPressure;
-        this.BaseSliceMaterialClayBehaviour = SoilClayBehaviourEnum.Undrained;
+        this.BaseSliceMaterialClayBehaviour = SoilClayBehaviourEnum.UNDRAINED;
         this.ReinforcementList = new List<SliceReinforcementProperties>();
         this.GeopileList = new List<Geopile>();
     }

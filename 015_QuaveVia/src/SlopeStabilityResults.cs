@@ -295,7 +295,7 @@ public class SlopeStabilityResults
     /// </summary>
     public void Dump()
     {
-        var logFilePath = Environment.GetEnvironmentVariable("VSPDEBUG");
+        var logFilePath = System.Environment.GetEnvironmentVariable("VSPDEBUG");
         if (logFilePath != null)
         {
             // Each dump gets the current counter in its name, so successive dumps do not overwrite

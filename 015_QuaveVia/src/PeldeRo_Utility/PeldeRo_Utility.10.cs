@@ -1,6 +1,5 @@
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Utility;
 using System;
 using System.Collections.Generic;
 using Clipper2Lib;
@@ -32,7 +31,7 @@ namespace QuaveVia.PeldeRo_Utility
                 for (int i = stratigraphy.SoilLayers.Count; i >= 1; i--)
                 {
                     //Check layer type soil
-                    if (stratigraphy.SoilLayers[i - 1].SoilLayerType == SoilLayerTypeEnum.Soil)
+                    if (stratigraphy.SoilLayers[i - 1].SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
                     {
                         // With exactly two layers this block always returns, so the general checks
                         // after it never run for a two-layer stratigraphy.
@@ -166,7 +165,7 @@ namespace QuaveVia.PeldeRo_Utility
                             }
                         }
                     }
-                    else if (stratigraphy.SoilLayers[i - 1].SoilLayerType == SoilLayerTypeEnum.Mixture)
+                    else if (stratigraphy.SoilLayers[i - 1].SoilLayerType == SoilLayerTypeEnum.POLYLINE)
                     {
                         // Walks consecutive point pairs of the mixture outline, stopping two short
                         // of the end. This looks for the segment that spans the right top X.
@@ -233,7 +232,7 @@ namespace QuaveVia.PeldeRo_Utility
                         }
                     }
 
-                    else if (stratigraphy.SoilLayers[i - 1].SoilLayerType == SoilLayerTypeEnum.Lens)
+                    else if (stratigraphy.SoilLayers[i - 1].SoilLayerType == SoilLayerTypeEnum.LENS)
                     {
                         // A and B both start as the right top point. The later tests compare lens
                         // edges and vertical intersections against it.

@@ -5,18 +5,13 @@ using System.Reflection.Emit;
 using Clipper2Lib;
 using FormulasLibrary;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.FeedbackAndCommands;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.SoilStrengthModels;
-using ParatiePlusModel.Model.Team.StatisticalModels;
 using ParatiePlusModelAnalyzer;
 using Point = System.Drawing.Point;
 using System.Runtime.ConstrainedExecution;
 using Point3D = System.Windows.Media.Media3D.Point3D;
-using ParatiePlusLocalization.GUILobbyServiceReference;
 using System.ComponentModel.DataAnnotations;
-using QuaveVia.PeldeRo_LEM;
 using System.Linq.Expressions;
 
 using log4net;
@@ -45,7 +40,7 @@ namespace QuaveVia.PeldeRo_Utility
                     // With exactly two entries, the second boundary's elevation splits the slice
                     // base between the two layers. Equal elevations are settled by whether the
                     // base rises from its initial to its final end.
-                    if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.LayerBoundary &&
+                    if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.HORIZONTAL &&
                         stratigraphy.SoilLayers.Count == 2)
                     {
                         // When the final base point sits on the boundary, a rising base (Z_Final
@@ -101,7 +96,7 @@ namespace QuaveVia.PeldeRo_Utility
                     }
 
 
-                    else if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.LayerBoundary)
+                    else if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
                     {
                         if (slice.Z_Final_CS.Value.Value ==
                             stratigraphy.SoilLayers[iLayer - 1].HorizontalElevation.Value.Value)
@@ -197,7 +192,7 @@ namespace QuaveVia.PeldeRo_Utility
                     }
 
 
-                    else if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.Lens)
+                    else if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.LENS)
                     {
                         // Segments are taken from consecutive points, and the loop stops before
                         // the last pair.
@@ -279,7 +274,7 @@ namespace QuaveVia.PeldeRo_Utility
                     }
 
 
-                    else if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.Layer)
+                    else if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.POLYLINE)
                     {
                         // The slice base runs from PointXZ1 (initial end) to PointXZ2 (final end).
                         // Its X values are compared with the layer's horizontal extent LL..RR.
@@ -517,7 +512,7 @@ namespace QuaveVia.PeldeRo_Utility
                          iPoligons < polygons.Count;
                          iPoligons++)
                     {
-                        PointD? intersectPoint =
+                        SoilLayer intersectPoint =
                             SoilAnalyzer.GetIntersectionSoilLayerSliceBase(stage,
                                 stratigraphy.SoilLayers[iLayer], polygons[iPoligons],
                                 resultPointXZ);

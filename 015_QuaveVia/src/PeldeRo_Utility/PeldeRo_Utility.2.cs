@@ -3,30 +3,10 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using FormulasLibrary;
-using QuaveVia.PeldeRo_SLSTWB;
-using ParatiePlusLocalization.Common.Enums;
-using QuaveVia.PeldeRo_Utility.AmplificationCoefficient;
-using ParatiePlusModel.Model.DiaphragmWall;
-using ParatiePlusModel.Model.Anchor;
-using ParatiePlusModelAnalyzer.ModelAnalyzer.FiniteElement.Element.Triangle;
-using ParatiePlusModelAnalyzer.ModelAnalyzer.Constants;
-using ParatiePlusModelAnalyzer.ModelAnalyzer.FiniteElement.Element;
 using System.Collections.Generic;
 using static System.Math;
-using static QuaveVia.PeldeRo_CommonUtility.PeldeRo_CommonUtility;
-using QuaveVia.PeldeRo_Utility.AnalyticalShadow;
-using ParatiePlusModel.Model.ModelObject.Diaphragm;
-using ParatiePlusModelAnalyzer.ModelAnalyzer.FiniteElement;
 using static FormulasLibrary.FormulasLibrary;
 using Clipper2Lib;
-using QuaveVia.PeldeRo_Utility.RockBolt;
-using ParatiePlusModel.Model.RockBolt;
-using QuaveVia.PeldeRo_Calculation;
-using QuaveVia.PeldeRo_Build.Material;
-using ParatiePlusModel.Model.Supports;
-using ParatiePlusModelAnalyzer.ModelAnalyzer;
-using ParatiePlusModel.Database.ModelData;
-using ParatiePlusModelAnalyzer.ModelAnalyzer.FiniteElement.Element.Container;
 
 namespace QuaveVia.PeldeRo_Utility
 {
@@ -114,11 +94,11 @@ namespace QuaveVia.PeldeRo_Utility
                     }
                 }
 
-            // The thickness retry runs only for the Fellenius method, and only when the end-point
+            // The thickness retry runs only for the grid search, and only when the end-point
             // check is not skipped. When the first boundaries fail it, IntersectionList[1] and [2]
             // are tried instead. Admissibility is then checked against IntersectionList[2] and
             // [3].
-            if (Stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.FellenniusMethod && !dontCheckTopLineEndPoints && IsCriticalSurfaceTooThick(Stage, criticalsurface, criticalSurface))
+            if (Stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID && !dontCheckTopLineEndPoints && IsCriticalSurfaceTooThick(Stage, criticalsurface, criticalSurface))
             {
                 if (IntersectionList.Count >= 3)
                 {

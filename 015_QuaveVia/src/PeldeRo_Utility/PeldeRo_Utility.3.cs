@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +49,7 @@ namespace QuaveVia.PeldeRo_Utility
 
                 foreach (var layer in currentStratigraphy.SoilLayers)
                 {
-                    if (layer.SoilLayerType == SoilLayerTypeEnum.Horizontal)
+                    if (layer.SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
                     {
                         // A horizontal layer matters only if its elevation lies strictly between
                         // the two base elevations of the slice. A layer exactly at a corner
@@ -80,7 +79,7 @@ namespace QuaveVia.PeldeRo_Utility
                         double termineNoto = FormulasLibrary.FormulasLibrary.TermNoto(p1, coefAng);
 
                         // Check tutte le intersezioni poligonali e irregolari
-                        if (layer.SoilLayerType == SoilLayerTypeEnum.Polygonal)
+                        if (layer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
                         {
                             // Polygonal layers are scanned as an open chain of consecutive
                             // vertices, so k is always j + 1 here. Irregular layers below also
@@ -128,7 +127,7 @@ namespace QuaveVia.PeldeRo_Utility
                                 }
                             }
                         }
-                        else if (layer.SoilLayerType == SoilLayerTypeEnum.Irregular)
+                        else if (layer.SoilLayerType == SoilLayerTypeEnum.LENS)
                         {
                             // The wrap to index 0 on the last vertex makes the scan include the
                             // closing edge of the irregular outline.
@@ -173,7 +172,7 @@ namespace QuaveVia.PeldeRo_Utility
             //Add additional Dividing Point For TL
             if (!stage.Water.UseFiltrationAnalysis)
             {
-                if (water.WaterType == WaterTypeEnum.LineInPoints)
+                if (water.WaterType == WaterTypeEnum.LINEAR)
                 {
                     //Per ogni WaterPart cerchiamo una intersezione con la CS, altrimenti non serve dividere le fette
                     foreach (WaterLinePart part in stage.Water.WaterLineParts)
@@ -250,7 +249,7 @@ namespace QuaveVia.PeldeRo_Utility
                         }
                     }
                 }
-                else if (water.WaterType == WaterTypeEnum.LineInPointsAndCoordinates)
+                else if (water.WaterType == WaterTypeEnum.CUSTOM)
                 {
 
                     //Per ogni WaterPart cerchiamo una intersezione con la CS, altrimenti non serve dividere le fette
@@ -372,7 +371,7 @@ namespace QuaveVia.PeldeRo_Utility
             // only the base cuts found above.
             if (!water.UseFiltrationAnalysis)
             {
-                if (water.WaterType == WaterTypeEnum.LineInPoints)
+                if (water.WaterType == WaterTypeEnum.LINEAR)
                 {
                     //un punto di partenza per ogni WaterPart
                     foreach (WaterLinePart part in stage.Water.WaterLineParts)
@@ -420,7 +419,7 @@ namespace QuaveVia.PeldeRo_Utility
                         }
                     }
                 }
-                else if (water.WaterType == WaterTypeEnum.LineInPointsAndCoordinates)
+                else if (water.WaterType == WaterTypeEnum.CUSTOM)
                 {
                     //un punto di partenza per ogni WaterPart
                     for (int i = 0; i < water.WaterLinePoints.Count - 1; i++)

@@ -4,8 +4,10 @@ using System.Linq;
 using ParatiePlusModel.Model;
 using ParatiePlusModelAnalyzer;
 using FormulasLibrary;
-using static ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.ModelObject;
 using System.Windows.Forms;
+using ModelObject = ParatiePlusModel.Model.ModelObject;
+using PhysicalQuantities = ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace QuaveVia.PeldeRo_Utility
 {

@@ -7,10 +7,8 @@ using FormulasLibrary;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.Shapes;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusModelAnalyzer.ClusterManager;
 
 
 namespace QuaveVia.PeldeRo_Utility
@@ -113,7 +111,7 @@ namespace QuaveVia.PeldeRo_Utility
             List<PointXZ> layerPoints = new List<PointXZ>();
 
             // If LayerPerpendicolare
-            if (layer.SoilLayerType == SoilLayerTypeEnum.LayerPerpendicolare)
+            if (layer.SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
             {
                 // A horizontal layer becomes one segment that spans the section from XMin to XMax
                 // at the layer elevation.
@@ -123,7 +121,7 @@ namespace QuaveVia.PeldeRo_Utility
                 if (!layerPoints.Contains(p2)) layerPoints.Add(p2);
             }
             // If LayerPedefined
-            else if (layer.SoilLayerType == SoilLayerTypeEnum.LayerPedefined)
+            else if (layer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 // The last two defined points are left out of the line.
                 for (int e = 0; e < layer.Points.Count - 2; e++)
@@ -133,7 +131,7 @@ namespace QuaveVia.PeldeRo_Utility
                 }
             }
             // If LayerDerived
-            else if (layer.SoilLayerType == SoilLayerTypeEnum.LayerDerived)
+            else if (layer.SoilLayerType == SoilLayerTypeEnum.LENS)
             {
                 // Derived layers are closed. The first point is appended again after the loop, so
                 // the last segment returns to the start and can be crossed too.
@@ -304,13 +302,13 @@ namespace QuaveVia.PeldeRo_Utility
             {
                 switch (w.WaterType)
                 {
-                    case WaterTypeEnum.WaterLevel:
+                    case WaterTypeEnum.LINEAR:
                         foreach (WaterLinePart wlp in w.WaterLineParts)
                         {
                             PointXZ P1 = null, P2 = null;
                             switch (wlp.WaterLinePartType)
                             {
-                                case WaterLinePartTypeEnum.WaterFromLeftToRight:
+                                case WaterLinePartTypeEnum.LEFT:
                                     P1 = new PointXZ(Xmin, wlp.Elevation.Value.Value);
                                     if (isward)
                                     {
@@ -329,14 +327,14 @@ namespace QuaveVia.PeldeRo_Utility
 
                                     break;
 
-                                case WaterLinePartTypeEnum.PolyLine:
+                                case WaterLinePartTypeEnum.MIDDLE:
                                     // These part types read both walls without checking for null
                                     // or enabled state.
                                     P1 = new PointXZ(lw.X.Value.Value, wlp.Elevation.Value.Value);
                                     P2 = new PointXZ(rw.X.Value.Value, wlp.Elevation.Value.Value);
                                     break;
 
-                                case WaterLinePartTypeEnum.OverallLength:
+                                case WaterLinePartTypeEnum.MIDDLE_LEFT:
                                     P1 = new PointXZ(lw.X.Value.Value, wlp.Elevation.Value.Value);
                                     // The segment ends at the midpoint between the walls. Example:
                                     // walls at X = 2 and 10 give X = 6.
@@ -345,14 +343,14 @@ namespace QuaveVia.PeldeRo_Utility
                                         wlp.Elevation.Value.Value);
                                     break;
 
-                                case WaterLinePartTypeEnum.LowerOverallLength:
+                                case WaterLinePartTypeEnum.MIDDLE_RIGHT:
                                     P1 = new PointXZ(
                                         lw.X.Value.Value + (rw.X.Value.Value - lw.X.Value.Value) / 2,
                                         wlp.Elevation.Value.Value);
                                     P2 = new PointXZ(rw.X.Value.Value, wlp.Elevation.Value.Value);
                                     break;
 
-                                case WaterLinePartTypeEnum.WaterFromRightToLeft:
+                                case WaterLinePartTypeEnum.RIGHT:
                                     P2 = new PointXZ(Xmax, wlp.Elevation.Value.Value);
                                     if (isward)
                                     {
@@ -379,7 +377,7 @@ namespace QuaveVia.PeldeRo_Utility
                         break;
 
 
-                    case (WaterTypeEnum.PolyLine):
+                    case (WaterTypeEnum.CUSTOM):
                         foreach (PointXZ p in w.WaterLinePoints)
                         {
                             water.Add(new PointXZ(p));

@@ -5,12 +5,10 @@ using ParatiePlusModelAnalyzer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ParatiePlusModel.Model.Settings;
 using Clipper2Lib;
 using static Clipper2Lib.Clipper;
 using System.Windows;
 using FormulasLibrary;
-using ParatiePlusModel.Model.Calculation.InternalEquilibrium;
 
 namespace QuaveVia.PeldeRo_Utility
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using static ParatiePlusModel.Model.ModelObject.UserDefinedFormulas;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using QuaveVia.PeldeRo_Analysis;
 using seep;
 using Clipper2Lib;
 using ParatiePlusModelAnalyzer;
@@ -65,10 +63,10 @@ namespace QuaveVia.PeldeRo_Utility
                         totalForceTieBack = structuralLoad;
                     }
                     tiebackGeogridAngle = new PhysicalAngle(singleTieBack.Angle.Value.Value);
-                    SliceReinforcementTypeEnum tipo = SliceReinforcementTypeEnum.Passive;
+                    SliceReinforcementTypeEnum tipo = SliceReinforcementTypeEnum.GROUND_ANCHOR;
                     if (singleTieBack.GeopileOwner is not null)
                     {
-                        tipo = SliceReinforcementTypeEnum.Geopile;
+                        tipo = SliceReinforcementTypeEnum.GROUND_ANCHOR_ATTACHED_TO_GEOPILE;
                     }
                     SliceReinforcementProperties sp = new SliceReinforcementProperties()
                     {
@@ -129,7 +127,7 @@ namespace QuaveVia.PeldeRo_Utility
                         Console.WriteLine("end          point =" + nail.Item2.X.Value.Value.ToString() + " " + nail.Item2.Z.Value.Value.ToString());
 
                         PhysicalLoad maxSoilPullOutResistance = new PhysicalLoad(0);
-                        if (singleGeogrid.GeogridType == GeogridTypeEnum.SoilNail)
+                        if (singleGeogrid.GeogridType == GeogridTypeEnum.SOIL_NAIL)
                         {
                             double pulloutResistanceCoeff = 0;
                             if (singleGeogrid.SoilNail_Use_Element_Bond_Strength)
@@ -152,7 +150,7 @@ namespace QuaveVia.PeldeRo_Utility
                             geotechnicalLoad = ApplyGeogridCoefficient(new PhysicalLoad(pulloutResistanceCoeff / singleGeogrid.SoilNail_Horizontal_Spacing.Value.Value), singleGeogrid, stage, designAssumption);
                             structuralLoad = new PhysicalLoad(singleGeogrid.SoilNail_Tensile_Capacity.Value.Value / singleGeogrid.SoilNail_Horizontal_Spacing.Value.Value);
 
-                            sp.Type = SliceReinforcementTypeEnum.SoilNail;
+                            sp.Type = SliceReinforcementTypeEnum.SOIL_NAIL;
                             sp.StructuralLoad = new PhysicalLoad(structuralLoad.Value.Value);
                             sp.GeotechnicalLoad = new PhysicalLoad(geotechnicalLoad.Value.Value);
                         }
@@ -337,7 +335,7 @@ namespace QuaveVia.PeldeRo_Utility
 
                             sp.GeotechnicalLoad = ApplyGeogridCoefficient(new PhysicalLoad(maxSoilPullOutResistanceGeotechnical * (PhysicalBase)singleGeogrid.Geogrid_scale_effect_factor * singleGeogrid.Geogrid_Alpha_Factor.Value.Value), singleGeogrid, stage, designAssumption);
                             sp.GeotechnicalInternalLoad = ApplyGeogridCoefficient(new PhysicalLoad(maxSoilPullOutResistanceStructural * (PhysicalBase)singleGeogrid.Geogrid_scale_effect_factor * singleGeogrid.Geogrid_Alpha_Factor.Value.Value), singleGeogrid, stage, designAssumption);
-                            sp.Type = SliceReinforcementTypeEnum.Geogrid;
+                            sp.Type = SliceReinforcementTypeEnum.GEOGRID;
                         }
 
                         totalForceTieBack = ApplyGeogridCoefficient(maxSoilPullOutResistance, singleGeogrid, stage, designAssumption);

@@ -58,12 +58,12 @@ namespace QuaveVia.PeldeRo_Utility
         public static PhysicalLoad ApplyGeogridCoefficient(PhysicalLoad resistanceNoCoeff, Geogrid geogrid, Stage stage, DesignAssumption designAssumption)
         {
             double resistance;
-            if (geogrid.GeogridType == GeogridTypeEnum.WALL_FACING)
+            if (geogrid.GeogridType == GeogridTypeEnum.GEOGRID)
             {
                 var Rtk = 1;
                 var Rt_k = 1;
                 var Rt_c = 1;
-                // All three divisors are 1, so wall-facing grids keep their resistance unchanged.
+                // All three divisors are 1, so geogrids keep their resistance unchanged.
                 resistance = resistanceNoCoeff.Value.Value / Rt_k / Rtk / Rt_c;
             }
             else
@@ -72,16 +72,16 @@ namespace QuaveVia.PeldeRo_Utility
                 // If the design assumption has no such property, the factor defaults to 1 and
                 // leaves the resistance unchanged.
                 double fAnch = ModelAnalyzer.GetDesignAssumptionProperty(designAssumption.PropertyList, "F_Anch_P")?.Value ?? 1;
-                // Partial factors stay in force only for the EQU limit state. Every other limit
+                // Partial factors stay in force only for the ULTIMATE limit state. Every other limit
                 // state resets them to 1.
-                if(designAssumption.LimitState != LimitStateEnum.EQU)
+                if(designAssumption.LimitState != LimitStateEnum.ULTIMATE)
                 {
                     fAnch = 1;
                     xsi3 = 1;
                 }
                 // This safety code also resets both partial factors, whatever the limit state.
                 // Only the code safety factor is still applied.
-                if(stage.Parent.DesignProperty.TiebackSafetyCode == TiebackSafetyCode.EN_1993_5_PARATIE)
+                if(stage.Parent.DesignProperty.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL)
                 {
                     fAnch = 1;
                     xsi3 = 1;
@@ -109,12 +109,12 @@ namespace QuaveVia.PeldeRo_Utility
                 fAnch = ModelAnalyzer.GetDesignAssumptionProperty(designAssumption.PropertyList, "F_Anch_T")?.Value ?? 1;
             }
 
-            if (designAssumption.LimitState != LimitStateEnum.EQU)
+            if (designAssumption.LimitState != LimitStateEnum.ULTIMATE)
             {
                 fAnch = 1;
                 xsi3 = 1;
             }
-            if (stage.Parent.DesignProperty.TiebackSafetyCode == TiebackSafetyCode.EN_1993_5_PARATIE)
+            if (stage.Parent.DesignProperty.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL)
             {
                 fAnch = 1;
                 xsi3 = 1;

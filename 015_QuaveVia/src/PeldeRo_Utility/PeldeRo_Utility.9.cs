@@ -159,7 +159,7 @@ namespace QuaveVia.PeldeRo_Utility
             var water = stage.Water;
             var cellWaterElev = 0.0;
 
-            if (water.WaterType == WaterTypeEnum.ProfileStageWL)
+            if (water.WaterType == WaterTypeEnum.LINEAR)
             {
                 // Each part overwrites the previous value, so the stage elevation is that of the
                 // last part.
@@ -169,7 +169,7 @@ namespace QuaveVia.PeldeRo_Utility
                 }
             }
 
-            if (water.WaterType == WaterTypeEnum.ProfileWL)
+            if (water.WaterType == WaterTypeEnum.CUSTOM)
             {
                 // Segments are scanned in list order and the first one whose span contains x wins.
                 // This assumes the points are sorted by ascending x. At a shared vertex, the left
