@@ -11,5 +11,6 @@ namespace ParatiePlusModel.Model
         ROCK,
         CLAY,
         OTHER,
+        WATER,
     }
 }

@@ -20,6 +20,7 @@ using ParatiePlusModelAnalyzer;
 using Microsoft.Win32;
 using ParatieAnalysis.Utils;
 using ParatieAnalysis.Input;
+using WallElement = ParatiePlusModel.Model.ModelObject.WallElement;
 
 
 #endregion
@@ -141,7 +142,7 @@ namespace ParatieAnalysis.Engine
             WeakReferenceMessenger.Default.Send(new Utils.ClearLogMessage());
 
             _abortRequested = false;
-            LogService.Instance.Log(LogType.General, "Paratie Analysis starts " + DateTime.Now.ToShortTimeString());
+            LogService.Instance.Log(LogType.SYSTEM, "Paratie Analysis starts " + DateTime.Now.ToShortTimeString());
             CurrentDesignSection = designSection;
             string savedWorkingDirectory = Directory.GetCurrentDirectory();
             InputFileName.Clear();
@@ -191,7 +192,7 @@ namespace ParatieAnalysis.Engine
                     // finally block restores the saved directory.
                     Directory.SetCurrentDirectory(projectFolderPath);
 
-                    LogService.Instance.Log(LogType.General, "Generating paratie input file in " + projectFolderPath);
+                    LogService.Instance.Log(LogType.SYSTEM, "Generating paratie input file in " + projectFolderPath);
                     // The job name is reset to a fixed "ParatiePlus" after the folder is created.
                     // Each assumption's files therefore share the same names and are kept apart
                     // only by their separate folders.
@@ -211,7 +212,7 @@ namespace ParatieAnalysis.Engine
 
                     CreateKBDFile(projectName);
 
-                    LogService.Instance.Log(LogType.General, "Call PARATIE pre-processor");
+                    LogService.Instance.Log(LogType.SYSTEM, "Call PARATIE pre-processor");
                     CallPreProcessor(inputFilePath, projectName);
 
                     //check if a solution phase input has been given
@@ -236,7 +237,7 @@ namespace ParatieAnalysis.Engine
                         throw new ParatieAnalysisException(ParatieExceptionCodeEnum.PREPROCESS_FILE_NOT_FOUND);
                     }
 
-                    LogService.Instance.Log(LogType.General, "Call PARATIE solver");
+                    LogService.Instance.Log(LogType.SYSTEM, "Call PARATIE solver");
 
                     CallSolver(inputFilePath, projectName);
 
@@ -260,7 +261,7 @@ namespace ParatieAnalysis.Engine
 
                         throw new ParatieAnalysisException(ParatieExceptionCodeEnum.SOLVER_FILE_NOT_FOUND);
                     }
-                    LogService.Instance.Log(LogType.General, "Call PARATIE post-processor");
+                    LogService.Instance.Log(LogType.SYSTEM, "Call PARATIE post-processor");
 
                     CallPostProcessor(inputFilePath, projectName);
 
@@ -287,36 +288,36 @@ namespace ParatieAnalysis.Engine
                 switch (exception.Code)
                 {
                     case ParatieExceptionCodeEnum.POSTPROCESS_FILE_NOT_FOUND:
-                        LogService.Instance.Log(LogType.General, "Post-process file not created");
+                        LogService.Instance.Log(LogType.SYSTEM, "Post-process file not created");
                         break;
                     case ParatieExceptionCodeEnum.ABORT_ANALYSIS:
-                        LogService.Instance.Log(LogType.General, "Analysis aborted");
+                        LogService.Instance.Log(LogType.SYSTEM, "Analysis aborted");
                         break;
 
                     case ParatieExceptionCodeEnum.PREPROCESS_FILE_NOT_FOUND:
-                        LogService.Instance.Log(LogType.General, "Pre-process file not found");
+                        LogService.Instance.Log(LogType.SYSTEM, "Pre-process file not found");
                         break;
 
                     case ParatieExceptionCodeEnum.SOLVER_FILE_NOT_FOUND:
-                        LogService.Instance.Log(LogType.General, "Solver file not found");
+                        LogService.Instance.Log(LogType.SYSTEM, "Solver file not found");
                         break;
 
                     case ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE:
-                        LogService.Instance.Log(LogType.General, "Temporary folder is not accessible");
+                        LogService.Instance.Log(LogType.SYSTEM, "Temporary folder is not accessible");
                         break;
 
                     case ParatieExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES:
-                        LogService.Instance.Log(LogType.General, "Unable to create temporary files");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unable to create temporary files");
                         break;
 
                     case ParatieExceptionCodeEnum.UNSPECIFIED_EXCEPTION:
-                        LogService.Instance.Log(LogType.General, "Unexpected error");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unexpected error");
                         break;
                     case ParatieExceptionCodeEnum.BAD_DATA_IN_PARATIE_ANALYSIS_INPUT_DATA:
-                        LogService.Instance.Log(LogType.General, "Bad data in Paratie interface, submit this to assistance");
+                        LogService.Instance.Log(LogType.SYSTEM, "Bad data in Paratie interface, submit this to assistance");
                         break;
                     case ParatieExceptionCodeEnum.NOT_ENOUGH_DATA_FOR_PARATIE_ANALYSIS:
-                        LogService.Instance.Log(LogType.General, "Not enough data to run Paratie (e.g. wall data missing)");
+                        LogService.Instance.Log(LogType.SYSTEM, "Not enough data to run Paratie (e.g. wall data missing)");
                         break;
                 }
                 // The same exception is rethrown after its code is logged, so callers still see
@@ -327,7 +328,7 @@ namespace ParatieAnalysis.Engine
             catch (System.Exception ex)
             {
                 Logger.Error("error during analysis", ex);
-                LogService.Instance.Log(LogType.General, "Unexpected error");
+                LogService.Instance.Log(LogType.SYSTEM, "Unexpected error");
                 // Any other failure, including ones from the message boxes or the process start,
                 // reaches callers only as UNSPECIFIED_EXCEPTION, with the original exception as
                 // inner.
@@ -510,8 +511,8 @@ namespace ParatieAnalysis.Engine
             if (soil.PermeabilityKz == null || soil.PermeabilityKz.Value == null)
                 checkPropertyList.Add("Soil.PermeabilityKz");
 
-            // Any behaviour other than Cohesive is checked with the Mohr-Coulomb parameters.
-            if (soil.Behaviour == SoilBehaviourEnum.Cohesive)
+            // Any behaviour other than CLAY is checked with the Mohr-Coulomb parameters.
+            if (soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 if (soil.ResistanceClayFiCV == null || soil.ResistanceClayFiCV.Value == null)
                     checkPropertyList.Add("Soil.ResistanceClayFiCV");
@@ -548,7 +549,7 @@ namespace ParatieAnalysis.Engine
             // An elastic property not listed here adds no elastic checks.
             switch (soil.ElasticProperty)
             {
-                case SoilElasticPropertyEnum.Constant:
+                case SoilElasticPropertyEnum.CONSTANT_MODULI:
                     if (soil.ElasticConstantEvc == null || soil.ElasticConstantEvc.Value == null)
                         checkPropertyList.Add("Soil.ElasticConstantEvc");
                     if (soil.ElasticConstantEur == null || soil.ElasticConstantEur.Value == null)
@@ -558,7 +559,7 @@ namespace ParatieAnalysis.Engine
                     if (soil.Alpha_down == null || soil.Alpha_down.Value == null)
                         checkPropertyList.Add("Soil.Alpha_down");
                     break;
-                case SoilElasticPropertyEnum.Variable:
+                case SoilElasticPropertyEnum.VARIABLE_MODULI:
                     if (soil.ElasticVariableRvc == null || soil.ElasticVariableRvc.Value == null)
                         checkPropertyList.Add("Soil.ElasticVariableRvc");
                     if (soil.ElasticVariableRurRvc == null || soil.ElasticVariableRurRvc.Value == null)
@@ -576,7 +577,7 @@ namespace ParatieAnalysis.Engine
                     if (soil.Alpha_down == null || soil.Alpha_down.Value == null)
                         checkPropertyList.Add("Soil.Alpha_down");
                     break;
-                case SoilElasticPropertyEnum.NonLinearWinkler:
+                case SoilElasticPropertyEnum.WINKLER_CONSTANTS:
                     if (soil.ElasticWinklerKvc == null || soil.ElasticWinklerKvc.Value == null)
                         checkPropertyList.Add("Soil.ElasticWinklerKvc");
                     if (soil.ElasticWinklerKur == null || soil.ElasticWinklerKur.Value == null)
@@ -667,7 +668,7 @@ namespace ParatieAnalysis.Engine
             listToReturn.Add("PermeabilityKz", soil.PermeabilityKz);
             // The cohesive and Mohr-Coulomb branches are exclusive, so a summary never holds both
             // sets of keys.
-            if (soil.Behaviour == SoilBehaviourEnum.Cohesive)
+            if (soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 listToReturn.Add("ResistanceClayFiCV", soil.ResistanceClayFiCV);
                 listToReturn.Add("ResistanceClayThrustKacv", soil.ResistanceClayThrustKacv);
@@ -688,13 +689,13 @@ namespace ParatieAnalysis.Engine
             }
             switch (soil.ElasticProperty)
             {
-                case SoilElasticPropertyEnum.Constant:
+                case SoilElasticPropertyEnum.CONSTANT_MODULI:
                     listToReturn.Add("ElasticConstantEvc", soil.ElasticConstantEvc);
                     listToReturn.Add("ElasticConstantEur", soil.ElasticConstantEur);
                     listToReturn.Add("Alpha_up", soil.Alpha_up);
                     listToReturn.Add("Alpha_down", soil.Alpha_down);
                     break;
-                case SoilElasticPropertyEnum.Variable:
+                case SoilElasticPropertyEnum.VARIABLE_MODULI:
                     listToReturn.Add("ElasticVariableRvc", soil.ElasticVariableRvc);
                     listToReturn.Add("ElasticVariableRurRvc", soil.ElasticVariableRurRvc);
                     listToReturn.Add("ElasticVariableAv", soil.ElasticVariableAv);
@@ -704,7 +705,7 @@ namespace ParatieAnalysis.Engine
                     listToReturn.Add("Alpha_up", soil.Alpha_up);
                     listToReturn.Add("Alpha_down", soil.Alpha_down);
                     break;
-                case SoilElasticPropertyEnum.NonLinearWinkler:
+                case SoilElasticPropertyEnum.WINKLER_CONSTANTS:
                     listToReturn.Add("ElasticWinklerKvc", soil.ElasticWinklerKvc);
                     listToReturn.Add("ElasticWinklerKur", soil.ElasticWinklerKur);
                     break;
@@ -728,7 +729,7 @@ namespace ParatieAnalysis.Engine
             listToReturn.Add("Name", soil.Name);
             listToReturn.Add("UnitWeightGammaDry", soil.UnitWeightGammaDry);
             listToReturn.Add("UnitWeightGammaSat", soil.UnitWeightGammaSat);
-            if (soil.Behaviour == SoilBehaviourEnum.Cohesive)
+            if (soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 listToReturn.Add("ResistanceClayFiCV", soil.ResistanceClayFiCV);
                 listToReturn.Add("ResistanceClayFiP", soil.ResistanceClayFiP);
@@ -853,7 +854,7 @@ namespace ParatieAnalysis.Engine
         private string CreateTemporaryFolder(String projectName)
         {
             string fuTempPath = Path.Combine(ParatieAnalysis.Settings.SettingsManager.TemporaryBaseFolder, ParatieAnalysis.Settings.SettingsManager.TemporaryParatieSubFolder);
-            LogService.Instance.Log(LogType.General, "Creating temporary folder for analysis filed in " + fuTempPath);
+            LogService.Instance.Log(LogType.SYSTEM, "Creating temporary folder for analysis filed in " + fuTempPath);
 
             //someone has destroyed the folder
             if (!Directory.Exists(fuTempPath))
@@ -884,7 +885,7 @@ namespace ParatieAnalysis.Engine
                 Logger.Error("cannot create temporary folder", exception);
                 throw new ParatieAnalysisException(ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE, exception);
             }
-            LogService.Instance.Log(LogType.General, "PARATIE temporary file folder is " + folderPath);
+            LogService.Instance.Log(LogType.SYSTEM, "PARATIE temporary file folder is " + folderPath);
             return folderPath;
         }
 
@@ -975,7 +976,7 @@ namespace ParatieAnalysis.Engine
             var forNonlinearElementDefinition = new List<IBaseElement>();
             List<SoilProperties> soilPropertiesList = new List<SoilProperties>();
 
-            LogService.Instance.Log(LogType.General, "Defining general settings");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining general settings");
             listOfElement.Add(new Input.RemarkElement("1: Defining general settings"));
             listOfElement.Add(ElementBuilder.BuildUnitElement(project));
             listOfElement.Add(ElementBuilder.BuildTitleElement(project));
@@ -983,17 +984,17 @@ namespace ParatieAnalysis.Engine
             listOfElement.Add(ElementBuilder.BuildOptionsElement(designSection.AnalysisProperty, designSection));
             listOfElement.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.General, "Defining wall(s)");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining wall(s)");
             listOfElement.Add(new RemarkElement("2: Defining wall(s)"));
             listOfElement.AddRange(ElementBuilder.BuildWallElements(project, designSection));
             listOfElement.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.General, "Defining surfaces for wall(s)");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining surfaces for wall(s)");
             listOfElement.Add(new RemarkElement("3: Defining surfaces for wall(s)"));
             listOfElement.AddRange(ElementBuilder.BuildSoilElements(project, designSection));
             listOfElement.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.General, "Defining soil layers");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining soil layers");
             listOfElement.Add(new RemarkElement("4: Defining soil layers"));
             var soilproperties = ElementBuilder.BuildSoilPropertiesBlocks(project, designSection);
 
@@ -1032,7 +1033,7 @@ namespace ParatieAnalysis.Engine
 
             listOfElement.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.General, "Defining structural materials");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining structural materials");
             listOfElement.Add(new RemarkElement("5: Defining structural materials"));
 
             foreach (BaseMaterial material in ModelAnalyzer.GetAllUsedMaterials(designSection))
@@ -1063,7 +1064,7 @@ namespace ParatieAnalysis.Engine
 
             listOfElement.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.General, "Defining structural elements");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining structural elements");
             listOfElement.Add(new RemarkElement("6: Defining structural elements"));
             listOfElement.Add(new RemarkElement("6.1: Beams and combined Wall Elements"));
             var btabBeams = StructuralElementBuilder.BuildBeamsElements(designSection);
@@ -1135,7 +1136,7 @@ namespace ParatieAnalysis.Engine
                 listOfElement.Add(new EmptyLineElement());
             }
 
-            LogService.Instance.Log(LogType.General, "Defining steps");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining steps");
             listOfElement.Add(new RemarkElement("7: Defining Steps"));
             // Step blocks are built last and receive the soil profiles collected above, so soil
             // layers must be defined before this call.

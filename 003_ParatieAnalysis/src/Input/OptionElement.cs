@@ -117,7 +117,7 @@ namespace ParatieAnalysis.Input
             penaltyfactorforcontact = 100;
             // User values are read only for the Penalty algorithm. A null or valueless quantity
             // keeps the default set above.
-            if (this.ContactAlgorithm == ContactAlgorithmTypeEnum.Penalty)
+            if (this.ContactAlgorithm == ContactAlgorithmTypeEnum.PENALTY)
             {
                 if (analysisProperty.MaxPenetration != null)
                 {
@@ -213,7 +213,7 @@ namespace ParatieAnalysis.Input
             // The contact command is always emitted, either as "penalty <maxpenetration> <factor>"
             // or as "lagrange".
             toAppend = @"option control contact ";
-            if (ContactAlgorithm == ContactAlgorithmTypeEnum.Penalty)
+            if (ContactAlgorithm == ContactAlgorithmTypeEnum.PENALTY)
             {
                 toAppend += @"penalty ";
                 // Penetration is rounded to 5 decimals, e.g. 0.0123456 becomes 0.01235. It is

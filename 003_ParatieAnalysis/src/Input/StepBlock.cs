@@ -1,5 +1,4 @@
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.ServerCommunication;
 using System.Collections.Generic;
 
 namespace ParatieAnalysis.Input

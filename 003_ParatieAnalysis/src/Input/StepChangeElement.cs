@@ -56,7 +56,7 @@ namespace ParatieAnalysis.Input
             if (wrongCommand)
             {
                 renderText = "* WRONG COMMAND : " + renderText;
-                LogService.Instance.Log(LogType.Error, renderText);
+                LogService.Instance.Log(LogType.SYSTEM, renderText);
             }
             return renderText;
         }

@@ -1,5 +1,4 @@
 using ParatieAnalysis.Utils;
-using ParatieAnalysis.Wall;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using ParatieAnalysis.SupportFE;
 using ParatieAnalysis.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using log4net;
-using ParatieAnalysis.GLModel;
 using ParatieAnalysis.Output;
 using System;
 using System.Collections.Generic;

@@ -58,7 +58,7 @@ namespace ParatieAnalysis.Service
 				// When this property is present and positive, every value is passed through the
 				// design-assumption factoring before it is stored. Otherwise the raw values are
 				// kept.
-				var factorUlt = designAssumption.PropertyList.GetDesignAssumptionProperty("F_dead_load_unfavour");
+				var factorUlt = DesignAssumptionUtils.GetDesignAssumptionProperty(designAssumption.PropertyList, "F_dead_load_unfavour");
 
 				foreach (var resultSet in result.ResultSetList)
 				{

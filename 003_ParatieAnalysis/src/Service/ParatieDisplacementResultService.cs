@@ -37,7 +37,7 @@ public class ParatieDisplacementResultService
     public void Populate(ResultType type, ParatieAnalysis.Output.Postpara result, DesignSection designSection, DesignAssumption designAssumption, bool ignoreIncremental)
     {
         // Any type other than Y reads the Z columns, both here and in the entry loops below.
-        var resultItem = type == ResultType.Y ? "ydispl" : "zdispl";
+        var resultItem = type == ResultType.YDISPLACEMENT ? "ydispl" : "zdispl";
 
         if (result != null && result.ResultSetList != null)
         {
@@ -73,9 +73,9 @@ public class ParatieDisplacementResultService
                             {
                                 foreach (var entry in resultSet.EntryList)
                                 {
-                                    var value = type == ResultType.Y ? entry.Ydispl : entry.Zdispl;
+                                    var value = type == ResultType.YDISPLACEMENT ? entry.Ydispl : entry.Zdispl;
                                     zValuePairList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(value, currentUom)));
-                                    var slaveValue = type == ResultType.Y ? entry.YdisplSlave : entry.ZdisplSlave;
+                                    var slaveValue = type == ResultType.YDISPLACEMENT ? entry.YdisplSlave : entry.ZdisplSlave;
                                     if (slaveValue != null)
                                     {
                                         zValuePairSlaveList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(slaveValue, currentUom)));
@@ -126,10 +126,10 @@ public class ParatieDisplacementResultService
                                                     {
                                                         foreach (var entry in resultSet2.EntryList)
                                                         {
-                                                            var value = type == ResultType.Y ? entry.Ydispl : entry.Zdispl;
+                                                            var value = type == ResultType.YDISPLACEMENT ? entry.Ydispl : entry.Zdispl;
 
                                                             refZValuePairList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(value, currentUom2)));
-                                                            var slaveValue = type == ResultType.Y ? entry.YdisplSlave : entry.ZdisplSlave;
+                                                            var slaveValue = type == ResultType.YDISPLACEMENT ? entry.YdisplSlave : entry.ZdisplSlave;
                                                             if (slaveValue != null)
                                                             {
                                                                 refZValuePairSlaveList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(slaveValue, currentUom2)));

@@ -1,5 +1,4 @@
 using ParatieAnalysis.Output;
-using ParatieAnalysis.PostprocessingResultModel;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
 using ParatieAnalysis.Utils;

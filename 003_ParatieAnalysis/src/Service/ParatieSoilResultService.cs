@@ -105,7 +105,7 @@ namespace ParatieAnalysis.Service
                         {
                             // Get Wall id
                             if (ElementNameTranslator.GetIdFromParatieElementName(resultSet.Info.Wall).HasValue &&
-                                ElementNameTranslator.GetLeftRightFromParatieElementName(resultSet.Info.Group) != Side.NullValue)
+                                ElementNameTranslator.GetLeftRightFromParatieElementName(resultSet.Info.Group) != Side.UNKNOWN)
                             {
                                 int stageId = Conversion.TranslateParatieStageToStageId(designSection, resultSet.Info.Stage).Value;
                                 int wallId = ElementNameTranslator.GetIdFromParatieElementName(resultSet.Info.Wall).Value;
@@ -232,7 +232,7 @@ namespace ParatieAnalysis.Service
                                                 {
                                                     // Get Wall id
                                                     if (ElementNameTranslator.GetIdFromParatieElementName(previousResultSet.Info.Wall).HasValue &&
-                                                        ElementNameTranslator.GetLeftRightFromParatieElementName(previousResultSet.Info.Group) != Side.NullValue)
+                                                        ElementNameTranslator.GetLeftRightFromParatieElementName(previousResultSet.Info.Group) != Side.UNKNOWN)
                                                     {
                                                         int stageIdLoop = Conversion.TranslateParatieStageToStageId(designSection, previousResultSet.Info.Stage).Value;
                                                         int wallIdLoop = ElementNameTranslator.GetIdFromParatieElementName(previousResultSet.Info.Wall).Value;

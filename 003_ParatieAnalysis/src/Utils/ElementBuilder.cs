@@ -55,19 +55,19 @@ namespace ParatieAnalysis.Utils
 	        // A unit system other than these four gives empty unit names.
 	        switch (project.ProjectUom)
 	        {
-	            case UomSystemEnum.CMKN:
+	            case UomSystemEnum.CM_KN_S_K:
 	                lengthUnit = "cm";
 	                forceUnit = "kN";
 	                break;
-                case UomSystemEnum.INLB:
+                case UomSystemEnum.IN_LB_S_K:
 	                lengthUnit = "in";
 	                forceUnit = "lb";
 	                break;
-	            case UomSystemEnum.MKN:
+	            case UomSystemEnum.M_KN_S_K:
 	                lengthUnit = "m";
 	                forceUnit = "kN";
 	                break;
-                case UomSystemEnum.FTKIPS:
+                case UomSystemEnum.FT_KIPS_S_F:
                     lengthUnit = "ft";
                     forceUnit = "kip";
                     break;
@@ -393,7 +393,7 @@ namespace ParatieAnalysis.Utils
             
             foreach (Stage stage in designSection.StageList)
             {
-                if (designSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.Simplified)
+                if (designSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.SURCHARGE)
                 {
                     //SIMPLIFIED CALCULATION OF SOIL CONTRIBUTION
                     //ELEMENT_STRIP SURCHARGES for WALL UNMODELLED VOLUME CONTRIBUTION
@@ -489,10 +489,10 @@ namespace ParatieAnalysis.Utils
 			// skipped. In that case the result is an empty list.
 			if (foundWalls.Count == 0)
 			{
-				LogService.Instance.Log(LogType.Warning, "* WARNING Void Strip loading assignment on: " + surfaceSurcharge.Name + " - SKIPPED!");
-				LogService.Instance.Log(LogType.Warning, " * XMIN " + DoubleNumberRenderer.RenderDoubleNumber(surfaceSurcharge.StartX.Value.Value));
-				LogService.Instance.Log(LogType.Warning, " * XMAX " + DoubleNumberRenderer.RenderDoubleNumber(surfaceSurcharge.EndX.Value.Value));
-				LogService.Instance.Log(LogType.Warning, " * Z    " + DoubleNumberRenderer.RenderDoubleNumber(surfaceSurcharge.Quota.Value.Value));
+				LogService.Instance.Log(LogType.SYSTEM, "* WARNING Void Strip loading assignment on: " + surfaceSurcharge.Name + " - SKIPPED!");
+				LogService.Instance.Log(LogType.SYSTEM, " * XMIN " + DoubleNumberRenderer.RenderDoubleNumber(surfaceSurcharge.StartX.Value.Value));
+				LogService.Instance.Log(LogType.SYSTEM, " * XMAX " + DoubleNumberRenderer.RenderDoubleNumber(surfaceSurcharge.EndX.Value.Value));
+				LogService.Instance.Log(LogType.SYSTEM, " * Z    " + DoubleNumberRenderer.RenderDoubleNumber(surfaceSurcharge.Quota.Value.Value));
 			}
 			else
 			{
@@ -504,12 +504,12 @@ namespace ParatieAnalysis.Utils
 				double deltaAreaTol = deltaWidth / 10;
                 if (deltaAreaTol <= 0)
                 {
-                    deltaAreaTol = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.MKN, project.ProjectUom).Value;
+                    deltaAreaTol = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
                     deltaAreaTol = new PhysicalLength(deltaAreaTol).Value.Value;
                 }
                 // The strip width has a lower bound of 0.3 m in project units. This caps the
                 // number of strips on long linear loads.
-                double minDeltaWidth = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.3), UomSystemEnum.MKN, project.ProjectUom).Value).Value.Value;
+                double minDeltaWidth = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.3), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value).Value.Value;
 				deltaWidth = Math.Max(deltaWidth, minDeltaWidth);
 
 				foreach (Wall attachedWall in foundWalls)
@@ -1015,7 +1015,7 @@ namespace ParatieAnalysis.Utils
 	    public static PhysicalUnitWeight CreateGammaWater(Project project)
 	    {
 	        // Water is taken as 10 kN/m3 and converted to the project units.
-	        var waterUnitWeight = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10.0), UomSystemEnum.MKN, project.ProjectUom));
+	        var waterUnitWeight = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10.0), UomSystemEnum.M_KN_S_K, project.ProjectUom));
 	        return waterUnitWeight;
 	    }
 
@@ -1100,10 +1100,10 @@ namespace ParatieAnalysis.Utils
 	        SoilLayerClayElement ret = null;
 
             // Check if the soil has been defined as being a clay one
-	        if (soil.ClayBehaviour != SoilClayBehaviourEnum.NONE)
+	        if (soil.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 	        {
                 // If as elastic Undrained C is selected, the option 0 is written in CSD files, otherwise option 1.
-                int optionUndr = (soil.ClayBehaviour == SoilClayBehaviourEnum.ELASTIC_UNDRAINED_C) ? 0 : 1;
+                int optionUndr = (soil.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED) ? 0 : 1;
                 bool onlyTotalStress = ds.AnalysisProperty.TotalStressPathOnly;
 
             // Check if all the parameters needed are not null
@@ -1125,7 +1125,7 @@ namespace ParatieAnalysis.Utils
                     if (soil.ResistanceClayThrustKpp != null && soil.ResistanceClayThrustKpp.Value.HasValue) elasticClay_ThrustCoeff_Kp_P = soil.ResistanceClayThrustKpp.Value.Value;
 
                     // An elastic property outside these three cases leaves the clay element null.
-                    if (soil.ElasticProperty == SoilElasticPropertyEnum.MDOE)
+                    if (soil.ElasticProperty == SoilElasticPropertyEnum.CONSTANT_MODULI)
 	                {
 	                    if (soil.ElasticConstantEu != null)
 	                    {
@@ -1143,7 +1143,7 @@ namespace ParatieAnalysis.Utils
 	                    }
 	                        ret = new SoilLayerClayElement(optionUndr, soil.ResistanceClayFiCV.Value.Value, elasticClay_ThrustCoeff_Ka_CV, elasticClay_ThrustCoeff_Kp_CV, soil.ResistanceClayFiP.Value, elasticClay_ThrustCoeff_Ka_P, elasticClay_ThrustCoeff_Kp_P, soil.ResistanceClaySu.Value.Value, elasticClay_SoilGradientUndrainedShear, elasticClay_DrElasticModulus, elasticClay_DrElasticModulus_gradient, elasticClay_ApparentCohesionCoeff, uardCohesionCoeff, elasticClay_Winkler_Constant);
 	                }
-	                else if (soil.ElasticProperty == SoilElasticPropertyEnum.WINK)
+	                else if (soil.ElasticProperty == SoilElasticPropertyEnum.WINKLER_CONSTANTS)
 	                {
 	                    // Winkler clay never writes an elastic modulus; only Ku is used.
 	                    elasticClay_DrElasticModulus = 0;
@@ -1156,7 +1156,7 @@ namespace ParatieAnalysis.Utils
 	                    }
 	                        ret = new SoilLayerClayElement(optionUndr, soil.ResistanceClayFiCV.Value.Value, elasticClay_ThrustCoeff_Ka_CV, elasticClay_ThrustCoeff_Kp_CV, soil.ResistanceClayFiP.Value, elasticClay_ThrustCoeff_Ka_P, elasticClay_ThrustCoeff_Kp_P, soil.ResistanceClaySu.Value.Value, elasticClay_SoilGradientUndrainedShear, elasticClay_DrElasticModulus, elasticClay_DrElasticModulus_gradient, elasticClay_ApparentCohesionCoeff, uardCohesionCoeff, elasticClay_Winkler_Constant);
 	                }
-	                else if (soil.ElasticProperty == SoilElasticPropertyEnum.USER)
+	                else if (soil.ElasticProperty == SoilElasticPropertyEnum.VARIABLE_MODULI)
 	                {
 	                    if (soil.ElasticConstantEu != null)
 	                    {
@@ -1671,7 +1671,7 @@ namespace ParatieAnalysis.Utils
 
             // The elastic property selects exactly one stiffness block: Young moduli, variable
             // moduli, or Winkler.
-            if (soil.ElasticProperty == SoilElasticPropertyEnum.MDOE)
+            if (soil.ElasticProperty == SoilElasticPropertyEnum.CONSTANT_MODULI)
             {
                 SoilLayerYoungElement youngElement = BuildYoungElement(soil);
                 if (youngElement != null)
@@ -1679,7 +1679,7 @@ namespace ParatieAnalysis.Utils
                     toBeReturned.Add(youngElement);
                 }
             }
-            else if (soil.ElasticProperty == SoilElasticPropertyEnum.USER)
+            else if (soil.ElasticProperty == SoilElasticPropertyEnum.VARIABLE_MODULI)
             {
                 SoilLayerModuliElement moduliElement = BuildModuliElement(soil);
                 if (moduliElement != null)
@@ -1687,7 +1687,7 @@ namespace ParatieAnalysis.Utils
                     toBeReturned.Add(moduliElement);
                 }
             }
-            else if (soil.ElasticProperty == SoilElasticPropertyEnum.WINK)
+            else if (soil.ElasticProperty == SoilElasticPropertyEnum.WINKLER_CONSTANTS)
             {
                 SoilLayerWinklerElement winklerElement = BuildWinklerElement(soil);
                 if (winklerElement != null)

@@ -129,7 +129,7 @@ namespace ParatieAnalysis.Utils
                 }
                 else
                 {
-                    throw new Exception("Numero coordinate Z della Beam non previsto");
+                    throw new System.Exception("Numero coordinate Z della Beam non previsto");
                 }
             }
             return result; 

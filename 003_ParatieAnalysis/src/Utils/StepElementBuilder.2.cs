@@ -1,36 +1,23 @@
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Utility;
 using ParatiePlusModelAnalyzer;
 
 using System.Collections.Generic;
 
-using LoadPosition = ParatiePlusModel.Model.LoadPosition;
 using WallPlacement = ParatiePlusModel.Model.WallPlacementEnum;
 using WaterType = ParatiePlusModel.Model.WaterTypeEnum;
-using LoadShape = ParatiePlusModel.Model.LoadShapeEnum;
-using WallJunction = ParatiePlusModel.Model.WallJunctionEnum;
-using WallJunctionBuilder = ParatiePlusModelAnalyzer.WallJunctionBuilder;
-using ArcUtils = QuaveVia.CeAS_Utility.CeAS_Utility;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using static ParatiePlusModelAnalyzer.ModelAnalyzer;
-using static ParatiePlusLocalization.LocalizationManager;
-using static ParatiePlusLocalization.StringExtensions;
 
 using ParatieAnalysis.Input;
-using ParatieAnalysis.Properties;
 
 using System;
 
 using System.Linq;
-using static QuaveVia.CeAS_Utility.CeAS_Utility;
+using static QuaveVia.PeldeRo_Utility.PeldeRo_Utility;
 using SolreNix;
-using WallPointForElement = ParatiePlusModel.Model.ModelObject.WallPointForElement;
-using WallPointForElementBuilder = ParatiePlusModel.Model.ModelObject.WallPointForElementBuilder;
-using FormulasUpdater = ParatiePlusModel.Utility.FormulasUpdater;
-using input = ParatiePlusModel.Model.PhysicalQuantities.input;
-using FormulasLibrary.Parser.Formulas;
 using System.Runtime.CompilerServices;
+using WallElement = ParatiePlusModel.Model.ModelObject.WallElement;
 
 namespace ParatieAnalysis.Utils
 {
@@ -70,9 +57,9 @@ namespace ParatieAnalysis.Utils
                 }
                 else
                 {
-                    // F_WATER and E_WATER are given as water levels; any other type is sent as
+                    // LINEAR and CUSTOM are given as water levels; any other type is sent as
                     // tabulated pressure points.
-                    if (stage.Water.WaterType == WaterType.F_WATER || stage.Water.WaterType == WaterType.E_WATER)
+                    if (stage.Water.WaterType == WaterType.LINEAR || stage.Water.WaterType == WaterType.CUSTOM)
                     {
                         var stepWaterElement = BuildWaterElement(wall, stage);
                         stepBlock.StageElements.Add(stepWaterElement);
@@ -237,9 +224,9 @@ namespace ParatieAnalysis.Utils
                 // per-stage seismic check is not applied at all.
                 if (CanConsiderSeismic(stage, designAssumption) && LeftWall == null && khCurrent == null || (LeftWall != null && khCurrent != null))
                 {
-                    // The clay check is made only for the M_00_CORRADIS method; manual Ka/Kp input
+                    // The clay check is made only for the AUTOMATIC method; manual Ka/Kp input
                     // goes on regardless of clay layers.
-                    if (HasClayLayer(validSoilPropertiesList) && designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.M_00_CORRADIS)
+                    if (HasClayLayer(validSoilPropertiesList) && designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         stepBlock.StageElements.Add(new RemarkElement("Seismic options were on but seismic is not processed due to the presence of a CLAY layer"));
 
@@ -248,7 +235,7 @@ namespace ParatieAnalysis.Utils
                         // and no seismic load at all.
                         return;
                     }
-                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.M_00_CORRADIS)
+                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         var thurst = new List<IBaseStageElement>();
                         CreateThrustCoefficientForEarthQuake(project, stage, designAssumption, validSoilPropertiesList, thurst);
@@ -302,8 +289,8 @@ namespace ParatieAnalysis.Utils
                                 // placement matches LeftWall (true means left).
                                 if (LeftWall == null || selector)
                                     stepBlock.StageElements.Add(woodElement);
-                                else if ((LeftWall.Value == true && wall.WallPlacement == WallPlacement.WP_LEFT) ||
-                                    (LeftWall.Value == false && wall.WallPlacement == WallPlacement.WP_RIGHT))
+                                else if ((LeftWall.Value == true && wall.WallPlacement == WallPlacement.LEFT) ||
+                                    (LeftWall.Value == false && wall.WallPlacement == WallPlacement.RIGHT))
                                     stepBlock.StageElements.Add(woodElement);
                             }
                         }
@@ -337,10 +324,10 @@ namespace ParatieAnalysis.Utils
                         // The surcharge increments below follow the same side rule as the Wood
                         // element: every wall when LeftWall is null, otherwise only the wall on
                         // the side LeftWall selects.
-                        if (LeftWall == null || ((LeftWall.Value == true && wall.WallPlacement == WallPlacement.WP_LEFT) ||
-                                     (LeftWall.Value == false && wall.WallPlacement == WallPlacement.WP_RIGHT)))
+                        if (LeftWall == null || ((LeftWall.Value == true && wall.WallPlacement == WallPlacement.LEFT) ||
+                                     (LeftWall.Value == false && wall.WallPlacement == WallPlacement.RIGHT)))
                         {
-                            if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.WD_00_WOOD_INCREASE_SURC)//input with wood increse surcharg
+                            if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.WOOD)//input with wood increse surcharg
                             {
 
                                 var woodSeismicSurcharges = CreateWoodSeismicSurcharges(project, wall, stage, validSoilPropertiesList);
@@ -349,7 +336,7 @@ namespace ParatieAnalysis.Utils
                                     stepBlock.StageElements.AddRange(woodSeismicSurcharges);
                                 }
                             }
-                            else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.MO_01_OKABEMONONOBE_HORIZONTAL) //input with mononobe increse surcharg
+                            else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.MONONOBE_OKABE) //input with mononobe increse surcharg
                             {
                                 var mononobeOkabeSeismicSurcharges = CreateMononobeOkabeSeismicSurcharges(project, wall, stage, validSoilPropertiesList);
                                 if (mononobeOkabeSeismicSurcharges != null && mononobeOkabeSeismicSurcharges.Count > 0)
@@ -357,7 +344,7 @@ namespace ParatieAnalysis.Utils
                                     stepBlock.StageElements.AddRange(mononobeOkabeSeismicSurcharges);
                                 }
                             }
-                            else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.Paratie_01)
+                            else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.SEMIRIGID)
                             {
 
                                 var mononobeOkabeSeismicSurcharges = CreateMononobeOkabeSeismicSurcharges(project, wall, stage, validSoilPropertiesList);
@@ -426,13 +413,13 @@ namespace ParatieAnalysis.Utils
 
             // Called with the right level before the left, the reverse of the usual left/right
             // order in this file.
-            QuaveVia.CeAS_Utility.CeAS_Utility.CheckPermeableWall(wall, stage, waterRightLength, waterLeftLength);
+            QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CheckPermeableWall(wall, stage, waterRightLength, waterLeftLength);
 
-            var isLining = wall.WallPlacement == WallPlacement.WP_LEFT ? stage.Water.LiningLeftWall : stage.Water.LiningRightWall;
+            var isLining = wall.WallPlacement == WallPlacement.LEFT ? stage.Water.LiningLeftWall : stage.Water.LiningRightWall;
 
             var extension = GetWallExtension(wall, stage.Parent);
             var bottomZ = extension.Item1.Value.Value;
-            var zBalanceBottomFlag = wall.WallPlacement == WallPlacement.WP_LEFT ? stage.Water.ZBalanceLeftBottomFlag : stage.Water.ZBalanceRightBottomFlag;
+            var zBalanceBottomFlag = wall.WallPlacement == WallPlacement.LEFT ? stage.Water.ZBalanceLeftBottomFlag : stage.Water.ZBalanceRightBottomFlag;
             var designSection = stage.Parent;
 
             // An active Z-cut quota can only raise the bottom level, never lower it: for example,
@@ -457,7 +444,7 @@ namespace ParatieAnalysis.Utils
             // overriding the Z-cut adjustment above.
             if (!zBalanceBottomFlag)
             {
-                var zBalance = wall.WallPlacement == WallPlacement.WP_LEFT ? stage.Water.ZBalanceLeft : stage.Water.ZBalanceRight;
+                var zBalance = wall.WallPlacement == WallPlacement.LEFT ? stage.Water.ZBalanceLeft : stage.Water.ZBalanceRight;
                 if (zBalance != null)
                 {
                     if (zBalance.Value.HasValue)
@@ -470,7 +457,7 @@ namespace ParatieAnalysis.Utils
             // The solver takes the text keywords "REMOVE" and "NOUPD"; "0" leaves the default
             // behaviour.
             var isLiningSt = isLining ? "REMOVE" : "0";
-            var flagEp = wall.WallPlacement == WallPlacement.WP_LEFT ? (stage.Water.UpdateLeftPressureFlag == true ? "0" : "NOUPD") :
+            var flagEp = wall.WallPlacement == WallPlacement.LEFT ? (stage.Water.UpdateLeftPressureFlag == true ? "0" : "NOUPD") :
                 (stage.Water.UpdateRightPressureFlag == true ? "0" : "NOUPD");
 
             // The second argument is the right level minus the left level: for example, 5 and 3
@@ -489,7 +476,7 @@ namespace ParatieAnalysis.Utils
             // ("D"); a cosine of zero or less swaps them.
             bool uphill = wall.ExitCosine.Value.Value > 0;
 
-            if (wall.WallPlacement == WallPlacement.WP_LEFT)
+            if (wall.WallPlacement == WallPlacement.LEFT)
             {
                 if (stage.Water.WaterTablePressureWallLeft_SideLeft != null)
                 {

@@ -6,8 +6,6 @@ using ParatieAnalysis.Input;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.ModelObject.Soils;
-using ParatiePlusModel.Model.ModelObject.Supports;
 using ParatiePlusModelAnalyzer;
 using QuaveVia;
 using ParatiePlusLocalization;
@@ -49,9 +47,9 @@ namespace ParatieAnalysis.Utils
                 }
                 else if (stage.Surcharges.IncludeSurcharges)
                 {
-                    // Drive walls read the "Left" fields and all other placements read the "Right"
+                    // LEFT walls read the "Left" fields and all other placements read the "Right"
                     // fields. The local names keep "Left" for both cases.
-                    if (wall.WallPlacement == WallPlacementEnum.Drive)
+                    if (wall.WallPlacement == WallPlacementEnum.LEFT)
                     {
                         upElevSur = stage.Surcharges.UphillElevationLeft.Value.HasValue
                             ? stage.Surcharges.UphillElevationLeft.Value.Value
@@ -102,16 +100,16 @@ namespace ParatieAnalysis.Utils
             return new StepSurchargeElement(upElevSur, upSurLeft, downElevSur, downSurLeft);
         }
         /// <summary>
-        /// Returns true when the left flag is set and the wall is Resist, or the flag is clear and
-        /// the wall is Drive. It returns null only when the flag itself is null, and callers turn
+        /// Returns true when the left flag is set and the wall is RIGHT, or the flag is clear and
+        /// the wall is LEFT. It returns null only when the flag itself is null, and callers turn
         /// that null into the non-reversed case.
         /// </summary>
         static bool? IsReverse(bool? LeftW, Wall wall)
         {
             if (!LeftW.HasValue)
                 return null;
-            return LeftW.Value && wall.WallPlacement == WallPlacementEnum.Resist ||
-                !LeftW.Value && wall.WallPlacement == WallPlacementEnum.Drive;
+            return LeftW.Value && wall.WallPlacement == WallPlacementEnum.RIGHT ||
+                !LeftW.Value && wall.WallPlacement == WallPlacementEnum.LEFT;
         }
         /// <summary>
         /// Builds the seismic parameters for a stage. It returns null when the Eurocode method is
@@ -131,10 +129,10 @@ namespace ParatieAnalysis.Utils
             var verticalAccelerationBelow = designSection.SeismicOptions.VerticalAccelerationDownhill;
             var slopeAngleUphill = ModelAnalyzer.GetSlopeAngleForWallOnUphillSide(stage, wall);
             var slopeAngleDownhill = ModelAnalyzer.GetSlopeAngleForWallOnDownhillSide(stage, wall);
-            var ositaDriveGammaResist = wall.WallPlacement == WallPlacementEnum.Drive
+            var ositaDriveGammaResist = wall.WallPlacement == WallPlacementEnum.LEFT
                     ? SoilAnalyzer.GetDeltaPhiLeftDriveOnStage(stage) :
                     SoilAnalyzer.GetDeltaPhiRightDriveOnStage(stage);
-            var ositaResistGammaResist = wall.WallPlacement == WallPlacementEnum.Drive
+            var ositaResistGammaResist = wall.WallPlacement == WallPlacementEnum.LEFT
                     ? SoilAnalyzer.GetDeltaPhiLeftResistOnStage(stage) :
                     SoilAnalyzer.GetDeltaPhiRightResistOnStage(stage);
             var responseFactorValue = designSection.SeismicOptions.ResponseFactor;

@@ -14,8 +14,7 @@ using System.Formats.Tar;
 using System.Linq;
 using System.Windows.Markup;
 using SolreNix;
-using static ParatiePlusModel.Model.PhysicalQuantities.Enum;
-using static ParatiePlusModel.Model.PhysicalQuantities.Enum.Geometry3DWorkingPlane;
+using WallElement = ParatiePlusModel.Model.ModelObject.WallElement;
 
 namespace ParatieAnalysis.Utils
 {
@@ -24,9 +23,9 @@ namespace ParatieAnalysis.Utils
         private static List<IBaseStageElement> CreatePressureFromWallInertiaForWall(Project project, Stage stage, Wall wall)
         {
             DesignSection designSection = stage.Parent;
-            // The kh formula depends on the regulation method. NormalizedYield uses the Eurocode
+            // The kh formula depends on the regulation method. Eurocode uses the Eurocode
             // acceleration and every other method uses the NTC one.
-            PhysicalPure khValue = designSection.SeismicOptions.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.NormalizedYield ?
+            PhysicalPure khValue = designSection.SeismicOptions.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Eurocode ?
                 FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(designSection.SeismicOptions) :
                 FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(designSection.SeismicOptions);
 
@@ -76,7 +75,7 @@ namespace ParatieAnalysis.Utils
                         // For contiguous RC piles the unit weight comes from the steel material
                         // and is left at 0 when no density is set, which suppresses the load. The
                         // other section types dereference the densities without null checks.
-                        if (wallEl.Section.SectionType == WallSectionTypeEnum.Contiguous_Rc_Piles)
+                        if (wallEl.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                         {
                             if (wallEl.Section.SteelMaterial.Density != null)
                             {
@@ -88,7 +87,7 @@ namespace ParatieAnalysis.Utils
                         }
                         else
                         {
-                            gammaW = (wallEl.Section.SteelSectionType == SteelSectionTypeEnum.SectionHFromValue ? wallEl.Section.ConcreteMaterial.Density.Value.Value : wallEl.Section.SteelMaterial.Density.Value.Value);
+                            gammaW = (wallEl.Section.SteelSectionType == SteelSectionTypeEnum.O ? wallEl.Section.ConcreteMaterial.Density.Value.Value : wallEl.Section.SteelMaterial.Density.Value.Value);
                         }
 
                     }
@@ -104,7 +103,7 @@ namespace ParatieAnalysis.Utils
                         // A combined wall element counts its section area twice.
                         staticMoment = 2 * elStaticMoment;
 
-                        if (((CombinedWallElement)structEl).Section.SectionType == WallSectionTypeEnum.Contiguous_Rc_Piles)
+                        if (((CombinedWallElement)structEl).Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                         {
                             if (((CombinedWallElement)structEl).Section.SteelMaterial.Density != null)
                             {
@@ -116,7 +115,7 @@ namespace ParatieAnalysis.Utils
                         }
                         else
                         {
-                            gammaW = ((CombinedWallElement)structEl).Section.SteelSectionType == SteelSectionTypeEnum.SectionHFromValue ? ((CombinedWallElement)structEl).Section.ConcreteMaterial.Density.Value.Value : ((CombinedWallElement)structEl).Section.SteelMaterial.Density.Value.Value;
+                            gammaW = ((CombinedWallElement)structEl).Section.SteelSectionType == SteelSectionTypeEnum.O ? ((CombinedWallElement)structEl).Section.ConcreteMaterial.Density.Value.Value : ((CombinedWallElement)structEl).Section.SteelMaterial.Density.Value.Value;
                         }
 
                     }

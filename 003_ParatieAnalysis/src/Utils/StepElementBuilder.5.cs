@@ -3,11 +3,9 @@ using log4net;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatieAnalysis.Input;
-using ParatieAnalysis.View.Analysis;
 using System.Windows;
 using ParatieAnalysis.Output;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatieAnalysis.View.CrossSectionEditor;
 using ParatieAnalysis.Utils;
 
 namespace ParatieAnalysis.Utils
@@ -270,17 +268,17 @@ namespace ParatieAnalysis.Utils
         /// </summary>
         private static void ModifyClayBehaviour(SoilLayer originalSoilLayer, Soil modifiedSoil, Wall wall, bool isDriveSide, SoilProperties soilProperty, StepDependentDataContainer lastAssignedStepData, StepDependentDataContainer lastForcedStepData, List<StepChangeElement> elements)
         {
-            // NONE means the step leaves clay behaviour alone, so there is no record update and no
+            // UNDEFINED means the step leaves clay behaviour alone, so there is no record update and no
             // command. Unlike the numeric parameters, this check is on an enum value rather than a
             // nullable.
-            if (modifiedSoil.ClayBehaviour != SoilClayBehaviourEnum.NONE)
+            if (modifiedSoil.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
             {
                 string wallName = ParatieAnalysis.Utils.ElementNameTranslator.TranslateElement(wall, wall.Name);
                 string parameterName = isDriveSide ? StepChangeElement.GetParameterString(ChangeVarNames.U_BEHAVI) : StepChangeElement.GetParameterString(ChangeVarNames.D_BEHAVI);
-                // Only drained behaviour maps to "D". Every other value except NONE maps to "U".
+                // Only drained behaviour maps to "D". Every other value except UNDEFINED maps to "U".
                 // These one-letter codes go both into the forced record and into the change
                 // command.
-                string behaviour = modifiedSoil.ClayBehaviour == SoilClayBehaviourEnum.DRAINED_BEHAVIOUR ? "D" : "U";
+                string behaviour = modifiedSoil.ClayBehaviour == SoilClayBehaviourEnum.DRAINED ? "D" : "U";
                 ChangingParameters changingParameters = lastForcedStepData.GetChangingParametersForcedInLayerWallAndSide(soilProperty.SoilName, wall.Id, isDriveSide);
                 if (changingParameters == null)
                 {

@@ -195,7 +195,7 @@ public partial class StepElementBuilder
             // this wall's translated name.
             if (string.IsNullOrEmpty(soilProperty.WallName) || soilProperty.WallName.Equals(auWallName))
             {
-                if (originalSoilLayer.Soil.Behaviour == SoilBehaviourEnum.ClayLadd)
+                if (originalSoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                 {
                     if (isDriveSide)
                     {

@@ -1,25 +1,14 @@
-using PeldeRo;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using SolreNix;
 using log4net;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlusModel.Model.Project;
-using ParatiePlusModel.Localization;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 using ParatieAnalysis.Input;
-using ParatieAnalysis.Localization;
 using ParatieAnalysis.Settings;
 using QuaveVia;
-using Point2D = ParatiePlusModel.Model.PhysicalQuantities.Point2D;
-using Formulas.Services;
-using Formulas.Updater;
-using ParatiePlusModel.Model.ModelObject.Beams;
-using ParatiePlusModelAnalyzer.WallDisplacements;
 using System.Collections.Generic;
-using ParatiePlusModel.Model.Locations;
-using Utils;
 
 namespace ParatieAnalysis.Utils;
 
@@ -39,8 +28,8 @@ public partial class StepElementBuilder
 
         var analysisSetting = stage.Parent.AnalysisProperty;
 
-        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
-        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
+        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
+        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
 
         // A value forced by the user for this layer and wall always wins, so nothing is recomputed
         // or emitted for it.
@@ -99,8 +88,8 @@ public partial class StepElementBuilder
         var analysisSetting = stage.Parent.AnalysisProperty;
 
 
-        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
-        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
+        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
+        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
 
         if (lastForcedStepChangingParameters?.DownhillClayPassiveThrustCoefficientAtCriticalState != null)
         {
@@ -163,8 +152,8 @@ public partial class StepElementBuilder
 
         var analysisSetting = stage.Parent.AnalysisProperty;
 
-        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
-        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
+        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
+        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
 
         if (lastForcedStepChangingParameters?.DownhillClayActiveThrustCoefficientAtPeakAngle != null)
         {
@@ -214,8 +203,8 @@ public partial class StepElementBuilder
         var analysisSetting = stage.Parent.AnalysisProperty;
 
 
-        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
-        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
+        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
+        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
 
         if (lastForcedStepChangingParameters?.DownhillClayPassiveThrustCoefficientAtPeakAngle != null)
         {
@@ -328,7 +317,7 @@ public partial class StepElementBuilder
         
         // Earthquake coefficients are skipped for layers whose soil behaves as water, so such
         // layers get no earthquake entries at all.
-        if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.Water)
+        if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.WATER)
         {
             var description = ElementNameTranslator.TranslateElement(wall, wall.Name);
 
@@ -362,8 +351,8 @@ public partial class StepElementBuilder
 
         var analysisSetting = stage.Parent.AnalysisProperty;
 
-        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
-        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id);
+        var lastAssignedChangingParameters = lastAssignedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
+        var lastForcedStepChangingParameters = lastForcedStepData.GetChangingParametersAssignedInLayerWallAndSide(soilProperty.SoilName, wall.Id, false);
 
         if (lastForcedStepChangingParameters?.DownhillActiveThrustCoefficient != null)
         {
@@ -410,7 +399,7 @@ public partial class StepElementBuilder
     {
         
         // Water layers are skipped here, the same as on the uphill side.
-        if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.Water)
+        if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.WATER)
         {
             var description = ElementNameTranslator.TranslateElement(wall, wall.Name);
 
@@ -506,7 +495,7 @@ public partial class StepElementBuilder
     {
         
         // Water layers are skipped here, the same as for the active earthquake coefficients.
-        if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.Water)
+        if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.WATER)
         {
             var description = ElementNameTranslator.TranslateElement(wall, wall.Name);
 

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ParatieAnalysis.Lang;
-using ParatieAnalysis.Input.Changes;
 using ParatieAnalysis.Input;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.PhysicalQuantities.Soil;
-using ParatiePlusModel.Model.TimeDepending;
 using ParatiePlusModelAnalyzer;
-using ConsolideStageDescriptionParams = ParatieAnalysis.Input.ConsolideStageDescriptionParams;
 
 namespace ParatieAnalysis.Utils
 {
@@ -95,7 +90,7 @@ namespace ParatieAnalysis.Utils
         {
             // Seismic passive coefficients are emitted only for layers that are not undrained; for
             // undrained layers nothing is added, not even a remark.
-            if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.Undrained)
+            if (analysisSoilLayer.SoilLayer.Soil.Behaviour != SoilBehaviourEnum.CLAY)
             {
                 var wallName = ElementNameTranslator.TranslateElement(wall, wall.Name);
                 var analysisProperty = stage.Parent.AnalysisProperty;
@@ -174,7 +169,7 @@ namespace ParatieAnalysis.Utils
                 // Undrained layers get two clay angles per side (critical state and peak); other
                 // layers get a single friction angle per side. The behaviour comes from the
                 // original soil layer, not the analysis layer.
-                if (originalSoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                if (originalSoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                 {
                     // Clay - Undrained
                     if (isDriveSide)
@@ -519,7 +514,7 @@ namespace ParatieAnalysis.Utils
 
                 // Undrained layers get no effective cohesion or adhesion change; nothing is
                 // emitted for them here.
-                if (originalSoilLayer.Soil.Behaviour != SoilBehaviourEnum.Undrained)
+                if (originalSoilLayer.Soil.Behaviour != SoilBehaviourEnum.CLAY)
                 {
                     if (isDriveSide)
                     {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using log4net;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.BaseModel;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Utils;
 using ParatiePlusModelAnalyzer;
 using ParatieAnalysis.Input;
 
@@ -14,7 +12,6 @@ namespace ParatieAnalysis.Utils
 {
     public partial class StepElementBuilder
     {
-        private static readonly ILog Logger = LogManager.GetLogger(typeof(StepElementBuilder));
         
 		
 		/// <summary>
@@ -139,7 +136,7 @@ namespace ParatieAnalysis.Utils
 
                 // Undrained shear strength is redefined only for clay layers; any other behaviour
                 // produces no entries.
-                if (originalSoilLayer.Soil.Behaviour == SoilBehaviourEnum.Clay)
+                if (originalSoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                 {
                     // The drive side maps to the uphill parameters and the other side to the
                     // downhill ones.
@@ -340,7 +337,7 @@ namespace ParatieAnalysis.Utils
         {
             foreach (SoilProperties soil in soilProperties)
             {
-                if (soil.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Clay)
+                if (soil.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     return true;
             }
             return false;

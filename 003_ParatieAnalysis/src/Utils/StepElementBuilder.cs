@@ -1,6 +1,4 @@
 using ParatieAnalysis.Input;
-using ParatiePlusModel.Model.GeotechnicalParameters;
-using ParatiePlusModel.Model.StageParameters;
 using ParatiePlusModel.Model;
 using System;
 using System.Collections.Concurrent;
@@ -8,6 +6,7 @@ using System.Collections.Generic;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using SolreNix;
+using WallElement = ParatiePlusModel.Model.ModelObject.WallElement;
 
 namespace ParatieAnalysis.Utils
 {
@@ -48,7 +47,7 @@ namespace ParatieAnalysis.Utils
          LeftWall = null;
          for (var i = 0; i <= stageCount; i++)
          {
-            LogService.Instance.Log(LogType.Debug,"Current step is " + stageModelObjectList[i].Name);
+            LogService.Instance.Log(LogType.SYSTEM,"Current step is " + stageModelObjectList[i].Name);
             stepNumber++;
 
             // Seismic stages are labelled from the design section's stage ids only on a full run
@@ -147,7 +146,7 @@ namespace ParatieAnalysis.Utils
          {
             stepName = " " + (LeftWall.Value ? "LeftWall" : "RightWall");
             stepName = stepName + "_" + khCurrent.Value.Value.ToString("0.00");
-            LogService.Instance.Log(LogType.Debug, "Current step is " + stepName);
+            LogService.Instance.Log(LogType.SYSTEM, "Current step is " + stepName);
          }
          else
          {

@@ -5,6 +5,7 @@ using FormulasLibrary;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
+using WallElement = ParatiePlusModel.Model.ModelObject.WallElement;
 
 namespace ParatieAnalysis.Utils
 {
@@ -69,7 +70,7 @@ namespace ParatieAnalysis.Utils
 
             // Diaphragm walls take density from the steel material and keep 0 when no density is
             // set. Other sections assume a density is present and dereference it directly.
-            if (wallElement.Section.SectionType == WallSectionTypeEnum.DIAPHRAGM)
+            if (wallElement.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
             {
                 if (wallElement.Section.SteelMaterial.Density != null)
                 {
@@ -83,7 +84,7 @@ namespace ParatieAnalysis.Utils
             {
                 // Concrete-filled steel pipes take the concrete density, and every other
                 // non-diaphragm section takes the steel density.
-                massPerUnit = (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.STEEL_PIPE_CONCRETE_FILLED)
+                massPerUnit = (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.O)
                     ? (double)wallElement.Section.ConcreteMaterial.Density.Value
                     : (double)wallElement.Section.SteelMaterial.Density.Value;
             }
@@ -355,7 +356,7 @@ namespace ParatieAnalysis.Utils
                 {
                     switch (tieBack.Waler.Section.WalerSectionType)
                     {
-                        case WalerSectionTypeEnum.STEELPIPE:
+                        case WalerSectionTypeEnum.H:
                             {
                                 if (tieBack.Waler.OrientationInherited == true)
                                 {
@@ -369,7 +370,7 @@ namespace ParatieAnalysis.Utils
                                 walerYoungModulus = tieBack.Waler.Section.SteelMaterial.Elastic.Value.Value;
                                 break;
                             }
-                        case WalerSectionTypeEnum.DOUBLECHANNEL:
+                        case WalerSectionTypeEnum.CC:
                             {
                                 if (tieBack.Waler.OrientationInherited == true)
                                 {
@@ -384,12 +385,11 @@ namespace ParatieAnalysis.Utils
                                 walerYoungModulus = tieBack.Waler.Section.SteelMaterial.Elastic.Value.Value;
                                 break;
                             }
-                        case WalerSectionTypeEnum.CHANNEL:
+                        case WalerSectionTypeEnum.HH:
                             {
                                 if (tieBack.Waler.OrientationInherited == true)
                                 {
-                                    // Single-channel walers are doubled here in the same way as
-                                    // double channels.
+                                    // Double H walers count two profiles as well.
                                     walerInertia = tieBack.Waler.Section.SteelProfile.Ix.Value.Value * Math.Pow(Math.Cos(tieBack.Angle.Value.Value * Math.PI / 180), 2) * 2;
                                 }
                                 else
@@ -748,7 +748,7 @@ namespace ParatieAnalysis.Utils
             // The divisor is one metre expressed in the current unit system, so the spacing is
             // turned into a dimensionless count of metres before the area is divided by it. In SI
             // this is simply area / spacing.
-            double truncatedArea = area / (spacing / (double)new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value));
+            double truncatedArea = area / (spacing / (double)new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value));
             string materialName = ElementNameTranslator.TranslateElement(homogenizationMaterial, homogenizationMaterial.Name);
             double angle = strut.Z.Value.Value;
             // Struts that cannot take tension are sent as "gap" elements, which act only in
@@ -807,19 +807,19 @@ namespace ParatieAnalysis.Utils
                             WalerSectionTypeEnum walerSectionTypeEnum = currentWaler.Section.WalerSectionType;
                             switch (walerSectionTypeEnum)
                             {
-                                case WalerSectionTypeEnum.STEELPIPE:
+                                case WalerSectionTypeEnum.H:
                                     {
                                         walerInertia = currentWaler.Section.SteelProfile.Ix.Value.Value;
                                         walerElasticModulus = currentWaler.Section.SteelMaterial.Elastic.Value.Value;
                                         break;
                                     }
-                                case WalerSectionTypeEnum.DOUBLECHANNEL:
+                                case WalerSectionTypeEnum.CC:
                                     {
                                         walerInertia = currentWaler.Section.SteelProfile.Ix.Value.Value * 2;
                                         walerElasticModulus = currentWaler.Section.SteelMaterial.Elastic.Value.Value;
                                         break;
                                     }
-                                case WalerSectionTypeEnum.CHANNEL:
+                                case WalerSectionTypeEnum.HH:
                                     {
                                         walerInertia = currentWaler.Section.SteelProfile.Ix.Value.Value * 2;
                                         walerElasticModulus = currentWaler.Section.SteelMaterial.Elastic.Value.Value;
@@ -944,12 +944,12 @@ namespace ParatieAnalysis.Utils
             double rakerLength = raker.Length.Value.Value;
             // This is one metre expressed in the current unit system, used to keep length/spacing
             // ratios consistent outside SI.
-            double rakerMovementToFixityScalingFactor = (double)new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+            double rakerMovementToFixityScalingFactor = (double)new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
             double rakerHorizontalSpacing = raker.HorizontalSpacing.Value.Value;
             double stiffness = 0;
-            // The modulus comes from concrete unless the section is concrete with a steel tube, in
-            // which case steel is used.
-            if(raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.CONCRETE_WITH_STEEL_TUBE)
+            // The modulus comes from concrete unless the section has no concrete type (a steel
+            // section), in which case steel is used.
+            if(raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.None)
             {
                 stiffness = raker.Section.ConcreteMaterial.Elastic.Value.Value;
             }
@@ -984,7 +984,7 @@ namespace ParatieAnalysis.Utils
                 {
                     switch (raker.Waler.Section.WalerSectionType)
                     {
-                        case WalerSectionTypeEnum.STEELPIPE:
+                        case WalerSectionTypeEnum.H:
                         {
                             if(raker.Waler.OrientationInherited == true)
                             {
@@ -998,7 +998,7 @@ namespace ParatieAnalysis.Utils
                             walerYoungModulus = raker.Waler.Section.SteelMaterial.Elastic.Value.Value;
                             break;
                         }
-                        case WalerSectionTypeEnum.DOUBLECHANNEL:
+                        case WalerSectionTypeEnum.CC:
                         {
                             if (raker.Waler.OrientationInherited == true)
                             {
@@ -1012,7 +1012,7 @@ namespace ParatieAnalysis.Utils
                             walerYoungModulus = raker.Waler.Section.SteelMaterial.Elastic.Value.Value;
                             break;
                         }
-                        case WalerSectionTypeEnum.CHANNEL:
+                        case WalerSectionTypeEnum.HH:
                         {
                             if (raker.Waler.OrientationInherited == true)
                             {
@@ -1148,7 +1148,7 @@ namespace ParatieAnalysis.Utils
             // Linear springs use the translational, rotational and plastic values per metre,
             // optionally softened by a waler. Any other spring type uses the base initial
             // stiffness and plastic limit, with no rotation and no rigid flag.
-            if (spring.SpringType == SpringTypeEnum.LINEAR)
+            if (spring.SpringType == SpringTypeEnum.LATERAL)
             {
                 if (spring.HasWaler == true && spring.Waler != null && spring.Waler.ParatieAnalysis == true)
                 {
@@ -1174,7 +1174,7 @@ namespace ParatieAnalysis.Utils
                     {
                         switch (spring.Waler.Section.WalerSectionType)
                         {
-                            case WalerSectionTypeEnum.STEELPIPE:
+                            case WalerSectionTypeEnum.H:
                                 {
                                     if (spring.Waler.OrientationInherited == true)
                                     {
@@ -1188,7 +1188,7 @@ namespace ParatieAnalysis.Utils
                                     walerYoungModulus = spring.Waler.Section.SteelMaterial.Elastic.Value.Value;
                                     break;
                                 }
-                            case WalerSectionTypeEnum.DOUBLECHANNEL:
+                            case WalerSectionTypeEnum.CC:
                                 {
                                     if (spring.Waler.OrientationInherited == true)
                                     {
@@ -1202,7 +1202,7 @@ namespace ParatieAnalysis.Utils
                                     walerYoungModulus = spring.Waler.Section.SteelMaterial.Elastic.Value.Value;
                                     break;
                                 }
-                            case WalerSectionTypeEnum.CHANNEL:
+                            case WalerSectionTypeEnum.HH:
                                 {
                                     if (spring.Waler.OrientationInherited == true)
                                     {
@@ -1318,25 +1318,25 @@ namespace ParatieAnalysis.Utils
             double areaSection = 0;
             // For ring section types not listed here, area and modulus stay 0, so the stiffness is
             // 0.
-            if(annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.REINFORCEDCONC)
+            if(annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.RECTANGULAR)
             {
                 double height = annularRing.Section.Height.Value.Value;
                 double width = annularRing.Section.Width.Value.Value;
                 areaSection = height * width;
                 equalTrussSection = annularRing.Section.ConcreteMaterial.Elastic.Value.Value;
             }
-            else if(annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.STEELPIPE)
+            else if(annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.H)
             {
                 areaSection = annularRing.Section.SteelProfile.A.Value.Value;
                 equalTrussSection = annularRing.Section.SteelMaterial.Elastic.Value.Value;
             }
-            else if (annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.DOUBLECHANNEL)
+            else if (annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.CC)
             {
-                // Double and single channel rings both count two profiles.
+                // Double channel and double H rings both count two profiles.
                 areaSection = annularRing.Section.SteelProfile.A.Value.Value * 2;
                 equalTrussSection = annularRing.Section.SteelMaterial.Elastic.Value.Value;
             }
-            else if (annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.CHANNEL)
+            else if (annularRing.Section.AnnularRingSectionType == AnnularRingSectionTypeEnum.HH)
             {
                 areaSection = annularRing.Section.SteelProfile.A.Value.Value * 2;
                 equalTrussSection = annularRing.Section.SteelMaterial.Elastic.Value.Value;

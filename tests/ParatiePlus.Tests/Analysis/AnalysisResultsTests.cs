@@ -1,0 +1,67 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Xml;
+using ParatieAnalysis.Output;
+using ParatieAnalysis.Result;
+using ParatieAnalysis.Service;
+using ParatiePlusModel.Model.ModelObject;
+using Xunit;
+
+namespace ParatiePlus.Tests.Analysis
+{
+    public class AnalysisResultsTests
+    {
+        // One stage of ParatiePlus.results.xml as the solver writes it: wall displacements (keyword 1)
+        // and beam actions (keyword 12) of wall element WE1_5 on the left wall LeftWall_1.
+        private const string ResultsXml = @"<postpara><output_data>
+  <result_set><info><keyword>1</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>LeftWall_1</group>
+    <result_record_content><entry><item>z</item><unit>m</unit></entry><entry><item>ydispl</item><unit>m</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>0</z><ydispl>0.0123</ydispl></entry>
+      <entry><step>1</step><z>-5</z><ydispl>0.004</ydispl></entry>
+      <entry><step>1</step><z>-10</z><ydispl>-0.001</ydispl></entry>
+    </result_body></result_set>
+  <result_set><info><keyword>12</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>WE1_5</group>
+    <result_record_content><entry><item>moment</item><unit>kN*m/m</unit></entry><entry><item>shear</item><unit>kN/m</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>0</z><moment>0</moment><shear>0</shear></entry>
+      <entry><step>1</step><z>-5</z><moment>100</moment><shear>-40</shear></entry>
+      <entry><step>1</step><z>-10</z><moment>20</moment><shear>10</shear></entry>
+    </result_body></result_set>
+</output_data></postpara>";
+
+        [Fact]
+        public void ResultsOfOneStageAreReadThroughBeamAndDisplacementServices()
+        {
+            Postpara postpara;
+            using (var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(ResultsXml)), new XmlDictionaryReaderQuotas()))
+                postpara = (Postpara)new DataContractSerializer(typeof(Postpara)).ReadObject(reader, true);
+
+            var stage = new Stage("Excavation") { Id = 7 };
+            var section = new DesignSection();
+            section.StageList.Add(stage);
+            var assumption = new DesignAssumption(3);
+            assumption.PropertyList.First(p => p.Name == "F_dead_load_unfavour").Value = 1.3;
+
+            var displacements = new ParatieDisplacementResultService();
+            displacements.Populate(ResultType.YDISPLACEMENT, postpara, section, assumption, true);
+            var y = displacements.GetDisplacementResult(3, 1, 7);
+            // Metres become millimetres; the largest movement is the top one.
+            Assert.Equal(new[] { 12.3, 4.0, -1.0 }, y.Select(p => System.Math.Round(p.Value, 6)));
+            Assert.Equal("mm", displacements.GetDisplacementUom());
+            Assert.Equal(12.3, displacements.GetDisplacementMax(1, 3).Value, 6);
+
+            var beams = new ParatieBeamResultService();
+            beams.PopulateParatieBeamResult(postpara, section, assumption, true);
+            // Results are kept per wall element (the group), ordered from the top down, and factored
+            // by the assumption's unfavourable dead load factor.
+            var moment = beams.GetMomentResult(5, 7, 3);
+            Assert.Equal(new[] { 0.0, -5.0, -10.0 }, moment.Select(p => p.Z));
+            Assert.Equal(new[] { 0.0, 130.0, 26.0 }, moment.Select(p => System.Math.Round(p.Value, 6)));
+            Assert.Equal(-52.0, beams.GetShearResult(5, 7, 3)[1].Value, 6);
+            Assert.Equal("kN*m/m", beams.GetMomentUom());
+        }
+    }
+}
