@@ -175,7 +175,7 @@ namespace SyteNex
             // The fields are joined with a pipe, so a pipe inside any field would shift the fields
             // on read. Null fields are joined as empty text. Field order must match
             // DeserializeEntry.
-            var decodedString = string.Join(MainSeparator, values);
+            var decodedString = string.Join(MainSeparator.ToString(), values);
             return CryptoUtils.Encrypt(decodedString);
         }
 

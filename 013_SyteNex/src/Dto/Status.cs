@@ -1,7 +1,8 @@
 namespace SyteNex.Dto;
 
 /// <summary>
-/// Error follows the authorization outcomes and sits last, at value 4.
+/// Error follows the authorization outcomes at value 4. DllServer (011) returns the value to its
+/// native caller, so the members added after Error keep every declared value.
 /// </summary>
 public enum Status
 {
@@ -10,4 +11,14 @@ public enum Status
     Unauthorized,
     TemporaryAuthorized,
     Error,
+    /// <summary>The server answered without a licence id.</summary>
+    NeedUpdate,
+    /// <summary>No outcome yet; the manager closes as Unauthorized.</summary>
+    Undefined,
+    /// <summary>The application is not one the COM server handles.</summary>
+    AuthNotFound,
+    /// <summary>The authorization is to be removed; the COM server grants no module.</summary>
+    AutorizationToDelete,
+    /// <summary>No days of use left; the COM server grants no module.</summary>
+    NoMoreDays,
 }

@@ -48,7 +48,7 @@ namespace SyteNex.Utils
             // because MailAddress can accept it.
             string trimmedEmail = email.Trim();
 
-            if (trimmedEmail.EndsWith('.'))
+            if (trimmedEmail.EndsWith(".", StringComparison.Ordinal))
             {
                 return false;
             }

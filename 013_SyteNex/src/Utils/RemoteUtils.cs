@@ -114,7 +114,12 @@ namespace SyteNex.Utils
                     var publicKey = certificateChainElement.Certificate.GetPublicKeyString();
                     var x = certificateChainElement.Certificate.PublicKey.EncodedKeyValue.Format(false);
 
+#if NETFRAMEWORK
+                    // net48 has no ExportSubjectPublicKeyInfo: the key's own bytes stand in.
+                    var tmp = new AsnEncodedData(certificateChainElement.Certificate.PublicKey.Oid, certificateChainElement.Certificate.PublicKey.EncodedKeyValue.RawData);
+#else
                     var tmp = new AsnEncodedData(certificateChainElement.Certificate.PublicKey.Oid, certificateChainElement.Certificate.PublicKey.ExportSubjectPublicKeyInfo());
+#endif
                     var y = tmp.Format(true);
                 }
             }

@@ -1,0 +1,18 @@
+using Newtonsoft.Json;
+
+namespace SyteNex.Remote.Response;
+
+internal class LoginResponse
+{
+    [JsonProperty(PropertyName = "success")]
+    public bool Success { get; set; }
+
+    [JsonProperty(PropertyName = "token")]
+    public string Token { get; set; } = string.Empty;
+
+    [JsonProperty(PropertyName = "code")]
+    public string Code { get; set; } = string.Empty;
+
+    [JsonProperty(PropertyName = "message")]
+    public string Message { get; set; } = string.Empty;
+}

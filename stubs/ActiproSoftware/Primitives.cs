@@ -1,0 +1,10 @@
+// Stand-in for ActiproSoftware's ScrollChrome: the chrome element drawn on the controls' scroll bars,
+// which 004 only recognizes in hit tests.
+using System.Windows;
+
+namespace ActiproSoftware.Windows.Controls.Primitives
+{
+    public class ScrollChrome : FrameworkElement
+    {
+    }
+}
