@@ -30,7 +30,7 @@ namespace VerificationModule.Engine
         private const string _registryKey_demo= @"SOFTWARE\ParatiePlus_demo\26";
         private const string _registryKey_vsp = @"SOFTWARE\ParatiePlus_vsp\26";
         public const string ResultFilePostfix = ".EXT.xml";
-        public const UomSystemEnum CaverInternalUom = UomSystemEnum.Base;
+        public const UomSystemEnum CaverInternalUom = UomSystemEnum.M_KN_S_K;
         private const string ActionFileExtension = ".act";
         private const string InputFileExtension = ".cin";
         public const string XmlFileName = "tapxml";
@@ -139,7 +139,7 @@ namespace VerificationModule.Engine
             bool emptyTemporaryFolder)
         {
             
-            LogService.Instance.Log(LogType.Information, "Caver engine starts "+DateTime.Now.ToShortTimeString() );
+            LogService.Instance.Log(LogType.SYSTEM, "Caver engine starts "+DateTime.Now.ToShortTimeString() );
             ProjectUomSystem = project.ProjectUom;
             CurrentDesignSection = designSection;
 
@@ -197,23 +197,23 @@ namespace VerificationModule.Engine
                 switch (caverEx.Code)
                 {
                     case CaverExceptionCodeEnum.PROCESS_FILE_NOT_FOUND:
-                        LogService.Instance.Log(LogType.Information, "Process file not created");
+                        LogService.Instance.Log(LogType.SYSTEM, "Process file not created");
                         break;
                     case CaverExceptionCodeEnum.ABORT_VERIFICATION:
-                        LogService.Instance.Log(LogType.Information, "Verification aborted");
+                        LogService.Instance.Log(LogType.SYSTEM, "Verification aborted");
                         break;
                     case CaverExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE:
-                        LogService.Instance.Log(LogType.Information, "Temporary folder is not accessible");
+                        LogService.Instance.Log(LogType.SYSTEM, "Temporary folder is not accessible");
                         break;
                     case CaverExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES:
-                        LogService.Instance.Log(LogType.Information, "Unable to create temporary files");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unable to create temporary files");
                         break;
                     case CaverExceptionCodeEnum.PWD_ERROR:
-                        LogService.Instance.Log(LogType.Information, "Unable to use the PWD");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unable to use the PWD");
                         break;
 
                     case CaverExceptionCodeEnum.UNSPECIFIED_EXCEPTION:
-                        LogService.Instance.Log(LogType.Information, "Unexpected error");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unexpected error");
                         break;
                 }
 
@@ -223,7 +223,7 @@ namespace VerificationModule.Engine
             catch (System.Exception ex)
             {
                 Logger.Error("error during analysis", ex);
-                LogService.Instance.Log(LogType.Information, "Message:" + ex.Message.ToString() + " Unexpected error");
+                LogService.Instance.Log(LogType.SYSTEM, "Message:" + ex.Message.ToString() + " Unexpected error");
                 // Every other failure, including the rewrapped generation errors, reaches the
                 // caller as UNSPECIFIED_EXCEPTION.
                 throw new CaverException(CaverExceptionCodeEnum.UNSPECIFIED_EXCEPTION, ex);
@@ -239,7 +239,7 @@ namespace VerificationModule.Engine
             bool emptyTemporaryFolder)
         {
 
-            LogService.Instance.Log(LogType.Information, "Caver engine starts " + DateTime.Now.ToShortTimeString());
+            LogService.Instance.Log(LogType.SYSTEM, "Caver engine starts " + DateTime.Now.ToShortTimeString());
             ProjectUomSystem = project.ProjectUom;
             CurrentDesignSection = designSection;
 
@@ -289,23 +289,23 @@ namespace VerificationModule.Engine
                 switch (caverEx.Code)
                 {
                     case CaverExceptionCodeEnum.PROCESS_FILE_NOT_FOUND:
-                        LogService.Instance.Log(LogType.Information, "Process file not created");
+                        LogService.Instance.Log(LogType.SYSTEM, "Process file not created");
                         break;
                     case CaverExceptionCodeEnum.ABORT_VERIFICATION:
-                        LogService.Instance.Log(LogType.Information, "Verification aborted");
+                        LogService.Instance.Log(LogType.SYSTEM, "Verification aborted");
                         break;
                     case CaverExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE:
-                        LogService.Instance.Log(LogType.Information, "Temporary folder is not accessible");
+                        LogService.Instance.Log(LogType.SYSTEM, "Temporary folder is not accessible");
                         break;
                     case CaverExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES:
-                        LogService.Instance.Log(LogType.Information, "Unable to create temporary files");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unable to create temporary files");
                         break;
                     case CaverExceptionCodeEnum.PWD_ERROR:
-                        LogService.Instance.Log(LogType.Information, "Unable to use the PWD");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unable to use the PWD");
                         break;
 
                     case CaverExceptionCodeEnum.UNSPECIFIED_EXCEPTION:
-                        LogService.Instance.Log(LogType.Information, "Unexpected error");
+                        LogService.Instance.Log(LogType.SYSTEM, "Unexpected error");
                         break;
                 }
 
@@ -314,7 +314,7 @@ namespace VerificationModule.Engine
             catch (System.Exception ex)
             {
                 Logger.Error("error during analysis", ex);
-                LogService.Instance.Log(LogType.Information, "Unexpected error");
+                LogService.Instance.Log(LogType.SYSTEM, "Unexpected error");
                 throw new CaverException(CaverExceptionCodeEnum.UNSPECIFIED_EXCEPTION, ex);
             }
         }
@@ -328,7 +328,7 @@ namespace VerificationModule.Engine
             var inputFilePath = Path.Combine(directoryPath, baseFileName + InputFileExtension);
             var actionFilePath = Path.Combine(directoryPath, baseFileName + ActionFileExtension);
 
-            LogService.Instance.Log(LogType.Information, "Generating caver input file " + inputFilePath);
+            LogService.Instance.Log(LogType.SYSTEM, "Generating caver input file " + inputFilePath);
 
             OutputFileNameForWaler = Path.Combine(directoryPath, XmlFileName);
             DomainFileNameForWaler = Path.Combine(directoryPath, XmlDomainFileName);
@@ -347,10 +347,10 @@ namespace VerificationModule.Engine
                     continue;
                 }
 
-                if(da.LimitState == LimitStateEnum.ULS ||
-                    da.LimitState == LimitStateEnum.QP ||
-                    da.LimitState == LimitStateEnum.SLS ||
-                    da.LimitState == LimitStateEnum.SeisSLV)
+                if(da.LimitState == LimitStateEnum.ULTIMATE ||
+                    da.LimitState == LimitStateEnum.SERVICE_PERMANENT ||
+                    da.LimitState == LimitStateEnum.SERVICE ||
+                    da.LimitState == LimitStateEnum.SERVICE_FREQUENT)
                 {
                     // The key is the position of the assumption in the full list, including
                     // inactive ones, and it is the number written into casi rows.
@@ -524,7 +524,7 @@ namespace VerificationModule.Engine
             var inputFilePath = Path.Combine(directoryPath, baseFileName + InputFileExtension);
             var actionFilePath = Path.Combine(directoryPath, baseFileName + ActionFileExtension);
 
-            LogService.Instance.Log(LogType.Information, "Generating caver input file " + inputFilePath);
+            LogService.Instance.Log(LogType.SYSTEM, "Generating caver input file " + inputFilePath);
 
             OutputFileName = Path.Combine(directoryPath, XmlFileName);
 
@@ -641,7 +641,7 @@ namespace VerificationModule.Engine
 
         private void CallCaver(string directoryPath, string inputFilePath)
         {
-            LogService.Instance.Log(LogType.Information, "Call caver process");
+            LogService.Instance.Log(LogType.SYSTEM, "Call caver process");
 
             const string keyValueFalsePass = "1234567890123456";
 
@@ -821,18 +821,18 @@ namespace VerificationModule.Engine
             switch (horizontalSection.Section.ConcreteSectionType)
             {
                 // rectangular concrete section
-                case ConcreteSectionTypeEnum.RECTANGULAR:
+                case ConcreteSectionTypeEnum.Solid:
                     BuildRectangularSection(horizontalSection, ref fileContents);
                     break;
 
                 // circular concrete section
-                case ConcreteSectionTypeEnum.CIRCULAR:                
-                case ConcreteSectionTypeEnum.SEC_CIR_PIL:
+                case ConcreteSectionTypeEnum.Tangent:                
+                case ConcreteSectionTypeEnum.Secant:
                     BuildCircularSection(designProperty, horizontalSection, ref fileContents);
                     break;
 
                 //t shape
-                case ConcreteSectionTypeEnum.T_SHAPED:
+                case ConcreteSectionTypeEnum.Tshape:
                     BuildTShapeSection(horizontalSection, ref fileContents);
                     break;
 
@@ -909,7 +909,7 @@ namespace VerificationModule.Engine
                     {
                         reqAsw += (As * requiredNumberOfStirrups) / requiredStep;
                     }
-                    if (section.Section.ConcreteSectionType != ConcreteSectionTypeEnum.RECTANGULAR)
+                    if (section.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid)
                     {
                         var diameter = VerificationUtils.ConvertToCaverDimension(section.Section.ConcreteDiameter, ProjectUomSystem);
                         var cover = VerificationUtils.ConvertToCaverDimension(section.ShearReinforcement.Stirrups[counter].Cover, ProjectUomSystem);
@@ -928,7 +928,7 @@ namespace VerificationModule.Engine
                 }
                 var reqAswStr = VerificationUtils.FormatDoubleNumber(reqAsw, -1);
 
-                if (section.Section.ConcreteSectionType != ConcreteSectionTypeEnum.RECTANGULAR)
+                if (section.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid)
                 {
                     avgCoatD = avgCoatD / section.ShearReinforcement.Stirrups.Count;
                     var avgCoatDStr = VerificationUtils.FormatDoubleNumber(avgCoatD, -1);
@@ -1677,16 +1677,16 @@ namespace VerificationModule.Engine
             // This factor converts one base length unit into the current unit system. It is used
             // as the spacing of rectangular walls and as the divisor for all walls, so a
             // rectangular wall gets a spacing of 1.
-            var spacingMathematicalUnitToCaverUomCoefficient = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.Base, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            var spacingMathematicalUnitToCaverUomCoefficient = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
             actionsData.Add("UNIT      SIK");
             foreach (var paratia in paratiaList)
             {                
                 var spacingUom = spacingMathematicalUnitToCaverUomCoefficient;
                 var spacingMathematicalUnit = spacingMathematicalUnitToCaverUomCoefficient;
                 
-                if (paratia.WallElement.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.RECTANGULAR)
+                if (paratia.WallElement.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.Solid)
                 {
-                    if (paratia.WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.T_SHAPED)
+                    if (paratia.WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
                     {
                         spacingUom = paratia.WallElement.GetSection().ConcreteTSpacing.Value.Value;
                     }
@@ -1701,7 +1701,7 @@ namespace VerificationModule.Engine
                 var spacing = spacingUom / spacingMathematicalUnit;
 
                 var sign = 1.0;
-                if (paratia.WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.T_SHAPED)
+                if (paratia.WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
                 {
                     // T-section actions take the sign of the wall exit cosine, so the flange side
                     // follows the wall orientation.
@@ -1769,12 +1769,12 @@ namespace VerificationModule.Engine
             var shear2 = new PhysicalLoad(bottomShear);
             var moment2 = new PhysicalForce(bottomMoment);
 
-            var axial1Value = UomSystem.Convert(axial1, this.ProjectUomSystem, UomSystemEnum.Base).Value;
-            var shear1Value = UomSystem.Convert(shear1, this.ProjectUomSystem, UomSystemEnum.Base).Value;
-            var moment1Value = UomSystem.Convert(moment1, this.ProjectUomSystem, UomSystemEnum.Base).Value;            
-            var axial2Value = UomSystem.Convert(axial2, this.ProjectUomSystem, UomSystemEnum.Base).Value;
-            var shear2Value = UomSystem.Convert(shear2, this.ProjectUomSystem, UomSystemEnum.Base).Value;
-            var moment2Value = UomSystem.Convert(moment2, this.ProjectUomSystem, UomSystemEnum.Base).Value;
+            var axial1Value = UomSystem.Convert(axial1, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
+            var shear1Value = UomSystem.Convert(shear1, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
+            var moment1Value = UomSystem.Convert(moment1, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;            
+            var axial2Value = UomSystem.Convert(axial2, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
+            var shear2Value = UomSystem.Convert(shear2, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
+            var moment2Value = UomSystem.Convert(moment2, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
 
             // Point 1 is the top end and point 2 the bottom end. The shear goes in the T3 column
             // and the moment in the M2 column, with the other columns set to 0.
@@ -1871,9 +1871,9 @@ namespace VerificationModule.Engine
                         var vShear = new PhysicalForce(value);
                         var vMom = new PhysicalMoment(value1);
 
-                        var vAxialValue = UomSystem.Convert(vAxial, this.ProjectUomSystem, UomSystemEnum.Base).Value;
-                        var vShearValue = UomSystem.Convert(vShear, this.ProjectUomSystem, UomSystemEnum.Base).Value;
-                        var vMomValue = UomSystem.Convert(vMom, this.ProjectUomSystem, UomSystemEnum.Base).Value;
+                        var vAxialValue = UomSystem.Convert(vAxial, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
+                        var vShearValue = UomSystem.Convert(vShear, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
+                        var vMomValue = UomSystem.Convert(vMom, this.ProjectUomSystem, UomSystemEnum.M_KN_S_K).Value;
 
                         var xQuote = x / spacing;
                         // Repeated addition of deltaX can overshoot the span slightly, so the
@@ -1917,13 +1917,14 @@ namespace VerificationModule.Engine
             Dictionary<int, LimitStateEnum> stepList,
             ref List<string> fileContents)
         {
+            string dataString;
             //points 1 and 2 of the Codice IM
-            if (designProperty.ConcreteDesignDominium == ConcreteDesignDominium.CNR ||
-                designProperty.ConcreteDesignDominium == ConcreteDesignDominium.EUROCODE)
+            if (designProperty.ConcreteDesignDominium == ConcreteDesignDominium.NTC ||
+                designProperty.ConcreteDesignDominium == ConcreteDesignDominium.EC2)
             {
                 
                 // Invariant formatting keeps the decimal point independent of the machine culture.
-                string dataString = string.Format(CultureInfo.InvariantCulture, "GAMMA {0:F3} {1:F3} {2:F4} {3:F4} {4:F4} {5:F3} {6:F3}",
+                dataString = string.Format(CultureInfo.InvariantCulture, "GAMMA {0:F3} {1:F3} {2:F4} {3:F4} {4:F4} {5:F3} {6:F3}",
                     designProperty.gammaC,
                     designProperty.ca_gammaS,
                     designProperty.epscu,
@@ -1938,7 +1939,7 @@ namespace VerificationModule.Engine
             // The TETA row is written only for a positive theta.
             if ( designProperty.Theta > 0)
             {
-                string dataString = string.Format(CultureInfo.InvariantCulture, "TETA {0:F3}", designProperty.Theta);
+                dataString = string.Format(CultureInfo.InvariantCulture, "TETA {0:F3}", designProperty.Theta);
                 fileContents.Add(dataString);
 
             }
@@ -1952,7 +1953,7 @@ namespace VerificationModule.Engine
             // assumption list.
             for (var i = 0; i < stepList.Count; i++)
             {
-                if (stepList.ElementAt(i).Value == LimitStateEnum.ULS)
+                if (stepList.ElementAt(i).Value == LimitStateEnum.ULTIMATE)
                 {
                     sb.Append(" " + stepList.ElementAt(i).Key.ToString());
                 }
@@ -1961,7 +1962,7 @@ namespace VerificationModule.Engine
             fileContents.Add(sb.ToString());
 
             //dataString like: >>  verifiche RT1  BLOC NOTE1 M2 EST+ RATIO NOTR
-            var dataString = VerificationUtils.GetCaverConcreteCodeDescriptionByDominium(designProperty);
+            dataString = VerificationUtils.GetCaverConcreteCodeDescriptionByDominium(designProperty);
             // A beta of 0 selects NOBL, and any other value selects BLOC.
             if (designProperty.beta == 0)
             {
@@ -1981,12 +1982,12 @@ namespace VerificationModule.Engine
 
             // Eurocode always runs the rare cracking check regardless of which assumptions are
             // active. CNR runs only the checks for active assumptions.
-            if (designProperty.ConcreteDesignDominium == ConcreteDesignDominium.EUROCODE)
+            if (designProperty.ConcreteDesignDominium == ConcreteDesignDominium.EC2)
             {
                 isThereCrackingCheckStep = true;
                 isRareActive = true;
             }
-            else if (designProperty.ConcreteDesignDominium == ConcreteDesignDominium.CNR)
+            else if (designProperty.ConcreteDesignDominium == ConcreteDesignDominium.NTC)
             {
                 foreach(var da in this.CurrentDesignSection.DesignAssumptionList)
                 {
@@ -1995,22 +1996,22 @@ namespace VerificationModule.Engine
                         continue;
                     }
 
-                    if(da.LimitState == LimitStateEnum.SLS ||
-                        da.LimitState == LimitStateEnum.QP ||
-                        da.LimitState == LimitStateEnum.SeisSLV)
+                    if(da.LimitState == LimitStateEnum.SERVICE ||
+                        da.LimitState == LimitStateEnum.SERVICE_PERMANENT ||
+                        da.LimitState == LimitStateEnum.SERVICE_FREQUENT)
                     {
                         isThereCrackingCheckStep = true;
-                        if(da.LimitState == LimitStateEnum.SLS)
+                        if(da.LimitState == LimitStateEnum.SERVICE)
                         {
                             isRareActive = true;
                         }
 
-                        if(da.LimitState == LimitStateEnum.QP)
+                        if(da.LimitState == LimitStateEnum.SERVICE_PERMANENT)
                         {
                             isFrequentActive = true;
                         }
 
-                        if(da.LimitState == LimitStateEnum.SeisSLV)
+                        if(da.LimitState == LimitStateEnum.SERVICE_FREQUENT)
                         {
                             isQpActive = true;
                         }
@@ -2023,29 +2024,29 @@ namespace VerificationModule.Engine
                 List<LimitStateEnum> crackingCheckStepExamined = new List<LimitStateEnum>();
                 if(isRareActive == true)
                 {
-                    crackingCheckStepExamined.Add(LimitStateEnum.SLS);
+                    crackingCheckStepExamined.Add(LimitStateEnum.SERVICE);
                 }
 
                 if(isFrequentActive == true)
                 {
-                    crackingCheckStepExamined.Add(LimitStateEnum.QP);
+                    crackingCheckStepExamined.Add(LimitStateEnum.SERVICE_PERMANENT);
                 }
 
                 if (isQpActive == true)
                 {
-                    crackingCheckStepExamined.Add(LimitStateEnum.SeisSLV);
+                    crackingCheckStepExamined.Add(LimitStateEnum.SERVICE_FREQUENT);
                 }
 
                 foreach(var step in crackingCheckStepExamined)
                 {
                     string rareFreq = string.Empty;
-                    if(step == LimitStateEnum.SLS)
+                    if(step == LimitStateEnum.SERVICE)
                     {
                         rareFreq = "RARE";
                     }
                     else
                     {
-                        // Both QP and SeisSLV steps use the FREQ keyword.
+                        // Both SERVICE_PERMANENT and SERVICE_FREQUENT steps use the FREQ keyword.
                         rareFreq = "FREQ";
                     }
                     dataString = string.Format(CultureInfo.InvariantCulture, "FESS {0:F3} {1:F3} {2:F3} {3:F3} {4:F3} {5:F3} {6:F3}", designProperty.CrackWidthKt, designProperty.CrackWidthK1, designProperty.CrackWidthK3, designProperty.CrackWidthK4, designProperty.factorFckRare, designProperty.factorFckFrequent, designProperty.factorFak);

@@ -4,7 +4,6 @@ using ParatieAnalysis.Service;
 using ParatieAnalysis.Utils;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
-using ParatiePlusModel.Model.CrossSection;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
@@ -20,7 +19,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using VerificationModule.Exception;
 using VerificationModule.Input;
-using VerificationModule.Log;
 using VerificationModule.Service;
 using VerificationModule.Settings;
 using VerificationModule.Utils;
@@ -48,7 +46,7 @@ namespace VerificationModule.Engine
         /// <summary>
         /// Unit system used internally by the solver.
         /// </summary>
-        public const UomSystemEnum SteelworldInternalUom = UomSystemEnum.UomSI;
+        public const UomSystemEnum SteelworldInternalUom = UomSystemEnum.M_KN_S_K;
         /// <summary>
         /// Poisson's ratio written for every steel material.
         /// </summary>
@@ -126,7 +124,7 @@ namespace VerificationModule.Engine
         public void Execute(Project project, DesignSection designSection, ParatieBeamResultService paratieBeamResultServiceDict,
             ParatieCwallResultService paratieCwallResultServiceDict, bool emptyTemporaryFolder)
         {
-            SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Steelworld engine starts " + DateTime.Now.ToShortTimeString());
+            SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Steelworld engine starts " + DateTime.Now.ToShortTimeString());
             ProjectUomSystem = project.ProjectUom;
             CurrentDesignSection = designSection;
 
@@ -171,24 +169,24 @@ namespace VerificationModule.Engine
                 switch (exc.Code)
                 {
                     case SteelworldExceptionCodeEnum.PROCESS_FILE_NOT_FOUND:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Process file not created");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Process file not created");
                         break;
 
                     case SteelworldExceptionCodeEnum.ABORT_VERIFICATION:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Verification aborted");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Verification aborted");
                         break;
                     case SteelworldExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Temporary folder is not accessible");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Temporary folder is not accessible");
                         break;
 
                     case SteelworldExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unable to create temporary files");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unable to create temporary files");
                         break;
                     case SteelworldExceptionCodeEnum.PWD_ERROR:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unable to use the PWD");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unable to use the PWD");
                         break;
                     case SteelworldExceptionCodeEnum.UNSPECIFIED_EXCEPTION:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unexpected error");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unexpected error");
                         break;
                 }
 
@@ -198,7 +196,7 @@ namespace VerificationModule.Engine
             catch (System.Exception ex)
             {
                 Logger.Error("error during analysis", ex);
-                SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unexpected error");
+                SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unexpected error");
                 // Any other error is wrapped as UNSPECIFIED_EXCEPTION, so callers only need to
                 // catch SteelworldException.
                 throw new SteelworldException(SteelworldExceptionCodeEnum.UNSPECIFIED_EXCEPTION, ex);
@@ -208,7 +206,7 @@ namespace VerificationModule.Engine
         public void ExecuteWalerAndTruss(ParatiePlusModel.Model.ModelObject.Project project, ParatiePlusModel.Model.ModelObject.DesignSection designSection,
             List<ParatieElementResults> walerResultList, List<ParatieElementResults> trussResultList, bool emptyTemporaryFolder)
         {
-            SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Steelworld engine starts " + DateTime.Now.ToShortTimeString());
+            SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Steelworld engine starts " + DateTime.Now.ToShortTimeString());
             ProjectUomSystem = project.ProjectUom;
             CurrentDesignSection = designSection;
 
@@ -246,24 +244,24 @@ namespace VerificationModule.Engine
                 switch (exc.Code)
                 {
                     case SteelworldExceptionCodeEnum.PROCESS_FILE_NOT_FOUND:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Process file not created");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Process file not created");
                         break;
 
                     case SteelworldExceptionCodeEnum.ABORT_VERIFICATION:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Verification aborted");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Verification aborted");
                         break;
                     case SteelworldExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Temporary folder is not accessible");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Temporary folder is not accessible");
                         break;
 
                     case SteelworldExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unable to create temporary files");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unable to create temporary files");
                         break;
                     case SteelworldExceptionCodeEnum.PWD_ERROR:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unable to use the PWD");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unable to use the PWD");
                         break;
                     case SteelworldExceptionCodeEnum.UNSPECIFIED_EXCEPTION:
-                        SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unexpected error");
+                        SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unexpected error");
                         break;
                 }
 
@@ -273,7 +271,7 @@ namespace VerificationModule.Engine
             catch (System.Exception ex)
             {
                 Logger.Error("error during analysis", ex);
-                SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Unexpected error");
+                SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Unexpected error");
                 throw new SteelworldException(SteelworldExceptionCodeEnum.UNSPECIFIED_EXCEPTION, ex);
             }
         }
@@ -364,7 +362,7 @@ namespace VerificationModule.Engine
         {
             string fullInputPath = Path.Combine(directoryPath, baseFileName + InputFileExtension);
             string fullActionPath = Path.Combine(directoryPath, baseFileName + ActionFileExtension);
-            SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Generating steelworld input file " + fullInputPath);
+            SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Generating steelworld input file " + fullInputPath);
             // The output path is set before the null check, so it is filled in even when nothing
             // is generated.
             OutputFileName = Path.Combine(directoryPath, baseFileName + XmlExtension);
@@ -448,7 +446,7 @@ namespace VerificationModule.Engine
         {
             string fullInputPath = Path.Combine(directoryPath, baseFileName + InputFileExtension);
             string fullActionPath = Path.Combine(directoryPath, baseFileName + ActionFileExtension);
-            SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Generating steelworld input file " + fullInputPath);
+            SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Generating steelworld input file " + fullInputPath);
             OutputFileNameWalerTruss = Path.Combine(directoryPath, baseFileName + XmlExtension);
 
             if (project == null || designSection == null)
@@ -463,8 +461,8 @@ namespace VerificationModule.Engine
                 // quasi-permanent limit state contribute walers and trusses.
                 if (!da.IsActive) continue;
 
-                if (da.LimitState == LimitStateEnum.SLE || da.LimitState == LimitStateEnum.ULTIMATE_GEO
-                    || da.LimitState == LimitStateEnum.ULS || da.LimitState == LimitStateEnum.QUASI_PERMANENT_COMBINATION)
+                if (da.LimitState == LimitStateEnum.SERVICE || da.LimitState == LimitStateEnum.GEO
+                    || da.LimitState == LimitStateEnum.ULTIMATE || da.LimitState == LimitStateEnum.SERVICE_PERMANENT)
                 {
                     VerificationUtils.CreatesWalerListForProblem(project, designSection, da, ref localWalerList, MaterialType.STEEL_BEAM);
                     VerificationUtils.CreatesTrussListForProblem(project, designSection, da, ref localTrussList, MaterialType.STEEL_BEAM);
@@ -528,7 +526,7 @@ namespace VerificationModule.Engine
 
         private void CallSteelworld(String directoryPath, String inputFilePath)
         {
-            SolreNix.LogService.Instance.Log(SolreNix.LogType.STEELWORLD, "Call steelworld process");
+            SolreNix.LogService.Instance.Log(SolreNix.LogType.ANALYSIS, "Call steelworld process");
             // The buffer is pre-sized to 16 characters so the native call has room to write into
             // it.
             StringBuilder pw = new StringBuilder("1234567890123456");
@@ -597,7 +595,7 @@ namespace VerificationModule.Engine
                 // For a sheet pile the actions are per unit width, so the factor is 1. For other
                 // sections they are multiplied by the steel spacing.
                 double factorForSteelWork = 1;
-                if (paratia.WallElement.GetSection().SectionType == WallSectionTypeEnum.SHEET_PILE)
+                if (paratia.WallElement.GetSection().SectionType == WallSectionTypeEnum.SHEETPILES)
                     factorForSteelWork = 1;
                 else
                     factorForSteelWork = paratia.WallElement.GetSection().SteelSpacing.Value.Value;
@@ -838,7 +836,7 @@ namespace VerificationModule.Engine
             BuildCategoryWalerTrussSection(firstDA, lastDA, ref fileContents);
 
             // Custom gamma factors are written only for NTC2008 and NTC2018.
-            if (designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC2008 || designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC2018)
+            if (designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC || designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC)
                 BuildCustomGammaForNtc(ref fileContents, designSection.DesignProperty);
 
             BuildCheckWalerTrussSection(jobName, firstDA, lastDA, designSection, ref fileContents);
@@ -865,7 +863,7 @@ namespace VerificationModule.Engine
             BuildElementsSection(paratiaList, designSection, materialMapping, sectionMapping, sectionBetabMapping, familiesMapping, nFamilies, ref fileContents);
             BuildCategorySection(paratiaList, ref fileContents);
 
-            if (designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC2008 || designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC2018)
+            if (designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC || designSection.DesignProperty.SteelDesignDominium == SteelDesignDominium.NTC)
                 BuildCustomGammaForNtc(ref fileContents, designSection.DesignProperty);
 
             BuildCheckSection(jobName, paratiaList, designSection, nFamilies, ref fileContents);
@@ -883,22 +881,22 @@ namespace VerificationModule.Engine
             String unit_F = "kN";
             switch (project.ProjectUom)
             {
-                case UomSystemEnum.UomSI:
+                case UomSystemEnum.M_KN_S_K:
                     unit_l = "m";
                     unit_F = "kN";
                     break;
 
-                case UomSystemEnum.UomMKS:
+                case UomSystemEnum.CM_KN_S_K:
                     unit_l = "cm";
                     unit_F = "kN";
                     break;
 
-                case UomSystemEnum.UomENG:
+                case UomSystemEnum.IN_LB_S_K:
                     unit_l = "in";
                     unit_F = "lb";
                     break;
 
-                case UomSystemEnum.UomUSA_Ft:
+                case UomSystemEnum.FT_KIPS_S_F:
                     unit_l = "ft";
                     unit_F = "kip";
                     break;
@@ -919,22 +917,22 @@ namespace VerificationModule.Engine
             String unit_F = "kN";
             switch (project.ProjectUom)
             {
-                case UomSystemEnum.UomSI:
+                case UomSystemEnum.M_KN_S_K:
                     unit_l = "m";
                     unit_F = "kN";
                     break;
 
-                case UomSystemEnum.UomMKS:
+                case UomSystemEnum.CM_KN_S_K:
                     unit_l = "cm";
                     unit_F = "kN";
                     break;
 
-                case UomSystemEnum.UomENG:
+                case UomSystemEnum.IN_LB_S_K:
                     unit_l = "in";
                     unit_F = "lb";
                     break;
 
-                case UomSystemEnum.UomUSA_Ft:
+                case UomSystemEnum.FT_KIPS_S_F:
                     unit_l = "ft";
                     unit_F = "kip";
                     break;
@@ -1106,7 +1104,7 @@ namespace VerificationModule.Engine
             {
                 GeneralSection section = paratia.WallElement.GetSection();
                 //filter out void sections
-                if (section != null && section.SectionType != WallSectionTypeEnum.NONE && !sectionMapping.ContainsKey(section.Id))
+                if (section != null && section.SectionType != WallSectionTypeEnum.GENERIC && !sectionMapping.ContainsKey(section.Id))
                 {
                     {
                         String code = GetSectionTypeBySection(section);
@@ -1126,11 +1124,11 @@ namespace VerificationModule.Engine
 
                             switch (section.SectionType)
                             {
-                                case WallSectionTypeEnum.CAST_IN_PLACE:
+                                case WallSectionTypeEnum.SOLID_OR_PILES:
                                     switch (section.SteelSectionType)
                                     {
-                                        case SteelSectionTypeEnum.TUBOLARE:
-                                        case SteelSectionTypeEnum.ACCIAIO_PALO_FRESATO:
+                                        case SteelSectionTypeEnum.O:
+                                        case SteelSectionTypeEnum.BAR:
                                             var h = section.SteelODiameter.Value.Value;
                                             var thick = section.SteelOThickness.Value.Value;
 
@@ -1144,7 +1142,7 @@ namespace VerificationModule.Engine
                                             shapeFilled = true;
                                             break;
 
-                                        case SteelSectionTypeEnum.OTHERS:
+                                        case SteelSectionTypeEnum.C:
                                             var h2 = FormatDoubleNumber(section.SteelSection.D.Value.Value);
                                             var A = FormatDoubleNumber(section.SteelSection.Tw.Value.Value);
                                             var B = FormatDoubleNumber(section.SteelSection.Bf.Value.Value);
@@ -1155,7 +1153,7 @@ namespace VerificationModule.Engine
                                             shapeFilled = true;
                                             break;
 
-                                        case SteelSectionTypeEnum.U:
+                                        case SteelSectionTypeEnum.CC:
                                             var h3 = FormatDoubleNumber(section.SteelSection.D.Value.Value);
                                             var A2 = FormatDoubleNumber(section.SteelSection.Tw.Value.Value);
                                             var B2 = FormatDoubleNumber(section.SteelSection.Bf.Value.Value);
@@ -1167,7 +1165,7 @@ namespace VerificationModule.Engine
                                             SectionString += beamShape3;
                                             shapeFilled = true;
                                             break;
-                                        case SteelSectionTypeEnum.I_H:
+                                        case SteelSectionTypeEnum.I:
                                             var h4 = FormatDoubleNumber(section.SteelSection.D.Value.Value);
                                             var A4 = FormatDoubleNumber(section.SteelSection.Tw.Value.Value);
                                             var B4 = FormatDoubleNumber(section.SteelSection.Bf.Value.Value);
@@ -1187,7 +1185,7 @@ namespace VerificationModule.Engine
                                     }
                                     break;
 
-                                case WallSectionTypeEnum.SHEET_PILE:
+                                case WallSectionTypeEnum.SHEETPILES:
                                     {
                                         var h5 = FormatDoubleNumber(section.SheetPileProfile.H.Value.Value);
                                         var A5 = FormatDoubleNumber(section.SheetPileProfile.S.Value.Value);
@@ -1250,7 +1248,7 @@ namespace VerificationModule.Engine
                             {
                                 sectionMapping.Add(section.Id, sectionName);
 
-                                if (section.SectionType == WallSectionTypeEnum.SHEET_PILE)
+                                if (section.SectionType == WallSectionTypeEnum.SHEETPILES)
                                 {
                                     // nFamilies counts how many kinds of section are present
                                     // (sheet pile and other), so it is 0, 1 or 2. It only grows
@@ -1284,7 +1282,7 @@ namespace VerificationModule.Engine
 
 
                 }
-                else if (section != null && section.SectionType == WallSectionTypeEnum.NONE)
+                else if (section != null && section.SectionType == WallSectionTypeEnum.GENERIC)
                 {
                     customSectionFound = true;
                 }
@@ -1319,20 +1317,20 @@ namespace VerificationModule.Engine
 
                         switch (section.WalerSectionType)
                         {
-                            case WalerSectionTypeEnum.U:
+                            case WalerSectionTypeEnum.CC:
                                 var U_h3 = FormatDoubleNumber(section.SteelProfile.D.Value.Value);
                                 var U_A2 = FormatDoubleNumber(section.SteelProfile.Tw.Value.Value);
                                 var U_B2 = FormatDoubleNumber(section.SteelProfile.Bf.Value.Value);
                                 var U_E2 = FormatDoubleNumber(section.SteelProfile.Tf.Value.Value);
                                 // For a U waler the spacing S is fixed at 0.01 m, converted into
                                 // the project unit system.
-                                var U_S2 = FormatDoubleNumber((double)new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.UomSI, ProjectUomSystem).Value));
+                                var U_S2 = FormatDoubleNumber((double)new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, ProjectUomSystem).Value));
                                 var U_R2 = FormatDoubleNumber(0);
                                 var beamShape3 = " type=2C_EST ht=" + U_h3 + " A=" + U_A2 + " B=" + U_B2 + " E=" + U_E2 + " S=" + U_S2 + " R=" + U_R2;
                                 SectionString += beamShape3;
                                 shapeFilled = true;
                                 break;
-                            case WalerSectionTypeEnum.I_H:
+                            case WalerSectionTypeEnum.H:
                                 var I_H_h4 = FormatDoubleNumber(section.SteelProfile.D.Value.Value);
                                 var I_H_A4 = FormatDoubleNumber(section.SteelProfile.Tw.Value.Value);
                                 var I_H_B4 = FormatDoubleNumber(section.SteelProfile.Bf.Value.Value);
@@ -1342,7 +1340,7 @@ namespace VerificationModule.Engine
                                 SectionString += I_H_beamShape4;
                                 shapeFilled = true;
                                 break;
-                            case WalerSectionTypeEnum.DOUBLE_I_H:
+                            case WalerSectionTypeEnum.HH:
                                 var twoI_H_h4 = FormatDoubleNumber(section.SteelProfile.D.Value.Value);
                                 // A double I/H waler is written as one H with doubled web
                                 // thickness and doubled flange width, keeping the height and
@@ -1407,8 +1405,8 @@ namespace VerificationModule.Engine
 
                         switch (section.SteelSectionType)
                         {
-                            case SteelSectionTypeEnum.TUBOLARE:
-                            case SteelSectionTypeEnum.ACCIAIO_PALO_FRESATO:
+                            case SteelSectionTypeEnum.O:
+                            case SteelSectionTypeEnum.BAR:
                                 var h = section.SteelODiameter.Value.Value;
                                 var thick = section.SteelOThickness.Value.Value;
 
@@ -1419,7 +1417,7 @@ namespace VerificationModule.Engine
                                 shapeFilled = true;
                                 break;
 
-                            case SteelSectionTypeEnum.OTHERS:
+                            case SteelSectionTypeEnum.C:
                                 var h2 = FormatDoubleNumber(section.SteelSection.D.Value.Value);
                                 var A = FormatDoubleNumber(section.SteelSection.Tw.Value.Value);
                                 var B = FormatDoubleNumber(section.SteelSection.Bf.Value.Value);
@@ -1430,7 +1428,7 @@ namespace VerificationModule.Engine
                                 shapeFilled = true;
                                 break;
 
-                            case SteelSectionTypeEnum.U:
+                            case SteelSectionTypeEnum.CC:
                                 var h3 = FormatDoubleNumber(section.SteelSection.D.Value.Value);
                                 var A2 = FormatDoubleNumber(section.SteelSection.Tw.Value.Value);
                                 var B2 = FormatDoubleNumber(section.SteelSection.Bf.Value.Value);
@@ -1441,7 +1439,7 @@ namespace VerificationModule.Engine
                                 SectionString += beamShape3;
                                 shapeFilled = true;
                                 break;
-                            case SteelSectionTypeEnum.I_H:
+                            case SteelSectionTypeEnum.I:
                                 var h4 = FormatDoubleNumber(section.SteelSection.D.Value.Value);
                                 var A4 = FormatDoubleNumber(section.SteelSection.Tw.Value.Value);
                                 var B4 = FormatDoubleNumber(section.SteelSection.Bf.Value.Value);
@@ -1541,7 +1539,7 @@ namespace VerificationModule.Engine
                 if (designSection.StageStrutDependentDataDictionary[truss.Strut][truss.Stage].Active)
                 {
                     // trovo valore conversione da struttura paratie a steelworld
-                    float scale = (float)UomSystem.Convert(new PhysicalLength((double)1), UomSystemEnum.UomSI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                    float scale = (float)UomSystem.Convert(new PhysicalLength((double)1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
                     Double spacing = truss.Spacing.Value.Value;
 
@@ -2072,7 +2070,7 @@ namespace VerificationModule.Engine
                 if (p.DesignAssumptionIndex < firstDA)
                     firstDA = p.DesignAssumptionIndex;
 
-                if (p.WallElement.GetSection().SectionType == WallSectionTypeEnum.SHEET_PILE)
+                if (p.WallElement.GetSection().SectionType == WallSectionTypeEnum.SHEETPILES)
                     arSheetPiles = true;
             }
 
@@ -2195,29 +2193,29 @@ namespace VerificationModule.Engine
             string type = string.Empty;
 
             // For sheet piles, any shape other than "U" is treated as Z.
-            if (section.SectionType == WallSectionTypeEnum.SHEET_PILE)
+            if (section.SectionType == WallSectionTypeEnum.SHEETPILES)
                 type = section.SheetPileProfile.Shape == "U" ? "U" : "Z";
             else
                 switch (section.SteelSectionType)
                 {
-                    case SteelSectionTypeEnum.OTHERS:
+                    case SteelSectionTypeEnum.C:
                         type = "C";
                         break;
 
-                    case SteelSectionTypeEnum.U:
+                    case SteelSectionTypeEnum.CC:
                         type = "2C_EST";
                         break;
-                    case SteelSectionTypeEnum.I_H:
+                    case SteelSectionTypeEnum.I:
                         type = "H";
                         break;
 
-                    case SteelSectionTypeEnum.ACCIAIO_PALO_FRESATO:
-                    case SteelSectionTypeEnum.TUBOLARE:
+                    case SteelSectionTypeEnum.BAR:
+                    case SteelSectionTypeEnum.O:
                         type = "TUBO";
                         break;
 
-                    // A driven steel pile gives an empty code, so its section is not written.
-                    case SteelSectionTypeEnum.ACCIAIO_PALO_INFISSO:
+                    // No steel section gives an empty code, so its section is not written.
+                    case SteelSectionTypeEnum.None:
                         break;
                 }
 

@@ -6,12 +6,10 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using VerificationModule.Input;
-using VerificationModule.Model;
 using SolreNix;
 using log4net;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiPlus.Localization;
 using VerificationModule.Settings;
 using VerificationModule.Utils;
 using VerificationModule.Output;
@@ -63,7 +61,7 @@ namespace VerificationModule.Engine
                 {
                     Directory.CreateDirectory(currentRunningPath);
                 }
-                LogService.Instance.Log(LogType.DEBUG, "Creating temporary folder " + temporaryTiebackSafetyDirectoryPath);
+                LogService.Instance.Log(LogType.SYSTEM, "Creating temporary folder " + temporaryTiebackSafetyDirectoryPath);
 
                 TiebackSafetyResults results = new TiebackSafetyResults();
 
@@ -188,7 +186,7 @@ namespace VerificationModule.Engine
                 bondSegment.SoilLayerName = listBondSegment[i].Item3.Soil.Name;
                 // For a grouting method other than the three handled here, alfa and qskin keep
                 // their defaults.
-                if(tieback.GroutingMethod == TiebackGroutingMethodEnum.Gravity)
+                if(tieback.GroutingMethod == TiebackGroutingMethodEnum.GRAVITY_GROUTING)
                 {
                     bondSegment.alfa = listBondSegment[i].Item3.Soil.BondTiebackAlfaGravity.Value.Value;
                     bondSegment.qskin = listBondSegment[i].Item3.Soil.BondTiebackQskinuGravity.Value.Value;

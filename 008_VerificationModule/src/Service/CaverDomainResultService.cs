@@ -65,8 +65,8 @@ namespace VerificationModule.Service
 
                             // Values are first divided into Standard units, then converted to the
                             // unit system currently selected.
-                            domainPoint.axial.Value = ParatiePlusModel.Model.UomSystem.Convert(domainPoint.axial, UomSystemEnum.Standard, Environment.CurrentUomSystem);
-                            domainPoint.bending.Value = ParatiePlusModel.Model.UomSystem.Convert(domainPoint.bending, UomSystemEnum.Standard, Environment.CurrentUomSystem);
+                            domainPoint.axial.Value = ParatiePlusModel.Model.UomSystem.Convert(domainPoint.axial, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
+                            domainPoint.bending.Value = ParatiePlusModel.Model.UomSystem.Convert(domainPoint.bending, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
 
                             domain.domainPoints.Add(domainPoint);
                         }
@@ -82,8 +82,8 @@ namespace VerificationModule.Service
                             sectionPoint.x = new PhysicalLength(System.Convert.ToDouble(caverDomain.section_points[0].section_point[iSectionPoint].X.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)) / factor_length);
                             sectionPoint.y = new PhysicalLength(System.Convert.ToDouble(caverDomain.section_points[0].section_point[iSectionPoint].Y.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)) / factor_length);
 
-                            sectionPoint.x.Value = ParatiePlusModel.Model.UomSystem.Convert(sectionPoint.x, UomSystemEnum.Standard, Environment.CurrentUomSystem);
-                            sectionPoint.y.Value = ParatiePlusModel.Model.UomSystem.Convert(sectionPoint.y, UomSystemEnum.Standard, Environment.CurrentUomSystem);
+                            sectionPoint.x.Value = ParatiePlusModel.Model.UomSystem.Convert(sectionPoint.x, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
+                            sectionPoint.y.Value = ParatiePlusModel.Model.UomSystem.Convert(sectionPoint.y, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
 
                             domain.sectionPoints.Add(sectionPoint);
                         }
@@ -102,9 +102,9 @@ namespace VerificationModule.Service
                             // area of 3.1416 gives a radius of 1 before the length factor.
                             rebar.r = new PhysicalLength(System.Math.Sqrt(System.Convert.ToDouble(caverDomain.section_rebars[0].rebar[iRebar].area.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)) / System.Math.Acos(-1.0)) / factor_length);
 
-                            rebar.x.Value = ParatiePlusModel.Model.UomSystem.Convert(rebar.x, UomSystemEnum.Standard, Environment.CurrentUomSystem);
-                            rebar.y.Value = ParatiePlusModel.Model.UomSystem.Convert(rebar.y, UomSystemEnum.Standard, Environment.CurrentUomSystem);
-                            rebar.r.Value = ParatiePlusModel.Model.UomSystem.Convert(rebar.r, UomSystemEnum.Standard, Environment.CurrentUomSystem);
+                            rebar.x.Value = ParatiePlusModel.Model.UomSystem.Convert(rebar.x, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
+                            rebar.y.Value = ParatiePlusModel.Model.UomSystem.Convert(rebar.y, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
+                            rebar.r.Value = ParatiePlusModel.Model.UomSystem.Convert(rebar.r, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
 
                             domain.rebars.Add(rebar);
                         }
@@ -120,8 +120,8 @@ namespace VerificationModule.Service
                         domain.material.fc = new PhysicalPressure(System.Convert.ToDouble(caverDomain.material[0].fc.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)) * factor_pressure);
                         domain.material.fy = new PhysicalPressure(System.Convert.ToDouble(caverDomain.material[0].fy.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)) * factor_pressure);
 
-                        domain.material.fc.Value = ParatiePlusModel.Model.UomSystem.Convert(domain.material.fc, UomSystemEnum.Standard, Environment.CurrentUomSystem);
-                        domain.material.fy.Value = ParatiePlusModel.Model.UomSystem.Convert(domain.material.fy, UomSystemEnum.Standard, Environment.CurrentUomSystem);
+                        domain.material.fc.Value = ParatiePlusModel.Model.UomSystem.Convert(domain.material.fc, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
+                        domain.material.fy.Value = ParatiePlusModel.Model.UomSystem.Convert(domain.material.fy, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
 
                         // A missing partial factor is stored as zero, not left null.
                         domain.material.gammac = caverDomain.material[0].gammac != null ? new PhysicalPure(System.Convert.ToDouble(caverDomain.material[0].gammac.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))) : new PhysicalPure(0);

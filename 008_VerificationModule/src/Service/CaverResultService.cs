@@ -72,8 +72,8 @@ namespace VerificationModule.Service
                 }
 
                 // Recupero fattori di conversione                
-                float cvtForceLength = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), ParatiePlusModel.Model.UomSystemEnum.TNM, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
-                float cvtStressForceLengthSquared = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalForce(1), ParatiePlusModel.Model.UomSystemEnum.TNM, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                float cvtForceLength = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), ParatiePlusModel.Model.UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                float cvtStressForceLengthSquared = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalForce(1), ParatiePlusModel.Model.UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
                 // The stress factor is force divided by length. For example, a length factor of
                 // 3.28 and a force factor of 2.2 give about 0.67.
                 float cvtStressLengthSquared = cvtStressForceLengthSquared / cvtForceLength;
@@ -98,7 +98,7 @@ namespace VerificationModule.Service
 
                     if (paratia.WallElement.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.Solid)
                     {
-                        if (paratia.WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.T)
+                        if (paratia.WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
                         {
                             spacing = (float)paratia.WallElement.GetSection().ConcreteTSpacing.Value.Value;
                         }
@@ -603,7 +603,7 @@ namespace VerificationModule.Service
                                             }
                                         }
                                     }
-                                    catch (Exception) { }
+                                    catch (System.Exception) { }
                                 }
                             }
                         }
@@ -626,8 +626,8 @@ namespace VerificationModule.Service
                 Dictionary<int, Dictionary<int, caverCheckElement>> combinedWallResult = OrganizeCaverResults(caver.check);
 
                 // Recupero fattori di conversione                
-                float cvtForceLength = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), ParatiePlusModel.Model.UomSystemEnum.TNM, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
-                float cvtStressForceLengthSquared = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalForce(1), ParatiePlusModel.Model.UomSystemEnum.TNM, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                float cvtForceLength = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), ParatiePlusModel.Model.UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                float cvtStressForceLengthSquared = (float)ParatiePlusModel.Model.UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalForce(1), ParatiePlusModel.Model.UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
                 float cvtStressLengthSquared = cvtStressForceLengthSquared / cvtForceLength;
 
                 // Recupero fattore di conversione per area di staffe
@@ -1122,7 +1122,7 @@ namespace VerificationModule.Service
             {
                 result = _caverResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception) { }
+            catch (System.Exception) { }
 
             // Se risultati esistono crea lista di risultati
             if (result != null)
@@ -1154,7 +1154,7 @@ namespace VerificationModule.Service
             {
                 result = _caverResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception) { }
+            catch (System.Exception) { }
 
             return result;
         }
@@ -1231,7 +1231,7 @@ namespace VerificationModule.Service
             {
                 result = _caverResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception) { }
+            catch (System.Exception) { }
 
             return result;
         }
@@ -1307,7 +1307,7 @@ namespace VerificationModule.Service
             {
                 result = _caverResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception) { }
+            catch (System.Exception) { }
 
             return result;
         }
@@ -2238,7 +2238,7 @@ namespace VerificationModule.Service
             {
                 result = _caverResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception) { }
+            catch (System.Exception) { }
 
             return result;
         }
@@ -2257,7 +2257,7 @@ namespace VerificationModule.Service
             {
                 result = _caverResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception) { }
+            catch (System.Exception) { }
 
             return result;
         }
@@ -2339,21 +2339,20 @@ namespace VerificationModule.Service
             var designAssumption = stage.Parent.DesignAssumptionList.Where(o => o.Id == designAssumptionId).FirstOrDefault();
             if (designAssumption != null)
             {
-                // SLR and SLU use check 0. The three FLE states use checks 1 to 3. Any other limit
+                // ULTIMATE uses check 0. The three service states use checks 1 to 3. Any other limit
                 // state returns -1.
                 switch (designAssumption.LimitState)
                 {
-                    case LimitStateEnum.SLR:
-                    case LimitStateEnum.SLU:
+                    case LimitStateEnum.ULTIMATE:
                         return 0;
 
-                    case LimitStateEnum.FLESLE:
+                    case LimitStateEnum.SERVICE:
                         return 1;
 
-                    case LimitStateEnum.FLEAPP:
+                    case LimitStateEnum.SERVICE_PERMANENT:
                         return 2;
 
-                    case LimitStateEnum.FLEFREQ:
+                    case LimitStateEnum.SERVICE_FREQUENT:
                         return 3;
 
                     default:

@@ -70,7 +70,7 @@ namespace VerificationModule.Service
                     // This is how many current length units make one SI metre. With SI active it
                     // is 1; with feet it is about 3.28. Capacities are divided by it below, and
                     // GetSectionSpacing uses it to normalise the spacing.
-                    float lengthFactor = (float)(UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                    float lengthFactor = (float)(UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
                     // This is the spacing used to turn per-pile capacities into values per unit of
                     // wall length. A solid section or a section without steel spacing yields 1, so
                     // its capacities are divided only by lengthFactor.
@@ -160,7 +160,7 @@ namespace VerificationModule.Service
                                         steelworldCheckElementCaseSubcaseSection section = DesignAssumptionChecksElementCase.subcase.section[i];
                                         SteelWorldResultByWallDesignAssumptionStageElement stageElement = new SteelWorldResultByWallDesignAssumptionStageElement();
                                         stageElement.Report = section.report;
-                                        double z = UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(section.zsez), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                                        double z = UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(section.zsez), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
                                         // The engine's section depth is first converted from SI to
                                         // the current units, then mapped onto the model's own
                                         // depth reference for this wall, so z matches the model's
@@ -270,8 +270,8 @@ namespace VerificationModule.Service
                                     // Span bounds go through the same conversion to current units
                                     // and model depth as the section depths, so spans line up with
                                     // the section results.
-                                    double? z_start = UomSystem.Convert(zStart, UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
-                                    double? z_end = UomSystem.Convert(zEnd, UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                                    double? z_start = UomSystem.Convert(zStart, UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                                    double? z_end = UomSystem.Convert(zEnd, UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
                                     stageElement.Zstart = (float)VerificationModule.Utils.VerificationUtils.GetModelQuotaFromSteelworldQuota(paratia.WallElement, z_start.Value);
                                     stageElement.Zend = (float)VerificationModule.Utils.VerificationUtils.GetModelQuotaFromSteelworldQuota(paratia.WallElement, z_end.Value);
 
@@ -350,7 +350,7 @@ namespace VerificationModule.Service
         {
             float spacing = 0;
             if (section.SteelSpacing.Value != null &&
-                section.SectionType != WallSectionTypeEnum.Solid)
+                section.SectionType != WallSectionTypeEnum.SOLID_OR_PILES)
             {
                 spacing = (float)section.SteelSpacing.Value.Value;
             }
@@ -415,7 +415,7 @@ namespace VerificationModule.Service
                                 {
                                     // The depth is converted to current units only; no mapping
                                     // onto a model depth is applied here.
-                                    double? z = UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(section.zsez), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                                    double? z = UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(section.zsez), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                                     SteelWorldResultByWallDesignAssumptionStageElement stageElement = new SteelWorldResultByWallDesignAssumptionStageElement();
                                     stageElement.Report = section.report;
                                     foreach (steelworldCheckElementCaseSubcaseSectionRatio ratio in section.ratio)
@@ -503,7 +503,7 @@ namespace VerificationModule.Service
                     string wallName = "TRS" + truss.Id.ToString() + "_S" + stageIndex.ToString();
 
                     //Recuperando Fator UomSystem
-                    float lengthFactor = (float)(UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                    float lengthFactor = (float)(UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
                     // The spacing returned here is not stored, so truss capacities are not divided
                     // by it.
                     GetSectionSpacing(truss.Section, lengthFactor);
@@ -538,7 +538,7 @@ namespace VerificationModule.Service
                                 {
                                     SteelWorldResultByWallDesignAssumptionStageElement stageElement = new SteelWorldResultByWallDesignAssumptionStageElement();
 
-                                    double? z = UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(section.zsez), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                                    double? z = UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(section.zsez), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
                                     stageElement.Report = section.report;
 
@@ -623,7 +623,7 @@ namespace VerificationModule.Service
             {
                 ret = _steelWorldResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception)
+            catch (System.Exception)
             { }
             return ret;
         }
@@ -638,7 +638,7 @@ namespace VerificationModule.Service
             {
                 ret = _steelWorldError.GetByWall(wallId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception)
+            catch (System.Exception)
             { }
             return ret;
         }
@@ -900,7 +900,7 @@ namespace VerificationModule.Service
             {
                 ret = _steelWorldSpanResult.GetByWallElement(wallElementId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
             }
-            catch (Exception)
+            catch (System.Exception)
             { }
             return ret;
         }

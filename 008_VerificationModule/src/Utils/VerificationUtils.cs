@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using QuaveVia;
 using log4net;
@@ -9,12 +12,7 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
-using ParatiePlusModelAnalyzer.ParatiePlusModelAnalyzerException;
-using ParatiePlusModelAnalyzer.Service;
-using VerificationModule.Caver;
 using VerificationModule.Input;
-using VerificationModule.Output.XML;
-using VerificationModule.Mrkv;
 using Environment = ParatiePlusModel.Model.Environment;
 
 namespace VerificationModule.Utils
@@ -215,7 +213,7 @@ namespace VerificationModule.Utils
                         result = string.Empty;
                         break;
 
-                    case ConcreteDesignDominium.EUROCODE:
+                    case ConcreteDesignDominium.EC2:
 
                         if (designProperty.ShearChecks)
                         {
@@ -227,7 +225,7 @@ namespace VerificationModule.Utils
                         }
                         break;
 
-                    case ConcreteDesignDominium.NTCITALY:
+                    case ConcreteDesignDominium.NTC:
                         if (designProperty.ShearChecks)
                         {
                             result = "NTC ULTIMO M2 EST RATIO TRAS XML";
@@ -237,7 +235,7 @@ namespace VerificationModule.Utils
                             result = "NTC ULTIMO M2 EST RATIO NOTR XML";
                         }
                         break;
-                    case ConcreteDesignDominium.AMERICANCI:
+                    case ConcreteDesignDominium.ACI:
                         result = "ACI ULTIMO M2 EST RATIO NOTR XML";
                         break;
                 }
@@ -261,14 +259,14 @@ namespace VerificationModule.Utils
                         result = string.Empty;
                         break;
 
-                    case ConcreteDesignDominium.EUROCODE:
+                    case ConcreteDesignDominium.EC2:
                         result = "archivio domini EC2";
                         break;
 
-                    case ConcreteDesignDominium.NTCITALY:
+                    case ConcreteDesignDominium.NTC:
                         result = "archivio domini NTC";
                         break;
-                    case ConcreteDesignDominium.AMERICANCI:
+                    case ConcreteDesignDominium.ACI:
                         result = "archivio domini ACI";
                         break;
                 }
@@ -289,13 +287,13 @@ namespace VerificationModule.Utils
                 case SteelDesignDominium.NONE:
                     result = string.Empty;
                     break;
-                case SteelDesignDominium.EUROCODE:
+                case SteelDesignDominium.EC3:
                     result = "EC3";
                     break;
-                case SteelDesignDominium.NTCITALY:
+                case SteelDesignDominium.NTC:
                     result = "EC3";
                     break;
-                case SteelDesignDominium.AMERICANASD:
+                case SteelDesignDominium.AISC_ASD:
                     result = "AISC_ASD";
                     break;
                 default:
@@ -423,9 +421,9 @@ namespace VerificationModule.Utils
                 wallList.Add(designSection.WallRight);
             foreach (DesignAssumption assumption in designSection.DesignAssumptionList)
             {
-                if (assumption.IsActive && (assumption.LimitState == LimitStateEnum.ULTIMATE_SOS
-                    || assumption.LimitState == LimitStateEnum.ULTIMATE_SLS || assumption.LimitState == LimitStateEnum.TOTAL_VERIFICATION
-                    || assumption.LimitState == LimitStateEnum.NONE))
+                if (assumption.IsActive && (assumption.LimitState == LimitStateEnum.ULTIMATE
+                    || assumption.LimitState == LimitStateEnum.SERVICE || assumption.LimitState == LimitStateEnum.SERVICE_FREQUENT
+                    || assumption.LimitState == LimitStateEnum.SERVICE_PERMANENT))
                 {
                     stepList.Add(designSection.DesignAssumptionList.IndexOf(assumption), assumption.LimitState);
                     // Horizontal element ids restart from zero for each design assumption.
@@ -453,12 +451,12 @@ namespace VerificationModule.Utils
                                     // one of the listed concrete shapes, a rebar material and a
                                     // reinforcement cage.
                                     if (materialType == MaterialType.CONCRETE_REINFORCED
-                                        && wallElement.GetSection().SteelSectionType == SteelSectionTypeEnum.NONE)
+                                        && wallElement.GetSection().SteelSectionType == SteelSectionTypeEnum.None)
                                     {
-                                        if (wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.CIRCULAR
-                                            || wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.RECTANGULAR
-                                            || wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.CIRCULAR_AROUND
-                                            || wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.T)
+                                        if (wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Tangent
+                                            || wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Solid
+                                            || wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Secant
+                                            || wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
                                         {
                                             if (wallElement.GetSection().SteelRebarMaterial != null
                                                 && wallElement.ReinforcementCage != null)
@@ -469,14 +467,14 @@ namespace VerificationModule.Utils
                                     }
                                     if (materialType == MaterialType.STEEL_BEAM)
                                     {
-                                        if (wallElement.GetSection().SectionType != WallSectionTypeEnum.SHEETPILE
-                                            && wallElement.GetSection().SteelSectionType != SteelSectionTypeEnum.NONE)
+                                        if (wallElement.GetSection().SectionType != WallSectionTypeEnum.SHEETPILES
+                                            && wallElement.GetSection().SteelSectionType != SteelSectionTypeEnum.None)
                                         {
                                             flag = true;
                                         }
                                         // Sheet piles count as steel beams only for the U and Z
                                         // profile shapes.
-                                        if (wallElement.GetSection().SectionType == WallSectionTypeEnum.SHEETPILE)
+                                        if (wallElement.GetSection().SectionType == WallSectionTypeEnum.SHEETPILES)
                                         {
                                             if (wallElement.GetSection().SheetPileProfile.Shape == "U"
                                                 || wallElement.GetSection().SheetPileProfile.Shape == "Z")
@@ -561,7 +559,7 @@ namespace VerificationModule.Utils
                                     // would run into those of the second leg.
                                     if (caverIndex > HorizontalElement.CombinedWallOffset)
                                     {
-                                        throw new Exception("Too many Caver element for CombinedWall");
+                                        throw new System.Exception("Too many Caver element for CombinedWall");
                                     }
                                 }
                             }
@@ -592,13 +590,13 @@ namespace VerificationModule.Utils
                     // only reinforced ones.
                     if (materialType == MaterialType.STEEL_BEAM)
                     {
-                        if (internalSection.WalerSectionType == WalerSectionTypeEnum.REINFORCED)
+                        if (internalSection.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
                         {
                             continue;
                         }
                     }
                     else
-                        if (internalSection.WalerSectionType != WalerSectionTypeEnum.REINFORCED)
+                        if (internalSection.WalerSectionType != WalerSectionTypeEnum.RECTANGULAR)
                         {
                             continue;
                         }
@@ -648,14 +646,14 @@ namespace VerificationModule.Utils
         {
             WalerSection section = waler.Section;
             bool flag = true;
-            if (section.WalerSectionType != WalerSectionTypeEnum.REINFORCED)
+            if (section.WalerSectionType != WalerSectionTypeEnum.RECTANGULAR)
             {
                 if (section.SteelMaterial == null || section.SteelProfile == null)
                 {
                     flag = false;
                 }
             }
-            else if (section.WalerSectionType == WalerSectionTypeEnum.REINFORCED)
+            else if (section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
             {
                 if (section.ConcreteMaterial == null || section.RebarCover == null || section.RebarDiameter == null ||
                     section.RebarDiameter.Diameter == null || section.RebarDiameter.Diameter.Value == null || section.RebarDiameter.Diameter.Value == 0 ||
@@ -685,7 +683,7 @@ namespace VerificationModule.Utils
             foreach (BaseStructuralElement element in designSection.StructuralElementList)
             {
                 Strut strut = element as Strut;
-                if (strut != null && (strut.Section.SteelSectionType != SteelSectionTypeEnum.NONE))
+                if (strut != null && (strut.Section.SteelSectionType != SteelSectionTypeEnum.None))
                 {
                     foreach (Stage stage in designSection.StageList)
                     {
@@ -876,7 +874,7 @@ namespace VerificationModule.Utils
         /// </summary>
         public static double ConvertToCaverUomForce(PhysicalBase measure, UomSystemEnum projectUomSystem)
         {
-            double? caverKiloNewton = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.INTERNATIONAL);
+            double? caverKiloNewton = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.M_KN_S_K);
             if (caverKiloNewton == null)
                 return 0;
             return (double)(caverKiloNewton / 1000);
@@ -884,7 +882,7 @@ namespace VerificationModule.Utils
 
         public static double ConvertToCaverStep(PhysicalLength measure, UomSystemEnum projectUomSystem)
         {
-            double? caverStep = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.INTERNATIONAL);
+            double? caverStep = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.M_KN_S_K);
             if (caverStep == null)
                 return 0;
             return (double)caverStep;
@@ -895,7 +893,7 @@ namespace VerificationModule.Utils
         /// </summary>
         public static double ConvertToCaverDimension(PhysicalLength measure, UomSystemEnum projectUomSystem)
         {
-            double? caverDimension = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.INTERNATIONAL);
+            double? caverDimension = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.M_KN_S_K);
             if (caverDimension == null)
                 return 0;
             return (double)caverDimension * 100;
@@ -906,7 +904,7 @@ namespace VerificationModule.Utils
         /// </summary>
         public static double ConvertToCaverBars(PhysicalLength measure, UomSystemEnum projectUomSystem)
         {
-            double? caverBars = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.INTERNATIONAL);
+            double? caverBars = UomSystem.Convert(measure, projectUomSystem, UomSystemEnum.M_KN_S_K);
             if (caverBars == null)
                 return 0;
             return (double)caverBars * 1000;
@@ -921,23 +919,23 @@ namespace VerificationModule.Utils
         {
             area = factorLength * factorLength;
             width = factorLength;
-            if (Environment.CurrentUomSystem == UomSystemEnum.ENGLISH || Environment.CurrentUomSystem == UomSystemEnum.INTERNATIONAL)
+            if (Environment.CurrentUomSystem == UomSystemEnum.FT_KIPS_S_F || Environment.CurrentUomSystem == UomSystemEnum.M_KN_S_K)
             {
 
-                if (Environment.CurrentUomSystem == UomSystemEnum.ENGLISH)
+                if (Environment.CurrentUomSystem == UomSystemEnum.FT_KIPS_S_F)
                     area *= (float)Math.Pow(12, 2);
                 else
                     area *= (float)Math.Pow(100, 2);
             }
-            if (Environment.CurrentUomSystem == UomSystemEnum.ENGLISH)
+            if (Environment.CurrentUomSystem == UomSystemEnum.FT_KIPS_S_F)
             {
                 width *= 12;
             }
-            else if (Environment.CurrentUomSystem == UomSystemEnum.INTERNATIONAL)
+            else if (Environment.CurrentUomSystem == UomSystemEnum.M_KN_S_K)
             {
                 width *= 1000;
             }
-            else if (Environment.CurrentUomSystem == UomSystemEnum.METRIC)
+            else if (Environment.CurrentUomSystem == UomSystemEnum.CM_KN_S_K)
             {
                 width *= 10;
             }
@@ -950,13 +948,13 @@ namespace VerificationModule.Utils
         /// </summary>
         public static void getStirrupsAreaCrackWidthLabel(ref string uomAreaPerUnitValues, ref string uomLengthMM)
         {
-            uomAreaPerUnitValues = UomSystem.GetUomLabel(PhysicalTypeEnum.SQUARE_LENGTH_PER_UNITVALUE, Environment.CurrentUomSystem);
-            if (Environment.CurrentUomSystem == UomSystemEnum.ENGLISH || Environment.CurrentUomSystem == UomSystemEnum.INTERNATIONAL)
+            uomAreaPerUnitValues = UomSystem.GetUomLabel(PhysicalTypeEnum.AREA_PER_UNIT, Environment.CurrentUomSystem);
+            if (Environment.CurrentUomSystem == UomSystemEnum.FT_KIPS_S_F || Environment.CurrentUomSystem == UomSystemEnum.M_KN_S_K)
             {
-                UomSystemEnum metricOrInternational = UomSystemEnum.METRIC;
-                if (Environment.CurrentUomSystem == UomSystemEnum.ENGLISH)
-                    metricOrInternational = UomSystemEnum.ENGLISH_INCH;
-                string squared = UomSystem.GetUomLabel(PhysicalTypeEnum.SQUARE_LENGTH_PER_UNITVALUE, metricOrInternational);
+                UomSystemEnum metricOrInternational = UomSystemEnum.CM_KN_S_K;
+                if (Environment.CurrentUomSystem == UomSystemEnum.FT_KIPS_S_F)
+                    metricOrInternational = UomSystemEnum.IN_LB_S_K;
+                string squared = UomSystem.GetUomLabel(PhysicalTypeEnum.AREA_PER_UNIT, metricOrInternational);
 
                 int position1 = squared.IndexOf('/');
                 int position2 = uomAreaPerUnitValues.IndexOf('/');
@@ -964,13 +962,13 @@ namespace VerificationModule.Utils
                 uomAreaPerUnitValues = squared.Substring(0, position1) + uomAreaPerUnitValues.Substring(position2);
             }
             uomLengthMM = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
-            if (Environment.CurrentUomSystem == UomSystemEnum.INTERNATIONAL || Environment.CurrentUomSystem == UomSystemEnum.METRIC)
+            if (Environment.CurrentUomSystem == UomSystemEnum.M_KN_S_K || Environment.CurrentUomSystem == UomSystemEnum.CM_KN_S_K)
             {
                 uomLengthMM = "mm";
             }
-            else if (Environment.CurrentUomSystem == UomSystemEnum.ENGLISH)
+            else if (Environment.CurrentUomSystem == UomSystemEnum.FT_KIPS_S_F)
             {
-                uomLengthMM = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, UomSystemEnum.ENGLISH_INCH);
+                uomLengthMM = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, UomSystemEnum.IN_LB_S_K);
             }
         }
 
@@ -1131,7 +1129,7 @@ namespace VerificationModule.Utils
             double zTop, zBottom;
 
             HorizontalSection result = null;
-            ConcreteSectionTypeEnum sectionType = ConcreteSectionTypeEnum.UNDEFINED;
+            ConcreteSectionTypeEnum sectionType = ConcreteSectionTypeEnum.None;
             GeneralSection section = null;
             if (wallElement is WallElement)
             {
@@ -1169,7 +1167,7 @@ namespace VerificationModule.Utils
                     }
                     // Circular sections take only the left bars. Right bars and generic bars are
                     // ignored for them.
-                    if (sectionType != ConcreteSectionTypeEnum.CIRCULAR && sectionType != ConcreteSectionTypeEnum.CIRCULAR_AROUND)
+                    if (sectionType != ConcreteSectionTypeEnum.Tangent && sectionType != ConcreteSectionTypeEnum.Secant)
                     {
                         // Right bars are stored as the top rebars of the horizontal section.
                         foreach (Rebar rebar in l.RightRebars)
