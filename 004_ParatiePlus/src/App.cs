@@ -5,9 +5,7 @@ namespace ParatiePlus
     using System.Globalization;
     using System.Windows;
     using System.Windows.Markup;
-    using ActiproSoftware.Ribbon.Wpf;
     using ActiproSoftware.Windows.Themes;
-    using ActiproSoftware.Windows.Applications;
     using ParatiePlus.UI.View;
     using ParatiePlus.Util;
     using ActiproSoftware.Products;

@@ -79,7 +79,7 @@ namespace ParatiePlus.Command
         {
             // The stratigraphy-invalidation level depends on wall placement: 2 for an external
             // wall, otherwise 3.
-            if (_wall.WallPlacement == WallPlacementEnum.External)
+            if (_wall.WallPlacement == WallPlacementEnum.LEFT)
                 return 2;
             else
                 return 3;

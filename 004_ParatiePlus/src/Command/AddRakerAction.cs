@@ -38,7 +38,7 @@ namespace ParatiePlus.Command
                 {
                     // Two length units in local SI, converted to project units. The copy is placed
                     // this much below the source raker so the two do not coincide.
-                    double tol = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.LocalSi, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
+                    double tol = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
                     _raker.HasWaler = Pater.HasWaler;
                     // A missing spacing on the source raker becomes zero and is not left null.
                     _raker.HorizontalSpacing = Pater.HorizontalSpacing != null ? new PhysicalLength(Pater.HorizontalSpacing.Value) : new PhysicalLength(0);

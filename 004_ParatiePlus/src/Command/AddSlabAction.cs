@@ -60,7 +60,7 @@ namespace ParatiePlus.Command
         {
             double z = paterZ.Value.Value;
             int value = 2;
-            double possibleZ = UomSystem.Convert(new PhysicalLength(value), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+            double possibleZ = UomSystem.Convert(new PhysicalLength(value), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
             possibleZ = new PhysicalLength(possibleZ).Value.Value;
             
             //good zone accordingly to walls
@@ -84,7 +84,7 @@ namespace ParatiePlus.Command
                 else
                 {
                     value--;
-                    possibleZ = UomSystem.Convert(new PhysicalLength(value), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+                    possibleZ = UomSystem.Convert(new PhysicalLength(value), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
                     possibleZ = new PhysicalLength(possibleZ).Value.Value;
                 }
                

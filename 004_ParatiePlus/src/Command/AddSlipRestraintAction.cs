@@ -25,7 +25,7 @@ namespace ParatiePlus.Command
             {
                 // Two SI length units converted to project units: the offset by which the copy
                 // sits below its source.
-                double possibleZ = UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+                double possibleZ = UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
                 possibleZ = new PhysicalLength(possibleZ).Value.Value;
                 Project project = ServiceLocator.MainModelService.GetProject();
 
@@ -40,8 +40,8 @@ namespace ParatiePlus.Command
                 _slipRestraint.Angle = new PhysicalAngle(pater.Angle != null ? pater.Angle.Value : 0);
                 // Missing source values default to 1 length unit for spacing and 1000 pressure
                 // units for stiffness, both converted from SI.
-                _slipRestraint.HorizontalSpacing = new PhysicalLength(pater.HorizontalSpacing != null ? pater.HorizontalSpacing.Value : UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, project.ProjectUom).Value);
-                _slipRestraint.Stiffness = new PhysicalPressure(pater.Stiffness != null ? pater.Stiffness.Value : UomSystem.Convert(new PhysicalPressure(1000), UomSystemEnum.SI, project.ProjectUom).Value);
+                _slipRestraint.HorizontalSpacing = new PhysicalLength(pater.HorizontalSpacing != null ? pater.HorizontalSpacing.Value : UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+                _slipRestraint.Stiffness = new PhysicalPressure(pater.Stiffness != null ? pater.Stiffness.Value : UomSystem.Convert(new PhysicalPressure(1000), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             }
             Name = "AddSlipRestraintAction";
         }

@@ -77,7 +77,7 @@ namespace ParatiePlus.Command
 
                 // The shift is taken as an internal-unit length and converted to the project units
                 // before being added to coordinates already held in project units.
-                dist = new PhysicalLength(distance).Convert(UomSystemEnum.Internal, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                dist = new PhysicalLength(distance).Convert(UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
 
                 actualDistance = dist;
                 // Left copies move toward smaller x, every other case (null or false) moves toward
@@ -197,7 +197,7 @@ namespace ParatiePlus.Command
         /// Wall-bound variant. When no wall sections exist no load is created and Name stays unset,
         /// so executing the action then fails on a null load.
         /// </summary>
-        public AddSurfaceSurchargeAction(Wall wall, Model.ModelObject.Stage stage, bool concentrated = false, SurfaceSurcharge pater = null, bool? left = null)
+        public AddSurfaceSurchargeAction(Wall wall, ParatiePlusModel.Model.ModelObject.Stage stage, bool concentrated = false, SurfaceSurcharge pater = null, bool? left = null)
         {
             StageId = stage.Id;
             this._wall = wall;
@@ -209,7 +209,7 @@ namespace ParatiePlus.Command
                     double distance;
                     // Here the shift is always a fixed 2 converted to project units, with no
                     // wall-gap cap and no elevation update from the ground profile.
-                    double dist = new PhysicalLength(2).Convert(UomSystemEnum.Internal, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                    double dist = new PhysicalLength(2).Convert(UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
                     distance = dist;
                     if(left != null && (bool) left)
                     {

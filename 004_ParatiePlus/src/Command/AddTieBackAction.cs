@@ -46,7 +46,7 @@ namespace ParatiePlus.Command
                 allTiebacksInProject.Select(x => x.Name).ToArray());
 
             double constantSpacing = 2;
-            var converted = UomSystem.Convert(new PhysicalLength(constantSpacing), UomSystemEnum.InternationalSystem, 
+            var converted = UomSystem.Convert(new PhysicalLength(constantSpacing), UomSystemEnum.M_KN_S_K, 
                 ServiceLocator.MainModelService.GetProject().ProjectUom);
             converted = new PhysicalLength(converted).Value;
             constantSpacing = (double)converted;
@@ -180,7 +180,7 @@ namespace ParatiePlus.Command
 
                 _tieBack.Flac_TypicalGroutMovement = new PhysicalLength(Pater.Flac_TypicalGroutMovement != null ?
                     Pater.Flac_TypicalGroutMovement.Value :
-                    UomSystem.Convert(new PhysicalLength(0.005), UomSystemEnum.InternationalSystem,
+                    UomSystem.Convert(new PhysicalLength(0.005), UomSystemEnum.M_KN_S_K,
                     ServiceLocator.MainModelService.GetProject().ProjectUom));
 
             }
@@ -207,7 +207,7 @@ namespace ParatiePlus.Command
                 return new PhysicalLength(currentZ);
 
             int passes = 2;
-            double passPerElement = UomSystem.Convert(new PhysicalLength(passes), UomSystemEnum.InternationalSystem,
+            double passPerElement = UomSystem.Convert(new PhysicalLength(passes), UomSystemEnum.M_KN_S_K,
                 ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
             passPerElement = new PhysicalLength(passPerElement).Value.Value;
 
@@ -226,7 +226,7 @@ namespace ParatiePlus.Command
                 else
                 {
                     passes--;
-                    passPerElement = UomSystem.Convert(new PhysicalLength(passes), UomSystemEnum.InternationalSystem,
+                    passPerElement = UomSystem.Convert(new PhysicalLength(passes), UomSystemEnum.M_KN_S_K,
                         ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
                     passPerElement = new PhysicalLength(passPerElement).Value.Value;
                 }
@@ -260,7 +260,7 @@ namespace ParatiePlus.Command
         {
             double freeLength = tieback.FreeLength.Value.Value;
             double bondLength = tieback.BondLength.Value.Value;
-            var convertedFiveCms = UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.InternationalSystem,
+            var convertedFiveCms = UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K,
                 ServiceLocator.MainModelService.GetProject().ProjectUom);
             var delta = new PhysicalLength(convertedFiveCms).Value.Value;
             // Angles below 90 are checked against XMin and the rest against XMax, so the anchor's

@@ -33,7 +33,7 @@ namespace ParatiePlus.Command
 
                 // The offset is one metre expressed in the project's units, so the copy sits one
                 // metre to the side whatever units are in use.
-                var dx = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+                var dx = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
                 
                 // Only X is shifted; Z and the elevations are copied unchanged.
                 _wellPoint.X = new PhysicalLength(Pater.X.Value.Value + (double)dx);

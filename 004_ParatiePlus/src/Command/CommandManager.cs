@@ -264,7 +264,7 @@ namespace ParatiePlus.Command
 							view.ShowDialog();
 
 							// check if the user have chosen to cancel the operation
-							if (UserResult == ResultEnum.CANCEL)
+							if (UserResult == ResultEnum.ABORT_OPERATION)
 							{
 								analysisInvalidationResult = InvalidateResultEnum.ABORT_OPERATION;
 							}
@@ -293,7 +293,7 @@ namespace ParatiePlus.Command
 							view.ShowDialog();
 
 							// check if the user have chosen to cancel the operation
-							if (UserResult == ResultEnum.CANCEL)
+							if (UserResult == ResultEnum.ABORT_OPERATION)
 							{
 								analysisInvalidationResult = InvalidateResultEnum.ABORT_OPERATION;
 							}
@@ -325,7 +325,7 @@ namespace ParatiePlus.Command
 							view.ShowDialog();
 
 							// check if the user have chosen to cancel the operation
-							if (UserResult == ResultEnum.CANCEL)
+							if (UserResult == ResultEnum.ABORT_OPERATION)
 							{
 								analysisInvalidationResult = InvalidateResultEnum.ABORT_OPERATION;
 							}
@@ -699,7 +699,7 @@ namespace ParatiePlus.Command
 						view.ShowDialog();
 
 						// check if the user have chosen to cancel the operation
-						if (UserResult == ResultEnum.CANCEL)
+						if (UserResult == ResultEnum.ABORT_OPERATION)
 						{
 							analysisInvalidationResult = InvalidateResultEnum.ABORT_OPERATION;
 						}
@@ -728,7 +728,7 @@ namespace ParatiePlus.Command
 						view.ShowDialog();
 
 						// check if the user have chosen to cancel the operation
-						if (UserResult == ResultEnum.CANCEL)
+						if (UserResult == ResultEnum.ABORT_OPERATION)
 						{
 							analysisInvalidationResult = InvalidateResultEnum.ABORT_OPERATION;
 						}
@@ -760,7 +760,7 @@ namespace ParatiePlus.Command
 						view.ShowDialog();
 
 						// check if the user have chosen to cancel the operation
-						if (UserResult == ResultEnum.CANCEL)
+						if (UserResult == ResultEnum.ABORT_OPERATION)
 						{
 							analysisInvalidationResult = InvalidateResultEnum.ABORT_OPERATION;
 						}

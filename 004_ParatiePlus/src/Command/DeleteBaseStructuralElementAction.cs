@@ -190,7 +190,7 @@ public class DeleteBaseStructuralElementAction : ParatiePlusAction
         // other element type.
         switch (deletedElement)
         {
-            case WallElement {Wall: {WallPlacement: WallPlacementEnum.Left}}:
+            case WallElement {Wall: {WallPlacement: WallPlacementEnum.LEFT}}:
                 return 2;
             case WallElement:
                 return 3;

@@ -44,7 +44,7 @@ namespace ParatiePlus.Command
         public override int IsInvalidatingAnalysisStratigraphy() { 
             if(newCombinedWallElementTO.Z.Value.Value != oldCombinedWallElementTO.Z.Value.Value || newCombinedWallElementTO.ZMin.Value.Value != oldCombinedWallElementTO.ZMin.Value.Value || newCombinedWallElementTO.X.Value.Value != oldCombinedWallElementTO.X.Value.Value)
             {
-                if (newCombinedWallElementTO.Wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.Outside)
+                if (newCombinedWallElementTO.Wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.LEFT)
                 {
                     return 2;
                 }
@@ -83,13 +83,13 @@ namespace ParatiePlus.Command
             bool oldHadReinforcementCages = false;
             // The old section could carry a reinforcement cage: not Double, no steel section, and
             // a cage present.
-            if (oldCombinedWallElementTO.Section.SectionType != ParatiePlusModel.Model.WallSectionTypeEnum.Double && oldCombinedWallElementTO.Section.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.None && oldCombinedWallElementTO.ReinforcementCage != null)
+            if (oldCombinedWallElementTO.Section.SectionType != ParatiePlusModel.Model.WallSectionTypeEnum.SHEETPILES && oldCombinedWallElementTO.Section.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.None && oldCombinedWallElementTO.ReinforcementCage != null)
             {
                 oldHadReinforcementCages = true;
             }
             // The new section is Double or has a steel section, which is the case where the cage's
             // longitudinal bars are removed.
-            if(newCombinedWallElementTO.Section.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.Double || newCombinedWallElementTO.Section.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None)
+            if(newCombinedWallElementTO.Section.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.SHEETPILES || newCombinedWallElementTO.Section.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None)
             {
                 areTheyTheSame = true;
             }
@@ -120,11 +120,11 @@ namespace ParatiePlus.Command
             // undo does not bring back deleted longitudinal reinforcements.
             bool areTheyTheSame = false;
             bool oldHadReinforcementCages = false;
-            if (oldCombinedWallElementTO.Section.SectionType != ParatiePlusModel.Model.WallSectionTypeEnum.Double && oldCombinedWallElementTO.Section.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.None && oldCombinedWallElementTO.ReinforcementCage != null)
+            if (oldCombinedWallElementTO.Section.SectionType != ParatiePlusModel.Model.WallSectionTypeEnum.SHEETPILES && oldCombinedWallElementTO.Section.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.None && oldCombinedWallElementTO.ReinforcementCage != null)
             {
                 oldHadReinforcementCages = true;
             }
-            if (newCombinedWallElementTO.Section.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.Double || newCombinedWallElementTO.Section.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None)
+            if (newCombinedWallElementTO.Section.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.SHEETPILES || newCombinedWallElementTO.Section.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None)
             {
                 areTheyTheSame = true;
             }

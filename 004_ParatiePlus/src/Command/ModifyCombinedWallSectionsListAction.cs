@@ -185,7 +185,7 @@ namespace ParatiePlus.Command
                     // Elements without a cage are skipped.
                     if (combinedWallElement.Section.Id == combinedWallSection.Id && combinedWallElement.ReinforcementCage != null)
                     {
-                        if (combinedWallSection.SectionType == WallSectionTypeEnum.CAP_W_C || combinedWallSection.SteelSectionType != SteelSectionTypeEnum.None)
+                        if (combinedWallSection.SectionType == WallSectionTypeEnum.GENERIC || combinedWallSection.SteelSectionType != SteelSectionTypeEnum.None)
                         {
                             // The return value is discarded; only the call itself is made here.
                             ServiceLocator.MainModelService.GetReinforcementCageByWallElementId(combinedWallElement.Id);

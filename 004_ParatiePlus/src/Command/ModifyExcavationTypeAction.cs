@@ -50,12 +50,12 @@ namespace ParatiePlus.Command
             {
                 switch (problemType)
                 {
-                    case ProblemTypeEnum.CROSS_SECTION_CYLINDRICAL:
-                    case ProblemTypeEnum.CROSS_SECTION_RECTANGULAR:
+                    case ProblemTypeEnum.BinTypeWalls:
+                    case ProblemTypeEnum.LeftSideExcavation:
                         newLeftWallExitCosine = new PhysicalPure(-1D);
                         break;
-                    case ProblemTypeEnum.PRIMARY_AXIS_CYLINDRICAL:
-                    case ProblemTypeEnum.PRIMARY_AXIS_RECTANGULAR:
+                    case ProblemTypeEnum.FacingWalls:
+                    case ProblemTypeEnum.RightSideExcavation:
                         newLeftWallExitCosine = new PhysicalPure(1D);
                         break;
                 }
@@ -66,12 +66,12 @@ namespace ParatiePlus.Command
                 // cylindrical cross-section and rectangular primary axis giving 1.
                 switch (problemType)
                 {
-                    case ProblemTypeEnum.CROSS_SECTION_CYLINDRICAL:
-                    case ProblemTypeEnum.PRIMARY_AXIS_RECTANGULAR:
+                    case ProblemTypeEnum.BinTypeWalls:
+                    case ProblemTypeEnum.RightSideExcavation:
                         newRightWallExitCosine = new PhysicalPure(1D);
                         break;
-                    case ProblemTypeEnum.CROSS_SECTION_RECTANGULAR:
-                    case ProblemTypeEnum.PRIMARY_AXIS_CYLINDRICAL:
+                    case ProblemTypeEnum.LeftSideExcavation:
+                    case ProblemTypeEnum.FacingWalls:
                         newRightWallExitCosine = new PhysicalPure(-1D);
                         break;
                 }
@@ -83,19 +83,19 @@ namespace ParatiePlus.Command
                 // for both.
                 switch (problemType)
                 {
-                    case ProblemTypeEnum.CROSS_SECTION_CYLINDRICAL:
+                    case ProblemTypeEnum.BinTypeWalls:
                         newLeftWallExitCosine = new PhysicalPure(-1D);
                         newRightWallExitCosine = new PhysicalPure(1D);
                         break;
-                    case ProblemTypeEnum.PRIMARY_AXIS_RECTANGULAR:
+                    case ProblemTypeEnum.RightSideExcavation:
                         newLeftWallExitCosine = new PhysicalPure(1D);
                         newRightWallExitCosine = new PhysicalPure(1D);
                         break;
-                    case ProblemTypeEnum.PRIMARY_AXIS_CYLINDRICAL:
+                    case ProblemTypeEnum.FacingWalls:
                         newLeftWallExitCosine = new PhysicalPure(1D);
                         newRightWallExitCosine = new PhysicalPure(-1D);
                         break;
-                    case ProblemTypeEnum.CROSS_SECTION_RECTANGULAR:
+                    case ProblemTypeEnum.LeftSideExcavation:
                         newLeftWallExitCosine = new PhysicalPure(-1D);
                         newRightWallExitCosine = new PhysicalPure(-1D);
                         break;

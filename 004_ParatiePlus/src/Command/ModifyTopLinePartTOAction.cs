@@ -96,7 +96,7 @@ namespace ParatiePlus.Command
 
             // Water is lowered only in simple mode without filtration analysis, and only when
             // lowering is enabled and has a value.
-            if (!water.UseFiltrationAnalysis && water.WaterType == WaterTypeEnum.Simple)
+            if (!water.UseFiltrationAnalysis && water.WaterType == WaterTypeEnum.LINEAR)
             {
                 if (water.WaterLoweringFlag && water.WaterLoweringValue != null)
                 {

@@ -33,7 +33,7 @@ namespace ParatiePlus.Command
                 newWallElementTO.X.Value.Value != oldWallElementTO.X.Value.Value)
             {
                 //Steering command analysis may be required in case the analysis is already executed. In such cases, a new model is built which contains these changes.
-                if (newWallElementTO.Wall.WallPlacement == WallPlacementEnum.Uphill)
+                if (newWallElementTO.Wall.WallPlacement == WallPlacementEnum.RIGHT)
                 {
                     return 2;
                 }
@@ -128,12 +128,12 @@ namespace ParatiePlus.Command
             {
                 bool sameWall = wall.Id == newWallElementTO.Id;
 
-                if (wall.Wall.WallPlacement == WallPlacementEnum.Uphill)
+                if (wall.Wall.WallPlacement == WallPlacementEnum.RIGHT)
                 {
                     downhill_H1 = sameWall == true ? newWallElementTO.Z.Value.Value : wall.Z.Value.Value;
                     downhill_ZMin = sameWall == true ? newWallElementTO.ZMin.Value.Value : wall.ZMin.Value.Value;
                 }
-                else if (wall.Wall.WallPlacement == WallPlacementEnum.Downhill)
+                else if (wall.Wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     uphill_H1 = sameWall == true ? newWallElementTO.Z.Value.Value : wall.Z.Value.Value;
                     uphill_ZMin = sameWall == true ? newWallElementTO.ZMin.Value.Value : wall.ZMin.Value.Value;
@@ -185,12 +185,12 @@ namespace ParatiePlus.Command
 
             // Longitudinal reinforcement counts only for a non-anchored scissor section that had
             // at least one bar.
-            if (oldWallElementTO.Section.SectionType != WallSectionTypeEnum.Anchored && oldWallElementTO.Section.SteelSectionType == SteelSectionTypeEnum.Scissor 
+            if (oldWallElementTO.Section.SectionType != WallSectionTypeEnum.SHEETPILES && oldWallElementTO.Section.SteelSectionType == SteelSectionTypeEnum.None 
                 && oldWallElementTO.ReinforcementCage != null && oldWallElementTO.ReinforcementCage.LongitudinalReinforcements != null && oldWallElementTO.ReinforcementCage.LongitudinalReinforcements.Count > 0)
             {
                 hadLongitudinalReinforcement = true;
             }
-            if (newWallElementTO.Section.SectionType == WallSectionTypeEnum.Anchored || newWallElementTO.Section.SteelSectionType != SteelSectionTypeEnum.Scissor)
+            if (newWallElementTO.Section.SectionType == WallSectionTypeEnum.SHEETPILES || newWallElementTO.Section.SteelSectionType != SteelSectionTypeEnum.None)
             {
                 isSectionOrDimensionsNowConcrete = true;
             }
@@ -232,13 +232,13 @@ namespace ParatiePlus.Command
             bool isSectionOrDimensionsNowConcrete = false;
             bool ReinforcementCageDoesExist = false;
 
-            if (oldWallElementTO.Section.SectionType != WallSectionTypeEnum.Anchored && oldWallElementTO.Section.SteelSectionType == SteelSectionTypeEnum.Scissor
+            if (oldWallElementTO.Section.SectionType != WallSectionTypeEnum.SHEETPILES && oldWallElementTO.Section.SteelSectionType == SteelSectionTypeEnum.None
                 && oldWallElementTO.ReinforcementCage != null)
             {
                 ReinforcementCageDoesExist = true;              
             }
 
-            if (newWallElementTO.Section.SectionType == WallSectionTypeEnum.Anchored || newWallElementTO.Section.SteelSectionType != SteelSectionTypeEnum.Scissor)
+            if (newWallElementTO.Section.SectionType == WallSectionTypeEnum.SHEETPILES || newWallElementTO.Section.SteelSectionType != SteelSectionTypeEnum.None)
             {
                 isSectionOrDimensionsNowConcrete = true;
             }

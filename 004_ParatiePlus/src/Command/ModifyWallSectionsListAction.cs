@@ -29,9 +29,9 @@ namespace ParatiePlus.Command
             foreach (GeneralSectionTO WallSectionTO in wallSectionsTOList)
             {
                 // CHECK AND ADJUST CONCRETE TYPE
-                if (WallSectionTO.SectionType == WallSectionTypeEnum.Custom)
+                if (WallSectionTO.SectionType == WallSectionTypeEnum.GENERIC)
                 {
-                    WallSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Circular;
+                    WallSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;
                 }
 
                 this.newWallSectionsTOList.Add(GeneralSectionTO.Clone(WallSectionTO));
@@ -200,7 +200,7 @@ namespace ParatiePlus.Command
                         { 
                             // Only custom or steel-based sections with an existing reinforcement
                             // cage reach this lookup, and its result is not used.
-                            if (generalSection.SectionType == WallSectionTypeEnum.Custom || generalSection.SteelSectionType != SteelSectionTypeEnum.None)
+                            if (generalSection.SectionType == WallSectionTypeEnum.GENERIC || generalSection.SteelSectionType != SteelSectionTypeEnum.None)
                                 ServiceLocator.MainModelService.GetReinforcementCageByWallElementId(wallElement.Id);
                         }
                     }

@@ -71,7 +71,7 @@ namespace ParatiePlus.Command
 
                     if (analyze)
                     {
-                        if (newWallTO.WallPlacement == WallPlacementEnum.Left)
+                        if (newWallTO.WallPlacement == WallPlacementEnum.LEFT)
                         {
                             return 2;
                         }

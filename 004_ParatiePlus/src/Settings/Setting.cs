@@ -308,7 +308,7 @@ namespace ParatiePlus.Settings
             setting.ViewSetting.SignificantDigits = 5;
             // Must come after the SI values are set, because it converts them from SI to the
             // current system.
-            UomChangeManager.ChangeProjectUom(setting.ViewSetting, UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            UomChangeManager.ChangeProjectUom(setting.ViewSetting, UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             setting.DefaultLanguage = LanguageHandler.GetDefaultLanguage();
             setting.ProjectsFolder = ServiceLocator.ApplicationService.UserData + "\\Projects";
             setting.ExternalTextEditor = "Notepad.exe";

@@ -174,13 +174,13 @@ public class CombinedWallSectionTO : CombinedWallSection
         };
         // An UNKNOWN steel section type leaves SteelSection unset on the copy, whatever the
         // original holds, so a clone of such a section always has a null SteelSection.
-        if (original.SteelSectionType != SteelSectionTypeEnum.UNKNOWN)
+        if (original.SteelSectionType != SteelSectionTypeEnum.None)
         {
             if (original.SteelSection != null)
             {
                 // Section types other than the two round tube types share the original section
                 // instance rather than a copy.
-                if (original.SteelSectionType != SteelSectionTypeEnum.TUBE_ROUND && original.SteelSectionType != SteelSectionTypeEnum.TUBE_ROUND_NOFILL)
+                if (original.SteelSectionType != SteelSectionTypeEnum.O && original.SteelSectionType != SteelSectionTypeEnum.BAR)
                 {
                     copy.SteelSection = original.SteelSection;
                 }

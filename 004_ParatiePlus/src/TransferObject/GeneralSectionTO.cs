@@ -215,7 +215,7 @@ namespace ParatiePlus.TransferObject
                 if (original.SteelSection != null)
                 {
                     // Se il tipo è tubo (Tube) o custom (Custom), verifica che diametro e spessore siano uguali
-                    if (original.SteelSectionType == SteelSectionTypeEnum.Tube || original.SteelSectionType == SteelSectionTypeEnum.Custom)
+                    if (original.SteelSectionType == SteelSectionTypeEnum.O || original.SteelSectionType == SteelSectionTypeEnum.BAR)
                     {
                         // Controlla se diametro e spessore chiamato sono uguali
                         if (original.SteelSection.D.Value == original.SteelODiameter.Value && original.SteelSection.Thk.Value == original.SteelOThickness.Value)

@@ -53,7 +53,7 @@ namespace ParatiePlus.TransferObject
             // With no source at all, the language defaults to the pair ("it", "Italiano") and
             // units to the international system.
             transferObject.DefaultLanguage = modelObject is null ? new KeyValuePair<string, string>("it","Italiano") : modelObject.DefaultLanguage;
-            transferObject.DefaultUom = modelObject is null ? UomSystemEnum.InternationalSystem : modelObject.DefaultUom;
+            transferObject.DefaultUom = modelObject is null ? UomSystemEnum.M_KN_S_K : modelObject.DefaultUom;
             // Folders default to an empty string rather than null, so consumers of the snapshot
             // can read them without a null check.
             transferObject.ProjectsFolder = modelObject is null ? "" : modelObject.ProjectsFolder;

@@ -41,7 +41,7 @@ namespace ParatiePlus.TransferObject
             // soil loses its Mohr-Coulomb C and Fi, any other behaviour loses the clay parameters.
             // This runs before the stage loop and touches only Soil, so the modified soils can
             // still carry both groups.
-            if (newSoilLayerSummaryTO.Soil.Behaviour == SoilBehaviourEnum.ClayThrust)
+            if (newSoilLayerSummaryTO.Soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 newSoilLayerSummaryTO.Soil.ResistanceMohrCoulombC = null;
                 newSoilLayerSummaryTO.Soil.ResistanceMohrCoulombFi = null;
@@ -163,11 +163,11 @@ namespace ParatiePlus.TransferObject
                 // Undefined means the stage leaves the behaviour unchanged, so it never overwrites
                 // an earlier behaviour.
                 if (dependendDataSoil.Behaviour != currentSoilTO.Behaviour &&
-                    dependendDataSoil.Behaviour != SoilBehaviourEnum.Undefined)
+                    dependendDataSoil.Behaviour != SoilBehaviourEnum.UNDEFINED)
                     newSoilTO.Behaviour = dependendDataSoil.Behaviour;
 
                 if (dependendDataSoil.ClayBehaviour != currentSoilTO.ClayBehaviour &&
-                    dependendDataSoil.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+                    dependendDataSoil.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
                     newSoilTO.ClayBehaviour = dependendDataSoil.ClayBehaviour;
 
                 // A quantity only overrides when both the quantity and its Value are non-null. An

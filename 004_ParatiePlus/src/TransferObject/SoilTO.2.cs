@@ -9,7 +9,7 @@ namespace ParatiePlus.TransferObject
     /// Adds a plain-text listing of a soil record to Soil; adds no state, so a Soil's values can be
     /// copied into one and printed without changing them.
     /// </summary>
-    public class SoilTO : Soil
+    public partial class SoilTO : Soil
     {
         /// <summary>
         /// Returns one line per parameter that holds a value, in the order the regions appear; a
@@ -22,11 +22,11 @@ namespace ParatiePlus.TransferObject
 
             // Unit labels are read once, before any line is built, so every value in one listing
             // uses the same unit system even if the current system changes later.
-            string noPressure = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure, Environment.CurrentUomSystem);
-            string noScalar = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Scalar, Environment.CurrentUomSystem);
-            string noLength = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
-            string noForce = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem);
-            string noVerticalLoad = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.VerticalLoad, Environment.CurrentUomSystem);
+            string noPressure = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
+            string noScalar = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, Environment.CurrentUomSystem);
+            string noLength = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
+            string noForce = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem);
+            string noVerticalLoad = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LOAD, Environment.CurrentUomSystem);
             // A bare line feed is used rather than Environment.NewLine; the Environment name in
             // this file is the model's own type through the alias above, not System.Environment.
             string eol = "\n";

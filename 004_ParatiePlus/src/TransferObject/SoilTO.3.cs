@@ -77,7 +77,7 @@ namespace ParatiePlus.TransferObject
 
                 TZ_LimitDeformation =
                     new PhysicalLength((modelObject.TZ_LimitDeformation.Value == null) ?
-                        UomSystem.Convert(new PhysicalLength(0.005), UomSystemEnum.SI,
+                        UomSystem.Convert(new PhysicalLength(0.005), UomSystemEnum.M_KN_S_K,
                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value : modelObject.TZ_LimitDeformation.Value),
                 TZ_UseHorizontalReactionConstant = modelObject.TZ_UseHorizontalReactionConstant,
                 TZ_HorizontalReactionConstant =

@@ -17,11 +17,8 @@ using System.Windows.Media;
 
 namespace ParatiePlus.TransferObject
 {
-    public class SoilTO : ParatiePlusModel.Model.ModelObject.Soil
+    public partial class SoilTO : ParatiePlusModel.Model.ModelObject.Soil
     {
-        public String GraphicsImageName { get; set; }
-        public System.Windows.Media.Color GraphicsColor { get; set; }
-        public SoilImageTO SoilImageTO { get; set; }
 		public static Brush CreateBrush(Brush GraphicsBrushColor, SoilImageTO SoilImageTO, GeometryInfo geometryInfo = null)
 		{
 			// One 64x64 square is shared by the colour layer and the texture layer. The colour is
@@ -52,7 +49,7 @@ namespace ParatiePlus.TransferObject
             var project = ServiceLocator.MainModelService.GetProject();
             // Converts one SI length unit into the project's unit. If no project is open, the
             // factor stays at 1.
-            var UomFattoreConvDa = project != null ? UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, project.ProjectUom) : null;
+            var UomFattoreConvDa = project != null ? UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom) : null;
 
             double fact = 1.0;
             if (UomFattoreConvDa != null)
@@ -127,7 +124,5 @@ namespace ParatiePlus.TransferObject
             }  while (found);
             return tmp;
         }
-        
-        private readonly static ILog logger = LogManager.GetLogger(typeof(SoilTO));
     }
 }

@@ -6,7 +6,7 @@ namespace ParatiePlus.TransferObject
     /// <summary>
     /// Transfer object for Soil.
     /// </summary>
-    public class SoilTO : Soil
+    public partial class SoilTO : Soil
     {        
         private SoilImageTO _soilImageTO = null;
         private static readonly log4net.ILog logger = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);

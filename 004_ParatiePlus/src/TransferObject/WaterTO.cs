@@ -64,7 +64,7 @@ ITransferObject
             if (waterLinePartLeft is null)
             {
                 waterLinePartLeft = new WaterLinePartTO(GuidGenerator.GenerateNewGuid());
-                waterLinePartLeft.WaterLinePartType = WaterLinePartTypeEnum.Left;
+                waterLinePartLeft.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
                 WaterLinePartTOs.Add(waterLinePartLeft);
             }
             waterLinePartLeft.Elevation = value;
@@ -88,7 +88,7 @@ ITransferObject
             if (waterLinePartCenterLeft is null)
             {
                 waterLinePartCenterLeft = new WaterLinePartTO(GuidGenerator.GenerateNewGuid());
-                waterLinePartCenterLeft.WaterLinePartType = WaterLinePartTypeEnum.CenterLeft;
+                waterLinePartCenterLeft.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_LEFT;
                 WaterLinePartTOs.Add(waterLinePartCenterLeft);
             }
             waterLinePartCenterLeft.Elevation = value;
@@ -111,7 +111,7 @@ ITransferObject
             if(waterLinePartCenterRight is null)
             {
                 waterLinePartCenterRight = new WaterLinePartTO(GuidGenerator.GenerateNewGuid());
-                waterLinePartCenterRight.WaterLinePartType = WaterLinePartTypeEnum.CenterRight;
+                waterLinePartCenterRight.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_RIGHT;
                 WaterLinePartTOs.Add(waterLinePartCenterRight);
             }
             waterLinePartCenterRight.Elevation = value;
@@ -132,7 +132,7 @@ ITransferObject
             if(waterLinePartRight is null)
             {
                 waterLinePartRight = new WaterLinePartTO(GuidGenerator.GenerateNewGuid());
-                waterLinePartRight.WaterLinePartType = WaterLinePartTypeEnum.Right;
+                waterLinePartRight.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
                 WaterLinePartTOs.Add(waterLinePartRight);
             }
             waterLinePartRight.Elevation = value;
@@ -776,7 +776,7 @@ ITransferObject
     {
         foreach (WaterLinePartTO wlpTO in WaterLinePartTOs)
         {
-            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.Left)
+            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                 return wlpTO;
         }
         return null;
@@ -790,7 +790,7 @@ ITransferObject
     {
         foreach (WaterLinePartTO wlpTO in WaterLinePartTOs)
         {
-            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.CenterLeft || wlpTO.WaterLinePartType == WaterLinePartTypeEnum.Center)
+            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT || wlpTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 return wlpTO;
         }
         return null;
@@ -803,7 +803,7 @@ ITransferObject
     {
         foreach (WaterLinePartTO wlpTO in WaterLinePartTOs)
         {
-            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.CenterRight || wlpTO.WaterLinePartType == WaterLinePartTypeEnum.Center)
+            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT || wlpTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 return wlpTO;
         }
         return null;
@@ -816,7 +816,7 @@ ITransferObject
     {
         foreach (WaterLinePartTO wlpTO in WaterLinePartTOs)
         {
-            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.Right)
+            if (wlpTO.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                 return wlpTO;
         }
         return null;

@@ -75,11 +75,11 @@ namespace ParatiePlus.Util
             {
                 // Success is logged at Info level. A missing path is logged at Urgent level
                 // together with the path itself.
-                LogService.Instance.Log(LogType.Report, message + "... OK", LogLevel.Info);
+                LogService.Instance.Log(LogType.ANALYSIS, message + "... OK", LogLevel.INFO);
             }
             else
             {
-                LogService.Instance.Log(LogType.Report, message + "... ERROR (Cannot find " + filePath + ")", LogLevel.Urgent);
+                LogService.Instance.Log(LogType.ANALYSIS, message + "... ERROR (Cannot find " + filePath + ")", LogLevel.ERROR);
             }
         }
     }

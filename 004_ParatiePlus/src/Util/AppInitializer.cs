@@ -31,7 +31,7 @@ namespace ParatiePlus.Util
             logger = LogManager.GetLogger(typeof(ServiceLocator));
 
             logger.Debug("Log4Net configured ========== APPLICATION STARTED ==========");
-            SolreNix.LogService.Instance.Log(SolreNix.LogType.INF, "Application is started up");
+            SolreNix.LogService.Instance.Log(SolreNix.LogType.SYSTEM, "Application is started up");
 
             // if the app is run for the first time for the current user
             // the registry keys must be created, the user documents infrastructure.

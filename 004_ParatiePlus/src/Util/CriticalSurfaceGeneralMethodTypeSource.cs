@@ -17,10 +17,10 @@ namespace ParatiePlus.Util
 			{
 				// The list order here is the order the pick list shows; CircleGrid is offered only
 				// in this general list.
-				this.Add(CriticalSurfaceMethodTypeEnum.BishopImplPerturb);
-				this.Add(CriticalSurfaceMethodTypeEnum.BishopImplGePSO);
-				this.Add(CriticalSurfaceMethodTypeEnum.BishopImplAnnealing);
-				this.Add(CriticalSurfaceMethodTypeEnum.CircleGrid);
+				this.Add(CriticalSurfaceMethodTypeEnum.CENTER_RADIUS);
+				this.Add(CriticalSurfaceMethodTypeEnum.INTERVALS);
+				this.Add(CriticalSurfaceMethodTypeEnum.POLYLINE);
+				this.Add(CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID);
 			} catch { }
 		}
 	}

@@ -16,9 +16,9 @@ namespace ParatiePlus.Util
 			try
 			{
 				// Same three methods as the general list, without CircleGrid.
-				this.Add(CriticalSurfaceMethodTypeEnum.BishopImplPerturb);
-				this.Add(CriticalSurfaceMethodTypeEnum.BishopImplGePSO);
-				this.Add(CriticalSurfaceMethodTypeEnum.BishopImplAnnealing);
+				this.Add(CriticalSurfaceMethodTypeEnum.CENTER_RADIUS);
+				this.Add(CriticalSurfaceMethodTypeEnum.INTERVALS);
+				this.Add(CriticalSurfaceMethodTypeEnum.POLYLINE);
 			} catch { }
 		}
 	}

@@ -69,7 +69,7 @@ namespace ParatiePlus.Util
         /// <returns>default flac pref</returns>
         public static double DefaultFlacPref()
         {
-            return UomSystem.Convert(new PhysicalPressure(AtmosphericPressure), UomSystemEnum.SI, Environment.CurrentUomSystem).GetValueOrDefault();
+            return UomSystem.Convert(new PhysicalPressure(AtmosphericPressure), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).GetValueOrDefault();
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace ParatiePlus.Util
         {
             // The negation is applied to the converted quantity, so 100 in SI gives minus 100 in
             // SI output; a failed conversion gives 0.
-            return (-UomSystem.Convert(new PhysicalPressure(DefaultSPressure), UomSystemEnum.SI, Environment.CurrentUomSystem)).GetValueOrDefault(0);
+            return (-UomSystem.Convert(new PhysicalPressure(DefaultSPressure), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem)).GetValueOrDefault(0);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace ParatiePlus.Util
         /// <returns>default s2</returns>
         public static double DefaultS2()
         {
-            return (-UomSystem.Convert(new PhysicalPressure(DefaultSPressure), UomSystemEnum.SI, Environment.CurrentUomSystem)).GetValueOrDefault(0);
+            return (-UomSystem.Convert(new PhysicalPressure(DefaultSPressure), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem)).GetValueOrDefault(0);
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace ParatiePlus.Util
         /// <returns>default s3</returns>
         public static double DefaultS3()
         {
-            return (-UomSystem.Convert(new PhysicalPressure(DefaultSPressure), UomSystemEnum.SI, Environment.CurrentUomSystem)).GetValueOrDefault(0);
+            return (-UomSystem.Convert(new PhysicalPressure(DefaultSPressure), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem)).GetValueOrDefault(0);
         }
 
         /// <summary>
@@ -108,13 +108,13 @@ namespace ParatiePlus.Util
         /// <returns>default e50ref</returns>
         public static double DefaultE50Ref(Soil soil)
         {
-            if (soil.ElasticProperty == SoilElasticPropertyEnum.ELASTIC_CONSTANT)
+            if (soil.ElasticProperty == SoilElasticPropertyEnum.CONSTANT_MODULI)
             {
                 // Constant elastic soils use one third of the sum of Eur and Evc, rounded; e.g.
                 // Eur 60000 and Evc 30000 give 29700.
                 return Math.Round(((soil.ElasticConstantEur?.Value ?? 0) + (soil.ElasticConstantEvc?.Value ?? 0)) * 0.33, 0);
             }
-            else if (soil.ElasticProperty == SoilElasticPropertyEnum.ELASTIC_VARIABLE)
+            else if (soil.ElasticProperty == SoilElasticPropertyEnum.VARIABLE_MODULI)
             {
                 // Variable elastic soils use Rvc directly; any other elastic property gives 0.
                 return Math.Round(soil.ElasticVariableRvc?.Value ?? 0);
@@ -134,12 +134,12 @@ namespace ParatiePlus.Util
             // exponent, even over HS_SMALL, and 0 if unset.
             double exponentM = 0.5d;
 
-            if (soil.Behaviour == SoilBehaviourEnum.HS_SMALL)
+            if (soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 exponentM = 1d;
             }
 
-            if (soil.ElasticProperty == SoilElasticPropertyEnum.ELASTIC_VARIABLE)
+            if (soil.ElasticProperty == SoilElasticPropertyEnum.VARIABLE_MODULI)
             {
                 exponentM = soil.ElasticVariableExp?.Value ?? 0;
             }
@@ -162,11 +162,11 @@ namespace ParatiePlus.Util
         {
             double value = 0;
 
-            if (soil.ElasticProperty == SoilElasticPropertyEnum.ELASTIC_CONSTANT)
+            if (soil.ElasticProperty == SoilElasticPropertyEnum.CONSTANT_MODULI)
             {
                 value = Math.Round(soil.ElasticConstantEur?.Value ?? 0);
             } 
-            else if (soil.ElasticProperty == SoilElasticPropertyEnum.ELASTIC_VARIABLE)
+            else if (soil.ElasticProperty == SoilElasticPropertyEnum.VARIABLE_MODULI)
             {
                 // Variable elastic soils use Rvc times the RurRvc ratio; e.g. 200 times 3 gives
                 // 600.

@@ -14,12 +14,12 @@ namespace ParatiePlus.Util
         {
             try
             {
-                Add(LimitStateEnum.EC7_DA1_C1);
-                Add(LimitStateEnum.EC7_DA1_C2);
-                Add(LimitStateEnum.EC7_DA2);
-                Add(LimitStateEnum.EC7_DA3);
-                Add(LimitStateEnum.UserDefined);
-                Add(LimitStateEnum.Seismic);
+                Add(LimitStateEnum.ULTIMATE);
+                Add(LimitStateEnum.GEO);
+                Add(LimitStateEnum.SERVICE);
+                Add(LimitStateEnum.SERVICE_RARE);
+                Add(LimitStateEnum.SERVICE_FREQUENT);
+                Add(LimitStateEnum.SERVICE_PERMANENT);
 
             }
             catch (Exception) { }

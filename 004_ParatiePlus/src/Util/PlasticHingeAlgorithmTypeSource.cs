@@ -13,9 +13,9 @@ namespace ParatiePlus.Util
         {
             try
             {
-                Add(PlasticHingeAlgorithmTypeEnum.IDC);
-                Add(PlasticHingeAlgorithmTypeEnum.NTCONLY);
-                Add(PlasticHingeAlgorithmTypeEnum.USER);
+                Add(PlasticHingeAlgorithmTypeEnum.LAGRANGE);
+                Add(PlasticHingeAlgorithmTypeEnum.PENALTY);
+                Add(PlasticHingeAlgorithmTypeEnum.DIRECT);
             }
             catch (Exception) { }
         }

@@ -13,7 +13,6 @@ using ParatiePlusModel.Model.ModelObject;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using ActiproSoftware.Windows.Themes;
-using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using log4net;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -152,7 +151,7 @@ namespace ParatiePlus.Util
             if (majorVersion < 23)
             {
                 List<DesignAssumptionPropertyViewModuleEnum> modules = new List<DesignAssumptionPropertyViewModuleEnum>();
-                modules.Add(DesignAssumptionPropertyViewModuleEnum.GENERAL);
+                modules.Add(DesignAssumptionPropertyViewModuleEnum.ALL);
 
                 foreach (DesignSection ds in project.DesignSectionList)
                 {
@@ -170,7 +169,7 @@ namespace ParatiePlus.Util
                         // has 30 gets only the last two. A list of 32 or more is left unchanged.
                         if (da.PropertyList.Count == 29)
                         {
-                            DesignAssumptionProperty property = new DesignAssumptionProperty(GuidGenerator.GenerateNewGuid(), "Effetti Deformazioni Anelastiche", "F_inelastic_strain", "γ#P", PropertyType.DOUBLE, modules, false);
+                            DesignAssumptionProperty property = new DesignAssumptionProperty(GuidGenerator.GenerateNewGuid(), "Effetti Deformazioni Anelastiche", "F_inelastic_strain", "γ#P", PropertyType.A, modules, false);
                             da.PropertyList.Add(property);
                             int index = da.PropertyList.Count - 1;
                             da.PropertyList[index].Value = 1;
@@ -178,12 +177,12 @@ namespace ParatiePlus.Util
 
                         if (da.PropertyList.Count == 30)
                         {
-                            DesignAssumptionProperty property = new DesignAssumptionProperty(GuidGenerator.GenerateNewGuid(), "F Carico Statico", "F_StaticLoad", "γ#R", PropertyType.COEFFICIENT, modules, false);
+                            DesignAssumptionProperty property = new DesignAssumptionProperty(GuidGenerator.GenerateNewGuid(), "F Carico Statico", "F_StaticLoad", "γ#R", PropertyType.R, modules, false);
                             da.PropertyList.Add(property);
                             int index = da.PropertyList.Count - 1;
                             da.PropertyList[index].Value = 1;
 
-                            property = new DesignAssumptionProperty(GuidGenerator.GenerateNewGuid(), "F Carico Sismico", "F_SeismicLoad", "γ#R", PropertyType.COEFFICIENT, modules, false);
+                            property = new DesignAssumptionProperty(GuidGenerator.GenerateNewGuid(), "F Carico Sismico", "F_SeismicLoad", "γ#R", PropertyType.R, modules, false);
                             da.PropertyList.Add(property);
                             index = da.PropertyList.Count - 1;
                             da.PropertyList[index].Value = 1;
@@ -324,9 +323,9 @@ namespace ParatiePlus.Util
             {
                 foreach (Soil soil in project.SoilList)
                 {
-                    if (soil.Behaviour == SoilBehaviourEnum.MOHR_COULOMB || soil.Behaviour == SoilBehaviourEnum.DRAINED)
+                    if (soil.Behaviour == SoilBehaviourEnum.SAND_GRAVEL || soil.Behaviour == SoilBehaviourEnum.SAND_GRAVEL)
                     {
-                        soil.Behaviour = SoilBehaviourEnum.UNDRAINED;
+                        soil.Behaviour = SoilBehaviourEnum.CLAY;
                         ServiceLocator.MainModelService.SetModelModified(true);
                     }
                 }
@@ -398,13 +397,13 @@ namespace ParatiePlus.Util
                     {
                         if (section.IsSheetPile)
                         {
-                            section.SectionType = WallSectionTypeEnum.SLAB_SECTION;
+                            section.SectionType = WallSectionTypeEnum.SHEETPILES;
                             ServiceLocator.MainModelService.SetModelModified(true);
 
                         }
                         else
                         {
-                            section.SectionType = WallSectionTypeEnum.WALL_SECTION;
+                            section.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
                             ServiceLocator.MainModelService.SetModelModified(true);
 
                         }

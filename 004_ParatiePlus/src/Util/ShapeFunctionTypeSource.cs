@@ -17,8 +17,8 @@ namespace ParatiePlus.Util
             // it.
             try
             {
-                Add(ShapeFunctionsTypeEnum.Trapezoidal);
-                Add(ShapeFunctionsTypeEnum.Rectangular);                
+                Add(ShapeFunctionsTypeEnum.SINUSOIDAL);
+                Add(ShapeFunctionsTypeEnum.CONSTANT);                
             }
             catch
             {

@@ -16,9 +16,9 @@ namespace ParatiePlus.Util
             try
             {
                 
-                Add(SlopeStabilityMethodTypeEnum.Bishop);
-                Add(SlopeStabilityMethodTypeEnum.Fellenius);
-                Add(SlopeStabilityMethodTypeEnum.Janbu);
+                Add(SlopeStabilityMethodTypeEnum.BISHOP);
+                Add(SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE);
+                Add(SlopeStabilityMethodTypeEnum.JANBU);
             }
             catch
             {

@@ -14,8 +14,8 @@ namespace ParatiePlus.Util
             // Any exception is swallowed, so a failure gives a shorter list rather than an error.
             try
             {
-                Add(SlopeStabilityWallContributionTypeEnum.Toe);                
-                Add(SlopeStabilityWallContributionTypeEnum.Top);
+                Add(SlopeStabilityWallContributionTypeEnum.NO_CONTRIBUTION);                
+                Add(SlopeStabilityWallContributionTypeEnum.GEOMETRIC_CONSTRAINT);
             }
             catch
             {

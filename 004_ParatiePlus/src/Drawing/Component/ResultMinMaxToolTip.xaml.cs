@@ -26,7 +26,7 @@ namespace ParatiePlus.Drawing.Component
             InitializeComponent();
             // InitializeComponent must run first, because ApplyFontSettings touches the named
             // labels.
-            fontSettings = Util.ServiceLocator.ApplicationService.Setting.ViewSetting.ResultGridFont;
+            fontSettings = ParatiePlus.Util.ServiceLocator.ApplicationService.Setting.ViewSetting.ResultGridFont;
             ApplyFontSettings();
         }
 
@@ -47,7 +47,7 @@ namespace ParatiePlus.Drawing.Component
             {
                 // Numbers go through NumericUtils.PrintFormat, so the format matches the rest of
                 // the program.
-                ValueValue.Content = Util.NumericUtils.PrintFormat(value);
+                ValueValue.Content = ParatiePlus.Util.NumericUtils.PrintFormat(value);
                 ValueValue.Visibility = System.Windows.Visibility.Visible;
             }
         }
@@ -56,7 +56,7 @@ namespace ParatiePlus.Drawing.Component
         {
             set
             {
-                ZValue.Content = Util.NumericUtils.PrintFormat(value);
+                ZValue.Content = ParatiePlus.Util.NumericUtils.PrintFormat(value);
                 ZValue.Visibility = System.Windows.Visibility.Visible;
             }
         }
@@ -79,7 +79,7 @@ namespace ParatiePlus.Drawing.Component
             // With no result-grid font setting, the labels keep their markup fonts.
             if (fontSettings != null)
             {
-                Util.FontManager.ApplyFontForResultsGrid(label);
+                ParatiePlus.Util.FontManager.ApplyFontForResultsGrid(label);
             }
         }
 

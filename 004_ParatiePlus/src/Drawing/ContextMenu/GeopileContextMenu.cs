@@ -239,7 +239,7 @@ namespace ParatiePlus.Drawing.ContextMenu
             double U = geopile.TopElevation.Value.Value;
             double L = geopile.BottomElevation.Value.Value;
             List<PointXZ> isocurve_0 = new List<PointXZ>();
-            Output output = ServiceLocator.FiltrationService.GetSeepOutput(ServiceLocator.ApplicationService.CurrentStage);
+            seep.Output output = ServiceLocator.FiltrationService.GetSeepOutput(ServiceLocator.ApplicationService.CurrentStage);
             // The list was just created empty, so this condition always holds and the isocurve
             // always comes from the slope stability service for the current stage.
             if (isocurve_0.Count == 0)

@@ -11,6 +11,7 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using Shape = System.Windows.Shapes.Shape;
+using System.Windows.Controls;
 
 namespace ParatiePlus.Drawing.ContextMenu;
 

@@ -9,6 +9,7 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using Line = System.Windows.Shapes.Line;
 using Shape = System.Windows.Shapes.Shape;
+using System.Windows.Controls;
 
 namespace ParatiePlus.Drawing.ContextMenu;
 

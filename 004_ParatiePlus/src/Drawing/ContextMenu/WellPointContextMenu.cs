@@ -8,6 +8,7 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using Shape = System.Windows.Shapes.Shape;
+using System.Windows.Controls;
 
 namespace ParatiePlus.Drawing.ContextMenu;
 

@@ -429,7 +429,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             ServiceLocator.MainModelService.CutLayers(Stage);
             List<Stage> borderStageList = new List<Stage>();
             // This is a warning only: the edit stays even when the ground line is above the soils.
-            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), out borderStageList))
+            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), ref borderStageList))
             {
                 string s = "Top line is above soils in:\r\n";
                 foreach (var stage in borderStageList)
@@ -502,7 +502,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             ServiceLocator.MainModelService.CutLayers(Stage);
             List<Stage> borderStageList = new List<Stage>();
-            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), out borderStageList))
+            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), ref borderStageList))
             {
                 string s = "Top line is above soils in:\r\n";
                 foreach (var stage in borderStageList)

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
+using CommandManager = ParatiePlus.Command.CommandManager;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

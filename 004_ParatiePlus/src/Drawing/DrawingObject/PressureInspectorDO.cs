@@ -21,8 +21,8 @@ namespace ParatiePlus.Drawing.DrawingObject
 
         private Canvas Canvas { get; set; }
 
-        private ModelObject.Stage Stage { get; set; }
-        public ModelObject.DesignSection DesignSection { get; set; }
+        private ParatiePlusModel.Model.ModelObject.Stage Stage { get; set; }
+        public ParatiePlusModel.Model.ModelObject.DesignSection DesignSection { get; set; }
 
         private ViewPortTO ViewPortTO { get; set; }
 
@@ -50,7 +50,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         private double EditMaxZ;
 
 
-        public PressureInspectorDO(GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Canvas externalExtraInfoCanvas, ModelObject.Stage stage, ViewPortTO viewPortTO)
+        public PressureInspectorDO(GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Canvas externalExtraInfoCanvas, ParatiePlusModel.Model.ModelObject.Stage stage, ViewPortTO viewPortTO)
         {
             GeometryInfo = geometryInfo;
             Canvas = externalViewCanvas;
@@ -152,7 +152,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
         private static readonly ILog logger = LogManager.GetLogger(typeof(PressureInspectorDO));
 
-        private void CreateEditHandler(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, ModelObject.Stage stage, ViewPortTO viewPortTO)
+        private void CreateEditHandler(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, ParatiePlusModel.Model.ModelObject.Stage stage, ViewPortTO viewPortTO)
         {
             SegmentHandleList = new List<PressureInspectorSegmentHandle>();
 

@@ -11,6 +11,7 @@ using ParatieAnalysis.Result;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Messaging;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

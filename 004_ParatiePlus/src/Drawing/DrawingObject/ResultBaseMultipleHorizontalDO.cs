@@ -14,6 +14,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {
@@ -333,7 +334,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             double maxX = minMaxX.Max;
 
             double moveHandleZ = deltaZ + GetZPOnView(initYValue);
-            PhysicalRect physicalRect = new PhysicalRect(maxX, moveHandleZ, 0.1, 0.1);
+            PhysicalRect physicalRect = new PhysicalRect(new PhysicalLength(maxX), new PhysicalLength(moveHandleZ), new PhysicalLength(0.1), new PhysicalLength(0.1));
             MoveHandle = new ResultMoveHandle(geometryInfo, canvas, overlayedInfoCanvas, physicalRect, 20, 20, 10, 10);
 
             DragAndDrop handleMove = new DragAndDrop();
@@ -342,7 +343,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             double maxY = 0;
             double scaleHandleZ = deltaZ + GetZPOnView(maxY);
-            physicalRect = new PhysicalRect(0, scaleHandleZ, 0.1, 0.1);
+            physicalRect = new PhysicalRect(new PhysicalLength(0), new PhysicalLength(scaleHandleZ), new PhysicalLength(0.1), new PhysicalLength(0.1));
             ScaleHandle = new ResultScaleHandle(geometryInfo, canvas, overlayedInfoCanvas, physicalRect, 0, 10, 8, 10);
 
             DragAndDrop handleScale = new DragAndDrop();

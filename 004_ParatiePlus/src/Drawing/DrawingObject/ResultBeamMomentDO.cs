@@ -37,19 +37,18 @@ namespace ParatiePlus.Drawing.DrawingObject
             GraphicOptions graphicOptions) 
             : base (
                 geometryInfo: geometryInfo,
-                drawingCanvas: drawingCanvas,
-                sensitiveCanvas: sensitiveCanvas,
-                editCanvas: editCanvas,
-                overlayedCanvas: overlayedCanvas,
+                externalViewCanvas: drawingCanvas,
+                externalSensitiveCanvas: sensitiveCanvas,
+                externalEditCanvas: editCanvas,
+                externalOverlayedInfoCanvas: overlayedCanvas,
                 leftResultList: leftResultList,
                 rightResultList: rightResultList,
                 wall: wall,
-                title: ParatiePlusLocalization.ResultsDiagramRes.TitleBeamMoment,
+                name: ParatiePlusLocalization.ResultsDiagramRes.TitleBeamMoment,
                 uom: momentUom,
                 extraTitle: extraTitle,
-                isEnvelope: isEnvelope,
-                graphicOptions: graphicOptions,
-                drawResultTitle: true)
+                IsEnvelope: isEnvelope,
+                graphicOptions: graphicOptions)
         {
             this.ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ? new SolidColorBrush(Colors.Green) : new SolidColorBrush(Colors.Black);
             // In black-and-white mode the fill keeps the same colour but gets alpha 0, so the area

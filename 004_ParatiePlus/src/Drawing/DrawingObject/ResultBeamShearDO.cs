@@ -32,19 +32,18 @@ namespace ParatiePlus.Drawing.DrawingObject
                                 GraphicOptions graphicOptions) 
             : base (
                 geometryInfo: geometryInfo,
-                drawingCanvas: drawingCanvas,
-                sensitiveCanvas: sensitiveCanvas,
-                editCanvas: editCanvas,
-                overlayedCanvas: overlayedCanvas,
+                externalViewCanvas: drawingCanvas,
+                externalSensitiveCanvas: sensitiveCanvas,
+                externalEditCanvas: editCanvas,
+                externalOverlayedInfoCanvas: overlayedCanvas,
                 leftResultList: leftResultList,
                 rightResultList: rightResultList,
                 wall: wall,
-                title: ParatiePlusLocalization.ResultsDiagramRes.TitleBeamShear,
+                name: ParatiePlusLocalization.ResultsDiagramRes.TitleBeamShear,
                 uom: shearUom,
                 extraTitle: extraTitle,
-                isEnvelope: isEnvelope,
-                graphicOptions: graphicOptions,
-                drawResultTitle: true)
+                IsEnvelope: isEnvelope,
+                graphicOptions: graphicOptions)
         {
             this.ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ? new SolidColorBrush(Colors.Blue) : new SolidColorBrush(Colors.Black);
             // The coloured fill is blue-tinted at half opacity; the black-and-white fill keeps the

@@ -28,19 +28,18 @@ public class ResultCaverCrackWidthDO : ResultBaseDO
         GraphicOptions graphicOptions)
         : base(
             geometryInfo: geometryInfo,
-            drawingCanvas: drawingCanvas,
-            sensitiveCanvas: sensitiveCanvas,
-            editCanvas: editCanvas,
-            overlayedCanvas: overlayedCanvas,
+            externalViewCanvas: drawingCanvas,
+            externalSensitiveCanvas: sensitiveCanvas,
+            externalEditCanvas: editCanvas,
+            externalOverlayedInfoCanvas: overlayedCanvas,
             rightResultList: null,
             leftResultList: leftResultList,
             wall: wallElement.Wall,
-            title: ParatiePlusLocalization.ResultsDiagramRes.TitleCrackWidth,
+            name: ParatiePlusLocalization.ResultsDiagramRes.TitleCrackWidth,
             uom: uom,
             extraTitle: string.Empty,
-            isEnvelope: false,
-            graphicOptions: graphicOptions,
-            drawResultTitle: true)
+            IsEnvelope: false,
+            graphicOptions: graphicOptions)
     {
         this.ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ? new SolidColorBrush(Colors.Blue) : new SolidColorBrush(Colors.Black);
         // In black-and-white mode the fill has alpha 0, leaving only the black outline visible.

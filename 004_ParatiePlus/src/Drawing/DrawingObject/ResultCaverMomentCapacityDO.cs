@@ -56,19 +56,18 @@ namespace ParatiePlus.Drawing.DrawingObject
             GraphicOptions graphicOptions)
             : base(
                 geometryInfo: geometryInfo,
-                drawingCanvas: drawingCanvas,
-                sensitiveCanvas: sensitiveCanvas,
-                editCanvas: editCanvas,
-                overlayedCanvas: overlayedCanvas,
+                externalViewCanvas: drawingCanvas,
+                externalSensitiveCanvas: sensitiveCanvas,
+                externalEditCanvas: editCanvas,
+                externalOverlayedInfoCanvas: overlayedCanvas,
                 leftResultList: leftResultList,
                 rightResultList: rightResultList,
                 wall: wallElement.Wall,
-                title: title,
+                name: title,
                 uom: uom,
                 extraTitle: string.Empty,
-                isEnvelope: false,
-                graphicOptions: graphicOptions,
-                drawResultTitle: true)
+                IsEnvelope: false,
+                graphicOptions: graphicOptions)
         {
             this.ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ? new SolidColorBrush(Colors.Blue) : new SolidColorBrush(Colors.Black);
             // No fill, so only the outline curve is drawn.
@@ -147,19 +146,18 @@ namespace ParatiePlus.Drawing.DrawingObject
             GraphicOptions graphicOptions)
             : base(
                 geometryInfo: geometryInfo,
-                drawingCanvas: drawingCanvas,
-                sensitiveCanvas: sensitiveCanvas,
-                editCanvas: editCanvas,
-                overlayedCanvas: overlayedCanvas,
+                externalViewCanvas: drawingCanvas,
+                externalSensitiveCanvas: sensitiveCanvas,
+                externalEditCanvas: editCanvas,
+                externalOverlayedInfoCanvas: overlayedCanvas,
                 leftResultList: leftResultList,
                 rightResultList: rightResultList,
                 wall: combinedWallElement.Wall,
-                title: title,
+                name: title,
                 uom: uom,
                 extraTitle: string.Empty,
-                isEnvelope: false,
-                graphicOptions: graphicOptions,
-                drawResultTitle: true)
+                IsEnvelope: false,
+                graphicOptions: graphicOptions)
         {
             this.ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ? new SolidColorBrush(Colors.Blue) : new SolidColorBrush(Colors.Black);
             this.ViewResultBaseFigure.Brush = null;

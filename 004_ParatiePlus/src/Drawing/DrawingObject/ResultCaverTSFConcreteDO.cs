@@ -27,19 +27,18 @@ namespace ParatiePlus.Drawing.DrawingObject
             GraphicOptions graphicOptions)
             : base(
                 geometryInfo: geometryInfo,
-                drawingCanvas: drawingCanvas,
-                sensitiveCanvas: sensitiveCanvas,
-                editCanvas: editCanvas,
-                overlayedCanvas: overlayedCanvas,
+                externalViewCanvas: drawingCanvas,
+                externalSensitiveCanvas: sensitiveCanvas,
+                externalEditCanvas: editCanvas,
+                externalOverlayedInfoCanvas: overlayedCanvas,
                 rightResultList: null,
                 leftResultList: leftResultList,
                 wall: wallElement.Wall,
-                title: ResultsDiagramRes.TitleCaverRatioConcrete,
+                name: ResultsDiagramRes.TitleCaverRatioConcrete,
                 uom: string.Empty,
                 extraTitle: string.Empty,
-                isEnvelope: false,
-                graphicOptions: graphicOptions,
-                drawResultTitle: true)
+                IsEnvelope: false,
+                graphicOptions: graphicOptions)
         {
             this.ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ? new SolidColorBrush(Colors.Blue) : new SolidColorBrush(Colors.Black);
             // In black-and-white mode the fill has alpha 0, so only the black outline shows.

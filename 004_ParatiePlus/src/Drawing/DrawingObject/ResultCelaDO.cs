@@ -107,7 +107,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                         }
                     }
 
-                    string title = "F: " + f.PrintFormat() + " " + celaUomForce + " ; " + "M: " + m.PrintFormat() + " " + celaUomMoment;
+                    string title = "F: " + NumericUtils.PrintFormat(f) + " " + celaUomForce + " ; " + "M: " + NumericUtils.PrintFormat(m) + " " + celaUomMoment;
                     // The last argument tells the figure that a moment is present whenever the
                     // moment is non-zero.
                     this.ArrowFigure = new ArrowFigure(GeometryInfo, ViewCanvas, new PointXZ(xP, zP), structuralElement, length, angle, title, moment != 0.0 ? true : false);

@@ -24,7 +24,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
         /// <summary>Reference to the view canvas parent object.</summary>
         private Canvas ExternalParentCanvas;
-        public Output.Entry Result;
+        public Entry Result;
         public Wall Wall;
         public BaseStructuralElement StructuralElement;
 
@@ -35,7 +35,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         private PhysicalLength length;
         public ParatieResultViewInfo ViewInfo;
 
-        public ResultSlabDO(Drawing.Util.GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Output.Entry result, BaseStructuralElement structuralElement, string axialUom, string shearUom, string momentUom)
+        public ResultSlabDO(Drawing.Util.GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Entry result, BaseStructuralElement structuralElement, string axialUom, string shearUom, string momentUom)
         {
             GeometryInfo = geometryInfo;
             // This is null when the parent of the view canvas is not a Canvas.
@@ -60,11 +60,11 @@ namespace ParatiePlus.Drawing.DrawingObject
             PhysicalLoad shearP = new PhysicalLoad(shear);
             PhysicalMomentPerUnit momentP = new PhysicalMomentPerUnit(moment);
 
-            string text = "Axial:" + axialP.PrintFormat() + " " + axialP.UomLabelOfCurrentUomSystem;
+            string text = "Axial:" + NumericUtils.PrintFormat(axialP) + " " + axialP.UomLabelOfCurrentUomSystem;
             // Shear and moment are formatted from the raw doubles, while axial is formatted
             // through its PhysicalLoad.
-            text += "; Shear: " + shear.PrintFormat() + " " + shearP.UomLabelOfCurrentUomSystem;
-            text += "; Moment: " + moment.PrintFormat() + " " + momentP.UomLabelOfCurrentUomSystem;
+            text += "; Shear: " + NumericUtils.PrintFormat(shear) + " " + shearP.UomLabelOfCurrentUomSystem;
+            text += "; Moment: " + NumericUtils.PrintFormat(moment) + " " + momentP.UomLabelOfCurrentUomSystem;
 
             ArrowFigure = new ArrowFigure(GeometryInfo, ViewCanvas, new PointXZ(xP, zP), structuralElement, length, structuralElement.Angle, text, false);
 

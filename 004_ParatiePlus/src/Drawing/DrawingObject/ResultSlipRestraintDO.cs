@@ -24,7 +24,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
         /// <summary>Reference to the view canvas parent object.</summary>
         private Canvas ExternalParentCanvas;
-        public Output.Entry Result;
+        public Entry Result;
         public Wall Wall;
         public BaseStructuralElement StructuralElement;
 
@@ -35,7 +35,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         private PhysicalLength length;
         public ParatieResultViewInfo ViewInfo;
 
-        public ResultSlipRestraintDO(Drawing.Util.GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Output.Entry result, BaseStructuralElement structuralElement, string wireUom)
+        public ResultSlipRestraintDO(Drawing.Util.GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Entry result, BaseStructuralElement structuralElement, string wireUom)
         {
             GeometryInfo = geometryInfo;
             ExternalParentCanvas = externalViewCanvas.Parent as Canvas;
@@ -55,7 +55,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             // The text uses the unit label passed in by the caller, with no conversion to the
             // current unit system.
-            string text = force.PrintFormat() + " " + wireUom;            
+            string text = NumericUtils.PrintFormat(force) + " " + wireUom;            
 
             ArrowFigure = new ArrowFigure(GeometryInfo, ViewCanvas, new PointXZ(xP, zP), structuralElement, length, structuralElement.Angle, text, false);
 

@@ -32,7 +32,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 			Wall wall, double max, string uom, bool isEnvelope, GraphicOptions graphicOptions)
             : base(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas,
             leftResultList, rightResultList, wall, graphicOptions.GetResultsDiagramRes(type), uom, "",
-            isEnvelope, graphicOptions, sdiVisibility:true)
+            isEnvelope, graphicOptions)
         {
             ResultType = type;
 			// Only the hydraulic drop diagram carries state labels; other soil results skip the

@@ -25,7 +25,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             WallElement wallElement, string title, string uom, double maxValue, GraphicOptions graphicOptions)
             : base(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas,
             leftResultList, rightResultList, wallElement.Wall , title, uom, "",
-            false, graphicOptions, sdiVisibility:true)
+            false, graphicOptions)
         {
             ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ?
 				new SolidColorBrush(System.Windows.Media.Colors.Blue) : new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -70,7 +70,7 @@ namespace ParatiePlus.Drawing.DrawingObject
              CombinedWallElement combinedWallElement, string title, string uom, double maxValue, GraphicOptions graphicOptions)
              : base(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas,
              leftResultList, rightResultList, combinedWallElement.Wall, title, uom, "",
-			 false, graphicOptions, sdiVisibility:true)
+			 false, graphicOptions)
 		{
 			ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ?
 				new SolidColorBrush(System.Windows.Media.Colors.Blue) : new SolidColorBrush(System.Windows.Media.Colors.Black);

@@ -26,7 +26,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             BaseWallElement wallElement, double maxValue, GraphicOptions graphicOptions)
             : base(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas,
             null, leftResultList, wallElement.Wall, ResultsDiagramRes.TitleSteelRatioShear, "", "",
-            false, graphicOptions, sdiVisibility:true)
+            false, graphicOptions)
         {
             ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ?
 				new SolidColorBrush(System.Windows.Media.Colors.Blue) : new SolidColorBrush(System.Windows.Media.Colors.Black);

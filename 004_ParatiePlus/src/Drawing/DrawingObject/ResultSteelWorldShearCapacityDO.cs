@@ -24,7 +24,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             WallElement wallElement, string name, string uom, double maxValue, GraphicOptions graphicOptions)
             : base(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas,
             leftResultList, rightResultList, wallElement.Wall, name, uom, "",
-            false, graphicOptions, sdiVisibility:true)
+            false, graphicOptions)
         {
             ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ?
 				new SolidColorBrush(System.Windows.Media.Colors.Blue) : new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -68,7 +68,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             CombinedWallElement combinedWallElement, string name, string uom, double maxValue, GraphicOptions graphicOptions)
             : base(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas,
             leftResultList, rightResultList, combinedWallElement.Wall, name, uom, "",
-            false, graphicOptions, sdiVisibility:true)
+            false, graphicOptions)
         {
             ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ?
 				new SolidColorBrush(System.Windows.Media.Colors.Blue) : new SolidColorBrush(System.Windows.Media.Colors.Black); 

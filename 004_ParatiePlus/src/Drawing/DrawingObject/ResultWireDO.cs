@@ -12,6 +12,7 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using ParatiePlus.Drawing.Util;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

@@ -15,7 +15,6 @@ using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
 using log4net;
-using ActiproSoftware.Shared.Drawing;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Command;
 
@@ -454,7 +453,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             ServiceLocator.MainModelService.CutLayers(Stage);
             List<Stage> stageWithErrors = new List<Stage>();
-            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), out stageWithErrors))
+            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), ref stageWithErrors))
             {
                 string auxStr = "Top line is above soils in:\r\n";
                 foreach (Stage s in stageWithErrors)
@@ -528,7 +527,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             ServiceLocator.MainModelService.CutLayers(Stage);
             List<Stage> stageWithErrors = new List<Stage>();
-            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), out stageWithErrors))
+            if (SoilAnalyzer.IsTopLineAboveStratigraphy(ServiceLocator.MainModelService.GetProject(), ref stageWithErrors))
             {
                 string auxStr = "Top line is above soils in:\r\n";
                 foreach (Stage s in stageWithErrors)

@@ -325,7 +325,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 			PointXZ pi = new PointXZ(springTO.X.Value.Value + meterUnitToCurrentUom.Value.Value, springTO.Z.Value.Value);
 
 			// The stored angle is first shifted by 180 before it is turned into radians.
-			PhysicalAngle angle2Rad = UomSystem.ConvertAngleToRadian(new PhysicalAngle(springTO.Angle.Value.Value - 180), Environment.CurrentUomSystem);
+			double angle2Rad = UomSystem.ConvertAngleToRadian(new PhysicalAngle(springTO.Angle.Value.Value - 180), Environment.CurrentUomSystem);
 
 			PointXZ pb =GeometryUtil.RotatePointXZ(pi, angle2Rad, new PointXZ(springTO.X, springTO.Z));
 

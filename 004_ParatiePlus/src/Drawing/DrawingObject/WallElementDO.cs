@@ -14,6 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using CommandManager = ParatiePlus.Command.CommandManager;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

@@ -52,9 +52,9 @@ public class WaterTableSeepageDO : WaterTablePressuresDO
         // Both flow line figures get lines from GetCurvesLines, so they hold only points on this
         // object's side of the wall.
         ViewWaterLineFigure = new WaterLineSeepageFigure(GeometryInfo, ViewCanvas, SensitiveCanvas,
-            ExternalParentCanvas, this, water, GetCurvesLines());
+            ExternalParentCanvas, this, water, GetCurvesLines(), false);
         EditWaterLineFigure = new WaterLineSeepageFigure(GeometryInfo, EditCanvas, EditCanvas,
-           ExternalParentCanvas, this, water, GetCurvesLines());
+           ExternalParentCanvas, this, water, GetCurvesLines(), true);
         // Only the pressure figures check selection; the flow line figures follow whatever layer
         // Recalculate picks.
         ViewWaterTableLevelFigure.CheckSelected();

@@ -160,7 +160,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                     // ===================================
                     dragAndDropCursor = Cursors.SizeNS;
                     var centerP0 = new PointXZ(wellPointTO.X, wellPointTO.TopElevation);
-                    var pointHandle0 = new WellPointPointHandle(geometryInfo, canvas, overlayedInfoCanvas, isBottom: false, centerP0, wellPointTO);
+                    var pointHandle0 = new WellPointPointHandle(geometryInfo, canvas, overlayedInfoCanvas, isFreePoint: false, centerP0, wellPointTO);
                     PointHandleList.Add(pointHandle0);
 
                     // Metodo di inizializzazione del drag'n'drop
@@ -183,7 +183,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                     // ===================================
                     dragAndDropCursor = Cursors.SizeAll;
                     var centerP1 = new PointXZ(wellPointTO.X, wellPointTO.BottomElevation);
-                    var pointHandle1 = new WellPointPointHandle(geometryInfo, canvas, overlayedInfoCanvas, isBottom: true, centerP1, wellPointTO);
+                    var pointHandle1 = new WellPointPointHandle(geometryInfo, canvas, overlayedInfoCanvas, isFreePoint: true, centerP1, wellPointTO);
                     PointHandleList.Add(pointHandle1);
 
                     // Metodo di inizializzazione del drag'n'drop

@@ -9,6 +9,7 @@ using ParatiePlusModel.Model.ModelObject;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {

@@ -1,4 +1,3 @@
-using ActiproSoftware.UI.Xaml.Controls.StatusBar;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;

@@ -12,7 +12,6 @@ using ParatiePlusModel.Model;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ActiproSoftware.Media;
 
 namespace ParatiePlus.Drawing.Figure
 {

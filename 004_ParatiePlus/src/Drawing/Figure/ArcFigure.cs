@@ -13,7 +13,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using TabInfo = ParatiePlus.UI.Mediator.DockablePaneMediator.TabInfo;
+using Path = System.Windows.Shapes.Path;
 
 namespace ParatiePlus.Drawing.Figure
 {

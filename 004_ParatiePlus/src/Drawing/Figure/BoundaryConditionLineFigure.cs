@@ -13,6 +13,7 @@ using System.Windows.Media.Media3D;
 using System.Windows.Shapes;
 
 using Point = System.Windows.Point;
+using ParatiePlus.Drawing.Util;
 
 
 namespace ParatiePlus.Drawing.Figure

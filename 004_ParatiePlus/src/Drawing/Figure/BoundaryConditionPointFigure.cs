@@ -14,6 +14,7 @@ using System.Windows.Media.Media3D;
 using System.Windows.Shapes;
 
 using Point = System.Windows.Point;
+using ParatiePlus.Drawing.Util;
 
 
 namespace ParatiePlus.Drawing.Figure

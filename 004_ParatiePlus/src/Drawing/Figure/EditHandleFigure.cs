@@ -21,7 +21,7 @@ namespace ParatiePlus.Drawing.Figure
         public Brush DragFillBrush;
         public Brush DragStrokeBrush;
 
-        public EditHandleFigure(GeometryInfo geometryInfo, Canvas canvas, PhysicalRect physicalRect) : base(geometryInfo, canvas, physicalRect)
+        public EditHandleFigure(GeometryInfo geometryInfo, Canvas canvas, PhysicalRect physicalRect) : base(geometryInfo, canvas, physicalRect, null, null, null, null)
         {
             // The brushes must be created before InitShape assigns them.
             this.InitEditHanldeFigure();

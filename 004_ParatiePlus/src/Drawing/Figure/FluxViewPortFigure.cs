@@ -15,6 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Point = System.Windows.Point;
 
 namespace ParatiePlus.Drawing.Figure
 {

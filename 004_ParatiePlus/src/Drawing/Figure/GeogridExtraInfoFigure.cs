@@ -84,7 +84,7 @@ public class GeogridExtraInfoFigure : BaseFigure
     private List<Point> GetScreenPreloadPoints()
     {
         List<Point> list = new();
-        PhysicalPure preloadDivHorizontalSPacing = TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack);
+        PhysicalForcePerUnit preloadDivHorizontalSPacing = TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack);
 
         // When the preload per spacing is null, an empty list is returned and no label geometry is
         // produced.

@@ -1,9 +1,9 @@
-using ActiproSoftware.UI.Xaml.Controls.Docking;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.Util;
 using QuaveVia;
+using QuaveVia.PeldeRo_Utility;
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
 using ParatiePlus.TransferObject;
@@ -178,7 +178,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 DesignSection d=Stage.Parent;
                 bool ValidBox = true;
-                List<PointXZ> points = CeAS_Utility.GetPartialTopLinePoints(Stage, vp.MinPoint.X.Value.Value, vp.MaxPoint.X.Value.Value);
+                List<PointXZ> points = PeldeRo_Utility.GetPartialTopLinePoints(Stage, vp.MinPoint.X.Value.Value, vp.MaxPoint.X.Value.Value);
 
                 if (points!=null)
                 {
@@ -296,7 +296,7 @@ namespace ParatiePlus.Drawing.Figure
         {
             
             ParatiePlusModel.Model.ModelObject.ViewPort vp = ModelObject as ViewPort;
-            List<PointXZ> points = CeAS_Utility.GetPartialTopLinePoints(Stage, vp.MinPoint.X.Value.Value, vp.MaxPoint.X.Value.Value);
+            List<PointXZ> points = PeldeRo_Utility.GetPartialTopLinePoints(Stage, vp.MinPoint.X.Value.Value, vp.MaxPoint.X.Value.Value);
 
             DesignSection d = Stage.Parent;
             seep.Output modelOutput = ServiceLocator.FiltrationService.GetSeepOutput(Stage);
@@ -334,7 +334,7 @@ namespace ParatiePlus.Drawing.Figure
                 bool secondOption = true;
                 bool discretizationFlag = false;
                 int discretizationCount = 0;
-                var sliceVar = CeAS_Formulas.CreateSlicesDiscretization(project, Stage, cs, modelOutput, isocurve0, designAssumption, ref discretizationFlag, ref discretizationCount, firstOption, secondOption);
+                var sliceVar = PeldeRo_Formulas.CreateSlicesDiscretization(project, Stage, cs, modelOutput, isocurve0, designAssumption, ref discretizationFlag, ref discretizationCount, firstOption, secondOption);
 
                 double W = 0d;
                 double U = 0d;
@@ -375,8 +375,8 @@ namespace ParatiePlus.Drawing.Figure
                     Workload = Workload + sl.DeadPointLoadLeft.Value.Value +
                                 sl.DeadPointLoadRight.Value.Value;
 
-                    double zfreatica1 = CeAS_Formulas.GetZfreatica(isocurve0, Stage, sl, SliceProperties.side.top, sl.X_Initial_TL.Value.Value, false) - vp.MinPoint.Z.Value.Value;
-                    double zfreatica2 = CeAS_Formulas.GetZfreatica(isocurve0, Stage, sl, SliceProperties.side.top, sl.X_Final_TL.Value.Value, false) - vp.MinPoint.Z.Value.Value;
+                    double zfreatica1 = PeldeRo_Formulas.GetZfreatica(isocurve0, Stage, sl, SliceProperties.side.top, sl.X_Initial_TL.Value.Value, false) - vp.MinPoint.Z.Value.Value;
+                    double zfreatica2 = PeldeRo_Formulas.GetZfreatica(isocurve0, Stage, sl, SliceProperties.side.top, sl.X_Final_TL.Value.Value, false) - vp.MinPoint.Z.Value.Value;
                     double deltax = sl.X_Final_TL.Value.Value - sl.X_Initial_TL.Value.Value;
                     // Per slice, the area under the water table above the box bottom. When only
                     // one end is above the bottom, l0 is where the line crosses zero, and only the

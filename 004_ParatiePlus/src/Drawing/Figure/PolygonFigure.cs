@@ -103,7 +103,7 @@ namespace ParatiePlus.Drawing.Figure
                 // it off removes them on the next pass.
                 if (ServiceLocator.ApplicationService.ShowPoint)
                 {
-                    BrilavioDrawableTextBlock d = new BrilavioDrawableTextBlock(GeometryInfo, p);
+                    EfgDrawableTextBlock d = new EfgDrawableTextBlock(GeometryInfo, p);
                     PointCanvas.Children.Add(d);
                 }
             }

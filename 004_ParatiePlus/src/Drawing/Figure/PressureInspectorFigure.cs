@@ -18,7 +18,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Point = System.Windows.Point;
 using Environment = ParatiePlusModel.Model.Environment;
+using Line = System.Windows.Shapes.Line;
 
 namespace ParatiePlus.Drawing.Figure
 {

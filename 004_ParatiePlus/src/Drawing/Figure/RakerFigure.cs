@@ -155,7 +155,7 @@ namespace ParatiePlus.Drawing.Figure
         /// </summary>
         public List<System.Windows.Point> GetScreenBondBoundary(Raker raker)
         {
-            MeterUnitToCurrentUomClass conversion = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
+            PhysicalLength conversion = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
 
             double width = GeometryInfo.PUZS * ModelAnalyzer.CalculateWallSectionWidth(raker.Section).Value.Value;
             Point p1 = new Point(GeometryInfo.XPtoXS(raker.X.Value.Value), GeometryInfo.ZPtoYS(raker.Z.Value.Value));

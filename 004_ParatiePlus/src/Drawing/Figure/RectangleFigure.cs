@@ -84,16 +84,16 @@ namespace ParatiePlus.Drawing.Figure
             if (ParatiePlus.Util.ServiceLocator.ApplicationService.ShowPoint)
             {
                 // X,Z
-                PointCanvas.Children.Add(new UI.Component.View.BrilavioDrawableTextBlock(GeometryInfo,
+                PointCanvas.Children.Add(new UI.Component.View.EfgDrawableTextBlock(GeometryInfo,
                     new ParatiePlusModel.Model.PointXZ(PhysicalX, PhysicalZ)));
                 // X+DX,Z
-                PointCanvas.Children.Add(new UI.Component.View.BrilavioDrawableTextBlock(GeometryInfo,
+                PointCanvas.Children.Add(new UI.Component.View.EfgDrawableTextBlock(GeometryInfo,
                     new ParatiePlusModel.Model.PointXZ(new PhysicalLength(PhysicalX.Value.Value + PhysicalWidth.Value.Value), PhysicalZ)));
                 // X,Z-DZ
-                PointCanvas.Children.Add(new UI.Component.View.BrilavioDrawableTextBlock(GeometryInfo,
+                PointCanvas.Children.Add(new UI.Component.View.EfgDrawableTextBlock(GeometryInfo,
                     new ParatiePlusModel.Model.PointXZ(PhysicalX, new PhysicalLength(PhysicalZ.Value.Value - PhysicalHeight.Value.Value))));
                 // X+DX,Z-DZ
-                PointCanvas.Children.Add(new UI.Component.View.BrilavioDrawableTextBlock(GeometryInfo,
+                PointCanvas.Children.Add(new UI.Component.View.EfgDrawableTextBlock(GeometryInfo,
                     new ParatiePlusModel.Model.PointXZ(new PhysicalLength(PhysicalX.Value.Value + PhysicalWidth.Value.Value), new PhysicalLength(PhysicalZ.Value.Value - PhysicalHeight.Value.Value))));
             }
         }

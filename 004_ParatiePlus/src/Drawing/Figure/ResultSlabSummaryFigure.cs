@@ -17,6 +17,7 @@ using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlus.Service.Core.Impl;
 using static ParatiePlusLocalization.ResultsDiagramRes;
+using Environment = ParatiePlusModel.Model.Environment;
 
 #endregion
 

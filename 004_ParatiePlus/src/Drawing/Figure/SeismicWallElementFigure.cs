@@ -65,7 +65,7 @@ namespace ParatiePlus.Drawing.Figure
                 new Polyline(), new Polyline()};
 
             _labelForKh = new Label();
-            _labelForKh.ApplyFontForSeismicFont();
+            FontManager.ApplyFontForSeismicFont(_labelForKh);
             ExtraInfoCanvas.Children.Add(_labelForKh);
             _labelForKh.MinWidth = _labelForKh.FontSize;
             _labelForKh.MinHeight = _labelForKh.FontSize;
@@ -74,7 +74,7 @@ namespace ParatiePlus.Drawing.Figure
             _labelForKh.UpdateLayout();
 
             _labelForMethod = new Label();
-            _labelForMethod.ApplyFontForSeismicFont();
+            FontManager.ApplyFontForSeismicFont(_labelForMethod);
             ExtraInfoCanvas.Children.Add(_labelForMethod);
             _labelForMethod.MinWidth = _labelForMethod.FontSize;
             _labelForMethod.MinHeight = _labelForMethod.FontSize;
@@ -83,7 +83,7 @@ namespace ParatiePlus.Drawing.Figure
             _labelForMethod.UpdateLayout();
 
             _labelForTopPressure = new Label();
-            _labelForTopPressure.ApplyFontForSeismicFont();
+            FontManager.ApplyFontForSeismicFont(_labelForTopPressure);
             ExtraInfoCanvas.Children.Add(_labelForTopPressure);
             _labelForTopPressure.MinWidth = _labelForTopPressure.FontSize;
             _labelForTopPressure.MinHeight = _labelForTopPressure.FontSize;
@@ -92,7 +92,7 @@ namespace ParatiePlus.Drawing.Figure
             _labelForTopPressure.UpdateLayout();
 
             _labelForBottomPressure = new Label();
-            _labelForBottomPressure.ApplyFontForSeismicFont();
+            FontManager.ApplyFontForSeismicFont(_labelForBottomPressure);
             ExtraInfoCanvas.Children.Add(_labelForBottomPressure);
             _labelForBottomPressure.MinWidth = _labelForBottomPressure.FontSize;
             _labelForBottomPressure.MinHeight = _labelForBottomPressure.FontSize;
@@ -174,7 +174,7 @@ namespace ParatiePlus.Drawing.Figure
 
                     //Preparo i blocchi soil necessari per l'inserimento dell'elemento step
                     List<SoilProperties> soilPropertiesList = new();
-                    foreach (var item in ElementBuilder.BuildSoilPropertiesBlocks(project, designSection))
+                    foreach (SoilProperties item in ElementBuilder.BuildSoilPropertiesBlocks(project, designSection))
                     {
                         if (item != null) soilPropertiesList.Add(item);
                     }

@@ -16,7 +16,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using static System.Windows.Forms.DataFormats;
-using PhysicalPointXZ = ParatiePlus.Drawing.Util.PointXZ;
 namespace ParatiePlus.Drawing.Figure;
 /// <summary>
 /// Draws every slice of one critical surface as its own polyline. A double click opens the results

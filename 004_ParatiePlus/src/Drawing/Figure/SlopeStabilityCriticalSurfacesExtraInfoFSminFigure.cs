@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using PhysicalPointXZ = ParatiePlus.Drawing.Util.PointXZ;
 
 namespace ParatiePlus.Drawing.Figure;
 /// <summary>

@@ -1,5 +1,4 @@
 using QuaveVia;
-using OxyPlot;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

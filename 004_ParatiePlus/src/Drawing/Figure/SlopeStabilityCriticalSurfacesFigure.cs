@@ -13,7 +13,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using PhysicalPointXZ = ParatiePlus.Drawing.Util.PointXZ;
 
 namespace ParatiePlus.Drawing.Figure;
 /// <summary>

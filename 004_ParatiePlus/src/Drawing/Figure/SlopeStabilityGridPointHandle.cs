@@ -4,7 +4,6 @@ using log4net;
 using ParatiePlus.Drawing.Component;
 using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
-using PhysicalPointXZ = ParatiePlus.Drawing.Util.PointXZ;
 using PhysicalRect = ParatiePlus.Drawing.Util.PhysicalRect;
 
 namespace ParatiePlus.Drawing.Figure;

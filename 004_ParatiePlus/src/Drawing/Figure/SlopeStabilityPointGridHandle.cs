@@ -6,7 +6,6 @@ using ParatiePlus.Drawing.Util;
 using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using PhysicalPointXZ = ParatiePlus.Drawing.Util.PointXZ;
 using PhysicalRect = ParatiePlus.Drawing.Util.PhysicalRect;
 
 namespace ParatiePlus.Drawing.Figure

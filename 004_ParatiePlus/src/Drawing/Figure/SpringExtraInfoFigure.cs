@@ -84,7 +84,7 @@ namespace ParatiePlus.Drawing.Figure
             PointXZ spring = new PointXZ(((Spring)ModelObject).X, ((Spring)ModelObject).Z);
             Point pS = GeometryInfo.PointXZPtoPointS(spring);
 
-            var uomLabel = UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            var uomLabel = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             Quota.Content = $"{NumericUtils.PrintFormat(((Spring)ModelObject).Z)}{uomLabel}";
 
             return pS;

@@ -137,10 +137,10 @@ namespace ParatiePlus.Drawing.Figure
 
             CalculateOriginalStructure(spring);
 
-            double angle = UomSystem.ConvertAngleToRadian(new PhysicalQuantities.PhysicalAngle(spring.Angle.Value.Value), ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            double angle = UomSystem.ConvertAngleToRadian(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalAngle(spring.Angle.Value.Value), ParatiePlusModel.Model.Environment.CurrentUomSystem);
             // Point 6, the right end of the spring, is rotated about the start, point 0, to find
             // the drawn direction in screen space, where Y points down.
-            PointXZ rotatedTangXZ = new PointXZ(GeometryUtil.RotatePointXZ(OriginalStructureXZ[6], angle, centerOfRotation: new PointXZ(OriginalStructureXZ[0])));
+            PointXZ rotatedTangXZ = new PointXZ(GeometryUtil.RotatePointXZ(OriginalStructureXZ[6], angle, center: new PointXZ(OriginalStructureXZ[0])));
 
             // Point XZ transform to coordinates
             var standardP = GeometryInfo.PointXZPtoPointS(OriginalStructureXZ[0]);
@@ -212,7 +212,7 @@ namespace ParatiePlus.Drawing.Figure
         /// </summary>
         public void CalculateOriginalStructure(Spring spring)
         {
-            PhysicalQuantities.PhysicalBase sizeUom = (PhysicalQuantities.PhysicalBase)ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
+            ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase sizeUom = (ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase)ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
             double lenght = sizeUom.Value.Value;
             double height = sizeUom.Value.Value;
 

@@ -86,7 +86,7 @@ public class WaterTableLevelFigure : BaseFigure
   public override void Recalculate()
   {
     Water waterLn = ModelObject as Water;
-    ConstructionStage currentStage = ServiceLocator.WaterLineService.GetStageByWaterLineId(waterLn.Id).Parent;
+    DesignSection currentStage = ServiceLocator.WaterLineService.GetStageByWaterLineId(waterLn.Id).Parent;
       PhysicalLength realWallPosX = wall.X;
 
       PhysicalLength maxElevation = GetMaxElevationOnSide(wall, waterLn, this.isLeftSide);

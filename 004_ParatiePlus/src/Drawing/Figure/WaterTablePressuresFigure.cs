@@ -74,7 +74,7 @@ namespace ParatiePlus.Drawing.Figure
       ParatiePlusModel.Model.ModelObject.Water waterModel = this.ModelObject as ParatiePlusModel.Model.ModelObject.Water;
       // The stage and wallCoordinateX are looked up but not used below. The lookup still runs on
       // every recalculation.
-      Stage stage = ServiceLocator.WaterLineService.GetStageByWaterLineId(waterModel.Id).Parent as Stage;
+      Stage stage = ServiceLocator.WaterLineService.GetStageByWaterLineId(waterModel.Id) as Stage;
       PhysicalLength wallCoordinateX = wall.X;
       PhysicalPressure pressureMax = GetMaxPressure(waterModel);
       // A null maximum means no pressure points in any list. The polyline then keeps its previous

@@ -11,6 +11,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Collections.Generic;
 using System.Windows.Controls;
+using ParatiePlus.Drawing.Util;
 
 namespace ParatiePlus.Drawing.Figure
 {

@@ -25,6 +25,7 @@ using System.Windows.Input;
 using VerificationModule.Result;
 using VerificationModule.Service;
 using Visibility = System.Windows.Visibility;
+using Environment = System.Environment;
 
 namespace ParatiePlus.Drawing.ViewModel;
 

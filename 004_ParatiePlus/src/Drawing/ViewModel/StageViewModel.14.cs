@@ -24,6 +24,7 @@ using VerificationModule.Service;
 
 
 using GuiLabs.Undo;
+using Environment = System.Environment;
 
 namespace ParatiePlus.Drawing.ViewModel
 {

@@ -14,6 +14,7 @@ using ParatieAnalysis.Service;
 using VerificationModule.Service;
 using System.Windows;
 using ParatiePlus.Service.Core.Impl;
+using Environment = System.Environment;
 
 namespace ParatiePlus.Drawing.ViewModel
 {

@@ -16,6 +16,7 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using VerificationModule.Result;
 using VerificationModule.Service;
+using Environment = System.Environment;
 
 namespace ParatiePlus.Drawing.ViewModel {
     public partial class StageViewModel : MvvmlightCompatViewModel {

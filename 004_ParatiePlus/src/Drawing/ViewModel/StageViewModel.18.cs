@@ -16,6 +16,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using VerificationModule.Result;
 using VerificationModule.Service;
+using Environment = System.Environment;
 
 
 namespace ParatiePlus.Drawing.ViewModel

@@ -423,7 +423,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                         // This is the shared scale across visible elements, starting at 0, so
                         // negative-only maxima leave it at 0.
                         double max = 0;
-                        foreach (StructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
+                        foreach (BaseStructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
                             CombinedWallElement combinedWallElement = structuralElement as CombinedWallElement;
                             if (combinedWallElement != null) {
                                 // The envelope must be updated before its maximum is read. The
@@ -436,7 +436,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                             }
                         }
 
-                        foreach (StructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
+                        foreach (BaseStructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
                             CombinedWallElement combinedWallElement = structuralElement as CombinedWallElement;
                             if (combinedWallElement != null) {
                                 
@@ -467,7 +467,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                         // Single mode takes the per-assumption maximum of each visible combined
                         // wall element as the common scale.
                         double max = 0;
-                        foreach (StructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
+                        foreach (BaseStructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
                             // Visibility is checked again on each element from the visible list
                             // before it is used.
                             if ((bool)structuralElement.IsVisible) {
@@ -481,7 +481,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                             }
                         }
 
-                        foreach (StructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
+                        foreach (BaseStructuralElement structuralElement in stageCurr.GetVisibleStructuralElementList()) {
 
                             if ((bool)structuralElement.IsVisible) {
 

@@ -1,4 +1,3 @@
-using ActiproSoftware.Windows.Shapes;
 using GuiLabs.Undo;
 using netDxf;
 using ParatiePlus.Drawing.DrawingObject;

@@ -18,27 +18,8 @@ using Conversion = ParatieAnalysis.Utils.Conversion;
 
 namespace ParatiePlus.Drawing.ViewModel
 {
-    public class StageViewModel : MvvmlightCompatViewModel
+    public partial class StageViewModel : MvvmlightCompatViewModel
     {
-        #region Properties - Public
-        public Canvas ResultCanvas { get; set; }
-        public Canvas ResultSensitiveCanvas { get; set; }
-        public Canvas EditCanvas { get; set; }
-        public Canvas OverlayedInfoCanvas { get; set; }
-        #endregion Properties - Public
-        public Stage Stage { get; set; }
-        public List<ResultWireDO> ResultWireDOList { get; set; }
-        public List<ResultSlipRestraintDO> ResultSlipRestraintDOList { get; set; }
-        public List<ResultCelaDO> ResultCelaDOList { get; set; }
-        public List<ResultAnnularRingDO> ResultAnnularRingDOList { get; set; }
-        public List<ResultTrusDO> ResultTrusDOList { get; set; }
-        public List<ResultSlabSummaryDO> ResultSlabSummaryDOList { get; set; }
-        #region Fields - Private
-        GraphicOptions _graphicOptions;
-        GeometryInfo _geometryInfo;
-        DesignAssumption _currentDesignAssumption;
-        Stage _stage;
-        #endregion Fields - Private
 
         #region Methods - Public
 

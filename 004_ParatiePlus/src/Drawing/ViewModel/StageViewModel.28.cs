@@ -18,7 +18,6 @@ using System.Linq;
 using System.Windows.Media.Imaging;
 using ActiproSoftware.Windows.Controls;
 using VerificationModule.Result;
-using ActiproSoftware.Windows.Extensions;
 using CommunityToolkit.Mvvm.Messaging;
 using ParatiePlusModel.Model;
 

@@ -23,7 +23,6 @@ using Stage = ParatiePlusModel.Model.ModelObject.Stage;
 using System.Windows.Input;
 using System.Windows.Controls;
 using QuaveVia.PeldeRo_Utility;
-using Path = ParatiePlusModel.Model.TreeNodeObject.Path;
 
 namespace ParatiePlus.Drawing.ViewModel
 {

@@ -12,7 +12,6 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using Settings = ParatiePlus.Drawing.Resources.Settings;
 using ParatiePlus.UI.ViewModel;
 
 namespace ParatiePlus.Drawing.ViewModel

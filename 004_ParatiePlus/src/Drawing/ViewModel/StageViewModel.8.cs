@@ -9,7 +9,6 @@ using ParatiePlus.Command;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Properties;
 using ParatiePlus.Service.Core;
-using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
@@ -17,6 +16,7 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using static ParatiePlus.Util.ServiceLocator;
+using StateEnum = ParatiePlus.Service.Core.Impl.StateEnum;
 using Point = System.Windows.Point;
 using Size = System.Windows.Size;
 

@@ -1730,7 +1730,7 @@ namespace ParatiePlus.Service.Engine
                     {
                         // The first hit is enough. break only leaves the current wall's loop, so
                         // the right wall is still scanned, but that does not change the result.
-                        if (asl.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UNDRAINED)
+                        if (asl.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             if (asl.Used == true)
                             {
@@ -1744,7 +1744,7 @@ namespace ParatiePlus.Service.Engine
                 {
                     foreach (AnalysisSoilLayer asl in designSection.AnalysisStratigraphy.RightWallAnalysisLayers)
                     {
-                        if (asl.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UNDRAINED)
+                        if (asl.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             if (asl.Used == true)
                             {
@@ -1862,22 +1862,22 @@ namespace ParatiePlus.Service.Engine
                 // error occurred, the analysisService component should notify an event to Gui with the right messageType
                 switch ((e.Error as ParatieAnalysisException).Code)
                 {
-                    case ParatieExceptionCodeEnum.ABORT:
+                    case ParatieExceptionCodeEnum.ABORT_ANALYSIS:
                         tO.AnalysisMessageType = AnalysisMessageTypeEnum.ABORT_ANALYSIS;
                         break;
-                    case ParatieExceptionCodeEnum.DELETING_TEMP_FILES:
+                    case ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE:
                         tO.AnalysisMessageType = AnalysisMessageTypeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES;
                         break;
-                    case ParatieExceptionCodeEnum.JOURNAL_READ:
+                    case ParatieExceptionCodeEnum.PREPROCESS_FILE_NOT_FOUND:
                         tO.AnalysisMessageType = AnalysisMessageTypeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES;
                         break;
-                    case ParatieExceptionCodeEnum.RESULT_READ:
+                    case ParatieExceptionCodeEnum.POSTPROCESS_FILE_NOT_FOUND:
                         tO.AnalysisMessageType = AnalysisMessageTypeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES;
                         break;
-                    case ParatieExceptionCodeEnum.RUN_ANALYSIS:
+                    case ParatieExceptionCodeEnum.SOLVER_FILE_NOT_FOUND:
                         tO.AnalysisMessageType = AnalysisMessageTypeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES;
                         break;
-                    case ParatieExceptionCodeEnum.WRITE_DATA:
+                    case ParatieExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES:
                         tO.AnalysisMessageType = AnalysisMessageTypeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES;
                         break;
                     default:

@@ -38,11 +38,11 @@ namespace ParatiePlus.Service.Engine
             // Only Mohr-Coulomb layers are switched to Plastic-Hardening. When the option asks for
             // Plastic-Hardening everywhere, or every layer is Mohr-Coulomb, a single unranged
             // command covers the whole grid.
-            var granularSoilsLst = soilLayersLst.Where(x => x.Soil.Flac_SoilModel == FLACSoilModelEnum.MohrCoulomb).ToList();
-            if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PlasticHard ||
+            var granularSoilsLst = soilLayersLst.Where(x => x.Soil.Flac_SoilModel == FLACSoilModelEnum.MOHR_COULOMB).ToList();
+            if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING ||
                 soilLayersLst.Count == granularSoilsLst.Count)
             {
-                generateScripForFlac.Add("zone cmodel assign " + GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.PlasticHard.ToString()));
+                generateScripForFlac.Add("zone cmodel assign " + GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.PLASTIC_HARDENING.ToString()));
             }
             else
             {
@@ -50,7 +50,7 @@ namespace ParatiePlus.Service.Engine
                 {
                     // Each command is limited to the zone group named "<soil name>_<layer type>".
                     // The group names must match those used elsewhere when the grid was built.
-                    generateScripForFlac.Add($"zone cmodel assign {GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.PlasticHard.ToString())}" +
+                    generateScripForFlac.Add($"zone cmodel assign {GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.PLASTIC_HARDENING.ToString())}" +
                                              $" range group \"{soilLayer.Soil.Name}_{soilLayer.SoilLayerType}\"");
                 }
             }
@@ -62,7 +62,7 @@ namespace ParatiePlus.Service.Engine
             foreach (var soilLayerfile in granularSoilsLst)
             {
                 string soilLayer = $"Stratigraphy={soilLayerfile.Soil.Name}_{soilLayerfile.SoilLayerType}";
-                GenerateSoilAttForFlac(ref generateScripForFlac, soilLayerfile, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.PlasticHard, soilLayer);
+                GenerateSoilAttForFlac(ref generateScripForFlac, soilLayerfile, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.PLASTIC_HARDENING, soilLayer);
             }
         }
 
@@ -520,11 +520,11 @@ namespace ParatiePlus.Service.Engine
             // chosen and at least one layer is not Cam-Clay. It returns false for Cam-Clay alone
             // or for the combined option when every layer is Cam-Clay. Any other option returns
             // true.
-            if (!flac2DInterfacePropertiesTO.GranuralSoilModel.Equals(FLACScriptSoilModelEnum.CamClayAndPlasticHard) ||
-                soilLayers.Where(x => !x.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.CamClay)).Count() <= 0)
+            if (!flac2DInterfacePropertiesTO.GranuralSoilModel.Equals(FLACScriptSoilModelEnum.SOFT_SOIL) ||
+                soilLayers.Where(x => !x.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.MODIFIED_CAMCLAY)).Count() <= 0)
             {
-                return flac2DInterfacePropertiesTO.GranuralSoilModel != FLACScriptSoilModelEnum.CamClayAndPlasticHard &&
-                            !flac2DInterfacePropertiesTO.GranuralSoilModel.Equals(FLACScriptSoilModelEnum.CamClay);
+                return flac2DInterfacePropertiesTO.GranuralSoilModel != FLACScriptSoilModelEnum.SOFT_SOIL &&
+                            !flac2DInterfacePropertiesTO.GranuralSoilModel.Equals(FLACScriptSoilModelEnum.MODIFIED_CAMCLAY);
             }
             else { return true; }
         }

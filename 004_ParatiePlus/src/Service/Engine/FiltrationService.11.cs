@@ -273,7 +273,7 @@ namespace ParatiePlus.Service.Engine
                 group = "MIDDLE";
             }
             // Sovraccarico applicato al muro sinistro
-            else if (current.Wall.WallPlacement.Equals(ParatiePlusModel.Model.WallPlacementEnum.Left))
+            else if (current.Wall.WallPlacement.Equals(ParatiePlusModel.Model.WallPlacementEnum.LEFT))
             {
                 bool isWallRightExists = (designSection.WallRight != null && designSection.WallRight.IsEnabled);
 
@@ -283,7 +283,7 @@ namespace ParatiePlus.Service.Engine
                 group = isSurchargeGoingLeftToRight ? "LEFT" : (isWallRightExists) ? "MIDDLE" : "RIGHT";
             }
             // Sovraccarico applicato al muro destro
-            else if (current.Wall.WallPlacement.Equals(ParatiePlusModel.Model.WallPlacementEnum.Right))
+            else if (current.Wall.WallPlacement.Equals(ParatiePlusModel.Model.WallPlacementEnum.RIGHT))
             {
                 bool isWallRightExists = (designSection.WallRight != null && designSection.WallRight.IsEnabled);
 

@@ -4,7 +4,6 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ReactiveMovementTransferObject = ParatiePlus.TranferObject.ReactiveMovementTO2D;
 
 namespace ParatiePlus.Service.Engine
 {
@@ -391,7 +390,7 @@ namespace ParatiePlus.Service.Engine
                     // counts as a different elevation.
                     differentElevation = precedentStageWater.WaterLineParts.FirstOrDefault(x => x.WaterLinePartType == waterLinePart.WaterLinePartType)?.Elevation! != waterLinePart.Elevation!;
 
-                    if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.left)
+                    if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                     {
                         // This flag is true when the left setting is unchanged between the stages,
                         // despite its name; together with the elevation check below, a part is
@@ -399,11 +398,11 @@ namespace ParatiePlus.Service.Engine
                         // setting has changed.
                         IsHorizontalConditionDifferent = currentStageWater.Flac_UseLeftHorizontalCondition == precedentStageWater.Flac_UseLeftHorizontalCondition;
                     }
-                    else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.right)
+                    else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                     {
                         IsHorizontalConditionDifferent = currentStageWater.Flac_UseRightHorizontalCondition == precedentStageWater.Flac_UseRightHorizontalCondition;
                     }
-                    else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.middle)
+                    else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                     {
                         IsHorizontalConditionDifferent = currentStageWater.Flac_UseMiddleHorizontalCondition == precedentStageWater.Flac_UseMiddleHorizontalCondition;
                     }
@@ -419,7 +418,7 @@ namespace ParatiePlus.Service.Engine
                 tmpForEachWater.AddRange(GetHorizontalWaterCondition(waterLinePart, flac2DInterfacePropertiesTO, stageIndex));
                 // Only the left and right parts get a vertical condition; the middle part gets
                 // only horizontal commands.
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.left || waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.right)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT || waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                     tmpForEachWater.Add(GetVerticalWaterConditions(waterLinePart, flac2DInterfacePropertiesTO));
 
 

@@ -60,22 +60,22 @@ namespace ParatiePlus.Service.Engine
             // Columns of every region except MainRegionMinusBarriers sit on XMax and take the
             // right boundary condition; MainRegionMinusBarriers alone uses XMin and the left one.
             double xPosition =
-                waterLinePart.WaterLinePartType != WaterLinePartTypeEnum.MainRegionMinusBarriers
+                waterLinePart.WaterLinePartType != WaterLinePartTypeEnum.LEFT
                     ? localAllKdSection.XMax.Value.Value
                     : localAllKdSection.XMin.Value.Value;
             string createWaterZoneColumn;
 
             // The boundary type is always read from the first stage, so a different setting on a
             // later stage has no effect on this column.
-            switch ((waterLinePart.WaterLinePartType != WaterLinePartTypeEnum.MainRegionMinusBarriers)
+            switch ((waterLinePart.WaterLinePartType != WaterLinePartTypeEnum.LEFT)
                     ? ServiceLocator.MainModelService.GetCurrentDesignSection().StageList.First().Water.Flac_RightBoundaryCondition
                     : ServiceLocator.MainModelService.GetCurrentDesignSection().StageList.First().Water.Flac_LeftBoundaryCondition)
             {
-                case (EdgeBoundaryConditionEnum.Free):
+                case (EdgeBoundaryConditionEnum.SYMMETRIC):
                     createWaterZoneColumn = $"zone gridpoint free pore-pressure range group \"MAIN_MODEL_REGIONS={waterLinePart.WaterLinePartType}\" " +
                                           $"position-x {DoubleToStringInvariant(xPosition)}";
                     break;
-                case (EdgeBoundaryConditionEnum.Fixed):
+                case (EdgeBoundaryConditionEnum.HYDROSTATIC):
                 // Any value other than Free falls through to the fixed hydrostatic column, so a
                 // new enum member is treated as fixed.
                 default:
@@ -116,13 +116,13 @@ namespace ParatiePlus.Service.Engine
 
             switch (partTypeEnum)
             {
-                case WaterLinePartTypeEnum.MainRegionMinusBarriers:
+                case WaterLinePartTypeEnum.LEFT:
                     xPosition = DoubleToStringInvariant(localDesignSection.XMin.Value.Value);
                     break;
-                case WaterLinePartTypeEnum.WallLeft:
+                case WaterLinePartTypeEnum.MIDDLE:
                     xPosition = DoubleToStringInvariant(localDesignSection.WallLeft.X.Value.Value);
                     break;
-                case WaterLinePartTypeEnum.WallRight:
+                case WaterLinePartTypeEnum.RIGHT:
                     // When the right wall is missing or disabled, the WallRight part uses the left
                     // wall x.
                     if (hasRightWall)
@@ -388,7 +388,7 @@ namespace ParatiePlus.Service.Engine
                            $"[x{wallPlacementString}] position-y [y{wallPlacementString}]");
 
             //Generating the link for the wall
-            if (wallPlacement == WallPlacementEnum.Left)
+            if (wallPlacement == WallPlacementEnum.LEFT)
             {
                 // The target node sits on the wall at the slab's mid-thickness; for example Z = -2
                 // and a thickness of 0.4 gives y = -2.2. Each link consumes one counter value.
@@ -398,7 +398,7 @@ namespace ParatiePlus.Service.Engine
                     $"position-y {DoubleToStringInvariant(currentSlab.Z.Value.Value - (currentSlab.Section.ConcreteThickness.Value.Value / 2))} " +
                     $"structure-type beam");
             }
-            else if (wallPlacement == WallPlacementEnum.Right)
+            else if (wallPlacement == WallPlacementEnum.RIGHT)
             {
                 localStage.Add(
                     $@"structure link create group ""Link{linkCounter++}"" slot ""{slabSlotName}"" target node range " +

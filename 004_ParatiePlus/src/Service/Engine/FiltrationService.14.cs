@@ -221,24 +221,24 @@ namespace ParatiePlus.Service.Engine
             // With the Elasti script model, regions are assigned together only when all of them
             // share the same side (all Plasti, or all non-Plasti). A mixed set falls through to
             // the split assignment in the last branch.
-            if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.Plasti ||
-                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.Elasti && regionsToActivate.Count ==
-                 regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.Plasti).Count()))
+            if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING ||
+                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.ELASTIC && regionsToActivate.Count ==
+                 regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).Count()))
             {
-                AssignSoilLayerToSurfacesEscavations(regionsToActivate, ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.Plasti, regions);
+                AssignSoilLayerToSurfacesEscavations(regionsToActivate, ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.PLASTIC_HARDENING, regions);
             }
-            else if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.Mohr ||
-                     flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PlasticHardening ||
-                     (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.Elasti && regionsToActivate.Count ==
-                      regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel != FLACSoilModelEnum.Plasti).Count()))
+            else if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.MOHR_COULOMB ||
+                     flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING ||
+                     (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.ELASTIC && regionsToActivate.Count ==
+                      regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel != FLACSoilModelEnum.PLASTIC_HARDENING).Count()))
             {
-                AssignSoilLayerToSurfacesEscavations(regionsToActivate, ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.Mohr, regions);
+                AssignSoilLayerToSurfacesEscavations(regionsToActivate, ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MOHR_COULOMB, regions);
 
                 // The model is assigned as Mohr, but the flag records that plastic-hardening soils
                 // were reactivated, so the caller can add the further steps those soils need.
-                if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PlasticHardening ||
-                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.Elasti &&
-                regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PlasticHardening).Count() > 0))
+                if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING ||
+                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.ELASTIC &&
+                regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).Count() > 0))
                 {
                     //Reactive soil type with plastic hard and plastic hardening with actual soil model mohr because plastic hard needs steps to be reactivated
                     isSoilWithPlasticHardReactivated = true;
@@ -249,9 +249,9 @@ namespace ParatiePlus.Service.Engine
                 // Each call filters by the soil's own model. Soils that are PlasticHardening match
                 // neither filter here and only set the flag below. An empty filtered list still
                 // writes the header comment and blank lines.
-                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.Plasti).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.Plasti, regions);
-                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.Mohr).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.Mohr, regions);
-                if (regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PlasticHardening).Count() > 0)
+                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.PLASTIC_HARDENING, regions);
+                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.MOHR_COULOMB).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MOHR_COULOMB, regions);
+                if (regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).Count() > 0)
                 {
                     isSoilWithPlasticHardReactivated = true;
                 }

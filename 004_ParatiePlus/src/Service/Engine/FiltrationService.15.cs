@@ -34,7 +34,7 @@ namespace ParatiePlus.Service.Engine
             // For cap sections, density and modulus are set only when the steel density is
             // present; otherwise both stay 0, and the later division by crossArea yields a zero
             // stiffness.
-            if (wallElement.Section.SectionType == WallSectionTypeEnum.cap)
+            if (wallElement.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 if (wallElement.Section.SteelMaterial.Density != null && wallElement.Section.SteelMaterial.Density?.Value != null)
                 {
@@ -47,9 +47,9 @@ namespace ParatiePlus.Service.Engine
                 // Non-cap sections take density and Young's modulus from the steel material unless
                 // the steel section type is cap, in which case both come from the concrete
                 // material; the density and modulus always come from the same material.
-                wallDensity = (wallElement.Section.SteelSectionType != SteelSectionTypeEnum.cap ?
+                wallDensity = (wallElement.Section.SteelSectionType != SteelSectionTypeEnum.None ?
                 wallElement.Section.SteelMaterial.Density.Value.Value : wallElement.Section.ConcreteMaterial.Density.Value.Value);
-                wallYoung = (wallElement.Section.SteelSectionType != SteelSectionTypeEnum.cap ?
+                wallYoung = (wallElement.Section.SteelSectionType != SteelSectionTypeEnum.None ?
                 wallElement.Section.SteelMaterial.Elastic.Value.Value : wallElement.Section.ConcreteMaterial.Elastic.Value.Value);
             }
 
@@ -93,24 +93,24 @@ namespace ParatiePlus.Service.Engine
                 deltaSoilWall = (wallElement.Flac_wallSoilFrictionUphill != null ?
                     wallElement.Flac_wallSoilFrictionUphill.Value.Value :
                     UomSystem.Convert(new PhysicalAngle(25),
-                    UomSystemEnum.KERN, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+                    UomSystemEnum.M_KN_S_K, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
 
                 deltaAlphaSoilWallWithAngles = (wallElement.Flac_wallSoilFrictionDownhill != null ?
                   wallElement.Flac_wallSoilFrictionDownhill.Value.Value :
                   UomSystem.Convert(new PhysicalAngle(20),
-                  UomSystemEnum.KERN, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+                  UomSystemEnum.M_KN_S_K, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             }
             else
             {
                 deltaSoilWall = (wallElement.Flac_wallSoilFrictionDownhill != null ?
                     wallElement.Flac_wallSoilFrictionDownhill.Value.Value :
                     UomSystem.Convert(new PhysicalAngle(20),
-                    UomSystemEnum.KERN, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+                    UomSystemEnum.M_KN_S_K, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
 
                 deltaAlphaSoilWallWithAngles = (wallElement.Flac_wallSoilFrictionUphill != null ?
                     wallElement.Flac_wallSoilFrictionUphill.Value.Value :
                     UomSystem.Convert(new PhysicalAngle(25),
-                    UomSystemEnum.KERN, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+                    UomSystemEnum.M_KN_S_K, Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             }
 
             // Dividing by gravity turns the stored unit weight into the mass density written to
@@ -165,7 +165,7 @@ namespace ParatiePlus.Service.Engine
             double slabYoung = 0, slabPoisson = 0;
             double delta = 0;
 
-            if (currentSlab.Section.SectionType == WallSectionTypeEnum.cap)
+            if (currentSlab.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 if (currentSlab.Section.SteelMaterial.Density != null && currentSlab.Section.SteelMaterial.Density?.Value != null)
                 {
@@ -178,14 +178,14 @@ namespace ParatiePlus.Service.Engine
             }
             else
             {
-                slabDensity = currentSlab.Section.SteelSectionType != SteelSectionTypeEnum.cap ?
+                slabDensity = currentSlab.Section.SteelSectionType != SteelSectionTypeEnum.None ?
                                                currentSlab.Section.SteelMaterial.Density.Value.Value : currentSlab.Section.ConcreteMaterial.Density.Value.Value;
 
-                slabYoung = currentSlab.Section.SteelSectionType != SteelSectionTypeEnum.cap ?
+                slabYoung = currentSlab.Section.SteelSectionType != SteelSectionTypeEnum.None ?
                                                 currentSlab.Section.SteelMaterial.Elastic.Value.Value :
                                                 currentSlab.Section.ConcreteMaterial.Elastic.Value.Value;
 
-                delta = currentSlab.Section.SteelSectionType != SteelSectionTypeEnum.cap ?
+                delta = currentSlab.Section.SteelSectionType != SteelSectionTypeEnum.None ?
                 flac2DInterfacePropertiesTO.DefaultDeltaForSteel.Value.Value :
                 flac2DInterfacePropertiesTO.DefaultDeltaForConcrete.Value.Value;
             }

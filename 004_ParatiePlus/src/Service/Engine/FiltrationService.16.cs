@@ -9,7 +9,6 @@ using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelChecker;
 using PhysicalBase = ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase;
-using ProcessModuleHandler = VerificationModule.Handlers.ProcessModuleHandler;
 namespace ParatiePlus.Service.Engine
 {
     public partial class FiltrationService:IFiltrationService
@@ -45,7 +44,7 @@ namespace ParatiePlus.Service.Engine
             // For a pile section, steel values are read only when a density value is present.
             // Otherwise density and Young's modulus stay 0 and the cable gets zero weight and
             // stiffness.
-            if (currentStrut.Section.SectionType == WallSectionTypeEnum.Pile)
+            if (currentStrut.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
             {
                 if (currentStrut.Section.SteelMaterial.Density != null)
                 {
@@ -62,7 +61,7 @@ namespace ParatiePlus.Service.Engine
                 // Any section that is not a pile takes steel properties unless its steel section
                 // type is Concrete. Steel sections use the steel delta default and concrete
                 // sections use the concrete one.
-                if (currentStrut.Section.SteelSectionType != SteelSectionTypeEnum.Concrete)
+                if (currentStrut.Section.SteelSectionType != SteelSectionTypeEnum.None)
                 {
                     strutDensity = currentStrut.Section.SteelMaterial.Density.Value.Value;
                     strutYoung = currentStrut.Section.SteelMaterial.Elastic.Value.Value;

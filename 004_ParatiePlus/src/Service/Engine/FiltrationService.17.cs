@@ -29,7 +29,7 @@ namespace ParatiePlus.Service.Engine
             double slabPoisson = 0;
 
             // For steel sections, density and modulus stay at 0 if no steel density is set.
-            if (currentSlab.Section.SectionType == WallSectionTypeEnum.Steel)
+            if (currentSlab.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 if (currentSlab.Section.SteelMaterial.Density != null && currentSlab.Section.SteelMaterial.Density.Value != null)
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ActiproSoftware.Windows.Extensions;
 using OxyPlot.Annotations;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
@@ -42,11 +41,11 @@ public partial class FiltrationService : IFiltrationService
 
         double areaStrands;
 
-        if (currentTieback.Section.TiebackSectionType == TiebackSectionTypeEnum.Strand)
+        if (currentTieback.Section.TiebackSectionType == TiebackSectionTypeEnum.STRANDS_BARS)
         {
             areaStrands = currentTieback.Section.StrandArea.Value.Value * currentTieback.Section.BarNumber; //cross-sectional-area ,  m2 - area of strand bar. This is the cross-sectional area of the reinforcing element
         }
-        else if (currentTieback.Section.TiebackSectionType == TiebackSectionTypeEnum.SolidBar) //area=π*d2 /4
+        else if (currentTieback.Section.TiebackSectionType == TiebackSectionTypeEnum.SOLID_BARS) //area=π*d2 /4
         {
             areaStrands = Math.Pow(currentTieback.Section.SolidBarDiameter.Diameter.Value.Value, 2) * Math.PI / 4 *
                           currentTieback.Section.BarNumber;
@@ -82,7 +81,7 @@ public partial class FiltrationService : IFiltrationService
         {
             groutDisplacement = UomSystem.Convert(
                     new PhysicalLength(0.005),
-                    UomSystemEnum.MetricKN,
+                    UomSystemEnum.M_KN_S_K,
                     ServiceLocator.MainModelService.GetProject().ProjectUom
                 ).Value;
         }
@@ -207,23 +206,23 @@ public partial class FiltrationService : IFiltrationService
         // The layer's own model is used when the default option is chosen or when its enum name
         // matches the selected model. Otherwise the selected model is forced on the layer. A Null
         // layer model writes nothing here.
-        if (soilModelEnum == FLACScriptSoilModelEnum.DefaultUsingSoilMaterial ||
+        if (soilModelEnum == FLACScriptSoilModelEnum.INHERIT ||
             soilLayer.Soil.Flac_SoilModel.ToString().Equals(soilModelEnum.ToString()))
         {
             switch (soilLayer.Soil.Flac_SoilModel)
             {
-                case FLACSoilModelEnum.Null:
+                case FLACSoilModelEnum.SOFT_SOIL:
                     break;
-                case FLACSoilModelEnum.Elastic:
-                    AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.Elastic, soilLayer,
+                case FLACSoilModelEnum.ELASTIC:
+                    AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.ELASTIC, soilLayer,
                         flac2DInterfacePropertiesTO, false, rangeGroup);
                     break;
-                case FLACSoilModelEnum.Mohrcoulomb:
-                    AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.Mohrcoulomb,
+                case FLACSoilModelEnum.MOHR_COULOMB:
+                    AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.MOHR_COULOMB,
                         soilLayer, flac2DInterfacePropertiesTO, false, rangeGroup);
                     break;
-                case FLACSoilModelEnum.MCC:
-                    AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.MCC, soilLayer,
+                case FLACSoilModelEnum.MODIFIED_CAMCLAY:
+                    AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.MODIFIED_CAMCLAY, soilLayer,
                         flac2DInterfacePropertiesTO, false, rangeGroup);
                     break;
             }
@@ -244,22 +243,22 @@ public partial class FiltrationService : IFiltrationService
     {
         // The forced model is written with the flag set to true, unlike the layer-driven path. Any
         // other enum value writes nothing.
-        if (soilModelEnum == FLACScriptSoilModelEnum.Elastic)
+        if (soilModelEnum == FLACScriptSoilModelEnum.ELASTIC)
         {
-            AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.Elastic, soilLayer,
+            AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.ELASTIC, soilLayer,
                 flac2DInterfacePropertiesTO, true, rangeGroup);
         }
 
-        else if (soilModelEnum == FLACScriptSoilModelEnum.Mohrcoulomb)
+        else if (soilModelEnum == FLACScriptSoilModelEnum.MOHR_COULOMB)
         {
             AddGranuralSoilAttributesToScript(
-                ref generateScripForFlac, FLACSoilModelEnum.Mohrcoulomb, soilLayer, flac2DInterfacePropertiesTO, true,
+                ref generateScripForFlac, FLACSoilModelEnum.MOHR_COULOMB, soilLayer, flac2DInterfacePropertiesTO, true,
                 rangeGroup);
         }
 
-        else if (soilModelEnum == FLACScriptSoilModelEnum.MCC)
+        else if (soilModelEnum == FLACScriptSoilModelEnum.MODIFIED_CAMCLAY)
         {
-            AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.MCC,
+            AddGranuralSoilAttributesToScript(ref generateScripForFlac, FLACSoilModelEnum.MODIFIED_CAMCLAY,
                 soilLayer, flac2DInterfacePropertiesTO, true, rangeGroup);
         }
     }

@@ -290,7 +290,7 @@ namespace ParatiePlus.Service.Engine
             double e = 0;
             double i = 0;
 
-            if (waler.Section.WalerSectionType == WalerSectionTypeEnum.CONCRETE)
+            if (waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
             {
                 double height = waler.Section.Height.Value.Value;
                 double width = waler.Section.Width.Value.Value;                
@@ -307,7 +307,7 @@ namespace ParatiePlus.Service.Engine
                 }
                 e = waler.Section.ConcreteMaterial.Elastic.Value.Value;
             }
-            else if (waler.Section.WalerSectionType == WalerSectionTypeEnum.HEB_HEA || waler.Section.WalerSectionType == WalerSectionTypeEnum.UPE || waler.Section.WalerSectionType == WalerSectionTypeEnum.DOUBLE_UPE)
+            else if (waler.Section.WalerSectionType == WalerSectionTypeEnum.H || waler.Section.WalerSectionType == WalerSectionTypeEnum.CC || waler.Section.WalerSectionType == WalerSectionTypeEnum.CC)
             {
                 if (waler.OrientationInherited)
                 {
@@ -318,7 +318,7 @@ namespace ParatiePlus.Service.Engine
                     i = (waler.Section.SteelProfile.Ix.Value.Value);
                 }
 
-                if (waler.Section.WalerSectionType == WalerSectionTypeEnum.UPE || waler.Section.WalerSectionType == WalerSectionTypeEnum.DOUBLE_UPE)
+                if (waler.Section.WalerSectionType == WalerSectionTypeEnum.CC || waler.Section.WalerSectionType == WalerSectionTypeEnum.CC)
                 {
                     // Doubling is applied after the cos² reduction, so it multiplies the already
                     // reduced inertia. DOUBLE_UPE is doubled the same way as a single UPE.

@@ -17,6 +17,7 @@ using SeepageAnalysis.Output;
 using SeepageAnalysis;
 using Microsoft.Win32;
 using Clipper2Lib;
+using FillRule = Clipper2Lib.FillRule;
 using static ParatiePlusModelAnalyzer.ModelAnalyzerConstants;
 
 namespace ParatiePlus.Service.Engine
@@ -58,20 +59,20 @@ namespace ParatiePlus.Service.Engine
             // one wall, the side flag alone picks the left or right head.
             if (stage.Parent.WallLeft != null && stage.Parent.WallLeft.IsEnabled && stage.Parent.WallRight != null && stage.Parent.WallRight.IsEnabled)
             {
-                if (wall.WallPlacement == WallPlacementEnum.Left && isLeftSide == true)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && isLeftSide == true)
                 {
                     specificTempWaterHead = leftWaterHead;
                     // The lake condition holds when the horizontal condition is set for this zone
                     // or when HasFullLake reports a full lake on this side.
                     isLakeProperty = filtrationProperty.UseLeftHorizontalCondition || HasFullLake(stage, wall, isLeftSide);
                 }
-                else if (wall.WallPlacement == WallPlacementEnum.Left && isLeftSide == false)
+                else if (wall.WallPlacement == WallPlacementEnum.LEFT && isLeftSide == false)
                 {
                     specificTempWaterHead = middleWaterHead;
                     isLakeProperty = filtrationProperty.UseMiddleHorizontalCondition || HasFullLake(stage, wall, isLeftSide);
                 }
 
-                else if (wall.WallPlacement == WallPlacementEnum.Right && isLeftSide == true)
+                else if (wall.WallPlacement == WallPlacementEnum.RIGHT && isLeftSide == true)
                 {
                     specificTempWaterHead = middleWaterHead;
                     isLakeProperty = filtrationProperty.UseMiddleHorizontalCondition || HasFullLake(stage, wall, isLeftSide);
@@ -213,7 +214,7 @@ namespace ParatiePlus.Service.Engine
         {
             List<IsoCurve> temp = new List<IsoCurve>();
 
-            foreach (IsoCurve curve in GetIsoCurvesByType(stage, IsoCurveTypeEnum.WaterLine))
+            foreach (IsoCurve curve in GetIsoCurvesByType(stage, IsoCurveTypeEnum.TOTAL_PRESSURE))
             {
                 // Only water-line isocurves with exactly zero pressure are returned, which keeps
                 // just the free-surface lines. The equality check is exact, with no tolerance.
@@ -233,7 +234,7 @@ namespace ParatiePlus.Service.Engine
             // The export is refused when any layer has clay behaviour, and also when any
             // structural element is linked to a slave node. The user gets a warning and an empty
             // string comes back.
-            if (designSection.Stratigraphy.SoilLayers.Where(x=>x.Soil.Behaviour.Equals(SoilBehaviourEnum.Clay)).Count()>0)
+            if (designSection.Stratigraphy.SoilLayers.Where(x=>x.Soil.Behaviour.Equals(SoilBehaviourEnum.CLAY)).Count()>0)
             {
                 MessageBox.Show(Flac2DRes.WarningSoilClay, SurchargesPropertyRes.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return string.Empty;
@@ -319,7 +320,7 @@ namespace ParatiePlus.Service.Engine
             }
 
             // filter the polygons with dry clay
-            if (designSection.Stratigraphy.SoilLayers.Where(x=>x.SoilLayerType.Equals(SoilLayerTypeEnum.ClayFormerLake)).Count()>0)
+            if (designSection.Stratigraphy.SoilLayers.Where(x=>x.SoilLayerType.Equals(SoilLayerTypeEnum.LENS)).Count()>0)
             {
                 unionPaths = FilterPolygons(unionPaths, fillRule);
             }
@@ -347,7 +348,7 @@ namespace ParatiePlus.Service.Engine
             unionPaths = GetPathsDFromRegions(regions);
 
             // identify and filter the duplicated polygons with clay dry
-            if(designSection.Stratigraphy.SoilLayers.Where(x=> x.SoilLayerType.Equals(SoilLayerTypeEnum.ClayFormerLake)).Count()>0)
+            if(designSection.Stratigraphy.SoilLayers.Where(x=> x.SoilLayerType.Equals(SoilLayerTypeEnum.LENS)).Count()>0)
             {
                 int oldUnionPaths = unionPaths.Count();
 

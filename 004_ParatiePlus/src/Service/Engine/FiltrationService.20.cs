@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using FormulasLibrary = SeepageAnalysis.FormulasLibrary;
 
 namespace ParatiePlus.Service.Engine
 {
@@ -519,7 +518,7 @@ namespace ParatiePlus.Service.Engine
             // The head is multiplied by a water unit weight of 10 in SI, changed to the project
             // units, so in SI a 2 head gives 20.
             var unitWeightMultiplier = UomSystem.Convert(new PhysicalUnitWeight(10),
-                UomSystemEnum.UomSi, ServiceLocator.MainModelService.GetProject().ProjectUom);
+                UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
 
             return excessPore * unitWeightMultiplier.Value;
 

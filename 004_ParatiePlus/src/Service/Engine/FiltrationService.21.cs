@@ -33,11 +33,11 @@ public partial class FiltrationService : IFiltrationService
         double zwtRight = GetZwtRight(stage.Water);
         double zwtMiddle = GetZwtMiddle(stage.Water);
 
-        if (currentWater.WaterType == WaterTypeEnum.Linear)
+        if (currentWater.WaterType == WaterTypeEnum.LINEAR)
         {
             foreach (TopLinePart topLinePart in topline.TopLineParts)
             {
-                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Surface)
+                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.LEFT)
                 {
                     for (int i = 0; i < topLinePart.Points.Count - 1; i++)
                     {
@@ -94,7 +94,7 @@ public partial class FiltrationService : IFiltrationService
                     }
 
                 }
-                else if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Wall)
+                else if (topLinePart.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                 {
                     for (int i = 0; i < topLinePart.Points.Count - 1; i++)
                     {
@@ -190,7 +190,7 @@ public partial class FiltrationService : IFiltrationService
         double maxWaterPLaneElevationValue = double.MinValue;
         foreach (WaterLinePart waterLinePart in water.WaterLineParts)
         {
-            if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.ExtremeLeft)
+            if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
             {
                 if (waterLinePart.Elevation.Value!.Value > maxWaterPLaneElevationValue)
                 {
@@ -211,7 +211,7 @@ public partial class FiltrationService : IFiltrationService
         double maxWaterPLaneElevationValue = double.MinValue;
         foreach (WaterLinePart waterLinePart in water.WaterLineParts)
         {
-            if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.ExtremeRight)
+            if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
             {
                 if (waterLinePart.Elevation.Value!.Value > maxWaterPLaneElevationValue)
                 {
@@ -232,7 +232,7 @@ public partial class FiltrationService : IFiltrationService
         double maxWaterPLaneElevationValue = double.MinValue;
         foreach (WaterLinePart waterLinePart in water.WaterLineParts)
         {
-            if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.Internal || waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.HeadD || waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.External)
+            if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE || waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT || waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
             {
                 if (waterLinePart.Elevation.Value!.Value > maxWaterPLaneElevationValue)
                 {
@@ -282,7 +282,7 @@ public partial class FiltrationService : IFiltrationService
                     {
                         SeepageLine current_SeepageLine = seepageLines[k];
 
-                        if (filtrationProperty.LeftBoundaryCondition == EdgeBoundaryConditionEnum.PiezometricPressure)
+                        if (filtrationProperty.LeftBoundaryCondition == EdgeBoundaryConditionEnum.HYDROSTATIC)
                         {
                             // The line must be vertical, and both ends must be at or below the
                             // side level, within tolerance. Edge lines wholly above the water keep
@@ -308,7 +308,7 @@ public partial class FiltrationService : IFiltrationService
                         // This is a separate if rather than an else, so both tests run on every
                         // line. A line at both xMin and xMax could only occur in a section of zero
                         // width.
-                        if (filtrationProperty.RightBoundaryCondition == EdgeBoundaryConditionEnum.PiezometricPressure)
+                        if (filtrationProperty.RightBoundaryCondition == EdgeBoundaryConditionEnum.HYDROSTATIC)
                         {
                             if (FormulasLibrary.FormulasLibrary.AreNumberSimilar(
                                     (double)((PointXZ)current_SeepageLine.P1).X,

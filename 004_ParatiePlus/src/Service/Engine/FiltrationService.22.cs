@@ -240,7 +240,7 @@ namespace ParatiePlus.Service.Engine
                 pointsToAdd = GetIntersectionsBetweenLinearWaterAndTopLine(stage);
                 foreach (WaterLinePart waterLinePart in water.WaterLineParts)
                 {
-                    if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.SINISTRA)
+                    if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                     {
                         double xMin = designSection.XMin.Value.Value;
                         pointsToAdd.Add(new PointXZ(xMin, waterLinePart.Elevation.Value.Value));
@@ -254,7 +254,7 @@ namespace ParatiePlus.Service.Engine
                             pointsToAdd.Add(new PointXZ(xmin, waterLinePart.Elevation.Value.Value));
                         }
                     }
-                    else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.DESTRA)
+                    else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                     {
                         double xMax = designSection.XMax.Value.Value;
                         pointsToAdd.Add(new PointXZ(xMax, waterLinePart.Elevation.Value.Value));

@@ -225,7 +225,7 @@ public partial class FiltrationService : IFiltrationService
             {
                 // Only LEGACY_VERSION parts are scanned here, while the right-side method scans
                 // ALL_DEFINED_BY_POINTS.
-                if (tlp.TopLinePartType == TopLinePartTypeEnum.LEGACY_VERSION)
+                if (tlp.TopLinePartType == TopLinePartTypeEnum.LEFT)
                 {
                     foreach (var point in tlp.Points)
                     {
@@ -297,7 +297,7 @@ public partial class FiltrationService : IFiltrationService
             bool collapseEdge = true;
             foreach (TopLinePart tlp in stage.TopLine.TopLineParts)
             {
-                if (tlp.TopLinePartType == TopLinePartTypeEnum.ALL_DEFINED_BY_POINTS)
+                if (tlp.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                 {
                     foreach (var point in tlp.Points)
                     {
@@ -336,7 +336,7 @@ public partial class FiltrationService : IFiltrationService
         {
             if (ds.WallRight != null && ds.WallRight.IsEnabled)
             {
-                if (wall.WallPlacement == WallPlacementEnum.WallRight)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT)
                 {
                     xMin = ds.WallLeft.X.Value.Value;
                 }
@@ -384,7 +384,7 @@ public partial class FiltrationService : IFiltrationService
         {
             if (ds.WallRight != null && ds.WallRight.IsEnabled)
             {
-                if (wall.WallPlacement == WallPlacementEnum.WallLeft)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     xMax = ds.WallRight.X.Value.Value;
                 }
@@ -440,7 +440,7 @@ public partial class FiltrationService : IFiltrationService
         {
             // With two walls, the zone between them uses the middle water table. For example, the
             // right side of the left wall compares zwtMiddle with the downhill maximum.
-            if (wall.WallPlacement == WallPlacementEnum.WallLeft && isLeftSide)
+            if (wall.WallPlacement == WallPlacementEnum.LEFT && isLeftSide)
             {
                 // LEFT side, left wall
                 if (zwtLeft > maxQuotaUphill)
@@ -448,7 +448,7 @@ public partial class FiltrationService : IFiltrationService
                     fullLake = true;
                 }
             }
-            else if (wall.WallPlacement == WallPlacementEnum.WallLeft && !isLeftSide)
+            else if (wall.WallPlacement == WallPlacementEnum.LEFT && !isLeftSide)
             {
                 // RIGHT side, left wall
                 if (zwtMiddle > maxQuotaDownhill)
@@ -456,7 +456,7 @@ public partial class FiltrationService : IFiltrationService
                     fullLake = true;
                 }
             }
-            else if (wall.WallPlacement == WallPlacementEnum.WallRight && isLeftSide)
+            else if (wall.WallPlacement == WallPlacementEnum.RIGHT && isLeftSide)
             {
                 // LEFT side, right wall
                 if (zwtMiddle > maxQuotaUphill)

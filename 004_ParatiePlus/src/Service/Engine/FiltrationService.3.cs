@@ -1,4 +1,5 @@
 using Clipper2Lib;
+using FillRule = Clipper2Lib.FillRule;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
@@ -103,7 +104,7 @@ namespace ParatiePlus.Service.Engine
             // The rectangle runs from ZMin up to the surcharge quota, on the wall side indicated
             // by the exit cosine. It is bounded by the opposite wall when that wall is enabled,
             // and by the section edge otherwise.
-            if (surfaceSurcharge.Wall.WallPlacement.Equals(WallPlacementEnum.Left))
+            if (surfaceSurcharge.Wall.WallPlacement.Equals(WallPlacementEnum.LEFT))
             {
                 xe1 = (double)designSection.XMin;
                 xe2 = hasRightWall ? designSection.WallRight.X.Value.Value : (double)designSection.XMax;
@@ -347,7 +348,7 @@ namespace ParatiePlus.Service.Engine
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
             // Constant water applies only when at least one stage has constant water and no stage
             // has more than two line parts with differing middle elevations.
-            bool containsConstant = designSection.StageList.Where(x => x.Water is not null && x.Water.WaterType == WaterTypeEnum.Constant).Count() > 0;
+            bool containsConstant = designSection.StageList.Where(x => x.Water is not null && x.Water.WaterType == WaterTypeEnum.LINEAR).Count() > 0;
             bool containsConstantOverridden = designSection.StageList.Where(x => x.Water?.WaterLineParts.Count > 2 && !x.Water.SameMiddleWaterLineElevation).Count() > 0;
             return containsConstant && !containsConstantOverridden;
         }
@@ -359,7 +360,7 @@ namespace ParatiePlus.Service.Engine
             // set, which the callers treat as "no split".
             switch (water.WaterType)
             {
-                case WaterTypeEnum.Constant:
+                case WaterTypeEnum.LINEAR:
                     foreach (WaterLinePart waterLinePart in water.WaterLineParts)
                     {
                         pathsDClip.Add(GetWaterLinePartPolygon(designSection, waterLinePart));

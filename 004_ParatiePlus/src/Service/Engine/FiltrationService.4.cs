@@ -1,10 +1,7 @@
-using ActiproSoftware.Extensions;
 using Clipper2Lib;
 using log4net;
 using log4net.Plugin;
-using netDxf.Header;
 using netDxf.Tables;
-using netDxf.Units;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel;
@@ -46,7 +43,7 @@ namespace ParatiePlus.Service.Engine
 
             switch (waterPart.WaterLinePartType)
             {
-                case WaterLinePartTypeEnum.Acquifero:
+                case WaterLinePartTypeEnum.LEFT:
                     // The aquifer fills from the left section edge XMin to a wall, down to ZMin.
                     // With no enabled left wall the right wall is the bound, and its X is read
                     // without a null check.
@@ -68,8 +65,8 @@ namespace ParatiePlus.Service.Engine
                         new PointD(designSection.XMin.Value.Value, designSection.ZMin.Value.Value),
                         new PointD(designSection.WallRight.X.Value.Value, designSection.ZMin.Value.Value),
                     };
-                case WaterLinePartTypeEnum.Quaresima:
-                case WaterLinePartTypeEnum.Sponda:
+                case WaterLinePartTypeEnum.MIDDLE:
+                case WaterLinePartTypeEnum.MIDDLE_LEFT:
                     // The excavation side lies between the two walls. Both walls are read
                     // directly, so this case needs both to be set.
                     return new PathD()
@@ -79,9 +76,7 @@ namespace ParatiePlus.Service.Engine
                         new PointD(designSection.WallLeft.X.Value.Value, waterPart.Elevation.Value.Value),
                         new PointD(designSection.WallLeft.X.Value.Value, designSection.ZMin.Value.Value),
                     };
-                case WaterLinePartTypeEnum.None:
-                    return new PathD();
-                case WaterLinePartTypeEnum.FaldaOltreParete:
+                case WaterLinePartTypeEnum.RIGHT:
                     // Water beyond the wall fills from the right wall to the section edge XMax;
                     // with no enabled right wall the left wall bounds it instead.
                     if (rightWall)

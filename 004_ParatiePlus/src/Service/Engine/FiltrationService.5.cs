@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Documents;
 using Clipper2Lib;
+using FillRule = Clipper2Lib.FillRule;
 using FormulasLibrary;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;

@@ -48,7 +48,7 @@ namespace ParatiePlus.Service.Engine
                 // Every layer adds one entry per checked parameter, either a symbol or an empty
                 // string; empty entries are filtered out below, so the list can hold many blanks.
                 listMissingInputs.Add((soilLayer.Soil.Flac_Poisson?.Value == null) ? "ν" : string.Empty);
-                if (soilLayer.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.HardeningSoil))
+                if (soilLayer.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.PLASTIC_HARDENING))
                 {
                     listMissingInputs.Add((soilLayer.Soil.Flac_Cohesion?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.Cohesion) : string.Empty);
                     listMissingInputs.Add((soilLayer.Soil.Flac_Friction?.Value == null) ? "Φ" : string.Empty);
@@ -58,20 +58,20 @@ namespace ParatiePlus.Service.Engine
                     listMissingInputs.Add((soilLayer.Soil.Flac_E50ref?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.E50) : string.Empty);
                     listMissingInputs.Add((soilLayer.Soil.Flac_ExponentM?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.ExponentM) : string.Empty);
                     listMissingInputs.Add((soilLayer.Soil.Flac_Eurref?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.EurRef) : string.Empty);
-                } else if (soilLayer.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.MohrCoulomb))
+                } else if (soilLayer.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.MOHR_COULOMB))
                 {
                     listMissingInputs.Add((soilLayer.Soil.Flac_Cohesion?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.Cohesion) : string.Empty);
                     listMissingInputs.Add((soilLayer.Soil.Flac_Friction?.Value == null) ? "Φ" : string.Empty);
                     listMissingInputs.Add((soilLayer.Soil.Flac_Dilation?.Value == null) ? "Ψ" : string.Empty);
                     listMissingInputs.Add((soilLayer.Soil.Flac_Young?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.LabelYoungModulus) : string.Empty);
                 }
-                else if (soilLayer.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.Elastic))
+                else if (soilLayer.Soil.Flac_SoilModel.Equals(FLACSoilModelEnum.ELASTIC))
                 {
                     listMissingInputs.Add((soilLayer.Soil.Flac_Young?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.LabelYoungModulus) : string.Empty);
 
                     // Cohesion, friction and dilation are only needed for elastic layers when the
                     // granular soil model chosen for the script is plastic.
-                    if (flac2DInterfacePropertiesTO.GranuralSoilModel.Equals(FLACScriptSoilModelEnum.Plastic))
+                    if (flac2DInterfacePropertiesTO.GranuralSoilModel.Equals(FLACScriptSoilModelEnum.PLASTIC_HARDENING))
                     {
                         listMissingInputs.Add((soilLayer.Soil.Flac_Cohesion?.Value == null) ? GetFormattedParametersName(SoilPropertyRes.Cohesion) : string.Empty);
                         listMissingInputs.Add((soilLayer.Soil.Flac_Friction?.Value == null) ? "Φ" : string.Empty);
@@ -102,7 +102,7 @@ namespace ParatiePlus.Service.Engine
         private void GenerateWallPartsActivatedInDifferentStagesWarning(ref List<string> warningsScriptForFlac)
         {
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
-            List<KeyValuePair<WallElement, Dictionary<Stage, WallElementStageDependentData>>> negativeWall = designSection.StageWallElementDependentDataDictionary.Where(x => x.Key.Wall.WallPlacement.Equals(WallPlacementEnum.LeftWall)).ToList();
+            List<KeyValuePair<WallElement, Dictionary<Stage, WallElementStageDependentData>>> negativeWall = designSection.StageWallElementDependentDataDictionary.Where(x => x.Key.Wall.WallPlacement.Equals(WallPlacementEnum.LEFT)).ToList();
             // A single part cannot be activated out of step with itself, so the check only runs
             // with two or more parts on a side.
             if (negativeWall.Count > 1)
@@ -120,7 +120,7 @@ namespace ParatiePlus.Service.Engine
                     return;
                 }
             }
-            List<KeyValuePair<WallElement, Dictionary<Stage, WallElementStageDependentData>>> positiveWall = designSection.StageWallElementDependentDataDictionary.Where(x => x.Key.Wall.WallPlacement.Equals(WallPlacementEnum.RightWall)).ToList();
+            List<KeyValuePair<WallElement, Dictionary<Stage, WallElementStageDependentData>>> positiveWall = designSection.StageWallElementDependentDataDictionary.Where(x => x.Key.Wall.WallPlacement.Equals(WallPlacementEnum.RIGHT)).ToList();
             if (positiveWall.Count > 1)
             {
                 Stage initialStage = positiveWall.First().Value.First(active => active.Value.Active).Key;

@@ -64,7 +64,7 @@ namespace ParatiePlus.Service.Engine
 			{
 				string layerName = $"Stratigraphy={item.Soil.Name}_{item.SoilLayerType}";
 				AddGranuralSoilAttributesToScript(
-					ref generateScripForFlac, FLACSoilModelEnum.Elastic, item, flac2DInterfacePropertiesTO, false, layerName);
+					ref generateScripForFlac, FLACSoilModelEnum.ELASTIC, item, flac2DInterfacePropertiesTO, false, layerName);
 			}
 			generateScripForFlac.Add(string.Empty);
 			GenerateVincoliForFlac(ref generateScripForFlac);
@@ -194,10 +194,10 @@ namespace ParatiePlus.Service.Engine
 			switch (position.ToUpper())
 			{
 				case "LEFT":
-					pressureType = waterState.Flac_LeftBoundaryCondition == EdgeBoundaryConditionEnum.FreeFlow ? "free" : "fix";
+					pressureType = waterState.Flac_LeftBoundaryCondition == EdgeBoundaryConditionEnum.SYMMETRIC ? "free" : "fix";
 					break;
 				case "RIGHT":
-					pressureType = waterState.Flac_RightBoundaryCondition == EdgeBoundaryConditionEnum.FreeFlow ? "free" : "fix";
+					pressureType = waterState.Flac_RightBoundaryCondition == EdgeBoundaryConditionEnum.SYMMETRIC ? "free" : "fix";
 					break;
 			}
 			return pressureType;
@@ -208,13 +208,13 @@ namespace ParatiePlus.Service.Engine
 		{
 			// With only elastic soils there is no extra script and no error, so an empty string is
 			// returned.
-			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.OnlyElastic)
+			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.ELASTIC)
 				return string.Empty;
-			var soilModels = soilLayersLst.Where(x => x.Soil.Flac_SoilModel != FLACSoilModelEnum.Elastic).Select(x => x.Soil.Flac_SoilModel).Distinct().ToList();
+			var soilModels = soilLayersLst.Where(x => x.Soil.Flac_SoilModel != FLACSoilModelEnum.ELASTIC).Select(x => x.Soil.Flac_SoilModel).Distinct().ToList();
 
 			// In the several-models option, if every layer is elastic there is nothing beyond the
 			// base script to write.
-			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.SeveralModelsPlusMohrCoul && soilModels.Count == 0) return string.Empty;
+			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.INHERIT && soilModels.Count == 0) return string.Empty;
 
 			var additionalScriptPart = new List<string>();
 			string newline = Environment.NewLine;
@@ -230,8 +230,8 @@ namespace ParatiePlus.Service.Engine
 
 			// Plastic hardening is added either when it is requested directly or, in the
 			// several-models option, when any layer uses Hoek_Brown.
-			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.MohrCoulPlusPlasticHard
-				|| (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.SeveralModelsPlusMohrCoul && soilModels.Contains(FLACSoilModelEnum.Hoek_Brown)))
+			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING
+				|| (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.INHERIT && soilModels.Contains(FLACSoilModelEnum.PLASTIC_HARDENING)))
 			{
 				AssignPlasticHardToSoils(ref additionalScriptPart, soilLayersLst, fileName, flac2DInterfacePropertiesTO);
 				additionalScriptPart.Add(string.Empty);
@@ -298,25 +298,25 @@ namespace ParatiePlus.Service.Engine
 
 			generateScripForFlac.Add(@"; Assigning Mohr-Coulomb constitutive model to the zones for geostatic phase");
 			var commandLst = new List<SoilLayer>();
-			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.OnlyMohrCoul || flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.MohrCoulPlusPlasticHard)
+			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.MOHR_COULOMB || flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING)
 			{
 				commandLst = soilLayersLst;
 			}
 			else
 			{
-				commandLst = soilLayersLst.Where(x => x.Soil.Flac_SoilModel != FLACSoilModelEnum.Elastic).ToList();
+				commandLst = soilLayersLst.Where(x => x.Soil.Flac_SoilModel != FLACSoilModelEnum.ELASTIC).ToList();
 			}
 			// When every layer gets Mohr-Coulomb, one unranged command covers all zones; otherwise
 			// each layer is assigned by its own group.
 			if (soilLayersLst.Count == commandLst.Count)
-				generateScripForFlac.Add($"zone cmodel assign {GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.OnlyMohrCoul.ToString())}");
+				generateScripForFlac.Add($"zone cmodel assign {GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.MOHR_COULOMB.ToString())}");
 			else
 			{
 				foreach (var soil in commandLst)
 				{
 					// This range uses the bare name without the "Stratigraphy=" prefix that the
 					// parameter commands below use.
-					generateScripForFlac.Add($"zone cmodel assign {GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.OnlyMohrCoul.ToString())} range group \"{soil.Soil.Name}_{soil.SoilLayerType}\"");
+					generateScripForFlac.Add($"zone cmodel assign {GetCorrectNameOfSoilModel(FLACScriptSoilModelEnum.MOHR_COULOMB.ToString())} range group \"{soil.Soil.Name}_{soil.SoilLayerType}\"");
 				}
 			}
 
@@ -325,7 +325,7 @@ namespace ParatiePlus.Service.Engine
 			{
 				string layerName = $"Stratigraphy={item.Soil.Name}_{item.SoilLayerType}";
 
-				GenerateSoilAttForFlac(ref generateScripForFlac, item, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.OnlyMohrCoul, layerName);
+				GenerateSoilAttForFlac(ref generateScripForFlac, item, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MOHR_COULOMB, layerName);
 			}
 		}
 	}

@@ -19,6 +19,8 @@ using System.Text.Json;
 using ParatiePlus.Service.Engine;
 using SeepageAnalysis.Output;
 using seep;
+using ContourPressure = SeepageAnalysis.Output.ContourPressure;
+using Arrow = SeepageAnalysis.Output.Arrow;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
@@ -56,7 +58,7 @@ namespace ParatiePlus.Service.Engine
             // Unit weight of water is 10 in the V1 unit system, converted once to the unit system
             // current when the service is built. A later change of unit system does not update
             // gammaW.
-            var tempV1Quantity = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.V1, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            var tempV1Quantity = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
             gammaW = new PhysicalUnitWeight(tempV1Quantity).Value.Value;
             SettingsManager.SeepageEngineFileLocation = ParatiePlus.Util.ServiceLocator.ApplicationService.SeepageEngineFileLocation;
             EventsRegistration();

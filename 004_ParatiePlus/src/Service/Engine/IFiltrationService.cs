@@ -5,6 +5,8 @@ using SeepageAnalysis.Output;
 using System.Collections.Generic;
 using System.Xml;
 using seep;
+using ContourPressure = SeepageAnalysis.Output.ContourPressure;
+using Arrow = SeepageAnalysis.Output.Arrow;
 
 namespace ParatiePlus.Service.Engine
 {

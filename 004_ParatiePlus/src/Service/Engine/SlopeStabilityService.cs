@@ -150,7 +150,7 @@ namespace ParatiePlus.Service.Engine
                     {
                         if (s.SlopeStabilityAnalysisProperty != null)
                         {
-                            if (s.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.GENERIC)
+                            if (s.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.POLYLINE)
                             {
                                 s.SlopeStabilityAnalysisProperty.Active = false;
                             }
@@ -171,7 +171,7 @@ namespace ParatiePlus.Service.Engine
 				if (currentStage.SlopeStabilityAnalysisProperty != null) {
 					if (
 						currentStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod ==
-						CriticalSurfaceMethodTypeEnum.GENERIC) {
+						CriticalSurfaceMethodTypeEnum.POLYLINE) {
 						currentStage.SlopeStabilityAnalysisProperty.Active = false;
 					}
 				}
@@ -242,7 +242,7 @@ namespace ParatiePlus.Service.Engine
                 Error += errorCounter.ToString() + " " + ParatiePlusLocalization.SystemErrorsRes.SlopeStabilityError_AxisymmNotAllowed + "\n";
             }
 
-            if (stage.Water.WaterType == WaterTypeEnum.DIFFERENT_WATER_LEVEL)
+            if (stage.Water.WaterType == WaterTypeEnum.TABULAR)
             {
                 errorCounter++;
                 Error += errorCounter.ToString() + " " + ParatiePlusLocalization.SystemErrorsRes.SlopeStabilityError_InappropriateWT_diff + "\n";
@@ -251,7 +251,7 @@ namespace ParatiePlus.Service.Engine
 
             if (!stage.Water.UseFiltrationAnalysis)
             {
-                if (stage.Water.WaterType == WaterTypeEnum.SAME_WATER_LEVEL)
+                if (stage.Water.WaterType == WaterTypeEnum.LINEAR)
                 {
                     if ((stage.Parent.WallLeft != null) && stage.Parent.WallLeft.IsEnabled && (stage.Parent.WallRight != null) && stage.Parent.WallRight.IsEnabled)
                     {
@@ -538,7 +538,7 @@ namespace ParatiePlus.Service.Engine
 
             slopeStabilityAnalysisPropertyTO.Beta = new PhysicalPure(1);
             slopeStabilityAnalysisPropertyTO.Constant = new PhysicalPure(1);
-            slopeStabilityAnalysisPropertyTO.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.CIRCLE;
+            slopeStabilityAnalysisPropertyTO.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.CENTER_RADIUS;
             slopeStabilityAnalysisPropertyTO.DeltaSlice = new PhysicalLength(1);
             slopeStabilityAnalysisPropertyTO.MaxIterationsNumber = new PhysicalPure(100);
             slopeStabilityAnalysisPropertyTO.CheckSliceBaseVSActivePassiveWedge = false;
@@ -576,9 +576,9 @@ namespace ParatiePlus.Service.Engine
             slopeStabilityAnalysisPropertyTO.PolylinePointGrids = new List<PointGrid>();
             slopeStabilityAnalysisPropertyTO.RadiusNumber = new PhysicalPure(5);
             slopeStabilityAnalysisPropertyTO.RadiusNumberGrid = new PhysicalPure(5);
-            slopeStabilityAnalysisPropertyTO.ShapeFunctionType = ShapeFunctionsTypeEnum.LINEAR;
+            slopeStabilityAnalysisPropertyTO.ShapeFunctionType = ShapeFunctionsTypeEnum.CONSTANT;
             slopeStabilityAnalysisPropertyTO.SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.BISHOP;
-            slopeStabilityAnalysisPropertyTO.WallContributions = SlopeStabilityWallContributionTypeEnum.YES_UPSTREAM;
+            slopeStabilityAnalysisPropertyTO.WallContributions = SlopeStabilityWallContributionTypeEnum.GEOMETRIC_CONSTRAINT;
             slopeStabilityAnalysisPropertyTO.StartIntervalNumber = new PhysicalPure(3);
             slopeStabilityAnalysisPropertyTO.X = new PhysicalLength((dS.XMax.Value.Value - dS.XMin.Value.Value) / 2);
             slopeStabilityAnalysisPropertyTO.XEndIntervalLeft = new PhysicalLength(dS.XMin.Value.Value + boxSide);
@@ -627,16 +627,16 @@ namespace ParatiePlus.Service.Engine
 
             switch (slopeStabilityAnalysisProperty.CriticalSurfaceMethod)
             {
-                case CriticalSurfaceMethodTypeEnum.CIRCLE:
+                case CriticalSurfaceMethodTypeEnum.CENTER_RADIUS:
                     criticalSurfaces = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(slopeStabilityAnalysisProperty, stage);
                     break;
                 case CriticalSurfaceMethodTypeEnum.INTERVALS:
                     criticalSurfaces = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromInterval(slopeStabilityAnalysisProperty, stage);
                     break;
-                case CriticalSurfaceMethodTypeEnum.MESH_GRID:
+                case CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID:
                     criticalSurfaces = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromGridOfCenters(slopeStabilityAnalysisProperty, stage);
                     break;
-                case CriticalSurfaceMethodTypeEnum.GENERIC:
+                case CriticalSurfaceMethodTypeEnum.POLYLINE:
                     if(slopeStabilityAnalysisProperty.GoldenSearch == true)
                     {
                         string errorCaption = ParatiePlusLocalization.SlopeStabilityAnalysisPropertyRes.Message_ErrorCaption;
@@ -686,7 +686,7 @@ namespace ParatiePlus.Service.Engine
 
             }
             slopeStabilityResult.MethodType = stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod;
-            slopeStabilityResult.Classification = SlopeStabilityCriticalSurfaceClassification.ERROR;
+            slopeStabilityResult.Classification = SlopeStabilityCriticalSurfaceClassification.NOT_AVAILABLE;
             slopeStabilityResult.FS = new PhysicalPure(999);
             return slopeStabilityResult;
         }
@@ -824,7 +824,7 @@ namespace ParatiePlus.Service.Engine
 
 
 							//Il primo punto della spezzata corrisponde alla prima superficie con Z positiva.
-							if (currentTask.Classification != SlopeStabilityCriticalSurfaceClassification.INVALID)
+							if (currentTask.Classification != SlopeStabilityCriticalSurfaceClassification.NOT_VALID)
 							{
 								foundCritical = true;
 								if (currentTask.FS.Value != null)
@@ -1130,7 +1130,7 @@ namespace ParatiePlus.Service.Engine
 
 						// In the exhaustive path, only surfaces that are not INVALID and have an
 						// FS are kept. INVALID trials are never stored.
-						if (currentTask.Classification != SlopeStabilityCriticalSurfaceClassification.INVALID)
+						if (currentTask.Classification != SlopeStabilityCriticalSurfaceClassification.NOT_VALID)
 						{
 							if (currentTask.FS.Value != null)
 							{
@@ -1773,7 +1773,7 @@ namespace ParatiePlus.Service.Engine
                         i = currentFS = GetUserSelectionToThis(results);
 
                         if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID
-                            || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID_CRITICAL_NOT_LAST_ITERATION)
+                            || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                         {
                             currentFS = minFS = i;
                             if (minFS == 0)
@@ -1793,7 +1793,7 @@ namespace ParatiePlus.Service.Engine
                     for (int i = results.Count - 1; i >= 0; --i)
                     {
                         if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID
-                            || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID_CRITICAL_NOT_LAST_ITERATION)
+                            || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                         {
                             maxFS = i;
                             break;
@@ -1821,7 +1821,7 @@ namespace ParatiePlus.Service.Engine
             if (index >= 0 && index < results.Count)
             {
                 if (results[index].Classification == SlopeStabilityCriticalSurfaceClassification.VALID
-                    || results[index].Classification == SlopeStabilityCriticalSurfaceClassification.VALID_CRITICAL_NOT_LAST_ITERATION)
+                    || results[index].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                 {
                     currentFS = index;
                 }
@@ -1843,7 +1843,7 @@ namespace ParatiePlus.Service.Engine
                 for (int i = currentFS + 1; i < results.Count; ++i)
                 {
                     if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID
-                        || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID_CRITICAL_NOT_LAST_ITERATION)
+                        || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                     {
                         currentFS = i;
                         return;
@@ -1862,7 +1862,7 @@ namespace ParatiePlus.Service.Engine
                 for (int i = currentFS - 1; i >= 0; --i)
                 {
                     if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID
-                        || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID_CRITICAL_NOT_LAST_ITERATION)
+                        || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                     {
                         currentFS = i;
                         break;
@@ -1885,7 +1885,7 @@ namespace ParatiePlus.Service.Engine
             for (int i = results.Count - 1; i >= 0; --i)
             {
                 if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID
-                    || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID_CRITICAL_NOT_LAST_ITERATION)
+                    || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                 {
                     if (results[i].FS.Value.Value >= maxResult.FS.Value.Value)
                     {
@@ -1930,7 +1930,7 @@ namespace ParatiePlus.Service.Engine
             for (int i = 0; i < results.Count; ++i)
             {
                 if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID
-                    || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID_CRITICAL_NOT_LAST_ITERATION)
+                    || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                 {
                     if (results[i].FS.Value.Value <= minResult.FS.Value.Value)
                     {
@@ -2439,7 +2439,7 @@ namespace ParatiePlus.Service.Engine
 			{
 				// γw is 10 in SI units, converted to the project's unit system, so that
 				// pressure/γw gives a head in project length units.
-				Nullable<double> gamma = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom);
+				Nullable<double> gamma = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
 				List<IsoCurve> waterLineCurves = ServiceLocator.FiltrationService.GetWaterLineCurves(stage);
 				int kk = 0;
 				bool[] curveAlreadyInCalc = new bool[waterLineCurves.Count];
@@ -2616,7 +2616,7 @@ namespace ParatiePlus.Service.Engine
 				{
 					// Interface forces have one more point than there are slices: the left value
 					// of each slice, then the right value of the last slice.
-					case SlopeStabilityCriticalSurfaceForce.TOP_NORMAL: //Active Passive Wedge
+					case SlopeStabilityCriticalSurfaceForce.EI: //Active Passive Wedge
 						for (int i = 0; i < count; i++)
 						{
 							coordValue.Add(new ParatiePlus.Util.CoordinateValuePair
@@ -2625,7 +2625,7 @@ namespace ParatiePlus.Service.Engine
 						coordValue.Add(new ParatiePlus.Util.CoordinateValuePair
 							(result.SlicePropertiesList[count - 1].X_Final_CS.Value.Value, result.SlicePropertiesList[count - 1].Er.Value.Value));
 						break;
-					case SlopeStabilityCriticalSurfaceForce.TOP_TANGENTIAL: //Active Passive Wedge
+					case SlopeStabilityCriticalSurfaceForce.XI: //Active Passive Wedge
 						for (int i = 0; i < count; i++)
 						{
 							coordValue.Add(new ParatiePlus.Util.CoordinateValuePair
@@ -2636,14 +2636,14 @@ namespace ParatiePlus.Service.Engine
 						break;
 					// Base forces are divided by slice base length DeltaL to give values per unit
 					// length. A zero DeltaL would give infinity or NaN.
-					case SlopeStabilityCriticalSurfaceForce.BASE_ADMISSIBLE: //It's different for other methods
+					case SlopeStabilityCriticalSurfaceForce.SM: //It's different for other methods
 						for (int i = 0; i < count; i++)
 						{
 							coordValue.Add(new ParatiePlus.Util.CoordinateValuePair
 								(result.SlicePropertiesList[i].MiddleBottomPoint.X.Value.Value, result.SlicePropertiesList[i].MobilizedShear.Value.Value / result.SlicePropertiesList[i].DeltaL.Value.Value));
 						}
 						break;
-					case SlopeStabilityCriticalSurfaceForce.BASE_NORMAL:
+					case SlopeStabilityCriticalSurfaceForce.NP:
 						for (int i = 0; i < count; i++)
 						{
 							coordValue.Add(new ParatiePlus.Util.CoordinateValuePair

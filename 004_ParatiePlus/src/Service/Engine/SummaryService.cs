@@ -66,10 +66,10 @@ namespace ParatiePlus.Service.Engine
 
             string Displayunit = string.Empty;
 
-            string m_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.Displacement, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string kNm_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.Moment, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string kN_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.Shear, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string kNbym_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string m_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string kNm_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.MOMENT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string kN_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string kNbym_unit = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             if (Displayunit == string.Empty)
             {
                 // The displacement unit is taken from the first design assumption's X service,
@@ -323,7 +323,7 @@ namespace ParatiePlus.Service.Engine
                                         Waler waler = tiebacksummary.element.Waler;
                                         // A concrete section reports its concrete material; any
                                         // other section type reports its steel material.
-                                        string material_name = (waler.Section.WalerSectionType == WalerSectionTypeEnum.Concrete) ? waler.Section.ConcreteMaterial.Name : waler.Section.SteelMaterial.Name;
+                                        string material_name = (waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR) ? waler.Section.ConcreteMaterial.Name : waler.Section.SteelMaterial.Name;
                                         allsummary += " (" + waler.Name + " " + waler.Section.Name + "-" + material_name + ")";
                                     }
 
@@ -402,7 +402,7 @@ namespace ParatiePlus.Service.Engine
                                                                   + "\t" + unisupportsummary.Swaler_ratio_max + " " + panic(unisupportsummary.waler_ratio_max, ratiowarning_beam);
 
                                                 Waler waler = ServiceLocator.WalerService.GetWalerById(unisupportsummary.WalerId);
-                                                string material_name = (waler.Section.WalerSectionType == WalerSectionTypeEnum.Concrete) ? waler.Section.ConcreteMaterial.Name : waler.Section.SteelMaterial.Name;
+                                                string material_name = (waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR) ? waler.Section.ConcreteMaterial.Name : waler.Section.SteelMaterial.Name;
                                                 allsummary += " (" + waler.Name + " " + waler.Section.Name + "-" + material_name + ")";
                                             }
                                         }
@@ -472,12 +472,12 @@ namespace ParatiePlus.Service.Engine
                                 string material_name = "";
                                 if (i <= 0)
                                 {
-                                    material_name = (trusssummary.element.Waler.Section.WalerSectionType == WalerSectionTypeEnum.Concrete) ? trusssummary.element.Waler.Section.ConcreteMaterial.Name : trusssummary.element.Waler.Section.SteelMaterial.Name;
+                                    material_name = (trusssummary.element.Waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR) ? trusssummary.element.Waler.Section.ConcreteMaterial.Name : trusssummary.element.Waler.Section.SteelMaterial.Name;
                                     allsummary += " (" + trusssummary.element.Waler.Name + " " + trusssummary.element.Waler.Section.Name + "-" + material_name + ")";
                                 }
                                 else
                                 {
-                                    material_name = (trusssummary.element.SecondWaler.Section.WalerSectionType == WalerSectionTypeEnum.Concrete) ? trusssummary.element.SecondWaler.Section.ConcreteMaterial.Name : trusssummary.element.SecondWaler.Section.SteelMaterial.Name;
+                                    material_name = (trusssummary.element.SecondWaler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR) ? trusssummary.element.SecondWaler.Section.ConcreteMaterial.Name : trusssummary.element.SecondWaler.Section.SteelMaterial.Name;
                                     allsummary += " (" + trusssummary.element.SecondWaler.Name + " " + trusssummary.element.SecondWaler.Section.Name + "-" + material_name + ")";
                                 }
                             }
@@ -1638,10 +1638,10 @@ namespace ParatiePlus.Service.Engine
                 // Only serviceability, accidental and fatigue/dynamic assumptions contribute to
                 // displacements. Earth pressure ratios below are collected for every active
                 // assumption whatever its limit state.
-                bool iserviceDA = tempDA.LimitState == LimitStateEnum.Serviceability ||
-                    tempDA.LimitState == LimitStateEnum.AccidentalExistingBuilding ||
-                    tempDA.LimitState == LimitStateEnum.AccidentalHighRisk ||
-                    tempDA.LimitState == LimitStateEnum.FatigueOrDynamic;
+                bool iserviceDA = tempDA.LimitState == LimitStateEnum.SERVICE ||
+                    tempDA.LimitState == LimitStateEnum.SERVICE_RARE ||
+                    tempDA.LimitState == LimitStateEnum.SERVICE_FREQUENT ||
+                    tempDA.LimitState == LimitStateEnum.SERVICE_PERMANENT;
 
                 if (tempDA.IsActive)
                 {
@@ -1728,17 +1728,17 @@ namespace ParatiePlus.Service.Engine
 
                                         if (paraThrustList != null)
                                         {
-                                            double leftbalance = paraThrustList.GetTrueEffectiveThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Left, tempDA.Id);
-                                            double leftporepressure = paraThrustList.GetPorePressureThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Left, tempDA.Id);
-                                            double lefttotal = paraThrustList.GetTrueTotalThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Left, tempDA.Id);
-                                            double leftminimumallowable = paraThrustList.GetMinimumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Left, tempDA.Id);
-                                            double leftmaximumallowable = paraThrustList.GetMaximumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Left, tempDA.Id);
+                                            double leftbalance = paraThrustList.GetTrueEffectiveThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.LEFT, tempDA.Id);
+                                            double leftporepressure = paraThrustList.GetPorePressureThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.LEFT, tempDA.Id);
+                                            double lefttotal = paraThrustList.GetTrueTotalThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.LEFT, tempDA.Id);
+                                            double leftminimumallowable = paraThrustList.GetMinimumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.LEFT, tempDA.Id);
+                                            double leftmaximumallowable = paraThrustList.GetMaximumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.LEFT, tempDA.Id);
 
-                                            double rightbalance = paraThrustList.GetTrueEffectiveThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Right, tempDA.Id);
-                                            double rightporepressure = paraThrustList.GetPorePressureThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Right, tempDA.Id);
-                                            double righttotal = paraThrustList.GetTrueTotalThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Right, tempDA.Id);
-                                            double rightminimumallowable = paraThrustList.GetMinimumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Right, tempDA.Id);
-                                            double rightmaximumallowable = paraThrustList.GetMaximumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.Right, tempDA.Id);
+                                            double rightbalance = paraThrustList.GetTrueEffectiveThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.RIGHT, tempDA.Id);
+                                            double rightporepressure = paraThrustList.GetPorePressureThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.RIGHT, tempDA.Id);
+                                            double righttotal = paraThrustList.GetTrueTotalThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.RIGHT, tempDA.Id);
+                                            double rightminimumallowable = paraThrustList.GetMinimumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.RIGHT, tempDA.Id);
+                                            double rightmaximumallowable = paraThrustList.GetMaximumAllowableThrust(CurrentWall.Id, tempStage.Id, ParatieAnalysis.Result.Side.RIGHT, tempDA.Id);
 
                                             // A zero maximum allowable thrust is skipped, so no
                                             // division by zero reaches the ratio. A side whose

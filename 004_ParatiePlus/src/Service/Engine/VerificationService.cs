@@ -320,7 +320,7 @@ namespace ParatiePlus.Service.Engine
                                             }
 
                                             if (tieback.GroutingMethod ==
-                                                TieBack.TiebackGroutingMethodEnum.GravityInjection)
+                                                TieBack.TiebackGroutingMethodEnum.GRAVITY_GROUTING)
                                             {
                                                 // Every soil layer in the stratigraphy needs both
                                                 // the alpha and the qskin value for this grouting
@@ -739,10 +739,10 @@ namespace ParatiePlus.Service.Engine
                                     // TEMPORARY, VANCOUVER and US limit states. For any other
                                     // state the result is stored but flagged invalid.
                                     bool stressLimite = false;
-                                    if (designAssumption.LimitState == LimitStateEnum.PERMANENT ||
-                                        designAssumption.LimitState == LimitStateEnum.TEMPORARY ||
-                                        designAssumption.LimitState == LimitStateEnum.VANCOUVER ||
-                                        designAssumption.LimitState == LimitStateEnum.US)
+                                    if (designAssumption.LimitState == LimitStateEnum.SERVICE_PERMANENT ||
+                                        designAssumption.LimitState == LimitStateEnum.ULTIMATE ||
+                                        designAssumption.LimitState == LimitStateEnum.GEO ||
+                                        designAssumption.LimitState == LimitStateEnum.SERVICE)
                                     {
                                         stressLimite = true;
                                     }
@@ -779,10 +779,10 @@ namespace ParatiePlus.Service.Engine
                                     }
 
                                     bool stressLimite = false;
-                                    if (designAssumption.LimitState == LimitStateEnum.PERMANENT ||
-                                        designAssumption.LimitState == LimitStateEnum.TEMPORARY ||
-                                        designAssumption.LimitState == LimitStateEnum.VANCOUVER ||
-                                        designAssumption.LimitState == LimitStateEnum.US)
+                                    if (designAssumption.LimitState == LimitStateEnum.SERVICE_PERMANENT ||
+                                        designAssumption.LimitState == LimitStateEnum.ULTIMATE ||
+                                        designAssumption.LimitState == LimitStateEnum.GEO ||
+                                        designAssumption.LimitState == LimitStateEnum.SERVICE)
                                     {
                                         stressLimite = true;
                                     }
@@ -2088,7 +2088,7 @@ namespace ParatiePlus.Service.Engine
             {
                 // Struts with a steel section are collected separately for the truss check.
                 if (element is Strut etruss && etruss.Section.SteelSectionType !=
-                    SteelSectionTypeEnum.NONE)
+                    SteelSectionTypeEnum.None)
                 {
                     ParatieAnalysis.Service.ParatieTrussResultService paratieTrussResultService =
                         new ParatieAnalysis.Service.ParatieTrussResultService();
@@ -2841,7 +2841,7 @@ namespace ParatiePlus.Service.Engine
                         paratieBeamResultServiceForEnvelope,
                         paratieCwallResultServiceForEnvelope,
                         ref paratiaList, ref horizontalSectionList, ref designAssumptionLimitStateDictionary,
-                        MaterialType.REINFORCED_CONCRETE, caverEngine.ElementsBySection,
+                        MaterialType.CONCRETE_REINFORCED, caverEngine.ElementsBySection,
                         caverEngine.ParatiaSectionMapping);
                 }
                 catch (Exception ex)
@@ -3113,14 +3113,14 @@ namespace ParatiePlus.Service.Engine
                         // Waler lists are built only for active assumptions whose limit state is
                         // TEMPORARY, VANCOUVER, US or PERMANENT. Each call appends to the same
                         // list.
-                        if (designAssumption.LimitState == LimitStateEnum.TEMPORARY ||
-                            designAssumption.LimitState == LimitStateEnum.VANCOUVER ||
-                            designAssumption.LimitState == LimitStateEnum.US ||
-                            designAssumption.LimitState == LimitStateEnum.PERMANENT)
+                        if (designAssumption.LimitState == LimitStateEnum.ULTIMATE ||
+                            designAssumption.LimitState == LimitStateEnum.GEO ||
+                            designAssumption.LimitState == LimitStateEnum.SERVICE ||
+                            designAssumption.LimitState == LimitStateEnum.SERVICE_PERMANENT)
                         {
                             VerificationUtils.CreatesWalerListForProblem(project,
                                 analysedDesignSection, designAssumption, ref walerForVerificationList,
-                                MaterialType.REINFORCED_CONCRETE);
+                                MaterialType.CONCRETE_REINFORCED);
                         }
                     }
                 }
@@ -3164,7 +3164,7 @@ namespace ParatiePlus.Service.Engine
                     paratieBeamResultServiceForEnvelope,
                     paratieCwallResultServiceForEnvelope,
                     ref paratiaList, ref horizontalSectionList, ref designAssumptionLimitStateDictionary,
-                    MaterialType.STEEL_SECTION, null, null);
+                    MaterialType.STEEL_BEAM, null, null);
                 steelworldEngine.ParatiaList = paratiaList;
             }
         }
@@ -3195,17 +3195,17 @@ namespace ParatiePlus.Service.Engine
                 {
                     if (designAssumption.IsActive)
                     {
-                        if (designAssumption.LimitState == LimitStateEnum.TEMPORARY ||
-                            designAssumption.LimitState == LimitStateEnum.VANCOUVER ||
-                            designAssumption.LimitState == LimitStateEnum.US ||
-                            designAssumption.LimitState == LimitStateEnum.PERMANENT)
+                        if (designAssumption.LimitState == LimitStateEnum.ULTIMATE ||
+                            designAssumption.LimitState == LimitStateEnum.GEO ||
+                            designAssumption.LimitState == LimitStateEnum.SERVICE ||
+                            designAssumption.LimitState == LimitStateEnum.SERVICE_PERMANENT)
                         {
                             VerificationUtils.CreatesWalerListForProblem(project,
                                 analysedDesignSection, designAssumption, ref walerForVerificationList,
-                                MaterialType.STEEL_SECTION);
+                                MaterialType.STEEL_BEAM);
                             VerificationUtils.CreatesTrussListForProblem(project,
                                 analysedDesignSection, designAssumption, ref trussForVerificationList,
-                                MaterialType.STEEL_SECTION);
+                                MaterialType.STEEL_BEAM);
                         }
                     }
                 }

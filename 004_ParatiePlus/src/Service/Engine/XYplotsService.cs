@@ -207,7 +207,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleBeams(DesignSection ds, string wsel = null)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
     var wid = 0;
     try
     {
@@ -232,7 +232,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleTiebacks(DesignSection ds, string wsel = null)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
     var wid = 0;
     try
@@ -256,7 +256,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleRakers(DesignSection ds, string wsel = null)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
     var wid = 0;
     try
@@ -280,7 +280,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleSprings(DesignSection ds, string wsel = null)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
     var wid = 0;
     try
     {
@@ -303,7 +303,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleFixedSupports(DesignSection ds, string wsel = null)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
     var wid = 0;
     try
     {
@@ -327,7 +327,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleAnnularRings(DesignSection ds, string wsel = null)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
     var wid = 0;
     try
@@ -355,7 +355,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleTrusses(DesignSection ds)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
     var struts = ServiceLocator.StrutService.GetAllStrutsInProject();
     foreach (var strut in struts)
@@ -367,7 +367,7 @@ public class XYplotsService : IXYplotsService
   public List<string> GetAllPossibleSlabs(DesignSection ds)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
     var slabs = ServiceLocator.SlabService.GetAllSlabsInProject();
     foreach (var slab in slabs)
@@ -385,7 +385,7 @@ public class XYplotsService : IXYplotsService
     bool onlybeams = false)
   {
     var res = new List<string>();
-    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+    var unit = " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
     var wid = 0;
     try

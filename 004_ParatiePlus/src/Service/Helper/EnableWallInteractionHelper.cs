@@ -26,10 +26,10 @@ namespace ParatiePlus.Service.Helper
             // elements, and elements with no wall, are ignored.
             var leftElement = designSection.StructuralElementList
                 .OfType<WallElement>()
-                .FirstOrDefault(w => w.Wall != null && w.Wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.LeftWall);
+                .FirstOrDefault(w => w.Wall != null && w.Wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.LEFT);
             var rightElement = designSection.StructuralElementList
                 .OfType<WallElement>()
-                .FirstOrDefault(w => w.Wall != null && w.Wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.RightWall);
+                .FirstOrDefault(w => w.Wall != null && w.Wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.RIGHT);
 
             if (leftElement == null || rightElement == null)
                 return EnableWallInteractionCheckResult.WallElementMissing;

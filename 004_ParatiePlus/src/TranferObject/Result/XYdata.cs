@@ -220,8 +220,8 @@ namespace ParatiePlus.TranferObject.Result
                                 double factor = -1;
 
                                 List<Side> sides = new List<Side>();
-                                sides.Add(Side.UPHILL);
-                                sides.Add(Side.DOWNHILL);
+                                sides.Add(Side.RIGHT);
+                                sides.Add(Side.LEFT);
 
                                 foreach (Side side in sides)
                                 {
@@ -366,8 +366,8 @@ namespace ParatiePlus.TranferObject.Result
             List<ZValuePair> ret = new List<ZValuePair>();
 
             List<Side> sides = new List<Side>();
-            sides.Add(Side.UPHILL);
-            sides.Add(Side.DOWNHILL);
+            sides.Add(Side.RIGHT);
+            sides.Add(Side.LEFT);
 
             DesignSection dsreq = ServiceLocator.MainModelService.GetCurrentDesignSection();
 
@@ -472,7 +472,7 @@ namespace ParatiePlus.TranferObject.Result
 
                                             // The envelope is rebuilt once per element, on the
                                             // first side (UPHILL), and reused for DOWNHILL.
-                                            if (sd == Side.UPHILL)
+                                            if (sd == Side.RIGHT)
                                                 beamService.UpdateMomentEnvelope(walelreq.Id, designAssumptionIdAndStageIdForEnvelope);
                                             ret = beamService.GetEnvelope(sd, ResultType.MOMENT_RESULT_TYPE, walelreq.Id);
                                         }
@@ -480,7 +480,7 @@ namespace ParatiePlus.TranferObject.Result
                                         {
                                             uom = beamService.GetShearUom();
 
-                                            if (sd == Side.UPHILL)
+                                            if (sd == Side.RIGHT)
                                                 beamService.UpdateShearEnvelope(walelreq.Id, designAssumptionIdAndStageIdForEnvelope);
                                             ret = beamService.GetEnvelope(sd,ResultType.SHEAR_RESULT_TYPE,walelreq.Id);
                                         }
@@ -490,7 +490,7 @@ namespace ParatiePlus.TranferObject.Result
                                             {
                                                 // The UPHILL envelope is mirrored to negative x, so
                                                 // the two sides plot on opposite sides of the axis.
-                                                if (sd == Side.UPHILL)
+                                                if (sd == Side.RIGHT)
                                                     XYdataobj.xypts.Add(new XYpairs(-z.Value, z.Z));
                                                 else
                                                     XYdataobj.xypts.Add(new XYpairs(z.Value, z.Z));
@@ -671,10 +671,10 @@ namespace ParatiePlus.TranferObject.Result
                             // matches the wall's geometry.
                             factor = (double)walreq.ExitCosine.Value;
 
-                            Side sd = Side.UPHILL;
+                            Side sd = Side.RIGHT;
                             sd = source.ToString().Contains(SoilResultsSourceEnum.UPHILL.ToString())
-                                ? (factor > 0 ? Side.UPHILL : Side.DOWNHILL)
-                                : (factor > 0 ? Side.DOWNHILL : Side.UPHILL);
+                                ? (factor > 0 ? Side.RIGHT : Side.LEFT)
+                                : (factor > 0 ? Side.LEFT : Side.RIGHT);
 
                             foreach (Stage stage in ds.StageList)
                             {
@@ -749,8 +749,8 @@ namespace ParatiePlus.TranferObject.Result
                         {
                             double MinRatio = 0;
                             List<Side> sides = new List<Side>();
-                            sides.Add(Side.UPHILL);
-                            sides.Add(Side.DOWNHILL);
+                            sides.Add(Side.RIGHT);
+                            sides.Add(Side.LEFT);
                             foreach (Side side in sides)
                             {
                                 double trueEffiThrust = thrustService.GetTrueEffectiveThrust(walreq.Id, stage.Id, side, da.Id);

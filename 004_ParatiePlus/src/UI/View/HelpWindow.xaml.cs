@@ -1,4 +1,3 @@
-using ActiproSoftware.Windows.Controls.Grids;
 using Microsoft.Web.WebView2.Core;
 using ParatiePlus.UI.ViewModel;
 using System;

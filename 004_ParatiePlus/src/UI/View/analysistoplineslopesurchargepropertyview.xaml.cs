@@ -1,7 +1,6 @@
 using log4net;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModelAnalyzer;
-using Unit = ParatiePlusModel.Model.ModelObject.ModelObject.EnumPhysicalQuantity;
 
 namespace ParatiePlus.UI.View
 {

@@ -1,8 +1,6 @@
 using ParatiePlusModel.Model.ModelObject;
 using System.Windows;
 using System.Windows.Controls;
-using MaterialObject = ParatiePlusModel.Model.ModelObject.MaterialObject;
-using Unit = ParatiePlusModel.Model.ModelObject.ModelObject.EnumPhysicalQuantity;
 
 namespace ParatiePlus.UI.View
 {

@@ -11,7 +11,6 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using Material = ParatiePlusModel.Model.ModelObject.Material;
 
 namespace ParatiePlus.UI.ViewModel
 {

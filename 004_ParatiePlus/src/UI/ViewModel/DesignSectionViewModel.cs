@@ -11,7 +11,7 @@ using ParatiePlus.Drawing.Util;
 using ParatiePlus.Drawing.View;
 using ParatiePlus.Drawing.ViewModel;
 using ParatiePlus.Event;
-using ParatiePlus.Service.Core.Impl;
+using StateEnum = ParatiePlus.Service.Core.Impl.StateEnum;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.View;

@@ -4,7 +4,7 @@ using Microsoft.Win32;
 using netDxf;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Service.Core;
-using ParatiePlus.Service.Core.Impl;
+using StateEnumSpring = ParatiePlus.Service.Core.Impl.StateEnumSpring;
 using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
@@ -46,7 +46,7 @@ namespace ParatiePlus.UI.ViewModel
         Line myline;
 
         //NUOVO
-        private Drawing.Util.GeometryInfo _geometryInfo;
+        private ParatiePlus.Drawing.Util.GeometryInfo _geometryInfo;
         protected CircleFigureSimple2D ssFlyingPointForLens;
         protected CircleFigureSimple2D Hand;
         protected List<PointXZ> ssClickedPointsForLens;

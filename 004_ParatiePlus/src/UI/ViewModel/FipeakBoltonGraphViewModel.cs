@@ -966,7 +966,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Subscribes to GraphFunction events; the handler is empty, so messages have no
             // effect.
-            CommunityToolkit.Mvvm.Messaging.IMessengerExtensions.Register<ParatiePlus.Event.Event<GraphFunction>>(Messenger.Default, this, GraphFunctionEventHandler);
+            CommunityToolkit.Mvvm.Messaging.IMessengerExtensions.Register<ParatiePlus.Event.Event<GraphFunction>>(CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default, this, GraphFunctionEventHandler);
         }
 
 

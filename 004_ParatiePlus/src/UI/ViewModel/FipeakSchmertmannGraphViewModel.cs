@@ -1,4 +1,3 @@
-using ActiproSoftware.Windows.Controls.Grids.Cells;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;

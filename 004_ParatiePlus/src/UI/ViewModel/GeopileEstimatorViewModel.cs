@@ -108,7 +108,7 @@ namespace ParatiePlus.UI.ViewModel
             this.PlotModelPile.Axes.Clear();
             // The axis keys "M", "V" and "Z" given here must match the XAxisKey and YAxisKey set
             // on the series in calculate, or those series will not bind to these axes.
-            AddAxisToPlotModel(_pileAxis, AxisPosition.Bottom, Geometry + " [" + uz + "]", "Y", PlotModelPile);
+            AddAxisToPlotModel(_pileAxis, AxisPosition.Bottom, ParatiePlusLocalization.GeopileEstimatorRes.Geometry + " [" + uz + "]", "Y", PlotModelPile);
             AddAxisToPlotModel(_zPileAxis, AxisPosition.Left, "Z [" + uz + "]", "Z", PlotModelPile);
 
             plotControllerPile.BindMouseDown(OxyMouseButton.Middle, OxyPlot.PlotCommands.PanAt);

@@ -220,16 +220,16 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Every handler below runs on the thread that sends the message. Handlers that change
             // controls therefore expect to be called on the UI thread.
-            Messenger.Register<Event<Project>>(this, ProjectEventHandler);
-            Messenger.Register<Event<ProjectInfo>>(this, ProjectInfoEventHandler);
-            Messenger.Register<Event<DesignSection>>(this, DesignSectionEventHandler);
-            Messenger.Register<Event<Stage>>(this, StageEventHandler);
-            Messenger.Register<Event<ShearReinforcement>>(this, ShearReinforcementEventHandler);
-            Messenger.Register<Event<UserRequestTO>>(this, UserRequestTOEventHandler);
-            Messenger.Register<AnalysisEvent<AnalysisMessageTO>>(this, AnalysisEventHandler);
-            Messenger.Register<VerificationEvent<VerificationMessageTO>>(this, VerificationEventHandler);
-            Messenger.Register<AnalysisEvent<FiltrationMessageTO>>(this, SeepageEventHandler);
-            Messenger.Register<SlopeStabilityAnalysisEvent<SlopeStabilityAnalysisMessageTO>>(this, SlopeStabilityAnalysisEventHandler);
+            WeakReferenceMessenger.Default.Register<Event<Project>>(this, ProjectEventHandler);
+            WeakReferenceMessenger.Default.Register<Event<ProjectInfo>>(this, ProjectInfoEventHandler);
+            WeakReferenceMessenger.Default.Register<Event<DesignSection>>(this, DesignSectionEventHandler);
+            WeakReferenceMessenger.Default.Register<Event<Stage>>(this, StageEventHandler);
+            WeakReferenceMessenger.Default.Register<Event<ShearReinforcement>>(this, ShearReinforcementEventHandler);
+            WeakReferenceMessenger.Default.Register<Event<UserRequestTO>>(this, UserRequestTOEventHandler);
+            WeakReferenceMessenger.Default.Register<AnalysisEvent<AnalysisMessageTO>>(this, AnalysisEventHandler);
+            WeakReferenceMessenger.Default.Register<VerificationEvent<VerificationMessageTO>>(this, VerificationEventHandler);
+            WeakReferenceMessenger.Default.Register<AnalysisEvent<FiltrationMessageTO>>(this, SeepageEventHandler);
+            WeakReferenceMessenger.Default.Register<SlopeStabilityAnalysisEvent<SlopeStabilityAnalysisMessageTO>>(this, SlopeStabilityAnalysisEventHandler);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using static ParatiePlus.Util.ServiceLocator;
-using ActiproSoftware.Text;
 using ParatiePlus.Properties;
 
 using log4net;

@@ -1,5 +1,4 @@
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.Util;

@@ -5,7 +5,6 @@ using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
 using System.Collections.Generic;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlusModel.Model.ModelObject;
@@ -18,10 +17,8 @@ using ParatieAnalysis;
 using System.Diagnostics.Eventing.Reader;
 using CommunityToolkit.Mvvm.Messaging;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using ActiproSoftware.Windows.Media;
 using System.Windows.Controls;
 using ParatiePlusModel;
-using ActiproSoftware.Windows.Data;
 
 namespace ParatiePlus.UI.ViewModel
 {

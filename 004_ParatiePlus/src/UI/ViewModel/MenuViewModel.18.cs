@@ -16,7 +16,6 @@ using ParatiePlus.Drawing.ViewModel;
 using ParatiePlus.Service.Core;
 using Xceed.Wpf.Toolkit;
 using Colors = System.Windows.Media.Colors;
-using Message = ParatiePlus.UI.Model.Message.Message;
 using MessageBox = System.Windows.MessageBox;
 
 namespace ParatiePlus.UI.ViewModel

@@ -1,6 +1,4 @@
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
-using ActiproSoftware.Windows.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using CommunityToolkit.Mvvm.Input;

@@ -13,6 +13,7 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 using System.Collections.Generic;
 using System.Windows;
+using Environment = ParatiePlusModel.Model.Environment;
 
 
 namespace ParatiePlus.UI.ViewModel

@@ -1,4 +1,3 @@
-using ActiproSoftware.Windows.Shapes;
 using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;

@@ -21,7 +21,6 @@ using System.Windows.Threading;
 using System.Drawing.Drawing2D;
 using ParatiePlus.TransferObject;
 using log4net;
-using ExportPointContainer = ParatiePlusModel.Model.ModelObject.ExportPointContainer;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Xml.Serialization;
 
@@ -34,16 +33,7 @@ namespace ParatiePlus.UI.ViewModel
     {
         #region Undo management - updated with ActionManager. From HeadFirst
 
-        /// <summary>
-        /// The <see cref="ActionManager" /> property's name.
-        /// </summary>
-        public const string ActionManagerPropertyName = "ActionManager";
 
-        /// <summary>
-        /// The undo stack is shared through the static CommandManager. This property only exposes a
-        /// manager for binding, and replacing it raises PropertyChanged by name.
-        /// </summary>
-        private ActionManager _actionManager;
 
         /// <summary>
         /// Gets the ActionManager property. For DataBinding
@@ -58,16 +48,7 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
 
-        /// <summary>
-        /// The <see cref="UndoableActions" /> property's name.
-        /// </summary>
-        public const string UndoableActionsPropertyName = "UndoableActions";
 
-        /// <summary>
-        /// Replacing the whole list raises a change notification. Mutating the list in place does
-        /// not, because List&lt;T&gt; is not observable.
-        /// </summary>
-        private List<ParatiePlusAction> _undoableActions;
 
         /// <summary>
         /// Sets and gets the UndoableActions property.
@@ -82,12 +63,7 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
 
-        /// <summary>
-        /// The <see cref="RedoableActions" /> property's name.
-        /// </summary>
-        public const string RedoableActionsPropertyName = "RedoableActions";
 
-        private List<ParatiePlusAction> _redoableActions;
 
         /// <summary>
         /// Sets and gets the RedoableActions property.
@@ -106,12 +82,7 @@ namespace ParatiePlus.UI.ViewModel
 
         #region Results Clean button state
 
-        /// <summary>
-        /// The <see cref="SeepageResultsPresent" /> property's name.
-        /// </summary>
-        public const string SeepageResultsPresentPropertyName = "SeepageResultsPresent";
 
-        private bool _seepageResultsPresent = false;
 
         /// <summary>
         /// Sets and gets the SeepageResultsPresent property.
@@ -123,12 +94,7 @@ namespace ParatiePlus.UI.ViewModel
             set => Set(ref _seepageResultsPresent, value);
         }
 
-        /// <summary>
-        /// The <see cref="CleanResultsEnabled" /> property's name.
-        /// </summary>
-        public const string CleanResultsEnabledPropertyName = "CleanResultsEnabled";
 
-        private bool? _cleanResultsEnabled;
 
         /// <summary>
         /// Sets and gets the CleanResultsEnabled property.
@@ -154,12 +120,7 @@ namespace ParatiePlus.UI.ViewModel
             set => Set(ref _cleanResultsEnabled, value);
         }
 
-        /// <summary>
-        /// The <see cref="SlopeStabilityEnabled" /> property's name.
-        /// </summary>
-        public const string SlopeStabilityEnabledPropertyName = "SlopeStabilityEnabled";
 
-        private bool _slopeStabilityEnabled;
 
         /// <summary>
         /// Sets and gets the SlopeStabilityEnabled property.
@@ -171,12 +132,7 @@ namespace ParatiePlus.UI.ViewModel
             set => Set(ref _slopeStabilityEnabled, value);
         }
 
-        /// <summary>
-        /// The <see cref="SlopeStabilityResultsPresent" /> property's name.
-        /// </summary>
-        public const string SlopeStabilityResultsPresentPropertyName = "SlopeStabilityResultsPresent";
 
-        private bool _slopeStabilityResultsPresent;
 
         /// <summary>
         /// Sets and gets the SlopeStabilityResultsPresent property.
@@ -188,12 +144,7 @@ namespace ParatiePlus.UI.ViewModel
             set => Set(ref _slopeStabilityResultsPresent, value);
         }
 
-        /// <summary>
-        /// The <see cref="SlopeStabilityNextFSPresent" /> property's name.
-        /// </summary>
-        public const string SlopeStabilityNextFSPresentPropertyName = "SlopeStabilityNextFSPresent";
 
-        private bool _slopeStabilityNextFSPresent;
 
         /// <summary>
         /// Sets and gets the SlopeStabilityNextFSPresent property.
@@ -210,7 +161,6 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public const string SlopeStabilityCriticalSurfacesSummaryViewPropertyName = "SlopeStabilityCriticalSurfacesSummaryView";
 
-        private SlopeStabilityCriticalSurfacesSummaryView _SlopeStabilityCriticalSurfacesSummaryView;
 
         /// <summary>
         /// Sets and gets the SlopeStabilityCriticalSurfacesSummaryView property.
@@ -223,12 +173,7 @@ namespace ParatiePlus.UI.ViewModel
             set => _SlopeStabilityCriticalSurfacesSummaryView = value;
         }
 
-        /// <summary>
-        /// The <see cref="SlopeStabilitySetReport" /> property's name.
-        /// </summary>
-        public const string SlopeStabilitySetReportPropertyName = "SlopeStabilitySetReport";
 
-        private bool _slopeStabilitySetReport;
 
         /// <summary>
         /// Sets and gets the SlopeStabilitySetReport property.
@@ -239,12 +184,7 @@ namespace ParatiePlus.UI.ViewModel
             get => _slopeStabilitySetReport;
             set => Set(ref _slopeStabilitySetReport, value);
         }
-        /// <summary>
-        /// The <see cref="SlopeStabilityPreviousFSPresent" /> property's name.
-        /// </summary>
-        public const string SlopeStabilityPreviousFSPresentPropertyName = "SlopeStabilityPreviousFSPresent";
 
-        private bool _slopeStabilityPreviousFSPresent;
 
         /// <summary>
         /// Sets and gets the SlopeStabilityPreviousFSPresent property.
@@ -256,12 +196,7 @@ namespace ParatiePlus.UI.ViewModel
             set => Set(ref _slopeStabilityPreviousFSPresent, value);
         }
 
-        /// <summary>
-        /// The <see cref="SlopeStabilitySliceForcesAvailable" /> property's name.
-        /// </summary>
-        public const string SlopeStabilitySliceForcesAvailablePropertyName = "SlopeStabilitySliceForcesAvailable";
 
-        private bool _slopeStabilitySliceForcesAvailable;
 
         /// <summary>
         /// Sets and gets the SlopeStabilitySliceForcesAvailable property.
@@ -273,12 +208,7 @@ namespace ParatiePlus.UI.ViewModel
             set => Set(ref _slopeStabilitySliceForcesAvailable, value);
         }
 
-        /// <summary>
-        /// The <see cref="SlopeStabilitySliceXiForcesAvailable" /> property's name.
-        /// </summary>
-        public const string SlopeStabilitySliceXiForcesAvailablePropertyName = "SlopeStabilitySliceXiForcesAvailable";
 
-        private bool _slopeStabilitySliceXiForcesAvailable;
 
         /// <summary>
         /// Sets and gets the SlopeStabilitySliceXiForcesAvailable property.
@@ -291,12 +221,7 @@ namespace ParatiePlus.UI.ViewModel
         }
 
 
-        /// <summary>
-        /// The <see cref="SlopeStabilityResultsFoSContourAvailable" /> property's name.
-        /// </summary>
-        public const string SlopeStabilityResultsFoSContourAvailablePropertyName = "SlopeStabilityResultsFoSContourAvailable";
 
-        private bool _slopeStabilityResultsFoSContourAvailable;
 
         /// <summary>
         /// Sets and gets the SlopeStabilityResultsFoSContourAvailable property.
@@ -314,7 +239,6 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public const string SlopeStabilityAnalysisPropertyPropertyName = "SlopeStabilityAnalysisProperty";
 
-        private SlopeStabilityAnalysisProperty _slopeStabilityAnalysisProperty;
 
         /// <summary>
         /// Sets and gets the SlopeStabilityAnalysisProperty property.
@@ -329,9 +253,7 @@ namespace ParatiePlus.UI.ViewModel
 
         #region ImportDXF
 
-        public const string ImportDXFEnabledPropertyName = "ImportDXFEnabled";
 
-        private bool _importDXFEnabled = false;
 
         public bool ImportDXFEnabled
         {
@@ -495,7 +417,6 @@ namespace ParatiePlus.UI.ViewModel
 
         #region Project Info Command
 
-        private RelayCommand _projectInfoCommand;
         
         public RelayCommand ProjectInfoCommand
         {
@@ -535,7 +456,6 @@ namespace ParatiePlus.UI.ViewModel
 
         #region Edit Command
        
-        private RelayCommand _undoCommand;
         
         public RelayCommand UndoCommand
         {
@@ -555,7 +475,6 @@ namespace ParatiePlus.UI.ViewModel
         }
 
         
-        private RelayCommand _redoCommand;
         
         public RelayCommand RedoCommand
         {
@@ -576,7 +495,6 @@ namespace ParatiePlus.UI.ViewModel
 
         #region File Command
 
-        private RelayCommand _newProjectCommand;
 
         /// <summary>
         /// Gets the NewProjectCommand.
@@ -636,7 +554,6 @@ namespace ParatiePlus.UI.ViewModel
         }
 
 
-        private RelayCommand _newSlopeStabilityProjectCommand;
 
         /// <summary>
         /// Gets the NewSlopeStabilityProjectCommand.
@@ -687,7 +604,6 @@ namespace ParatiePlus.UI.ViewModel
 
        }
 
-        private RelayCommand _newRetainingWallProjectCommand;
 
         /// <summary>
         /// Gets the NewRetainingWallProjectCommand.
@@ -757,7 +673,6 @@ namespace ParatiePlus.UI.ViewModel
 
         }
 
-        private RelayCommand _importProjectFromDXFCommand;
 
         /// <summary>
         /// Gets the ImportProjectFromDXFCommand.
@@ -833,7 +748,6 @@ namespace ParatiePlus.UI.ViewModel
         }
 
 
-        private RelayCommand _openProjectCommand;
 
         /// <summary>
         /// Gets the OpenProjectCommand.

@@ -243,7 +243,6 @@ namespace ParatiePlus.UI.ViewModel
         }
 
         //ShowCreditsCommand
-        private RelayCommand _showCreditsCommand;
 
         public RelayCommand ShowCreditsCommand
         {

@@ -14,13 +14,9 @@ using ParatiePlusModel.Model.ModelObject;
 using Button = ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
 using CommunityToolkit.Mvvm.Input;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlusModel.Model.ModelObject.Wall.WallSection.Veneto;
-using ParatiePlusModel.Model.ModelObject.Wall.WallSection;
 using ParatiePlusModelAnalyzer;
 using ParatiePlus.Service.Core.Impl;
-using ParatiePlusModel.Model.ModelObject.Project.Option;
 using log4net.Repository.Hierarchy;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
 
 namespace ParatiePlus.UI.ViewModel
 {

@@ -28,7 +28,6 @@ using Application = System.Windows.Application;
 using Clipboard = System.Windows.Clipboard;
 using Clipper2Lib;
 using MessageBox = System.Windows.MessageBox;
-using StringClipboard = ParatiePlus.Utility.StringClipboard;
 using Window = System.Windows.Window;
 
 namespace ParatiePlus.UI.ViewModel;
@@ -384,7 +383,6 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
     public const string SlopeStabilityResultsFoSContourAvailablePropertyName = "SlopeStabilityResultsFoSContourAvailable";
     private bool _slopeStabilityResultsFoSContourAvailable;
 
-    private const string SlopeStabilityAnalysisPropertyPropertyName = "SlopeStabilityAnalysisProperty";
 
     /// <summary>
     /// Starts as null, so readers must check for null before using it.

@@ -13,11 +13,6 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 
 using Tasks = System.Threading.Tasks;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Backstage;
-using ActiproSoftware.Windows.Controls.Grids.Primitives;
-using ActiproSoftware.Windows.Media;
-using ActiproSoftware.Windows.Controls.Spinners;
-using ActiproSoftware.Windows.Controls.Navigation;
 using CommunityToolkit.Mvvm.Input;
 using ActiproSoftware.Windows.Controls.Docking;
 using System.Windows.Controls.Primitives;

@@ -15,7 +15,6 @@ namespace ParatiePlus.UI.ViewModel
     {
 
         #region Logger Global Instance
-        private static readonly ILog logger = LogManager.GetLogger(typeof(ModelExplorerViewModel));
         #endregion Logger
 
         #region Main processes

@@ -8,7 +8,6 @@ using ParatiePlus.UI.View;
 using System.Windows.Controls;
 using Point = System.Windows.Point;
 using OxyPlot;
-using FileFolderPath = ParatiePlus.UI.Utils.FileFolderPath;
 
 namespace ParatiePlus.UI.ViewModel
 {

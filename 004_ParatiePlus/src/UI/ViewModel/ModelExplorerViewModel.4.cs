@@ -7,6 +7,7 @@ using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model;
 using log4net;
 using System.Data.Common;
 using CommunityToolkit.Mvvm.Messaging;

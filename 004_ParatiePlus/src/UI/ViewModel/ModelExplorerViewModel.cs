@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 
 using log4net;
-using ActiproSoftware.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 

@@ -475,7 +475,7 @@ namespace ParatiePlus.UI.ViewModel
 			return SetProperty(ref field, newValue, propertyName);
 		}
 
-		protected bool Set<T>(ref T field, T newValue, string propertyName)
+		protected bool Set<T>(ref T field, T newValue, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
 		{
 			return SetProperty(ref field, newValue, propertyName);
 		}

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
+using Environment = ParatiePlusModel.Model.Environment;
 
 
 namespace ParatiePlus.UI.ViewModel

@@ -23,6 +23,7 @@ using ParatieAnalysis.Engine;
 using ParatieAnalysis.Exception;
 using ParatieAnalysis.Input;
 using ParatieAnalysis.Utils;
+using WallElement = ParatiePlusModel.Model.ModelObject.WallElement;
 using ParatiePlus.Command;
 using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;

@@ -437,7 +437,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
             // Rooting at My Computer lets the user browse every drive.
-            dlg.RootFolder = Environment.SpecialFolder.MyComputer;
+            dlg.RootFolder = System.Environment.SpecialFolder.MyComputer;
 
             // Lets the user create the projects folder from inside the dialog.
             dlg.ShowNewFolderButton = true;

@@ -10,7 +10,6 @@ using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using reports = ParatiePlus.Report.Report;
 using log4net;
 using ParatiePlus.UI.View;
 using Stage = ParatiePlusModel.Model.ModelObject.Stage;

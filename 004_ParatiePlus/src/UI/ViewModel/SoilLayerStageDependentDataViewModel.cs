@@ -14,6 +14,7 @@ using ParatiePlusLocalization;
 using ParatiePlus.UI.Component.Converter;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
+using ModelObject = ParatiePlusModel.Model.ModelObject;
 using System.Windows.Data;
 
 namespace ParatiePlus.UI.ViewModel

@@ -7,7 +7,6 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using static ParatiePlusModel.Model.UomSystem;
-using ParatiePlusModel.Model.UomSystem.Extension;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

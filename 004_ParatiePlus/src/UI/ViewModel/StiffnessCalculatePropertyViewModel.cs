@@ -7,6 +7,7 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using log4net;
 using ParatiePlusLocalization;
+using Environment = ParatiePlusModel.Model.Environment;
 
 
 namespace ParatiePlus.UI.ViewModel

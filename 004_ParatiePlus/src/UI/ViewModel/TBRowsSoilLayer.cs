@@ -5,7 +5,6 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
 using System.Collections.Generic;
 using ParatiePlusModel.Model;
-using ProjectConstants = ParatiePlusModel.Model.Constants.Constants;
 
 namespace ParatiePlus.UI.ViewModel
 {

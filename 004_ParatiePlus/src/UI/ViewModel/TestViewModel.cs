@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using netDxf;
 using netDxf.Entities;
 using ParatiePlus.Command;
-using netDxf.Collections;
 using System.Windows.Media;
 
 

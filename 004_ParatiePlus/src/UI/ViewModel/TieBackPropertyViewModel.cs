@@ -10,6 +10,7 @@ using ParatiePlus.Command;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.View;
+using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;

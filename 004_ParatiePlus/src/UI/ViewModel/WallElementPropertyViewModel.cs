@@ -8,6 +8,7 @@ using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Collections.Generic;

@@ -292,7 +292,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // This is 1 metre expressed in the current unit system, which makes the value a
                 // multiplier from metres to current units.
                 PhysicalLength length = new PhysicalLength(1);
-                UomChangeManager.ChangeUomOnProperty(length, UomSystemEnum.SIUnit, Environment.CurrentUomSystem);
+                UomChangeManager.ChangeUomOnProperty(length, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
                 return length;
             }
         }
@@ -306,7 +306,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 // Note: The length is defined in SIUnits
                 PhysicalLength length = new PhysicalLength(3.0);
-                UomChangeManager.ChangeUomOnProperty(length, UomSystemEnum.SIUnit, Environment.CurrentUomSystem);
+                UomChangeManager.ChangeUomOnProperty(length, UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
                 return length;
             }
         }

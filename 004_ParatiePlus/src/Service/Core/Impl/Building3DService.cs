@@ -81,12 +81,12 @@ namespace ParatiePlus.Service.Core.Impl
             }
             newBuilding3D.Angle = new PhysicalAngle(0.0);
             newBuilding3D.GradeElevation = new PhysicalLength(0.0);
-            newBuilding3D.BasementHeight_Hb = new PhysicalLength(UomSystem.Convert(new PhysicalLength(4), UomSystemEnum.SI_EC7_Light, project.ProjectUom).Value);
+            newBuilding3D.BasementHeight_Hb = new PhysicalLength(UomSystem.Convert(new PhysicalLength(4), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             newBuilding3D.Name = "Building";
-            newBuilding3D.SuperstructureHeight_Hs = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8), UomSystemEnum.SI_EC7_Light, project.ProjectUom).Value);
-            newBuilding3D.WidthOnX = new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.SI_EC7_Light, project.ProjectUom).Value);
-            newBuilding3D.WidthOnY = new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.SI_EC7_Light, project.ProjectUom).Value);
-            newBuilding3D.FootingThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.SI_EC7_Light, project.ProjectUom).Value);
+            newBuilding3D.SuperstructureHeight_Hs = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            newBuilding3D.WidthOnX = new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            newBuilding3D.WidthOnY = new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            newBuilding3D.FootingThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             newBuilding3D.X = new PhysicalLength(x);
             newBuilding3D.Y = new PhysicalLength(0.0);
 

@@ -287,7 +287,7 @@ namespace ParatiePlus.Service.Core.Impl
                 Angle = strut.Angle != null ? new PhysicalAngle(strut.Angle.Value) : new PhysicalAngle(0),
                 HasLeftWaler = strut.HasLeftWaler,
                 HasRightWaler = strut.HasRightWaler,
-                HorizontalSpacing = strut.HorizontalSpacing != null ? new PhysicalLength(strut.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.enuMetricSystem, ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
+                HorizontalSpacing = strut.HorizontalSpacing != null ? new PhysicalLength(strut.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
                 PreStress = new PhysicalForce(strut.PreStress != null ? strut.PreStress.Value : 0),
                 IsConnectedToSlaveNode = strut.IsConnectedToSlaveNode,
                 IsTensionAllowed = strut.IsTensionAllowed,

@@ -87,7 +87,7 @@ namespace ParatiePlus.Service.Core.Impl
             result.Z = raker.Z != null ? new PhysicalLength(raker.Z.Value) : new PhysicalLength(0);
             // A missing spacing defaults to 1 m expressed in the project's unit system, so a
             // project in feet gets about 3.28 rather than a bare 1.
-            result.HorizontalSpacing = raker.HorizontalSpacing != null ? new PhysicalLength(raker.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            result.HorizontalSpacing = raker.HorizontalSpacing != null ? new PhysicalLength(raker.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             result.PreStress = raker.PreStress != null ? new PhysicalForce(raker.PreStress.Value) : new PhysicalForce(0);
 
             if (raker.Waler == null)
@@ -198,7 +198,7 @@ namespace ParatiePlus.Service.Core.Impl
             result.WinklerConstant = slab.WinklerConstant != null ? new PhysicalUnitWeight(slab.WinklerConstant.Value) : new PhysicalUnitWeight(0);
             result.WinklerConstant = slab.WinklerConstant != null ? new PhysicalUnitWeight(slab.WinklerConstant.Value) : new PhysicalUnitWeight(0);
             // A missing spacing defaults to 1 m converted to the project's units.
-            result.HorizontalSpacing = slab.HorizontalSpacing != null ? new PhysicalLength(slab.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            result.HorizontalSpacing = slab.HorizontalSpacing != null ? new PhysicalLength(slab.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             result.PreStress = slab.PreStress != null ? new PhysicalForce(slab.PreStress.Value) : new PhysicalForce(0);
 
 
@@ -292,7 +292,7 @@ namespace ParatiePlus.Service.Core.Impl
             result.Name = fixedSupport.Name;
             result.Z = fixedSupport.Z != null ? new PhysicalLength(fixedSupport.Z.Value) : new PhysicalLength(0);
             // A missing spacing defaults to 1 m converted to the project's units.
-            result.HorizontalSpacing = fixedSupport.HorizontalSpacing != null ? new PhysicalLength(fixedSupport.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            result.HorizontalSpacing = fixedSupport.HorizontalSpacing != null ? new PhysicalLength(fixedSupport.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             result.PreStress = fixedSupport.PreStress != null ? new PhysicalForce(fixedSupport.PreStress.Value) : new PhysicalForce(0);
 
             // The copied wall is used only when walls were cloned first; otherwise the new

@@ -197,7 +197,7 @@ namespace ParatiePlus.Service.Core.Impl
             combinedcombinedWallElement.Z = new PhysicalLength(0);
             // The default lower limit is -15 in metric units, converted to the project's unit
             // system. The default Z is 0.
-            combinedcombinedWallElement.ZMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-15), UomSystemEnum.METRIC, p.ProjectUom).Value);
+            combinedcombinedWallElement.ZMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-15), UomSystemEnum.M_KN_S_K, p.ProjectUom).Value);
             // The name is made unique within the current design section, not within the wall's
             // design section.
             combinedcombinedWallElement.Name = ProposeName(ServiceLocator.MainModelService.GetCurrentDesignSection(), null);
@@ -223,7 +223,7 @@ namespace ParatiePlus.Service.Core.Impl
             
             // This is one metre expressed in the project's units. It is the length of the leader's
             // tail offset.
-            PhysicalLength? tempLength = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.METRIC, ServiceLocator.MainModelService.GetProject().ProjectUom);
+            PhysicalLength? tempLength = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
             tempLength = new PhysicalLength(tempLength.Value).Value;
             double length = tempLength.Value;
 
@@ -254,7 +254,7 @@ namespace ParatiePlus.Service.Core.Impl
             double interHeight = minHeight + (height - tempLength.Value) * newMisure;
 
             l.LeadingPoint = new ParatiePlusModel.Model.PointXZ(positionZ, interHeight);
-            l.Aspect = LeaderAspectEnum.STRAIGHT;
+            l.Aspect = LeaderAspectEnum.DEFAULT;
             tempLength = w.ExitCosine.Value;
             // The tail is offset by one unit length horizontally, in the direction of ExitCosine,
             // and by half that length upward.
@@ -281,7 +281,7 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 Leader l = new Leader(GuidGenerator.GenerateNewGuid());
                 l.Father = cwallElement;
-                l.AttachmentPointNature = FatherElementOriginEnum.BUILD;
+                l.AttachmentPointNature = FatherElementOriginEnum.LEADER_WALL_ELEMENT_MIDPOINT;
                 ServiceLocator.CombinedWallElementService.ResetLeader(cwallElement, l);
                 if (register_action)
                 {

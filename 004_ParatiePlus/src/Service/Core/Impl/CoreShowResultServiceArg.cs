@@ -10,7 +10,7 @@ public class ViewInfoByResultType : ViewInfoByResultTypePlacement {
     /// <summary>
     /// This creates an entry on first access, so it never returns null for an unseen placement.
     /// </summary>
-    public ViewInfoByResultTypePlacement GetByPlacement(WallPlacementEnum placement = WallPlacementEnum.All) {
+    public ViewInfoByResultTypePlacement GetByPlacement(WallPlacementEnum placement = WallPlacementEnum.NONE) {
         if (_dictionary == null) {
             _dictionary = [];
         }

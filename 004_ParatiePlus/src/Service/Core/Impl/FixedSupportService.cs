@@ -123,7 +123,7 @@ namespace ParatiePlus.Service.Core.Impl
             fixedSupport.Name = ProposeName(ServiceLocator.MainModelService.GetCurrentDesignSection(), null);
             fixedSupport.Angle = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalAngle(0.0);
             // A 1 m spacing converted into the project unit system.
-            fixedSupport.HorizontalSpacing = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), UomSystemEnum.MKS, project.ProjectUom).Value);
+            fixedSupport.HorizontalSpacing = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(UomSystem.Convert(new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             fixedSupport.Wall = wall;
             return fixedSupport;
         }

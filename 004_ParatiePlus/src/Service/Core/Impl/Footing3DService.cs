@@ -67,11 +67,11 @@ namespace ParatiePlus.Service.Core.Impl
             // Default sizes are given in SI metres and converted into the project's unit system,
             // so the same physical size shows in whichever units the project uses. X, Y and Z are
             // set without conversion.
-            footing3D.Height_L = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.SI, project.ProjectUom).Value);
+            footing3D.Height_L = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             footing3D.Name = "Footing";
-            footing3D.Thickness_T = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.SI, project.ProjectUom).Value);
-            footing3D.WidthOnX_Bx = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, project.ProjectUom).Value);
-            footing3D.WidthOnY_By = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, project.ProjectUom).Value);
+            footing3D.Thickness_T = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            footing3D.WidthOnX_Bx = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            footing3D.WidthOnY_By = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             footing3D.X = new PhysicalLength(xPos);
             footing3D.Y = new PhysicalLength(0);
             footing3D.Z = new PhysicalLength(0);

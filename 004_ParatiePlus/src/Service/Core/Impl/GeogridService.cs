@@ -193,7 +193,7 @@ namespace ParatiePlus.Service.Core.Impl
             }
 
             Geogrid newGeogrid = new Geogrid(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
-            newGeogrid.GeogridType = GeogridTypeEnum.FLEXIBLE;
+            newGeogrid.GeogridType = GeogridTypeEnum.GEOGRID;
             newGeogrid.Single = single;
             newGeogrid.Angle = new PhysicalAngle(newAngle);
             if (single)
@@ -225,12 +225,12 @@ namespace ParatiePlus.Service.Core.Impl
                 newGeogrid.X2 = new PhysicalLength(p2.X.Value.Value);
                 // The 1.0, 0.1 and 2.0 defaults are in the English/metric base system and are
                 // converted to the project units.
-                newGeogrid.Spacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.0), UomSystemEnum.ENGLISH_METRIC, project.ProjectUom).Value);
+                newGeogrid.Spacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.0), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             }
             newGeogrid.Geogrid_Alpha_Factor = new PhysicalPure(1.0);
             newGeogrid.SoilNail_Bond_Strength = new PhysicalPressure(0.0);
-            newGeogrid.SoilNail_Dia = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.1), UomSystemEnum.ENGLISH_METRIC, project.ProjectUom).Value);
-            newGeogrid.SoilNail_Horizontal_Spacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.0), UomSystemEnum.ENGLISH_METRIC, project.ProjectUom).Value);
+            newGeogrid.SoilNail_Dia = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            newGeogrid.SoilNail_Horizontal_Spacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.0), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             newGeogrid.SoilNail_Tensile_Capacity = new PhysicalForce(0.0);
             newGeogrid.SoilNail_Use_Element_Bond_Strength = true;
             newGeogrid.Geogrid_cohesion_coefficient = new PhysicalPure(Geogrid.cohesion_coefficient);
@@ -252,7 +252,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 // This fallback converts to Environment.CurrentUomSystem, while the other defaults
                 // use project.ProjectUom.
-                newGeogrid.Geogrid_Tensile_Capacity = new PhysicalForcePerUnit(UomSystem.Convert(new PhysicalForcePerUnit(18.692), UomSystemEnum.ENGLISH_METRIC, ParatiePlusModel.Model.Environment.CurrentUomSystem));
+                newGeogrid.Geogrid_Tensile_Capacity = new PhysicalForcePerUnit(UomSystem.Convert(new PhysicalForcePerUnit(18.692), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem));
             }
             return newGeogrid;
         }
@@ -451,7 +451,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 Leader l = new Leader(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
                 l.Father = geogrid;
-                l.AttachmentPointNature = FatherElementOriginEnum.EDGE;
+                l.AttachmentPointNature = FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION;
                 ServiceLocator.GeogridService.ResetLeader(geogrid, l);
 
                 if (register_action)
@@ -475,7 +475,7 @@ namespace ParatiePlus.Service.Core.Impl
         public void ResetLeader(Geogrid geogrid, Leader l)
         {
             Nullable<double> unit = 
-                UomSystem.Convert( new PhysicalLength( 1 ) , UomSystemEnum.ENGLISH_METRIC , ServiceLocator.MainModelService.GetProject().ProjectUom );
+                UomSystem.Convert( new PhysicalLength( 1 ) , UomSystemEnum.M_KN_S_K , ServiceLocator.MainModelService.GetProject().ProjectUom );
             unit = new PhysicalLength(unit.Value).Value;
             double alen = unit.Value;
 

@@ -300,9 +300,9 @@ namespace ParatiePlus.Service.Core.Impl
             };
             // Defaults are given in SI and converted to the project's unit system, so the stored
             // numbers are in project units.
-            double diameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
-            double spacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.5), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
-            double capacity = new PhysicalMoment(UomSystem.Convert(new PhysicalMoment(500), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
+            double diameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
+            double spacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.5), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
+            double capacity = new PhysicalMoment(UomSystem.Convert(new PhysicalMoment(500), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
 
             // Set default values
             item.BottomElevation = new PhysicalLength(item.TopElevation.Value.Value - diameter);
@@ -474,7 +474,7 @@ namespace ParatiePlus.Service.Core.Impl
                 leader.Father = geopile;
                 // The leader is tied to the pile with a bottom attachment before its text and
                 // points are filled.
-                leader.AttachmentPointNature = FatherElementOriginEnum.BOTTOM;
+                leader.AttachmentPointNature = FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION;
 
                 // Reset leader
                 ResetLeader(geopile, leader);
@@ -498,10 +498,10 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // The text size is one length unit converted from SI into project units. It scales the
             // label offset.
-            double actualCharSize = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
+            double actualCharSize = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
             l.Text = "Element " + geopile.Name;
-            l.Text += "\n1 " + GlobalRes.At + NumericUtils.PrintFormat(geopile.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.E_T_LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            l.Text += "\n Capacity=" + NumericUtils.PrintFormat(geopile.PileCapacity) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.E_T_MOMENT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n1 " + GlobalRes.At + NumericUtils.PrintFormat(geopile.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n Capacity=" + NumericUtils.PrintFormat(geopile.PileCapacity) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             // Section must be set, because its name is read here.
             l.Text += "\n Section=" + geopile.Section.Name + " Efficiency=" + NumericUtils.PrintFormat(geopile.Efficiency);
             // The anchor is looked up in the current stage only, so the label can differ between

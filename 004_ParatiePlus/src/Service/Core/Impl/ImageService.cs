@@ -298,7 +298,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             var eventType = e.Type;
             // A new or deleted project discards both the files and the list.
-            if (eventType == ParatiePlus.Event.EventType.NEW || eventType == ParatiePlus.Event.EventType.DELETE)
+            if (eventType == ParatiePlus.Event.EventType.ADD || eventType == ParatiePlus.Event.EventType.DELETE)
             {
                 DeleteFolder();
                 screenShotList.Clear();

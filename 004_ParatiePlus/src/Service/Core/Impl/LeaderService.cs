@@ -194,10 +194,10 @@ namespace ParatiePlus.Service.Core.Impl
                             // it is.
                             switch (leader.AttachmentPointNature)
                             {
-                                case FatherElementOriginEnum.ORIGIN_ON_FATHER_ELEMENT:
+                                case FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION:
                                     ServiceLocator.TieBackService.ResetLeader(tieback, leader);
                                     break;
-                                case FatherElementOriginEnum.ORIGIN_ON_FOUND:
+                                case FatherElementOriginEnum.LEADER_TIEBACK_FOUNDATION_MIDPOINT:
                                     ServiceLocator.TieBackService.ResetLeaderFoundation(tieback, leader);
                                     break;
                             }
@@ -225,7 +225,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             // For struts only beam-origin leaders are repositioned. Any other
                             // nature is left unchanged.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_BEAM)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_STRUT_MIDSPAN)
                             {
                                 ServiceLocator.StrutService.ResetLeader(strut, leader);
                             }
@@ -252,7 +252,7 @@ namespace ParatiePlus.Service.Core.Impl
                         foreach (var leader in leaderListModelObjectDictionary[stage])
                         {
                             // Only leaders attached to the spring element itself are repositioned.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_FATHER_ELEMENT)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION)
                             {
                                 ServiceLocator.SpringService.ResetLeader(spring, leader);
                             }
@@ -280,7 +280,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             // Slab leaders follow only the ORIGIN_ON_MURI attachment. Other
                             // natures are skipped.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_MURI)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_SLAB_MIDSPAN)
                             {
                                 ServiceLocator.SlabService.ResetLeader(slab, leader);
                             }
@@ -308,7 +308,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             // Wall element leaders are repositioned only when attached with the
                             // diaphragm origin.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_DIAPHRAGM)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_WALL_ELEMENT_MIDPOINT)
                             {
                                 ServiceLocator.WallElementService.ResetLeader(wallElement, leader);
                             }
@@ -340,13 +340,13 @@ namespace ParatiePlus.Service.Core.Impl
                             // its attachment nature.
                             switch (leader.AttachmentPointNature)
                             {
-                                case FatherElementOriginEnum.ORIGIN_ON_LEFT_REINFORCEMENT:
+                                case FatherElementOriginEnum.LEADER_REINFORCEMENT_LEFT_OR_CIRC_REBARS:
                                     ServiceLocator.MainModelService.ResetLeftReinforcementLeader(lr, leader);
                                     break;
-                                case FatherElementOriginEnum.ORIGIN_ON_RIGHT_REINFORCEMENT:
+                                case FatherElementOriginEnum.LEADER_REINFORCEMENT_RIGHT_REBARS:
                                     ServiceLocator.MainModelService.ResetRightReinforcementLeader(lr, leader);
                                     break;
-                                case FatherElementOriginEnum.ORIGIN_ON_SHEAR_REINFORCEMENT:
+                                case FatherElementOriginEnum.LEADER_RINFORCEMENT_SHEAR_REBARS:
                                     ServiceLocator.MainModelService.ResetShearReinforcementLeader(lr, leader);
                                     break;
                             }
@@ -377,10 +377,10 @@ namespace ParatiePlus.Service.Core.Impl
                             // needs a different reset.
                             switch (leader.AttachmentPointNature)
                             {
-                                case FatherElementOriginEnum.ORIGIN_ON_FATHER_ELEMENT:
+                                case FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION:
                                     ServiceLocator.RakerService.ResetLeader(raker, leader);
                                     break;
-                                case FatherElementOriginEnum.ORIGIN_ON_MIDPOINT:
+                                case FatherElementOriginEnum.LEADER_RAKER_MIDPOINT:
                                     ServiceLocator.RakerService.ResetLeaderMidPoint(raker, leader);
                                     break;
                             }
@@ -409,7 +409,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             // Combined wall leaders share the diaphragm origin used by plain wall
                             // elements but are reset by their own service.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_DIAPHRAGM)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_WALL_ELEMENT_MIDPOINT)
                             {
                                 ServiceLocator.CombinedWallElementService.ResetLeader(cwall, leader);
                             }
@@ -438,7 +438,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             // Only leaders attached directly to the slip restraint are
                             // repositioned.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_FATHER_ELEMENT)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION)
                             {
                                 ServiceLocator.SlipRestraintService.ResetLeader(cslip, leader);
                             }
@@ -466,7 +466,7 @@ namespace ParatiePlus.Service.Core.Impl
                         foreach (var leader in leaderListModelObjectDictionary[stage])
                         {
                             // Only leaders attached directly to the geogrid are repositioned.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_FATHER_ELEMENT)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION)
                             {
                                 ServiceLocator.GeogridService.ResetLeader(geog, leader);
                             }
@@ -499,7 +499,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             // Leaders attached directly to the geopile are repositioned by
                             // GeopileService.
-                            if (leader.AttachmentPointNature == FatherElementOriginEnum.ORIGIN_ON_FATHER_ELEMENT)
+                            if (leader.AttachmentPointNature == FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION)
                             {
                                 ServiceLocator.GeopileService.ResetLeader(geop, leader);
                             }

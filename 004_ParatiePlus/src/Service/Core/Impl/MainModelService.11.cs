@@ -169,9 +169,9 @@ namespace ParatiePlus.Service.Core.Impl {
         public DesignProperty CreateDefaultDesignProperty() {
             var designProp = new DesignProperty(GuidGenerator.GenerateNewGuid()) {
                 CustomStrFactor=1.15,
-                ConcreteDesignDominium=ConcreteDesignDominium.CapSpecific,
-                SteelDesignDominium=SteelDesignDominium.CapSpecific,
-                TiebackSafetyCode=TiebackSafetyCode.CustomSpecific,
+                ConcreteDesignDominium=ConcreteDesignDominium.NONE,
+                SteelDesignDominium=SteelDesignDominium.NONE,
+                TiebackSafetyCode=TiebackSafetyCode.NONE,
                 IsCustomGeoFsActive=true,
                 IsCustomStrActive=false,
                 IsDivideUltimateWallCapacityActive=true,
@@ -212,15 +212,15 @@ namespace ParatiePlus.Service.Core.Impl {
             var lang = ServiceLocator.ApplicationService.Setting.DefaultLanguage;
             // Only the exact key "en" selects the Eurocode/BS set. Every other language, including
             // regional variants like "en-GB", falls to NTC2018.
-            designProperty.ConcreteDesignDominium = lang.Key == "en" ? ConcreteDesignDominium.EC2 : ConcreteDesignDominium.NTC2018;
+            designProperty.ConcreteDesignDominium = lang.Key == "en" ? ConcreteDesignDominium.EC2 : ConcreteDesignDominium.NTC;
             // The code has to be assigned before its defaults are applied, because the switch in
             // the called method reads the code just set.
             SetDefaultValuesForConcreteDesignDominium(ref designProperty);
-            designProperty.SteelDesignDominium = lang.Key == "en" ? SteelDesignDominium.EC3 : SteelDesignDominium.NTC2018;
+            designProperty.SteelDesignDominium = lang.Key == "en" ? SteelDesignDominium.EC3 : SteelDesignDominium.NTC;
             SetDefaultValuesForSteelDesignDominium(ref designProperty);
             // For "en" the tieback defaults come from BS, so Xsi_a3 becomes 1.0 instead of the 1.8
             // set in the initializer. For other languages NTC2018 keeps 1.8.
-            designProperty.TiebackSafetyCode = lang.Key == "en" ? TiebackSafetyCode.BS : TiebackSafetyCode.NTC2018;
+            designProperty.TiebackSafetyCode = lang.Key == "en" ? TiebackSafetyCode.TRADITIONAL : TiebackSafetyCode.NTC;
             SetDefaultValuesForTiebackSafetyCode(ref designProperty);
         }
 
@@ -228,13 +228,13 @@ namespace ParatiePlus.Service.Core.Impl {
             // Codes not listed here leave the gamma factors untouched. That includes the
             // CapSpecific value set in CreateDefaultDesignProperty.
             switch (designProperty.SteelDesignDominium) {
-                case SteelDesignDominium.NTC2018:
+                case SteelDesignDominium.NTC:
                 case SteelDesignDominium.EC3:
                     designProperty.gammaM0 = 1.05;
                     designProperty.gammaM1 = 1.05;
                     designProperty.gammaM2 = 1.25;
                     break;
-                case SteelDesignDominium.Custom:
+                case SteelDesignDominium.NONE:
                     designProperty.gammaM0 = 0.00;
                     designProperty.gammaM1 = 0.00;
                     designProperty.gammaM2 = 0.00;
@@ -244,7 +244,7 @@ namespace ParatiePlus.Service.Core.Impl {
 
         private void SetDefaultValuesForConcreteDesignDominium(ref DesignProperty designProperty) {
             switch (designProperty.ConcreteDesignDominium) {
-                case ConcreteDesignDominium.NTC2018:
+                case ConcreteDesignDominium.NTC:
                 case ConcreteDesignDominium.EC2:
                     designProperty.ca_gammaS = 1.15;
                     designProperty.gammaC = 1.50;
@@ -256,7 +256,7 @@ namespace ParatiePlus.Service.Core.Impl {
                     break;
                 // The Custom code zeroes the factors so the user supplies them. Note epscu is kept
                 // at 0.003 rather than zero.
-                case ConcreteDesignDominium.Custom:
+                case ConcreteDesignDominium.NONE:
                     designProperty.ca_gammaS = 0.0;
                     designProperty.gammaC = 0.0;
                     designProperty.epscc = 0.0;
@@ -272,13 +272,13 @@ namespace ParatiePlus.Service.Core.Impl {
             // Tieback codes without a case, such as CustomSpecific, keep whatever factors are
             // already on the property.
             switch (designProperty.TiebackSafetyCode) {
-                case TiebackSafetyCode.BS:
+                case TiebackSafetyCode.TRADITIONAL:
                     designProperty.TiebackSafetyFactor = 1.0;
                     designProperty.CustomStrFactor = 1;
                     designProperty.Xsi_a3 = 1.0;
                     designProperty.gammaS = 1.15;
                     break;
-                case TiebackSafetyCode.NTC2018:
+                case TiebackSafetyCode.NTC:
                     designProperty.Xsi_a3 = 1.8;
                     designProperty.gammaS = 1.15;
                     designProperty.CustomStrFactor = 1.0;
@@ -325,7 +325,7 @@ namespace ParatiePlus.Service.Core.Impl {
             var analysisProperty = new AnalysisProperty(GuidGenerator.GenerateNewGuid());
             // The 0.2 value is given in SI units and converted into the project's unit system. The
             // project must be loaded, since _project is dereferenced here.
-            var tmp = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.IS, _project.ProjectUom).Value);
+            var tmp = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             var phiLeftDrive = new PhysicalPure(0.50);
             var phiLeftResist = new PhysicalPure(0.50);
             var phiRightDrive = new PhysicalPure(0.50);
@@ -338,7 +338,7 @@ namespace ParatiePlus.Service.Core.Impl {
 
             // The surcharge mesh step is 0.40 in SI, converted the same way as the mesh step
             // above.
-            var deltaMeshSurcharge = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.40), UomSystemEnum.IS, _project.ProjectUom).Value);
+            var deltaMeshSurcharge = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.40), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             var newId = GuidGenerator.GenerateNewGuid();
             AnalysisProperty analysisProp = new AnalysisProperty(newId)
@@ -352,7 +352,7 @@ namespace ParatiePlus.Service.Core.Impl {
                 DefaultSubSteps = defaultSubsteps,
                 SolveUntilStageNumber = solveUntilStageNumber,
                 DeltaMeshSurcharge = deltaMeshSurcharge,
-                SlopeContribution=SlopeContributionCalculationMode.ShearStrengthAndSteadyState,
+                SlopeContribution=SlopeContributionCalculationMode.SURCHARGE,
                 Arching=false,
                 ArchingMaxPassivePressure=new PhysicalPure(0),
                 ArchingMinActivePressure= new PhysicalPure(0),

@@ -81,7 +81,7 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 SoilLayer soilLayer = new SoilLayer();
                 soilLayer.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL_LAYER;
+                soilLayer.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL;
                 soilLayer.HorizontalElevation = new PhysicalLength(0);
                 soilLayer.Ko = 0.5;
                 soilLayer.Ocr = 1;
@@ -146,7 +146,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     SoilLayer soilLayer1 = new SoilLayer();
                     soilLayer1.Id = GuidGenerator.GenerateNewGuid();
-                    soilLayer1.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL_LAYER;
+                    soilLayer1.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL;
                     // The second horizontal layer is fixed at elevation -10, 10 below the first
                     // layer at 0.
                     soilLayer1.HorizontalElevation = new PhysicalLength(-10);
@@ -191,7 +191,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 SoilLayer soilLayer4 = new SoilLayer();
                 soilLayer4.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer4.SoilLayerType = SoilLayerTypeEnum.VERTICAL_LAYER;
+                soilLayer4.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                 soilLayer4.Ko = 0.5;
                 soilLayer4.Ocr = 1;
                 // This is a 50 by 30 rectangle from x -25 to 25 and z 0 to -30, filled with the
@@ -206,7 +206,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 SoilLayer soilLayer1 = new SoilLayer();
                 soilLayer1.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer1.SoilLayerType = SoilLayerTypeEnum.VERTICAL_LAYER;
+                soilLayer1.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                 soilLayer1.Ko = 0.5;
                 soilLayer1.Ocr = 1;
                 // Later layers in the list overlap the earlier rectangle over its lower part, so
@@ -222,7 +222,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 SoilLayer soilLayer3 = new SoilLayer();
                 soilLayer3.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer3.SoilLayerType = SoilLayerTypeEnum.VERTICAL_LAYER;
+                soilLayer3.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                 soilLayer3.Ko = 0.5;
                 soilLayer3.Ocr = 1;
                 soilLayer3.Points.Add(new PointXZ(-25, -25));
@@ -235,7 +235,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 SoilLayer soilLayer2 = new SoilLayer();
                 soilLayer2.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer2.SoilLayerType = SoilLayerTypeEnum.WALL_LAYER;
+                soilLayer2.SoilLayerType = SoilLayerTypeEnum.LENS;
                 soilLayer2.Ko = 0.5;
                 soilLayer2.Ocr = 1;
                 // The WALL_LAYER is an open three-point line, unlike the closed VERTICAL_LAYER
@@ -293,7 +293,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 SoilLayer soilLayerTop = new SoilLayer();
                 soilLayerTop.Id = GuidGenerator.GenerateNewGuid();
-                soilLayerTop.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL_LAYER;
+                soilLayerTop.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL;
                 // The top layer starts at the higher of the ground top and the water table. For
                 // example, with Ztop -2 and Zwt 1, the layer begins at 1, so the soil also covers
                 // a water table that lies above the ground.
@@ -306,7 +306,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 SoilLayer soilLayerBottom = new SoilLayer();
                 soilLayerBottom.Id = GuidGenerator.GenerateNewGuid();
-                soilLayerBottom.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL_LAYER;
+                soilLayerBottom.SoilLayerType = SoilLayerTypeEnum.HORIZONTAL;
                 // The bottom soil starts at the soil-change elevation. This is expected to lie
                 // below the top layer's elevation, but it is not checked.
                 soilLayerBottom.HorizontalElevation = new PhysicalLength(wdata.ZSoilChange_Rwall.Value.Value);
@@ -328,7 +328,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 SoilLayer soilLayer4 = new SoilLayer();
                 soilLayer4.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer4.SoilLayerType = SoilLayerTypeEnum.VERTICAL_LAYER;
+                soilLayer4.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                 soilLayer4.Ko = 0.5;
                 soilLayer4.Ocr = 1;
                 soilLayer4.Points.Add(new PointXZ(-25, 0));
@@ -341,7 +341,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 SoilLayer soilLayer1 = new SoilLayer();
                 soilLayer1.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer1.SoilLayerType = SoilLayerTypeEnum.VERTICAL_LAYER;
+                soilLayer1.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                 soilLayer1.Ko = 0.5;
                 soilLayer1.Ocr = 1;
                 soilLayer1.Points.Add(new PointXZ(-25, -20));
@@ -355,7 +355,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 SoilLayer soilLayer3 = new SoilLayer();
                 soilLayer3.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer3.SoilLayerType = SoilLayerTypeEnum.VERTICAL_LAYER;
+                soilLayer3.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                 soilLayer3.Ko = 0.5;
                 soilLayer3.Ocr = 1;
                 soilLayer3.Points.Add(new PointXZ(-25, -25));
@@ -369,7 +369,7 @@ namespace ParatiePlus.Service.Core.Impl
               
                 SoilLayer soilLayer2 = new SoilLayer();
                 soilLayer2.Id = GuidGenerator.GenerateNewGuid();
-                soilLayer2.SoilLayerType = SoilLayerTypeEnum.WALL_LAYER;
+                soilLayer2.SoilLayerType = SoilLayerTypeEnum.LENS;
                 soilLayer2.Ko = 0.5;
                 soilLayer2.Ocr = 1;
                 soilLayer2.Points.Add(new PointXZ(10, -20));
@@ -406,7 +406,7 @@ namespace ParatiePlus.Service.Core.Impl
                     {
                         SoilLayer soilLayer = new SoilLayer();
                         soilLayer.Id = GuidGenerator.GenerateNewGuid();
-                        soilLayer.SoilLayerType = SoilLayerTypeEnum.VERTICAL_LAYER;
+                        soilLayer.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                         soilLayer.Ko = 0.5;
                         soilLayer.Ocr = 1;
                         foreach (PointXZ point in polyline)
@@ -450,7 +450,7 @@ namespace ParatiePlus.Service.Core.Impl
                             // becomes a WALL_LAYER; an open one becomes a VERTICAL_LAYER.
                             // MappedPoints must hold at least one point, otherwise the index
                             // access throws.
-                            soilLayer.SoilLayerType = dxfImport.MappedPoints[0].Equals(dxfImport.MappedPoints[dxfImport.MappedPoints.Count - 1]) ? SoilLayerTypeEnum.WALL_LAYER : SoilLayerTypeEnum.VERTICAL_LAYER;
+                            soilLayer.SoilLayerType = dxfImport.MappedPoints[0].Equals(dxfImport.MappedPoints[dxfImport.MappedPoints.Count - 1]) ? SoilLayerTypeEnum.LENS : SoilLayerTypeEnum.POLYLINE;
                             soilLayer.Ko = 0.5;
                             soilLayer.Ocr = 1;
 
@@ -462,7 +462,7 @@ namespace ParatiePlus.Service.Core.Impl
                             // (xmin, zmin), so the outline closes along the bottom of the import
                             // box. For example, with xmin -25, xmax 25 and zmin -30, a line ending
                             // at (25, -10) continues to (25, -30) and then (-25, -30).
-                            if (soilLayer.SoilLayerType != SoilLayerTypeEnum.WALL_LAYER)
+                            if (soilLayer.SoilLayerType != SoilLayerTypeEnum.LENS)
                             {
                                 //se la polilinea non ha punti iniziali e finali che combaciano, aggiungi due punti alla fine con valori di xmax e xmin a quota zmin
                                 PointXZ pMax = new PointXZ(xmax.Value.Value, zmin.Value.Value);
@@ -481,7 +481,7 @@ namespace ParatiePlus.Service.Core.Impl
                         case DXFLayerType.WATER:
                             // If several layers map to WATER, each overwrites the previous one, so
                             // the last mapping in LayerMapping wins.
-                            water.WaterType = WaterTypeEnum.TOTAL_POTENTIAL_SINGLE_WATERLINE;
+                            water.WaterType = WaterTypeEnum.CUSTOM;
                             water.WaterLinePoints = dxfImport.DXFLayer.GetPoints();
                             break;
 

@@ -32,7 +32,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // back to XMin. The two bottom corners come last, which RearrangePointList
                     // relies on when it keeps the final two points in place.
                     foreach(SoilLayer sl in stratigraphy.SoilLayers){
-                        sl.SoilLayerType = SoilLayerTypeEnum.COMPLEX;
+                        sl.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                         double elevn = sl.HorizontalElevation.Value.Value;
 
                         //le coordinate sono compatibili con le unità di misura di default
@@ -134,12 +134,12 @@ namespace ParatiePlus.Service.Core.Impl
             }
             foreach (SoilLayer sl in stage.Parent.Stratigraphy.SoilLayers)
             {
-                if (sl.Soil.Behaviour.Equals(SoilBehaviourEnum.Clay))
+                if (sl.Soil.Behaviour.Equals(SoilBehaviourEnum.CLAY))
                 {
                     // A side that has no modified soil counts as Drained. A new Soil is created
                     // only when the requested behaviour differs, so choosing Drained leaves
                     // missing entries missing.
-                    SoilClayBehaviourEnum curractClayBh = SoilClayBehaviourEnum.Drained;
+                    SoilClayBehaviourEnum curractClayBh = SoilClayBehaviourEnum.DRAINED;
 
                     // The dictionary must already contain this stage, or the lookup throws.
                     SoilLayerStageDependentData thisStageSoilLayerData = designSection.StageSoilLayerStageDependentData[stage][i];
@@ -243,7 +243,7 @@ namespace ParatiePlus.Service.Core.Impl
         public List<PointXZ> RearrangePointList(SoilLayer soilLayer)
         {
             List<PointXZ> points = new List<PointXZ>();
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.COMPLEX)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 // A transfer object keeps its points in PointTOs, so they are read from there
                 // instead of from Points.
@@ -289,7 +289,7 @@ namespace ParatiePlus.Service.Core.Impl
         /// </summary>
         public void AddPointToLayer(SoilLayer soilLayer, PointXZ point)
         {
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.COMPLEX)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 // Putting the point at the front keeps it out of the last two positions, so the
                 // rearrangement sorts it among the surface points by X. For example, surface X
@@ -297,7 +297,7 @@ namespace ParatiePlus.Service.Core.Impl
                 soilLayer.Points.Insert(0, point);
                 soilLayer.Points = RearrangePointList(soilLayer);
             }
-            else if(soilLayer.SoilLayerType == SoilLayerTypeEnum.TRIANGULATED)
+            else if(soilLayer.SoilLayerType == SoilLayerTypeEnum.LENS)
             {
                 double minDist = double.MaxValue;
                 bool reverse = false;
@@ -362,11 +362,11 @@ namespace ParatiePlus.Service.Core.Impl
             bool save = false;
             // A removal may leave no fewer than four points on a COMPLEX polygon or three on a
             // triangulated one. Other layer types never lose points here.
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.COMPLEX && soilLayer.Points.Count > 4)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE && soilLayer.Points.Count > 4)
             {
                 save = true;
             }
-            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.TRIANGULATED && soilLayer.Points.Count > 3)
+            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.LENS && soilLayer.Points.Count > 3)
             {
                 save = true;
             }

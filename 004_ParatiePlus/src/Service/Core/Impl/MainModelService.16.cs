@@ -545,15 +545,15 @@ namespace ParatiePlus.Service.Core.Impl
         {
             CombinedWallSection createdCombinedWallSection = new CombinedWallSection(GuidGenerator.GenerateNewGuid());
             createdCombinedWallSection.Name = "Default Section";
-            createdCombinedWallSection.SectionType = WallSectionTypeEnum.COMBINED;
-            createdCombinedWallSection.ConcreteSectionType = ConcreteSectionTypeEnum.BORED_PILE;
+            createdCombinedWallSection.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
+            createdCombinedWallSection.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;
 
             // Defaults are given in SI metres and converted to the project's units. For example,
             // 0.6 m thickness and diameter and 1.0 m spacing become the same lengths in the
             // project system.
-            createdCombinedWallSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.SI, this._project.ProjectUom).Value);
-            createdCombinedWallSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.SI, this._project.ProjectUom).Value);
-            createdCombinedWallSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.0), UomSystemEnum.SI, this._project.ProjectUom).Value);
+            createdCombinedWallSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.M_KN_S_K, this._project.ProjectUom).Value);
+            createdCombinedWallSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.M_KN_S_K, this._project.ProjectUom).Value);
+            createdCombinedWallSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.0), UomSystemEnum.M_KN_S_K, this._project.ProjectUom).Value);
             // Zero lengths are the same in every unit system, so they are not converted.
             createdCombinedWallSection.ConcreteDistance = new PhysicalLength(0); ;
 
@@ -562,7 +562,7 @@ namespace ParatiePlus.Service.Core.Impl
             if (this._project.ConcreteMaterialList != null && this._project.ConcreteMaterialList.Count > 0)
                 createdCombinedWallSection.ConcreteMaterial = this._project.ConcreteMaterialList[0];
 
-            createdCombinedWallSection.SteelSectionType = SteelSectionTypeEnum.BEAM;
+            createdCombinedWallSection.SteelSectionType = SteelSectionTypeEnum.I;
             createdCombinedWallSection.SteelSection = null;
             createdCombinedWallSection.SteelSpacing = new PhysicalLength(0);
             createdCombinedWallSection.SteelODiameter = new PhysicalLength(0);

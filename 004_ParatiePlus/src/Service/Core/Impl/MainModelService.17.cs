@@ -31,7 +31,7 @@ namespace ParatiePlus.Service.Core.Impl
                 GeneralSection generalSection = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom)
                 {
                     Name = sectionNames[i],
-                    SectionType = WallSectionTypeEnum.Wall,
+                    SectionType = WallSectionTypeEnum.SOLID_OR_PILES,
                     ConcreteSectionType = ConcreteSectionTypeEnum.Solid
                 };
                 // When the project has no concrete material, the section keeps whatever the
@@ -41,7 +41,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     generalSection.ConcreteMaterial = _project.ConcreteMaterialList[0];
                 }
-                generalSection.SteelSectionType = SteelSectionTypeEnum.NA;
+                generalSection.SteelSectionType = SteelSectionTypeEnum.None;
                 generalSection.SteelSection = null;
                 if (_project.SteelMaterialList != null && _project.SteelMaterialList.Count > 0)
                 {
@@ -55,22 +55,22 @@ namespace ParatiePlus.Service.Core.Impl
                 generalSection.HasLagging = false;
                 generalSection.LaggingThickness = new PhysicalLength(0.0);
                 // Calculate value separately to avoid accumulated errors
-                generalSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
                 // Solid walls are given a spacing of 1 m, which is one metre-wide strip per unit
                 // of wall length.
-                generalSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
                 // For a solid wall the thickness repeats the nominal size, so "Solid 80cm" gets
                 // both diameter and thickness of 0.8 m.
-                generalSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
                 // The front, T-spacing and web dimensions are filled in even though the section is
                 // Solid, so they hold usable defaults if the user switches the concrete type.
                 // These are the only solid entries with nonzero T-shape values.
-                generalSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.8), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.5), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.7), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.8), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.8), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.7), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.8), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
                 generalSection.IsAvailableForRaker = false;
                 // Of the three groups, only the solid walls are offered for slabs.
@@ -94,8 +94,8 @@ namespace ParatiePlus.Service.Core.Impl
                 GeneralSection generalSection = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom)
                 {
                     Name = sectionNames1[i],
-                    SectionType = WallSectionTypeEnum.Wall,
-                    ConcreteSectionType = ConcreteSectionTypeEnum.ConventionalR,
+                    SectionType = WallSectionTypeEnum.SOLID_OR_PILES,
+                    ConcreteSectionType = ConcreteSectionTypeEnum.Solid,
                     Permeable = true
                 };
                 if (_project.ConcreteMaterialList != null && _project.ConcreteMaterialList.Count > 0)
@@ -104,7 +104,7 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 // These are plain reinforced piles with no steel profile. Unlike the solid group,
                 // SteelMaterial is left unassigned here.
-                generalSection.SteelSectionType = SteelSectionTypeEnum.NA;
+                generalSection.SteelSectionType = SteelSectionTypeEnum.None;
                 generalSection.SteelSection = null;
                 generalSection.SteelRebarMaterial = null;
                 if (_project.SteelRebarMaterialList != null && _project.SteelRebarMaterialList.Count > 0)
@@ -114,19 +114,19 @@ namespace ParatiePlus.Service.Core.Impl
                 generalSection.HasLagging = false;
                 generalSection.LaggingThickness = new PhysicalLength(0.0);
                 // Calculate value separately to avoid accumulated errors
-                generalSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter1[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter1[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
                 // Steel spacing is kept equal to concrete spacing, since rebar and concrete share
                 // the same pile.
-                generalSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing1[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing1[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing1[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing1[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
                 // Pile thickness is fixed at 1 m for all five sizes, unlike the solid group, where
                 // thickness follows the size.
-                generalSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
                 generalSection.IsAvailableForRaker = false;
                 generalSection.IsAvailableForSlab = false;
@@ -153,8 +153,8 @@ namespace ParatiePlus.Service.Core.Impl
                 GeneralSection generalSection = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom)
                 {
                     Name = sectionNames2[i],
-                    SectionType = WallSectionTypeEnum.Wall,
-                    ConcreteSectionType = ConcreteSectionTypeEnum.ConventionalR,
+                    SectionType = WallSectionTypeEnum.SOLID_OR_PILES,
+                    ConcreteSectionType = ConcreteSectionTypeEnum.Solid,
                     Permeable = true
                 };
                 if (_project.ConcreteMaterialList != null && _project.ConcreteMaterialList.Count > 0)
@@ -163,11 +163,11 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 // CHS combined with a null SteelSection means the tube is described by
                 // SteelODiameter and SteelOThickness instead of a catalogue profile.
-                generalSection.SteelSectionType = SteelSectionTypeEnum.CHS;
+                generalSection.SteelSectionType = SteelSectionTypeEnum.O;
                 generalSection.SteelSection = null;
                 // Calculate value separately to avoid accumulated errors
-                generalSection.SteelODiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(steelODiameter2[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.SteelOThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(steelOThickness2[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.SteelODiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(steelODiameter2[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.SteelOThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(steelOThickness2[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
                 // Set SteelMaterial
                 if(_project.SteelMaterialList != null && _project.SteelMaterialList.Count > 0)
@@ -195,17 +195,17 @@ namespace ParatiePlus.Service.Core.Impl
                 generalSection.HasLagging = false;
                 generalSection.LaggingThickness = new PhysicalLength(0.0);
                 // Calculate value separately to avoid accumulated errors
-                generalSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter2[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing2[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing2[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter2[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing2[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteSpacing2[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
                 // For Berlin piles, thickness follows the hole diameter, e.g. 0.28 m for the ø193
                 // tubes.
-                generalSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter2[i]), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-                generalSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(rcConcreteDiameter2[i]), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+                generalSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
                 generalSection.IsAvailableForRaker = false;
                 generalSection.IsAvailableForSlab = false;

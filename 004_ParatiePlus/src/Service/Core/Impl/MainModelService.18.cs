@@ -30,12 +30,12 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 wallerConc.ConcreteMaterial = concreteMaterials[0];
             }
-            wallerConc.WalerSectionType = WalerSectionTypeEnum.Rectangular;
+            wallerConc.WalerSectionType = WalerSectionTypeEnum.RECTANGULAR;
             // 0.2 m is entered in SI and converted to the project's units before being stored, so
             // the section shows as 0.2 m whatever system the project uses.
-            value = UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, _project.ProjectUom);
+            value = UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
             wallerConc.Height = new PhysicalLength(value.Value);
-            value = UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, _project.ProjectUom);
+            value = UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
             wallerConc.Width = new PhysicalLength(value.Value);
             
             WalerSection wallerSteel = new WalerSection(GuidGenerator.GenerateNewGuid());          
@@ -44,7 +44,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 wallerSteel.SteelMaterial = steelMaterials[0];
             }
-            wallerSteel.WalerSectionType = WalerSectionTypeEnum.IBeamShape;
+            wallerSteel.WalerSectionType = WalerSectionTypeEnum.H;
             // These lists are indexed without a null check, so the section service has to return a
             // list, even an empty one.
             List<BeamSection> iBeamSectionList = ServiceLocator.SectionService.GetIBeamSectionsList();
@@ -246,7 +246,7 @@ namespace ParatiePlus.Service.Core.Impl
                                     if (beamSection.Code == sections[sectionIndex] && ((beamSection.Code.Substring(0, 2).Contains("HE") && (steelMaterial.Name.Contains(allowedRangeMaterials[0]) || steelMaterial.Name.Contains(allowedRangeMaterials[1]))) || (beamSection.Code.Substring(0, 1).Contains("W") && (steelMaterial.Name.Contains(allowedRangeMaterials[2]) || steelMaterial.Name.Contains(allowedRangeMaterials[3])))))
                                     {
                                         WalerSection waller = new WalerSection(GuidGenerator.GenerateNewGuid());
-                                        waller.WalerSectionType = WalerSectionTypeEnum.DoubleIBeamShape;
+                                        waller.WalerSectionType = WalerSectionTypeEnum.HH;
                                         waller.SteelMaterial = steelMaterial;
                                         waller.SteelProfile = beamSection;
                                         waller.Name = "DOUBLE " + beamSection.Code + " MAT. " + steelMaterial.Name;
@@ -265,7 +265,7 @@ namespace ParatiePlus.Service.Core.Impl
                                     if (beamSection.Code == sections[sectionIndex] && ((beamSection.Code.Substring(0, 3).Contains("UPN") && (steelMaterial.Name.Contains(allowedRangeMaterials[0]) || steelMaterial.Name.Contains(allowedRangeMaterials[1]))) || (beamSection.Code.Substring(0, 1).Contains("C") && (steelMaterial.Name.Contains(allowedRangeMaterials[2]) || steelMaterial.Name.Contains(allowedRangeMaterials[3])))))
                                     {
                                         WalerSection waller1 = new WalerSection(GuidGenerator.GenerateNewGuid());
-                                        waller1.WalerSectionType = WalerSectionTypeEnum.DoubleCBeamShape;
+                                        waller1.WalerSectionType = WalerSectionTypeEnum.CC;
                                         waller1.SteelMaterial = steelMaterial;
                                         waller1.SteelProfile = beamSection;
                                         waller1.Name = "DOUBLE " + beamSection.Code + " MAT. " + steelMaterial.Name;
@@ -277,10 +277,10 @@ namespace ParatiePlus.Service.Core.Impl
                             // The height window for single H walers runs from 0.13 m to 0.6 m,
                             // converted to the current unit system so it can be compared with the
                             // profile depth D.
-                            value = UomSystem.Convert(new PhysicalLength(0.13), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                            value = UomSystem.Convert(new PhysicalLength(0.13), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                             value = new PhysicalLength(value.Value).Value;
                             double minHeight = value.Value;
-                            value = UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                            value = UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                             value = new PhysicalLength(value.Value).Value;
                             double maxHeight = value.Value;
                             foreach (BeamSection beamSection in iBeamSectionList)
@@ -296,7 +296,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             WalerSection wallerSection = new WalerSection(GuidGenerator.GenerateNewGuid());
                                             // Set to null so the section is treated as steel only.
                                             wallerSection.ConcreteMaterial = null;
-                                            wallerSection.WalerSectionType = WalerSectionTypeEnum.IBeamShape;
+                                            wallerSection.WalerSectionType = WalerSectionTypeEnum.H;
                                             wallerSection.SteelMaterial = steelMaterial;
                                             wallerSection.SteelProfile = beamSection;
                                             // The "H " prefix keeps these names apart from the
@@ -328,11 +328,11 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 annularRingSectionConc.ConcreteMaterial = concreteMaterials[0];
             }
-            annularRingSectionConc.AnnularRingSectionType = AnnularRingSectionTypeEnum.Rectangular;
+            annularRingSectionConc.AnnularRingSectionType = AnnularRingSectionTypeEnum.RECTANGULAR;
             // 0.2 m by 0.2 m is converted from SI to the project's units, as for the concrete
             // waler.
-            annularRingSectionConc.Height = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, _project.ProjectUom).Value);
-            annularRingSectionConc.Width = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, _project.ProjectUom).Value);
+            annularRingSectionConc.Height = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            annularRingSectionConc.Width = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             AnnularRingSection annularRingSectionSteel = new AnnularRingSection(GuidGenerator.GenerateNewGuid());            
             annularRingSectionSteel.Name = "Annular Ring Section 2";
@@ -340,7 +340,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 annularRingSectionSteel.SteelMaterial = steelMaterials[0];
             }
-            annularRingSectionSteel.AnnularRingSectionType = AnnularRingSectionTypeEnum.IBeamShape;
+            annularRingSectionSteel.AnnularRingSectionType = AnnularRingSectionTypeEnum.H;
             List<BeamSection> iBeamSectionList = ServiceLocator.SectionService.GetIBeamSectionsList();            
             // With no I-beam profiles, the steel ring section has a material but no profile.
             if (iBeamSectionList.Count > 0)
@@ -365,7 +365,7 @@ namespace ParatiePlus.Service.Core.Impl
             // The base area is one strand of 139 mm², which is 139e-6 m², converted to project
             // units. The loop multiplies it by the strand count, so "#3STRANDS" gets 417 mm² and
             // "#8STRANDS" gets 1112 mm².
-            double StrandAreaBase = UomSystem.Convert(new PhysicalArea(139 / 1000000.0), UomSystemEnum.SI, _project.ProjectUom).Value;
+            double StrandAreaBase = UomSystem.Convert(new PhysicalArea(139 / 1000000.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
 
             // Creates six sections, for 3 through 8 strands, all circular with BarNumber 1. The
             // strand count is carried only by the area and the name.
@@ -385,7 +385,7 @@ namespace ParatiePlus.Service.Core.Impl
                     tieBack.StrandRebarMaterial = steelRebarMaterials[index];
                 }                
                 tieBack.BarNumber = 1;
-                tieBack.TiebackSectionType = TiebackSectionTypeEnum.Circular;
+                tieBack.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
                 _project.TieBackSectionList.Add(tieBack);
             }
 
@@ -393,7 +393,7 @@ namespace ParatiePlus.Service.Core.Impl
             // in SI rather than derived from the base. Only the name differs.
             TieBackSection tieBack2 = new TieBackSection(GuidGenerator.GenerateNewGuid());
             tieBack2.Name = "3 strands";
-            tieBack2.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(417 / 1000000.0), UomSystemEnum.SI, _project.ProjectUom).Value);
+            tieBack2.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(417 / 1000000.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             if (concreteMaterials != null && concreteMaterials.Count > 0)
             {                
                 tieBack2.GroutConcreteMaterial = concreteMaterials[0];
@@ -404,13 +404,13 @@ namespace ParatiePlus.Service.Core.Impl
                 tieBack2.StrandRebarMaterial = steelRebarMaterials[index];
             }            
             tieBack2.BarNumber = 1;
-            tieBack2.TiebackSectionType = TiebackSectionTypeEnum.Circular;
+            tieBack2.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
             _project.TieBackSectionList.Add(tieBack2);
 
             // 556 mm² equals 4 × 139 mm², the same area as "#4STRANDS".
             TieBackSection tieBack3 = new TieBackSection(GuidGenerator.GenerateNewGuid());
             tieBack3.Name = "4 strands";
-            tieBack3.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(556 / 1000000.0), UomSystemEnum.SI, _project.ProjectUom).Value);
+            tieBack3.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(556 / 1000000.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             if (concreteMaterials != null && concreteMaterials.Count > 0)
             {                
                 tieBack3.GroutConcreteMaterial = concreteMaterials[0];
@@ -421,7 +421,7 @@ namespace ParatiePlus.Service.Core.Impl
                 tieBack3.StrandRebarMaterial = steelRebarMaterials[index];
             }            
             tieBack3.BarNumber = 1;
-            tieBack3.TiebackSectionType = TiebackSectionTypeEnum.Circular;
+            tieBack3.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
             _project.TieBackSectionList.Add(tieBack3);
         }
     }

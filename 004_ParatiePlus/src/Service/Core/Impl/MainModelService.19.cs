@@ -28,12 +28,12 @@ namespace ParatiePlus.Service.Core.Impl
             //2023-08-25 - Creazione e assegnazione di sezioni di default per i puntoni
             var newStrutSection1 = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom);
             newStrutSection1.Name = "Strut Section 1";
-            newStrutSection1.SectionType = WallSectionTypeEnum.REINFORCED_CONCRETE;
-            newStrutSection1.ConcreteSectionType = ConcreteSectionTypeEnum.CIRCULAR_TUBE;
+            newStrutSection1.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
+            newStrutSection1.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;
             // The 0.600 m default diameter is converted from SI into the project's units. The 1 m
             // spacing below follows the same rule.
-            newStrutSection1.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.600), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newStrutSection1.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newStrutSection1.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.600), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newStrutSection1.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newStrutSection1.IsAvailableForTruss = true;
             newStrutSection1.IsAvailableForRaker = true;
             newStrutSection1.IsAvailableForSlab = false;
@@ -51,10 +51,10 @@ namespace ParatiePlus.Service.Core.Impl
 
             var newStrutSection2 = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom);
             newStrutSection2.Name = "Strut Section 2";
-            newStrutSection2.SectionType = WallSectionTypeEnum.REINFORCED_CONCRETE;
-            newStrutSection2.ConcreteSectionType = ConcreteSectionTypeEnum.CIRCULAR_TUBE;
-            newStrutSection2.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.500), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newStrutSection2.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newStrutSection2.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
+            newStrutSection2.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;
+            newStrutSection2.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.500), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newStrutSection2.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newStrutSection2.IsAvailableForTruss = true;
             newStrutSection2.IsAvailableForRaker = true;
             newStrutSection2.IsAvailableForSlab = false;
@@ -108,20 +108,20 @@ namespace ParatiePlus.Service.Core.Impl
                 // Create new section
                 var newGeneralSection = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom);
                 newGeneralSection.Name = unitsNamesTub[i];
-                newGeneralSection.SectionType = WallSectionTypeEnum.REINFORCED_CONCRETE;
+                newGeneralSection.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
                 // Tube sections use the CIRCULAR concrete type with a zero concrete diameter and
                 // thickness, so their properties come from the steel tube alone.
-                newGeneralSection.ConcreteSectionType = ConcreteSectionTypeEnum.CIRCULAR;
-                newGeneralSection.SteelSectionType = SteelSectionTypeEnum.STEEL_TUBE;
+                newGeneralSection.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;
+                newGeneralSection.SteelSectionType = SteelSectionTypeEnum.O;
                 newGeneralSection.SteelSection = null;
                 // Catalogue diameters are in millimetres, so dividing by 1000 gives metres before
                 // converting from SI. For example, 101.6 becomes 0.1016 m. Unlike the strut
                 // sections above, the target here is Environment.CurrentUomSystem, not
                 // _project.ProjectUom.
-                newGeneralSection.SteelODiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(unitsODiameterTub[i] / 1000), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.SteelODiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(unitsODiameterTub[i] / 1000), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
                 // Thickness follows the same millimetre-to-metre rule as the diameter, so 6.3
                 // becomes 0.0063 m before conversion.
-                newGeneralSection.SteelOThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(unitsOThicknessTub[i] / 1000), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.SteelOThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(unitsOThicknessTub[i] / 1000), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
                 if (_project.SteelMaterialList != null && _project.SteelMaterialList.Count > 0)
                 {
                     // The first steel material is a fallback. It is kept only when no material
@@ -148,14 +148,14 @@ namespace ParatiePlus.Service.Core.Impl
                 // This zero is passed without unit conversion; zero is the same in every unit
                 // system.
                 newGeneralSection.LaggingThickness = new PhysicalLength(0);
-                newGeneralSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
-                newGeneralSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
-                newGeneralSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
-                newGeneralSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
-                newGeneralSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
-                newGeneralSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
-                newGeneralSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
-                newGeneralSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.SteelSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.ConcreteFrontThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.ConcreteTSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.ConcreteWebLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                newGeneralSection.ConcreteWebThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
                 newGeneralSection.IsAvailableForRaker = true;
                 newGeneralSection.IsAvailableForSlab = false;
                 newGeneralSection.IsAvailableForWallElement = false;
@@ -184,10 +184,10 @@ namespace ParatiePlus.Service.Core.Impl
             //2023-08-25 - Creazione e assegnazione di sezioni di default per i puntoni inclinati
             var newRakerSection1 = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom);
             newRakerSection1.Name = "Raker Section 1";
-            newRakerSection1.SectionType = WallSectionTypeEnum.REINFORCED_CONCRETE;
-            newRakerSection1.ConcreteSectionType = ConcreteSectionTypeEnum.CIRCULAR_TUBE;
-            newRakerSection1.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.600), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newRakerSection1.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newRakerSection1.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
+            newRakerSection1.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;
+            newRakerSection1.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.600), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newRakerSection1.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newRakerSection1.IsAvailableForRaker = true;
             newRakerSection1.IsAvailableForTruss = true;
             newRakerSection1.IsAvailableForSlab = false;
@@ -203,10 +203,10 @@ namespace ParatiePlus.Service.Core.Impl
 
             var newRakerSection2 = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom);
             newRakerSection2.Name = "Raker Section 2";
-            newRakerSection2.SectionType = WallSectionTypeEnum.REINFORCED_CONCRETE;
-            newRakerSection2.ConcreteSectionType = ConcreteSectionTypeEnum.CIRCULAR_TUBE;
-            newRakerSection2.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.500), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newRakerSection2.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newRakerSection2.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
+            newRakerSection2.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;
+            newRakerSection2.ConcreteDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.500), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newRakerSection2.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newRakerSection2.IsCombinedSheetPile = false;
             newRakerSection2.IsAvailableForTruss = true;
             newRakerSection2.IsAvailableForRaker = true;
@@ -237,12 +237,12 @@ namespace ParatiePlus.Service.Core.Impl
             //2023-08-25 - Creazione di sezioni di default per i solai
             var newSlabSection1 = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom);
             newSlabSection1.Name = "Slab Section 1";
-            newSlabSection1.SectionType = WallSectionTypeEnum.REINFORCED_CONCRETE;
+            newSlabSection1.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
             // Slab defaults are rectangular and set ConcreteThickness rather than a diameter. They
             // are available for slabs and wall elements only.
-            newSlabSection1.ConcreteSectionType = ConcreteSectionTypeEnum.RECTANGULAR;
-            newSlabSection1.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.600), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newSlabSection1.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newSlabSection1.ConcreteSectionType = ConcreteSectionTypeEnum.Solid;
+            newSlabSection1.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.600), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newSlabSection1.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newSlabSection1.IsAvailableForSlab = true;
             newSlabSection1.IsAvailableForTruss = false;
             newSlabSection1.IsAvailableForWallElement = true;
@@ -259,10 +259,10 @@ namespace ParatiePlus.Service.Core.Impl
 
             var newSlabSection2 = new GeneralSection(GuidGenerator.GenerateNewGuid(), _project.ProjectUom);
             newSlabSection2.Name = "Slab Section 2";
-            newSlabSection2.SectionType = WallSectionTypeEnum.REINFORCED_CONCRETE;
-            newSlabSection2.ConcreteSectionType = ConcreteSectionTypeEnum.RECTANGULAR;
-            newSlabSection2.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.500), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newSlabSection2.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newSlabSection2.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;
+            newSlabSection2.ConcreteSectionType = ConcreteSectionTypeEnum.Solid;
+            newSlabSection2.ConcreteThickness = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.500), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newSlabSection2.ConcreteSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newSlabSection2.IsAvailableForSlab = true;
             newSlabSection2.IsAvailableForTruss = false;
             newSlabSection2.IsAvailableForWallElement = true;

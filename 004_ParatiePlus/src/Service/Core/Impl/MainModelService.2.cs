@@ -173,7 +173,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // model is marked modified so the change is saved.
                         foreach (GeneralSection generalSection in _project.GeneralSectionList)
                         {
-                            if (generalSection.SectionType == WallSectionTypeEnum.CONCRETE_WALL && generalSection.ConcreteSectionType == ConcreteSectionTypeEnum.Combined_Wall_Element)
+                            if (generalSection.SectionType == WallSectionTypeEnum.SOLID_OR_PILES && generalSection.ConcreteSectionType == ConcreteSectionTypeEnum.Offset)
                             {
                                 bool? permeable = generalSection.Permeable;
                                 if (!permeable.HasValue && generalSection.IsAvailableForWallElement)
@@ -438,7 +438,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     // Only an exact 1.35 under the EC code is rewritten to 1. Any other value is
                     // left as it is.
-                    if (dsec.DesignProperty.TiebackSafetyCode == TiebackSafetyCode.ECCode && dsec.DesignProperty.TiebackSafetyFactor == 1.35)
+                    if (dsec.DesignProperty.TiebackSafetyCode == TiebackSafetyCode.EC7 && dsec.DesignProperty.TiebackSafetyFactor == 1.35)
                     {
                         dsec.DesignProperty.TiebackSafetyFactor = 1;
                     }

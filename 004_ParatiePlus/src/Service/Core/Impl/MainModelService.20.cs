@@ -182,7 +182,7 @@ public partial class MainModelService : IMainModelService
             designSection.WallRight = new Wall(GuidGenerator.GenerateNewGuid());
             designSection.WallRight.IsEnabled = true;
             designSection.WallRight.Name = "Right wall";
-            designSection.WallRight.WallPlacement = WallPlacementEnum.Right;
+            designSection.WallRight.WallPlacement = WallPlacementEnum.RIGHT;
             // If XMax is not beyond the left wall, the new wall is placed 1 unit right of it, so
             // the right wall always ends up strictly right of the left one.
             designSection.WallRight.X = rightWallInitialX.Value.Value > wallLeftX.Value.Value ? rightWallInitialX : new PhysicalLength(wallLeftX.Value.Value + 1);
@@ -217,7 +217,7 @@ public partial class MainModelService : IMainModelService
             designSection.WallLeft = new Wall(GuidGenerator.GenerateNewGuid());
             designSection.WallLeft.IsEnabled = true;
             designSection.WallLeft.Name = "Left wall";
-            designSection.WallLeft.WallPlacement = WallPlacementEnum.Left;
+            designSection.WallLeft.WallPlacement = WallPlacementEnum.LEFT;
             // The fallback keeps the new left wall strictly left of the right wall, at right X -
             // 1.
             designSection.WallLeft.X = leftWallInitialX.Value.Value < wallRightX.Value.Value ? leftWallInitialX : new PhysicalLength(wallRightX.Value.Value - 1);

@@ -232,8 +232,8 @@ namespace ParatiePlus.Service.Core.Impl
             }
             // dalt is taken to be in metres here and converted to the project unit. With no
             // existing stirrups, that is 0.3 m.
-            var stepConverted = UomSystem.Convert(new PhysicalLength(dalt), UomSystemEnum.METER, _project.ProjectUom).Value;
-            var diaLingConverted = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.METER, _project.ProjectUom).Value;
+            var stepConverted = UomSystem.Convert(new PhysicalLength(dalt), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+            var diaLingConverted = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
             var diaStocking = 0.0;
             if (longitReinf != null && longitReinf.LeftRebars != null && longitReinf.LeftRebars.Count > 0)
             {
@@ -251,7 +251,7 @@ namespace ParatiePlus.Service.Core.Impl
                 StartingQuote = new PhysicalLength(startingQuote),
                 Length = new PhysicalLength(length),
                 Step = new PhysicalLength(stepConverted),
-                Diameter = GetRebarDiameterByDia(new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.012), UomSystemEnum.METER, _project.ProjectUom).Value)),
+                Diameter = GetRebarDiameterByDia(new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.012), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value)),
                 StirrupsNumber = 2.0
             };
         }
@@ -519,11 +519,11 @@ namespace ParatiePlus.Service.Core.Impl
             double diaStOv = 0.0;
             double numStOv = 0.0;
             double stepStirr = 0.0;
-            if (ctype == ConcreteSectionTypeEnum.CIRCULAR || ctype == ConcreteSectionTypeEnum.FILL_PILE)
+            if (ctype == ConcreteSectionTypeEnum.Tangent || ctype == ConcreteSectionTypeEnum.Secant)
             {
                 // The section size is converted to metres first so the band limits are independent
                 // of the project unit.
-                var diameterConverted = UomSystem.Convert(section.ConcreteDiameter, _project.ProjectUom, UomSystemEnum.METER).Value;
+                var diameterConverted = UomSystem.Convert(section.ConcreteDiameter, _project.ProjectUom, UomSystemEnum.M_KN_S_K).Value;
 
                 if (diameterConverted > 0.0 && diameterConverted <= 0.2)
                 {
@@ -629,9 +629,9 @@ namespace ParatiePlus.Service.Core.Impl
                 // Circular sections always get 2 stirrup legs, whatever the band.
                 numStOv = 2.0;
             }
-            else if (ctype == ConcreteSectionTypeEnum.PALIFICATA_CALCESTRUZZO)
+            else if (ctype == ConcreteSectionTypeEnum.Solid)
             {
-                double thicknessConverted = UomSystem.Convert(section.ConcreteThickness, _project.ProjectUom, UomSystemEnum.METER).Value;
+                double thicknessConverted = UomSystem.Convert(section.ConcreteThickness, _project.ProjectUom, UomSystemEnum.M_KN_S_K).Value;
                 // The thickness is treated per one metre of cage width, so the factor is 1 and the
                 // value is unchanged.
                 thicknessConverted *= 1; // because we consider one meter, that is the cage width
@@ -672,9 +672,9 @@ namespace ParatiePlus.Service.Core.Impl
             // example, a 24 mm bar becomes 0.024 m and a 20 cm step becomes 0.20 m before
             // conversion. If a diameter is not in the catalog, its tuple item is null.
             return new Tuple<RebarDiameter, int, RebarDiameter, double, PhysicalLength>(
-                GetRebarDiameterByDia(new PhysicalLength(UomSystem.Convert(new PhysicalLength(diaLong / 1000), UomSystemEnum.METER, _project.ProjectUom).Value)), numLong,
-                GetRebarDiameterByDia(new PhysicalLength(UomSystem.Convert(new PhysicalLength(diaStOv / 1000), UomSystemEnum.METER, _project.ProjectUom).Value)), numStOv,
-                new PhysicalLength(UomSystem.Convert(new PhysicalLength(stepStirr / 100), UomSystemEnum.METER, _project.ProjectUom).Value));
+                GetRebarDiameterByDia(new PhysicalLength(UomSystem.Convert(new PhysicalLength(diaLong / 1000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value)), numLong,
+                GetRebarDiameterByDia(new PhysicalLength(UomSystem.Convert(new PhysicalLength(diaStOv / 1000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value)), numStOv,
+                new PhysicalLength(UomSystem.Convert(new PhysicalLength(stepStirr / 100), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value));
         }
 
         /// <summary>
@@ -696,7 +696,7 @@ namespace ParatiePlus.Service.Core.Impl
             // Falls back to the nearest catalog entry within 2 mm, converted to the project unit.
             // This is needed because unit conversions rarely give an exact floating-point match.
             // The first entry within tolerance wins, not necessarily the closest one.
-            double toll = UomSystem.Convert(new PhysicalLength(0.002), UomSystemEnum.METER, _project.ProjectUom).Value;
+            double toll = UomSystem.Convert(new PhysicalLength(0.002), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
             foreach (var rd in _rebarDiameterCatalogForEU.RebarDiameters)
             {
                 if (Math.Abs(rd.Diameter.Value.Value - dia.Value.Value) <= toll)

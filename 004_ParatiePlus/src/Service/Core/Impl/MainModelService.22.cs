@@ -19,10 +19,8 @@ using ParatiePlus.TransferObject;
 
 namespace ParatiePlus.Service.Core.Impl
 {
-    public class MainModelService : IMainModelService
+    public partial class MainModelService : IMainModelService
     {
-        private Project _project;
-        private RebarDiameterCatalogTO _rebarDiameterCatalogForEU;
 
         #region Public Methods
         public LongitudinalReinforcement CreateDefaultLongitudinalReinforcement(BaseWallElement wallElement)
@@ -56,7 +54,7 @@ namespace ParatiePlus.Service.Core.Impl
             Tuple<RebarDiameter, int, RebarDiameter, double, PhysicalLength> cageParameter = null;
             // Only annular and solid rectangular sections get a code-based default cage; other
             // types keep the catalogue diameter and six bars per side.
-            if (concreteSectionType == ConcreteSectionTypeEnum.AnnularSecant || concreteSectionType == ConcreteSectionTypeEnum.AnnularTangent || concreteSectionType == ConcreteSectionTypeEnum.SolidRectSection)
+            if (concreteSectionType == ConcreteSectionTypeEnum.Secant || concreteSectionType == ConcreteSectionTypeEnum.Tangent || concreteSectionType == ConcreteSectionTypeEnum.Solid)
             {
                 cageParameter = GetDefaultCageNTC2018(generalSection, concreteSectionType);
                 rebarDiameter = cageParameter.Item1 != null ? cageParameter.Item1 : rebarDiameter;
@@ -133,7 +131,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // The 0.05 is taken in SI metres and converted to the project unit system, so every
             // cover below is in project units.
-            double distanceFromConcreteBorder = (double)(UomSystem.Convert(new PhysicalLength((double?)0.05), UomSystemEnum.SI, _project.ProjectUom).Value);//all cover is 5cm
+            double distanceFromConcreteBorder = (double)(UomSystem.Convert(new PhysicalLength((double?)0.05), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);//all cover is 5cm
             // Bar centre offset from the face: concrete cover, plus one stirrup diameter, plus
             // half the larger main bar, plus the summed diameters of every bar already in the
             // cage. Example with 0.05 cover, a 0.01 stirrup, 0.02 bars and no existing layers:
@@ -151,23 +149,23 @@ namespace ParatiePlus.Service.Core.Impl
             // also get a right face; T shapes get neither and use generic bars below.
             switch (concreteSectionType)
             {
-                case ConcreteSectionTypeEnum.SolidRectSection:
-                case ConcreteSectionTypeEnum.AnnularSecant:
-                case ConcreteSectionTypeEnum.AnnularTangent:
+                case ConcreteSectionTypeEnum.Solid:
+                case ConcreteSectionTypeEnum.Secant:
+                case ConcreteSectionTypeEnum.Tangent:
                     longitudinalReinforcement.LeftRebars.Add(leftRebar);
                     break;
                 default:
                     break;
             }
 
-            if (concreteSectionType == ConcreteSectionTypeEnum.SolidRectSection)
+            if (concreteSectionType == ConcreteSectionTypeEnum.Solid)
             {
                 longitudinalReinforcement.RightRebars.Add(rightRebar);
             }
 
             AddShearToLongitudinalReinforcement(shearReinforcement, longitudinalReinforcement);
 
-            if (concreteSectionType == ConcreteSectionTypeEnum.TShape)
+            if (concreteSectionType == ConcreteSectionTypeEnum.Tshape)
             {
                 // Full depth of the T section: flange thickness plus web length.
                 double frontThickness = generalSection.ConcreteFrontThickness.Value.Value + generalSection.ConcreteWebLength.Value.Value;
@@ -263,25 +261,25 @@ namespace ParatiePlus.Service.Core.Impl
 
                 Leader leader = new Leader(GuidGenerator.GenerateNewGuid());
                 leader.Father = cage;
-                leader.Aspect = LeaderAspectEnum.Text;
+                leader.Aspect = LeaderAspectEnum.DEFAULT;
                 bool addLeader = false;
                 switch (i)
                 {
                     case 0:
                         // T sections carry only generic bars, so no left callout is made for them.
-                        if (concreteSectionType != ConcreteSectionTypeEnum.TShape && cage.LeftRebars.Count > 0)
+                        if (concreteSectionType != ConcreteSectionTypeEnum.Tshape && cage.LeftRebars.Count > 0)
                         {
                             addLeader = true;
-                            leader.AttachmentPointNature = FatherElementOriginEnum.LeftMiddle;
+                            leader.AttachmentPointNature = FatherElementOriginEnum.LEADER_REINFORCEMENT_LEFT_OR_CIRC_REBARS;
                             ServiceLocator.MainModelService.ResetLeftReinforcementLeader(cage, leader);
                         }
                         break;
                     case 1:
                         // Only solid rectangular sections have a right face to describe.
-                        if (concreteSectionType == ConcreteSectionTypeEnum.SolidRectSection && cage.RightRebars.Count > 0)
+                        if (concreteSectionType == ConcreteSectionTypeEnum.Solid && cage.RightRebars.Count > 0)
                         {
                             addLeader = true;
-                            leader.AttachmentPointNature = FatherElementOriginEnum.RightMiddle;
+                            leader.AttachmentPointNature = FatherElementOriginEnum.LEADER_REINFORCEMENT_RIGHT_REBARS;
                             ServiceLocator.MainModelService.ResetRightReinforcementLeader(cage, leader);
                         }
                         break;
@@ -290,7 +288,7 @@ namespace ParatiePlus.Service.Core.Impl
                         if (cage.ShearReinforcementsList.Count > 0)
                         {
                             addLeader = true;
-                            leader.AttachmentPointNature = FatherElementOriginEnum.Bottom;
+                            leader.AttachmentPointNature = FatherElementOriginEnum.LEADER_RINFORCEMENT_SHEAR_REBARS;
                             ServiceLocator.MainModelService.ResetShearReinforcementLeader(cage, leader);
 
                             // The shear leader is dropped when the reset produced no text, so an
@@ -348,14 +346,14 @@ namespace ParatiePlus.Service.Core.Impl
                 string text = ReinfLongitRectPropertyRes.Section + " ";
                 switch (concreteSectionType)
                 {
-                    case ConcreteSectionTypeEnum.SolidRectSection:
+                    case ConcreteSectionTypeEnum.Solid:
                         crossSize = generalSection.ConcreteThickness.Value.Value / 2;
                         text += ReinfLongitRectPropertyRes.TabRectSolid;
                         text += "\n" + ReinfLongitRectPropertyRes.LeftLayers; 
                         break;
-                    case ConcreteSectionTypeEnum.AnnularSecant:
-                    case ConcreteSectionTypeEnum.AnnularTangent:
-                        if (concreteSectionType == ConcreteSectionTypeEnum.AnnularSecant)
+                    case ConcreteSectionTypeEnum.Secant:
+                    case ConcreteSectionTypeEnum.Tangent:
+                        if (concreteSectionType == ConcreteSectionTypeEnum.Secant)
                         {
                             text += ReinfLongitRectPropertyRes.TabSecant;
                         }
@@ -366,7 +364,7 @@ namespace ParatiePlus.Service.Core.Impl
                         crossSize = generalSection.ConcreteDiameter.Value.Value / 2;
                         text += "\n" + ReinfLongitRectPropertyRes.AnnularRebars;
                         break;
-                    case ConcreteSectionTypeEnum.TShape:
+                    case ConcreteSectionTypeEnum.Tshape:
                         crossSize = (generalSection.ConcreteFrontThickness.Value.Value + generalSection.ConcreteWebLength.Value.Value) / 2;
                         text += ReinfLongitRectPropertyRes.TabTShape;
                         text += "\n" + ReinfLongitRectPropertyRes.GroupboxLongitudinalRebar;
@@ -377,7 +375,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 // Length of one SI metre in project units; used as the horizontal length of the
                 // leader tail.
-                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
 
                 double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;
@@ -392,7 +390,7 @@ namespace ParatiePlus.Service.Core.Impl
                     if (rebar.BarNumber > 0)
                     {
                         count++;
-                        l.Text = l.Text + "\n" + rebar.BarNumber + " " + rebar.Diameter.Name + " " + ReinfLongitRectPropertyRes.Cover + " " + NumericUtils.PrintFormat(rebar.DistanceFromBorder) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.PhysicalLength, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        l.Text = l.Text + "\n" + rebar.BarNumber + " " + rebar.Diameter.Name + " " + ReinfLongitRectPropertyRes.Cover + " " + NumericUtils.PrintFormat(rebar.DistanceFromBorder) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         maxDistanceFromBorder = Math.Max(maxDistanceFromBorder, rebar.DistanceFromBorder.Value.Value );
                     }
                 }
@@ -436,14 +434,14 @@ namespace ParatiePlus.Service.Core.Impl
                 string text = ReinfLongitRectPropertyRes.Section + " ";
                 switch (concreteSectionType)
                 {
-                    case ConcreteSectionTypeEnum.SolidRectSection:
+                    case ConcreteSectionTypeEnum.Solid:
                         crossSize = generalSection.ConcreteThickness.Value.Value / 2;
                         text += ReinfLongitRectPropertyRes.TabRectSolid;
                         text += "\n" + ReinfLongitRectPropertyRes.Rightlayers;
                         break;
-                    case ConcreteSectionTypeEnum.AnnularSecant:
-                    case ConcreteSectionTypeEnum.AnnularTangent:
-                        if (concreteSectionType == ConcreteSectionTypeEnum.AnnularSecant)
+                    case ConcreteSectionTypeEnum.Secant:
+                    case ConcreteSectionTypeEnum.Tangent:
+                        if (concreteSectionType == ConcreteSectionTypeEnum.Secant)
                         {
                             text += ReinfLongitRectPropertyRes.TabSecant;
                         }
@@ -454,7 +452,7 @@ namespace ParatiePlus.Service.Core.Impl
                         crossSize = generalSection.ConcreteDiameter.Value.Value / 2;
                         text += "\n" + ReinfLongitRectPropertyRes.AnnularRebars;
                         break;
-                    case ConcreteSectionTypeEnum.TShape:
+                    case ConcreteSectionTypeEnum.Tshape:
                         crossSize = (generalSection.ConcreteFrontThickness.Value.Value + generalSection.ConcreteWebLength.Value.Value) / 2;
                         text += ReinfLongitRectPropertyRes.TabTShape;
                         text += "\n" + ReinfLongitRectPropertyRes.GroupboxLongitudinalRebar;
@@ -463,7 +461,7 @@ namespace ParatiePlus.Service.Core.Impl
                         break;
                 }
 
-                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
 
                 double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;
@@ -475,7 +473,7 @@ namespace ParatiePlus.Service.Core.Impl
                     if (rebar.BarNumber > 0)
                     {
                         count++;
-                        l.Text = l.Text + "\n" + rebar.BarNumber + " " + rebar.Diameter.Name + " " + ReinfLongitRectPropertyRes.Cover + " " + NumericUtils.PrintFormat(rebar.DistanceFromBorder) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.PhysicalLength, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        l.Text = l.Text + "\n" + rebar.BarNumber + " " + rebar.Diameter.Name + " " + ReinfLongitRectPropertyRes.Cover + " " + NumericUtils.PrintFormat(rebar.DistanceFromBorder) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         maxDistanceFromBorder = Math.Max(maxDistanceFromBorder, rebar.DistanceFromBorder.Value.Value );
                     }
                 }

@@ -38,7 +38,7 @@ public partial class MainModelService : IMainModelService
             Wall wall = wallElement.Wall;
             // VOID stays the section type when the element is neither a WallElement nor a
             // CombinedWallElement, which later sends the leader tail to the positive side.
-            ConcreteSectionTypeEnum concreteSectionType = ConcreteSectionTypeEnum.VOID;
+            ConcreteSectionTypeEnum concreteSectionType = ConcreteSectionTypeEnum.None;
             if (wallElement is WallElement)
             {
                 concreteSectionType = (wallElement as WallElement).Section.ConcreteSectionType;
@@ -51,12 +51,12 @@ public partial class MainModelService : IMainModelService
             string leaderText = ReinfLongitRectPropertyRes.TabHeaderShear;
             // The offset is one metric length unit converted into the project's unit system, so
             // the leader keeps the same physical size whatever units the project uses.
-            double offSet = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.METRIC_SYSTEM,
+            double offSet = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K,
                                                                  ServiceLocator.MainModelService.GetProject().ProjectUom).Value)
                 .Value.Value;
             // Step is multiplied by 1000 only in the metric system, so a step of 0.2 shows as 200
             // in the label; in US units it is printed unchanged.
-            double scale = Environment.CurrentUomSystem == UomSystemEnum.METRIC_SYSTEM ? 1000 : 1;
+            double scale = Environment.CurrentUomSystem == UomSystemEnum.M_KN_S_K ? 1000 : 1;
 
             int count = 0;
             foreach (ShearReinforcement shearReinforcement in longReinforcement.ShearReinforcementsList)
@@ -109,7 +109,7 @@ public partial class MainModelService : IMainModelService
 
             // On a left-side section the tail goes the other way, scaled by the wall's exit
             // cosine; every other section type, including VOID, uses the plain positive offset.
-            double offSet2 = concreteSectionType == ConcreteSectionTypeEnum.LEFT_SIDE
+            double offSet2 = concreteSectionType == ConcreteSectionTypeEnum.Offset
                                  ? -wall.ExitCosine * offSet
                                  : offSet;
             // The tail rises by 0.7 of the offset magnitude, so with an offset of 1 the tail is
@@ -422,7 +422,7 @@ public partial class MainModelService : IMainModelService
     private void CreateDefaultRebarDiameterCatalogs()
     {
         _rebarDiameterCatalogForEU = new RebarDiameterCatalogTO();
-        _rebarDiameterCatalogForEU.Uom = UomSystemEnum.METRIC_SYSTEM;
+        _rebarDiameterCatalogForEU.Uom = UomSystemEnum.M_KN_S_K;
         // EU diameters are stored in metres, with names matching millimetres: 0.006 is D6.
         _rebarDiameterCatalogForEU.RebarDiameters.Add(new RebarDiameter(GuidGenerator.GenerateNewGuid()){Diameter= new PhysicalLength(0.006),Name="D6"});
         _rebarDiameterCatalogForEU.RebarDiameters.Add(new RebarDiameter(GuidGenerator.GenerateNewGuid()){Diameter= new PhysicalLength(0.008),Name="D8"});
@@ -438,7 +438,7 @@ public partial class MainModelService : IMainModelService
         _rebarDiameterCatalogForEU.RebarDiameters.Add(new RebarDiameter(GuidGenerator.GenerateNewGuid()){Diameter= new PhysicalLength(0.050),Name="D50"});
 
         _rebarDiameterCatalogForUS = new RebarDiameterCatalogTO();
-        _rebarDiameterCatalogForUS.Uom = UomSystemEnum.US_SYSTEM;
+        _rebarDiameterCatalogForUS.Uom = UomSystemEnum.IN_LB_S_K;
         // US diameters are stored in inches: #4 is 0.500.
         _rebarDiameterCatalogForUS.RebarDiameters.Add(new RebarDiameter(GuidGenerator.GenerateNewGuid()){Diameter= new PhysicalLength(0.375),Name="#3"});
         _rebarDiameterCatalogForUS.RebarDiameters.Add(new RebarDiameter(GuidGenerator.GenerateNewGuid()){Diameter= new PhysicalLength(0.500),Name="#4"});

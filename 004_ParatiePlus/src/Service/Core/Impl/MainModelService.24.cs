@@ -84,30 +84,30 @@ namespace ParatiePlus.Service.Core.Impl
             // segment at X = 0.
             switch (waterLinePart.WaterLinePartType)
             {
-                case WaterLinePartTypeEnum.UPSTREAM:
+                case WaterLinePartTypeEnum.LEFT:
                     val_min = ds.XMin.Value.Value;
                     // Upstream water runs from the left edge of the section to the left wall when
                     // that wall is enabled, and otherwise to the right wall.
                     val_max = (wallLeft != null && wallLeft.IsEnabled) ? wallLeft.X.Value.Value : wallRight.X.Value.Value;
                     break;
-                case WaterLinePartTypeEnum.EXCAVATION_LEFT:
+                case WaterLinePartTypeEnum.MIDDLE:
                     val_min = wallLeft.X.Value.Value;
                     val_max = wallRight.X.Value.Value;
                     break;
-                case WaterLinePartTypeEnum.EXCAVATION_MIDDLE_LEFT:
+                case WaterLinePartTypeEnum.MIDDLE_LEFT:
                     val_min = wallLeft.X.Value.Value;
                     // The middle-left half ends halfway between the walls. With the left wall at
                     // 2.0 and the right wall at 10.0, it spans 2.0 to 6.0.
                     val_max = wallLeft.X.Value.Value + (wallRight.X.Value.Value - wallLeft.X.Value.Value) / 2;
                     break;
-                case WaterLinePartTypeEnum.EXCAVATION_MIDDLE_RIGHT:
+                case WaterLinePartTypeEnum.MIDDLE_RIGHT:
                     // The middle-right half starts at the same midpoint, so together the two
                     // halves cover the excavation with no gap. In the example above it spans 6.0
                     // to 10.0.
                     val_min = wallLeft.X.Value.Value + (wallRight.X.Value.Value - wallLeft.X.Value.Value) / 2;
                     val_max = wallRight.X.Value.Value;
                     break;
-                case WaterLinePartTypeEnum.EXCAVATION_RIGHT:
+                case WaterLinePartTypeEnum.RIGHT:
                     // This mirrors the upstream case: the right-hand water starts at the right
                     // wall when that wall is enabled, and otherwise at the left wall.
                     val_min = (wallRight != null && wallRight.IsEnabled) ? wallRight.X.Value.Value : wallLeft.X.Value.Value;
@@ -271,9 +271,9 @@ namespace ParatiePlus.Service.Core.Impl
                                     // does not count as an excavation part for this check.
                                     foreach (WaterLinePart waterlinepart in stage.Water.WaterLineParts)
                                     {
-                                        if (waterlinepart.WaterLinePartType == WaterLinePartTypeEnum.EXCAVATION_LEFT ||
-                                            waterlinepart.WaterLinePartType == WaterLinePartTypeEnum.EXCAVATION_MIDDLE_LEFT ||
-                                            waterlinepart.WaterLinePartType == WaterLinePartTypeEnum.EXCAVATION_MIDDLE_RIGHT)
+                                        if (waterlinepart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE ||
+                                            waterlinepart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT ||
+                                            waterlinepart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                                         {
 
                                             isWaterLinePartEscavation = true;
@@ -305,7 +305,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             {
                                                 WaterLinePart waterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid())
                                                 {
-                                                    WaterLinePartType = WaterLinePartTypeEnum.EXCAVATION_LEFT,
+                                                    WaterLinePartType = WaterLinePartTypeEnum.MIDDLE,
                                                     Elevation = new PhysicalLength(refwlp.Elevation.Value.Value)
                                                 };
                                                 stage.Water.WaterLineParts.Add(waterLinePart);
@@ -323,7 +323,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             {
                                                 WaterLinePart waterLinePart1 = new WaterLinePart(GuidGenerator.GenerateNewGuid())
                                                 {
-                                                    WaterLinePartType = WaterLinePartTypeEnum.EXCAVATION_MIDDLE_LEFT,
+                                                    WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_LEFT,
                                                     Elevation = new PhysicalLength(refwlp.Elevation.Value.Value)
                                                 };
                                                 stage.Water.WaterLineParts.Add(waterLinePart1);
@@ -331,7 +331,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                 // Both halves start at the same elevation.
                                                 WaterLinePart waterLinePart2 = new WaterLinePart(GuidGenerator.GenerateNewGuid())
                                                 {
-                                                    WaterLinePartType = WaterLinePartTypeEnum.EXCAVATION_MIDDLE_RIGHT,
+                                                    WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_RIGHT,
                                                     Elevation = new PhysicalLength(refwlp.Elevation.Value.Value)
                                                 };
                                                 stage.Water.WaterLineParts.Add(waterLinePart2);
@@ -388,9 +388,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         WaterLinePart wlp = water.WaterLineParts[i];
                                         if (wlp != null)
                                         {
-                                            if (wlp.WaterLinePartType == WaterLinePartTypeEnum.EXCAVATION_LEFT ||
-                                                wlp.WaterLinePartType == WaterLinePartTypeEnum.EXCAVATION_MIDDLE_LEFT ||
-                                                wlp.WaterLinePartType == WaterLinePartTypeEnum.EXCAVATION_MIDDLE_RIGHT)
+                                            if (wlp.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE ||
+                                                wlp.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT ||
+                                                wlp.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                                             {
                                                 water.WaterLineParts.RemoveAt(i);
                                             }
@@ -413,7 +413,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // The drag step is 0.2 in the internal unit system, converted to the project's units.
             // A project must be loaded.
-            return new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SYSTEM_INT, _project.ProjectUom));
+            return new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
         }
 
         #region TopLine

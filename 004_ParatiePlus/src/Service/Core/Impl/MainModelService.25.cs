@@ -31,12 +31,12 @@ namespace ParatiePlus.Service.Core.Impl
             foreach (TopLinePart part in stage.TopLine.TopLineParts)
             {
                 points.AddRange(part.Points);
-                if (part.TopLinePartType == TopLinePartTypeEnum.Left)
+                if (part.TopLinePartType == TopLinePartTypeEnum.LEFT)
                 {
                     idLeft = part.Id;
                     pointsLeft.AddRange(part.Points);
                 }
-                else if (part.TopLinePartType == TopLinePartTypeEnum.Right)
+                else if (part.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
                 {
                     idRight = part.Id;
                     pointsRight.AddRange(part.Points);
@@ -105,7 +105,7 @@ namespace ParatiePlus.Service.Core.Impl
                         }
                     }
                     cTolieft.Points.Add(pointXZMax);
-                    cTolieft.TopLinePartType = TopLinePartTypeEnum.Surface;
+                    cTolieft.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                     clonedTopLine.TopLineParts.Add(cTolieft);
                 }
                 else if (maxX.Value.Value <= WallX)
@@ -123,13 +123,13 @@ namespace ParatiePlus.Service.Core.Impl
                         }
                     }
                     cTolieft.Points.Add(pointXZMax);
-                    cTolieft.TopLinePartType = TopLinePartTypeEnum.Left;
+                    cTolieft.TopLinePartType = TopLinePartTypeEnum.LEFT;
                     clonedTopLine.TopLineParts.Add(cTolieft);
                 }
                 else
                 {
                     TopLinePart newTopLinePart0 = new TopLinePart(idLeft);
-                    newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.Left;
+                    newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.LEFT;
                     newTopLinePart0.Points = new List<PointXZ>();
                     pointXZMin = new PointXZ(FindIntersection(pointsLeft, minX.Value.Value));
                     pointXZMax = new PointXZ(FindIntersection(pointsLeft, WallX));
@@ -149,7 +149,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                     {
                         TopLinePart cTolieft = new TopLinePart(idSurface);
-                        cTolieft.TopLinePartType = TopLinePartTypeEnum.Surface;
+                        cTolieft.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                         cTolieft.Points = new List<PointXZ>();
                         pointXZMin = new PointXZ(FindIntersection(pointsSurface, WallX));
                         pointXZMax = new PointXZ(FindIntersection(pointsSurface, maxX.Value.Value));
@@ -207,19 +207,19 @@ namespace ParatiePlus.Service.Core.Impl
                     List<PointXZ> pointsSingle = new List<PointXZ>();
                     if (minX.Value.Value >= _WallRightX)
                     {
-                        singleTopLinePart.TopLinePartType = TopLinePartTypeEnum.Surface;
+                        singleTopLinePart.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                         singleTopLinePart.Id = idSurface;
                         pointsSingle.AddRange(pointsSurface);
                     }
                     else if (maxX.Value.Value <= _WallLeftX)
                     {
-                        singleTopLinePart.TopLinePartType = TopLinePartTypeEnum.Left;
+                        singleTopLinePart.TopLinePartType = TopLinePartTypeEnum.LEFT;
                         singleTopLinePart.Id = idLeft;
                         pointsSingle.AddRange(pointsLeft);
                     }
                     else
                     {
-                        singleTopLinePart.TopLinePartType = TopLinePartTypeEnum.Right;
+                        singleTopLinePart.TopLinePartType = TopLinePartTypeEnum.MIDDLE;
                         singleTopLinePart.Id = idRight;
                         pointsSingle.AddRange(pointsRight);
                     }
@@ -256,7 +256,7 @@ namespace ParatiePlus.Service.Core.Impl
                             }
                         }
                         newTopLinePart0.Points.Add(pointXZMax);
-                        newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.Left;
+                        newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.LEFT;
                         clonedTopLine.TopLineParts.Add(newTopLinePart0);
                     }
 
@@ -276,7 +276,7 @@ namespace ParatiePlus.Service.Core.Impl
                             }
                         }
                         newTopLinePart.Points.Add(pointXZMax);
-                        newTopLinePart.TopLinePartType = TopLinePartTypeEnum.Right;
+                        newTopLinePart.TopLinePartType = TopLinePartTypeEnum.MIDDLE;
                         clonedTopLine.TopLineParts.Add(newTopLinePart);
 
                         if (maxX.Value.Value != _WallRightX)
@@ -294,7 +294,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 }
                             }
                             newTopLinePart0.Points.Add(pointXZMax);
-                            newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.Surface;
+                            newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                             clonedTopLine.TopLineParts.Add(newTopLinePart0);
                         }
                     }
@@ -318,7 +318,7 @@ namespace ParatiePlus.Service.Core.Impl
                             }
                         }
                         newTopLinePart.Points.Add(pointXZMax);
-                        newTopLinePart.TopLinePartType = TopLinePartTypeEnum.Right;
+                        newTopLinePart.TopLinePartType = TopLinePartTypeEnum.MIDDLE;
                         clonedTopLine.TopLineParts.Add(newTopLinePart);
                     }
 
@@ -336,7 +336,7 @@ namespace ParatiePlus.Service.Core.Impl
                             }
                         }
                         newTopLinePart0.Points.Add(pointXZMax);
-                        newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.Surface;
+                        newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                         clonedTopLine.TopLineParts.Add(newTopLinePart0);
                     }
                 }
@@ -354,7 +354,7 @@ namespace ParatiePlus.Service.Core.Impl
                             newTopLinePart0.Points.Add(pnt);
                         }
                     }
-                    newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.Left;
+                    newTopLinePart0.TopLinePartType = TopLinePartTypeEnum.LEFT;
                     newTopLinePart0.Points.Add(pointXZMax);
                     clonedTopLine.TopLineParts.Add(newTopLinePart0);
 
@@ -373,7 +373,7 @@ namespace ParatiePlus.Service.Core.Impl
                             }
                         }
                         newTopLinePart.Points.Add(pointXZMax);
-                        newTopLinePart.TopLinePartType = TopLinePartTypeEnum.Right;
+                        newTopLinePart.TopLinePartType = TopLinePartTypeEnum.MIDDLE;
                         clonedTopLine.TopLineParts.Add(newTopLinePart);
                     }
                 }

@@ -64,7 +64,7 @@ namespace ParatiePlus.Service.Core.Impl
         public PhysicalLength GetExcavationStep()
         {
             // 0.2 is taken in SI length units and converted into the project unit system.
-            return new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, _project.ProjectUom));
+            return new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
         }
 
         public void CutLayers(Stage stage)
@@ -79,7 +79,7 @@ namespace ParatiePlus.Service.Core.Impl
                     myLayer.Points.Add(new PointXZ(stage.Parent.XMax, stage.Parent.ZMin));
                     myLayer.Points.Add(new PointXZ(stage.Parent.XMin, stage.Parent.ZMin));
                 }
-                else if (stage.Parent.Stratigraphy.SoilLayers[i].SoilLayerType == SoilLayerTypeEnum.POLYGONAL)
+                else if (stage.Parent.Stratigraphy.SoilLayers[i].SoilLayerType == SoilLayerTypeEnum.POLYLINE)
                 {//forzo le estremità del layer all'x del designsection
                     // Polygonal layer points are edited in place here, so the stored stratigraphy
                     // itself is clipped to the section, not just the copy in myLayer.
@@ -443,9 +443,9 @@ namespace ParatiePlus.Service.Core.Impl
                 before.Id = GuidGenerator.GenerateNewGuid();
                 after.Id = GuidGenerator.GenerateNewGuid();
                 full.Id = GuidGenerator.GenerateNewGuid();
-                before.TopLinePartType = TopLinePartTypeEnum.NORMALL;
-                after.TopLinePartType = TopLinePartTypeEnum.WALL;
-                full.TopLinePartType = TopLinePartTypeEnum.NORMALR;
+                before.TopLinePartType = TopLinePartTypeEnum.LEFT;
+                after.TopLinePartType = TopLinePartTypeEnum.MIDDLE;
+                full.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                 topLine.TopLineParts.Add(before);
                 topLine.TopLineParts.Add(after);
                 topLine.TopLineParts.Add(full);
@@ -454,8 +454,8 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 before.Id = GuidGenerator.GenerateNewGuid();
                 after.Id = GuidGenerator.GenerateNewGuid();
-                before.TopLinePartType = TopLinePartTypeEnum.NORMALL;
-                after.TopLinePartType = TopLinePartTypeEnum.NORMALR;
+                before.TopLinePartType = TopLinePartTypeEnum.LEFT;
+                after.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                 topLine.TopLineParts.Add(before);
                 topLine.TopLineParts.Add(after);
             }

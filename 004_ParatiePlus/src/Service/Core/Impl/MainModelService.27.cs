@@ -25,15 +25,11 @@ using System.Net.Mail;
 using System.Net.Security;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using ActiproSoftware.Windows.Controls.Docking.Events;
-using ActiproSoftware.Utilities;
-using ActiproSoftware.Windows.Media;
 using System.Xml.Linq;
 using ParatiePlusModel;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Event;
 using ParatiePlus.Util;
-using WatchdogActionsEntryTO = ParatiePlus.TransferObject.WatchdogActionsEntryTO;
 using Environment = ParatiePlusModel.Model.Environment;
 
 

@@ -102,8 +102,8 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 if (ds.StructuralElementList.Any(element => element is Slab || element is Strut))
                 {
-                    var isAnchorWall = ServiceLocator.WallElementService.GetAllBaseWallElementsByDesignSection(ds).Any(wall => wall.Wall.WallPlacement == WallPlacementEnum.External);
-                    var isInternalWall = ServiceLocator.WallElementService.GetAllBaseWallElementsByDesignSection(ds).Any(wall => wall.Wall.WallPlacement == WallPlacementEnum.Internal);
+                    var isAnchorWall = ServiceLocator.WallElementService.GetAllBaseWallElementsByDesignSection(ds).Any(wall => wall.Wall.WallPlacement == WallPlacementEnum.LEFT);
+                    var isInternalWall = ServiceLocator.WallElementService.GetAllBaseWallElementsByDesignSection(ds).Any(wall => wall.Wall.WallPlacement == WallPlacementEnum.RIGHT);
 
                     // Slabs and struts need both an external and an internal wall in the design
                     // section; if either is missing, every slab and strut in it is removed and the
@@ -227,7 +227,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // If the element is a wall, but has some concrete reinforcements, we ensure that the default section is a steel one
                         if (wallElement.ReinforcementCage?.LongitudinalReinforcements.Count > 0)
                         {
-                            wallElement.Section = ServiceLocator.WallElementService.GetWallSections().FirstOrDefault(x => x.SteelSectionType == SteelSectionTypeEnum.Wall && x.SectionType != WallSectionTypeEnum.Generic);
+                            wallElement.Section = ServiceLocator.WallElementService.GetWallSections().FirstOrDefault(x => x.SteelSectionType == SteelSectionTypeEnum.None && x.SectionType != WallSectionTypeEnum.GENERIC);
                         }
                         else
                         {
@@ -269,7 +269,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // if the element is a wall, but has some concrete reinforcements, we ensure that the default section is a steel one
                     // Meaning that a steel wall section is necessary
                     if (wallElement.ReinforcementCage?.LongitudinalReinforcements.Count > 0 &&
-                        (wallElement.Section.SteelSectionType != SteelSectionTypeEnum.Wall || wallElement.Section.SectionType == WallSectionTypeEnum.Generic))
+                        (wallElement.Section.SteelSectionType != SteelSectionTypeEnum.None || wallElement.Section.SectionType == WallSectionTypeEnum.GENERIC))
                         return true;
                     break;
                 case Strut strut:
@@ -281,7 +281,7 @@ namespace ParatiePlus.Service.Core.Impl
                     }
 
                     // Meaning that a concrete section is necessary
-                    if (strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Strut && strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Both)
+                    if (strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Tangent && strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
                         return true;
                     break;
                 case Slab slab:
@@ -293,7 +293,7 @@ namespace ParatiePlus.Service.Core.Impl
                     }
 
                     // Meaning that a concrete section is necessary
-                    if (slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Slab && slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Both)
+                    if (slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid && slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
                         return true;
                     break;
                 case Raker raker:
@@ -305,7 +305,7 @@ namespace ParatiePlus.Service.Core.Impl
                     }
 
                     // Meaning that a concrete section is necessary
-                    if (raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Strut && raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Both)
+                    if (raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Tangent && raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
                         return true;
                     break;
             }

@@ -271,27 +271,27 @@ namespace ParatiePlus.Service.Core.Impl
             // The stage must already have a NOT_RADIAL part and a NOT_RADIAL_FINITE_ELEMENT part.
             // Only the radial part is created here, inserted at index 1 so the parts stay in left,
             // middle, right order.
-            var topLine0 = stage.TopLine.TopLineParts.Where(o => o.TopLinePartType == TopLinePartTypeEnum.NOT_RADIAL).First();
-                 topLine0.Points = pointsTopLineMap[TopLinePartTypeEnum.NOT_RADIAL];
+            var topLine0 = stage.TopLine.TopLineParts.Where(o => o.TopLinePartType == TopLinePartTypeEnum.LEFT).First();
+                 topLine0.Points = pointsTopLineMap[TopLinePartTypeEnum.LEFT];
 
             // ADD Radial
-            if (pointsTopLineMap.ContainsKey(TopLinePartTypeEnum.RADIAL)) 
+            if (pointsTopLineMap.ContainsKey(TopLinePartTypeEnum.MIDDLE)) 
             {
                 var topLine1 = new TopLinePart(GuidGenerator.GenerateNewGuid())
                 {
-                    TopLinePartType = TopLinePartTypeEnum.RADIAL,
-                    Points = pointsTopLineMap[TopLinePartTypeEnum.RADIAL]
+                    TopLinePartType = TopLinePartTypeEnum.MIDDLE,
+                    Points = pointsTopLineMap[TopLinePartTypeEnum.MIDDLE]
                 };
                 stage.TopLine.TopLineParts.Insert(1,topLine1);
             }
 
 
             // ADD WONT RADIAL
-            var topLine2 = stage.TopLine.TopLineParts.Where(o => o.TopLinePartType == TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT).First();
-            topLine2.Points = pointsTopLineMap[TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT];
+            var topLine2 = stage.TopLine.TopLineParts.Where(o => o.TopLinePartType == TopLinePartTypeEnum.RIGHT).First();
+            topLine2.Points = pointsTopLineMap[TopLinePartTypeEnum.RIGHT];
 
             // ADD WATER
-            stage.Water.WaterType = WaterTypeEnum.WATER_LINE_POINTS;
+            stage.Water.WaterType = WaterTypeEnum.CUSTOM;
             stage.Water.WaterLinePoints = GetPointsForWater(dxfImportObject);
             // This is captured before the wall recalculation and the fallback line below change
             // WaterLinePoints.
@@ -365,8 +365,8 @@ namespace ParatiePlus.Service.Core.Impl
                 stage.SlopeStabilityAnalysisProperty = new SlopeStabilityAnalysisProperty(GuidGenerator.GenerateNewGuid(), ServiceLocator.MainModelService.GetProject()) 
                 {
                     Active = true,
-                    CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.SEARCH_POLYLINE,
-                    SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.CIRULAR_ARC,
+                    CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.POLYLINE,
+                    SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.BISHOP,
                     PolylinePointGrids = GetPointsGridsForSlipSurface(dxfImportObject),
                     Constant = new PhysicalPure(1)
                 };
@@ -438,56 +438,56 @@ namespace ParatiePlus.Service.Core.Impl
                 // set, or the cast from Value fails.
                 double leftWallX = (double)dxfImport.LeftWallPosition.Value;
                 double rightWallX = (double)dxfImport.RightWallPosition.Value;
-                mapTopLineParts.Add(TopLinePartTypeEnum.NOT_RADIAL, new List<PointXZ>());
-                mapTopLineParts.Add(TopLinePartTypeEnum.RADIAL, new List<PointXZ>());
-                mapTopLineParts.Add(TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT, new List<PointXZ>());
+                mapTopLineParts.Add(TopLinePartTypeEnum.LEFT, new List<PointXZ>());
+                mapTopLineParts.Add(TopLinePartTypeEnum.MIDDLE, new List<PointXZ>());
+                mapTopLineParts.Add(TopLinePartTypeEnum.RIGHT, new List<PointXZ>());
                 foreach (var pointXZ in pointsForTopLine)
                 {
                     if ((double)pointXZ.X.Value <= leftWallX)
                     {
-                        mapTopLineParts[TopLinePartTypeEnum.NOT_RADIAL].Add(pointXZ);
+                        mapTopLineParts[TopLinePartTypeEnum.LEFT].Add(pointXZ);
                     }
                     if ((double)pointXZ.X.Value >= leftWallX && (double)pointXZ.X.Value <= rightWallX)
                     {
-                        mapTopLineParts[TopLinePartTypeEnum.RADIAL].Add(pointXZ);
+                        mapTopLineParts[TopLinePartTypeEnum.MIDDLE].Add(pointXZ);
                     }
                     if ((double)pointXZ.X.Value >= rightWallX)
                     {
-                        mapTopLineParts[TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT].Add(pointXZ);
+                        mapTopLineParts[TopLinePartTypeEnum.RIGHT].Add(pointXZ);
                     }
                 }
             }
             else if (dxfImport.UseLeftWall && !dxfImport.UseRightWall) 
             {
                 double leftWallX = (double)dxfImport.LeftWallPosition.Value;
-                mapTopLineParts.Add(TopLinePartTypeEnum.NOT_RADIAL, new List<PointXZ>());
-                mapTopLineParts.Add(TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT, new List<PointXZ>());
+                mapTopLineParts.Add(TopLinePartTypeEnum.LEFT, new List<PointXZ>());
+                mapTopLineParts.Add(TopLinePartTypeEnum.RIGHT, new List<PointXZ>());
                 foreach (var pointXZ in pointsForTopLine)
                 {
                     if ((double)pointXZ.X.Value <= leftWallX)
                     {
-                        mapTopLineParts[TopLinePartTypeEnum.NOT_RADIAL].Add(pointXZ);
+                        mapTopLineParts[TopLinePartTypeEnum.LEFT].Add(pointXZ);
                     }
                     if ((double)pointXZ.X.Value >= leftWallX)
                     {
-                        mapTopLineParts[TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT].Add(pointXZ);
+                        mapTopLineParts[TopLinePartTypeEnum.RIGHT].Add(pointXZ);
                     }
                 }
             }
             else if (!dxfImport.UseLeftWall && dxfImport.UseRightWall)
             {
                 double rightWallX = (double)dxfImport.RightWallPosition.Value;
-                mapTopLineParts.Add(TopLinePartTypeEnum.NOT_RADIAL, new List<PointXZ>());
-                mapTopLineParts.Add(TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT, new List<PointXZ>());
+                mapTopLineParts.Add(TopLinePartTypeEnum.LEFT, new List<PointXZ>());
+                mapTopLineParts.Add(TopLinePartTypeEnum.RIGHT, new List<PointXZ>());
                 foreach (var pointXZ in pointsForTopLine)
                 {
                     if ((double)pointXZ.X.Value <= rightWallX)
                     {
-                        mapTopLineParts[TopLinePartTypeEnum.NOT_RADIAL].Add(pointXZ);
+                        mapTopLineParts[TopLinePartTypeEnum.LEFT].Add(pointXZ);
                     }
                     if ((double)pointXZ.X.Value >= rightWallX)
                     {
-                        mapTopLineParts[TopLinePartTypeEnum.NOT_RADIAL_FINITE_ELEMENT].Add(pointXZ);
+                        mapTopLineParts[TopLinePartTypeEnum.RIGHT].Add(pointXZ);
                     }
                 }
             }

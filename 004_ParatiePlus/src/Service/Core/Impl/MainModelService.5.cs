@@ -178,7 +178,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // Water unit weight is fixed at 10 in SI and converted to the project's unit system.
             // The result always follows the current project units.
-            return new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.SI, _project.ProjectUom));
+            return new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace ParatiePlus.Service.Core.Impl
             designSection.AnalysisProperty.DefaultSubSteps = 0;
             designSection.AnalysisProperty.SolveUntilStageNumber = 0;
             designSection.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(0.4);
-            designSection.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.UseSlopeAngle;
+            designSection.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.EQUIVALENT_SLOPE;
             designSection.AnalysisProperty.Arching = false;
             designSection.AnalysisProperty.ArchingMaxPassivePressure = new PhysicalPure(0);
             designSection.AnalysisProperty.ArchingMinActivePressure = new PhysicalPure(0);
@@ -327,7 +327,7 @@ namespace ParatiePlus.Service.Core.Impl
             // The wall is placed at the middle of the section. For example, XMin 0 and XMax 20 put
             // it at 10.
             wallLeft.X = new PhysicalLength(((double)designSection.XMin.Value + (double)designSection.XMax.Value) / 2);
-            wallLeft.WallPlacement = WallPlacementEnum.OnTopLine;
+            wallLeft.WallPlacement = WallPlacementEnum.LEFT;
             wallLeft.ExitCosine = new PhysicalPure(1.0);
 
             designSection.WallLeft = wallLeft;
@@ -372,7 +372,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // Both ground parts are flat at the point 4 elevation and meet at the wall X.
             TopLinePart topLinePartLeft = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            topLinePartLeft.TopLinePartType = TopLinePartTypeEnum.TOPLINE;
+            topLinePartLeft.TopLinePartType = TopLinePartTypeEnum.LEFT;
             topLinePartLeft.Points = new List<PointXZ>();
             topLinePartLeft.Points.Add(new PointXZ(designSection.XMin.Value, listPoint[4].Value));
             topLinePartLeft.Points.Add(new PointXZ(wallLeft.X.Value, listPoint[4].Value));
@@ -380,7 +380,7 @@ namespace ParatiePlus.Service.Core.Impl
             topLine.TopLineParts.Add(topLinePartLeft);
 
             TopLinePart topLinePartRight = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            topLinePartRight.TopLinePartType = TopLinePartTypeEnum.WALL;
+            topLinePartRight.TopLinePartType = TopLinePartTypeEnum.RIGHT;
             topLinePartRight.Points = new List<PointXZ>();
             topLinePartRight.Points.Add(new PointXZ(wallLeft.X.Value, listPoint[4].Value));
             topLinePartRight.Points.Add(new PointXZ(designSection.XMax.Value, listPoint[4].Value));
@@ -397,7 +397,7 @@ namespace ParatiePlus.Service.Core.Impl
             ServiceLocator.TopLineService.SetSlopeAngleForTopLine(stageOne);
 
             Water water = new Water(GuidGenerator.GenerateNewGuid());
-            water.WaterType = WaterTypeEnum.DEFAULT;
+            water.WaterType = WaterTypeEnum.LINEAR;
             water.LiningLeftWall = false;
             water.LiningRightWall = false;
             water.WaterSurchargeLeftWall = false;
@@ -408,14 +408,14 @@ namespace ParatiePlus.Service.Core.Impl
 
             water.WaterLineParts = new List<WaterLinePart>();
             WaterLinePart waterLinePartLeftSide = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-            waterLinePartLeftSide.WaterLinePartType = WaterLinePartTypeEnum.LEFT_SIDE;
+            waterLinePartLeftSide.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
             // Water on both sides starts at the ground elevation.
             waterLinePartLeftSide.Elevation = new PhysicalLength(listPoint[4].Value);
 
             water.WaterLineParts.Add(waterLinePartLeftSide);
 
             WaterLinePart waterLinePartRightSide = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-            waterLinePartRightSide.WaterLinePartType = WaterLinePartTypeEnum.RIGHT_SIDE;
+            waterLinePartRightSide.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
             waterLinePartRightSide.Elevation = new PhysicalLength(listPoint[4].Value);
 
             water.WaterLineParts.Add(waterLinePartRightSide);

@@ -19,10 +19,10 @@ namespace ParatiePlus.Service.Core.Impl
             addesignsection.Name = name;
             // Preset extents are given in SI and converted to the project units, e.g. -15 to 15
             // horizontally and -30 to 10 vertically before conversion.
-            addesignsection.XMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-15), UomSystemEnum.si, _project.ProjectUom).Value);
-            addesignsection.XMax = new PhysicalLength(UomSystem.Convert(new PhysicalLength(15), UomSystemEnum.si, _project.ProjectUom).Value);
-            addesignsection.ZMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-30), UomSystemEnum.si, _project.ProjectUom).Value);
-            addesignsection.ZMax = new PhysicalLength(UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.si, _project.ProjectUom).Value);
+            addesignsection.XMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-15), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            addesignsection.XMax = new PhysicalLength(UomSystem.Convert(new PhysicalLength(15), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            addesignsection.ZMin = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-30), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            addesignsection.ZMax = new PhysicalLength(UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             addesignsection.Axisymm = false;
             // Takes the first project stratigraphy, so the project must hold at least one or
             // indexing throws.
@@ -37,7 +37,7 @@ namespace ParatiePlus.Service.Core.Impl
             var addwall = new Wall(GuidGenerator.GenerateNewGuid());
             addwall.Name = "Left Wall";
             addwall.X = new PhysicalLength(0);
-            addwall.WallPlacement = WallPlacementEnum.Back;
+            addwall.WallPlacement = WallPlacementEnum.LEFT;
             addwall.ExitCosine = new PhysicalPure(1);
             addesignsection.WallLeft = addwall;
             // attivo il muro al primo stage
@@ -63,7 +63,7 @@ namespace ParatiePlus.Service.Core.Impl
             // wall and one from the wall to XMax, sharing the wall point.
             addtopline.TopLineParts = new List<TopLinePart>();
             var toplinepart = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            toplinepart.TopLinePartType = TopLinePartTypeEnum.AboveWall;
+            toplinepart.TopLinePartType = TopLinePartTypeEnum.LEFT;
             toplinepart.Points = new List<PointXZ>();
             toplinepart.Points.Add(new PointXZ(addesignsection.XMin.Value.Value, 0.0));
             // Uses the wall X as given, without unit conversion; a value of 0 is the same in any
@@ -71,7 +71,7 @@ namespace ParatiePlus.Service.Core.Impl
             toplinepart.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
             addtopline.TopLineParts.Add(toplinepart);
             var toplinepart2 = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            toplinepart2.TopLinePartType = TopLinePartTypeEnum.BehindWall;
+            toplinepart2.TopLinePartType = TopLinePartTypeEnum.RIGHT;
             toplinepart2.Points = new List<PointXZ>();
             toplinepart2.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
             toplinepart2.Points.Add(new PointXZ( addesignsection.XMax.Value.Value, 0.0));
@@ -86,7 +86,7 @@ namespace ParatiePlus.Service.Core.Impl
             ServiceLocator.TopLineService.SetSlopeAngleForTopLine(addstage);
 
             var water = new Water(GuidGenerator.GenerateNewGuid());
-            water.WaterType = WaterTypeEnum.No;
+            water.WaterType = WaterTypeEnum.LINEAR;
             water.LiningLeftWall = false;
             water.LiningRightWall = false;
             water.ZBalanceLeftBottomFlag = true;
@@ -94,14 +94,14 @@ namespace ParatiePlus.Service.Core.Impl
             water.SameMiddleWaterLineElevation = false;
             water.WaterLineParts = new List<WaterLinePart>();
             var waterpartadd = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-            waterpartadd.WaterLinePartType = WaterLinePartTypeEnum.LeftWall;
+            waterpartadd.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
             // The default water level of -5 is converted like the extents, with both sides of the
             // wall at the same elevation.
-            waterpartadd.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.si, _project.ProjectUom).Value);
+            waterpartadd.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             water.WaterLineParts.Add(waterpartadd);
             var waterpartadd2 = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-            waterpartadd2.WaterLinePartType = WaterLinePartTypeEnum.RightWall;
-            waterpartadd2.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.si, _project.ProjectUom).Value);
+            waterpartadd2.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
+            waterpartadd2.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             water.WaterLineParts.Add(waterpartadd2);
             addstage.Water = water;
 

@@ -22,7 +22,7 @@ namespace ParatiePlus.Service.Core.Impl
             double extra_dist_top = 10.0;
             // A 10-unit margin given in SI and converted to the project's units. It is used both
             // above the model top and below the wall toe.
-            double retainWallTopWith= UomSystem.Convert(new PhysicalLength(extra_dist_top), UomSystemEnum.SI, _project.ProjectUom).Value;
+            double retainWallTopWith= UomSystem.Convert(new PhysicalLength(extra_dist_top), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
 
 
             DesignSection modelSection = new DesignSection();
@@ -117,7 +117,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // excavation.
                 if (i < 1)
                 {
-                    modelWall.WallPlacement = WallPlacementEnum.Left;
+                    modelWall.WallPlacement = WallPlacementEnum.LEFT;
                     modelWall.ExitCosine = new PhysicalPure(1.0);
 
                     walls.Add(modelWall);
@@ -125,7 +125,7 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 else
                 {
-                    modelWall.WallPlacement = WallPlacementEnum.Right;
+                    modelWall.WallPlacement = WallPlacementEnum.RIGHT;
                     modelWall.ExitCosine = new PhysicalPure(-1.0);
 
                     walls.Add(modelWall);
@@ -251,7 +251,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 //the point at wall location must be outside the wall
                 excavationTopLinePart.Points.Add(new PointXZ(wall.X.Value.Value, endOfWallPanelElevation));
-                excavationTopLinePart.TopLinePartType = TopLinePartTypeEnum.TopLayer;
+                excavationTopLinePart.TopLinePartType = TopLinePartTypeEnum.LEFT;
                 designStageTopLine.TopLineParts.Add(excavationTopLinePart);
                 ParatiePlusModel.Model.ModelObject.Water designStageWater;
                 WaterLinePart designStageWaterLinePart;
@@ -262,7 +262,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (stageNWalls < 2)
                 {
                     TopLinePart retainingWallTopLinePart = new TopLinePart(GuidGenerator.GenerateNewGuid());
-                    retainingWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.BottomLayer;
+                    retainingWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                     retainingWallTopLinePart.Points = new List<PointXZ>();
                     retainingWallTopLinePart.Points.Add(new PointXZ(wall.X.Value.Value, elevation_temp));
                     retainingWallTopLinePart.Points.Add(new PointXZ(modelSection.XMax.Value.Value, elevation_temp));
@@ -272,7 +272,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
 
                     TopLinePart retainingWallTopLinePart = new TopLinePart(GuidGenerator.GenerateNewGuid());
-                    retainingWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.Excavation;
+                    retainingWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.MIDDLE;
                     retainingWallTopLinePart.Points = new List<PointXZ>();
                     retainingWallTopLinePart.Points.Add(new PointXZ(xd[0], elevation_temp));
                     retainingWallTopLinePart.Points.Add(new PointXZ(xd[1], elevation_temp));
@@ -280,7 +280,7 @@ namespace ParatiePlus.Service.Core.Impl
                     designStageTopLine.TopLineParts.Add(retainingWallTopLinePart);
 
                     TopLinePart rightRetainigWallTopLinePart = new TopLinePart(GuidGenerator.GenerateNewGuid());
-                    rightRetainigWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.BottomLayer;
+                    rightRetainigWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.RIGHT;
                     rightRetainigWallTopLinePart.Points = new List<PointXZ>();
                     rightRetainigWallTopLinePart.Points.Add(new PointXZ(xd[1], endOfWallPanelElevation));
 
@@ -302,7 +302,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 //Water
                 designStageWater = new ParatiePlusModel.Model.ModelObject.Water(GuidGenerator.GenerateNewGuid());
-                designStageWater.WaterType = WaterTypeEnum.UpstreamDownstream;
+                designStageWater.WaterType = WaterTypeEnum.LINEAR;
                 designStageWater.LiningLeftWall = false;
                 designStageWater.LiningRightWall = false;
 
@@ -314,7 +314,7 @@ namespace ParatiePlus.Service.Core.Impl
 
 
                 designStageWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-                designStageWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.UHMiddle;
+                designStageWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
                 // The uphill water stays at the initial table in every stage. Only the downstream
                 // side follows the excavation.
                 designStageWaterLinePart.Elevation = new PhysicalLength(initWallElevation);
@@ -328,7 +328,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
 
                     WaterLinePart dhWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-                    dhWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.DWSMiddle;
+                    dhWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
                     dhWaterLinePart.Elevation = new PhysicalLength(waterElevation_temp);
 
                     designStageWater.WaterLineParts.Add(dhWaterLinePart);
@@ -337,13 +337,13 @@ namespace ParatiePlus.Service.Core.Impl
                 {
 
                     WaterLinePart rightWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-                    rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.RHMiddle;
+                    rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE;
                     rightWaterLinePart.Elevation = new PhysicalLength(waterElevation_temp);
 
                     designStageWater.WaterLineParts.Add(rightWaterLinePart);
 
                     WaterLinePart rightWaterLinePart2 = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-                    rightWaterLinePart2.WaterLinePartType = WaterLinePartTypeEnum.DWSMiddle;
+                    rightWaterLinePart2.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
                     rightWaterLinePart2.Elevation = new PhysicalLength(initWallElevation);
 
                     designStageWater.WaterLineParts.Add(rightWaterLinePart2);
@@ -460,7 +460,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 waler.Alfa1 = 0.0;
                                 waler.Alfa2 = 0.0;
                                 waler.AxialForce = new PhysicalForce(0.0);
-                                waler.CalculationAssumption = Waler.CalculationAssumptionTypeEnum.WallDeformationIndependent;
+                                waler.CalculationAssumption = Waler.CalculationAssumptionTypeEnum.PINNED_PINNED;
                                 waler.Verification = true;
 
                                 waler.Wall = wall;
@@ -532,7 +532,7 @@ namespace ParatiePlus.Service.Core.Impl
                                     waler.Alfa1 = 0.0;
                                     waler.Alfa2 = 0.0;
                                     waler.AxialForce = new PhysicalForce(0.0);
-                                    waler.CalculationAssumption = Waler.CalculationAssumptionTypeEnum.WallDeformationIndependent;
+                                    waler.CalculationAssumption = Waler.CalculationAssumptionTypeEnum.PINNED_PINNED;
                                     waler.Verification = true;
 
                                     waler.Wall = walls[i];

@@ -18,7 +18,6 @@ using System.Windows.Controls;
 using ParatiePlusModel.Model;
 using static System.Net.Mime.MediaTypeNames;
 using System.Net.Mail;
-using RoundOptions = ParatiePlusModel.Model.ModelObject.RoundOptions;
 using System.Reflection.Metadata;
 using System.Xml.Serialization;
 using ParatieAnalysis;
@@ -108,7 +107,7 @@ namespace ParatiePlus.Service.Core.Impl
             // The section top sits 10 m above the highest of the three ground elevations. The 10 m
             // is given in SI units and converted, so the margin stays the same physical height
             // whatever the project units are.
-            double zmax = zsup + ((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(10.0), UomSystemEnum.UOM_SI, _project.ProjectUom)).Value.Value;
+            double zmax = zsup + ((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(10.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value;
 
             designSection.XMin = new PhysicalLength(slopeXmin);
             designSection.XMax = new PhysicalLength(slopeXmax);
@@ -138,7 +137,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // Mesh steps are given in SI metres and converted to project units before they are
             // stored.
-            designSection.AnalysisProperty.DeltaMesh = new PhysicalLength(((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.UOM_SI, _project.ProjectUom)).Value.Value);
+            designSection.AnalysisProperty.DeltaMesh = new PhysicalLength(((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value);
 
             designSection.AnalysisProperty.DeltaPhiLeftDrive = new PhysicalPure(0.5);
             designSection.AnalysisProperty.DeltaPhiLeftResist = new PhysicalPure(0.5);
@@ -148,9 +147,9 @@ namespace ParatiePlus.Service.Core.Impl
             designSection.AnalysisProperty.DefaultSubSteps = 1;
 
             designSection.AnalysisProperty.SolveUntilStageNumber = 0;
-            designSection.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.UOM_SI, _project.ProjectUom)).Value.Value);
+            designSection.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value);
 
-            designSection.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.Flat;
+            designSection.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.SURCHARGE;
             designSection.AnalysisProperty.Arching = false;
             designSection.AnalysisProperty.ArchingMaxPassivePressure = new PhysicalPure(0);
             designSection.AnalysisProperty.ArchingMinActivePressure = new PhysicalPure(0);
@@ -173,7 +172,7 @@ namespace ParatiePlus.Service.Core.Impl
             Wall wall = new Wall(GuidGenerator.GenerateNewGuid());
             wall.Name = "walltrace";
             wall.X = new PhysicalLength(slopeXwall);
-            wall.WallPlacement = WallPlacementEnum.ToeLeft;
+            wall.WallPlacement = WallPlacementEnum.LEFT;
             wall.ExitCosine = new PhysicalPure(1);
             designSection.WallLeft = wall;
             // The wall trace is only activated in the first stage. The seismic stage gets its own
@@ -199,7 +198,7 @@ namespace ParatiePlus.Service.Core.Impl
             topLine.TopLineParts = new System.Collections.Generic.List<TopLinePart>();
 
             TopLinePart topLinePartA = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            topLinePartA.TopLinePartType = TopLinePartTypeEnum.Topography;
+            topLinePartA.TopLinePartType = TopLinePartTypeEnum.LEFT;
             topLinePartA.Points = new System.Collections.Generic.List<PointXZ>();
             topLinePartA.Points.Add(new PointXZ(slopeXmin, slopeZleft));
 
@@ -233,7 +232,7 @@ namespace ParatiePlus.Service.Core.Impl
             TopLinePart topLinePartB = new TopLinePart(GuidGenerator.GenerateNewGuid());
             // RightTopography marks the ground to the right of the wall, and it holds both the
             // slope and the right flat part.
-            topLinePartB.TopLinePartType = TopLinePartTypeEnum.RightTopography;
+            topLinePartB.TopLinePartType = TopLinePartTypeEnum.RIGHT;
             topLinePartB.Points = new System.Collections.Generic.List<PointXZ>();
             topLinePartB.Points.Add(new PointXZ(slopeXwall, slopeZmid));
 
@@ -316,7 +315,7 @@ namespace ParatiePlus.Service.Core.Impl
             // Seepage license module.
             if (slopeZwt_left == slopeZwt_right)
             {
-                water.WaterType = WaterTypeEnum.Horizontal;
+                water.WaterType = WaterTypeEnum.CUSTOM;
 
                 water.WaterLinePoints = new System.Collections.Generic.List<PointXZ>();
                 water.WaterLinePoints.Add(new PointXZ(slopeXmin, slopeZwt_left));
@@ -328,7 +327,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // Filtration
                 if (ServiceLocator.UsbKeyLicenseService.CheckModule(LicenseModule.Seepage))
                 {
-                    water.WaterType = WaterTypeEnum.Filtration;
+                    water.WaterType = WaterTypeEnum.CUSTOM;
 
                     water.LiningLeftWall = false;
                     water.LiningRightWall = false;
@@ -340,25 +339,25 @@ namespace ParatiePlus.Service.Core.Impl
 
                     var leftWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
 
-                    leftWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.WaterTable;
+                    leftWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
 
-                    leftWaterLinePart.Elevation = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_left), UomSystemEnum.UOM_SI, _project.ProjectUom);
+                    leftWaterLinePart.Elevation = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_left), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
 
                     water.WaterLineParts.Add(leftWaterLinePart);
 
                     var rightWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
 
-                    rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.RightWaterTable;
+                    rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
 
-                    rightWaterLinePart.Elevation = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_right), UomSystemEnum.UOM_SI, _project.ProjectUom);
+                    rightWaterLinePart.Elevation = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_right), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
 
                     water.WaterLineParts.Add(rightWaterLinePart);
                     water.UseFiltrationAnalysis = true;
 
-                    water.FiltrationProperty.LineMeshSize = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.UOM_SI, _project.ProjectUom);
-                    water.FiltrationProperty.MaximumElementArea = (PhysicalArea)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalArea(5), UomSystemEnum.UOM_SI, _project.ProjectUom);
-                    water.FiltrationProperty.LeftBoundaryCondition = EdgeBoundaryConditionEnum.TraceBoundaryCondition;
-                    water.FiltrationProperty.RightBoundaryCondition = EdgeBoundaryConditionEnum.TraceBoundaryCondition;
+                    water.FiltrationProperty.LineMeshSize = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+                    water.FiltrationProperty.MaximumElementArea = (PhysicalArea)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalArea(5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+                    water.FiltrationProperty.LeftBoundaryCondition = EdgeBoundaryConditionEnum.HYDROSTATIC;
+                    water.FiltrationProperty.RightBoundaryCondition = EdgeBoundaryConditionEnum.HYDROSTATIC;
 
                     water.FiltrationProperty.ZeroPressureOnTopLeft = true;
                     water.FiltrationProperty.ZeroPressureOnTopMiddle = true;
@@ -388,16 +387,16 @@ namespace ParatiePlus.Service.Core.Impl
             //Per le analisi di stability di scavi e pendii viene inserito un solo stage dove viene valutata soltanto la stabilità generale e non quella della palificata
             migratedStage.SlopeStabilityAnalysisProperty.Active = true;
 
-            migratedStage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.Bishop;
+            migratedStage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.BISHOP;
             migratedStage.SlopeStabilityAnalysisProperty.Nu = new PhysicalPure(0.1);
             migratedStage.SlopeStabilityAnalysisProperty.Mu = new PhysicalPure(0.1);
             migratedStage.SlopeStabilityAnalysisProperty.Constant = new PhysicalPure(1);
-            migratedStage.SlopeStabilityAnalysisProperty.DeltaSlice = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.UOM_SI, _project.ProjectUom);
+            migratedStage.SlopeStabilityAnalysisProperty.DeltaSlice = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
             migratedStage.SlopeStabilityAnalysisProperty.MaxIterationsNumber = new PhysicalPure(100);
             migratedStage.SlopeStabilityAnalysisProperty.CheckSliceBaseVSActivePassiveWedge = false;
 
             migratedStage.SlopeStabilityAnalysisProperty.EndIntervalNumber = new PhysicalPure(3);
-            migratedStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.Analysis;
+            migratedStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID;
 
             // The circular search grid is centred above the slope crest. For example, slopeLm = 8,
             // slopeZmid = 0 and slopeZright = 6 give a centre at x = xwall+8 and z = 0 +
@@ -416,8 +415,8 @@ namespace ParatiePlus.Service.Core.Impl
             migratedStage.SlopeStabilityAnalysisProperty.GridDensity = new PhysicalPure(5);
             migratedStage.SlopeStabilityAnalysisProperty.IntervalRadiusNumber = new PhysicalPure(5);
             // Radius caps are 50 m in SI units, converted to project units.
-            migratedStage.SlopeStabilityAnalysisProperty.MaxRadius = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.UOM_SI, _project.ProjectUom);
-            migratedStage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.UOM_SI, _project.ProjectUom);
+            migratedStage.SlopeStabilityAnalysisProperty.MaxRadius = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+            migratedStage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
             migratedStage.SlopeStabilityAnalysisProperty.MaxNumberOfPolylineSurfaces = new PhysicalPure(20);
 
             //Impostazione linee di scorrimento poligonali
@@ -451,7 +450,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // deltaX is 1 m expressed in project units, so the interval offsets below are
             // metre-based whatever the project units are.
-            double deltaX = ((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.UOM_SI, _project.ProjectUom)).Value.Value;
+            double deltaX = ((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value;
 
             // The left entry interval runs from 5 m to 0.5 m left of the wall trace. The right
             // exit interval runs from the slope crest to 4.5 m beyond it. For example, xwall = 10

@@ -17,7 +17,6 @@ namespace ParatiePlus.Service.Core.Impl
 {
     public partial class MainModelService : IMainModelService
     {
-        private Project _project;
 
         /// <summary>
         /// Builds a levee section from the wizard data. It returns null, after appending a message
@@ -72,7 +71,7 @@ namespace ParatiePlus.Service.Core.Impl
             double localmax = Math.Max(zlevee + H1_levee + H2_levee, Math.Max(ztoprivdike, ztoplevee));
             double addelevation = 0.0;
             // The margin is defined as 10 m and converted so that zmax is in project units.
-            addelevation = (double)UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.SI, _project.ProjectUom).Value;
+            addelevation = (double)UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
             double zmax = localmax + addelevation;
 
             designsection.XMin = new PhysicalLength(xmin);
@@ -104,7 +103,7 @@ namespace ParatiePlus.Service.Core.Impl
             designsection.AnalysisProperty = new AnalysisProperty(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
 
             // Mesh sizes are defined in metres and converted to project units.
-            designsection.AnalysisProperty.DeltaMesh = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, _project.ProjectUom).Value);
+            designsection.AnalysisProperty.DeltaMesh = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             designsection.AnalysisProperty.DeltaPhiLeftDrive = new PhysicalPure(0.5);
             designsection.AnalysisProperty.DeltaPhiLeftResist = new PhysicalPure(0.5);
             designsection.AnalysisProperty.DeltaPhiRightDrive = new PhysicalPure(0.5);
@@ -112,8 +111,8 @@ namespace ParatiePlus.Service.Core.Impl
             designsection.AnalysisProperty.MaxIterationNumber = 40;
             designsection.AnalysisProperty.DefaultSubSteps = 1;
             designsection.AnalysisProperty.SolveUntilStageNumber = 0;
-            designsection.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.SI, _project.ProjectUom).Value);
-            designsection.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.RigidWalls;
+            designsection.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            designsection.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.SURCHARGE;
             designsection.AnalysisProperty.Arching = false;
             designsection.AnalysisProperty.ArchingMaxPassivePressure = new PhysicalPure(0);
             designsection.AnalysisProperty.ArchingMinActivePressure = new PhysicalPure(0);
@@ -135,7 +134,7 @@ namespace ParatiePlus.Service.Core.Impl
             Wall trace = new Wall(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
             trace.Name = "walltrace";
             trace.X = new PhysicalLength(Xwall_levee);
-            trace.WallPlacement = WallPlacementEnum.Left;
+            trace.WallPlacement = WallPlacementEnum.LEFT;
             trace.ExitCosine = new PhysicalPure(1.0);
 
             designsection.WallLeft = trace;
@@ -163,7 +162,7 @@ namespace ParatiePlus.Service.Core.Impl
             // left
 
             TopLinePart slopeLeft = new TopLinePart(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
-            slopeLeft.TopLinePartType = TopLinePartTypeEnum.Left;
+            slopeLeft.TopLinePartType = TopLinePartTypeEnum.LEFT;
             slopeLeft.Points = new List<PointXZ>();
 
             // The left profile runs from the river bed (Hside below the plain), across Briver, up
@@ -196,7 +195,7 @@ namespace ParatiePlus.Service.Core.Impl
             // right
 
             TopLinePart slopeRight = new TopLinePart(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
-            slopeRight.TopLinePartType = TopLinePartTypeEnum.Right;
+            slopeRight.TopLinePartType = TopLinePartTypeEnum.RIGHT;
             slopeRight.Points = new List<PointXZ>();
 
             // The right part starts at the last left point, so both parts meet at the crest
@@ -235,7 +234,7 @@ namespace ParatiePlus.Service.Core.Impl
             // by rounding take the multiline path.
             if (ztoprivdike == ztoplevee)
             {
-                water.WaterType = WaterTypeEnum.SingleLine;
+                water.WaterType = WaterTypeEnum.CUSTOM;
                 water.WaterLinePoints = new List<PointXZ>();
 
                 water.WaterLinePoints.Add(new PointXZ(xmin, ztoprivdike));
@@ -248,7 +247,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // caller gets null.
                 if (ServiceLocator.UsbKeyLicenseService.CheckModule(Licensing.ModuleCodeEnum.ModSeepage))
                 {
-                    water.WaterType = WaterTypeEnum.Multiline;
+                    water.WaterType = WaterTypeEnum.CUSTOM;
                     water.LiningLeftWall = false;
                     water.LiningRightWall = false;
                     water.ZBalanceLeftBottomFlag = true;
@@ -258,24 +257,24 @@ namespace ParatiePlus.Service.Core.Impl
                     water.WaterLineParts = new List<WaterLinePart>();
 
                     WaterLinePart wlleft = new WaterLinePart(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
-                    wlleft.WaterLinePartType = WaterLinePartTypeEnum.Left;
+                    wlleft.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
                     // The elevations are passed through the SI-to-project conversion here, while
                     // the geometry above uses the wizard values as they are. This matches the
                     // other conversions only when the project unit system is SI.
-                    wlleft.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(ztoprivdike), UomSystemEnum.SI, _project.ProjectUom).Value);
+                    wlleft.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(ztoprivdike), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
                     water.WaterLineParts.Add(wlleft);
 
                     WaterLinePart wlright = new WaterLinePart(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
-                    wlright.WaterLinePartType = WaterLinePartTypeEnum.Right;
-                    wlright.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(ztoplevee), UomSystemEnum.SI, _project.ProjectUom).Value);
+                    wlright.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
+                    wlright.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(ztoplevee), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
                     water.WaterLineParts.Add(wlright);
 
                     water.UseFiltrationAnalysis = true;
 
-                    water.FiltrationProperty.LineMeshSize = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.SI, _project.ProjectUom).Value);
-                    water.FiltrationProperty.MaximumElementArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(5), UomSystemEnum.SI, _project.ProjectUom).Value);
-                    water.FiltrationProperty.LeftBoundaryCondition = EdgeBoundaryConditionEnum.Piezometric;
-                    water.FiltrationProperty.RightBoundaryCondition = EdgeBoundaryConditionEnum.None;
+                    water.FiltrationProperty.LineMeshSize = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+                    water.FiltrationProperty.MaximumElementArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+                    water.FiltrationProperty.LeftBoundaryCondition = EdgeBoundaryConditionEnum.HYDROSTATIC;
+                    water.FiltrationProperty.RightBoundaryCondition = EdgeBoundaryConditionEnum.SYMMETRIC;
                     water.FiltrationProperty.ZeroPressureOnTopLeft = true;
                     water.FiltrationProperty.ZeroPressureOnTopMiddle = true;
                     water.FiltrationProperty.ZeroPressureOnTopRight = true;
@@ -306,17 +305,17 @@ namespace ParatiePlus.Service.Core.Impl
 
             // basic
             slopestage.SlopeStabilityAnalysisProperty.Active = true;
-            slopestage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.Bishop;
+            slopestage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.BISHOP;
             slopestage.SlopeStabilityAnalysisProperty.Nu = new PhysicalPure(0.1);
             slopestage.SlopeStabilityAnalysisProperty.Mu = new PhysicalPure(0.1);
             slopestage.SlopeStabilityAnalysisProperty.Constant = new PhysicalPure(1);
-            slopestage.SlopeStabilityAnalysisProperty.DeltaSlice = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.SI, _project.ProjectUom).Value);
+            slopestage.SlopeStabilityAnalysisProperty.DeltaSlice = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             slopestage.SlopeStabilityAnalysisProperty.MaxIterationsNumber = new PhysicalPure(100);
             slopestage.SlopeStabilityAnalysisProperty.CheckSliceBaseVSActivePassiveWedge = false;
             slopestage.SlopeStabilityAnalysisProperty.EndIntervalNumber = new PhysicalPure(3);
 
             // critical obj
-            slopestage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.CriticalGrid;
+            slopestage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID;
             double xslope, zslope, Rslope;
             // The circle-centre grid sits to the right of the wall. Its z is raised a quarter of
             // (z2 - z3) above z2, and its minimum radius is the distance spanned by B2
@@ -333,8 +332,8 @@ namespace ParatiePlus.Service.Core.Impl
             slopestage.SlopeStabilityAnalysisProperty.RadiusNumber = new PhysicalPure(10);
             slopestage.SlopeStabilityAnalysisProperty.GridDensity = new PhysicalPure(5);
             slopestage.SlopeStabilityAnalysisProperty.IntervalRadiusNumber = new PhysicalPure(5);
-            slopestage.SlopeStabilityAnalysisProperty.MaxRadius = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.SI, _project.ProjectUom).Value);
-            slopestage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.SI, _project.ProjectUom).Value);
+            slopestage.SlopeStabilityAnalysisProperty.MaxRadius = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            slopestage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             // character obj
             slopestage.SlopeStabilityAnalysisProperty.MaxNumberOfPolylineSurfaces = new PhysicalPure(20);
@@ -369,7 +368,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // slicer is 1 m expressed in project units, so the entry/exit intervals are 5 m to 0.5
             // m left of the wall and B2 to B2 + 4.5 m right of it.
-            var sliceM = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.00), UomSystemEnum.SI, _project.ProjectUom).Value);
+            var sliceM = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.00), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             double slicer = (double)sliceM.Value;
 
             slopestage.SlopeStabilityAnalysisProperty.XStartIntervalLeft = new PhysicalLength(Xwall_levee - 5 * slicer);

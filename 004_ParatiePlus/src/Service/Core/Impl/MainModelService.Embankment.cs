@@ -34,16 +34,16 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 // The defaults are given in metres and converted to the project's unit system, so
                 // the geometry is the same whatever units the project uses.
-                Xmin_Embk = UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, _project.ProjectUom).Value;
-                Xmax_Embk = UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.SI, _project.ProjectUom).Value;
-                Ztop_Embk = UomSystem.Convert(new PhysicalLength(-10), UomSystemEnum.SI, _project.ProjectUom).Value;
-                Zwt_Embk = UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, _project.ProjectUom).Value;
-                Zbase_Embk = UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, _project.ProjectUom).Value;
-                H1_Embk = UomSystem.Convert(new PhysicalLength(6), UomSystemEnum.SI, _project.ProjectUom).Value;
-                B1_Embk = UomSystem.Convert(new PhysicalLength(9), UomSystemEnum.SI, _project.ProjectUom).Value;
-                H2_Embk = UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, _project.ProjectUom).Value;
-                B2_Embk = UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, _project.ProjectUom).Value;
-                B3_Embk = UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, _project.ProjectUom).Value;
+                Xmin_Embk = UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                Xmax_Embk = UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                Ztop_Embk = UomSystem.Convert(new PhysicalLength(-10), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                Zwt_Embk = UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                Zbase_Embk = UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                H1_Embk = UomSystem.Convert(new PhysicalLength(6), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                B1_Embk = UomSystem.Convert(new PhysicalLength(9), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                H2_Embk = UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                B2_Embk = UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
+                B3_Embk = UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
 
                 // The wall sits midway between the limits; with the defaults this is x = 0.
                 Xwall_Embk = Xmin_Embk + ((Xmax_Embk - Xmin_Embk) / 2.0);
@@ -79,7 +79,7 @@ namespace ParatiePlus.Service.Core.Impl
             // The upper limit of the section is 10 m (in project units) above the crest. With the
             // default crest of -10 m, ZMax is 0.
             double distanza_da_crest = Zcrest_Embk;
-            distanza_da_crest += UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.SI, _project.ProjectUom).Value;
+            distanza_da_crest += UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
 
             // aggiorno i limiti
             Xmax_Embk = Math.Max(Xmax_Embk, Xwall_Embk + B1_Embk + B2_Embk + B3_Embk);
@@ -119,7 +119,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             //valori di default per Analysis Property e Design Property
             ds.AnalysisProperty = new AnalysisProperty(GuidGenerator.GenerateNewGuid());
-            deltaMesh = UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, _project.ProjectUom).Value;
+            deltaMesh = UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
             ds.AnalysisProperty.DeltaMesh = new PhysicalLength(deltaMesh);
             ds.AnalysisProperty.DeltaPhiLeftDrive = new PhysicalPure(0.5);
             ds.AnalysisProperty.DeltaPhiLeftResist = new PhysicalPure(0.5);
@@ -128,9 +128,9 @@ namespace ParatiePlus.Service.Core.Impl
             ds.AnalysisProperty.MaxIterationNumber = 40;
             ds.AnalysisProperty.DefaultSubSteps = 1;
             ds.AnalysisProperty.SolveUntilStageNumber = 0;
-            deltaMeshSurcharge = UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.SI, _project.ProjectUom).Value;
+            deltaMeshSurcharge = UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
             ds.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(deltaMeshSurcharge);
-            ds.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.BYANGLE;
+            ds.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.EQUIVALENT_SLOPE;
             ds.AnalysisProperty.Arching = false;
             ds.AnalysisProperty.ArchingMaxPassivePressure = new PhysicalPure(0.0);
             ds.AnalysisProperty.ArchingMinActivePressure = new PhysicalPure(0.0);
@@ -147,7 +147,7 @@ namespace ParatiePlus.Service.Core.Impl
             Wall w = new Wall(GuidGenerator.GenerateNewGuid());
             w.Name = "walltrace";
             w.X = new PhysicalLength(Xwall_Embk);
-            w.WallPlacement = WallPlacementEnum.CENTER;
+            w.WallPlacement = WallPlacementEnum.LEFT;
             w.ExitCosine = new PhysicalPure(1.0);
 
             ds.WallLeft = w;
@@ -169,7 +169,7 @@ namespace ParatiePlus.Service.Core.Impl
             t.TopLineParts = new List<TopLinePart>();
 
             TopLinePart tlp = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            tlp.TopLinePartType = TopLinePartTypeEnum.STANDARD;
+            tlp.TopLinePartType = TopLinePartTypeEnum.LEFT;
             tlp.Points = new List<PointXZ>();
 
             // Left of the wall the ground is flat at crest level. The middle point splits that
@@ -181,7 +181,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // creo i punti del terreno
             TopLinePart tlp_te = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            tlp_te.TopLinePartType = TopLinePartTypeEnum.SETTLEMENT;
+            tlp_te.TopLinePartType = TopLinePartTypeEnum.RIGHT;
             tlp_te.Points = new List<PointXZ>();
             double startX, startZ, endX, endZ;
             startX = Xwall_Embk;
@@ -199,13 +199,13 @@ namespace ParatiePlus.Service.Core.Impl
             m1 = new Measure(GuidGenerator.GenerateNewGuid());
             m1.FirstPoint = new PointXZ(startX, startZ);
             m1.SecondPoint = new PointXZ(endX, endZ);
-            m1.MeasureType = MeasuringEnum.VERTICAL;
+            m1.MeasureType = MeasuringEnum.Vertical;
             m1.Height = new PhysicalLength(H1_Embk + H2_Embk);
 
             m2 = new Measure(GuidGenerator.GenerateNewGuid());
             m2.SecondPoint = new PointXZ(startX, startZ);
             m2.FirstPoint = new PointXZ(endX, endZ);
-            m2.MeasureType = MeasuringEnum.HORIZONTAL;
+            m2.MeasureType = MeasuringEnum.Horizontal;
             m2.Height = new PhysicalLength(-(H1_Embk + H2_Embk));
 
             ServiceLocator.MeasureService.AddMeasureToStage(stage, m1);
@@ -222,7 +222,7 @@ namespace ParatiePlus.Service.Core.Impl
                 Measure m = new Measure(GuidGenerator.GenerateNewGuid());
                 m.FirstPoint = new PointXZ(startX, startZ);
                 m.SecondPoint = new PointXZ(endX, endZ);
-                m.MeasureType = MeasuringEnum.VERTICAL;
+                m.MeasureType = MeasuringEnum.Vertical;
                 m.Height = new PhysicalLength(H1_Embk + H2_Embk);
 
                 ServiceLocator.MeasureService.AddMeasureToStage(stage, m);
@@ -242,12 +242,12 @@ namespace ParatiePlus.Service.Core.Impl
                 Measure m = new Measure(GuidGenerator.GenerateNewGuid());
                 m.FirstPoint = new PointXZ(startX, startZ);
                 m.SecondPoint = new PointXZ(endX, endZ);
-                m.MeasureType = MeasuringEnum.VERTICAL;
+                m.MeasureType = MeasuringEnum.Vertical;
                 m.Height = new PhysicalLength(H1_Embk + H2_Embk);
                 Measure m3 = new Measure(GuidGenerator.GenerateNewGuid());
                 m3.SecondPoint = new PointXZ(startX, startZ);
                 m3.FirstPoint = new PointXZ(endX, endZ);
-                m3.MeasureType = MeasuringEnum.HORIZONTAL;
+                m3.MeasureType = MeasuringEnum.Horizontal;
                 m3.Height = new PhysicalLength(-(H1_Embk + H2_Embk));
                 ServiceLocator.MeasureService.AddMeasureToStage(stage, m);
                 ServiceLocator.MeasureService.AddMeasureToStage(stage, m3);
@@ -272,7 +272,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // definisco una falda di riferimento
             Water w1 = new Water(GuidGenerator.GenerateNewGuid());
-            w1.WaterType = WaterTypeEnum.WT;
+            w1.WaterType = WaterTypeEnum.CUSTOM;
             w1.WaterLinePoints = new List<PointXZ>();
             // The water table is horizontal across the full width. With the default of -50 it lies
             // at the section base.
@@ -295,11 +295,11 @@ namespace ParatiePlus.Service.Core.Impl
             stage.SlopeStabilityAnalysisProperty.Mu = new PhysicalPure(0.1);
 
             stage.SlopeStabilityAnalysisProperty.Constant = new PhysicalPure(1);
-            stage.SlopeStabilityAnalysisProperty.DeltaSlice = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.SI, _project.ProjectUom).Value);
+            stage.SlopeStabilityAnalysisProperty.DeltaSlice = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             stage.SlopeStabilityAnalysisProperty.MaxIterationsNumber = new PhysicalPure(100);
             stage.SlopeStabilityAnalysisProperty.CheckSliceBaseVSActivePassiveWedge = false;
             stage.SlopeStabilityAnalysisProperty.EndIntervalNumber = new PhysicalPure(3);
-            stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.NEW_CIRCULAR;
+            stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.CENTER_RADIUS;
 
             //Calcolo Diagonale del cerchio che circoscrive lo scavo
             double hMax_Embk;
@@ -320,8 +320,8 @@ namespace ParatiePlus.Service.Core.Impl
             stage.SlopeStabilityAnalysisProperty.RadiusNumber = new PhysicalPure(10);
             stage.SlopeStabilityAnalysisProperty.GridDensity = new PhysicalPure(5);
             stage.SlopeStabilityAnalysisProperty.IntervalRadiusNumber = new PhysicalPure(5);
-            stage.SlopeStabilityAnalysisProperty.MaxRadius = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.SI, _project.ProjectUom).Value);
-            stage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.SI, _project.ProjectUom).Value);
+            stage.SlopeStabilityAnalysisProperty.MaxRadius = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            stage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             stage.SlopeStabilityAnalysisProperty.MaxNumberOfPolylineSurfaces = new PhysicalPure(20); ;
             // The grid rectangle spans 0.8 of the total width, between 0.3 and 0.9 of the height
             // above the crest. With the defaults A is (7.2, -4.6), B is (0, -4.6), C is (0, -8.2)
@@ -338,7 +338,7 @@ namespace ParatiePlus.Service.Core.Impl
             stage.SlopeStabilityAnalysisProperty.RadiusNumberGrid = new PhysicalPure(8);
             stage.SlopeStabilityAnalysisProperty.StartIntervalNumber = new PhysicalPure(5);
             stage.SlopeStabilityAnalysisProperty.EndIntervalNumber = new PhysicalPure(5);
-            delta = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, _project.ProjectUom).Value;
+            delta = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
             // The left entry interval runs from 5 to 0.5 length units left of the wall: -5 to -0.5
             // with the defaults. The right interval starts at the end of the embankment width and
             // is 4.5 units long: 9 to 13.5.

@@ -143,13 +143,13 @@ namespace ParatiePlus.Service.Core.Impl
 					{
 						switch (section.SteelSection.Type)
 						{
-							case BeamTypeEnum.I:
+							case BeamTypeEnum.IBeam:
 								ServiceLocator.SectionService.AddIBeamSection(section.SteelSection);
 								break;
-							case BeamTypeEnum.O:
+							case BeamTypeEnum.OBeam:
 								ServiceLocator.SectionService.AddOBeamSection(section.SteelSection);
 								break;
-							case BeamTypeEnum.C:
+							case BeamTypeEnum.CBeam:
 								ServiceLocator.SectionService.AddCBeamSection(section.SteelSection);
 								break;
 						}

@@ -114,9 +114,9 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 Elevation = new PhysicalLength(wallExtension.Item2.Value - ((wallExtension.Item2.Value - wallExtension.Item1.Value) / 2)),
                 Name = "PrescribedCondition",
-                Direction = LoadDirectionEnum.ACTIVE,
+                Direction = LoadDirectionEnum.Lateral,
                 IsConditionAbsolute = false,
-                LinearValue = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI_N, project.ProjectUom).Value),
+                LinearValue = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value),
                 Wall = wall
             };
 

@@ -128,8 +128,8 @@ namespace ParatiePlus.Service.Core.Impl
             raker.Angle = (wall.ExitCosine.Value == 1) ? new PhysicalAngle(135) : new PhysicalAngle(45);
             // Default length of 6 and spacing of 1 are SI metres converted to the project unit
             // system.
-            raker.Length = new PhysicalLength(UomSystem.Convert(new PhysicalLength(6), UomSystemEnum.SIEngineering, p.ProjectUom));
-            raker.HorizontalSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SIEngineering, p.ProjectUom));
+            raker.Length = new PhysicalLength(UomSystem.Convert(new PhysicalLength(6), UomSystemEnum.M_KN_S_K, p.ProjectUom));
+            raker.HorizontalSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, p.ProjectUom));
             raker.Wall = wall;
 
             // set default section
@@ -160,7 +160,7 @@ namespace ParatiePlus.Service.Core.Impl
                     currentStage.LeaderList = new List<Leader>();
                 Leader newl = new Leader(GuidGenerator.GenerateNewGuid());
                 newl.Father = raker;
-                newl.AttachmentPointNature = FatherElementOriginEnum.Top;
+                newl.AttachmentPointNature = FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION;
                 // Position and text must be computed before the leader is registered or added.
                 ResetLeader(raker, newl);
 
@@ -173,8 +173,8 @@ namespace ParatiePlus.Service.Core.Impl
                 // add second leader for vertical distance dimension
                 Leader newl2 = new Leader(GuidGenerator.GenerateNewGuid());
                 newl2.Father = raker;
-                newl2.AttachmentPointNature = FatherElementOriginEnum.Continuation;
-                newl2.Aspect = LeaderAspectEnum.Dimension;
+                newl2.AttachmentPointNature = FatherElementOriginEnum.LEADER_RAKER_MIDPOINT;
+                newl2.Aspect = LeaderAspectEnum.ELEVATION;
                 ResetLeaderMidPoint(raker, newl2);
                 if (register_action)
                     CommandManager.RegisterActionRequest(new AddLeaderAction(currentStage, newl2));
@@ -194,12 +194,12 @@ namespace ParatiePlus.Service.Core.Impl
             double dist;
             // Length of one SI metre in the project unit system, so the label offsets keep the
             // same physical size whatever units the project uses.
-            double uomMetre = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SIEngineering, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+            double uomMetre = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
             uomMetre = new PhysicalLength(uomMetre).Value.Value;
             dist = 1 * uomMetre;
             l.Text = GlobalRes.RakerElement + " " + raker.Name;
-            l.Text += "\n" + 1 + " " + GlobalRes.At + NumericUtils.PrintFormat(raker.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            l.Text += "\n i=" + NumericUtils.PrintFormat(raker.Angle) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Angle, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n" + 1 + " " + GlobalRes.At + NumericUtils.PrintFormat(raker.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n i=" + NumericUtils.PrintFormat(raker.Angle) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.ANGLE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             l.LeadingPoint = new PointXZ(w.X, raker.Z);
             // Tail is offset by one project metre horizontally, signed by ExitCosine so the label
@@ -212,7 +212,7 @@ namespace ParatiePlus.Service.Core.Impl
             Wall w = raker.Wall;
             double dist, space;
             dist = raker.Length.Value.Value * 0.7;
-            double uomMetre = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SIEngineering, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+            double uomMetre = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
             uomMetre = new PhysicalLength(uomMetre).Value.Value;
             space = 3 * uomMetre;
 
@@ -349,7 +349,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // pile or a rectangular section.
                     if (gs.IsAvailableForRaker)
                     {
-                        if (gs.ConcreteSectionType == ConcreteSectionTypeEnum.CircularPile || gs.ConcreteSectionType == ConcreteSectionTypeEnum.RectangularSection)
+                        if (gs.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent || gs.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
                         {
                             rakerSectionList.Add(gs);
                         }

@@ -88,7 +88,7 @@ namespace ParatiePlus.Service.Core.Impl
                     paragraphSpec += ReportWizardRes.BottomLevel + " : " + wBSE.ZMin.Value.ToString() +
                         " " + wBSE.ZMin.UomLabelOfCurrentUomSystem + NEW_LINE_CHARACTER;
 
-                    if (wBSE.Wall.WallPlacement == WallPlacementEnum.Left)
+                    if (wBSE.Wall.WallPlacement == WallPlacementEnum.LEFT)
                     {
                         paragraphSpec += ReportWizardRes.WallLeft + NEW_LINE_CHARACTER;
                     }
@@ -102,8 +102,8 @@ namespace ParatiePlus.Service.Core.Impl
                     // decides whether left rebars are labelled "left" and whether right rebars are
                     // listed at all.
                     bool isConcrete = true;
-                    if (wBSE.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.Diaphragm &&
-                        wBSE.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.Monolithic)
+                    if (wBSE.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.Solid &&
+                        wBSE.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.Tshape)
                     {
                         // Horizontal spacing is reported only for the discrete (non-Diaphragm,
                         // non-Monolithic) types, and only when a value is set.
@@ -351,7 +351,7 @@ namespace ParatiePlus.Service.Core.Impl
                                     + section.SheetPileProfile.Code + NEW_LINE_CHARACTER;
                             }
                         }
-                        else if (section.SectionType == WallSectionTypeEnum.CustomMaterial)
+                        else if (section.SectionType == WallSectionTypeEnum.GENERIC)
                         {
                             paragraphSec += TAB_CHARACTER + ReportWizardRes.Material + " : " + section.CustomMaterial.Name +
                                 NEW_LINE_CHARACTER;
@@ -365,8 +365,8 @@ namespace ParatiePlus.Service.Core.Impl
 
                             // This mirrors the wall-level rule: discrete types report spacing and
                             // diameter, while Diaphragm and Monolithic report thickness instead.
-                            if (section.ConcreteSectionType != ConcreteSectionTypeEnum.Diaphragm &&
-                                section.ConcreteSectionType != ConcreteSectionTypeEnum.Monolithic)
+                            if (section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid &&
+                                section.ConcreteSectionType != ConcreteSectionTypeEnum.Tshape)
                             {
                                 if (section.ConcreteSpacing != null &&
                                     section.ConcreteSpacing.Value.HasValue)
@@ -414,7 +414,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 if (section.SteelSection == null)
                                 {
                                     string profileDim = section.SteelODiameter.Value.Value.ToString();
-                                    if (section.SteelSectionType == SteelSectionTypeEnum.Tube)
+                                    if (section.SteelSectionType == SteelSectionTypeEnum.O)
                                     {
                                         profileDim += "x" + section.SteelOThickness.Value.Value.ToString();
                                     }
@@ -438,12 +438,12 @@ namespace ParatiePlus.Service.Core.Impl
                                         section.SteelSpacing.UomLabelOfCurrentUomSystem + NEW_LINE_CHARACTER;
                                 }
 
-                                if (section.SteelSectionType == SteelSectionTypeEnum.Tube ||
-                                    section.SteelSectionType == SteelSectionTypeEnum.Bar)
+                                if (section.SteelSectionType == SteelSectionTypeEnum.O ||
+                                    section.SteelSectionType == SteelSectionTypeEnum.BAR)
                                 {
                                     // Thickness is added only for tubes. Bars share this block
                                     // only for the diameter line.
-                                    if (section.SteelSectionType == SteelSectionTypeEnum.Tube && 
+                                    if (section.SteelSectionType == SteelSectionTypeEnum.O && 
                                         section.SteelOThickness != null &&
                                         section.SteelOThickness.Value.HasValue)
                                     {
@@ -460,7 +460,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             section.SteelODiameter.UomLabelOfCurrentUomSystem + NEW_LINE_CHARACTER;
                                     }
                                 }
-                                if (section.SteelSectionType == SteelSectionTypeEnum.CompoundSection &&
+                                if (section.SteelSectionType == SteelSectionTypeEnum.CC &&
                                     section.SteelS != null &&
                                     section.SteelS.Value.HasValue)
                                 {
@@ -475,13 +475,13 @@ namespace ParatiePlus.Service.Core.Impl
                             // and placement still print.
                             if (section.HasLagging)
                             {
-                                if (section.LaggingMaterialType == LaggingMaterialTypeEnum.Concrete &&
+                                if (section.LaggingMaterialType == LaggingMaterialTypeEnum.CONCRETE &&
                                         section.LaggingConcreteMaterial != null)
                                 {
                                     paragraphSec += TAB_CHARACTER + ReportWizardRes.LaggingMaterial + " : " +
                                         section.LaggingConcreteMaterial.Name + NEW_LINE_CHARACTER;
                                 }
-                                else if (section.LaggingMaterialType == LaggingMaterialTypeEnum.Wood &&
+                                else if (section.LaggingMaterialType == LaggingMaterialTypeEnum.WOOD &&
                                     section.LaggingWoodMaterial != null)
                                 {
                                     paragraphSec += TAB_CHARACTER + ReportWizardRes.LaggingMaterial + " : " +
@@ -498,23 +498,23 @@ namespace ParatiePlus.Service.Core.Impl
                                 // line.
                                 switch (section.LaggingPlacement)
                                 {
-                                    case LaggingPlacementTypeEnum.InLeft:
+                                    case LaggingPlacementTypeEnum.LEFT_INNER:
                                         paragraphSec += "<text:tab/><text:tab/>" + ReportWizardRes.Placement + " : " +
                                             ReportWizardRes.InLeft + NEW_LINE_CHARACTER;
                                         break;
-                                    case LaggingPlacementTypeEnum.OutLeft:
+                                    case LaggingPlacementTypeEnum.LEFT_OUTER:
                                         paragraphSec += "<text:tab/><text:tab/>" + ReportWizardRes.Placement + " : " +
                                             ReportWizardRes.OutLeft + NEW_LINE_CHARACTER;
                                         break;
-                                    case LaggingPlacementTypeEnum.InRight:
+                                    case LaggingPlacementTypeEnum.RIGHT_INNER:
                                         paragraphSec += "<text:tab/><text:tab/>" + ReportWizardRes.Placement + " : " +
                                             ReportWizardRes.InRight + NEW_LINE_CHARACTER;
                                         break;
-                                    case LaggingPlacementTypeEnum.OutRight:
+                                    case LaggingPlacementTypeEnum.RIGHT_OUTER:
                                         paragraphSec += "<text:tab/><text:tab/>" + ReportWizardRes.Placement + " : " +
                                             ReportWizardRes.OutRight + NEW_LINE_CHARACTER;
                                         break;
-                                    case LaggingPlacementTypeEnum.Middle:
+                                    case LaggingPlacementTypeEnum.MIDDLE:
                                         paragraphSec += "<text:tab/><text:tab/>" + ReportWizardRes.Placement + " : " +
                                             ReportWizardRes.Middle + NEW_LINE_CHARACTER;
                                         break;
@@ -549,7 +549,7 @@ namespace ParatiePlus.Service.Core.Impl
                             {
                                 // Rebars are left out of the image only for Contiguous and Secant
                                 // concrete sections. Sheet piles never set this flag.
-                                if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Contiguous ||
+                                if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent ||
                                     section.ConcreteSectionType == ConcreteSectionTypeEnum.Secant)
                                 {
                                     doNotDrawRebar = true;

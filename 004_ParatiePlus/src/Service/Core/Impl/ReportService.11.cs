@@ -136,7 +136,7 @@ namespace ParatiePlus.Service.Core.Impl
                     };
 
             //Ceeate Uom
-            ArrayList refDesignSectionRowUom = new ArrayList() { " ", " ", ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Pressure, ParatiePlusModel.Model.Environment.CurrentUomSystem), " "};
+            ArrayList refDesignSectionRowUom = new ArrayList() { " ", " ", ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem), " "};
 
             refDesignSectionRow.Add(refDesignSectionRowHeader);
             refDesignSectionRow.Add(refDesignSectionRowUom);
@@ -201,7 +201,7 @@ namespace ParatiePlus.Service.Core.Impl
                     };
 
             //Ceeate Uom
-            ArrayList refDesignSectionRowUom = new ArrayList() { " ", ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem), " ", " ", " ", " ", " " };
+            ArrayList refDesignSectionRowUom = new ArrayList() { " ", ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem), " ", " ", " ", " ", " " };
 
             refDesignSectionRow.Add(refDesignSectionRowHeader);
             refDesignSectionRow.Add(refDesignSectionRowUom);
@@ -269,7 +269,7 @@ namespace ParatiePlus.Service.Core.Impl
             };
 
             //Create Uom
-            ArrayList refDesignSectionRowUom = new ArrayList() { " ", ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) };
+            ArrayList refDesignSectionRowUom = new ArrayList() { " ", ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) };
 
             refDesignSectionRow.Add(refDesignSectionRowHeader);
             refDesignSectionRow.Add(refDesignSectionRowUom);

@@ -23,7 +23,7 @@ namespace ParatiePlus.Service.Core.Impl
             // NOT_SET on the modified soil means the stage keeps the original clay behaviour, so
             // no line is written for it. Both enum values are printed by their names, not
             // localized.
-            if(modifiedSoil.ClayBehaviour != SoilClayBehaviourEnum.NOT_SET)
+            if(modifiedSoil.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
             {
                 returnStr += tabString + FormatText(ParatiePlusLocalization.SoilPropertyRes.SoilType_ClayBehaviour) + " - " +
                     ReportWizardRes.ResourceManager.GetString("OriginalValue", LanguageHandler.GetCurrentCulture()) + " : " + soil.ClayBehaviour.ToString() + ", " +

@@ -8,7 +8,6 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using ActiproSoftware.Windows.Data;
 using ParatiePlusLocalization;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
@@ -320,15 +319,15 @@ namespace ParatiePlus.Service.Core.Impl
                                 // points or level are still written.
                                 switch (topLinePart.TopLinePartType)
                                 {
-                                    case TopLinePartTypeEnum.Left:
+                                    case TopLinePartTypeEnum.LEFT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineLeft", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Irregular", LanguageHandler.GetCurrentCulture()) + ")" +
                                 ReportService.NEW_LINE_BREAK + "\r\n";
                                         break;
-                                    case TopLinePartTypeEnum.Middle:
+                                    case TopLinePartTypeEnum.MIDDLE:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineMiddle", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Irregular", LanguageHandler.GetCurrentCulture()) + ")" +
                                 ReportService.NEW_LINE_BREAK + "\r\n";
                                         break;
-                                    case TopLinePartTypeEnum.Right:
+                                    case TopLinePartTypeEnum.RIGHT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineRight", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Irregular", LanguageHandler.GetCurrentCulture()) + ")" +
                                 ReportService.NEW_LINE_BREAK + "\r\n";
                                         break;
@@ -350,15 +349,15 @@ namespace ParatiePlus.Service.Core.Impl
                                 description += ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER;
                                 switch (topLinePart.TopLinePartType)
                                 {
-                                    case TopLinePartTypeEnum.Left:
+                                    case TopLinePartTypeEnum.LEFT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineLeft", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Horizontal", LanguageHandler.GetCurrentCulture()) + ")" +
                                 ReportService.NEW_LINE_BREAK + "\r\n";
                                         break;
-                                    case TopLinePartTypeEnum.Middle:
+                                    case TopLinePartTypeEnum.MIDDLE:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineMiddle", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Horizontal", LanguageHandler.GetCurrentCulture()) + ")" +
                                 ReportService.NEW_LINE_BREAK + "\r\n";
                                         break;
-                                    case TopLinePartTypeEnum.Right:
+                                    case TopLinePartTypeEnum.RIGHT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineRight", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Horizontal", LanguageHandler.GetCurrentCulture()) + ")" +
                                 ReportService.NEW_LINE_BREAK + "\r\n";
                                         break;
@@ -375,7 +374,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // nothing is added for this stage.
                     if (reportOptions.InsertWaterDescription)
                     {
-                        if (stage.Water.WaterType == WaterTypeEnum.Linear)
+                        if (stage.Water.WaterType == WaterTypeEnum.LINEAR)
                         {
                             if (!stageTitle)
                             {
@@ -400,31 +399,31 @@ namespace ParatiePlus.Service.Core.Impl
                                 // Part types not listed here are skipped without output.
                                 switch (waterLinePart.WaterLinePartType)
                                 {
-                                    case WaterLinePartTypeEnum.Left:
+                                    case WaterLinePartTypeEnum.LEFT:
                                         wdescription += ReportService.TAB_CHARACTER +
                                             ReportWizardRes.ResourceManager.GetString("WaterLeft", LanguageHandler.GetCurrentCulture()) + " : "
                                             + waterLinePart.Elevation.Value.Value.ToString() + " " + waterLinePart.Elevation.UomLabelOfCurrentUomSystem +
                                             ReportService.NEW_LINE_CHARACTER;
                                         break;
-                                    case WaterLinePartTypeEnum.Right:
+                                    case WaterLinePartTypeEnum.RIGHT:
                                         wdescription += ReportService.TAB_CHARACTER +
                                             ReportWizardRes.ResourceManager.GetString("WaterRight", LanguageHandler.GetCurrentCulture()) + " : "
                                             + waterLinePart.Elevation.Value.Value.ToString() + " " + waterLinePart.Elevation.UomLabelOfCurrentUomSystem +
                                             ReportService.NEW_LINE_CHARACTER;
                                         break;
-                                    case WaterLinePartTypeEnum.Middle:
+                                    case WaterLinePartTypeEnum.MIDDLE:
                                         wdescription += ReportService.TAB_CHARACTER +
                                             ReportWizardRes.ResourceManager.GetString("WaterMiddle", LanguageHandler.GetCurrentCulture()) + " : "
                                             + waterLinePart.Elevation.Value.Value.ToString() + " " + waterLinePart.Elevation.UomLabelOfCurrentUomSystem +
                                             ReportService.NEW_LINE_CHARACTER;
                                         break;
-                                    case WaterLinePartTypeEnum.MiddleLeft:
+                                    case WaterLinePartTypeEnum.MIDDLE_LEFT:
                                         wdescription += ReportService.TAB_CHARACTER +
                                             ReportWizardRes.ResourceManager.GetString("WaterMiddleLeft", LanguageHandler.GetCurrentCulture()) + " : "
                                             + waterLinePart.Elevation.Value.Value.ToString() + " " + waterLinePart.Elevation.UomLabelOfCurrentUomSystem +
                                             ReportService.NEW_LINE_CHARACTER;
                                         break;
-                                    case WaterLinePartTypeEnum.MiddleRight:
+                                    case WaterLinePartTypeEnum.MIDDLE_RIGHT:
                                         wdescription += ReportService.TAB_CHARACTER +
                                             ReportWizardRes.ResourceManager.GetString("WaterMiddleRight", LanguageHandler.GetCurrentCulture()) + " : "
                                             + waterLinePart.Elevation.Value.Value.ToString() + " " + waterLinePart.Elevation.UomLabelOfCurrentUomSystem +
@@ -952,7 +951,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         // Bar type, count and diameter are shown only for strand
                                         // or solid-bar sections. The area line is written whatever
                                         // the section type is.
-                                        if (tieback.Section.TiebackSectionType == TiebackSectionTypeEnum.Strands)
+                                        if (tieback.Section.TiebackSectionType == TiebackSectionTypeEnum.STRANDS_BARS)
                                         {
                                             description += ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER +
                                                 ReportWizardRes.ResourceManager.GetString("BarType", LanguageHandler.GetCurrentCulture()) + " : " + ReportWizardRes.ResourceManager.GetString("StrandsBar", LanguageHandler.GetCurrentCulture()) + ReportService.NEW_LINE_CHARACTER;
@@ -965,7 +964,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                 ReportWizardRes.ResourceManager.GetString("Diameter", LanguageHandler.GetCurrentCulture()) + " : " + tieback.Section.StrandBarDiameter.Diameter.Value.ToString() + " " + tieback.Section.StrandBarDiameter.Diameter.UomLabelOfCurrentUomSystem + ReportService.NEW_LINE_CHARACTER;
                                             }
                                         }
-                                        else if (tieback.Section.TiebackSectionType == TiebackSectionTypeEnum.SolidBars)
+                                        else if (tieback.Section.TiebackSectionType == TiebackSectionTypeEnum.SOLID_BARS)
                                         {
                                             description += ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER +
                                                ReportWizardRes.ResourceManager.GetString("BarType", LanguageHandler.GetCurrentCulture()) + " : " + ReportWizardRes.ResourceManager.GetString("SoildBars", LanguageHandler.GetCurrentCulture()) + ReportService.NEW_LINE_CHARACTER;
@@ -1080,7 +1079,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         // appear only when SteelAl has a value.
                                         if (strut.Section.SteelSectionType != SteelSectionTypeEnum.None)
                                         {
-                                            if (strut.Section.SteelSectionType == SteelSectionTypeEnum.FromCatalog)
+                                            if (strut.Section.SteelSectionType == SteelSectionTypeEnum.I)
                                             {
                                                 if (strut.Section.SteelSection != null)
                                                 {

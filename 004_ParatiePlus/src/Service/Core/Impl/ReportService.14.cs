@@ -439,7 +439,7 @@ namespace ParatiePlus.Service.Core.Impl
 									// when the stage method is FellenuisAndSpencer. For other
 									// methods the section is skipped entirely: no progress step,
 									// no heading number and no image.
-									if (reportOptions.VspForzadiTagliFraConci && stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == ParatiePlusModel.Model.SlopeStabilityMethodTypeEnum.FellenuisAndSpencer)
+									if (reportOptions.VspForzadiTagliFraConci && stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == ParatiePlusModel.Model.SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
 									{
 										this._resetEvent.Set();
 										this._currentPercentage++;

@@ -34,7 +34,7 @@ namespace ParatiePlus.Service.Core.Impl
             // Concrete sections are described by width x height and concrete material, plus the
             // matching stirrup messages. Every other section type is described as a steel profile
             // code and steel material.
-            if (waler.Section.WalerSectionType == WalerSectionTypeEnum.Concrete)
+            if (waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
             {
                 txtOut += @"<text:tab/><text:tab/><text:tab/>" + waler.Section.Width.Value + @"x" + waler.Section.Height.Value + NEW_LINE_CHARACTER;
                 txtOut += @"<text:tab/><text:tab/><text:tab/>" + ReportWizardRes.ResourceManager.GetString("Material", LanguageHandler.GetCurrentCulture()) + " : " + waler.Section.ConcreteMaterial.Name + NEW_LINE_CHARACTER;

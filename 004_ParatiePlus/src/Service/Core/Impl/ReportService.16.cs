@@ -23,7 +23,6 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using Clipper2Lib;
-using Clipper2Lib.Simplifiers;
 using System;
 using System.Collections;
 using System.Collections.Generic;

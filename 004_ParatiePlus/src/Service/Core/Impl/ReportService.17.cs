@@ -292,8 +292,8 @@ namespace ParatiePlus.Service.Core.Impl
 
                 if (paratieSoilResultService != null)
                 {
-                    List<ZValuePair> leftSoilResult = paratieSoilResultService.GetResult(type, wall.Id, stage.Id, Side.TYPE_SIDE_LEFT, designAssumption.Id);
-                    List<ZValuePair> rightSoilResult = paratieSoilResultService.GetResult(type, wall.Id, stage.Id, Side.TYPE_SIDE_RIGHT, designAssumption.Id);
+                    List<ZValuePair> leftSoilResult = paratieSoilResultService.GetResult(type, wall.Id, stage.Id, Side.LEFT, designAssumption.Id);
+                    List<ZValuePair> rightSoilResult = paratieSoilResultService.GetResult(type, wall.Id, stage.Id, Side.RIGHT, designAssumption.Id);
 
                     if (leftSoilResult != null && rightSoilResult != null)
                     {

@@ -16,42 +16,12 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusLocalization;
-using SPF = ParatiePlusModel.Model.PhysicalQuantities.ForcePerLengthUnit.Factory;
-using SPA = ParatiePlusModel.Model.PhysicalQuantities.AreaUnit.Factory;
-using SPI = ParatiePlusModel.Model.PhysicalQuantities.InertiaUnit.Factory;
-using SPE = ParatiePlusModel.Model.PhysicalQuantities.ElasticModulusUnit.Factory;
-using SPL = ParatiePlusModel.Model.PhysicalQuantities.LengthUnit.Factory;
-using SPM = ParatiePlusModel.Model.PhysicalQuantities.MassUnit.Factory;
-using SPC = ParatiePlusModel.Model.PhysicalQuantities.CoefficientOfSubgradeReactionUnit.Factory;
-using SPT = ParatiePlusModel.Model.PhysicalQuantities.TensionUnit.Factory;
-using SPG = ParatiePlusModel.Model.PhysicalQuantities.AccelerationUnit.Factory;
-using SPWM = ParatiePlusModel.Model.PhysicalQuantities.WallMassUnit.Factory;
-using SPS = ParatiePlusModel.Model.PhysicalQuantities.StiffnessUnit.Factory;
-using SPQPMPA = ParatiePlusModel.Model.PhysicalQuantities.QuotientPerMassAcceleratioUnit.Factory;
-using SPAS = ParatiePlusModel.Model.PhysicalQuantities.AreaStiffnessUnit.Factory;
-using SPGW = ParatiePlusModel.Model.PhysicalQuantities.SpecificWeightUnit.Factory;
-using SPGW2 = ParatiePlusModel.Model.PhysicalQuantities.SpecificWeight2Unit.Factory;
-using SPP = ParatiePlusModel.Model.PhysicalQuantities.PressionUnit.Factory;
-using SPAu = ParatiePlusModel.Model.PhysicalQuantities.AngleUnit.Factory;
-using SPTu = ParatiePlusModel.Model.PhysicalQuantities.TorqueUnit.Factory;
-using SPTuPL = ParatiePlusModel.Model.PhysicalQuantities.TorquePerLengthUnit.Factory;
-using SPSl = ParatiePlusModel.Model.PhysicalQuantities.SlopeUnit.Factory;
-using SPAQ = ParatiePlusModel.Model.PhysicalQuantities.AreaPerLengthUnit.Factory;
-using SPVL = ParatiePlusModel.Model.PhysicalQuantities.VelocityUnit.Factory;
-using SPDM = ParatiePlusModel.Model.PhysicalQuantities.DensityUnit.Factory;
-using SPV = ParatiePlusModel.Model.PhysicalQuantities.VolumeUnit.Factory;
-using SPVSP = ParatiePlusModel.Model.PhysicalQuantities.VelocitySquarePressionUnit.Factory;
-using SPD = ParatiePlusModel.Model.PhysicalQuantities.DensityUnit.Factory;
-using SPCRE = ParatiePlusModel.Model.PhysicalQuantities.CRatioExponentUnit.Factory;
-using SPCA = ParatiePlusModel.Model.PhysicalQuantities.CAgingUnit.Factory;
 
 using VerificationModule.Service;
 
 using ParatieAnalysis.Result;
 
 using Clipper2Lib;
-using CUT = ParatiePlus.Util.ConfinementUnderTestCalculator;
-using V = ParatiePlus.Util.Validator;
 using Point = System.Windows.Point;
 using Path = System.IO.Path;
 using System.Text.RegularExpressions;
@@ -693,7 +663,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // never appear in the table.
                         for (int i = 0; i < 22; i++)
                         {
-                            if (designAssumption.PropertyList[i].Type == PropertyType.ParameterA)
+                            if (designAssumption.PropertyList[i].Type == PropertyType.A)
                             {
                                 // Nominal rows add the raw Value, while non-nominal rows add
                                 // Value.ToString(). The table therefore receives mixed object and
@@ -717,7 +687,7 @@ namespace ParatiePlus.Service.Core.Impl
                         ArrayList currRow = new ArrayList() { designAssumption.Name };
                         for (int i = 0; i < 22; i++)
                         {
-                            if (designAssumption.PropertyList[i].Type == PropertyType.ParameterA)
+                            if (designAssumption.PropertyList[i].Type == PropertyType.A)
                             {
                                 currRow.Add(designAssumption.PropertyList[i].Value.ToString());
                             }
@@ -758,7 +728,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // throws, and longer lists are truncated.
                         for (int i = 0; i < 22; i++)
                         {
-                            if (designAssumption.PropertyList[i].Type == PropertyType.ParameterM)
+                            if (designAssumption.PropertyList[i].Type == PropertyType.M)
                             {
                                 currRow.Add(designAssumption.PropertyList[i].Value);
                                 string filteredName = Regex.Replace(designAssumption.PropertyList[i].Name, @"[^\w\.@-]", string.Empty);
@@ -776,7 +746,7 @@ namespace ParatiePlus.Service.Core.Impl
                         ArrayList currRow = new ArrayList() { designAssumption.Name };
                         for (int i = 0; i < 22; i++)
                         {
-                            if (designAssumption.PropertyList[i].Type == PropertyType.ParameterM)
+                            if (designAssumption.PropertyList[i].Type == PropertyType.M)
                             {
                                 currRow.Add(designAssumption.PropertyList[i].Value.ToString());
                             }

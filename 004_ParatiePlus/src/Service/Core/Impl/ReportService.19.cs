@@ -47,7 +47,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // column.
                     for (int propertyIndex = 0; propertyIndex < 22; propertyIndex++)
                     {
-                        if (da.PropertyList[propertyIndex].Type == PropertyType.Double2D)
+                        if (da.PropertyList[propertyIndex].Type == PropertyType.A)
                         {
                             singleSafetyMessage.Add(da.PropertyList[propertyIndex].Value);
                             // The pattern removes every character that is not a word character,
@@ -72,7 +72,7 @@ namespace ParatiePlus.Service.Core.Impl
                     ArrayList singleSafetyMessage = new ArrayList() { da.Name };
                     for (int propertyIndex = 0; propertyIndex < 22; propertyIndex++)
                     {
-                        if (da.PropertyList[propertyIndex].Type == PropertyType.Double2D)
+                        if (da.PropertyList[propertyIndex].Type == PropertyType.A)
                         {
                             // Non-nominal values are turned into strings here, while the nominal
                             // branch adds the raw Value object.
@@ -181,7 +181,7 @@ namespace ParatiePlus.Service.Core.Impl
             ArrayList message = new ArrayList();
             // With no tieback safety code, an empty string is returned and tableCount is left
             // unchanged.
-            if (designSection.DesignProperty.TiebackSafetyCode != TiebackSafetyCode.None)
+            if (designSection.DesignProperty.TiebackSafetyCode != TiebackSafetyCode.NONE)
             {
                 ArrayList rowTitle = new ArrayList() { ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("TiebackSafetyParameters", LanguageHandler.GetCurrentCulture()), " " };
                 ArrayList rowBlank = new ArrayList() { " ", " " };
@@ -249,7 +249,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                     ArrayList row = new ArrayList() { 
                         ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()) ,
-                        ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")",
+                        ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")",
                         ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Y-Displacement", LanguageHandler.GetCurrentCulture()) + " (" + uom + ")"
                     };
                     
@@ -316,7 +316,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // GetDesignAssumptionActiveListByDesignSection. A service-limit result also
                 // accepts assumptions flagged as rare or frequent SLE.
                 if (daActiveList[i].LimitState == resultTypeLimitState ||
-                        (resultTypeLimitState == ParatiePlusModel.Model.LimitStateEnum.Gevs_Servizio && (daActiveList[i].LimitState == ParatiePlusModel.Model.LimitStateEnum.Gevs_RaraSLE || daActiveList[i].LimitState == ParatiePlusModel.Model.LimitStateEnum.Gevs_FrequenteSLE))
+                        (resultTypeLimitState == ParatiePlusModel.Model.LimitStateEnum.SERVICE && (daActiveList[i].LimitState == ParatiePlusModel.Model.LimitStateEnum.SERVICE_RARE || daActiveList[i].LimitState == ParatiePlusModel.Model.LimitStateEnum.SERVICE_FREQUENT))
                         )
                 {
                     rowActive = false;
@@ -367,7 +367,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // looked up by id. Only pairs that pass are handed to GetEnvelope as the keys
                     // for the envelope.
                     if (_designAss.LimitState == resultTypeLimitState ||
-                        (resultTypeLimitState == ParatiePlusModel.Model.LimitStateEnum.Gevs_Servizio && (_designAss.LimitState == ParatiePlusModel.Model.LimitStateEnum.Gevs_RaraSLE || _designAss.LimitState == ParatiePlusModel.Model.LimitStateEnum.Gevs_FrequenteSLE))
+                        (resultTypeLimitState == ParatiePlusModel.Model.LimitStateEnum.SERVICE && (_designAss.LimitState == ParatiePlusModel.Model.LimitStateEnum.SERVICE_RARE || _designAss.LimitState == ParatiePlusModel.Model.LimitStateEnum.SERVICE_FREQUENT))
                         )
                     {
                         listAssumStageCombinationForEnvelopeSelectedListActive.Add(Tuple.Create(singleCombination.Item1, singleCombination.Item2));
@@ -382,7 +382,7 @@ namespace ParatiePlus.Service.Core.Impl
             #region Interviluppo Maschi
             // Only the left-placed wall uses the left service. Every other placement uses the
             // right one, and a null service yields an empty string.
-            CaverResultService caverResultServiceForEnvelope = (wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.PARATIA_SINISTRA) ? caverResultServiceForEnvelopeWallLeft : caverResultServiceForEnvelopeWallRight;
+            CaverResultService caverResultServiceForEnvelope = (wall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.LEFT) ? caverResultServiceForEnvelopeWallLeft : caverResultServiceForEnvelopeWallRight;
 
 
 
@@ -496,7 +496,7 @@ namespace ParatiePlus.Service.Core.Impl
                             uom = " (" + uom + ")";
                         }
                         ArrayList row = new ArrayList() {
-                                ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")", 
+                                ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")", 
                                 ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(type), LanguageHandler.GetCurrentCulture()) + uom
                             };
                         message.Add(row);

@@ -86,9 +86,9 @@ namespace ParatiePlus.Service.Core.Impl
                     // An SLU result also accepts the STR_A1 and STR_A2 limit states, so both count
                     // as SLU for this diagram.
                     if (designAssumptionList[i].LimitState == limitState
-                        || (limitState == LimitStateEnum.SLU
-                            && (designAssumptionList[i].LimitState == LimitStateEnum.STR_A1
-                                || designAssumptionList[i].LimitState == LimitStateEnum.STR_A2)))
+                        || (limitState == LimitStateEnum.ULTIMATE
+                            && (designAssumptionList[i].LimitState == LimitStateEnum.ULTIMATE
+                                || designAssumptionList[i].LimitState == LimitStateEnum.GEO)))
                     {
                         // The first two columns hold no ticks; column j maps to stage j - 2, so
                         // the columns from index 2 on must follow StageList order and fit within
@@ -227,9 +227,9 @@ namespace ParatiePlus.Service.Core.Impl
                             ServiceLocator.MainModelService
                                 .GetDesignAssumptionById(idEnvelopeTmp.Item1);
                         if (da.LimitState == limitState
-                            || (limitState == LimitStateEnum.SLU
-                                && (da.LimitState == LimitStateEnum.STR_A1
-                                    || da.LimitState == LimitStateEnum.STR_A2)))
+                            || (limitState == LimitStateEnum.ULTIMATE
+                                && (da.LimitState == LimitStateEnum.ULTIMATE
+                                    || da.LimitState == LimitStateEnum.GEO)))
                         {
                             idEnvelopeList.Add(
                                 Tuple.Create(idEnvelopeTmp.Item1, idEnvelopeTmp.Item2)
@@ -645,7 +645,7 @@ namespace ParatiePlus.Service.Core.Impl
             // design assumptions by index.
             for (int i = 0; i < reportOptions.EnvelopeTable.Rows.Count; i++)
             {
-                if (designAssumptionList[i].LimitState == LimitStateEnum.SLE_FREQUENT)
+                if (designAssumptionList[i].LimitState == LimitStateEnum.SERVICE_FREQUENT)
                 {
                     add = false;
                     tempString +=
@@ -799,7 +799,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 )
                                 + " ("
                                 + UomSystem.GetUomLabel(
-                                    PhysicalTypeEnum.Length,
+                                    PhysicalTypeEnum.LENGTH,
                                     ParatiePlusModel.Model.Environment.CurrentUomSystem
                                   )
                                 + ")",

@@ -64,7 +64,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     // The rows of the envelope table are assumed to match the active design
                     // assumptions by index. Only SLU assumptions take part in the envelope.
-                    if (designAssumptionList[i].LimitState == LimitStateEnum.SLU)
+                    if (designAssumptionList[i].LimitState == LimitStateEnum.ULTIMATE)
                     {
                         // Columns 0 and 1 are not stages, so column j maps to
                         // designSection.StageList[j - 2]. Every cell from column 2 on is cast
@@ -331,7 +331,7 @@ namespace ParatiePlus.Service.Core.Impl
                             ArrayList line2 = new ArrayList
                             {
                                 ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
-                                ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.DISTANCE, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")",
+                                ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")",
                                 ReportWizardRes.ResourceManager.GetString("Moment", LanguageHandler.GetCurrentCulture()) +" ("+ FormatText(unitMeasureMoments) +")" ,
                                 ReportWizardRes.ResourceManager.GetString("Shear", LanguageHandler.GetCurrentCulture()) + " (" + FormatText(unitMeasureShear) + ")",
                             };
@@ -473,7 +473,7 @@ namespace ParatiePlus.Service.Core.Impl
                             ArrayList line2 = new ArrayList
                             {
                                 ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
-                                ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.DISTANCE, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")",
+                                ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")",
                                 ReportWizardRes.ResourceManager.GetString("OneLegMoment", LanguageHandler.GetCurrentCulture()) +" ("+ FormatText(unitMeasureOneLegMoment) +")" ,
                                 ReportWizardRes.ResourceManager.GetString("OneLegShear", LanguageHandler.GetCurrentCulture()) + " (" + FormatText(unitMeasureOneLegShear) + ")",
                                 ReportWizardRes.ResourceManager.GetString("AxialLeftLeg", LanguageHandler.GetCurrentCulture()) + " (" + FormatText(unitMeasureAxialLeftLeg) + ")",

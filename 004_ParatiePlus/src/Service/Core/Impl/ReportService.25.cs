@@ -42,11 +42,11 @@ namespace ParatiePlus.Service.Core.Impl
                 // follow whichever unit system is active when the report is built.
                 ArrayList headerRow1 = new ArrayList { ReportWizardRes.ResourceManager.GetString("Tieback", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("Reaction", LanguageHandler.GetCurrentCulture()) +" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("GEO_resistance", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("STR_resistance", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("GEO_ratio", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("STR_ratio", LanguageHandler.GetCurrentCulture()),
                                                        ParatiePlusLocalization.TiebackVerificationRes.ResourceManager.GetString("TiebackCheck", LanguageHandler.GetCurrentCulture()),
                                                        ParatiePlusLocalization.TiebackVerificationRes.ResourceManager.GetString("TiebackCapacityDesignCheck", LanguageHandler.GetCurrentCulture()) };
@@ -142,9 +142,9 @@ namespace ParatiePlus.Service.Core.Impl
                                                        ReportWizardRes.ResourceManager.GetString("Material", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("HorizontalSpacing", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("Lenght", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("DistributedLoad", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.LinearForce, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("Axial", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("RatioMoment", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("RatioShear", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("Buckling", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("LambdaY", LanguageHandler.GetCurrentCulture()), 
                                                        ReportWizardRes.ResourceManager.GetString("LambdaZ", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("LambdaLateral", LanguageHandler.GetCurrentCulture())};
@@ -211,9 +211,9 @@ namespace ParatiePlus.Service.Core.Impl
                                                        ReportWizardRes.ResourceManager.GetString("Material", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("DistributedLoad", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.LinearForce, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("Axial", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("RatioMoment", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("RatioShear", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("Buckling", LanguageHandler.GetCurrentCulture()) };
@@ -261,7 +261,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // other limit state reports crack width. The same test is repeated for the header
                 // row, the column row and each data row, so all three must stay in step or the
                 // columns will not line up.
-                if (designAssumption.LimitState == LimitStateEnum.SLU_EQU || designAssumption.LimitState == LimitStateEnum.SLU_TO)
+                if (designAssumption.LimitState == LimitStateEnum.ULTIMATE || designAssumption.LimitState == LimitStateEnum.GEO)
                 {
 
                     headerRow = new ArrayList { "Design Assumption: " + designAssumption.Name.ToString(), ReportWizardRes.ResourceManager.GetString("ResultType", LanguageHandler.GetCurrentCulture())
@@ -283,7 +283,7 @@ namespace ParatiePlus.Service.Core.Impl
                 VerificationModule.Utils.VerificationUtils.getStirrupsAreaCrackWidthLabel(ref label, ref labelCW);
 
                 ArrayList headerRow1;
-                if (designAssumption.LimitState == LimitStateEnum.SLU_EQU || designAssumption.LimitState == LimitStateEnum.SLU_TO)
+                if (designAssumption.LimitState == LimitStateEnum.ULTIMATE || designAssumption.LimitState == LimitStateEnum.GEO)
                 {
                     // In this layout, RatioMoment from each row falls under the SafetyFactor
                     // header and RatioShear under RatioShear.
@@ -293,9 +293,9 @@ namespace ParatiePlus.Service.Core.Impl
                                                        ReportWizardRes.ResourceManager.GetString("Material", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("DistributedLoad", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.LinearForce, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("Axial", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("SafetyFactor", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("RatioShear", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("StirrupsArea", LanguageHandler.GetCurrentCulture())+" ("+label+")"};
@@ -311,9 +311,9 @@ namespace ParatiePlus.Service.Core.Impl
                                                        ReportWizardRes.ResourceManager.GetString("Material", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("DistributedLoad", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.LinearForce, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("Axial", LanguageHandler.GetCurrentCulture())+" ("
-                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem)+")",
+                                                       +UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)+")",
                                                        ReportWizardRes.ResourceManager.GetString("SafetyConcrete", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("SafetyRebar", LanguageHandler.GetCurrentCulture()),
                                                        ReportWizardRes.ResourceManager.GetString("CrackWidth", LanguageHandler.GetCurrentCulture())+" ("+labelCW+")"};
@@ -335,7 +335,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // The value in the last column must match the branch that built headerRow1.
                     // Stirrup area goes under the StirrupsArea header and crack width under the
                     // CrackWidth header.
-                    if (designAssumption.LimitState == LimitStateEnum.SLU_EQU || designAssumption.LimitState == LimitStateEnum.SLU_TO)
+                    if (designAssumption.LimitState == LimitStateEnum.ULTIMATE || designAssumption.LimitState == LimitStateEnum.GEO)
                     {
                         double stirrupsArea = results.WalerSafetyList[j].StirrupsArea;
                         row = new ArrayList { results.WalerSafetyList[j].WalerName, results.WalerSafetyList[j].StructuralElementName, results.WalerSafetyList[j].SectionName, results.WalerSafetyList[j].MaterialName, results.WalerSafetyList[j].StageName,

@@ -181,7 +181,7 @@ namespace ParatiePlus.Service.Core.Impl
                             // envelope below applies neither filter.
                             if ((bool)reportOptions.EnvelopeTable.Rows[i][j] == true && designAssumptionList[i].IsNominal == false)
                             {
-                                if (designAssumptionList[i].LimitState == LimitStateEnum.SLE_FREQUENT || designAssumptionList[i].LimitState == LimitStateEnum.SLU_EQU || designAssumptionList[i].LimitState == LimitStateEnum.SLU_STR_GEO)
+                                if (designAssumptionList[i].LimitState == LimitStateEnum.SERVICE_FREQUENT || designAssumptionList[i].LimitState == LimitStateEnum.ULTIMATE || designAssumptionList[i].LimitState == LimitStateEnum.GEO)
                                 {
                                     recordOk = true;
                                     activeDesignAssumption.Add(new Tuple<int, int>(designAssumptionList[i].Id, designSection.StageList[j - 2].Id));
@@ -213,7 +213,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // Keeps only SLE_FREQUENT, SLU_EQU and SLU_STR_GEO assumptions, or nominal
                         // ones, each id once, so the envelope service is asked for each assumption
                         // a single time even when several of its stages were ticked.
-                        if (da.LimitState == LimitStateEnum.SLE_FREQUENT || da.LimitState == LimitStateEnum.SLU_EQU || da.LimitState == LimitStateEnum.SLU_STR_GEO || da.IsNominal == true)
+                        if (da.LimitState == LimitStateEnum.SERVICE_FREQUENT || da.LimitState == LimitStateEnum.ULTIMATE || da.LimitState == LimitStateEnum.GEO || da.IsNominal == true)
                         {
                             if (!reqDesignAssumption.Contains(assumption.Item1))
                             {

@@ -81,7 +81,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // envelope; any other limit state is dropped without notice.
                         if ((bool)(reportOptions.EnvelopeTable.Rows[i][j]) && !designAssumptionList[i].IsNominal)
                         {
-                            if (designAssumptionList[i].LimitState == LimitStateEnum.Service || designAssumptionList[i].LimitState == LimitStateEnum.Ultimate || designAssumptionList[i].LimitState == LimitStateEnum.UltimateAccidental)
+                            if (designAssumptionList[i].LimitState == LimitStateEnum.SERVICE || designAssumptionList[i].LimitState == LimitStateEnum.ULTIMATE || designAssumptionList[i].LimitState == LimitStateEnum.GEO)
                             {
                                 hasDataEnvelope = true;
                                 DesignAssumptionIdAndStageId_List.Add(new Tuple<int, int>(designAssumptionList[i].Id, designSection.StageList[j - 2].Id));

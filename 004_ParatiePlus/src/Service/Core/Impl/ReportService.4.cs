@@ -78,11 +78,11 @@ namespace ParatiePlus.Service.Core.Impl
                 case ResultType.RatioShearCaver:
                 case ResultType.MomentCapacity:
                 case ResultType.ShearCapacity:
-                    return LimitStateEnum.Ultimate;
+                    return LimitStateEnum.ULTIMATE;
                 case ResultType.CrackWidth:
                 case ResultType.RatioConcreteCaver:
                 case ResultType.RatioRebarCaver:
-                    return LimitStateEnum.Serviceability;
+                    return LimitStateEnum.SERVICE;
                 default: MessageBox.Show("ReportService.GetResultTypeLimitState: type unknown"); throw new NotSupportedException("ReportService.GetResultTypeLimitState");
             }
         }

@@ -12,7 +12,6 @@ using SeepageAnalysis;
 using Microsoft.Win32.SafeHandles;
 using ClosedXML.Excel;
 using CommunityToolkit.Mvvm.Messaging;
-using ActiproSoftware.Windows.Data;
 using System.Windows.Ink;
 using System.Linq;
 
@@ -143,7 +142,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 // Displacement tables are written only for serviceability-type
                                 // limit states. Ultimate states skip straight to the
                                 // internal-force tables.
-                                if (design.LimitState == LimitStateEnum.SLS || design.LimitState == LimitStateEnum.SLE || design.LimitState == LimitStateEnum.SLD)
+                                if (design.LimitState == LimitStateEnum.SERVICE || design.LimitState == LimitStateEnum.SERVICE || design.LimitState == LimitStateEnum.SERVICE_FREQUENT)
                                 {
                                     if (reportOptions.InsertTableResult)
                                     {
@@ -1030,7 +1029,7 @@ namespace ParatiePlus.Service.Core.Impl
                             }
                             // Thrust summaries are written only for the ultimate limit state, so
                             // serviceability assumptions never get one.
-                            if (design.LimitState == LimitStateEnum.SLU)
+                            if (design.LimitState == LimitStateEnum.ULTIMATE)
                             {
                                 // AddedNewArg is true exactly when thrust output is requested.
                                 // AddedNewArg2 records whether the summary heading has been

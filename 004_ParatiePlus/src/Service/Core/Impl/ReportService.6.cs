@@ -405,8 +405,8 @@ namespace ParatiePlus.Service.Core.Impl
 
                                 // Both sides of each wall are evaluated, giving two rows per wall
                                 // in each thrust table.
-                                sideList.Add(Side.Side_1);
-                                sideList.Add(Side.Side_2);
+                                sideList.Add(Side.LEFT);
+                                sideList.Add(Side.RIGHT);
 
                                 foreach (Side side in sideList)
                                 {
@@ -788,7 +788,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         // The hoop-force unit is the plain force label of the
                                         // current unit system, not a label returned by the ring
                                         // result service.
-                                        hoopForceUomAnnularRing = UomSystem.GetUomLabel(PhysicalTypeEnum.Force, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                                        hoopForceUomAnnularRing = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                                     }
                                     // X is a nested nullable value. Reading .Value on it throws
                                     // InvalidOperationException when the position is not set.

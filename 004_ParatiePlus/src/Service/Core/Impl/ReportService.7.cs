@@ -495,7 +495,7 @@ namespace ParatiePlus.Service.Core.Impl
 					// The id must resolve to a design assumption, because its LimitState is read
 					// without a null check.
 					DesignAssumption designAssumptionById = ServiceLocator.MainModelService.GetDesignAssumptionById(item.Item1);
-					if (designAssumptionById.LimitState == limitState || (limitState == LimitStateEnum.SLU && (designAssumptionById.LimitState == LimitStateEnum.SLUGEO || designAssumptionById.LimitState == LimitStateEnum.SLUSTR)))
+					if (designAssumptionById.LimitState == limitState || (limitState == LimitStateEnum.ULTIMATE && (designAssumptionById.LimitState == LimitStateEnum.GEO || designAssumptionById.LimitState == LimitStateEnum.ULTIMATE)))
 					{
 						if (!listDesignAssumptionId.Contains(item.Item1) && !listDesignAssumptionId.Contains(item.Item1))
 						{

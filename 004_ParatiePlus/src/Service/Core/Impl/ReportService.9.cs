@@ -114,26 +114,26 @@ namespace ParatiePlus.Service.Core.Impl
                     {
                         string.Empty,
                         string.Empty,
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UnitVolumeWeightGamma, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UnitVolumeWeightGamma, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.AngularDeg, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.AngularDeg, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.AngularDeg, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Force, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Force, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UNIT_WEIGHT, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UNIT_WEIGHT, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.ANGLE, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.ANGLE, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.ANGLE, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)),
                         string.Empty,
                         string.Empty,
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Force, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Force, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)),
                         string.Empty,
                         string.Empty,
                         string.Empty,
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Force, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)),
                         string.Empty,
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Force, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UnitVolumeWeightGamma, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UnitVolumeWeightGamma, Environment.CurrentUomSystem)),
-                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UnitVolumeWeightGamma, Environment.CurrentUomSystem))
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UNIT_WEIGHT, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UNIT_WEIGHT, Environment.CurrentUomSystem)),
+                        FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.UNIT_WEIGHT, Environment.CurrentUomSystem))
                     };
                     rows.Add(uomRow);
                     // Numbering restarts at 1 so that the table rows match the order of the
@@ -147,7 +147,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // Other behaviours keep those three columns as empty strings so the nine
                         // leading cells stay aligned. The flag is reused below to suppress Eu for
                         // non-cohesive soils.
-                        if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.COHESION)
+                        if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             behavriourCohesion = true;
                             cells = new ArrayList
@@ -187,7 +187,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // unlisted enum value yields a row of 10 cells.
                         switch (soilLayer.Soil.ElasticProperty)
                         {
-                            case SoilElasticPropertyEnum.CONSTANT:
+                            case SoilElasticPropertyEnum.CONSTANT_MODULI:
                                 cells.Add("Constant");
                                 // Eu is shown only for cohesive soils, even when a value is
                                 // stored.
@@ -213,7 +213,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 cells.Add(string.Empty);
                                 cells.Add(string.Empty);
                                 break;
-                            case SoilElasticPropertyEnum.VARIABLE:
+                            case SoilElasticPropertyEnum.VARIABLE_MODULI:
                                 cells.Add("Variable");
                                 cells.Add(string.Empty);
                                 cells.Add(string.Empty);
@@ -246,7 +246,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 cells.Add(string.Empty);
                                 cells.Add(string.Empty);
                                 break;
-                            case SoilElasticPropertyEnum.WINKLER:
+                            case SoilElasticPropertyEnum.WINKLER_CONSTANTS:
                                 cells.Add("Winkler");
                                 cells.Add(string.Empty);
                                 cells.Add(string.Empty);

@@ -21,9 +21,9 @@ namespace ParatiePlus.Service.Core.Impl
 
         private static readonly ILog logger = LogManager.GetLogger(typeof(SectionService));
 
-        private const UomSystemEnum ImperialUom = UomSystemEnum.Imperial;
-        private const UomSystemEnum MksUom = UomSystemEnum.Mks;
-        private const UomSystemEnum MetricUom = UomSystemEnum.Metric;
+        private const UomSystemEnum ImperialUom = UomSystemEnum.IN_LB_S_K;
+        private const UomSystemEnum MksUom = UomSystemEnum.M_KN_S_K;
+        private const UomSystemEnum MetricUom = UomSystemEnum.CM_KN_S_K;
 
         private Dictionary<string, BeamSection> listOfISections;
         private Dictionary<string, BeamSection> listOfCSections;
@@ -289,7 +289,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 section.Code = temp[0].Trim();
                                 section.W   = new PhysicalLoad(FromStringToDouble(temp[1]));
                                 section.Standard = FromStringToInt(temp[2]);
-                                section.Type    = (temp[3].Trim()=="H") ? BeamTypeEnum.I : BeamTypeEnum.U;
+                                section.Type    = (temp[3].Trim()=="H") ? BeamTypeEnum.IBeam : BeamTypeEnum.CBeam;
                                 section.A   = new PhysicalArea(FromStringToDouble(temp[4]));
                                 section.D   = new PhysicalLength(FromStringToDouble(temp[5]));
                                 section.Bf  = new PhysicalLength(FromStringToDouble(temp[6]));
@@ -309,13 +309,13 @@ namespace ParatiePlus.Service.Core.Impl
 
                                 // The beam catalogue is always stored in metric units; rows are
                                 // converted only when the current system differs.
-                                UomSystemEnum fromUom = UomSystemEnum.Metric;
+                                UomSystemEnum fromUom = UomSystemEnum.CM_KN_S_K;
                                 if (catalogUom != fromUom)
                                 {
                                     ConvertBeamSection(section, fromUom, catalogUom);
                                 }
 
-                                if (section.Type == BeamTypeEnum.I)
+                                if (section.Type == BeamTypeEnum.IBeam)
                                 {
                                     // A repeated code replaces the earlier row, so the last row
                                     // with a given code wins.
@@ -383,7 +383,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             //Per le sezioni in acciaio il campo "standard" ha questi significati: 0 => Uninorm; 1 => Amnerican
                             BeamSection section = new BeamSection();
-                            section.Type    = BeamTypeEnum.O;
+                            section.Type    = BeamTypeEnum.OBeam;
                             section.Code    = temp[0].Trim();
                             section.Standard = FromStringToInt(temp[1]);
                             section.D       = new PhysicalLength(FromStringToDouble(temp[2]));
@@ -392,7 +392,7 @@ namespace ParatiePlus.Service.Core.Impl
                             // The pipe catalogue mixes unit systems per row: standard 1 rows are
                             // in imperial units, all others in metric, so each row is converted
                             // from its own system into catalogUom.
-                            UomSystemEnum fromUom = (section.Standard == 1) ? UomSystemEnum.Imperial : UomSystemEnum.Metric;
+                            UomSystemEnum fromUom = (section.Standard == 1) ? UomSystemEnum.IN_LB_S_K : UomSystemEnum.CM_KN_S_K;
                             if (catalogUom != fromUom)
                             {
                                 ConvertPipeSection(section, fromUom, catalogUom);

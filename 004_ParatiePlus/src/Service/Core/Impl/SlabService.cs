@@ -143,10 +143,10 @@ namespace ParatiePlus.Service.Core.Impl
 
             // One metric unit of length is converted into the project's units, so the default
             // spacing is 1 m whatever unit system the project uses.
-            newSlab.HorizontalSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1) { Value = 1 }, UomSystemEnum.Metric, p.ProjectUom).Value);
+            newSlab.HorizontalSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1) { Value = 1 }, UomSystemEnum.M_KN_S_K, p.ProjectUom).Value);
             // This converts zero force into project units; the result is still zero in any unit
             // system.
-            newSlab.PreStress = new PhysicalForce(UomSystem.Convert(new PhysicalForce(0) { Value = 0 }, UomSystemEnum.Metric, p.ProjectUom).Value);
+            newSlab.PreStress = new PhysicalForce(UomSystem.Convert(new PhysicalForce(0) { Value = 0 }, UomSystemEnum.M_KN_S_K, p.ProjectUom).Value);
 
             newSlab.Wall = leftWall;
             newSlab.SecondWall = rightWall;
@@ -197,8 +197,8 @@ namespace ParatiePlus.Service.Core.Impl
 
                 Leader leader = new Leader(GuidGenerator.GenerateNewGuid());
                 leader.Father = slab;
-                leader.Aspect = LeaderAspectEnum.BUBBLE;
-                leader.AttachmentPointNature = FatherElementOriginEnum.USER_DEFINED;
+                leader.Aspect = LeaderAspectEnum.DEFAULT;
+                leader.AttachmentPointNature = FatherElementOriginEnum.LEADER_SLAB_MIDSPAN;
 
                 this.ResetLeader(slab, leader);
 
@@ -223,12 +223,12 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // This is one metric length unit expressed in project units. It scales the tail offset
             // so the label sits at the same physical distance in any unit system.
-            double zStringFactor = UomSystem.Convert(new PhysicalLength(1) { Value = 1 }, UomSystemEnum.Metric, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+            double zStringFactor = UomSystem.Convert(new PhysicalLength(1) { Value = 1 }, UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
             double circleFactor = zStringFactor;
 
             // Modifico testo della leader
             l.Text = GlobalRes.SlabElement + " " + slab.Name;
-            l.Text += "\n" + "1 " + GlobalRes.At + NumericUtils.PrintFormat(slab.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n" + "1 " + GlobalRes.At + NumericUtils.PrintFormat(slab.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             // This dereferences slab.Section, so the slab needs a section before the leader is
             // reset.
             l.Text += " " + SlabPropertyRes.Section + " " + slab.Section.Name;
@@ -387,8 +387,8 @@ namespace ParatiePlus.Service.Core.Impl
                     // A section must be marked as available for slabs and also be a solid slab or
                     // solid rectangular plate. Its order follows the project list, and
                     // CreateDefaultSlab takes the first one.
-                    if ((section.ConcreteSectionType == ConcreteSectionTypeEnum.SOLID_SLAB) ||
-                        (section.ConcreteSectionType == ConcreteSectionTypeEnum.SOLID_RECT_PLATE))
+                    if ((section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid) ||
+                        (section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid))
                     {
                         slabSections.Add((GeneralSection)section);
                     }

@@ -136,13 +136,13 @@ namespace ParatiePlus.Service.Core.Impl
             SReTemplate.Angle = new PhysicalAngle(0);
 
             // - default HorizontalSpacing
-            var valueUnconverted = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.MetricSystem, project.ProjectUom);
+            var valueUnconverted = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom);
             // The default of 1 m is converted into project units, so the stored number is in
             // project units, not metres.
             SReTemplate.HorizontalSpacing = new PhysicalLength(valueUnconverted.Value);
 
             // - default Stiffness
-            valueUnconverted = UomSystem.Convert(new PhysicalPressure(1000), UomSystemEnum.MetricSystem, project.ProjectUom);
+            valueUnconverted = UomSystem.Convert(new PhysicalPressure(1000), UomSystemEnum.M_KN_S_K, project.ProjectUom);
             // The default stiffness of 1000 is a metric pressure converted to project units, in
             // the same way as the spacing.
             SReTemplate.Stiffness = new PhysicalPressure(valueUnconverted.Value);
@@ -168,8 +168,8 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 Leader leader = new Leader(GuidGenerator.GenerateNewGuid());
                 leader.Father = cslip;
-                leader.Aspect = LeaderAspectEnum.BrokendLine_Oblique_TextSloped;
-                leader.AttachmentPointNature = FatherElementOriginEnum.ElementBase;
+                leader.Aspect = LeaderAspectEnum.VERTICAL_HORIZONTAL;
+                leader.AttachmentPointNature = FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION;
 
                 ResetLeader(cslip, leader);
 
@@ -192,7 +192,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             Wall wall = cslip.Wall;
             double tipOffset;
-            var y = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.MetricSystem, ServiceLocator.MainModelService.GetProject().ProjectUom);
+            var y = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
             y = new PhysicalLength(y.Value).Value;
             // tipOffset is one metre expressed in project units, so the label keeps the same
             // physical size in any unit system.

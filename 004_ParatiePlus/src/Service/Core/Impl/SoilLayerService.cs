@@ -112,9 +112,9 @@ public class SoilLayerService : ISoilLayerService
     {
         // Clay-only parameters are cleared when the layer's base soil is not clay. This keeps them
         // from being stored as overrides on a non-clay layer. newSoil is changed in place.
-        if(soilLayer.Soil.Behaviour != SoilBehaviourEnum.Clay)
+        if(soilLayer.Soil.Behaviour != SoilBehaviourEnum.CLAY)
         {
-            newSoil.ClayBehaviour = SoilClayBehaviourEnum.NoData;
+            newSoil.ClayBehaviour = SoilClayBehaviourEnum.UNDEFINED;
             newSoil.ResistanceClayFiCV.Value = null;
             newSoil.ResistanceClayFiP.Value = null;
             newSoil.ResistanceClaySu.Value = null;
@@ -822,7 +822,7 @@ public class SoilLayerService : ISoilLayerService
         {
             if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive != null)
             {
-                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive.ClayBehaviour != SoilClayBehaviourEnum.NoData)
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
                 {
                     soil.ClayBehaviour = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive.ClayBehaviour;
                     break;
@@ -1137,7 +1137,7 @@ public class SoilLayerService : ISoilLayerService
         {
             if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant != null)
             {
-                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.ClayBehaviour != SoilClayBehaviourEnum.NoData)
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
                 {
                     soil.ClayBehaviour = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.ClayBehaviour;
                     break;
@@ -1454,7 +1454,7 @@ public class SoilLayerService : ISoilLayerService
         {
             if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive != null)
             {
-                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive.ClayBehaviour != SoilClayBehaviourEnum.NoData)
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
                 {
                     soil.ClayBehaviour = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive.ClayBehaviour;
                     break;
@@ -1768,7 +1768,7 @@ public class SoilLayerService : ISoilLayerService
         {
             if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant != null)
             {
-                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.ClayBehaviour != SoilClayBehaviourEnum.NoData)
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
                 {
                     soil.ClayBehaviour = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.ClayBehaviour;
                     break;
@@ -1871,7 +1871,7 @@ public class SoilLayerService : ISoilLayerService
     /// </summary>
     public bool SoilNull(Soil soil)
     {        
-        if (soil.ClayBehaviour != SoilClayBehaviourEnum.NoData)
+        if (soil.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
             return false;
 
         if (soil.ElasticConstantEu.Value != null)

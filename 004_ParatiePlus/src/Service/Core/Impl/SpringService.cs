@@ -139,7 +139,7 @@ namespace ParatiePlus.Service.Core.Impl
             spring.RotationalStiffness = new PhysicalRotationStiffness(0);
             // One SI length unit expressed in the project's unit system, so the default horizontal
             // spacing is 1 in SI terms whatever units the project uses.
-            var conversion = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, project.ProjectUom);
+            var conversion = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom);
             spring.HorizontalSpacing = new PhysicalLength(conversion.Value);
             spring.Wall = wall;
             spring.IsRigidSupport = false;
@@ -154,15 +154,15 @@ namespace ParatiePlus.Service.Core.Impl
             // Scale factor for one SI length unit in project units; the leader tail offsets below
             // are multiplied by it so the annotation keeps the same physical size across unit
             // systems.
-            double? scale = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom);
+            double? scale = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
             scale = new PhysicalLength(scale.Value).Value;
             double finalScale = (double)scale.Value;
 
             // Three lines of text: element name, "1 at" the horizontal spacing, and the angle i,
             // each with the current unit label.
             l.Text = GlobalRes.SpringElement + " " + spring.Name;
-            l.Text += "\n1 " + GlobalRes.At + NumericUtils.PrintFormat(spring.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.kLength, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            l.Text += "\n i=" + NumericUtils.PrintFormat(spring.Angle) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.kAngle, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n1 " + GlobalRes.At + NumericUtils.PrintFormat(spring.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n i=" + NumericUtils.PrintFormat(spring.Angle) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.ANGLE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             l.LeadingPoint = new PointXZ(wall.X, spring.Z);
             // The tail sits one scaled unit along the wall's exit cosine and 0.7 scaled units
             // above the spring, while the leading point stays on the spring itself.
@@ -189,7 +189,7 @@ namespace ParatiePlus.Service.Core.Impl
                 Leader leader = new Leader(GuidGenerator.GenerateNewGuid());
 
                 leader.Father = spring;
-                leader.AttachmentPointNature = FatherElementOriginEnum.ELEMENT;
+                leader.AttachmentPointNature = FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION;
 
                 ServiceLocator.SpringService.ResetLeader(spring, leader);
 

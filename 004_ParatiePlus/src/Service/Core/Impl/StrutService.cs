@@ -159,7 +159,7 @@ namespace ParatiePlus.Service.Core.Impl
                 Z = GetStrutZ(leftWall, rightWall),
                 Name = ProposeName(ServiceLocator.MainModelService.GetCurrentDesignSection()),
                 Angle = new PhysicalAngle(0),
-                HorizontalSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.INTERNAL, prj.ProjectUom)!.Value),
+                HorizontalSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, prj.ProjectUom)!.Value),
                 PreStress = new PhysicalForce(0),
                 Wall = leftWall,
                 SecondWall = rightWall,
@@ -219,8 +219,8 @@ namespace ParatiePlus.Service.Core.Impl
                 Leader newLeader = new Leader(GuidGenerator.GenerateNewGuid())
                 {
                     Father = strut,
-                    Aspect = LeaderAspectEnum.Horizontal,
-                    AttachmentPointNature = FatherElementOriginEnum.MIDDLE
+                    Aspect = LeaderAspectEnum.HORIZONTAL_VERTICAL,
+                    AttachmentPointNature = FatherElementOriginEnum.LEADER_STRUT_MIDSPAN
                 };
                 ResetLeader(strut, newLeader);
                 if (register_action)
@@ -240,13 +240,13 @@ namespace ParatiePlus.Service.Core.Impl
 
             // One length unit in internal units, converted to project units. The tail is offset by
             // 1.5 of these horizontally and 1 vertically from the leading point.
-            double height = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.INTERNAL, ServiceLocator.MainModelService.GetProject().ProjectUom)!.Value;
+            double height = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom)!.Value;
 
 
             // The text needs a strut with a Section, and the position needs both walls to have X
             // values.
             l.Text = ParatiePlusLocalization.GlobalRes.StrutElement + " " + strut.Name;
-            l.Text += "\n" + "1" + " " + ParatiePlusLocalization.GlobalRes.At + NumericUtils.PrintFormat(strut.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            l.Text += "\n" + "1" + " " + ParatiePlusLocalization.GlobalRes.At + NumericUtils.PrintFormat(strut.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             l.Text += " " + ParatiePlusLocalization.StrutPropertyRes.Section + " " + strut.Section.Name;
 
             // (1 + √5) / (3 + √5) is about 0.618, so the leader attaches at roughly 61.8% of the
@@ -379,7 +379,7 @@ namespace ParatiePlus.Service.Core.Impl
             foreach (GeneralSection section in prj.GeneralSectionList)
             {
                 if (section.IsAvailableForTruss == true &&
-                    (section.ConcreteSectionType == ConcreteSectionTypeEnum.SECTION_SIZE || section.ConcreteSectionType == ConcreteSectionTypeEnum.DIAMETER))
+                    (section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || section.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent))
                 {
                     strut_sections.Add(section);
                 }

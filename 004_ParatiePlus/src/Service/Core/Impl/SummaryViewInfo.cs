@@ -5,7 +5,6 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlus.TransferObject;
 using ParatieAnalysis.Result;
-using ActiproSoftware.Windows.Controls.Grids.Behaviors;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 using ParatiePlus.Util;

@@ -138,10 +138,10 @@ public class SurchargesService : ISurchargesService
             surcharges.DownhillElevationLeft = new PhysicalLength(downHillElevationLeft);
             // The default surcharge is 1 pressure unit in SI, converted into the project's unit
             // system.
-            surcharges.DownhillSurchargeLeft = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.si, project.ProjectUom).Value);
+            surcharges.DownhillSurchargeLeft = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
 
             surcharges.DownhillElevationRight = new PhysicalLength(downHillElevationRight);
-            surcharges.DownhillSurchargeRight = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.si, project.ProjectUom).Value);
+            surcharges.DownhillSurchargeRight = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
 
             // Unlike add and modify, both walls can receive a water surcharge here.
             if(stage.Parent.WallLeft != null && stage.Parent.WallLeft.IsEnabled && stage.Water.LiningLeftWall && stage.Water.WaterSurchargeLeftWall)
@@ -157,8 +157,8 @@ public class SurchargesService : ISurchargesService
             surcharges.UphillElevationLeft = new PhysicalLength(upHillElevationLeft);
             surcharges.UphillElevationRight = new PhysicalLength(upHillElevationRight);
 
-            surcharges.UphillSurchargeLeft = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.si, project.ProjectUom).Value);
-            surcharges.UphillSurchargeRight = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.si, project.ProjectUom).Value);
+            surcharges.UphillSurchargeLeft = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            surcharges.UphillSurchargeRight = new PhysicalPressure(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
 
             surcharges.IncludeSurcharges = true;
 

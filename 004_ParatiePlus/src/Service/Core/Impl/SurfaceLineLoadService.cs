@@ -93,10 +93,10 @@ public class SurfaceLineLoadService : ISurfaceLineLoadService
         return new SurfaceLineLoad(GuidGenerator.GenerateNewGuid())
         {
             IsLoadPermanent = false,
-            X = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(-10), UomSystemEnum.si, project.ProjectUom).Value),
+            X = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(-10), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value),
             Name = "SurfaceLineLoad",
-            Px = new(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalForce(1), UomSystemEnum.si, project.ProjectUom).Value),
-            Py = new(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalForce(1), UomSystemEnum.si, project.ProjectUom).Value)
+            Px = new(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalForce(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value),
+            Py = new(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalForce(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value)
         };
     }
 

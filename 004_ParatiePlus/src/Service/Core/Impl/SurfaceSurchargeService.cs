@@ -182,7 +182,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // unit before it. Otherwise it goes on the right, from wall.X + 1 to wall.X + 4.
                 if (cos > 0)
                 {
-                    surfaceSurcharge.StartX = new PhysicalLength(wall.X - new PhysicalLength(4).Convert(UomSystemEnum.SistemaInternazionale, project.ProjectUom).Value);
+                    surfaceSurcharge.StartX = new PhysicalLength(wall.X - new PhysicalLength(4).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
                     surfaceSurcharge.EndX = new PhysicalLength(wall.X - 1);
                 }
                 else
@@ -240,9 +240,9 @@ namespace ParatiePlus.Service.Core.Impl
             }
             surfaceSurcharge.DispersionAngle = new PhysicalAngle(45);
             double value = 10;
-            surfaceSurcharge.StartPressure = new PhysicalPressure(new PhysicalPressure(value).Convert(UomSystemEnum.SistemaInternazionale, project.ProjectUom).Value);
-            surfaceSurcharge.Resultant = new PhysicalLoad(new PhysicalLoad((double)surfaceSurcharge.StartPressure.Value).Convert(UomSystemEnum.SistemaInternazionale, project.ProjectUom).Value);
-            surfaceSurcharge.EndPressure = new PhysicalPressure(new PhysicalPressure(value).Convert(UomSystemEnum.SistemaInternazionale, project.ProjectUom).Value);
+            surfaceSurcharge.StartPressure = new PhysicalPressure(new PhysicalPressure(value).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            surfaceSurcharge.Resultant = new PhysicalLoad(new PhysicalLoad((double)surfaceSurcharge.StartPressure.Value).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            surfaceSurcharge.EndPressure = new PhysicalPressure(new PhysicalPressure(value).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             surfaceSurcharge.IsLiveLoad = false;
             surfaceSurcharge.ApplytoBothWalls = false;
 
@@ -295,7 +295,7 @@ namespace ParatiePlus.Service.Core.Impl
             }
             else
             {
-                if (surfaceSurcharge.Wall.WallPlacement == WallPlacementEnum.LeftRetainedWall)
+                if (surfaceSurcharge.Wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     if (surfaceSurcharge.StartX < surfaceSurcharge.Wall.X && surfaceSurcharge.EndX <= surfaceSurcharge.Wall.X)
                     {

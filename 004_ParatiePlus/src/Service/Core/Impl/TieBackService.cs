@@ -252,28 +252,28 @@ public class TieBackService : ITieBackService
         else
             tieback.Name = ProposeName(ServiceLocator.MainModelService.GetCurrentDesignSection());
         tieback.BondDiameter =
-            new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.3), UomSystemEnum.Metric, projectModel.ProjectUom)
+            new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.3), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom)
                 .Value);
         tieback.BondLength =
-            new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.Metric, projectModel.ProjectUom)
+            new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom)
                 .Value);
 
         tieback.EffectiveBondLength = new PhysicalPure(0.1);
         tieback.FreeLength =
-            new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.Metric, projectModel.ProjectUom)
+            new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom)
                 .Value);
         tieback.HorizontalSpacing =
-            new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.Metric, projectModel.ProjectUom)
+            new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom)
                 .Value);
         tieback.PreStress =
             new PhysicalForce(UomSystem
-                .Convert(new PhysicalForce(360), UomSystemEnum.Metric, projectModel.ProjectUom).Value);
+                .Convert(new PhysicalForce(360), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom).Value);
         tieback.UltimateLoad = new PhysicalForce();
         tieback.LfixPercentage = new PhysicalPercentage(50.0);
         tieback.DrillingDiameter =
             new PhysicalLength(
-                UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.Metric, projectModel.ProjectUom).Value);
-        tieback.GroutingMethod = TieBack.TiebackGroutingMethodEnum.Primitivo;
+                UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom).Value);
+        tieback.GroutingMethod = TieBack.TiebackGroutingMethodEnum.GRAVITY_GROUTING;
         tieback.Wall = wall;
         tieback.GeopileOwner = null;
         if (projectModel.TieBackSectionList != null && projectModel.TieBackSectionList.Count > 0)
@@ -281,7 +281,7 @@ public class TieBackService : ITieBackService
         tieback.CustomVerificationParameters = false;
         tieback.AlfaCoefficient = new PhysicalPure(1.0);
         tieback.Qskin = new PhysicalPressure(UomSystem
-            .Convert(new PhysicalPressure(150), UomSystemEnum.Metric, projectModel.ProjectUom).Value);
+            .Convert(new PhysicalPressure(150), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom).Value);
         if (stage.LeaderList == null) stage.LeaderList = new List<Leader>();
         tieback.FoundationMovement = false;
         tieback.WallMovementFraction = new PhysicalPercentage(0.0);
@@ -289,7 +289,7 @@ public class TieBackService : ITieBackService
         tieback.ElevationOnWall = new PhysicalLength(0.0);
 
         tieback.Flac_TypicalGroutMovement = new PhysicalLength(UomSystem
-            .Convert(new PhysicalLength(0.005), UomSystemEnum.Metric, projectModel.ProjectUom).Value);
+            .Convert(new PhysicalLength(0.005), UomSystemEnum.M_KN_S_K, projectModel.ProjectUom).Value);
 
         return tieback;
     }
@@ -342,7 +342,7 @@ public class TieBackService : ITieBackService
             if (stage.LeaderList == null) stage.LeaderList = new List<Leader>();
             Leader l = new Leader(GuidGenerator.GenerateNewGuid());
             l.Father = tieBack;
-            l.AttachmentPointNature = FatherElementOriginEnum.WallOrTieBackOrEmbankmentBeachOrigin;
+            l.AttachmentPointNature = FatherElementOriginEnum.LEADER_ONE_DIM_ELEMENT_POSITION;
             ServiceLocator.TieBackService.ResetLeader(tieBack, l);
             // With register_action the leaders go through the undoable command manager. Otherwise
             // they are added to the stage directly, for callers already inside an action.
@@ -354,7 +354,7 @@ public class TieBackService : ITieBackService
 
             Leader l2 = new Leader(GuidGenerator.GenerateNewGuid());
             l2.Father = tieBack;
-            l2.AttachmentPointNature = FatherElementOriginEnum.BondZoneOrigin;
+            l2.AttachmentPointNature = FatherElementOriginEnum.LEADER_TIEBACK_FOUNDATION_MIDPOINT;
             ServiceLocator.TieBackService.ResetLeaderFoundation(tieBack, l2);
             if (register_action)
                 CommandManager.RegisterActionRequest(new AddLeaderAction(stage, l2));
@@ -370,7 +370,7 @@ public class TieBackService : ITieBackService
     {
         var wall = tieBack.Wall;
         PhysicalLength bp =
-            UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.Metric, ServiceLocator.MainModelService
+            UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService
                 .GetProject().ProjectUom);
         // One metric metre in the project's units, used as the horizontal step and, times 0.7, as
         // the vertical step from the head to the label tail.
@@ -378,9 +378,9 @@ public class TieBackService : ITieBackService
         l.Text = ParatiePlusLocalization.GlobalRes.TiebackElement + " " + tieBack.Name;
         l.Text += "\n1 " + ParatiePlusLocalization.GlobalRes.At +
                   NumericUtils.PrintFormat(tieBack.HorizontalSpacing) + " " +
-                  UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+                  UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
         l.Text += "\n i=" + NumericUtils.PrintFormat(tieBack.Angle) + " " +
-                  UomSystem.GetUomLabel(PhysicalTypeEnum.Angle,
+                  UomSystem.GetUomLabel(PhysicalTypeEnum.ANGLE,
                       Environment.CurrentUomSystem);
         if (wall != null)
         {
@@ -408,7 +408,7 @@ public class TieBackService : ITieBackService
         // short of the anchor's far end.
         double length = (double)tieBack.FreeLength + 0.66 * (double)tieBack.BondLength;
         PhysicalLength bp =
-            UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.Metric, ServiceLocator.MainModelService
+            UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService
                 .GetProject().ProjectUom);
         // One metric metre expressed in the project's units. It sets the label offsets, so they
         // keep the same real size whichever unit system the project uses.
@@ -438,11 +438,11 @@ public class TieBackService : ITieBackService
         l.TailPoint = new PointXZ(tailpointx - length * Math.Cos(tieBack.Angle * Math.PI / 180) - dir * s,
             tieBack.Z.Value.Value - length * Math.Sin(tieBack.Angle * Math.PI / 180) + 0.7 * s);
         l.Text = "\nFree Length " + NumericUtils.PrintFormat(tieBack.FreeLength) + " " +
-                 UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+                 UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
         l.Text += "\nBond Length " + NumericUtils.PrintFormat(tieBack.BondLength) + " " +
-                  UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+                  UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
         l.Text += "\nBond Dia    " + NumericUtils.PrintFormat(tieBack.DrillingDiameter) + " " +
-                  UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+                  UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
     }
 
     public void ModifyTieBack(TieBack tieBack)

@@ -36,7 +36,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 foreach (TopLinePart topLinePart in stage.TopLine.TopLineParts)
                 {
-                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Left)
+                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.LEFT)
                     {
                         // The left part ends at the wall, so its last point is the attached one;
                         // an empty Points list throws here instead of returning null.
@@ -65,7 +65,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // A centre part is accepted only when its first and last points both have a Z
                     // and those Z values are equal, so a centre part with differing end heights is
                     // passed over and the search goes on.
-                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Center && topLinePart.Points[0].Z != null && topLinePart.Points[topLinePart.Points.Count - 1].Z != null && topLinePart.Points[0].Z.EqualsByContent(topLinePart.Points[topLinePart.Points.Count - 1].Z, false))
+                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE && topLinePart.Points[0].Z != null && topLinePart.Points[topLinePart.Points.Count - 1].Z != null && topLinePart.Points[0].Z.EqualsByContent(topLinePart.Points[topLinePart.Points.Count - 1].Z, false))
                     {
                         // With equal end heights the first point stands for the wall-attached
                         // point of the centre part.
@@ -91,7 +91,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 foreach (TopLinePart topLinePart in stage.TopLine.TopLineParts)
                 {
-                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Right)
+                    if (topLinePart.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                     {
                         // The right part starts at the wall, so its first point is the attached
                         // one.
@@ -117,7 +117,7 @@ namespace ParatiePlus.Service.Core.Impl
             // null.
             foreach (TopLinePart topLinePart in topLine.TopLineParts)
             {
-                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Left)
+                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.LEFT)
                 {
                     return topLinePart;
                 }
@@ -140,7 +140,7 @@ namespace ParatiePlus.Service.Core.Impl
             // point getter, no check on end heights is made here.
             foreach (TopLinePart topLinePart in topLine.TopLineParts)
             {
-                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Center)
+                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
                 {
                     return topLinePart;
                 }
@@ -162,7 +162,7 @@ namespace ParatiePlus.Service.Core.Impl
             // Returns the first right part found, or null when there is none.
             foreach (TopLinePart topLinePart in topLine.TopLineParts)
             {
-                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.Right)
+                if (topLinePart.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                 {
                     return topLinePart;
                 }

@@ -145,14 +145,14 @@ namespace ParatiePlus.Service.Core.Impl
             d.HorizontalSpacing = structuralElement.HorizontalSpacing;
             // Zero is converted from SI into the project unit system so the stored value carries
             // the project's units.
-            d.PreStress = new PhysicalForce(UomSystem.Convert(new PhysicalForce(0), UomSystemEnum.SI, wc.ProjectUom).Value);
+            d.PreStress = new PhysicalForce(UomSystem.Convert(new PhysicalForce(0), UomSystemEnum.M_KN_S_K, wc.ProjectUom).Value);
             d.Wall = wall;
             d.ParatieAnalysis = true;
             d.Verification = true;
-            d.AxialForce = new PhysicalForce(UomSystem.Convert(new PhysicalForce(0), UomSystemEnum.SI, wc.ProjectUom).Value);
+            d.AxialForce = new PhysicalForce(UomSystem.Convert(new PhysicalForce(0), UomSystemEnum.M_KN_S_K, wc.ProjectUom).Value);
 
             // Impostazione di default a Driven
-            d.CalculationAssumption = Waler.CalculationAssumptionTypeEnum.Driven;
+            d.CalculationAssumption = Waler.CalculationAssumptionTypeEnum.FIXED_FIXED;
             // The alpha coefficients depend on the calculation assumption, so they are set after
             // it.
             d.SetAlphas(d.CalculationAssumption);
@@ -464,7 +464,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // Skips walers the steel check cannot handle: verification off, rebar sections
                     // (handled by the Caver conversion) or a section missing its steel material or
                     // profile, since both are dereferenced below.
-                    if (!waler.Verification || waler.Section.WalerSectionType == WalerSectionTypeEnum.RebarSection || waler.Section.SteelMaterial == null || waler.Section.SteelProfile == null) continue;
+                    if (!waler.Verification || waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR || waler.Section.SteelMaterial == null || waler.Section.SteelProfile == null) continue;
 
                     WalerSafety walerSafety = new WalerSafety();
                     walerSafety.WalerId = waler.Id;
@@ -593,7 +593,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // Only walers with a RebarSection and a rebar material are checked here; this
                     // is the exact complement of the steel branch, so each verified waler lands in
                     // at most one of the two result lists.
-                    if (!waler.Verification || waler.Section.WalerSectionType != WalerSectionTypeEnum.RebarSection || waler.Section.SteelRebarMaterial == null) continue;
+                    if (!waler.Verification || waler.Section.WalerSectionType != WalerSectionTypeEnum.RECTANGULAR || waler.Section.SteelRebarMaterial == null) continue;
 
                     WalerSafety walerSafety = new WalerSafety();
                     walerSafety.WalerId = waler.Id;

@@ -236,7 +236,7 @@ namespace ParatiePlus.Service.Core.Impl
             // The default element is 15 length units deep in the metric system, converted to the
             // project's units, so its size is the same physical length whatever unit system is in
             // use.
-            PhysicalLength distance = new PhysicalLength(UomSystem.Convert(new PhysicalLength(15), UomSystemEnum.MKS, project.ProjectUom).Value);
+            PhysicalLength distance = new PhysicalLength(UomSystem.Convert(new PhysicalLength(15), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             // Without a stage the element spans from 0 down to minus the default depth.
             PhysicalLength zminWall = new PhysicalLength(zmaxWall.Value.Value - distance.Value.Value);
 
@@ -280,8 +280,8 @@ namespace ParatiePlus.Service.Core.Impl
 
             // Default wall-soil friction angles of 25 uphill and 20 downhill are given in metric
             // units and converted to the project's units.
-            wallElement.Flac_wallSoilFrictionUphill = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(25), UomSystemEnum.MKS, project.ProjectUom).Value);
-            wallElement.Flac_wallSoilFrictionDownhill = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(20), UomSystemEnum.MKS, project.ProjectUom).Value);
+            wallElement.Flac_wallSoilFrictionUphill = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(25), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            wallElement.Flac_wallSoilFrictionDownhill = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(20), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
 
             return wallElement;
         }
@@ -291,7 +291,7 @@ namespace ParatiePlus.Service.Core.Impl
             Wall wall = wallElement.Wall;
             // One length unit in the metric system, converted to project units, sets the leader
             // length.
-            double distance = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.MKS, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
+            double distance = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value).Value.Value;
             l.Text = GlobalRes.WallElement + " " + wallElement.Name;
             // The element must already have a section, since its name is read here.
             l.Text += "\n" + WallElementPropertyRes.Section + " " + wallElement.Section.Name;
@@ -304,7 +304,7 @@ namespace ParatiePlus.Service.Core.Impl
             double x = (double)wall.X.Value.Value + (double)wall.ExitCosine.Value.Value * height / 2;
             double z = (double)wallElement.ZMin.Value.Value + ((double)wallElement.Z.Value.Value - (double)wallElement.ZMin.Value.Value) * ratio;
             l.LeadingPoint = new PointXZ(x, z);
-            l.Aspect = LeaderAspectEnum.OPEN_ARROW;
+            l.Aspect = LeaderAspectEnum.DEFAULT;
             // The tail sits one converted length unit out along the exit direction and half a unit
             // higher, so the note label stays clear of the wall.
             l.TailPoint = new PointXZ(x + (double)wall.ExitCosine.Value.Value * distance, z + 0.5 * distance);
@@ -324,7 +324,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 Leader l = new Leader(GuidGenerator.GenerateNewGuid());
                 l.Father = wallElement;
-                l.AttachmentPointNature = FatherElementOriginEnum.WALL_PROJECTION;
+                l.AttachmentPointNature = FatherElementOriginEnum.LEADER_WALL_ELEMENT_MIDPOINT;
                 this.ResetLeader(wallElement, l);
                 // With registration the leader is added through an undoable action; without it the
                 // leader goes straight onto the stage and cannot be undone.
@@ -820,7 +820,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // The concrete and steel laws are built from the section's material strength and
             // elastic modulus, so both materials must be set on the section before this is called.
-            Concrete concrete = new Concrete(StressStrainLawType.ModifiedRamberWaltz);
+            Concrete concrete = new Concrete(StressStrainLawType.PARABOLIC_RECTANGLE);
             concrete.fck = fck;
             concrete.Ecm = ecm;
 
@@ -830,7 +830,7 @@ namespace ParatiePlus.Service.Core.Impl
             Steel steel = new Steel();
             steel.fyk = fyk;
             steel.Es = es;
-            steel.LawType = StressStrainLawType.BilinearNoUltimateDeformation;
+            steel.LawType = StressStrainLawType.BILINEAR;
 
 
             Section section = null;
@@ -850,7 +850,7 @@ namespace ParatiePlus.Service.Core.Impl
             spacing = 0;
 
 
-            if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Rectangular)
+            if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
             {
 
                 w = (double)wallSection.ConcreteSpacing;
@@ -862,7 +862,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // thickness as its depth, so one rectangle stands for one repeating strip of wall.
                 section = new RSection(w, h, concrete);
             }
-            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.TShaped)
+            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
             {
                 centralLength = (double)wallSection.ConcreteTSpacing;
                 spacing = centralLength;
@@ -877,7 +877,7 @@ namespace ParatiePlus.Service.Core.Impl
                 section = new TSection(centralLength, thickness, side, w, concrete);
 
             }
-            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Circular)
+            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent)
             {
 
                 diameter = (double)wallSection.ConcreteDiameter;
@@ -1187,15 +1187,15 @@ namespace ParatiePlus.Service.Core.Impl
 
             double spacing = 0;
 
-            if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Rectangular)
+            if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
             {
                 spacing = (double)wallSection.ConcreteSpacing;
             }
-            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.TShaped)
+            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
             {
                 spacing = (double)wallSection.ConcreteTSpacing;
             }
-            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Circular)
+            else if (wallSection.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent)
             {
                 spacing = (double)wallSection.ConcreteSpacing;
             }

@@ -181,9 +181,9 @@ namespace ParatiePlus.Service.Core.Impl
             
             // Defaults are set in SI (Px = 1, Pz = 0, M = 0) and converted into the project's unit
             // system, so the stored values are in project units.
-            wallLineLoad.Px = new PhysicalLoad(UomSystem.Convert(new PhysicalLoad(1), UomSystemEnum.INTERNATIONAL, proj.ProjectUom).Value);
-            wallLineLoad.Pz = new PhysicalLoad(UomSystem.Convert(new PhysicalLoad(0), UomSystemEnum.INTERNATIONAL, proj.ProjectUom).Value);
-            wallLineLoad.M = new PhysicalMomentPerUnit(UomSystem.Convert(new PhysicalMomentPerUnit(0), UomSystemEnum.INTERNATIONAL, proj.ProjectUom).Value);
+            wallLineLoad.Px = new PhysicalLoad(UomSystem.Convert(new PhysicalLoad(1), UomSystemEnum.M_KN_S_K, proj.ProjectUom).Value);
+            wallLineLoad.Pz = new PhysicalLoad(UomSystem.Convert(new PhysicalLoad(0), UomSystemEnum.M_KN_S_K, proj.ProjectUom).Value);
+            wallLineLoad.M = new PhysicalMomentPerUnit(UomSystem.Convert(new PhysicalMomentPerUnit(0), UomSystemEnum.M_KN_S_K, proj.ProjectUom).Value);
 
             wallLineLoad.Wall = wall;
 

@@ -170,8 +170,8 @@ namespace ParatiePlus.Service.Core.Impl
             wallSurcharge.LowerElevation = new PhysicalLength((pair.Item1.Value.Value + pair.Item2.Value.Value) / 2);
             wallSurcharge.IsLoadPermanent = false;
             // Both ends default to a uniform pressure of 1 in SI, converted into project units.
-            wallSurcharge.SurchargeAtLowerElevation = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.INTERNATIONAL, proj.ProjectUom).Value);
-            wallSurcharge.SurchargeAtTopElevation = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.INTERNATIONAL, proj.ProjectUom).Value);
+            wallSurcharge.SurchargeAtLowerElevation = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, proj.ProjectUom).Value);
+            wallSurcharge.SurchargeAtTopElevation = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, proj.ProjectUom).Value);
             wallSurcharge.Wall = wall;
 
             return wallSurcharge;

@@ -67,7 +67,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             foreach (var waterLinePart in stage.Water.WaterLineParts)
             {
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLELEFT)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT)
                 {
                     return waterLinePart.Elevation;
                 }
@@ -79,7 +79,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             foreach (var waterLinePart in stage.Water.WaterLineParts)
             {
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLERIGHT)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                 {
                     return waterLinePart.Elevation;
                 }
@@ -160,7 +160,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     foreach (var waterLinePart in stage.Water.WaterLineParts)
                     {
-                        if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLELEFT)
+                        if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT)
                         {
                             waterLinePart.Elevation.Value = newElevation.Value;
                             logger.Debug("EVENT SND - WaterLinePart Event - MODIFY");
@@ -180,7 +180,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     foreach (var waterLinePart in stage.Water.WaterLineParts)
                     {
-                        if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLERIGHT)
+                        if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                         {
                             waterLinePart.Elevation.Value = newElevation.Value;
                             logger.Debug("EVENT SND - WaterLinePart Event - MODIFY");
@@ -252,7 +252,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             foreach (var waterLinePart in water.WaterLineParts)
             {
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLELEFT)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT)
                 {
                     return waterLinePart;
                 }
@@ -264,7 +264,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             foreach (var waterLinePart in water.WaterLineParts)
             {
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLERIGHT)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                 {
                     return waterLinePart;
                 }
@@ -547,12 +547,12 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     if (wallLeft != null && water.LiningLeftWall == true)
                     {
-                        if (excavationType == ProblemTypeEnum.CONSOLIDATION_INCREASE_RIGHT || excavationType == ProblemTypeEnum.DONAU_RIGHT)
+                        if (excavationType == ProblemTypeEnum.BinTypeWalls || excavationType == ProblemTypeEnum.LeftSideExcavation)
                         {
                             result = true;
                         }
                     }
-                    else if (wallLeft == null && water.LiningRightWall == true && excavationType == ProblemTypeEnum.DONAU_RIGHT)
+                    else if (wallLeft == null && water.LiningRightWall == true && excavationType == ProblemTypeEnum.LeftSideExcavation)
                     {
                         result = true;
                     }
@@ -562,12 +562,12 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     if (wallRight != null && water.LiningRightWall == true)
                     {
-                        if (excavationType == ProblemTypeEnum.CONSOLIDATION_INCREASE_RIGHT || excavationType == ProblemTypeEnum.CONSOLIDATION_DECREASE_RIGHT)
+                        if (excavationType == ProblemTypeEnum.BinTypeWalls || excavationType == ProblemTypeEnum.RightSideExcavation)
                         {
                             result = true;
                         }
                     }
-                    else if (wallRight == null && water.LiningLeftWall == true && excavationType == ProblemTypeEnum.CONSOLIDATION_DECREASE_RIGHT)
+                    else if (wallRight == null && water.LiningLeftWall == true && excavationType == ProblemTypeEnum.RightSideExcavation)
                     {
                         result = true;
                     }
@@ -577,31 +577,31 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     if (water.LiningLeftWall == true)
                     {
-                        if (excavationType == ProblemTypeEnum.FLOOR_LIFTING || excavationType == ProblemTypeEnum.CONSOLIDATION_DECREASE_RIGHT)
+                        if (excavationType == ProblemTypeEnum.FacingWalls || excavationType == ProblemTypeEnum.RightSideExcavation)
                         {
                             result = true;
                         }
                     }
                     if (water.LiningRightWall == true)
                     {
-                        if (excavationType == ProblemTypeEnum.FLOOR_LIFTING || excavationType == ProblemTypeEnum.DONAU_RIGHT)
+                        if (excavationType == ProblemTypeEnum.FacingWalls || excavationType == ProblemTypeEnum.LeftSideExcavation)
                         {
                             result = true;
                         }
                     }
                 }
 
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLELEFT && water.LiningLeftWall == true)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT && water.LiningLeftWall == true)
                 {
-                    if (excavationType == ProblemTypeEnum.FLOOR_LIFTING || excavationType == ProblemTypeEnum.CONSOLIDATION_DECREASE_RIGHT)
+                    if (excavationType == ProblemTypeEnum.FacingWalls || excavationType == ProblemTypeEnum.RightSideExcavation)
                     {
                         result = true;
                     }
                 }
 
-                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLERIGHT && water.LiningRightWall == true)
+                if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT && water.LiningRightWall == true)
                 {
-                    if (excavationType == ProblemTypeEnum.FLOOR_LIFTING || excavationType == ProblemTypeEnum.DONAU_RIGHT)
+                    if (excavationType == ProblemTypeEnum.FacingWalls || excavationType == ProblemTypeEnum.LeftSideExcavation)
                     {
                         result = true;
                     }

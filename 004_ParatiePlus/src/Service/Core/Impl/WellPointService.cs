@@ -188,13 +188,13 @@ namespace ParatiePlus.Service.Core.Impl
             // stage passed in.
             wp.Name = ProposeName(ServiceLocator.MainModelService.GetCurrentDesignSection());
             // Defaults are given in metric and converted to the project's unit system.
-            wp.BottomElevation = new(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.METRIC, projectFirstStage.ProjectUom).Value);
-            wp.TopElevation = new(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.METRIC, projectFirstStage.ProjectUom).Value);
-            wp.WaterElevation = new(UomSystem.Convert(new PhysicalLength(-0.5), UomSystemEnum.METRIC, projectFirstStage.ProjectUom).Value);
-            wp.Width = new(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.METRIC, projectFirstStage.ProjectUom).Value);
+            wp.BottomElevation = new(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.M_KN_S_K, projectFirstStage.ProjectUom).Value);
+            wp.TopElevation = new(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, projectFirstStage.ProjectUom).Value);
+            wp.WaterElevation = new(UomSystem.Convert(new PhysicalLength(-0.5), UomSystemEnum.M_KN_S_K, projectFirstStage.ProjectUom).Value);
+            wp.Width = new(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, projectFirstStage.ProjectUom).Value);
             wp.IsEnabled = true;
-            wp.Z = new(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.METRIC, projectFirstStage.ProjectUom).Value);
-            wp.Outflow = new(UomSystem.Convert(new PhysicalFlowPerUnit(0), UomSystemEnum.METRIC, projectFirstStage.ProjectUom).Value);
+            wp.Z = new(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, projectFirstStage.ProjectUom).Value);
+            wp.Outflow = new(UomSystem.Convert(new PhysicalFlowPerUnit(0), UomSystemEnum.M_KN_S_K, projectFirstStage.ProjectUom).Value);
 
             return wp;
         }

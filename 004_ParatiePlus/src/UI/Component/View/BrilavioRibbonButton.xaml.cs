@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using CommunityToolkit.Mvvm.Input;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
 
 namespace ParatiePlus.UI.Component.View
 {
