@@ -128,5 +128,12 @@ namespace ParatieAnalysis.Result
 
         SOIL_EU = 66, //  s/SOIL_EL_VCR_12_NFN_Active_Above_GW sv sh
         SOIL_KU = 67, //  s/SOIL_BENET_Active_Above_GW_2006 sv sh
+
+        SUM_STEEL_SPANS_BUCKLING_RATIO = 68,
+        SUM_STEEL_SPANS_LATERAL_BUCKLING_RATIO = 69,
+        BASE_EQUIVALENT_SLIP_SAFETY_FACTOR = 70,
+        BASE_EQUIVALENT_SLIP_ANCHORAGE_LENGTH_FACTOR = 71,
+        LIFT_OFF_MYELD = 72,
+        LIFT_OFF_UPLIFT_SAFETY = 73,
     }
 }

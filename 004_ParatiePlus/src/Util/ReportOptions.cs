@@ -603,23 +603,23 @@ namespace ParatiePlus.Util
             // result type that reaches this method needs its own case.
             switch (type)
             {
-                case ResultType.Moment: { return InsertMomentDescription; }
-                case ResultType.Shear: { return InsertShearDescription; }
-                case ResultType.Axial: { return InsertAxialDescription; }
+                case ResultType.BEAM_MOMENT: { return InsertMomentDescription; }
+                case ResultType.BEAM_SHEAR: { return InsertShearDescription; }
+                case ResultType.BEAM_AXIAL: { return InsertAxialDescription; }
                 // SteelWorld moment results share the plain moment flag, so turning off
                 // InsertMomentDescription hides both.
-                case ResultType.SteelWorldMoment: { return InsertMomentDescription; }
+                case ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD: { return InsertMomentDescription; }
                 // SteelWorld shear results share the plain shear flag, in the same way as the
                 // moment case.
-                case ResultType.SteelWorldShear: { return InsertShearDescription; }
-                case ResultType.HoopForce: { return InsertHoopForceDescription; }
-                case ResultType.SigmaV: { return InsertSigmaVDescription; }
-                case ResultType.SigmaH: { return InsertSigmaHDescription; }
-                case ResultType.SoilPore: { return InsertSoilPoreDescription; }
-                case ResultType.Gradient: { return InsertGradientDescription; }
-                case ResultType.SoilUStar: { return InsertSoilUStarDescription; }
+                case ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD: { return InsertShearDescription; }
+                case ResultType.BEAM_HOOP_FORCE: { return InsertHoopForceDescription; }
+                case ResultType.SOIL_SIGMAV: { return InsertSigmaVDescription; }
+                case ResultType.SOIL_SIGMAH: { return InsertSigmaHDescription; }
+                case ResultType.SOIL_PORE: { return InsertSoilPoreDescription; }
+                case ResultType.SOIL_GRADIENT: { return InsertGradientDescription; }
+                case ResultType.SOIL_USTAR: { return InsertSoilUStarDescription; }
                 // Displacement has no flag of its own, so its description is always included.
-                case ResultType.Displacement: { return true; }
+                case ResultType.DISPLACEMENT: { return true; }
 
                 default: throw new System.NotSupportedException("ReportOptions.InsertDescription");
             }

@@ -173,7 +173,7 @@ namespace ParatiePlus.Drawing.ContextMenu
                 if (fixedSupport.Wall != null)
                 {
                     var oldWall = MainModelService.GetWallById(fixedSupport.Wall.Id);
-                    if (oldWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.Left)
+                    if (oldWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.LEFT)
                     {
                         wall = MainModelService.GetCurrentDesignSection().WallRight;
                     }

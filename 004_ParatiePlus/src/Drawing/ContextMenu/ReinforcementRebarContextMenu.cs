@@ -23,7 +23,7 @@ namespace ParatiePlus.Drawing.ContextMenu
             WallElement = wallElement;
             // Rectangular sections get separate left and right rebar items. Generic sections get
             // no rebar item at all. Any other section type gets a single "add rebar" item.
-            var isCrossSection = wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Rectangular;
+            var isCrossSection = wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Solid;
 
             Figure = figure;
 
@@ -76,7 +76,7 @@ namespace ParatiePlus.Drawing.ContextMenu
             }
             else
             {
-                if (wallElement.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.Generic)
+                if (wallElement.GetSection().ConcreteSectionType != ConcreteSectionTypeEnum.None)
                 {
                     // This single item reuses the left-rebar command under a generic header, so it
                     // registers an AddLeftRebarAction.

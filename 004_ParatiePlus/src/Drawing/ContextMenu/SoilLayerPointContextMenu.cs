@@ -126,13 +126,13 @@ namespace ParatiePlus.Drawing.ContextMenu
         /// </summary>
         private bool IsEdgePoint(SoilLayer soilLayer, PointXZ point)
         {
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Polygon)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.LENS)
             {
                 if (soilLayer.Points.Count <= 3)
                     return true;
                 return false;
             }
-            else if(soilLayer.SoilLayerType == SoilLayerTypeEnum.Lithotype)
+            else if(soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 // IndexOf returns -1 for a point not in the list. That matches Count - 1 only when
                 // Count is 0, and in practice it matches no index.
@@ -142,7 +142,7 @@ namespace ParatiePlus.Drawing.ContextMenu
                 || soilLayer.Points.IndexOf(point) == soilLayer.Points.Count - 1)
                     return true;
             }
-            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Horizontal)
+            else if (soilLayer.SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
             {
                 if (soilLayer.Points.IndexOf(point) == 0
                 || soilLayer.Points.IndexOf(point) == soilLayer.Points.Count - 1

@@ -171,7 +171,7 @@ namespace ParatiePlus.Drawing.ContextMenu
                 {
                     // A wall on the left sends the copy to the right wall; any other placement
                     // sends it to the left wall.
-                    if (ServiceLocator.MainModelService.GetWallById(tieBack.Wall.Id).WallPlacement == WallPlacementEnum.Left)
+                    if (ServiceLocator.MainModelService.GetWallById(tieBack.Wall.Id).WallPlacement == WallPlacementEnum.LEFT)
                     {
                         wall = ServiceLocator.MainModelService.GetCurrentDesignSection().WallRight;
                     }

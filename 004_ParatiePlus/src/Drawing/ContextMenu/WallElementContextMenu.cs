@@ -203,7 +203,7 @@ namespace ParatiePlus.Drawing.ContextMenu
                     {
                         // Wall contributions are switched off in those stages once a pile is added
                         // from the wall.
-                        stageList[i].SlopeStabilityAnalysisProperty.WallContributions = SlopeStabilityWallContributionTypeEnum.NONE;
+                        stageList[i].SlopeStabilityAnalysisProperty.WallContributions = SlopeStabilityWallContributionTypeEnum.NO_CONTRIBUTION;
                     }
                 }
 

@@ -146,7 +146,7 @@ public class WaterLineContextMenu
         Water water = stage.Water;
         // This only applies to standard water without filtration analysis and with a lowering
         // value that is actually set; in any other case the command does nothing.
-        if (!water.UseFiltrationAnalysis && water.WaterType == WaterTypeEnum.Standard && water.WaterLoweringValue != null)
+        if (!water.UseFiltrationAnalysis && water.WaterType == WaterTypeEnum.LINEAR && water.WaterLoweringValue != null)
         {
             if (water.WaterLoweringValue.Value.HasValue)
             {
@@ -268,7 +268,7 @@ public class WaterLineContextMenu
                             Water waterToModify = designSection.StageList[j].Water;
                             // Non-standard target stages are skipped. Standard ones have their
                             // lowering flag cleared so that the copied elevation is used as given.
-                            if(waterToModify.WaterType == WaterTypeEnum.Standard)
+                            if(waterToModify.WaterType == WaterTypeEnum.LINEAR)
                             {
                                 if (waterToModify.WaterLoweringFlag == true)
                                 {

@@ -94,7 +94,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             EditAnalysisTopLinePartFigure = new List<BaseFigure>();
 
             //Se sto facendo l'analisi di sovraccarico di tipo slope mostro tutto in grigio perchè è puramente illustrativo
-            if (DesignSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.Automatic)
+            if (DesignSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.SURCHARGE)
             {
                 // In automatic slope-contribution mode, a grey slope-surcharge figure is added
                 // ahead of the normal figure, so it is drawn first and recalculated first.

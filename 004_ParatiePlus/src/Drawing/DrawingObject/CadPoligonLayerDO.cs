@@ -115,7 +115,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         /// </summary>
         private void GetLayerType()
         {
-            if (_soilLayer != null && _soilLayer.SoilLayerType == SoilLayerTypeEnum.Polyline)
+            if (_soilLayer != null && _soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 IsPolyline = true;
                 return;
@@ -132,8 +132,8 @@ namespace ParatiePlus.Drawing.DrawingObject
         {
             List<PointXZ> pointList = new List<PointXZ>();
 
-            if ((_soilLayer.SoilLayerType == SoilLayerTypeEnum.Grogging ||
-                _soilLayer.SoilLayerType == SoilLayerTypeEnum.Polyline) &&
+            if ((_soilLayer.SoilLayerType == SoilLayerTypeEnum.LENS ||
+                _soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE) &&
                 _soilLayer.Points != null)
             {
                 foreach (var point in _soilLayer.Points)
@@ -143,7 +143,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 return pointList;
             }
 
-            if (_soilLayer.SoilLayerType == SoilLayerTypeEnum.Horizontal && _soilLayer.HorizontalElevation != null)
+            if (_soilLayer.SoilLayerType == SoilLayerTypeEnum.HORIZONTAL && _soilLayer.HorizontalElevation != null)
             {
                 if (_soilLayer.HorizontalElevation.Value != null)
                 {

@@ -141,7 +141,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         {
             // The two BERLINESE section types are the combined walls that also carry concrete
             // reinforcement.
-            bool isCombinedWallWithConcreteReinforcement = WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.BERLINESE_TIRANTATA || WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.BERLINESE_SEMPLICE;
+            bool isCombinedWallWithConcreteReinforcement = WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Offset || WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Offset;
             double combinedWallConcreteDistance = 0;
             bool combinedWallConcreteDistanceDone = false;
             if (isCombinedWallWithConcreteReinforcement && WallElement is CombinedWallElement)
@@ -219,7 +219,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             }
 
             // Generic bars are drawn only for the CEMENTO_ARMATO section type.
-            if (WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.CEMENTO_ARMATO)
+            if (WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
             {
                 List<Rebar>? aux = longitudinalReinforcement.GenericRebars;
                 if (aux is not null)
@@ -259,7 +259,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
         private void CreateEditCanvas(GeometryInfo geometryInfo, Canvas canvas, List<ReinforcementRebarFigure> reinforcementRebarFigureList, List<ReinforcementShearFigure> reinforcementShearFigureList, LongitudinalReinforcementTO longitudinalReinforcementTO, List<ShearReinforcementTO> shearReinforcementTOList, BaseWallElement wallElement, bool active, FigureModeEnum figureModeEnum)
         {
-            bool isCombinedWallWithConcreteReinforcement = WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.BERLINESE_TIRANTATA || WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.BERLINESE_SEMPLICE;
+            bool isCombinedWallWithConcreteReinforcement = WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Offset || WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Offset;
             double combinedWallConcreteDistance = 0;
             bool combinedWallConcreteDistanceDone = false;
             if (isCombinedWallWithConcreteReinforcement && WallElement is CombinedWallElement)
@@ -331,7 +331,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 }
             }
 
-            if (WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.CEMENTO_ARMATO)
+            if (WallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
             {
                 List<RebarTO>? aux = longitudinalReinforcementTO.GenericRebarsTOList;
                 if (aux is not null)

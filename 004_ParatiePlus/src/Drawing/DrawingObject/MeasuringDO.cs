@@ -101,14 +101,14 @@ namespace ParatiePlus.Drawing.DrawingObject
 
                 // Width measures put the offset line above FirstPoint by Height. Both ends take
                 // the same Z, so the line stays horizontal even when the two points differ in Z.
-                if (measureTO.MeasureType == MeasuringEnum.Width)
+                if (measureTO.MeasureType == MeasuringEnum.Horizontal)
                 {
                     psl = new PointXZ(pointStart);
                     psl.Z.Value = psl.Z.Value + measureTO.Height.Value;
                     psr = new PointXZ(pointEnd);
                     psr.Z.Value = psl.Z.Value;
                 }
-                else if (measureTO.MeasureType == MeasuringEnum.Depth)
+                else if (measureTO.MeasureType == MeasuringEnum.Vertical)
                 {
                     psl = new PointXZ(pointStart);
                     psl.X.Value = psl.X.Value - measureTO.Height.Value;
@@ -145,13 +145,13 @@ namespace ParatiePlus.Drawing.DrawingObject
 
                 // The segment handle moves across the offset line (left-right for depth, up-down
                 // otherwise). The point handles below get the opposite cursor.
-                Cursor cursor0 = (measureTO.MeasureType == MeasuringEnum.Depth) ? System.Windows.Input.Cursors.SizeWE : System.Windows.Input.Cursors.SizeNS;
+                Cursor cursor0 = (measureTO.MeasureType == MeasuringEnum.Vertical) ? System.Windows.Input.Cursors.SizeWE : System.Windows.Input.Cursors.SizeNS;
 
                 // The segment handle sits at the midpoint of the offset line. For a free measure,
                 // the midpoint is projected back onto the line.
-                PointXZ ppSegmenHandle = (this.MeasureReference.MeasureType == MeasuringEnum.Depth)
+                PointXZ ppSegmenHandle = (this.MeasureReference.MeasureType == MeasuringEnum.Vertical)
                     ? new PointXZ(psl.X, psl.Z + psm_gap.Z)
-                    : (this.MeasureReference.MeasureType == MeasuringEnum.Width)
+                    : (this.MeasureReference.MeasureType == MeasuringEnum.Horizontal)
                     ? new PointXZ(psl.X + psm_gap.X, psl.Z)
                     : GeometryUtil.calcProjection(psl, psr, psm);
 
@@ -170,7 +170,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                     cursor0
                 );
 
-                Cursor cursor1 = (measureTO.MeasureType == MeasuringEnum.Depth) ? System.Windows.Input.Cursors.SizeNS : System.Windows.Input.Cursors.SizeWE;
+                Cursor cursor1 = (measureTO.MeasureType == MeasuringEnum.Vertical) ? System.Windows.Input.Cursors.SizeNS : System.Windows.Input.Cursors.SizeWE;
 
                 int i = 0;
                 var pointList = new List<PointXZ>();
@@ -278,12 +278,12 @@ namespace ParatiePlus.Drawing.DrawingObject
             EditMaxZ = Double.MaxValue;
             PointXZ p = MeasureSegmentSourceObject.Handle.CenterP;
 
-            if (MeasureSegmentSourceObject.MeasureTO.MeasureType == MeasuringEnum.Width)
+            if (MeasureSegmentSourceObject.MeasureTO.MeasureType == MeasuringEnum.Horizontal)
             {
                 EditMinX = p.X;
                 EditMaxX = p.X;
             }
-            else if (MeasureSegmentSourceObject.MeasureTO.MeasureType == MeasuringEnum.Depth)
+            else if (MeasureSegmentSourceObject.MeasureTO.MeasureType == MeasuringEnum.Vertical)
             {
                 EditMinZ = p.Z;
                 EditMaxZ = p.Z;
@@ -338,9 +338,9 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             // Height is signed. For width it is the offset Z minus FirstPoint.Z, and for depth it
             // is FirstPoint.X minus the offset X. Dragging past the points flips the side.
-            MeasureSegmentSourceObject.MeasureTO.Height.Value = MeasureReference.MeasureType == MeasuringEnum.Width
+            MeasureSegmentSourceObject.MeasureTO.Height.Value = MeasureReference.MeasureType == MeasuringEnum.Horizontal
                 ? EditNewZ - MeasureSegmentSourceObject.MeasureTO.FirstPoint.Z
-                : MeasureReference.MeasureType == MeasuringEnum.Depth
+                : MeasureReference.MeasureType == MeasuringEnum.Vertical
                 ? MeasureSegmentSourceObject.MeasureTO.FirstPoint.X - EditNewX
                 : (sign * (GeometryUtil.distPRetta(MeasureSegmentSourceObject.MeasureTO.FirstPoint, MeasureSegmentSourceObject.MeasureTO.SecondPoint, p)));
 
@@ -385,22 +385,22 @@ namespace ParatiePlus.Drawing.DrawingObject
             // exceeds SecondPoint's, so Height keeps its meaning.
             if (MeasurePointSourceObject.PointIndex == 0)
             {
-                if (MeasureReference.MeasureType == MeasuringEnum.Width)
+                if (MeasureReference.MeasureType == MeasuringEnum.Horizontal)
                 {
                     EditMaxX = (double)MeasureTO.SecondPoint.X;
                 }
-                else if (MeasureReference.MeasureType == MeasuringEnum.Depth)
+                else if (MeasureReference.MeasureType == MeasuringEnum.Vertical)
                 {
                     EditMaxZ = (double)MeasureTO.SecondPoint.Z;
                 }
             }
             else
             {
-                if (MeasureReference.MeasureType == MeasuringEnum.Width)
+                if (MeasureReference.MeasureType == MeasuringEnum.Horizontal)
                 {
                     EditMinX = (double)MeasureTO.FirstPoint.X;
                 }
-                else if (MeasureReference.MeasureType == MeasuringEnum.Depth)
+                else if (MeasureReference.MeasureType == MeasuringEnum.Vertical)
                 {
                     EditMinZ = (double)MeasureTO.FirstPoint.Z;
                 }
@@ -474,11 +474,11 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             // Moving an end point leaves the offset line where it is, so Height is recomputed from
             // the segment handle. A free measure keeps its stored Height.
-            if (MeasureTO.MeasureType == MeasuringEnum.Width)
+            if (MeasureTO.MeasureType == MeasuringEnum.Horizontal)
             {
                 MeasureTO.Height.Value = SegmentHandle.CenterP.Z.Value - (double?)MeasureTO.FirstPoint.Z;
             }
-            else if (MeasureTO.MeasureType == MeasuringEnum.Depth)
+            else if (MeasureTO.MeasureType == MeasuringEnum.Vertical)
             {
                 MeasureTO.Height.Value = (double?)MeasureTO.FirstPoint.X - SegmentHandle.CenterP.X.Value;
             }

@@ -94,7 +94,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // The radial force is labelled with the unit passed in by the caller, while the
                 // hoop force uses the current unit system's force label.
                 string label = ResultsTableRes.GridHeader_RadialForce + ": " + NumericUtils.PrintFormat(Math.Abs((double)pf)) + " " + celaUomForce;
-                string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.Force, Environment.CurrentUomSystem);
+                string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem);
                 label += "\n\n" + label1 + NumericUtils.PrintFormat(Math.Abs(Math.Round(tensile, 3))) + " " + uomLabel;
 
                 label += "\n";
@@ -104,7 +104,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             // Rings on left walls share one view-info object and all others share the right-side
             // one.
-            if (StructuralElement.Wall.WallPlacement == WallPlacementEnum.Left)
+            if (StructuralElement.Wall.WallPlacement == WallPlacementEnum.LEFT)
             {
                 ViewInfo = ServiceLocator.ApplicationService.ParatieResultViewInfoAnnularRingL;
             }

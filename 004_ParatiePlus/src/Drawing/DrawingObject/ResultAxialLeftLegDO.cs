@@ -45,7 +45,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // In edit mode the offset and scale come from the shared view settings, looked up by
             // result type, wall placement and element id.
             if (!graphicOptions.IsGraphAPrintableVersion)
-                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.AxialLeftLeg).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxForce);
+                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.AXIAL_LEFT_LEG).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxForce);
             else
             {
                 // The printable version starts with no horizontal offset and takes its scale from

@@ -38,10 +38,10 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             ViewResultBaseFigure.RepaintWithBrushes();
 
-            // The lookup key uses ResultType.AxialRightLeg, so this scale is stored apart from the
+            // The lookup key uses ResultType.AXIAL_RIGHT_LEG, so this scale is stored apart from the
             // left leg's.
             if (!graphicOptions.IsGraphAPrintableVersion)
-                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.AxialRightLeg).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxForce);
+                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.AXIAL_RIGHT_LEG).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxForce);
             else
             {
                 // The printable version sets MaxValue directly and then derives the value-to-X

@@ -45,7 +45,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // placement and element id. This keeps the user's drag adjustments between
                 // redraws.
                 this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo
-                    .GetByType(ResultType.AxialBeamForce).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxAxial);
+                    .GetByType(ResultType.BEAM_AXIAL).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxAxial);
             }
             else
             {

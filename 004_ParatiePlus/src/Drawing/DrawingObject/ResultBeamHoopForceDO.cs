@@ -45,7 +45,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // Looks up the shared, user-adjusted view info for this element's hoop-force
                 // result, so the scale and offset persist between redraws.
                 this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo
-                    .GetByType(ResultType.HoopForce).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxHoopForce);
+                    .GetByType(ResultType.BEAM_HOOP_FORCE).GetByPlacement(wall.WallPlacement).GetById(wallElement.Id).GetViewInfo(maxHoopForce);
             }
             else
             {

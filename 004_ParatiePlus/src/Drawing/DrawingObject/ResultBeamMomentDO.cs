@@ -67,7 +67,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 // On screen the scale comes from saved view settings for moment, looked up by wall
                 // placement and element id; maxMoment is passed along to the lookup.
-                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.Moment)
+                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_MOMENT)
                                                                                 .GetByPlacement(wall.WallPlacement)
                                                                                 .GetById(wallElement.Id)
                                                                                 .GetViewInfo(maxMoment);

@@ -61,7 +61,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 // On screen the scale comes from saved shear-force view settings, keyed by wall
                 // placement and element id.
-                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ShearForce)
+                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_SHEAR)
                                                                                 .GetByPlacement(wall.WallPlacement)
                                                                                 .GetById(wallElement.Id)
                                                                                 .GetViewInfo(maxShear);

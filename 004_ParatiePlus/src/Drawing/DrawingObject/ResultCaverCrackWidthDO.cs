@@ -54,7 +54,7 @@ public class ResultCaverCrackWidthDO : ResultBaseDO
         {
             // Saved view settings are looked up with id -1 rather than an element id, so every
             // element on the same wall placement shares one crack-width scale.
-            this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.CAVER_CRACK_WIDTH)
+            this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_CRACK_WIDTH)
                                                                             .GetByPlacement(wallElement.Wall.WallPlacement)
                                                                             .GetById(-1)
                                                                             .GetViewInfo(maxValue);

@@ -82,9 +82,9 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // Reuses the saved moment scale so the capacity curve lines up with the moment
                 // diagram of the same element; Contains is checked first because, unlike the other
                 // diagrams, GetViewInfo is called here without a maximum.
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.Moment).GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_MOMENT).GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
                 {
-                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.Moment)
+                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_MOMENT)
                                                                                     .GetByPlacement(wallElement.Wall.WallPlacement)
                                                                                     .GetById(wallElement.Id)
                                                                                     .GetViewInfo();
@@ -169,9 +169,9 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 // Settings are keyed by the combined element's id; if there is no entry the scale
                 // falls back to maxValue.
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.Caver_Moment).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
                 {
-                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.Caver_Moment)
+                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER)
                                                                                     .GetByPlacement(combinedWallElement.Wall.WallPlacement)
                                                                                     .GetById(combinedWallElement.Id)
                                                                                     .GetViewInfo();

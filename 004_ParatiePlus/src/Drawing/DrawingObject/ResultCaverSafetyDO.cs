@@ -53,7 +53,7 @@ public class ResultCaverSafetyDO : ResultBaseDO
         {
             // Id -1 makes all elements on this wall placement share one saved scale for the ratio
             // diagram.
-            this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.CAVER_SAFETY)
+            this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_RATIO_MOMENT_CAVER)
                                                                             .GetByPlacement(wallElement.Wall.WallPlacement)
                                                                             .GetById(-1)
                                                                             .GetViewInfo(maxValue);

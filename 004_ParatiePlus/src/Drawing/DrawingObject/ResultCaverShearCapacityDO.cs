@@ -58,9 +58,9 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 // Reuses the saved shear-force scale of the same element so the curve matches its
                 // shear diagram; GetViewInfo takes no maximum, hence the Contains check first.
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ShearForce).GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_SHEAR).GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
                 {
-                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ShearForce)
+                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_SHEAR)
                     .GetByPlacement(wallElement.Wall.WallPlacement)
                     .GetById(wallElement.Id)
                     .GetViewInfo();
@@ -123,9 +123,9 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.Caver_ShearForce).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
                 {
-                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.Caver_ShearForce)
+                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER)
                     .GetByPlacement(combinedWallElement.Wall.WallPlacement)
                     .GetById(combinedWallElement.Id)
                     .GetViewInfo();

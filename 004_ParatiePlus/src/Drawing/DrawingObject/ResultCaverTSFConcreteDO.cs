@@ -52,7 +52,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
                 // Id -1 means one saved scale per wall placement, shared by all elements.
-                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.CAVER_TSF_CONCR)
+                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_RATIO_CONCRETE)
                                                                                 .GetByPlacement(wallElement.Wall.WallPlacement)
                                                                                 .GetById(-1)
                                                                                 .GetViewInfo(maxValue);

@@ -53,7 +53,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
                 // Id -1 gives one saved scale per wall placement for this ratio.
-                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.CAVER_TSF_REIN)
+                this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_RATIO_REBAR)
                                                                                 .GetByPlacement(wallElement.Wall.WallPlacement)
                                                                                 .GetById(-1)
                                                                                 .GetViewInfo(maxValue);

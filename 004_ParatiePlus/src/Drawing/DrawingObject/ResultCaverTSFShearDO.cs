@@ -58,7 +58,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // wall placement and id -1. Every diagram of this type on the same side therefore
                 // shares one scale.
                 ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo
-                                         .GetByType(ResultType.CAVER_RATIO_SHEAR)
+                                         .GetByType(ResultType.ENVELOPE_RATIO_SHEAR_CAVER)
                                          .GetByPlacement(wallElement.Wall.WallPlacement)
                                          .GetById(-1)
                                          .GetViewInfo(maxValue);

@@ -73,7 +73,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // The scale is keyed by element id, so each joint keeps its own zoom, shared with
                 // other diagrams of the same type and side.
                 ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo
-                                         .GetByType(ResultType.JOINT_PLASTIC_DISPLACEMENT)
+                                         .GetByType(ResultType.JOINT_PLASTIC_DEFORMATION)
                                          .GetByPlacement(wall.WallPlacement)
                                          .GetById(wallElement.Id)
                                          .GetViewInfo(maxDistance);

@@ -74,7 +74,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // Each combined-wall element id keeps its own stored screen scale for this result
                 // type and side.
                 ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo
-                                         .GetByType(ResultType.ONE_LEGGED_MOMENT)
+                                         .GetByType(ResultType.ONE_LEG_MOMENT)
                                          .GetByPlacement(wall.WallPlacement)
                                          .GetById(wallElement.Id)
                                          .GetViewInfo(maxMoment);

@@ -74,7 +74,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // The screen scale is shared per type, wall side and element id, and is seeded
                 // from maxShear.
                 ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo
-                                         .GetByType(ResultType.ONE_LEGGED_SHEAR)
+                                         .GetByType(ResultType.ONE_LEG_SHEAR)
                                          .GetByPlacement(wall.WallPlacement)
                                          .GetById(wallElement.Id)
                                          .GetViewInfo(maxShear);

@@ -109,7 +109,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // from maxDisplacement and the print options.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                ViewInfo = (ParatieHorizontalResultViewInfo)ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.EarlyAndWorkingSettlement).GetByPlacement(wall).GetById(-1).GetViewInfo(maxDisplacement);
+                ViewInfo = (ParatieHorizontalResultViewInfo)ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SETTLEMENT).GetByPlacement(wall).GetById(-1).GetViewInfo(maxDisplacement);
             }
             else
             {

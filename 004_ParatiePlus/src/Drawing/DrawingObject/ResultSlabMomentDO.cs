@@ -57,7 +57,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // to both walls rather than to one side.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                ViewInfo = (ParatieHorizontalResultViewInfo)ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SlabMoment).GetByPlacement(WallPlacementEnum.BOTH).GetById(slab.Id).GetViewInfo(maxMoment);
+                ViewInfo = (ParatieHorizontalResultViewInfo)ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SLAB_MOMENT).GetByPlacement(WallPlacementEnum.NONE).GetById(slab.Id).GetViewInfo(maxMoment);
             }
             else
             {

@@ -55,7 +55,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // spans both walls.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                ViewInfo = (ParatieHorizontalResultViewInfo)ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SlabShear).GetByPlacement(WallPlacementEnum.BOTH).GetById(slab.Id).GetViewInfo(maxShear);
+                ViewInfo = (ParatieHorizontalResultViewInfo)ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SLAB_SHEAR).GetByPlacement(WallPlacementEnum.NONE).GetById(slab.Id).GetViewInfo(maxShear);
             }
             else
             {

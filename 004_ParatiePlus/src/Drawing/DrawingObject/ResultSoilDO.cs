@@ -37,7 +37,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             ResultType = type;
 			// Only the hydraulic drop diagram carries state labels; other soil results skip the
 			// extra canvas.
-			if (ResultType == ResultType.SoilDropHyd)
+			if (ResultType == ResultType.SOIL_GRADIENT)
 			{
 				CallbackRecalculate = RecalculateState;
 				ExtraInfoCanvas = new Canvas();

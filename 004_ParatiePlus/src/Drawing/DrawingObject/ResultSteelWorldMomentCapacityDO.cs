@@ -38,10 +38,10 @@ namespace ParatiePlus.Drawing.DrawingObject
             // SteelMom; otherwise, or when printing, a default view scaled to maxValue is used.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelMom).
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
                     GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
                 {
-                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelMom).
+                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
                         GetByPlacement(wallElement.Wall.WallPlacement).GetById(wallElement.Id).GetViewInfo();
                 }
                 else
@@ -82,10 +82,10 @@ namespace ParatiePlus.Drawing.DrawingObject
 			{
 				// Contains is checked first so GetById is only called for ids that have saved
 				// settings.
-				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelWorldMom).
+				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
 						GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
 				{
-					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelWorldMom).
+					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
 						GetByPlacement(combinedWallElement.Wall.WallPlacement).GetById(combinedWallElement.Id).GetViewInfo();
 				}
 				else

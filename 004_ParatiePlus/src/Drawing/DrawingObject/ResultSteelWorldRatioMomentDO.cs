@@ -40,7 +40,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // maxValue; printing always starts from a default view.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelRatioMoment).
+                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD).
                     GetByPlacement(wallElement.Wall.WallPlacement).GetById(-1).GetViewInfo(maxValue);
             }
             else

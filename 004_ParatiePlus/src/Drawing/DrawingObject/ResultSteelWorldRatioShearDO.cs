@@ -42,7 +42,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 			// default view scaled to maxValue.
 			if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelRatioShear).
+                ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD).
                     GetByPlacement(wallElement.Wall.WallPlacement).GetById(-1).GetViewInfo(maxValue);
             }
             else

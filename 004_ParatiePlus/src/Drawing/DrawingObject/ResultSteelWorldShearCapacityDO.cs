@@ -36,10 +36,10 @@ namespace ParatiePlus.Drawing.DrawingObject
             // or when printing, the default view uses maxValue.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelShear).
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
                     GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
                 {
-                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelShear).
+                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
                         GetByPlacement(wallElement.Wall.WallPlacement).GetById(wallElement.Id).GetViewInfo();
                 }
                 else
@@ -78,10 +78,10 @@ namespace ParatiePlus.Drawing.DrawingObject
 
 			if (!graphicOptions.IsGraphAPrintableVersion)
 			{
-				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelWorldShear).
+				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
 				GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
 				{
-					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.SteelWorldShear).
+					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
 					GetByPlacement(combinedWallElement.Wall.WallPlacement).GetById(combinedWallElement.Id).GetViewInfo();
 				}
 				else

@@ -66,7 +66,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             zP = structuralElement.Z.Value.Value;
             PhysicalAngle angle = structuralElement.Angle;
             // For right-placed walls the angle is fixed at 180 instead of the element's own angle.
-            if (wall.WallPlacement == WallPlacementEnum.R)
+            if (wall.WallPlacement == WallPlacementEnum.RIGHT)
             {
                 angle = new PhysicalAngle(180);
             }
@@ -81,7 +81,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             #region ViewInfo
             // The left and right placements each use their own shared view settings.
-            if (StructuralElement.Wall.WallPlacement == WallPlacementEnum.L)
+            if (StructuralElement.Wall.WallPlacement == WallPlacementEnum.LEFT)
                 ViewInfo = ServiceLocator.ApplicationService.ParatieResultViewInfoTrusL;
             else
                 ViewInfo = ServiceLocator.ApplicationService.ParatieResultViewInfoTrusR;

@@ -104,7 +104,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             #region ViewInfo
             // The left and right placements each use their own shared view settings.
-            if (StructuralElement.Wall.WallPlacement == WallPlacementEnum.L)
+            if (StructuralElement.Wall.WallPlacement == WallPlacementEnum.LEFT)
                 ViewInfo = ServiceLocator.ApplicationService.ParatieResultViewInfoWireL;
             else
                 ViewInfo = ServiceLocator.ApplicationService.ParatieResultViewInfoWireR;

@@ -96,7 +96,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
                 ViewInfo = (ParatieHorizontalResultViewInfo)ServiceLocator.ApplicationService.ParatieViewInfo
-                    .GetByType(stresses ? ResultType.SliceLoad : ResultType.SliceForce)
+                    .GetByType(stresses ? ResultType.SLICE_STRESS : ResultType.SLICE_FORCE)
                     .GetByPlacement(wall.WallPlacement).GetById(-1)
                     .GetViewInfo(max, zAverage, distanceNorm);
             }

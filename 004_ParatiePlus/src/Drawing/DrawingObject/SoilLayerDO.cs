@@ -115,17 +115,17 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 switch (_soilLayer.SoilLayerType)
                 {
-                    case SoilLayerTypeEnum.SOILLAYER_HORIZONTAL:
+                    case SoilLayerTypeEnum.HORIZONTAL:
                         IsHorizontal = true;
                         IsPolyline = false;
                         IsLens = false;
                         break;
-                    case SoilLayerTypeEnum.SOILLAYER_POLYLINE:
+                    case SoilLayerTypeEnum.POLYLINE:
                         IsHorizontal = false;
                         IsPolyline = true;
                         IsLens = false;
                         break;
-                    case SoilLayerTypeEnum.SOILLAYER_LENS:
+                    case SoilLayerTypeEnum.LENS:
                         IsHorizontal = false;
                         IsPolyline = false;
                         IsLens = true;
@@ -136,8 +136,8 @@ namespace ParatiePlus.Drawing.DrawingObject
         private List<PointXZ> GetPointList()
         {
             List<PointXZ> returnList = new List<PointXZ>();
-            if (_soilLayer.SoilLayerType == SoilLayerTypeEnum.SOILLAYER_LENS ||
-                _soilLayer.SoilLayerType == SoilLayerTypeEnum.SOILLAYER_POLYLINE)
+            if (_soilLayer.SoilLayerType == SoilLayerTypeEnum.LENS ||
+                _soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 if (_soilLayer.Points != null)
                 {
@@ -147,7 +147,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                     }
                 }
             }         
-            else if (_soilLayer.SoilLayerType == SoilLayerTypeEnum.SOILLAYER_HORIZONTAL)
+            else if (_soilLayer.SoilLayerType == SoilLayerTypeEnum.HORIZONTAL)
             {
                 if (_soilLayer.HorizontalElevation != null && _soilLayer.HorizontalElevation.Value != null) {
 
@@ -650,7 +650,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             bool returnBool = false;
 
-            PhysicalLength physicalLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.SI, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            PhysicalLength physicalLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
 
             bool isLeftWallEnabled = designSection.WallLeft != null && designSection.WallLeft.IsEnabled ? true : false;

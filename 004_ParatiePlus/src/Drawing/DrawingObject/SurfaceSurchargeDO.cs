@@ -653,7 +653,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                     {
                         // The four branches below cover each combination of ExitCosine ±1 and
                         // upstream or downstream placement.
-                        if ((double)surcWall.ExitCosine == -1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.Downstream)
+                        if ((double)surcWall.ExitCosine == -1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.LEFT)
                         {
                             // Fissa VINCOLI
                             if (percNewX > (double)rightLimitG - distanzaG)
@@ -675,7 +675,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                             }
                         }
 
-                        if ((double)surcWall.ExitCosine == -1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.Upstream)
+                        if ((double)surcWall.ExitCosine == -1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.RIGHT)
                         {
                             // Fissa VINCOLI
                             if (percNewX > (double)rightLimitG - distanzaG)
@@ -696,7 +696,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                             }
                         }
 
-                        if ((double)surcWall.ExitCosine == 1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.Upstream)
+                        if ((double)surcWall.ExitCosine == 1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.RIGHT)
                         {
 
                             // With ExitCosine 1 only the right end is limited: EndX may not pass
@@ -715,7 +715,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                             }
                         }
 
-                        if ((double)surcWall.ExitCosine == 1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.Downstream)
+                        if ((double)surcWall.ExitCosine == 1.0 && surcWall.WallPlacement == ParatiePlusModel.Model.WallPlacementEnum.LEFT)
                         {
 
                             if (percNewX + distanzaG > (double)rightLimitG && PlaceAnyWay == false)

@@ -170,7 +170,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 switch (WaterLinePart.WaterLinePartType)
                 {
 
-                    case WaterLinePartTypeEnum.Left:
+                    case WaterLinePartTypeEnum.LEFT:
                         StartX = ds.XMin;
                         if (ds.WallLeft != null && ds.WallLeft.IsEnabled)
                         {
@@ -181,7 +181,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                             EndX = ds.WallRight.X;
                         }
                         break;
-                    case WaterLinePartTypeEnum.Right:
+                    case WaterLinePartTypeEnum.RIGHT:
                         if (ds.WallRight != null && ds.WallRight.IsEnabled)
                         {
                             StartX = ds.WallRight.X;
@@ -192,17 +192,17 @@ namespace ParatiePlus.Drawing.DrawingObject
                         }
                         EndX = ds.XMax;
                         break;
-                    case WaterLinePartTypeEnum.Central:
+                    case WaterLinePartTypeEnum.MIDDLE:
                         StartX = ds.WallLeft.X;
                         EndX = ds.WallRight.X;
                         break;
-                    case WaterLinePartTypeEnum.In:
+                    case WaterLinePartTypeEnum.MIDDLE_LEFT:
                         StartX = ds.WallLeft.X;
                         // In and Out split the span between the walls at its midpoint, e.g. walls
                         // at 0 and 8 give In 0 to 4 and Out 4 to 8.
                         EndX = new PhysicalLength((ds.WallRight.X.Value.Value + ds.WallLeft.X.Value.Value) / 2);
                         break;
-                    case WaterLinePartTypeEnum.Out:
+                    case WaterLinePartTypeEnum.MIDDLE_RIGHT:
                         StartX = new PhysicalLength((ds.WallRight.X.Value.Value + ds.WallLeft.X.Value.Value) / 2);
                         EndX = ds.WallRight.X;
                         break;

@@ -750,7 +750,7 @@ namespace ParatiePlus.Drawing.Figure
                 {
                     // Undrained soils show only the critical-state coefficient (Kacv). Seismic and
                     // static values are not shown for them.
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         // Terreno non drenato
                         var clayPL = SoilAnalyzer.GetUphillClayActiveThrustCoefficientAtCriticalStateOnWallForStage(ServiceLocator.MainModelService.GetProject(), wall, stage,
@@ -789,7 +789,7 @@ namespace ParatiePlus.Drawing.Figure
                 }
                 else
                 {
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         // Terreno non drenato
                         var clayPL2 = SoilAnalyzer.GetDownhillClayActiveThrustCoefficientAtCriticalState(ServiceLocator.MainModelService.GetProject(), wall, stage,
@@ -831,7 +831,7 @@ namespace ParatiePlus.Drawing.Figure
                 // values.
                 if (wall.ExitCosine.Value.Value > 0)
                 {
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         // Terreno non drenato
                         var clayPL3 = SoilAnalyzer.GetDownhillClayActiveThrustCoefficientAtCriticalState(ServiceLocator.MainModelService.GetProject(), wall, stage,
@@ -869,7 +869,7 @@ namespace ParatiePlus.Drawing.Figure
                 }
                 else
                 {
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         // Terreno non drenato
                         var clayPL4 = SoilAnalyzer.GetUphillClayActiveThrustCoefficientAtCriticalStateOnWallForStage(ServiceLocator.MainModelService.GetProject(), wall, stage,
@@ -929,7 +929,7 @@ namespace ParatiePlus.Drawing.Figure
                 // follow the same mirror rule as for Ka.
                 if (wall.ExitCosine.Value.Value > 0)
                 {
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         var clayDA = SoilAnalyzer.GetUphillClayPassiveThrustCoefficientAtCriticalState(ServiceLocator.MainModelService.GetProject(), wall, stage,
                                    analysisSoilLayer, designAssumption);
@@ -966,7 +966,7 @@ namespace ParatiePlus.Drawing.Figure
                 }
                 else
                 {
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         var clayDA = SoilAnalyzer.GetDownhillClayPassiveThrustCoefficientAtCriticalState(ServiceLocator.MainModelService.GetProject(), wall, stage,
                                    analysisSoilLayer, designAssumption);
@@ -1006,7 +1006,7 @@ namespace ParatiePlus.Drawing.Figure
                 // On the right side a positive exit cosine gives downhill passive values.
                 if (wall.ExitCosine.Value.Value > 0)
                 {
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         var clayDA = SoilAnalyzer.GetDownhillClayPassiveThrustCoefficientAtCriticalState(ServiceLocator.MainModelService.GetProject(), wall, stage,
                                   analysisSoilLayer, designAssumption);
@@ -1042,7 +1042,7 @@ namespace ParatiePlus.Drawing.Figure
                 }
                 else
                 {
-                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                    if (analysisSoilLayer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     {
                         var clayDA = SoilAnalyzer.GetUphillClayPassiveThrustCoefficientAtCriticalState(ServiceLocator.MainModelService.GetProject(), wall, stage,
                                   analysisSoilLayer, designAssumption);
@@ -1140,7 +1140,7 @@ namespace ParatiePlus.Drawing.Figure
             // Returns true on the first undrained layer. An empty layer list gives false.
             foreach (var sl in stratigraphy.SoilLayers)
             {
-                if(sl.Soil.Behaviour == SoilBehaviourEnum.Undrained)
+                if(sl.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                 {
                     return true;
                 }

@@ -136,7 +136,7 @@ namespace ParatiePlus.Drawing.Figure
             ParatiePlusModel.Model.ModelObject.TopLinePart topLinePart = ModelAnalyzer.GetTopLinePartForWallOnUphillOrDownhillSide(this.DrawingObject.Stage, this.DrawingObject.Wall, true);
 
             //Linea che unisce il contributo con la parete a monte
-            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.FREE)
+            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.LEFT)
             {
                 ((ShapeList[0] as Polyline)!).Points = new PointCollection();
                 ((ShapeList[0] as Polyline)!).Points.Add(GeometryInfo.PointXZPtoPointS(topLinePart.Points.Last()));  
@@ -145,21 +145,21 @@ namespace ParatiePlus.Drawing.Figure
             }
             // Each branch rebuilds slot 0 from scratch; if no branch matches, slot 0 keeps its
             // previous points.
-            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.NUMERIC_QUOTA)
+            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.RIGHT)
             {
                ((ShapeList[0] as Polyline)!).Points = new PointCollection();
                ((ShapeList[0] as Polyline)!).Points.Add(GeometryInfo.PointXZPtoPointS(topLinePart.Points.First()));  
                ((ShapeList[0] as Polyline)!).Points.Add(new System.Windows.Point(GeometryInfo.XPtoXS(this.DrawingObject.DesignSection.XMax.Value.Value), GeometryInfo.ZPtoYS(topLinePart.Points.First().Z.Value.Value)));
             }
             //Se tipo fisso ed estradosso con parete a monte, collego con estradosso al muro sinistro
-            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.FIXED && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.MONTE)
+            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.RIGHT)
             {
                ((ShapeList[0] as Polyline)!).Points = new PointCollection();
                ((ShapeList[0] as Polyline)!).Points.Add(GeometryInfo.PointXZPtoPointS(topLinePart.Points.First()));  
                ((ShapeList[0] as Polyline)!).Points.Add(new System.Windows.Point(GeometryInfo.XPtoXS(this.DrawingObject.DesignSection.WallRight.X.Value.Value), GeometryInfo.ZPtoYS(topLinePart.Points.First().Z.Value.Value)));
             }
             //Se tipo fisso ed estradosso con parete a valle, collego con estradosso al muro destro
-            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.FIXED && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.VALLE)
+            if (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.LEFT)
             {
                ((ShapeList[0] as Polyline)!).Points = new PointCollection();
                ((ShapeList[0] as Polyline)!).Points.Add(GeometryInfo.PointXZPtoPointS(topLinePart.Points.Last()));  
@@ -186,7 +186,7 @@ namespace ParatiePlus.Drawing.Figure
                 // Same condition as the drawing branch below: FREE, or FIXED with downhill wall,
                 // uses the last vertex and draws from EndX; every other case uses the first vertex
                 // and StartX.
-                if(topLinePart.TopLinePartType == TopLinePartTypeEnum.FREE || (topLinePart.TopLinePartType == TopLinePartTypeEnum.FIXED && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.VALLE))
+                if(topLinePart.TopLinePartType == TopLinePartTypeEnum.LEFT || (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.LEFT))
                 {
                    quotaInizioSovraccarico = topLinePart.Points.Last().Z.Value.Value;
                 }
@@ -212,7 +212,7 @@ namespace ParatiePlus.Drawing.Figure
                 
                 // Points 0..4 draw a small arrowhead at the near edge, then 5..7 trace the block
                 // top back down to the far edge.
-                if(topLinePart.TopLinePartType == TopLinePartTypeEnum.FREE || (topLinePart.TopLinePartType == TopLinePartTypeEnum.FIXED && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.VALLE))
+                if(topLinePart.TopLinePartType == TopLinePartTypeEnum.LEFT || (topLinePart.TopLinePartType == TopLinePartTypeEnum.MIDDLE && this.DrawingObject.Wall.WallPlacement == WallPlacementEnum.LEFT))
                 {//Parte DX: da EndX diminuisco la quota di inizio sovraccarico
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico)); //0
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value + UOM_OFFSET_XS, quotaInizioSovraccarico + UOM_OFFSET_ZS)); //1

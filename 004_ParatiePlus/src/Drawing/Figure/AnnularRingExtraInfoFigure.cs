@@ -119,7 +119,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // The unit label follows the current unit system, so text is rebuilt on every call
             // instead of cached.
-            string UomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.PHYSICAL_LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string UomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             this.Quota.Content = ParatiePlus.Util.NumericUtils.PrintFormat(((AnnularRing)ModelObject).Z) + UomLabel;
 

@@ -223,7 +223,7 @@ namespace ParatiePlus.Drawing.Figure
 
                 switch (AnnularRing.Section.AnnularRingSectionType)
                 {
-                    case AnnularRingSectionTypeEnum.I:
+                    case AnnularRingSectionTypeEnum.H:
                         tmp += new PointXZ(0, -height);
                         this.OriginalStructureXZ.Add(tmp);
                         tmp += new PointXZ(L1, 0);
@@ -259,7 +259,7 @@ namespace ParatiePlus.Drawing.Figure
                         break;
                     // C section: centred vertically on the anchor over a total of height, with the
                     // inner cut of (height-L2)/2 on each side.
-                    case AnnularRingSectionTypeEnum.C:
+                    case AnnularRingSectionTypeEnum.CC:
                         tmp += new PointXZ(0, -height / 2);
                         this.OriginalStructureXZ.Add(tmp);
                         tmp += new PointXZ(L1, 0);
@@ -289,7 +289,7 @@ namespace ParatiePlus.Drawing.Figure
                         break;
                     // T section: a longer path that retraces inner edges, drawn as one open
                     // polyline; it must still end back on the anchor point.
-                    case AnnularRingSectionTypeEnum.T:
+                    case AnnularRingSectionTypeEnum.HH:
                         tmp += new PointXZ(0, -height);
                         this.OriginalStructureXZ.Add(tmp);
                         tmp += new PointXZ(L1, 0);

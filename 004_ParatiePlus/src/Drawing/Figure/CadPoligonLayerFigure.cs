@@ -198,7 +198,7 @@ namespace ParatiePlus.Drawing.Figure
         {
             // All three must hold, and ResistanceDip.Value must also be non-null, before
             // CreateBrushForRock can read the dip.
-            if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.Roccia &&
+            if (soilLayer.Soil.Behaviour == SoilBehaviourEnum.ROCK &&
                soilLayer.Soil.ResistanceWeakPlaneExistance &&
                soilLayer.Soil.ResistanceDip != null)
             {

@@ -69,7 +69,7 @@ namespace ParatiePlus.Drawing.Figure
                 double widthCenter = ModelAnalyzer.CalculateCombinedWallSectionWidth(combinedWallElement.Section).Value.Value;
                 // For diaphragm and custom sections the spacing is added to the section width,
                 // widening the span that is centred on the wall.
-                if (combinedWallElement.Section.SectionType == WallSectionTypeEnum.Diaphragm)
+                if (combinedWallElement.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                 {
                     if (combinedWallElement.Section.ConcreteDistance != null)
                     {
@@ -79,7 +79,7 @@ namespace ParatiePlus.Drawing.Figure
                         }
                     }
                 }
-                else if (combinedWallElement.Section.SectionType == WallSectionTypeEnum.Custom)
+                else if (combinedWallElement.Section.SectionType == WallSectionTypeEnum.GENERIC)
                 {
                     if (combinedWallElement.Section.CustomDistance != null)
                     {
@@ -181,15 +181,15 @@ namespace ParatiePlus.Drawing.Figure
             }
             if ((ModelObject as CombinedWallElement).Section != null)
             {
-                if ((ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.Diaphragm)
+                if ((ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                 {
                     microPileDistance = (ModelObject as CombinedWallElement).Section.ConcreteDistance; ;
                 }
-                else if ((ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.Custom)
+                else if ((ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.GENERIC)
                 {
                     microPileDistance = (ModelObject as CombinedWallElement).Section.CustomDistance;
                 }
-                else if ((ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.Sheetpiles)
+                else if ((ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.SHEETPILES)
                 {
                     if ((ModelObject as CombinedWallElement).Section.SheetPileProfile != null)
                         microPileDistance = (ModelObject as CombinedWallElement).Section.SheetPileProfile.CombiWallDistance;
@@ -208,7 +208,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // For sheet piles the spacing only decides which shape is drawn; it does not widen the
             // span.
-            if ((ModelObject as CombinedWallElement).Section != null && (ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.Sheetpiles)
+            if ((ModelObject as CombinedWallElement).Section != null && (ModelObject as CombinedWallElement).Section.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 width= new PhysicalLength((double)physicalWidth);
             }

@@ -129,7 +129,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 // Total flow is integrated over the same X/Z bounds the rectangle is drawn with.
                 double flow = out1.getTotalFlow(((PhysicalBase)viewPort.MinPoint.X).Value.Value, ((PhysicalBase)viewPort.MaxPoint.X).Value.Value, ((PhysicalBase)viewPort.MinPoint.Z).Value.Value, ((PhysicalBase)viewPort.MaxPoint.Z).Value.Value);
-                String perUM = UomSystem.GetUomLabel(PhysicalTypeEnum.flow, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                String perUM = UomSystem.GetUomLabel(PhysicalTypeEnum.FLOW, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                 FluxText.Content = "Q = " + NumericUtils.PrintFormat(flow) + " " + perUM;
                 FluxText.MinWidth = 30;
                 FluxText.MaxWidth = 400;

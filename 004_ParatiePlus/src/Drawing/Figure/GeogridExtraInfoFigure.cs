@@ -90,8 +90,8 @@ public class GeogridExtraInfoFigure : BaseFigure
         // produced.
         if (preloadDivHorizontalSPacing != null)
         {
-            string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.COARSE_FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH_ENGINEERING, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string value = NumericUtils.PrintFormat(TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack)) + " " + uomLabel + "/" + uomLabel2;
 
             Text.Content = value;
@@ -181,7 +181,7 @@ public class GeogridExtraInfoFigure : BaseFigure
 
         Point pointS = GeometryInfo.PointXZPtoPointS(z);
 
-        string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH_ENGINEERING, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+        string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
         string value = NumericUtils.PrintFormat((ModelObject as TieBack).Z) + uomLabel;
         Quota.Content = value;
 

@@ -87,7 +87,7 @@ namespace ParatiePlus.Drawing.Figure
             nailPoints = ModelAnalyzer.GetSoilNailsPositionsForGeogrid(modelObject as Geogrid, ServiceLocator.ApplicationService.CurrentStage);
             var line = new Polyline();
             // A permanent single geogrid is drawn green, every other geogrid black.
-            StrokeBrush = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.Permanent && (modelObject as Geogrid).Single ? new SolidColorBrush(Colors.Green) :new SolidColorBrush(Colors.Black);
+            StrokeBrush = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.GEOGRID && (modelObject as Geogrid).Single ? new SolidColorBrush(Colors.Green) :new SolidColorBrush(Colors.Black);
             StrokeThicknessOriginal = 4.0;
             // The dash pattern is set on the local polyline itself, so it is not part of the
             // shared brush state applied by RepaintWithBrushes.
@@ -109,7 +109,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 // Temporary geogrids draw their nail links gray, all others green, at a fixed
                 // thickness of 2.
-                var temp = new Line() { Stroke = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.Temporary ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green), StrokeThickness = 2 };
+                var temp = new Line() { Stroke = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.SOIL_NAIL ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green), StrokeThickness = 2 };
                 ShapeList.Add(temp);
             }
             // The shapes must all be in ShapeList before this call; later additions are not placed
@@ -249,7 +249,7 @@ namespace ParatiePlus.Drawing.Figure
                 (ShapeList[i + 1] as Line).Y1 = GeometryInfo.PointXZPtoPointS(nailPoints[i].Item1).Y;
                 (ShapeList[i + 1] as Line).X2 = GeometryInfo.PointXZPtoPointS(nailPoints[i].Item2).X;
                 (ShapeList[i + 1] as Line).Y2 = GeometryInfo.PointXZPtoPointS(nailPoints[i].Item2).Y;
-                (ShapeList[i + 1] as Line).Stroke = (ModelObject as Geogrid).GeogridType == GeogridTypeEnum.Temporary ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green);
+                (ShapeList[i + 1] as Line).Stroke = (ModelObject as Geogrid).GeogridType == GeogridTypeEnum.SOIL_NAIL ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green);
                 (ShapeList[i + 1] as Line).StrokeThickness = 2;
             }
         }

@@ -183,7 +183,7 @@ namespace ParatiePlus.Drawing.Figure
                 opening = new PhysicalLength(0.0);
             }
             // Only non-Simple section types add the opening to the drawn width.
-            PhysicalLength drawingW = geopile.Section.SectionType == WallSectionTypeEnum.Simple ? new PhysicalLength(w) : new PhysicalLength(w + opening);
+            PhysicalLength drawingW = geopile.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES ? new PhysicalLength(w) : new PhysicalLength(w + opening);
             w = new PhysicalLength(w);
 
             //注意y跟z的计量是相反的
@@ -207,7 +207,7 @@ namespace ParatiePlus.Drawing.Figure
             (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(p1));
 
             //如果是jetgrouting的那种形状,给geopile绘图多一个形状
-            if (section.ConcreteSectionType == ConcreteSectionTypeEnum.JetGrouting)
+            if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Secant)
             {
                 // Beta is fixed at 1 here, so drawW1 is always the web length and drawW2 the full
                 // drawn width.

@@ -135,7 +135,7 @@ namespace ParatiePlus.Drawing.Figure
                             if (settlementResults != null)
                             {
                                 string uom = string.Empty;
-                                string uomDistance = ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.DISTRIBUTED_FORCE_INCREASING_X, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                                string uomDistance = ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
                                 // uom is always empty at this point, so the displacement unit is
                                 // always read from the first design assumption of the section.

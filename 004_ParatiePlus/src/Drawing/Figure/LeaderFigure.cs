@@ -159,7 +159,7 @@ namespace ParatiePlus.Drawing.Figure
             // SQUARE and ANGOLAR draw both legs in the unrotated frame using a and b, so the angle
             // is reset to 0. Each path goes back to the origin so the polyline closes where it
             // started.
-            if (Leader.Aspect == LeaderAspectEnum.SQUARE)
+            if (Leader.Aspect == LeaderAspectEnum.HORIZONTAL_VERTICAL)
             {
 
                 polyline.Points.Add(new Point(-a, 0));
@@ -169,7 +169,7 @@ namespace ParatiePlus.Drawing.Figure
                 angle = 0;
 
             }
-            else if (Leader.Aspect == LeaderAspectEnum.ANGOLAR)
+            else if (Leader.Aspect == LeaderAspectEnum.VERTICAL_HORIZONTAL)
             {
                 polyline.Points.Add(new Point(0, -b));
                 polyline.Points.Add(new Point(-a, -b));

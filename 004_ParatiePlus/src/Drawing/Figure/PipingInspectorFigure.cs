@@ -531,17 +531,17 @@ namespace ParatiePlus.Drawing.Figure
 
 
                 str = "Soil Volume=" + NumericUtils.PrintFormat(Velocita) +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.Area, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.AREA, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
                     "\t\t"+" Water Volume="+ NumericUtils.PrintFormat(Workvolume) +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.Area, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.AREA, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
                     "\r\n" + "Ubase = " + NumericUtils.PrintFormat(Math.Max(pSup, A)) + " " +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.Force, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
                     ";\t\t"+" Utop = " + NumericUtils.PrintFormat(U) + " " +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.Force, ParatiePlusModel.Model.Environment.CurrentUomSystem)+
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem)+
                     "\r\n"+"Soil Wgt (W)= " + NumericUtils.PrintFormat(W) + " " +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.Force, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
                     ";\t"+" Qd = " + NumericUtils.PrintFormat( Workload) + " " +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.Force, ParatiePlusModel.Model.Environment.CurrentUomSystem)+
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem)+
                     "\r\n"+"Uplift Fs (W+Qd)/(Ubase-Utop) = " + NumericUtils.PrintFormat(W + Workload) + "/" +
                     NumericUtils.PrintFormat(Math.Max(pSup, A) - U)+ "\t=" +
                      NumericUtils.PrintFormat( Fsuplift);
@@ -560,9 +560,9 @@ namespace ParatiePlus.Drawing.Figure
                 }
 
                 str += "\r\n" + "B = " + NumericUtils.PrintFormat(B) + " " +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.HorizontalLength, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) +
                                     "; Zbase = " + NumericUtils.PrintFormat(Math.Max((double)d.ZMin, p0)) + " " +
-                                UomSystem.GetUomLabel(PhysicalTypeEnum.HorizontalLength, ParatiePlusModel.Model.Environment.CurrentUomSystem) + infoForWarning;
+                                UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + infoForWarning;
             }
 
             return str;

@@ -171,7 +171,7 @@ namespace ParatiePlus.Drawing.Figure
 				// Unit weight of water, 10 in meter-kg units, converted to the current system, so
 				// pressure / pw is a head: 50 gives 5.
 				PhysicalUnitWeight pw = new PhysicalUnitWeight (UomSystem.Convert (new PhysicalUnitWeight (10),
-						UomSystemEnum.MeterKg, Environment.CurrentUomSystem));
+						UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem));
 				var pressureHeight = pressure / pw;
 
 				(ShapeList[3] as Rectangle).Width = 10;
@@ -183,8 +183,8 @@ namespace ParatiePlus.Drawing.Figure
 				// The bar's top edge is placed at Z + head so it hangs down to the marker.
 				Canvas.SetTop (ShapeList[3], GeometryInfo.ZPtoYS (mpInset0.Z.Value.Value + pressureHeight));
 
-				string pressureLabel = UomSystem.GetUomLabel (PhysicalTypeEnum.Pressure, Environment.CurrentUomSystem);
-				string xAxisLabel = UomSystem.GetUomLabel (PhysicalTypeEnum.Z, Environment.CurrentUomSystem);
+				string pressureLabel = UomSystem.GetUomLabel (PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
+				string xAxisLabel = UomSystem.GetUomLabel (PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
 				PressureText.Content = NumericUtils.PrintFormat (pressure) + " " + pressureLabel + " Z=" + NumericUtils.PrintFormat (zVal) + " " + xAxisLabel;
 				PressureText.MinWidth = 30;

@@ -78,7 +78,7 @@ namespace ParatiePlus.Drawing.Figure
 		{
 			PointXZ pointXZ = new PointXZ (((Raker)ModelObject).X, ((Raker)ModelObject).Z);
 			Point pointS = GeometryInfo.PointXZPtoPointS (pointXZ);
-			string zAxisLabel = UomSystem.GetUomLabel (PhysicalTypeEnum.Z, Environment.CurrentUomSystem);
+			string zAxisLabel = UomSystem.GetUomLabel (PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
 			// The unit label follows the number with no space in between.
 			Quota.Content = (NumericUtils.PrintFormat (((Raker)ModelObject).Z) + zAxisLabel);

@@ -158,10 +158,10 @@ namespace ParatiePlus.Drawing.Figure
             // the same placement share panel positions.
             paratieResultViewInfoLeftSide = ServiceLocator.ApplicationService.ParatieSummaryViewInfo.
                 GetByPlacement(DrawingObject.Wall.WallPlacement).
-                GetBySide(WallSideEnum.Left);
+                GetBySide(WallSideEnum.LEFT);
             paratieResultViewInfoRightSide = ServiceLocator.ApplicationService.ParatieSummaryViewInfo.
                 GetByPlacement(DrawingObject.Wall.WallPlacement).
-                GetBySide(WallSideEnum.Right);
+                GetBySide(WallSideEnum.RIGHT);
             
                 
             // Panels go on the drawing canvas, not the sensitive canvas, so they handle their own

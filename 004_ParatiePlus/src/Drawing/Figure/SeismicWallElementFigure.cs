@@ -199,7 +199,7 @@ namespace ParatiePlus.Drawing.Figure
                         // into this build.
                         StepElementBuilder.khCurrent = null;
                     }
-                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.Wood)
+                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.MANUAL)
                     {
                         // The default of 1 is used when no Wood pressure percentage is set.
                         double pressionPercntage = 1;
@@ -221,15 +221,15 @@ namespace ParatiePlus.Drawing.Figure
                         // If the manual mode matches none of these branches, surcharges stays null
                         // and the pressure labels show a default PhysicalPressure.
                         List<IBaseStageElement> surcharges = null;
-                        if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.Wood)
+                        if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.WOOD)
                         {
                             surcharges = StepElementBuilder.CreateWoodSeismicSurcharges(project, _wall, _stage, soilPropertiesList);
                         }
-                        else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.MononobeOkabe2)
+                        else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.MONONOBE_OKABE)
                         {
                             surcharges = StepElementBuilder.CreateMononobeOkabeSeismicSurcharges(project, _wall, _stage, soilPropertiesList);
                         }
-                        else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.MononobeOkabe5Percento)
+                        else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.MONONOBE_OKABE)
                         {
                             surcharges = StepElementBuilder.CreateMononobeOkabeSeismicSurcharges(project, _wall, _stage, soilPropertiesList);
                         }
@@ -265,7 +265,7 @@ namespace ParatiePlus.Drawing.Figure
                     }
                     if (designSection.SeismicOptions.LeftEarthquakeStageId == _stage.Id)
                     {
-                        if (_wall.WallPlacement == WallPlacementEnum.RightSide)
+                        if (_wall.WallPlacement == WallPlacementEnum.RIGHT)
                         {
                             orientationCoeff = -orientationCoeff;
                         }
@@ -273,7 +273,7 @@ namespace ParatiePlus.Drawing.Figure
                     }
                     else if (designSection.SeismicOptions.RightEarthquakeStageId == _stage.Id)
                     {
-                        if (_wall.WallPlacement == WallPlacementEnum.Default)
+                        if (_wall.WallPlacement == WallPlacementEnum.LEFT)
                         {
                             orientationCoeff = -orientationCoeff;
                         }
@@ -288,7 +288,7 @@ namespace ParatiePlus.Drawing.Figure
                     
 
                     //Calcolo Eurocode
-                    if (seismicOptions.SeismicMethod == SeismicMethodEnum.Eurocode)
+                    if (seismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         // In the Eurocode branch the polygon widths at top and bottom come from
                         // Alpha1 and Alpha2 scaled to the current unit. The NTC branch uses a

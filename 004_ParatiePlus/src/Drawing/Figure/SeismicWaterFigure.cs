@@ -212,7 +212,7 @@ namespace ParatiePlus.Drawing.Figure
                 // the drive diagram sits on the left (Sx) or right (Dx) anchor. For a drive wall
                 // between two walls, the opposite anchor is the inner protection zone. For a
                 // resist wall, it is the retained zone.
-                if (_wall.WallPlacement == WallPlacementEnum.OnDrive)
+                if (_wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     if (_wall.ExitCosine.Value.Value > 0)
                     {

@@ -84,7 +84,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // The unit suffix follows the current unit system, so a unit change shows after the
             // next Recalculate.
-            string unitLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.DISPLACEMENT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string unitLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             // Only the elevation Z is printed; X is used solely for placement.
             Quota.Content = NumericUtils.PrintFormat(((SlipRestraint)ModelObject).Z) + unitLabel;

@@ -133,7 +133,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // d1 starts at 1 metre converted to project units, so the shape never gets smaller
             // than that even with no wall elements.
-            d1 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.METRIC, ServiceLocator.MainModelService.GetProject().ProjectUom));
+            d1 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom));
             
             foreach (WallElement wEl in wallElementList) 
             {

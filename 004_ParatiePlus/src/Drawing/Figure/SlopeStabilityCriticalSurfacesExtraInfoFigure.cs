@@ -342,7 +342,7 @@ namespace ParatiePlus.Drawing.Figure
 
                 tmpStr += "\n\n" + ("CALCULATION METHOD: ");
                 string methodStr = Result.MethodType.ToString();
-                if (Result.MethodType == ParatiePlusModel.Model.SlopeStabilityMethodTypeEnum.MPSolution)
+                if (Result.MethodType == ParatiePlusModel.Model.SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
                     methodStr = "M & P";
                 tmpStr += methodStr;
                 TextInfoSlope.Content = tmpStr;

@@ -289,7 +289,7 @@ namespace ParatiePlus.Drawing.Figure
                         string text = "Ka";
                         // The "cv" suffix marks undrained soil. For example, a text reads "Kacv =
                         // 0.5".
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }
@@ -324,7 +324,7 @@ namespace ParatiePlus.Drawing.Figure
                     if (kpValue != null)
                     {
                         string text = "Kp";
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }
@@ -384,7 +384,7 @@ namespace ParatiePlus.Drawing.Figure
                     if (kaValue != null)
                     {
                         string text = "Ka";
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }
@@ -411,7 +411,7 @@ namespace ParatiePlus.Drawing.Figure
                     if (kpValue != null)
                     {
                         string text = "Kp";
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }
@@ -507,7 +507,7 @@ namespace ParatiePlus.Drawing.Figure
                     if (kaValue != null)
                     {
                         string text = "Ka";
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }
@@ -534,7 +534,7 @@ namespace ParatiePlus.Drawing.Figure
                     if (kpValue != null)
                     {
                         string text = "Kp";
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }
@@ -590,7 +590,7 @@ namespace ParatiePlus.Drawing.Figure
                     if (kaValue != null)
                     {
                         string text = "Ka";
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }
@@ -616,7 +616,7 @@ namespace ParatiePlus.Drawing.Figure
                     if (kpValue != null)
                     {
                         string text = "Kp";
-                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.UndrainedC)
+                        if (SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                         {
                             text = text + "cv";
                         }

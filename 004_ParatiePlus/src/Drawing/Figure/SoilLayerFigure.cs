@@ -107,7 +107,7 @@ namespace ParatiePlus.Drawing.Figure
         {
             // ResistanceDip is cast to double in CreateBrushForRock, so the hatching must only be
             // painted when both the quantity and its value exist.
-            return soilLayer.Soil.Behaviour == SoilBehaviourEnum.Rock
+            return soilLayer.Soil.Behaviour == SoilBehaviourEnum.ROCK
                 && soilLayer.Soil.ResistanceWeakPlaneExistance
                 && soilLayer.Soil.ResistanceDip != null
                 && soilLayer.Soil.ResistanceDip.Value.HasValue;

@@ -105,7 +105,7 @@ namespace ParatiePlus.Drawing.Figure
 
             Strut strut = ModelObject as Strut;
 
-            string unit = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string unit = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             PhysicalLength physicalMeterUnitToCurrentUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
 

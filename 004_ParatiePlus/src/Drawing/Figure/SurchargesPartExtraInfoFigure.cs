@@ -116,8 +116,8 @@ namespace ParatiePlus.Drawing.Figure
 
                 var leftBottom = GeometryInfo.PointXZPtoPointS(new PointXZ(pos, quota));
 
-                var pressureMuL = UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure, Environment.CurrentUomSystem);
-                var quotasMuL = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+                var pressureMuL = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
+                var quotasMuL = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 
                 Text.Content = quota.Value.Value.ToString() + " " + quotasMuL;
                 Text.MinWidth = 30;

@@ -319,7 +319,7 @@ namespace ParatiePlus.Drawing.Figure
             // and the mode is Automatic; otherwise the plain surface surcharge maximum is used.
             if (ServiceLocator.ApplicationService.ShowAnalysisTopLineForKa || ServiceLocator.ApplicationService.ShowAnalysisTopLineForKp)
             {
-                if (designsection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.Automatic)
+                if (designsection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.SURCHARGE)
                 {
                     // get max surface surcharge intensity in case of SlopeContribution enabled
                     maxSurfaceSurchargeIntensity = ModelAnalyzer.GetMaximumSurfaceSurchargeAndSlopeContribution(ServiceLocator.ApplicationService.CurrentStage);                   

@@ -108,7 +108,7 @@ namespace ParatiePlus.Drawing.Figure
                 ServiceLocator.ApplicationService.ShowAnalysisTopLineForKp)
             {
                 if (designSection.AnalysisProperty.SlopeContribution ==
-                    SlopeContributionCalculationMode.SlopeAndSurfaceSurcharge)
+                    SlopeContributionCalculationMode.SURCHARGE)
                 {
                     enhMaxValue =
                         ModelAnalyzer.GetMaximumSurfaceSurchargeAndSlopeContribution(
@@ -184,11 +184,11 @@ namespace ParatiePlus.Drawing.Figure
                 // labelled with the pressure unit.
                 if (!(ModelObject as SurfaceSurcharge).Concentrated)
                 {
-                    pressureUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                    pressureUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                 }
                 else
                 {
-                    pressureUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.LineForce, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                    pressureUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                 }
 
                 // The label shows the pressure times the stage multiplier, not the scaled drawing

@@ -188,7 +188,7 @@ namespace ParatiePlus.Drawing.Figure
                 double multiplier = surfaceSurchargesStageDepend[currentSurfaceSurcharge][ServiceLocator.ApplicationService.CurrentStage].Multiplier.Value.Value;        
                 if (ServiceLocator.ApplicationService.ShowAnalysisTopLineForKa || ServiceLocator.ApplicationService.ShowAnalysisTopLineForKp)
                 {
-                    if (designSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.ContributionReducesOverload)
+                    if (designSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.SURCHARGE)
                     {
                         surfaceSurchargeIntensity = ModelAnalyzer.GetMaximumSurfaceSurchargeAndSlopeContribution(ServiceLocator.ApplicationService.CurrentStage);
                     }

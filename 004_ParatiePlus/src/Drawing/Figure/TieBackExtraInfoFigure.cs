@@ -213,8 +213,8 @@ namespace ParatiePlus.Drawing.Figure {
 
 
 
-                var uomLabelLine = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-                var uomStrLabelforce = UomSystem.GetUomLabel(PhysicalTypeEnum.Force, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                var uomLabelLine = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                var uomStrLabelforce = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
 
                 Text.Content = preloadstring + $" {uomStrLabelforce}/{uomLabelLine}";
@@ -342,7 +342,7 @@ namespace ParatiePlus.Drawing.Figure {
 
             Point point3 = GeometryInfo.PointXZPtoPointS(pointXZ3);
 
-            var uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            var uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
 
             Quota.Content = NumericUtils.PrintFormat((ModelObject as TieBack).Z) + $"{uomLabel}";

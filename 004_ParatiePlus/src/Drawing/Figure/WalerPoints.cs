@@ -42,7 +42,7 @@ namespace ParatiePlus.Drawing.Figure
             P.Add(bf.GeometryInfo.PointXZPtoPointS(p));
             if (waler.Section != null)
             {
-                if (waler.Section.WalerSectionType == WalerSectionTypeEnum.Rectangular)
+                if (waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
                 {
                     // Width runs along the local x axis and Height along the local z axis. For
                     // example, width 0.5 and height 0.8 give corners at (0,-0.4), (0.5,-0.4),
@@ -72,7 +72,7 @@ namespace ParatiePlus.Drawing.Figure
                     var TfValue = waler.Section.SteelProfile.Tf.Value.Value;
                     var TwValue = waler.Section.SteelProfile.Tw.Value.Value;
 
-                    if (waler.Section.WalerSectionType == WalerSectionTypeEnum.Zeta)
+                    if (waler.Section.WalerSectionType == WalerSectionTypeEnum.CC)
                     {
                         //primo punto in alto
                         p += Rotate(angle, new PointXZ(0, -web));
@@ -114,7 +114,7 @@ namespace ParatiePlus.Drawing.Figure
                     {
                         switch (waler.Section.WalerSectionType)
                         {
-                            case WalerSectionTypeEnum.UChannel:
+                            case WalerSectionTypeEnum.H:
                                 // The channel outline starts half a Bf below start and walks
                                 // around both flanges and the web. Its z steps add up to zero, so
                                 // it ends back at start.
@@ -145,7 +145,7 @@ namespace ParatiePlus.Drawing.Figure
                                 p += Rotate(angle, new PointXZ(0, -web / 2));
                                 P.Add(bf.GeometryInfo.PointXZPtoPointS(p));
                                 break; 
-                            case WalerSectionTypeEnum.HE:
+                            case WalerSectionTypeEnum.HH:
                                 //primo punto in alto
                                 p += Rotate(angle, new PointXZ(0, -web));
                                 P.Add(bf.GeometryInfo.PointXZPtoPointS(p));
@@ -216,7 +216,7 @@ namespace ParatiePlus.Drawing.Figure
             //Lista da restituire
             List<Shape> shapes = new List<Shape>();
 
-            if (waler.Section != null && waler.Section.WalerSectionType == WalerSectionTypeEnum.Rectangular)
+            if (waler.Section != null && waler.Section.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
             {
                 PhysicalAngle angle = waler.Angle;
                 // Same 180° rule as in getWalerShape, so the bars stay inside the drawn outline.

@@ -166,7 +166,7 @@ public class WallElementFigure : BaseFigure
             webFieldMember = new PhysicalLength(0);
         }
 
-        var xRectMax = w.Section.SectionType == WallSectionTypeEnum.DiaphragmWall ? new PhysicalLength(width) : new PhysicalLength((PhysicalBase)width + (PhysicalBase)webFieldMember);
+        var xRectMax = w.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES ? new PhysicalLength(width) : new PhysicalLength((PhysicalBase)width + (PhysicalBase)webFieldMember);
         width = new PhysicalLength(width);
         var pointxzMin = new PointXZ(xMin, y1);
         var pointxzxMax = new PointXZ(xMin + xRectMax, y1);
@@ -176,7 +176,7 @@ public class WallElementFigure : BaseFigure
         (this.ShapeList[0] as Polyline).Points = new PointCollection();
         // Resetting the collections drops the points from the previous pass; without it each
         // recalculation would append another outline.
-        if (s.ConcreteSectionType == ConcreteSectionTypeEnum.DoublePerforatedSet)
+        if (s.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
         {
             (this.ShapeList[1] as Polyline).Points = new PointCollection();
         }
@@ -195,7 +195,7 @@ public class WallElementFigure : BaseFigure
         (this.ShapeList[0] as Polyline).Points.Add(this.GeometryInfo.PointXZPtoPointS(pointxzMin));
         // The inner outline starts at the web length and spans to the full width when the exit
         // cosine is positive; otherwise it spans from the left edge to the front thickness.
-        if (s.ConcreteSectionType == ConcreteSectionTypeEnum.DoublePerforatedSet)
+        if (s.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
         {
             var ag = w.Wall.ExitCosine.Value.Value;
             PhysicalLength webLength = s.ConcreteWebLength;

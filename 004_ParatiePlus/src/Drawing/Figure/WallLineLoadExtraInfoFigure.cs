@@ -115,8 +115,8 @@ namespace ParatiePlus.Drawing.Figure
             // The result of this conversion is discarded. Only the anchor point computed above is
             // used for placement.
             this.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(value2 + x1 / 2.0), new PhysicalLength(((PhysicalBase)physicalLength).Value.Value + Math.Abs(x1 / 2.0))));
-            string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LengthPerLength, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.ForcePerLength, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string str2 = ((this.ModelObject as WallLineLoad).IsConnectedToSlaveNode ? " (slave)" : "");
             WallLineLoad wallLineLoad = this.ModelObject as WallLineLoad;
             // The stage multiplier is read from the parent's dictionary, keyed by load and then by

@@ -111,7 +111,7 @@ namespace ParatiePlus.Drawing.Figure
 
             //Show Extra-info
             string multiplierString = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)Stage.Parent.StageWallSurchargeDependentDataDictionary[ws][Stage].Multiplier);
-            string label = ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string label = ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string condition = ws.IsConnectedToSlaveNode ? " (slave)" : "";
             this.TextTop.Content = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)topVal) + " * " + multiplierString + " " + label + condition;
             this.TextTop.MinWidth = 30;

@@ -98,7 +98,7 @@ namespace ParatiePlus.Drawing.Figure
 
 				Point point = GeometryInfo.PointXZPtoPointS(pointXZ);
 
-                string uomElevation = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                string uomElevation = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                 Text.Content = NumericUtils.PrintFormat(elevation) + " " + uomElevation;
                 Text.MinWidth = 30;
 				Text.MaxWidth = 400;

@@ -168,7 +168,7 @@ namespace ParatiePlus.Drawing.Figure
             // Left, Right, LeftMiddle and RightMiddle have exactly one lining. SetLiningGeometry
             // always fills StartX/EndX/StartZ/EndZ and the balance values for them, so no null
             // check is made here.
-            if (WaterLinePart.WaterLinePartType != WaterLinePartTypeEnum.Middle)
+            if (WaterLinePart.WaterLinePartType != WaterLinePartTypeEnum.MIDDLE)
             {
                 // A negative coefficient (Right, LeftMiddle) places the lining outline 10–20 px to
                 // the right of StartX - 0.5 m. A positive one places it 10–20 px to the left of
@@ -700,7 +700,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // Left part: the lining is placed at the left wall, or at the right wall when the left
             // wall is missing or disabled.
-            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.Left)
+            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
             {
                 //Linea freatica a valle
                 topLinePart = ServiceLocator.TopLineService.GetTopLinePartLeftByTopLine(stage.TopLine);
@@ -756,7 +756,7 @@ namespace ParatiePlus.Drawing.Figure
             // Right part: the lining is placed at the right wall, or at the left wall when the
             // right wall is missing or disabled. Here StartX lies right of the wall and EndX left
             // of it, with a 0.8 m margin instead of 1.2 m.
-            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.Right)
+            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
             {
                 //Linea freatica a monte
                 topLinePart = ServiceLocator.TopLineService.GetTopLinePartRightByTopLine(stage.TopLine);
@@ -801,7 +801,7 @@ namespace ParatiePlus.Drawing.Figure
             // LeftMiddle is placed at the left wall with the same layout as a Right part, using
             // the first point of the middle top line. It does not check whether the wall is
             // enabled.
-            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LeftMiddle) //PER DRAWING
+            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT) //PER DRAWING
             {
                 topLinePart = ServiceLocator.TopLineService.GetTopLinePartMiddleByTopLine(stage.TopLine);
 
@@ -836,7 +836,7 @@ namespace ParatiePlus.Drawing.Figure
             }
             // RightMiddle is placed at the right wall with the same layout as a Left part, using
             // the last point of the middle top line.
-            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RightMiddle) //PER DRAWING
+            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT) //PER DRAWING
             {
                 topLinePart = ServiceLocator.TopLineService.GetTopLinePartMiddleByTopLine(stage.TopLine);
 
@@ -875,7 +875,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // Middle part: it can carry a lining at each wall, computed independently into the
             // first and the *_2 sets.
-            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.Middle)
+            if (WaterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
             {
 
                 topLinePart = ServiceLocator.TopLineService.GetTopLinePartMiddleByTopLine(stage.TopLine);
@@ -926,7 +926,7 @@ namespace ParatiePlus.Drawing.Figure
                 {
                     // Evaluated only while not dragging, which latches isLiningMiddleLeft for the
                     // next drag.
-                    if (!this.DrawingObject.isDragging && (ExcavationType == ProblemTypeEnum.Undrained || ExcavationType == ProblemTypeEnum.Both))
+                    if (!this.DrawingObject.isDragging && (ExcavationType == ProblemTypeEnum.RightSideExcavation || ExcavationType == ProblemTypeEnum.FacingWalls))
                     {
                         isLiningMiddleLeft = true;
                         //Trasferimento su destra
@@ -976,7 +976,7 @@ namespace ParatiePlus.Drawing.Figure
                 // keyed to Drained or Both.
                 if (water.LiningRightWall)
                 {
-                    if(!this.DrawingObject.isDragging && (ExcavationType == ProblemTypeEnum.Drained || ExcavationType == ProblemTypeEnum.Both))
+                    if(!this.DrawingObject.isDragging && (ExcavationType == ProblemTypeEnum.LeftSideExcavation || ExcavationType == ProblemTypeEnum.FacingWalls))
                     {
                         isLiningMiddleRight = true;
                         //Trasferimento su sinistra

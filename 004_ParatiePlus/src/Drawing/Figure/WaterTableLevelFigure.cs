@@ -133,7 +133,7 @@ public class WaterTableLevelFigure : BaseFigure
     PhysicalLength maxElevation = null;
     ICollection<PointZP> collection = null;
     // Any placement other than LeftWall reads the right wall's collections.
-    if (wall.WallPlacement == WallPlacementEnum.LeftWall)
+    if (wall.WallPlacement == WallPlacementEnum.LEFT)
     {
       // A WaterTO reads its OC collections instead of the base model collections.
       if (water is WaterTO)

@@ -173,7 +173,7 @@ namespace ParatiePlus.Drawing.Figure
       ICollection<PointZP> waterPressureOnWallPoints = null;
       // The WaterTO copy keeps its lists in the ...OC properties. Any other Water is read from the
       // plain properties.
-      if (wall.WallPlacement == WallPlacementEnum.Left)
+      if (wall.WallPlacement == WallPlacementEnum.LEFT)
       {
         if (water is TransferObject.WaterTO)
         {
@@ -244,7 +244,7 @@ namespace ParatiePlus.Drawing.Figure
     {
       List<PointZP> pointsZPConverted = new List<PointZP>();
       ICollection<PointZP> waterPressureOnWallPoints = null;
-      if (wall.WallPlacement == WallPlacementEnum.Left)
+      if (wall.WallPlacement == WallPlacementEnum.LEFT)
       {
         if (water is TransferObject.WaterTO)
         {

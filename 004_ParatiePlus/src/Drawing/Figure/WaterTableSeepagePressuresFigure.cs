@@ -138,8 +138,8 @@ namespace ParatiePlus.Drawing.Figure
         }
       }
       string title_imp = "Water Pressures on wall calculated by SEEPAGE";
-      string unit_imp = UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure, Environment.CurrentUomSystem);
-      string unit_imp2 = UomSystem.GetUomLabel(PhysicalTypeEnum.Density, Environment.CurrentUomSystem);
+      string unit_imp = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
+      string unit_imp2 = UomSystem.GetUomLabel(PhysicalTypeEnum.UNIT_WEIGHT, Environment.CurrentUomSystem);
       // unit_imp2 is computed but not passed to the table.
       ResultsTableView rt = new ResultsTableView(wall, title_imp, unit_imp, ws, es, false, false);
       rt.ShowDialog();
@@ -188,7 +188,7 @@ namespace ParatiePlus.Drawing.Figure
     {
       PhysicalPressure pressureMax = null;
       ICollection<PointZP> waterPressureOnWallPoints = null;
-      if (wall.WallPlacement == WallPlacementEnum.Left)
+      if (wall.WallPlacement == WallPlacementEnum.LEFT)
       {
         if (water is TransferObject.WaterTO)
         {
@@ -256,7 +256,7 @@ namespace ParatiePlus.Drawing.Figure
     {
       List<PointZP> pointsZPConverted = new List<PointZP>();
       ICollection<PointZP> waterPressureOnWallPoints = null;
-      if (wall.WallPlacement == WallPlacementEnum.Left)
+      if (wall.WallPlacement == WallPlacementEnum.LEFT)
       {
         if (water is TransferObject.WaterTO)
         {

@@ -62,47 +62,47 @@ namespace ParatiePlus.Drawing.Util
             // ENVELOPE_SHEAR_CAPACITY_STEELWORLD and ENVELOPE_SHEAR_CAPACITY_CAVER are not
             // registered, so Draw(type) on either of them throws. A new ResultType needs a line
             // here, and a title case in GetResultsDiagramRes if it gets a diagram.
-            Draw(ResultType.HORIZONTAL_DISPLACEMENT, false);
-            Draw(ResultType.VERTICAL_DISPLACEMENT, false);
+            Draw(ResultType.DISPLACEMENT, false);
+            Draw(ResultType.ZDISPLACEMENT, false);
             Draw(ResultType.BEAM_MOMENT, false);
             Draw(ResultType.BEAM_SHEAR, false);
-            Draw(ResultType.BEAM_AXIAL_FORCE, false);
+            Draw(ResultType.BEAM_AXIAL, false);
             Draw(ResultType.SLAB_MOMENT, false);
             Draw(ResultType.SLAB_SHEAR, false);
             Draw(ResultType.BEAM_HOOP_FORCE, false);
-            Draw(ResultType.SOIL_SIGMA_H, false);
-            Draw(ResultType.SOIL_SIGMA_V, false);
-            Draw(ResultType.SOIL_PORE_PRESSURES, false);
-            Draw(ResultType.SOIL_HYDRO_GRADIENT, false);
+            Draw(ResultType.SOIL_SIGMAH, false);
+            Draw(ResultType.SOIL_SIGMAV, false);
+            Draw(ResultType.SOIL_PORE, false);
+            Draw(ResultType.SOIL_GRADIENT, false);
             Draw(ResultType.SOIL_USTAR, false);
-            Draw(ResultType.SOIL_SIGMA_H_A, false);
-            Draw(ResultType.COHESIVE_STRENGTH_A, false);
-            Draw(ResultType.COHESIVE_STRENGTH_P, false);
-            Draw(ResultType.SOIL_SIGMA_H_P, false);
-            Draw(ResultType.ENVELOPE_CD_RATIO_MOMENT, false);
-            Draw(ResultType.ENVELOPE_CD_RATIO_SHEAR, false);
-            Draw(ResultType.WIDTH_OF_CRUCK, false);
-            Draw(ResultType.ENVELOPE_STEEL_RATIO_MOMENT, false);
-            Draw(ResultType.ENVELOPE_STEEL_RATIO_SHEAR, false);
-            Draw(ResultType.COMBINED_1LEG_AXIAL_LEFT, false);
-            Draw(ResultType.COMBINED_1LEG_AXIAL_RIGHT, false);
-            Draw(ResultType.COMBINED_1LEG_JOINT_MOMENT, false);
-            Draw(ResultType.COMBINED_1LEG_JOINT_DEFORMATION, false);
-            Draw(ResultType.COMBINED_1LEG_JOINT_FORCE, false);
-            Draw(ResultType.COMBINED_1LEG_MOMENT, false);
-            Draw(ResultType.COMBINED_1LEG_SHEAR, false);
-            Draw(ResultType.SOIL_TAU, false);
-            Draw(ResultType.ENVELOPE_CD_RATIO_CONCRETE, false);
-            Draw(ResultType.ENVELOPE_CD_RATIO_REBAR, false);
+            Draw(ResultType.SOIL_SU_A, false);
+            Draw(ResultType.SOIL_APPCOHE_A, false);
+            Draw(ResultType.SOIL_APPCOHE_P, false);
+            Draw(ResultType.SOIL_SU_P, false);
+            Draw(ResultType.ENVELOPE_RATIO_MOMENT_CAVER, false);
+            Draw(ResultType.ENVELOPE_RATIO_SHEAR_CAVER, false);
+            Draw(ResultType.ENVELOPE_CRACK_WIDTH, false);
+            Draw(ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD, false);
+            Draw(ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD, false);
+            Draw(ResultType.AXIAL_LEFT_LEG, false);
+            Draw(ResultType.AXIAL_RIGHT_LEG, false);
+            Draw(ResultType.CWALL_MOMENT, false);
+            Draw(ResultType.JOINT_PLASTIC_DEFORMATION, false);
+            Draw(ResultType.JOINT_UNIT_SHEAR_FORCE, false);
+            Draw(ResultType.ONE_LEG_MOMENT, false);
+            Draw(ResultType.ONE_LEG_SHEAR, false);
+            Draw(ResultType.SOIL_ZTAU, false);
+            Draw(ResultType.ENVELOPE_RATIO_CONCRETE, false);
+            Draw(ResultType.ENVELOPE_RATIO_REBAR, false);
             Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD, false);
             Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER, false);
-            Draw(ResultType.HOMOGENIZED_SOIL_VC_MODEL, false);
-            Draw(ResultType.HOMOGENIZED_SOIL_UR_MODEL, false);
-            Draw(ResultType.CONCRETE_PEQ, false);
-            Draw(ResultType.HOMOGENIZED_SOIL_MODULUS_VC_MODEL, false);
-            Draw(ResultType.HOMOGENIZED_SOIL_MODULUS_UR_MODEL, false);
-            Draw(ResultType.HOMOGENIZED_SOIL_MODULUS, false);
-            Draw(ResultType.HOMOGENIZED_SOIL_DRY_UNIT_WEIGHT, false);
+            Draw(ResultType.SOIL_EVC, false);
+            Draw(ResultType.SOIL_EUR, false);
+            Draw(ResultType.SOIL_PEQ, false);
+            Draw(ResultType.SOIL_KVC, false);
+            Draw(ResultType.SOIL_KUR, false);
+            Draw(ResultType.SOIL_EU, false);
+            Draw(ResultType.SOIL_KU, false);
             DrawSpanBucklingResult = false;
             DrawSpanLateralResult = false;
             DrawWireResult = false;
@@ -484,56 +484,56 @@ namespace ParatiePlus.Drawing.Util
             // same in every language.
             switch (type)
             {
-                case ResultType.HORIZONTAL_DISPLACEMENT:
+                case ResultType.DISPLACEMENT:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleYDisplacement;
 
-                case ResultType.VERTICAL_DISPLACEMENT:
+                case ResultType.ZDISPLACEMENT:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleZDisplacement;
 
-                case ResultType.COMBINED_1LEG_AXIAL_LEFT:
+                case ResultType.AXIAL_LEFT_LEG:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleAxialLeft;
-                case ResultType.COMBINED_1LEG_AXIAL_RIGHT:
+                case ResultType.AXIAL_RIGHT_LEG:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleAxialRight;
-                case ResultType.COMBINED_1LEG_JOINT_MOMENT:
+                case ResultType.CWALL_MOMENT:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleCwallMoment;
-                case ResultType.COMBINED_1LEG_JOINT_DEFORMATION:
+                case ResultType.JOINT_PLASTIC_DEFORMATION:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleJointDeformation;
-                case ResultType.COMBINED_1LEG_JOINT_FORCE:
+                case ResultType.JOINT_UNIT_SHEAR_FORCE:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleJointForce;
-                case ResultType.COMBINED_1LEG_MOMENT:
+                case ResultType.ONE_LEG_MOMENT:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleOneLegMoment;
-                case ResultType.COMBINED_1LEG_SHEAR:
+                case ResultType.ONE_LEG_SHEAR:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleOneLegShear;
 
-                case ResultType.SOIL_SIGMA_H:
+                case ResultType.SOIL_SIGMAH:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilSigmah;
-                case ResultType.SOIL_SIGMA_V:
+                case ResultType.SOIL_SIGMAV:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilSigmav;
-                case ResultType.SOIL_TAU:
+                case ResultType.SOIL_ZTAU:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilZtau;
-                case ResultType.SOIL_PORE_PRESSURES:
+                case ResultType.SOIL_PORE:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilPore;
-                case ResultType.SOIL_HYDRO_GRADIENT:
+                case ResultType.SOIL_GRADIENT:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilGradient;
                 case ResultType.SOIL_USTAR:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilUstar;
-                case ResultType.SOIL_SIGMA_H_A:
+                case ResultType.SOIL_SU_A:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilSuA;
-                case ResultType.SOIL_SIGMA_H_P:
+                case ResultType.SOIL_SU_P:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilSuP;
-                case ResultType.HOMOGENIZED_SOIL_VC_MODEL:
+                case ResultType.SOIL_EVC:
                     return "Evc";
-                case ResultType.HOMOGENIZED_SOIL_UR_MODEL:
+                case ResultType.SOIL_EUR:
                     return "Eur";
-                case ResultType.HOMOGENIZED_SOIL_MODULUS_VC_MODEL:
+                case ResultType.SOIL_KVC:
                     return "Kvc";
-                case ResultType.HOMOGENIZED_SOIL_MODULUS_UR_MODEL:
+                case ResultType.SOIL_KUR:
                     return "Kur";
-                case ResultType.HOMOGENIZED_SOIL_MODULUS:
+                case ResultType.SOIL_EU:
                     return "Eu";
-                case ResultType.HOMOGENIZED_SOIL_DRY_UNIT_WEIGHT:
+                case ResultType.SOIL_KU:
                     return "Ku";
-                case ResultType.CONCRETE_PEQ:
+                case ResultType.SOIL_PEQ:
                     return "Peq";
                 case ResultType.BEAM_MOMENT:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleBeamMoment;
@@ -545,22 +545,22 @@ namespace ParatiePlus.Drawing.Util
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSlabShear;
                 case ResultType.BEAM_HOOP_FORCE:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleBeamHoopForce;
-                case ResultType.BEAM_AXIAL_FORCE:
+                case ResultType.BEAM_AXIAL:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleBeamAxial;
 
-                case ResultType.ENVELOPE_STEEL_RATIO_MOMENT:
+                case ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSteelRatioMoment;
-                case ResultType.ENVELOPE_STEEL_RATIO_SHEAR:
+                case ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSteelRatioShear;
-                case ResultType.ENVELOPE_CD_RATIO_MOMENT:
+                case ResultType.ENVELOPE_RATIO_MOMENT_CAVER:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleCaverRatioMoment;
-                case ResultType.ENVELOPE_CD_RATIO_SHEAR:
+                case ResultType.ENVELOPE_RATIO_SHEAR_CAVER:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleCaverRatioShear;
-                case ResultType.WIDTH_OF_CRUCK:
+                case ResultType.ENVELOPE_CRACK_WIDTH:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleCrackWidth;
-                case ResultType.ENVELOPE_CD_RATIO_CONCRETE:
+                case ResultType.ENVELOPE_RATIO_CONCRETE:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleCaverRatioConcrete;
-                case ResultType.ENVELOPE_CD_RATIO_REBAR:
+                case ResultType.ENVELOPE_RATIO_REBAR:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleCaverRatioRebar;
                 case ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD:
                     // The capacity envelope types have no title. Asking for one shows a box and
@@ -576,9 +576,9 @@ namespace ParatiePlus.Drawing.Util
                 case ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER:
                     MessageBox.Show("GraphicOptions.GetResultsDiagramRes: ENVELOPE_SHEAR_CAPACITY_CAVER unknown");
                     throw new NotSupportedException("GraphicOptions.GetResultsDiagramRes: ENVELOPE_SHEAR_CAPACITY_CAVER unknown");
-                case ResultType.COHESIVE_STRENGTH_A:
+                case ResultType.SOIL_APPCOHE_A:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilAppcoheA;
-                case ResultType.COHESIVE_STRENGTH_P:
+                case ResultType.SOIL_APPCOHE_P:
                     return ParatiePlusLocalization.ResultsDiagramRes.TitleSoilAppcoheP;
                 // Any type without a case, including new enum members, also shows a box and
                 // throws.

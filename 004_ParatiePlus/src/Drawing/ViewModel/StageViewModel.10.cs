@@ -167,7 +167,7 @@ namespace ParatiePlus.Drawing.ViewModel
         {
             // The contour map only exists when the critical surface was found with the FoS contour
             // method. The legend below does not check the method.
-            if (_graphicOptions.DrawSlopeStabilityFoSContour && Stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.FoSContourCriticalMap)
+            if (_graphicOptions.DrawSlopeStabilityFoSContour && Stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
             {
                 DesignAssumption designAssumption = _currentDesignAssumption ?? ServiceLocator.ApplicationService.CurrentDesignAssumption;
                 if (ServiceLocator.SlopeStabilityService.AreValidResultsPresent(Stage, designAssumption))
@@ -239,7 +239,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         if (_graphicOptions.DrawSlopeStabilitySliceEiForces)
                         {
                             //x inter-slice compression
-                            List<CoordinateValuePair> values = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.InterSliceCompression).Item1;
+                            List<CoordinateValuePair> values = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.EI).Item1;
                             valuesArrayList.Add(values);
                             string s1 = string.Empty;
                             if (values != null && values.Count > 0)
@@ -262,7 +262,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         if (_graphicOptions.DrawSlopeStabilitySliceXiForces)
                         {
                             //x inter-slice shear force
-                            List<CoordinateValuePair> values = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.InterSliceShear).Item1;
+                            List<CoordinateValuePair> values = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.XI).Item1;
                             valuesArrayList.Add(values);
                             string s1 = string.Empty;
                             if (values != null && values.Count > 0)
@@ -281,7 +281,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         if (_graphicOptions.DrawSlopeStabilitySliceSmForces)
                         {
                             //x mobilized shear force
-                            List<CoordinateValuePair> values2 = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.SliceBaseMobilizedShear).Item1;
+                            List<CoordinateValuePair> values2 = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.SM).Item1;
                             valuesArrayList2.Add(values2);
                             string s2 = string.Empty;
                             if (values2 != null && values2.Count > 0)
@@ -301,7 +301,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         if (_graphicOptions.DrawSlopeStabilitySliceNpForces)
                         {
                             //x normal reaction forces
-                            List<CoordinateValuePair> values2 = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.SliceBaseNormalReaction).Item1;
+                            List<CoordinateValuePair> values2 = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.NP).Item1;
                             valuesArrayList2.Add(values2);
                             string s2 = string.Empty;
                             if (values2 != null && values2.Count > 0)
@@ -325,7 +325,7 @@ namespace ParatiePlus.Drawing.ViewModel
                             {
                                 // The unit label is fetched only after the legend strings are
                                 // built, so those strings do not contain it.
-                                uom = UomSystem.GetUomLabel(PhysicalTypeEnum.Force, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                                uom = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                                 slopeStabilitySliceForcesDO = new SlopeStabilitySliceForcesDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, valuesArrayList, new List<List<CoordinateValuePair>>(), ZTop, minValue, maxValueAbs, uom, labelList, false, firstWall, false, _graphicOptions);
                                 // The callback lets the diagram ask for a redraw through the
                                 // property that currently holds it.
@@ -343,7 +343,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         {
                             if (maxValueAbs2 != 0 || minValue2 != 0)
                             {
-                                uom = UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                                uom = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                                 slopeStabilitySliceForcesDO = new SlopeStabilitySliceForcesDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, valuesArrayList2, new List<List<CoordinateValuePair>>(), ZTop2, minValue2, maxValueAbs2, uom, labelList2, false, firstWall, true, _graphicOptions);
                                 slopeStabilitySliceForcesDO.CallbackRecalculate = UpdateAllSliceStressesDO;
                             }

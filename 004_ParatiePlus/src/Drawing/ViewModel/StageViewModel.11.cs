@@ -148,7 +148,7 @@ namespace ParatiePlus.Drawing.ViewModel {
         public void DrawGrid() {
             // erase
             GridCanvas.Children.RemoveRange(0, GridCanvas.Children.Count);
-            string abbreviation = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string abbreviation = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             // A zero ActualWidth or ActualHeight means the view has not been laid out; drawing
             // then would give grid bounds built only from the margins.
             if (_graphicOptions.DrawStageGrid && this.View.ActualHeight != 0 && this.View.ActualWidth != 0) {

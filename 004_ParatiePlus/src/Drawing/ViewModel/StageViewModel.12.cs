@@ -117,7 +117,7 @@ namespace ParatiePlus.Drawing.ViewModel
             // The list is replaced on every call, so when neither displacement nor slave drawing
             // is enabled, or no case exists, the view ends with an empty list.
             ResultDisplacementsDOList = new List<ResultDisplacementsDO>();
-            if (_graphicOptions.Draw(ResultType.DISPLACEMENT) || _graphicOptions.Draw(ResultType.SLAVE))
+            if (_graphicOptions.Draw(ResultType.DISPLACEMENT) || _graphicOptions.Draw(ResultType.ZDISPLACEMENT))
             {
                 if (assumption != null)
                 {
@@ -128,9 +128,9 @@ namespace ParatiePlus.Drawing.ViewModel
                         resultTypeList.Add(ResultType.DISPLACEMENT);
                     }
 
-                    if (_graphicOptions.Draw(ResultType.SLAVE))
+                    if (_graphicOptions.Draw(ResultType.ZDISPLACEMENT))
                     {
-                        resultTypeList.Add(ResultType.SLAVE);
+                        resultTypeList.Add(ResultType.ZDISPLACEMENT);
                     }
 
                     //Use envelope result on deformation graph

@@ -41,7 +41,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
     /// </summary>
     public void DrawResultBeamMoment()
     {
-        if (!_graphicOptions.Draw(ResultType.Moment))
+        if (!_graphicOptions.Draw(ResultType.BEAM_MOMENT))
         {
             return;
         }
@@ -81,7 +81,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                             // Only SLS pairs go into newDesignAssumptionIdAndStageIdList and
                             // designAssumptionSlsIdList. Those two lists drive the Caver capacity
                             // envelope, so its capacity comes from SLS cases only.
-                            if (da.LimitState == LimitStateEnum.SLS)
+                            if (da.LimitState == LimitStateEnum.SERVICE)
                             {
                                 newDesignAssumptionIdAndStageIdList.Add(Tuple.Create(tuple.Item1, tuple.Item2));
                                 if (!designAssumptionSlsIdList.Contains(tuple.Item1))
@@ -157,10 +157,10 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                         // loop, the variable holds only the service for the last element.
                         caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(_stage.Parent, designAssumptionSlsIdList, wallElement.Wall);
                         var caverDomainResultService = ServiceLocator.VerificationService.GetCaverDomainResultService();
-                        if (caverResultService != null && _graphicOptions.Draw(ResultType.CaverMomentCapacity))
+                        if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER))
                         {
-                            var caverMomentCapacityEnvelopeLeftList = caverResultService.GetEnvelopeLeftOrRight((int)ResultType.CaverMomentCapacity, false, newDesignAssumptionIdAndStageIdList, _stage.Parent, wallElement);
-                            var caverMomentCapacityEnvelopeRightList = caverResultService.GetEnvelopeLeftOrRight((int)ResultType.CaverMomentCapacity, true, newDesignAssumptionIdAndStageIdList, _stage.Parent, wallElement);
+                            var caverMomentCapacityEnvelopeLeftList = caverResultService.GetEnvelopeLeftOrRight((int)ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER, false, newDesignAssumptionIdAndStageIdList, _stage.Parent, wallElement);
+                            var caverMomentCapacityEnvelopeRightList = caverResultService.GetEnvelopeLeftOrRight((int)ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER, true, newDesignAssumptionIdAndStageIdList, _stage.Parent, wallElement);
                             if (caverMomentCapacityEnvelopeLeftList != null)
                             {
                                 foreach (var caverEnvelopePair in caverMomentCapacityEnvelopeLeftList)
@@ -206,7 +206,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                         }
 
                         steelWorldResultService = ServiceLocator.VerificationService.GetSteelWorldResultServiceForEnvelope(_stage.Parent, designAssumptionFlsIdList, wallElement.Wall);
-                        if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.SteelWorldMomentCapacity))
+                        if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD))
                         {
                             // Any SteelWorld error for this element, stage and design assumption
                             // hides the steel capacity diagram and records the messages. If
@@ -228,7 +228,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                             {
                                 // Unlike Caver, the steel envelope uses the full pair list, not
                                 // just the SLS pairs.
-                                var steelWorldMomentCapacityEnvelopeList = steelWorldResultService.GetEnvelope((int)ResultType.SteelWorldMomentCapacity, designAssumptionIdAndStageIdList, _stage.Parent, wallElement);
+                                var steelWorldMomentCapacityEnvelopeList = steelWorldResultService.GetEnvelope((int)ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD, designAssumptionIdAndStageIdList, _stage.Parent, wallElement);
                                 if (steelWorldMomentCapacityEnvelopeList != null)
                                 {
                                     foreach (var steelWorldEnvelopePair in steelWorldMomentCapacityEnvelopeList)
@@ -289,7 +289,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                     }
                     //CAVER end
 
-                    if (_graphicOptions.Draw(ResultType.Moment))
+                    if (_graphicOptions.Draw(ResultType.BEAM_MOMENT))
                     {
                         foreach (var wallElement in wallElementList)
                         {
@@ -322,7 +322,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
             {
                 // In single-case mode the common scale comes from GetMaxForSlabAndWall, and every
                 // diagram below uses it.
-                localMaxValue = this.GetMaxForSlabAndWall(designAssumption, ResultType.Moment);
+                localMaxValue = this.GetMaxForSlabAndWall(designAssumption, ResultType.BEAM_MOMENT);
 
                 ParatieBeamResultService paratieBeamResultService = ServiceLocator.AnalysisService.GetParatieBeamResultService(this._stage.Parent, designAssumption, false);
                 CaverResultService caverResultService = ServiceLocator.VerificationService.GetCaverResultService(_stage.Parent, designAssumption);
@@ -343,7 +343,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                         caverMomentCapacityByElementGivenDesignSectionDic.Add(wallElement, new List<ZValuePair>());
                         steelWorldMomentCapacityByElementGivenDesignSectionDic.Add(wallElement, new List<ZValuePair>());
 
-                        if (caverResultService != null && _graphicOptions.Draw(ResultType.CaverMomentCapacity))
+                        if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER))
                         {
                             var caverMomentCapacityList = caverResultService.GetSafetyFactorResult(wallElement.Id, this._stage.Id, designAssumption.Id);
                             if (caverMomentCapacityList != null)
@@ -367,7 +367,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                             }
                         }
 
-                        if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.SteelWorldMomentCapacity))
+                        if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD))
                         {
                             // The same error rule as in envelope mode applies: any error hides the
                             // steel diagram for this element, and the last element's messages win.
@@ -401,7 +401,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                         }
                     }
 
-                    if (this._graphicOptions.Draw(ResultType.Moment))
+                    if (this._graphicOptions.Draw(ResultType.BEAM_MOMENT))
                     {
                         foreach (var wallElement in wallElementList)
                         {

@@ -43,7 +43,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
             // When shear drawing is off, the method returns before the lists are replaced, so
             // lists from an earlier call stay assigned.
-            if (!_graphicOptions.Draw(ResultType.RESULT_SHEAR_FORCE))
+            if (!_graphicOptions.Draw(ResultType.BEAM_SHEAR))
                 return;
 
             double maxShearValue = 0;
@@ -58,7 +58,7 @@ namespace ParatiePlus.Drawing.ViewModel
             var dictionaryWallSteel = new Dictionary<int, ResultSteelWorldShearCapacityDO>();
             List<WallElement> visibleWallElements = new List<WallElement>();
             //Abilitato se devo disegnare step o inviluppo
-            if (_graphicOptions.Draw(ResultType.RESULT_SHEAR_FORCE) && da != null)
+            if (_graphicOptions.Draw(ResultType.BEAM_SHEAR) && da != null)
             {
                 if (_graphicOptions.DrawEnvelopeResult)
                 {
@@ -84,7 +84,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 // beam and steel id lists. Ids that do not resolve to a design
                                 // assumption are dropped from all lists, and repeated ids are
                                 // added only once.
-                                if (da1.LimitState == LimitStateEnum.STR)
+                                if (da1.LimitState == LimitStateEnum.ULTIMATE)
                                 {
                                     designAssumptionIdAndStageIdFiltrati.Add(new Tuple<int, int>(idDaStage.Item1, idDaStage.Item2));
                                     if (!designAssumptionsGeoSlopeForInsideService.Contains(idDaStage.Item1))
@@ -143,7 +143,7 @@ namespace ParatiePlus.Drawing.ViewModel
                             // Services are requested per wall because they depend on
                             // wallElement.Wall. Only the last service obtained survives the loop.
                             caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(_stage.Parent, designAssumptionsGeoSlopeForInsideService, wallElement.Wall);
-                            if (caverResultService != null && _graphicOptions.Draw(ResultType.RESULT_CAVER_SHEAR_CAPACITY))
+                            if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER))
                             {
                                 // The caver envelope is read over the STR-filtered pairs only.
                                 List<ZValueCaverPair> l = caverResultService.GetEnvelope(48, designAssumptionIdAndStageIdFiltrati, _stage.Parent, wallElement);
@@ -175,7 +175,7 @@ namespace ParatiePlus.Drawing.ViewModel
                             }
 
                             steelResultService = ServiceLocator.VerificationService.GetSteelWorldResultServiceForEnvelope(_stage.Parent, designAssumptionsGeoCaliperizerForInsideService, wallElement.Wall);
-                            if (steelResultService != null && _graphicOptions.Draw(ResultType.RESULT_STEELWORLD_SHEAR_CAPACITY))
+                            if (steelResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD))
                             {
                                 // Errors are read for the current stage and design assumption even
                                 // in envelope mode. If a wall has any errors, its steel curve is
@@ -342,7 +342,7 @@ namespace ParatiePlus.Drawing.ViewModel
                             dictionaryWallResultShearCaver.Add(wallElement, new List<ZValuePair>());
                             dictionaryWallResultShearSteel.Add(wallElement, new List<ZValuePair>());
 
-                            if (resultServerCaver != null && _graphicOptions.Draw(ResultType.RESULT_CAVER_SHEAR_CAPACITY))
+                            if (resultServerCaver != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER))
                             {
                                 // Capacity results for this wall, stage and design assumption.
                                 List<ZValueCaverPair> l = resultServerCaver.GetSafetyFactorResult(wallElement.Id, _stage.Id, da.Id);
@@ -373,7 +373,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 }
                             }
 
-                            if (resultServerSteel != null && _graphicOptions.Draw(ResultType.RESULT_STEELWORLD_SHEAR_CAPACITY))
+                            if (resultServerSteel != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD))
                             {
                                 List<SteelWorldErrorByWallDesignAssumptionStageElement> ls = resultServerSteel.GetErrors(wallElement.Id, _stage.Id, da.Id);
                                 if (ls != null && ls.Count > 0)

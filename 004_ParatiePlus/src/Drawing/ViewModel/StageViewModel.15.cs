@@ -29,7 +29,7 @@ namespace ParatiePlus.Drawing.ViewModel
         /// </summary>
         public void DrawResultBeamAxial()
         {
-            if (!_graphicOptions.Draw(ResultType.ParatieResultBeamAxial))
+            if (!_graphicOptions.Draw(ResultType.BEAM_AXIAL))
                 return;
          
             double maxAbs = 0;
@@ -40,7 +40,7 @@ namespace ParatiePlus.Drawing.ViewModel
             List<WallElement> activeWallElements = new List<WallElement>();
             // The whole drawing needs a design assumption. The explicit one set on this view model
             // comes first, then the application's current one.
-            if (_graphicOptions.Draw(ResultType.ParatieResultBeamAxial) && da != null)
+            if (_graphicOptions.Draw(ResultType.BEAM_AXIAL) && da != null)
             {
                 if (_graphicOptions.DrawEnvelopeResult)
                 {
@@ -194,7 +194,7 @@ namespace ParatiePlus.Drawing.ViewModel
         {
             DesignAssumption da = _currentDesignAssumption ?? ServiceLocator.ApplicationService.CurrentDesignAssumption;
             ResultBeamHoopForceDOList = new List<ResultBeamHoopForceDO>();
-            if (_graphicOptions.Draw(ResultType.ParatieResultBeamHoopForce) && da != null)
+            if (_graphicOptions.Draw(ResultType.BEAM_HOOP_FORCE) && da != null)
             {
                 if (_graphicOptions.DrawEnvelopeResult)
                 {
@@ -324,7 +324,7 @@ namespace ParatiePlus.Drawing.ViewModel
             DesignAssumption da = _currentDesignAssumption ?? ServiceLocator.ApplicationService.CurrentDesignAssumption;
 
             ResultSlabShearDOList = new List<ResultSlabShearDO>();
-            if (_graphicOptions.Draw(ResultType.ParatieResultSlabShear) && da != null)
+            if (_graphicOptions.Draw(ResultType.SLAB_SHEAR) && da != null)
             {
                 if (_graphicOptions.DrawEnvelopeResult)
                 {
@@ -344,7 +344,7 @@ namespace ParatiePlus.Drawing.ViewModel
                             DesignAssumption _envelopeda = ServiceLocator.MainModelService.GetDesignAssumptionById(item.Item1);
                             if (_envelopeda != null)
                             {
-                                if (_envelopeda.LimitState == LimitStateEnum.ULS)
+                                if (_envelopeda.LimitState == LimitStateEnum.ULTIMATE)
                                     if (!_daul.Contains(item.Item1))
                                         _daul.Add(item.Item1);
 
@@ -413,7 +413,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         {
                             caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(_stage.Parent, _daul, tmpWE.Wall);
                             if (caverResultService != null)
-                                if (_graphicOptions.Draw(ResultType.CaverShearCapacity))
+                                if (_graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER))
                                 {
                                     var envMaxShear = caverResultService.GetCaverShearCapacityMax(tmpWE.Id, da.Id);
                                     // The capacity is included only when the Caver capacity
@@ -425,7 +425,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 _das,
                                 tmpWE.Wall);
 
-                            if (steelworldResultService != null && _graphicOptions.Draw(ResultType.SteelWorldShearCapacity))
+                            if (steelworldResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD))
                             {
                                 // SteelWorld errors for this element, stage and design assumption
                                 // are checked first. If any exist, the capacity is not used for
@@ -497,7 +497,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 {
                     // In stage mode the shared scale for slab and wall comes from
                     // GetMaxForSlabAndWall.
-                    maxAbs = GetMaxForSlabAndWall(da, ResultType.ParatieResultSlabShear);
+                    maxAbs = GetMaxForSlabAndWall(da, ResultType.SLAB_SHEAR);
 
                     foreach (var slab in ServiceLocator.ActivationService.GetActiveSlabsByStage(_stage))
                     {

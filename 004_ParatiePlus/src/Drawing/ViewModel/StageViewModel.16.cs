@@ -67,7 +67,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                         // Pairs whose design assumption no longer exists are skipped entirely,
                         // including their stage.
                         if (designAssumption != null) {
-                            if (designAssumption.LimitState == LimitStateEnum.SLS) {
+                            if (designAssumption.LimitState == LimitStateEnum.SERVICE) {
                                 // Retain pairs for Qp vs SLS relationship
                                 filteredPairs.Add(Tuple.Create(pair.Item1, pair.Item2));
 
@@ -177,9 +177,9 @@ namespace ParatiePlus.Drawing.ViewModel {
 
                         // The caver envelope is queried with SLS pairs only, while the SteelWorld
                         // envelope below uses every pair.
-                        if (caverResultService != null && _graphicOptions.Draw(ResultType.CAVER_RESULT_MY)) {
+                        if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER)) {
                             List<ZValueCaverPair> pairList = caverResultService.GetEnvelope(
-                                (int)ResultType.CAVER_RESULT_MY, filteredPairs, _stage.Parent, w);
+                                (int)ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER, filteredPairs, _stage.Parent, w);
 
                             if (pairList != null) {
                                 foreach (var pair in pairList) {
@@ -208,7 +208,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                                 slsIds,
                                 w.Wall);
 
-                        if (steelWorldService != null && _graphicOptions.Draw(ResultType.STEELWORLD_RESULT_Mres)) {
+                        if (steelWorldService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD)) {
                             List<SteelWorldErrorByWallDesignAssumptionStageElement> swErros =
                                 steelWorldService.GetErrors(w.Id, _stage.Id, currentDesignAssumption.Id);
 
@@ -231,7 +231,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                             }
                             else {
                                 List<ZValueSteelWorldPair> pairList = steelWorldService.GetEnvelope(
-                                    (int)ResultType.STEELWORLD_RESULT_Mres, totalPairs, _stage.Parent, w);
+                                    (int)ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD, totalPairs, _stage.Parent, w);
 
                                 if (pairList != null) {
                                     foreach (var pair in pairList) {
@@ -579,12 +579,12 @@ namespace ParatiePlus.Drawing.ViewModel {
             // otherwise reading Value throws.
             design.StructuralElementList.ToList().ForEach(e => {
                 if (e is WallElement element) {
-                    if (element.Wall.WallPlacement == WallPlacementEnum.sinistra) {
+                    if (element.Wall.WallPlacement == WallPlacementEnum.LEFT) {
                         leftMinZ = (double)element.ZMin.Value.Value;
                         return;
                     }
 
-                    if (element.Wall.WallPlacement == WallPlacementEnum.destra) {
+                    if (element.Wall.WallPlacement == WallPlacementEnum.RIGHT) {
                         rightMinZ = (double)element.ZMin.Value.Value;
                     }
                 }

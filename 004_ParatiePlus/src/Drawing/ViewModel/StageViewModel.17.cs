@@ -29,15 +29,15 @@ namespace ParatiePlus.Drawing.ViewModel
             // True only when both axial force and moment-tension are drawn and the request is for
             // one of those two; it then pulls slab shear and wall axial values into the same
             // scale.
-            bool requireAxialValueForShearDiagram = _graphicOptions.Draw(ResultType.AxialForce) && _graphicOptions.Draw(ResultType.MomentTension) && (type == ResultType.AxialForce || type == ResultType.MomentTension);
+            bool requireAxialValueForShearDiagram = _graphicOptions.Draw(ResultType.SLAB_SHEAR) && _graphicOptions.Draw(ResultType.BEAM_AXIAL) && (type == ResultType.SLAB_SHEAR || type == ResultType.BEAM_AXIAL);
 
             // && binds tighter than ||, so each flag check pairs only with its own type test;
             // slabs contribute to moment through MomentDiagram being drawn, not Moment.
             if (
-                _graphicOptions.Draw(ResultType.MomentDiagram) &&
-              (type == ResultType.Moment || type == ResultType.MomentDiagram)
+                _graphicOptions.Draw(ResultType.SLAB_MOMENT) &&
+              (type == ResultType.BEAM_MOMENT || type == ResultType.SLAB_MOMENT)
                 || requireAxialValueForShearDiagram
-                || _graphicOptions.Draw(ResultType.AxialForce) && type == ResultType.AxialForce
+                || _graphicOptions.Draw(ResultType.SLAB_SHEAR) && type == ResultType.SLAB_SHEAR
             )
             {
                 // A null list skips slabs entirely; the wall branch below has no such check on its
@@ -54,11 +54,11 @@ namespace ParatiePlus.Drawing.ViewModel
                             XValuePair xVP = null;
                             // Moment wins over the other branches, so a moment request never reads
                             // slab shear even when the axial flag is set.
-                            if (type == ResultType.Moment || type == ResultType.MomentDiagram)
+                            if (type == ResultType.BEAM_MOMENT || type == ResultType.SLAB_MOMENT)
                             {
                                 xVP = paratieSlabResultService.GetMomentMax(_stage, designAssumption.Id, item.Id);
                             }
-                            else if (requireAxialValueForShearDiagram || type == ResultType.AxialForce)
+                            else if (requireAxialValueForShearDiagram || type == ResultType.SLAB_SHEAR)
                             {
                                 // For slabs, the axial and moment-tension scale uses the slab
                                 // shear maximum.
@@ -77,10 +77,10 @@ namespace ParatiePlus.Drawing.ViewModel
 
             // Walls contribute when Moment is drawn, unlike slabs which need MomentDiagram.
             if (
-                _graphicOptions.Draw(ResultType.Moment) &&
-                (type == ResultType.Moment || type == ResultType.MomentDiagram)
+                _graphicOptions.Draw(ResultType.BEAM_MOMENT) &&
+                (type == ResultType.BEAM_MOMENT || type == ResultType.SLAB_MOMENT)
                 || requireAxialValueForShearDiagram
-                || _graphicOptions.Draw(ResultType.Shear) && type == ResultType.Shear
+                || _graphicOptions.Draw(ResultType.BEAM_SHEAR) && type == ResultType.BEAM_SHEAR
             )
             {
                 // The capacity services are optional; a null one only drops its capacities from
@@ -94,15 +94,15 @@ namespace ParatiePlus.Drawing.ViewModel
                     foreach (WallElement item in wallElements)
                     {
                         ZValuePair zVP = null;
-                        if (type == ResultType.Moment || type == ResultType.MomentDiagram)
+                        if (type == ResultType.BEAM_MOMENT || type == ResultType.SLAB_MOMENT)
                         {
                             zVP = paratieBeamResultService.GetMomentMax(item.Id, designAssumption.Id);
                         }
-                        else if (type == ResultType.Shear)
+                        else if (type == ResultType.BEAM_SHEAR)
                         {
                             zVP = paratieBeamResultService.GetShearMax(item.Id, designAssumption.Id);
                         }
-                        else if (type == ResultType.MomentTension || requireAxialValueForShearDiagram)
+                        else if (type == ResultType.BEAM_AXIAL || requireAxialValueForShearDiagram)
                         {
                             zVP = paratieBeamResultService.GetAxialMax(item.Id, designAssumption.Id);
                         }
@@ -113,16 +113,16 @@ namespace ParatiePlus.Drawing.ViewModel
 
                         // Capacities count only when their view is shown, so the scale covers the
                         // capacity curves and not just the results.
-                        if (caverResultService != null && _graphicOptions.Draw(ResultType.MacroElemetCaverCapacity))
+                        if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER))
                         {
                             // Types other than moment and shear leave capacity at 0, which cannot
                             // raise the maximum.
                             double capacity = 0;
-                            if (type == ResultType.Moment || type == ResultType.MomentDiagram)
+                            if (type == ResultType.BEAM_MOMENT || type == ResultType.SLAB_MOMENT)
                             {
                                 capacity = caverResultService.GetCaverMomentCapacityMax(item.Id, designAssumption.Id);
                             }
-                            else if (type == ResultType.Shear)
+                            else if (type == ResultType.BEAM_SHEAR)
                             {
                                 capacity = caverResultService.GetCaverShearCapacityMax(item.Id, designAssumption.Id);
                             }
@@ -131,7 +131,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
                         // The error list is read per wall element for this stage; any error hides
                         // that view instead of adding its capacity.
-                        if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.MacroElementSteelWorldCapacity))
+                        if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD))
                         {
                             var errors = steelWorldResultService.GetErrors(item.Id, _stage.Id, designAssumption.Id);
 
@@ -154,11 +154,11 @@ namespace ParatiePlus.Drawing.ViewModel
                             else
                             {
                                 double capacity = 0;
-                                if (type == ResultType.Moment || type == ResultType.MomentDiagram)
+                                if (type == ResultType.BEAM_MOMENT || type == ResultType.SLAB_MOMENT)
                                 {
                                     capacity = steelWorldResultService.GetSteelWorldMomentCapacityMax(item.Id, designAssumption.Id);
                                 }
-                                else if (type == ResultType.Shear)
+                                else if (type == ResultType.BEAM_SHEAR)
                                 {
                                     capacity = steelWorldResultService.GetSteelWorldShearCapacityMax(item.Id, designAssumption.Id);
                                 }
@@ -191,7 +191,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 SteelWorldResultService steelWorldResultService = ServiceLocator.VerificationService.GetSteelWorldResultService(_stage.Parent, designAssumption);
                 foreach (CombinedWallElement item in combinedWallElements)
                 {
-                    ZValuePair zVP = type.Equals(ResultType.OneLegMoment) ?
+                    ZValuePair zVP = type.Equals(ResultType.ONE_LEG_MOMENT) ?
                         paratieCwallResultService.GetOneLegMomentMax(item.Id, designAssumption.Id) :
                         paratieCwallResultService.GetOneLegShearMax(item.Id, designAssumption.Id);
                     
@@ -202,16 +202,16 @@ namespace ParatiePlus.Drawing.ViewModel
                         maxValue = Math.Max(maxValue, zVP.Value);
                     }
 
-                    if (caverResultService != null && _graphicOptions.Draw(ResultType.MacroElemetCaverCapacity))
+                    if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER))
                     {
                         // Taking Math.Abs of maxValue has no effect here, because maxValue starts
                         // at 0 and only grows.
-                        maxValue = Math.Max(Math.Abs(type.Equals(ResultType.OneLegMoment) ?
+                        maxValue = Math.Max(Math.Abs(type.Equals(ResultType.ONE_LEG_MOMENT) ?
                         caverResultService.GetCaverMomentCapacityMax(item.Id, designAssumption.Id) :
                         caverResultService.GetCaverShearCapacityMax(item.Id, designAssumption.Id)), Math.Abs(maxValue));
                     }
 
-                    if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.MacroElementSteelWorldCapacity))
+                    if (steelWorldResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD))
                     {
                         // Same rule as for wall elements: capacity errors replace the stored
                         // message and hide the capacity view.
@@ -230,7 +230,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         }
                         else
                         {
-                            maxValue = Math.Max(Math.Abs(type.Equals(ResultType.OneLegMoment) ?
+                            maxValue = Math.Max(Math.Abs(type.Equals(ResultType.ONE_LEG_MOMENT) ?
                                 steelWorldResultService.GetSteelWorldMomentCapacityMax(item.Id, designAssumption.Id)
                                 : steelWorldResultService.GetSteelWorldShearCapacityMax(item.Id, designAssumption.Id)),
                                 Math.Abs(maxValue));

@@ -29,7 +29,7 @@ namespace ParatiePlus.Drawing.ViewModel
         {
             // Nothing is drawn, and the existing diagram lists are left unchanged, when this
             // result type is switched off.
-            if (!_graphicOptions.Draw(ResultType.GeoOneLegMoment))
+            if (!_graphicOptions.Draw(ResultType.ONE_LEG_MOMENT))
             {
                 return;
             }
@@ -91,7 +91,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         // Only NAC_Combination design assumptions feed the reinforced-concrete
                         // capacity envelope. The moment and steel envelopes take every selected
                         // design assumption.
-                        if (daElemt.LimitState == LimitStateEnum.NAC_Combination)
+                        if (daElemt.LimitState == LimitStateEnum.ULTIMATE)
                         {
                             designAssumptionIdAndStageIdForEnvelopeGraphOnlyComb.Add(Tuple.Create(idDa, idStage));
                             // The pair list may repeat a design assumption for several stages. The
@@ -168,7 +168,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         // that type off, the element's list stays empty and no capacity diagram is
                         // built for it.
                         if (caverResultService != null &&
-                            _graphicOptions.Draw(ResultType.VerificationMomentDiagramRebarOnly))
+                            _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER))
                         {
                             List<ZValueCaverPair> caverMomentCapacityResultRightSection = caverResultService.GetEnvelopeLeftOrRight(
                                 47,
@@ -246,7 +246,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         }
 
                         steelResultService = ServiceLocator.VerificationService.GetSteelWorldResultServiceForEnvelope(_stage.Parent, designAssumptionIdsForEnvelopeGraphCaver, combinedWall.Wall);
-                        if (steelResultService != null && _graphicOptions.Draw(ResultType.VerificationMomentDiagram))
+                        if (steelResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD))
                         {
                             List<SteelWorldErrorByWallDesignAssumptionStageElement> vi = steelResultService.GetErrors(
                                 combinedWall.Id,
@@ -308,7 +308,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         }
                     }
 
-                    if (_graphicOptions.Draw(ResultType.GeoOneLegMoment))
+                    if (_graphicOptions.Draw(ResultType.ONE_LEG_MOMENT))
                     {
                         foreach (CombinedWallElement cwe in combinedWallElementList)
                         {
@@ -460,13 +460,13 @@ namespace ParatiePlus.Drawing.ViewModel
                     // In the single-stage view the shared scale comes from the one-leg moment
                     // maximum alone. Capacities do not enlarge it here, unlike the envelope
                     // branch.
-                    double envelopeOmMax = GetMaxForOneLeg(ResultType.GeoOneLegMoment);
+                    double envelopeOmMax = GetMaxForOneLeg(ResultType.ONE_LEG_MOMENT);
 
                     foreach (CombinedWallElement cwe in combinedWallElementList)
                     {
                         resultCaverResultWallZMMomentListDictionary.Add(cwe, new List<ZValuePair>());
                         resultsteelResultWallZMMomentListDictionary.Add(cwe, new List<ZValuePair>());
-                        if (caverResService != null && _graphicOptions.Draw(ResultType.VerificationMomentDiagramRebarOnly))
+                        if (caverResService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER))
                         {
                             // The single-stage capacity is read per element, per stage and per
                             // design assumption.
@@ -500,7 +500,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         }
 
                         // resuls steelworld sec 13
-                        if (steelResService != null && _graphicOptions.Draw(ResultType.VerificationMomentDiagram))
+                        if (steelResService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD))
                         {
                             List<SteelWorldErrorByWallDesignAssumptionStageElement> ki = steelResService.GetErrors(
                                 cwe.Id,
@@ -544,7 +544,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         }
                     }
 
-                    if (_graphicOptions.Draw(ResultType.GeoOneLegMoment))
+                    if (_graphicOptions.Draw(ResultType.ONE_LEG_MOMENT))
                     {
                         foreach (CombinedWallElement cwe in combinedWallElementList)
                         {

@@ -70,7 +70,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                             // Only serviceability limit state assumptions feed the Caver envelope.
                             // Both their pairs and their ids are collected separately, while the
                             // shear and steel lists take every assumption that resolves.
-                            if (designAssumption.LimitState == LimitStateEnum.SERVICEABILITY_LIMIT_STATE) {
+                            if (designAssumption.LimitState == LimitStateEnum.SERVICE) {
                                 designAssumptionIdAndStageIdForEnvelopeGraphElse.Add(Tuple.Create(designAssumptionIdAndStageIdForEnvelopeGraph.Item1, designAssumptionIdAndStageIdForEnvelopeGraph.Item2));
                                 if (!designAssumptionIdListForNeg.Contains(designAssumptionIdAndStageIdForEnvelopeGraph.Item1)) {
                                     designAssumptionIdListForNeg.Add(designAssumptionIdAndStageIdForEnvelopeGraph.Item1);
@@ -127,11 +127,11 @@ namespace ParatiePlus.Drawing.ViewModel {
                         // The Caver service is requested per element's wall and uses only the
                         // serviceability limit state ids.
                         caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(_stage.Parent, designAssumptionIdListForNeg, combinedWallElement.Wall);
-                        if (caverResultService != null && _graphicOptions.Draw(ResultType.CAVER_SHEAR_CAPACITY)) {
+                        if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER)) {
                             // The Caver envelope is built from the serviceability limit state
                             // pairs only, and only the capacity's shear value is plotted against
                             // Z.
-                            var caverShearEnvelope = caverResultService.GetEnvelope(ResultType.CAVER_SHEAR_SAFETY_FACTOR, designAssumptionIdAndStageIdForEnvelopeGraphElse, _stage.Parent, combinedWallElement);
+                            var caverShearEnvelope = caverResultService.GetEnvelope((int)ResultType.ENVELOPE_RATIO_SHEAR_CAVER, designAssumptionIdAndStageIdForEnvelopeGraphElse, _stage.Parent, combinedWallElement);
                             if (caverShearEnvelope != null) {
 
                                 foreach (ZValueCaverPair zValueCaverPair in caverShearEnvelope) {
@@ -154,7 +154,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                         
 
                         steelWorldService = ServiceLocator.VerificationService.GetSteelWorldResultServiceForEnvelope(_stage.Parent, designAssumptionIdListForWorldSteelCapacity, combinedWallElement.Wall);
-                        if (steelWorldService != null && _graphicOptions.Draw(ResultType.STEELWORLD_SHEAR_CAPACITY)) {
+                        if (steelWorldService != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD)) {
                             // Errors are looked up for the current stage and design assumption,
                             // even in envelope mode.
                             var steelWorldErrorsTmp = steelWorldService.GetErrors(combinedWallElement.Id, _stage.Id, currDA.Id);
@@ -174,7 +174,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                             else {
                                 // Unlike the Caver envelope, the steel envelope uses every
                                 // selected pair, not only the serviceability limit state ones.
-                                var steelWorldEnvelope = steelWorldService.GetEnvelope(ResultType.STEELWORLD_SHEAR_SAFETY_FACTOR, designAssumptionIdAndStageIdForEnvelopeGraphList, _stage.Parent, combinedWallElement);
+                                var steelWorldEnvelope = steelWorldService.GetEnvelope((int)ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD, designAssumptionIdAndStageIdForEnvelopeGraphList, _stage.Parent, combinedWallElement);
                                 if (steelWorldEnvelope != null) {
 
                                     foreach (ZValueSteelWorldPair zValueSteelWorldPair in steelWorldEnvelope) {
@@ -273,7 +273,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                         resultCaverCapicityListFull.Add(combinedWallElement, new List<ZValuePair>());
                         resultSteelWorldCapicityListFull.Add(combinedWallElement, new List<ZValuePair>());
 
-                        if (caverResultServiceTmp != null && _graphicOptions.Draw(ResultType.CAVER_SHEAR_CAPACITY)) {
+                        if (caverResultServiceTmp != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER)) {
                             var safetyFactorResults = caverResultServiceTmp.GetSafetyFactorResult(combinedWallElement.Id, _stage.Id, currDA.Id);
                             if (safetyFactorResults != null) {
                                 // If any point lacks a capacity, the whole Caver diagram for this
@@ -291,7 +291,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                                 }
                             }
                         }
-                        if (steelWorldResultServiceTmp != null && _graphicOptions.Draw(ResultType.STEELWORLD_SHEAR_CAPACITY)) {
+                        if (steelWorldResultServiceTmp != null && _graphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD)) {
                             var steelWorldErrorsTmp = steelWorldResultServiceTmp.GetErrors(combinedWallElement.Id, _stage.Id, currDA.Id);
                             // Same rule as in envelope mode: errors replace the steel diagram with
                             // a user message.
@@ -401,7 +401,7 @@ namespace ParatiePlus.Drawing.ViewModel {
             // Unlike the shear method, the list is cleared before the option check. Turning the
             // option off therefore removes the axial diagrams already drawn.
             ResultAxialLeftLegDOList = new List<ResultAxialLeftLegDO>();
-            if (_graphicOptions.Draw(ResultType.AXIAL_FORCE_LEFT_LEG) && currDA != null) {
+            if (_graphicOptions.Draw(ResultType.AXIAL_LEFT_LEG) && currDA != null) {
                 if (_graphicOptions.DrawEnvelopeResult) {
                     // Only the distinct design assumption ids are needed to get the envelope
                     // service. The full pair list is still used when the envelopes are updated.

@@ -35,7 +35,7 @@ namespace ParatiePlus.Drawing.ViewModel
             // service is available.
             ResultAxialRightLegDOList = new List<ResultAxialRightLegDO>();
 
-            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.CwallAxialForForRightLeg)
+            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.AXIAL_RIGHT_LEG)
                 && drawDesignAssumption != null)
             {
                 // Envelope mode draws a left and a right curve per wall, built from several design
@@ -213,7 +213,7 @@ namespace ParatiePlus.Drawing.ViewModel
             // call.
             ResultCwallMomentDOList = new List<ResultCwallMomentDO>();
 
-            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.CwallMoment)
+            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.CWALL_MOMENT)
                 && drawDesignAssumption != null)
             {
                 if (_graphicOptions.DrawEnvelopeResult)
@@ -375,7 +375,7 @@ namespace ParatiePlus.Drawing.ViewModel
             // shear force diagrams.
             ResultJointUnitShearForceDOList = new List<ResultJointUnitShearForceDO>();
             
-            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.CwallJointUnitShearForce) 
+            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.JOINT_UNIT_SHEAR_FORCE) 
                 && drawDesignAssumption != null)
             {
                 if (_graphicOptions.DrawEnvelopeResult)
@@ -534,7 +534,7 @@ namespace ParatiePlus.Drawing.ViewModel
             // Old plastic deformation diagrams are discarded on every call, before any check.
             ResultJointPlasticDeformationDOList = new List<ResultJointPlasticDeformationDO>();
 
-            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.CwallJointPlasticDeformation) 
+            if (_graphicOptions.Draw(ParatieAnalysis.Result.ResultType.JOINT_PLASTIC_DEFORMATION) 
                 && drawDesignAssumption != null)
             {
                 if (_graphicOptions.DrawEnvelopeResult)

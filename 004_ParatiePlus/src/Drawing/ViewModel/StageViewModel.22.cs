@@ -230,7 +230,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                     // The soil-status plot also needs the soil state along the
                                     // wall. The numeric state codes are turned into display
                                     // strings, one per depth.
-                                    if (type == ResultType.SOIL_STATUS)
+                                    if (type == ResultType.SOIL_GRADIENT)
                                     {
                                         List<ZValuePair> leftResultState = paratieSoilResultService.GetResult(ResultType.SOIL_STATE, wall.Id, _stage.Id, Side.LEFT, designAssumption.Id);
                                         List<ZValuePair> rightResultState = paratieSoilResultService.GetResult(ResultType.SOIL_STATE, wall.Id, _stage.Id, Side.RIGHT, designAssumption.Id);
@@ -413,7 +413,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
             ResultCaverTSFMomentDOList = new List<ResultCaverSafetyDO>();
 
-            if (_graphicOptions.Draw(ResultType.RESISTANT_MOMENT_SAFETY_FACTOR))
+            if (_graphicOptions.Draw(ResultType.ENVELOPE_RATIO_MOMENT_CAVER))
             {
                 if (designAssumption != null)
                 {
@@ -465,7 +465,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(_stage.Parent, designAssumptionIdList, baseWallElement.Wall);
                                 if (caverResultService != null)
                                 {
-                                    List<ZValueCaverPair> caverResultPairList = caverResultService.GetEnvelope((int)ResultType.RESISTANT_MOMENT_SAFETY_FACTOR, designAssumptionIdAndStageIdForEnvelopeGraphTemp, _stage.Parent, baseWallElement);
+                                    List<ZValueCaverPair> caverResultPairList = caverResultService.GetEnvelope((int)ResultType.ENVELOPE_RATIO_MOMENT_CAVER, designAssumptionIdAndStageIdForEnvelopeGraphTemp, _stage.Parent, baseWallElement);
 
                                     maxTemp = Math.Max(maxTemp, caverResultService.GetSafetyFactorResultSafetyMaxForEnvelope(baseWallElement.Id, designAssumptionIdAndStageIdForEnvelopeGraphTemp));
                                     // Elements are skipped while the running maximum is still 0.

@@ -33,7 +33,7 @@ namespace ParatiePlus.Drawing.ViewModel
             // The list is replaced before any check, so it is empty when the option is off or no
             // assumption exists. Diagrams from an earlier call are never kept.
             ResultCaverTSFShearDOList = new List<ResultCaverTSFShearDO>();
-            if (_graphicOptions.Draw(ResultType.CAVER無加勁版剪力安全係數))
+            if (_graphicOptions.Draw(ResultType.ENVELOPE_RATIO_SHEAR_CAVER))
             {
                 if (designAssumption != null)
                 {
@@ -53,7 +53,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 // Only pairs whose assumption uses the strength-and-accidental
                                 // limit state enter the shear envelope. Pairs with an unknown
                                 // assumption id are dropped.
-                                if (dAssump != null && dAssump.LimitState == LimitStateEnum.StrengthLimitStateAndAccidentalLimitState)
+                                if (dAssump != null && dAssump.LimitState == LimitStateEnum.ULTIMATE)
                                 {
                                     validList.Add(Tuple.Create(item.Item1, item.Item2));
                                     if (!designIdList.Contains(item.Item1) && !designIdList.Contains(item.Item1))
@@ -90,7 +90,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 if (caverResultServiceForEnvelope != null)
                                 {
                                     var infoAll
-                                        = caverResultServiceForEnvelope.GetEnvelope(ResultType.CAVER無加勁版剪力安全係數, validList, _stage.Parent, ele);
+                                        = caverResultServiceForEnvelope.GetEnvelope((int)ResultType.ENVELOPE_RATIO_SHEAR_CAVER, validList, _stage.Parent, ele);
                                     finalShear = Math.Max(finalShear,
                                         caverResultServiceForEnvelope.GetSafetyFactorResultShearDir3MaxForEnvelope(ele.Id, validList));
 
@@ -213,7 +213,7 @@ namespace ParatiePlus.Drawing.ViewModel
             // The list is cleared first, so switching the option off or lacking an assumption
             // leaves no crack-width diagrams.
             ResultCaverCrackWidthDOList = new List<ResultCaverCrackWidthDO>();
-            if (_graphicOptions.Draw(ResultType.CAVER裂縫計算裂縫寬))
+            if (_graphicOptions.Draw(ResultType.ENVELOPE_CRACK_WIDTH))
             {
                 if (designAssumption != null)
                 {
@@ -233,8 +233,8 @@ namespace ParatiePlus.Drawing.ViewModel
                                 // limit states enter the crack-width envelope.
                                 if (dAssump != null)
 
-                                    if (dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState1 || dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState2
-                                    || dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState3)
+                                    if (dAssump.LimitState == LimitStateEnum.SERVICE || dAssump.LimitState == LimitStateEnum.SERVICE_FREQUENT
+                                    || dAssump.LimitState == LimitStateEnum.SERVICE_PERMANENT)
                                     {
                                         validList.Add(Tuple.Create(item.Item1, item.Item2));
                                         if (!designIdList.Contains(item.Item1) && !designIdList.Contains(item.Item1))
@@ -267,7 +267,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 if (caverResultServiceForEnvelope != null)
                                 {
                                     var infoAll
-                                        = caverResultServiceForEnvelope.GetEnvelope(ResultType.CAVER裂縫計算裂縫寬, validList, _stage.Parent, ele);
+                                        = caverResultServiceForEnvelope.GetEnvelope((int)ResultType.ENVELOPE_CRACK_WIDTH, validList, _stage.Parent, ele);
                                     finalCrackWidth = Math.Max(finalCrackWidth,
                                         caverResultServiceForEnvelope.GetCrackWidthResultMaxForEnvelope(ele.Id, validList));
 
@@ -364,7 +364,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 designAssumption = ServiceLocator.ApplicationService.CurrentDesignAssumption;
             // The list is cleared first, so stale concrete diagrams never survive a redraw.
             ResultCaverTSFConcreteDOList = new List<ResultCaverTSFConcreteDO>();
-            if (_graphicOptions.Draw(ResultType.CAVER背填混凝土破壞分析最終安全係數))
+            if (_graphicOptions.Draw(ResultType.ENVELOPE_RATIO_CONCRETE))
             {
                 if (designAssumption != null)
                 {
@@ -385,8 +385,8 @@ namespace ParatiePlus.Drawing.ViewModel
                                 // serviceability limit states.
                                 if (dAssump != null)
 
-                                    if (dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState1 || dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState2
-                                    || dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState3)
+                                    if (dAssump.LimitState == LimitStateEnum.SERVICE || dAssump.LimitState == LimitStateEnum.SERVICE_FREQUENT
+                                    || dAssump.LimitState == LimitStateEnum.SERVICE_PERMANENT)
                                     {
                                         validList.Add(Tuple.Create(item.Item1, item.Item2));
                                         if (!designIdList.Contains(item.Item1) && !designIdList.Contains(item.Item1))
@@ -417,7 +417,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 if (caverResultServiceForEnvelope != null)
                                 {
                                     var infoAll
-                                        = caverResultServiceForEnvelope.GetEnvelope(ResultType.CAVER背填混凝土破壞分析最終安全係數, validList, _stage.Parent, ele);
+                                        = caverResultServiceForEnvelope.GetEnvelope((int)ResultType.ENVELOPE_RATIO_CONCRETE, validList, _stage.Parent, ele);
                                     finalFinalTSF = Math.Max(finalFinalTSF,
                                         caverResultServiceForEnvelope.GetTSFConcreteResultMaxForEnvelope(ele.Id, validList));
 
@@ -503,7 +503,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 designAssumption = ServiceLocator.ApplicationService.CurrentDesignAssumption;
             // The list is cleared first, so stale rebar diagrams never survive a redraw.
             ResultCaverTSFRebarDOList = new List<ResultCaverTSFRebarDO>();
-            if (_graphicOptions.Draw(ResultType.CAVER背填鋼筋破壞分析最終安全係數))
+            if (_graphicOptions.Draw(ResultType.ENVELOPE_RATIO_REBAR))
             {
                 if (designAssumption != null)
                 {
@@ -524,8 +524,8 @@ namespace ParatiePlus.Drawing.ViewModel
                                 // serviceability limit states.
                                 if (dAssump != null)
 
-                                    if (dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState1 || dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState2
-                                    || dAssump.LimitState == LimitStateEnum.ServiceabilityLimitState3)
+                                    if (dAssump.LimitState == LimitStateEnum.SERVICE || dAssump.LimitState == LimitStateEnum.SERVICE_FREQUENT
+                                    || dAssump.LimitState == LimitStateEnum.SERVICE_PERMANENT)
                                     {
                                         validList.Add(Tuple.Create(item.Item1, item.Item2));
                                         if (!designIdList.Contains(item.Item1) && !designIdList.Contains(item.Item1))
@@ -555,7 +555,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 if (caverResultServiceForEnvelope != null)
                                 {
                                     var infoAll
-                                        = caverResultServiceForEnvelope.GetEnvelope(ResultType.CAVER背填鋼筋破壞分析最終安全係數, validList, _stage.Parent, ele);
+                                        = caverResultServiceForEnvelope.GetEnvelope((int)ResultType.ENVELOPE_RATIO_REBAR, validList, _stage.Parent, ele);
                                     finalFinalTSF = Math.Max(finalFinalTSF,
                                         caverResultServiceForEnvelope.GetTSFRebarResultMaxForEnvelope(ele.Id, validList));
 

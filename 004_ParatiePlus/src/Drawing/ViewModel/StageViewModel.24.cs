@@ -42,7 +42,7 @@ namespace ParatiePlus.Drawing.ViewModel
       // CALCOLO DELLE SEZIONI DELL' OPERA FLESSIONALE
 
 
-      if (_graphicOptions.Draw(ResultType.SteelWorldRatioMoment) && designAssumption != null)
+      if (_graphicOptions.Draw(ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD) && designAssumption != null)
       {
         if (_graphicOptions.DrawEnvelopeResult)
         {
@@ -100,7 +100,7 @@ namespace ParatiePlus.Drawing.ViewModel
               }
               else
               {
-                List<ZValueSteelWorldPair> resultSteelWorldList = steelWorldResultService.GetEnvelope((int)ResultType.SteelWorldRatioMoment, indexes, _stage.Parent, baseWallElement);
+                List<ZValueSteelWorldPair> resultSteelWorldList = steelWorldResultService.GetEnvelope((int)ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD, indexes, _stage.Parent, baseWallElement);
 
                 if (resultSteelWorldList != null)
                 {
@@ -210,7 +210,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
       ResultSteelWorldRatioShearDOList = new List<ResultSteelWorldRatioShearDO>();
 
-      if (_graphicOptions.Draw(ResultType.SteelWorldRatioShear) && designAssumption != null)
+      if (_graphicOptions.Draw(ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD) && designAssumption != null)
       {
         if (_graphicOptions.DrawEnvelopeResult)
         {
@@ -261,7 +261,7 @@ namespace ParatiePlus.Drawing.ViewModel
               }
               else
               {
-                List<ZValueSteelWorldPair> resultSteelWorldList = steelWorldResultService.GetEnvelope((int)ResultType.SteelWorldRatioShear, indexes, _stage.Parent, baseWallElement);
+                List<ZValueSteelWorldPair> resultSteelWorldList = steelWorldResultService.GetEnvelope((int)ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD, indexes, _stage.Parent, baseWallElement);
 
                 if (resultSteelWorldList != null)
                 {
@@ -509,7 +509,7 @@ namespace ParatiePlus.Drawing.ViewModel
           string uom = string.Empty;
           
           // Recupera l'unità di misura dei cedimenti dall'Engine del Paratia
-          ParatieDisplacementResultService paratieResultService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(this._stage.Parent, designAssumption, ResultType.Displacement, false);
+          ParatieDisplacementResultService paratieResultService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(this._stage.Parent, designAssumption, ResultType.DISPLACEMENT, false);
           
           if (null != paratieResultService)
           {
@@ -658,7 +658,7 @@ namespace ParatiePlus.Drawing.ViewModel
       {
         // Only curves of the total-pressure type are passed on; excess-pressure curves go to their
         // own drawing.
-        List<IsoCurve> isoTotalPressureList = ServiceLocator.FiltrationService.GetIsoCurvesByType(_stage, IsoCurveTypeEnum.IsoTotalPressure);
+        List<IsoCurve> isoTotalPressureList = ServiceLocator.FiltrationService.GetIsoCurvesByType(_stage, IsoCurveTypeEnum.TOTAL_PRESSURE);
 
         var resultSeepageIsoTotalPressuresDO =
           new ResultSeepageIsoTotalPressuresDO(
@@ -691,7 +691,7 @@ namespace ParatiePlus.Drawing.ViewModel
       // produces at most one drawing.
       if (_graphicOptions.DrawSeepageIsoExcessPressures && designAssumption != null && ServiceLocator.FiltrationService.AreValidAnalysisResultsPresent(_stage))
       {
-        List<IsoCurve> isoExcessPressureList = ServiceLocator.FiltrationService.GetIsoCurvesByType(_stage, IsoCurveTypeEnum.IsoExcessPressure);
+        List<IsoCurve> isoExcessPressureList = ServiceLocator.FiltrationService.GetIsoCurvesByType(_stage, IsoCurveTypeEnum.EXCESS_PRESSURE);
 
         var resultSeepageIsoExcessPressuresDO =
           new ResultSeepageIsoExcessPressuresDO(

@@ -101,7 +101,7 @@ namespace ParatiePlus.Drawing.ViewModel
                     // method also adds vertex objects.
                     switch (Stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod)
                     {
-                        case CriticalSurfaceMethodTypeEnum.GridOfCentersIntervals:
+                        case CriticalSurfaceMethodTypeEnum.INTERVALS:
                             {
                                 var slopeStabilityIntervalsConditionsDO = new SlopeStabilityIntervalsConditionsDO(
                                     _geometryInfo, BoundaryConditionsCanvas, BoundaryConditionsSensitiveCanvas,
@@ -110,7 +110,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 SlopeStabilityConditionsDO = slopeStabilityIntervalsConditionsDO;
                             }
                             break;
-                        case CriticalSurfaceMethodTypeEnum.GridOfCenters:
+                        case CriticalSurfaceMethodTypeEnum.CENTER_RADIUS:
                             {
                                 var slopeStabilityCircleConditionsDO = new SlopeStabilityCircleConditionsDO(
                                     _geometryInfo, BoundaryConditionsCanvas, BoundaryConditionsSensitiveCanvas,
@@ -119,7 +119,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 SlopeStabilityConditionsDO = slopeStabilityCircleConditionsDO;
                             }
                             break;
-                        case CriticalSurfaceMethodTypeEnum.GridOfCentersGeneral:
+                        case CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID:
                             {
                                 var slopeStabilityGridOfCentersGeneralConditionsDO = new SlopeStabilityGridOfCentersGeneralConditionsDO(
                                     _geometryInfo, BoundaryConditionsCanvas, BoundaryConditionsSensitiveCanvas,
@@ -128,7 +128,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 SlopeStabilityConditionsDO = slopeStabilityGridOfCentersGeneralConditionsDO;
                             }
                             break;
-                        case CriticalSurfaceMethodTypeEnum.PolylineConstrained:
+                        case CriticalSurfaceMethodTypeEnum.POLYLINE:
                             {
                                 var slopeStabilityPolylineConditionsDO = new SlopeStabilityPolylineConditionsDO(
                                     _geometryInfo, BoundaryConditionsCanvas, BoundaryConditionsSensitiveCanvas,

@@ -226,7 +226,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         {
                             // Soil strain figures also place items on ExtraInfoCanvas, so that
                             // canvas is passed to their Destroy as well.
-                            if (type == ResultType.SoilStrain)
+                            if (type == ResultType.SOIL_GRADIENT)
                             {
                                 part.Destroy(this.ResultSensitiveCanvas, this.ExtraInfoCanvas);
                             }

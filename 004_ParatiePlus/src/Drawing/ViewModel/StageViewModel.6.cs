@@ -325,7 +325,7 @@ namespace ParatiePlus.Drawing.ViewModel
         private PointXZ GetPointAdjustmentIfOnWallAxis(PointXZ pointXZ)
         {
             //Utilizzo un offset di 1 cm per individuare che il punto cliccato possa essere un punto da spostare dall'asse del muro
-            var tolleranceOnWallAxisForPointerAdjustment = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.Metric, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            var tolleranceOnWallAxisForPointerAdjustment = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
 
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
             bool isLeftEnabled = designSection.WallLeft != null && designSection.WallLeft.IsEnabled == true;

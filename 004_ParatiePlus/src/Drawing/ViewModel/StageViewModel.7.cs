@@ -418,7 +418,7 @@ namespace ParatiePlus.Drawing.ViewModel
             if (DrawCanvas.Children.Count > 0)
             {
                 var transferObject = new SoilLayerTO();
-                transferObject.SoilLayerType = SoilLayerTypeEnum.Lens;
+                transferObject.SoilLayerType = SoilLayerTypeEnum.LENS;
                 var view = new UI.View.SoilChooseView(transferObject);
                 view.ShowDialog();
                 
@@ -451,7 +451,7 @@ namespace ParatiePlus.Drawing.ViewModel
             if (DrawCanvas.Children.Count > 0)
             {
                 var transferObject = new SoilLayerTO();
-                transferObject.SoilLayerType = SoilLayerTypeEnum.CustomLayer;
+                transferObject.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                 // Custom layers start with an Ocr of 1 before the soil dialog opens.
                 transferObject.Ocr = 1;
                 var view = new UI.View.SoilChooseView(transferObject);
@@ -485,7 +485,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 // and line points are replaced. Its other settings are kept through
                 // ModifyWaterTOAction.
                 var transferObject = WaterTO.CreateTO(_stage.Water);
-                transferObject.WaterType = WaterTypeEnum.CustomWater;
+                transferObject.WaterType = WaterTypeEnum.CUSTOM;
                 transferObject.WaterLinePointsTOs = new ObservableCollection<PointXZ>(ClickedPointsForCustomWater);
 
                 CommandManager.RegisterActionRequest(new ModifyWaterTOAction(transferObject, _stage));
@@ -630,7 +630,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         break;
                     default:
                     {
-                        measure.MeasureType = MeasuringEnum.Other;
+                        measure.MeasureType = MeasuringEnum.Free;
                         break;
                     }
                 }

@@ -215,7 +215,7 @@ namespace ParatiePlus.Drawing.ViewModel
             WaterCustomLineDO = null;
             if (_graphicOptions.DrawWater && water != null)
             {
-                if (water.WaterType == WaterTypeEnum.WaterLineParts && water.WaterLineParts != null)
+                if (water.WaterType == WaterTypeEnum.LINEAR && water.WaterLineParts != null)
                 {
                     foreach (var item in water.WaterLineParts)
                     {
@@ -331,7 +331,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         
                     }
                 }
-                else if (water.WaterType == WaterTypeEnum.WatertTableFromFile)
+                else if (water.WaterType == WaterTypeEnum.TABULAR)
                 {
                     if (Stage.Parent.WallLeft != null)
                     {
@@ -387,7 +387,7 @@ namespace ParatiePlus.Drawing.ViewModel
                         }
                     }
                 }
-                else if (water.WaterType == WaterTypeEnum.CustomLine)
+                else if (water.WaterType == WaterTypeEnum.CUSTOM)
                 {
                     // A custom line builds one object from the water's own line points and the
                     // graphic options.

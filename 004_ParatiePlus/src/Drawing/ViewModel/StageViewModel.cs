@@ -103,23 +103,23 @@ namespace ParatiePlus.Drawing.ViewModel
             // The list is rebuilt on each Init. Its order is the order in which the soil result
             // types appear to anything that iterates it.
             ResultTypeSoilList = new List<ResultType>();
-            ResultTypeSoilList.Add(ResultType.Sig);
-            ResultTypeSoilList.Add(ResultType.Sigeff);
-            ResultTypeSoilList.Add(ResultType.Pw);
-            ResultTypeSoilList.Add(ResultType.Pa);
-            ResultTypeSoilList.Add(ResultType.Po);
-            ResultTypeSoilList.Add(ResultType.Pp);
-            ResultTypeSoilList.Add(ResultType.Ss);
-            ResultTypeSoilList.Add(ResultType.Ts);
-            ResultTypeSoilList.Add(ResultType.Pd);
-            ResultTypeSoilList.Add(ResultType.U2);
-            ResultTypeSoilList.Add(ResultType.Z2);
-            ResultTypeSoilList.Add(ResultType.Dz2);
-            ResultTypeSoilList.Add(ResultType.Prob);
-            ResultTypeSoilList.Add(ResultType.Prob2);
-            ResultTypeSoilList.Add(ResultType.PoPeak);
-            ResultTypeSoilList.Add(ResultType.PoPseudoStatic);
-            ResultTypeSoilList.Add(ResultType.PoPermanent);
+            ResultTypeSoilList.Add(ResultType.SOIL_SIGMAV);
+            ResultTypeSoilList.Add(ResultType.SOIL_SIGMAH);
+            ResultTypeSoilList.Add(ResultType.SOIL_PORE);
+            ResultTypeSoilList.Add(ResultType.SOIL_SU_A);
+            ResultTypeSoilList.Add(ResultType.SOIL_PEQ);
+            ResultTypeSoilList.Add(ResultType.SOIL_SU_P);
+            ResultTypeSoilList.Add(ResultType.SOIL_APPCOHE_A);
+            ResultTypeSoilList.Add(ResultType.SOIL_ZTAU);
+            ResultTypeSoilList.Add(ResultType.SOIL_GRADIENT);
+            ResultTypeSoilList.Add(ResultType.SOIL_USTAR);
+            ResultTypeSoilList.Add(ResultType.SOIL_APPCOHE_P);
+            ResultTypeSoilList.Add(ResultType.SOIL_EVC);
+            ResultTypeSoilList.Add(ResultType.SOIL_EUR);
+            ResultTypeSoilList.Add(ResultType.SOIL_KVC);
+            ResultTypeSoilList.Add(ResultType.SOIL_KUR);
+            ResultTypeSoilList.Add(ResultType.SOIL_EU);
+            ResultTypeSoilList.Add(ResultType.SOIL_KU);
         }
 
         /// <summary>

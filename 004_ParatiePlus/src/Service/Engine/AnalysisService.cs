@@ -750,13 +750,13 @@ namespace ParatiePlus.Service.Engine
         {
 
             // Index 0 holds serviceability results and index 1 holds every other result type.
-            return type == ResultType.SERVICEABILITY ? 0 : 1;
+            return type == ResultType.DISPLACEMENT ? 0 : 1;
 
         }
         /// <summary>
         /// The assumption is looked up directly. When no result is stored, Populate receives null.
         /// </summary>
-        public ParatieDisplacementResultService GetParatieDisplacementResultService(DesignSection designSection, DesignAssumption designAssumtpion, ResultType type = ResultType.SERVICEABILITY, bool ignoreIncremental = false)
+        public ParatieDisplacementResultService GetParatieDisplacementResultService(DesignSection designSection, DesignAssumption designAssumtpion, ResultType type = ResultType.DISPLACEMENT, bool ignoreIncremental = false)
         {      
 
             if (_paratieDisplacementResultServiceDict == null)
@@ -795,7 +795,7 @@ namespace ParatiePlus.Service.Engine
         /// populated wins unless Populate accumulates. A null or empty list with no cached entry
         /// makes the final lookup throw KeyNotFoundException.
         /// </summary>
-        public ParatieDisplacementResultService GetParatieDisplacementResultServiceForEnvelope(DesignSection designSection, List<int> listDesignAssumptionId, ResultType type = ResultType.SERVICEABILITY, bool ignoreIncremental = true)
+        public ParatieDisplacementResultService GetParatieDisplacementResultServiceForEnvelope(DesignSection designSection, List<int> listDesignAssumptionId, ResultType type = ResultType.DISPLACEMENT, bool ignoreIncremental = true)
         {
             if (_paratieDisplacementResultServiceDict == null)
             {
@@ -2116,7 +2116,7 @@ namespace ParatiePlus.Service.Engine
 
             // The service is fetched through the locator rather than this instance. The
             // incremental flag is ignored.
-            ParatieDisplacementResultService displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.SERVICEABILITY, true);
+            ParatieDisplacementResultService displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.DISPLACEMENT, true);
             if (displacementService != null)
             {
                 // Clean pivot point for care of analysis
@@ -2353,7 +2353,7 @@ namespace ParatiePlus.Service.Engine
 
             // Same lookup as the settlement estimator above: serviceability results, with the
             // incremental flag ignored.
-            ParatieDisplacementResultService displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.SERVICEABILITY, true);
+            ParatieDisplacementResultService displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.DISPLACEMENT, true);
             if (displacementService != null)
             {
                 // Clean pivot point for care of analysis
@@ -2536,7 +2536,7 @@ namespace ParatiePlus.Service.Engine
             }
             // Same lookup as the other estimators: serviceability results, with the incremental
             // flag ignored.
-            ParatieDisplacementResultService displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.SERVICEABILITY, true);
+            ParatieDisplacementResultService displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.DISPLACEMENT, true);
             if (displacementService != null)
             {
                 // Clean pivot point for care of analysis

@@ -76,7 +76,7 @@ namespace ParatiePlus.Service.Engine
                 // whichever assumption is being summarised. This requires DesignAssumptionList to
                 // hold at least one entry.
                 Displayunit = ServiceLocator.AnalysisService
-                    .GetParatieDisplacementResultService(DS, DS.DesignAssumptionList[0], ParatieAnalysis.Result.ResultType.X, true)
+                    .GetParatieDisplacementResultService(DS, DS.DesignAssumptionList[0], ParatieAnalysis.Result.ResultType.DISPLACEMENT, true)
                     .GetDisplacementUom();
             }
 
@@ -762,17 +762,17 @@ namespace ParatiePlus.Service.Engine
                         {
                             //获取模型计算结果
                             t = Stopwatch.GetTimestamp();
-                            List<ZValuePair> momentList = paraBeamList.GetResult(ParatieAnalysis.Result.ResultType.Bending, wallElement.Id, tempStage.Id, tempDA.Id);
+                            List<ZValuePair> momentList = paraBeamList.GetResult(ParatieAnalysis.Result.ResultType.BEAM_MOMENT, wallElement.Id, tempStage.Id, tempDA.Id);
                             getMomentTicks += Stopwatch.GetTimestamp() - t;
                             getMomentCalls++;
 
                             t = Stopwatch.GetTimestamp();
-                            List<ZValuePair> shearList = paraBeamList.GetResult(ParatieAnalysis.Result.ResultType.Shear, wallElement.Id, tempStage.Id, tempDA.Id);
+                            List<ZValuePair> shearList = paraBeamList.GetResult(ParatieAnalysis.Result.ResultType.BEAM_SHEAR, wallElement.Id, tempStage.Id, tempDA.Id);
                             getShearTicks += Stopwatch.GetTimestamp() - t;
                             getShearCalls++;
 
                             t = Stopwatch.GetTimestamp();
-                            List<ZValuePair> hoopList = paraBeamList.GetResult(ParatieAnalysis.Result.ResultType.Hoop, wallElement.Id, tempStage.Id, tempDA.Id);
+                            List<ZValuePair> hoopList = paraBeamList.GetResult(ParatieAnalysis.Result.ResultType.BEAM_HOOP_FORCE, wallElement.Id, tempStage.Id, tempDA.Id);
                             getHoopTicks += Stopwatch.GetTimestamp() - t;
                             getHoopCalls++;
 
@@ -1648,7 +1648,7 @@ namespace ParatiePlus.Service.Engine
                     if (withCurrDA == false || tempDA == CurrDA)
                     {
 
-                        var paraDispList = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(designSection, tempDA, ParatieAnalysis.Result.ResultType.X, true);
+                        var paraDispList = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(designSection, tempDA, ParatieAnalysis.Result.ResultType.DISPLACEMENT, true);
 
                         var paraThrustList = ServiceLocator.AnalysisService.GetParatieThrustSummaryResultService(designSection, tempDA, false);
 
@@ -1782,7 +1782,7 @@ namespace ParatiePlus.Service.Engine
                             // The Z-direction service replaces paraDispList only after the X loop
                             // has finished. Moving this call earlier would feed vertical values
                             // into the lateral displacement extremes.
-                            paraDispList = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(designSection, tempDA, ParatieAnalysis.Result.ResultType.Z, true);
+                            paraDispList = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(designSection, tempDA, ParatieAnalysis.Result.ResultType.ZDISPLACEMENT, true);
 
                             if (paraDispList != null)
                             {

@@ -176,9 +176,9 @@ namespace ParatiePlus.TranferObject.Result
                         {
                             ParatieDisplacementResultService displacementService = null;
                             if (result.Contains(NodaldisplacementsEnum.Y_DISPLACEMENT.ToString()) || result.Contains(NodaldisplacementsEnum.Y_SLAVE_DISPLACEMENT.ToString()))
-                                displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.Y_REL_RESULT_TYPE, true);
+                                displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.YDISPLACEMENT, true);
                             else
-                                displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.Z_REL_RESULT_TYPE, true);
+                                displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.ZDISPLACEMENT, true);
                             if (displacementService != null)
                             {
                                 uom = displacementService.GetDisplacementUom();
@@ -205,7 +205,7 @@ namespace ParatiePlus.TranferObject.Result
                             soilService = ServiceLocator.AnalysisService.GetParatieSoilResultService(ds, da, true);
                             if (soilService != null)
                             {
-                                uom = soilService.GetUom(ResultType.SIGMA_H_DA_TYPE);
+                                uom = soilService.GetUom(ResultType.SOIL_SIGMAH);
                                 Wall walreq = new Wall();
                                 if (ds.WallLeft != null && ds.WallLeft.Id == wid)
                                     walreq = ds.WallLeft;
@@ -227,23 +227,23 @@ namespace ParatiePlus.TranferObject.Result
                                 {
                                     if (result.Contains(SoilResultsEnum.SIGMA_H.ToString()))
                                     {
-                                        uom = soilService.GetUom(ResultType.SIGMA_H_DA_TYPE);
-                                        ret = soilService.GetResult(ResultType.SIGMA_H_DA_TYPE, wid, stagereq.Id, side, da.Id);
+                                        uom = soilService.GetUom(ResultType.SOIL_SIGMAH);
+                                        ret = soilService.GetResult(ResultType.SOIL_SIGMAH, wid, stagereq.Id, side, da.Id);
                                     }
                                     else if (result.Contains(SoilResultsEnum.SIGMA_V.ToString()))
                                     {
-                                        uom = soilService.GetUom(ResultType.SIGMA_V_DA_TYPE);
-                                        ret = soilService.GetResult(ResultType.SIGMA_V_DA_TYPE, wid, stagereq.Id, side, da.Id);
+                                        uom = soilService.GetUom(ResultType.SOIL_SIGMAV);
+                                        ret = soilService.GetResult(ResultType.SOIL_SIGMAV, wid, stagereq.Id, side, da.Id);
                                     }
                                     else if (result.Contains(SoilResultsEnum.PORE.ToString()))
                                     {
-                                        uom = soilService.GetUom(ResultType.PORE_DA_TYPE);
-                                        ret = soilService.GetResult(ResultType.PORE_DA_TYPE, wid, stagereq.Id, side, da.Id);
+                                        uom = soilService.GetUom(ResultType.SOIL_PORE);
+                                        ret = soilService.GetResult(ResultType.SOIL_PORE, wid, stagereq.Id, side, da.Id);
                                     }
                                     else if (result.Contains(SoilResultsEnum.TAU.ToString()))
                                     {
-                                        uom = soilService.GetUom(ResultType.TAU_DA_TYPE);
-                                        ret = soilService.GetResult(ResultType.TAU_DA_TYPE, wid, stagereq.Id, side, da.Id);
+                                        uom = soilService.GetUom(ResultType.SOIL_ZTAU);
+                                        ret = soilService.GetResult(ResultType.SOIL_ZTAU, wid, stagereq.Id, side, da.Id);
                                     }
                                     if (ret != null)
                                     {
@@ -287,22 +287,22 @@ namespace ParatiePlus.TranferObject.Result
                                             if (result.Contains(BeamResultsEnum.WALL_MOMENT.ToString()))
                                             {
                                                 uom = beamService.GetMomentUom();
-                                                ret = beamService.GetResult(ResultType.MOMENT_RESULT_TYPE, walelreq.Id, stagereq.Id, da.Id);
+                                                ret = beamService.GetResult(ResultType.BEAM_MOMENT, walelreq.Id, stagereq.Id, da.Id);
                                             }
                                             else if (result.Contains(BeamResultsEnum.WALL_SHEAR.ToString()))
                                             {
                                                 uom = beamService.GetShearUom();
-                                                ret = beamService.GetResult(ResultType.SHEAR_RESULT_TYPE, walelreq.Id, stagereq.Id, da.Id);
+                                                ret = beamService.GetResult(ResultType.BEAM_SHEAR, walelreq.Id, stagereq.Id, da.Id);
                                             }
                                             else if (result.Contains(BeamResultsEnum.HOOP_FORCE.ToString()))
                                             {
                                                 uom = beamService.GetHoopForceUom();
-                                                ret = beamService.GetResult(ResultType.HOOP_RESULT_TYPE, walelreq.Id, stagereq.Id, da.Id);
+                                                ret = beamService.GetResult(ResultType.BEAM_HOOP_FORCE, walelreq.Id, stagereq.Id, da.Id);
                                             }
                                             else if (result.Contains(BeamResultsEnum.WALL_AXIAL.ToString()))
                                             {
                                                 uom = beamService.GetAxialUom();
-                                                ret = beamService.GetResult(ResultType.AXIAL_RESULT_TYPE, walelreq.Id, stagereq.Id, da.Id);
+                                                ret = beamService.GetResult(ResultType.BEAM_AXIAL, walelreq.Id, stagereq.Id, da.Id);
                                             }
                                             if (ret != null)
                                             {
@@ -409,7 +409,7 @@ namespace ParatiePlus.TranferObject.Result
                 }
 
                 ParatieDisplacementResultService displaceService =
-                ServiceLocator.AnalysisService.GetParatieDisplacementResultServiceForEnvelope(dsreq, dalist, ResultType.Y_REL_RESULT_TYPE, true);
+                ServiceLocator.AnalysisService.GetParatieDisplacementResultServiceForEnvelope(dsreq, dalist, ResultType.YDISPLACEMENT, true);
 
                 if (displaceService != null)
                 {
@@ -474,7 +474,7 @@ namespace ParatiePlus.TranferObject.Result
                                             // first side (UPHILL), and reused for DOWNHILL.
                                             if (sd == Side.RIGHT)
                                                 beamService.UpdateMomentEnvelope(walelreq.Id, designAssumptionIdAndStageIdForEnvelope);
-                                            ret = beamService.GetEnvelope(sd, ResultType.MOMENT_RESULT_TYPE, walelreq.Id);
+                                            ret = beamService.GetEnvelope(sd, ResultType.BEAM_MOMENT, walelreq.Id);
                                         }
                                         else
                                         {
@@ -482,7 +482,7 @@ namespace ParatiePlus.TranferObject.Result
 
                                             if (sd == Side.RIGHT)
                                                 beamService.UpdateShearEnvelope(walelreq.Id, designAssumptionIdAndStageIdForEnvelope);
-                                            ret = beamService.GetEnvelope(sd,ResultType.SHEAR_RESULT_TYPE,walelreq.Id);
+                                            ret = beamService.GetEnvelope(sd,ResultType.BEAM_SHEAR,walelreq.Id);
                                         }
                                         if (ret != null)
                                         {
@@ -575,11 +575,11 @@ namespace ParatiePlus.TranferObject.Result
                             result.Contains(NodaldisplacementsEnum.MAX_Y_DISPLACEMENT.ToString()) ||
                             result.Contains(NodaldisplacementsEnum.MAX_Y_SLAVE_DISPLACEMENT.ToString()))
                         {
-                            displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.Y_REL_RESULT_TYPE, true);
+                            displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.YDISPLACEMENT, true);
                         }
                         else
                         {
-                            displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.Z_REL_RESULT_TYPE, true);
+                            displacementService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(ds, da, ResultType.ZDISPLACEMENT, true);
                         }
                         if (displacementService != null)
                         {
@@ -650,7 +650,7 @@ namespace ParatiePlus.TranferObject.Result
                         if (soilService != null)
                         {
                             double factor = 1;
-                            uom = soilService.GetUom(ResultType.SIGMA_H_DA_TYPE);
+                            uom = soilService.GetUom(ResultType.SOIL_SIGMAH);
                             Wall walreq = new Wall();
                             if (ds.WallLeft != null && ds.WallLeft.Id == wid)
                                 walreq = ds.WallLeft;
@@ -683,26 +683,26 @@ namespace ParatiePlus.TranferObject.Result
 
                                 // Pore pressure is read on the same side and subtracted from the
                                 // chosen result below. A missing pore table counts as 0.
-                                ztbLiquid = soilService.GetResult(ResultType.PORE_DA_TYPE, wid, stage.Id, sd, da.Id);
+                                ztbLiquid = soilService.GetResult(ResultType.SOIL_PORE, wid, stage.Id, sd, da.Id);
                                 if (result.Contains(SoilResultsEnum.SIGMA_H.ToString()))
                                 {
-                                    uom = soilService.GetUom(ResultType.SIGMA_H_DA_TYPE);
-                                    ztb = soilService.GetResult(ResultType.SIGMA_H_DA_TYPE, wid, stage.Id, sd, da.Id);
+                                    uom = soilService.GetUom(ResultType.SOIL_SIGMAH);
+                                    ztb = soilService.GetResult(ResultType.SOIL_SIGMAH, wid, stage.Id, sd, da.Id);
                                 }
                                 else if (result.Contains(SoilResultsEnum.SIGMA_V.ToString()))
                                 {
-                                    uom = soilService.GetUom(ResultType.SIGMA_V_DA_TYPE);
-                                    ztb = soilService.GetResult(ResultType.SIGMA_V_DA_TYPE, wid, stage.Id, sd, da.Id);
+                                    uom = soilService.GetUom(ResultType.SOIL_SIGMAV);
+                                    ztb = soilService.GetResult(ResultType.SOIL_SIGMAV, wid, stage.Id, sd, da.Id);
                                 }
                                 else if (result.Contains(SoilResultsEnum.PORE.ToString()))
                                 {
-                                    uom = soilService.GetUom(ResultType.PORE_DA_TYPE);
-                                    ztb = soilService.GetResult(ResultType.PORE_DA_TYPE, wid, stage.Id, sd, da.Id);
+                                    uom = soilService.GetUom(ResultType.SOIL_PORE);
+                                    ztb = soilService.GetResult(ResultType.SOIL_PORE, wid, stage.Id, sd, da.Id);
                                 }
                                 else if (result.Contains(SoilResultsEnum.TAU.ToString()))
                                 {
-                                    uom = soilService.GetUom(ResultType.TAU_DA_TYPE);
-                                    ztb = soilService.GetResult(ResultType.TAU_DA_TYPE, wid, stage.Id, sd, da.Id);
+                                    uom = soilService.GetUom(ResultType.SOIL_ZTAU);
+                                    ztb = soilService.GetResult(ResultType.SOIL_ZTAU, wid, stage.Id, sd, da.Id);
                                 }
 
                                 if (ztb != null)
@@ -819,19 +819,19 @@ namespace ParatiePlus.TranferObject.Result
                                         List<ZValuePair> ztb = new List<ZValuePair>();
                                         if (result.Contains(BeamResultsEnum.WALL_MOMENT.ToString()))
                                         {
-                                            ztb = beamservice.GetResult(ResultType.MOMENT_RESULT_TYPE, walelreq.Id, stage.Id, da.Id);
+                                            ztb = beamservice.GetResult(ResultType.BEAM_MOMENT, walelreq.Id, stage.Id, da.Id);
                                         }
                                         else if (result.Contains(BeamResultsEnum.WALL_SHEAR.ToString()))
                                         {
-                                            ztb = beamservice.GetResult(ResultType.SHEAR_RESULT_TYPE, walelreq.Id, stage.Id, da.Id);
+                                            ztb = beamservice.GetResult(ResultType.BEAM_SHEAR, walelreq.Id, stage.Id, da.Id);
                                         }
                                         else if (result.Contains(BeamResultsEnum.HOOP_FORCE.ToString()))
                                         {
-                                            ztb = beamservice.GetResult(ResultType.HOOP_RESULT_TYPE, walelreq.Id, stage.Id, da.Id);
+                                            ztb = beamservice.GetResult(ResultType.BEAM_HOOP_FORCE, walelreq.Id, stage.Id, da.Id);
                                         }
                                         else if (result.Contains(BeamResultsEnum.WALL_AXIAL.ToString()))
                                         {
-                                            ztb = beamservice.GetResult(ResultType.AXIAL_RESULT_TYPE, walelreq.Id, stage.Id, da.Id);
+                                            ztb = beamservice.GetResult(ResultType.BEAM_AXIAL, walelreq.Id, stage.Id, da.Id);
                                         }
                                         double value = 0;
                                         if (maximum)

@@ -233,7 +233,7 @@ namespace ParatiePlus.UI.ViewModel
             int index = Math.Max(_selectedStageIndex, 0);
 
             //Register a new Stage add request...
-            CommandManager.RegisterActionRequest(new AddStageAction(designSection, index, addAfterCurrentIndex: true));
+            CommandManager.RegisterActionRequest(new AddStageAction(designSection, index));
         }
 
         public RelayCommand StageInsertCommand
@@ -255,7 +255,7 @@ namespace ParatiePlus.UI.ViewModel
             int index = _selectedStageIndex + 1;
 
             //Register a new Stage add request...
-            CommandManager.RegisterActionRequest(new AddStageAction(designSection, index, addAfterCurrentIndex: true));
+            CommandManager.RegisterActionRequest(new AddStageAction(designSection, index));
         }
 
 
@@ -502,7 +502,7 @@ namespace ParatiePlus.UI.ViewModel
 
                         switch (systemMessageTO.SystemMessageType)
                         {
-                            case Core.SystemMessageTypeEnum.FORCE_REDRAW_GEOMETRY:
+                            case SystemMessageEnum.GUID_ALIGNED:
                                 {
                                     // Rebuilds StageTabList as a new collection rather than
                                     // clearing it; the previous tabs and their StageViews are not

@@ -3,6 +3,7 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using log4net;
+using PhysicalQuantities = ParatiePlusModel.Model.PhysicalQuantities;
 using System.Data;
 using System;
 using System.Windows.Input;

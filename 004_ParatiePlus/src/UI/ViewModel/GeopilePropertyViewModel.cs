@@ -246,7 +246,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			set
 			{
-				Set(ref _stageActivation, value, broadcast: true);
+				Set(ref _stageActivation, value);
 			}
 		}
         

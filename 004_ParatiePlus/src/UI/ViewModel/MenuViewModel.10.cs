@@ -11,7 +11,6 @@ using ParatiePlus.Properties;
 using log4net;
 using ParatiePlus.TransferObject;
 using System.Collections.ObjectModel;
-using ParatiePlus.Service.Core.Impl;
 using System.Linq;
 using OxyPlot;
 using QuaveVia;

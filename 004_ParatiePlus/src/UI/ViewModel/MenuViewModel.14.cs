@@ -481,8 +481,8 @@ namespace ParatiePlus.UI.ViewModel
                     // The license and module flags are refreshed before Init so that Init builds
                     // the menu from the new values.
                     Licensed = ServiceLocator.UsbKeyLicenseService.IsLicensed();
-                    SeepageAvailable = ServiceLocator.UsbKeyLicenseService.CheckModule((int)ModuleNameEnum.SEEPAGE);
-                    VSPavailable = ServiceLocator.UsbKeyLicenseService.CheckModule((int)ModuleNameEnum.VSP);
+                    SeepageAvailable = ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.SEEPAGE_MODULE);
+                    VSPavailable = ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.VSP_MODULE);
                     this.Init();
                 }
                 else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.DEMO_MODE)

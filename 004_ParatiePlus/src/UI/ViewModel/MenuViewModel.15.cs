@@ -59,7 +59,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // The slope stability buttons need the stage's analysis to be active and also the VSP
             // module in the licence key, or the JustVSP mode.
-            SlopeStabilityEnabled = tmpStage.SlopeStabilityAnalysisProperty.Active && (ServiceLocator.UsbKeyLicenseService.CheckModule(UsbKeyAttributo.VSP) || ServiceLocator.ApplicationService.JustVSP);
+            SlopeStabilityEnabled = tmpStage.SlopeStabilityAnalysisProperty.Active && (ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.VSP_MODULE) || ServiceLocator.ApplicationService.JustVSP);
             SlopeStabilityAnalysisProperty = tmpStage.SlopeStabilityAnalysisProperty;
             // Results are checked for this stage and the current design assumption together, so
             // the same stage can show results under one assumption and none under another.
@@ -115,7 +115,7 @@ namespace ParatiePlus.UI.ViewModel
           // set inside the results branch keep their previous values.
           if (tmpStage.SlopeStabilityAnalysisProperty != null)
           {
-            SlopeStabilityEnabled = tmpStage.SlopeStabilityAnalysisProperty.Active && (ServiceLocator.UsbKeyLicenseService.CheckModule(UsbKeyAttributo.VSP) || ServiceLocator.ApplicationService.JustVSP);
+            SlopeStabilityEnabled = tmpStage.SlopeStabilityAnalysisProperty.Active && (ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.VSP_MODULE) || ServiceLocator.ApplicationService.JustVSP);
             SlopeStabilityAnalysisProperty = tmpStage.SlopeStabilityAnalysisProperty;
             SlopeStabilityResultsPresent = ServiceLocator.SlopeStabilityService.AreValidResultsPresent(tmpStage, assumption);
 
@@ -165,7 +165,7 @@ namespace ParatiePlus.UI.ViewModel
 
           if (tmpStage.SlopeStabilityAnalysisProperty != null)
           {
-            SlopeStabilityEnabled = tmpStage.SlopeStabilityAnalysisProperty.Active && (ServiceLocator.UsbKeyLicenseService.CheckModule(UsbKeyAttributo.VSP) || ServiceLocator.ApplicationService.JustVSP);
+            SlopeStabilityEnabled = tmpStage.SlopeStabilityAnalysisProperty.Active && (ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.VSP_MODULE) || ServiceLocator.ApplicationService.JustVSP);
             SlopeStabilityAnalysisProperty = tmpStage.SlopeStabilityAnalysisProperty;
             SlopeStabilityResultsPresent = ServiceLocator.SlopeStabilityService.AreValidResultsPresent(tmpStage, assumption);
 

@@ -3,7 +3,7 @@ using ParatiePlus.Util;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlus.Service.Core.Impl;
+using RememberResults = ParatiePlus.Service.Core.Impl.RememberResults;
 using static ParatiePlus.Util.ServiceLocator;
 
 namespace ParatiePlus.UI.ViewModel

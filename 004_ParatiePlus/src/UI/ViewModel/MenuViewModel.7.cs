@@ -535,7 +535,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // The export dialog opens only when seepage output exists for the current stage,
                 // and nothing is shown otherwise.
-                SeepOutput seepOutput = ServiceLocator.FiltrationService.GetSeepOutput(stage);
+                seep.Output seepOutput = ServiceLocator.FiltrationService.GetSeepOutput(stage);
                 if (seepOutput != null)
                 {
                     ExportSeepageResultsView view = new ExportSeepageResultsView();
@@ -622,7 +622,7 @@ namespace ParatiePlus.UI.ViewModel
 
             if (Stage.SlopeStabilityAnalysisProperty != null && Stage.SlopeStabilityAnalysisProperty.Active)
             {
-                Project project = ServiceLocator.ApplicationService.CurrentStage.Parent;
+                Project project = ServiceLocator.MainModelService.GetProject();
                 // A stage that uses filtration analysis also needs module 10, because a seepage
                 // run would be started below.
                 if (Stage.Water.UseFiltrationAnalysis && !ServiceLocator.UsbKeyLicenseService.CheckModule(10))

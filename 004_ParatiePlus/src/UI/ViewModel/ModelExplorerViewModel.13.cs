@@ -693,7 +693,7 @@ namespace ParatiePlus.UI.ViewModel
         /// is the Stage. Otherwise there is one entry per stage for each enabled wall, and the
         /// parameter is an object array of stage and wall, in that order.
         /// </summary>
-        private List<MenuItem> CreateSubContextMenuForAdd(DesignSection designSection, ICommand command, bool onlyForStage)
+        private List<MenuItem> CreateSubContextMenuForAdd(DesignSection designSection, ICommand command, bool onlyForStage = false)
         {
             List<MenuItem> tmp = new List<MenuItem>();
             if (designSection != null)

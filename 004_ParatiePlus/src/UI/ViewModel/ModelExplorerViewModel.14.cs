@@ -445,7 +445,7 @@ namespace ParatiePlus.UI.ViewModel
                         // every case. Under a combined wall element it is offered only when the
                         // application service enables that version feature. Other parents never
                         // get the entry.
-                        if (itemViewModel.Parent.Item.Type == ModelExplorerItemTypeEnum.WALL_ELEMENT || (itemViewModel.Parent.Item.Type == ModelExplorerItemTypeEnum.COMBINED_WALL_ELEMENT && ServiceLocator.ApplicationService.EnableForVersion(Model.ParatiePlusVersion.V_2020_24_07)))
+                        if (itemViewModel.Parent.Item.Type == ModelExplorerItemTypeEnum.WALL_ELEMENT || (itemViewModel.Parent.Item.Type == ModelExplorerItemTypeEnum.COMBINED_WALL_ELEMENT && ServiceLocator.ApplicationService.EnableForVersion(20)))
                         {
                             menuItem = new MenuItem();
                             menuItem.Header = ModelExplorerRes.Ctx_AddLongReinf;
@@ -467,7 +467,7 @@ namespace ParatiePlus.UI.ViewModel
                 case ModelExplorerItemTypeEnum.LONG_REINF:
                     {
                         // This value is read but not used in the lookups below.
-                        uint longReinfId = itemViewModel.Parent.Item.Id;
+                        int longReinfId = itemViewModel.Parent.Item.Id;
 
 
                         // The cage is found from this node's own id, and from the cage the owning

@@ -413,10 +413,10 @@ namespace ParatiePlus.UI.ViewModel
 
 				Wall wall = param[1] as Wall;
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
-				// The tieback service decides per wall and stage, with isSelected true, whether a
+				// The tieback service decides per wall and stage, with showWarning true, whether a
 				// tieback may be added. A refusal shows nothing here.
 				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.TIEBACK
-					&& ServiceLocator.TieBackService.CanAddTiebackByWallAndStage(wall, stage, isSelected: true))
+					&& ServiceLocator.TieBackService.CanAddTiebackByWallAndStage(wall, stage, showWarning: true))
 				{
 					// The last two arguments are passed as null.
 					CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddTieBackAction(wall, stage, null, null));

@@ -189,7 +189,7 @@ namespace ParatiePlus.UI.ViewModel
 		{
 			WallElementTO = wallElementTO;
 			if (wallElementTO != null) {
-				MaterialType = wallElementTO.Section.ConcreteMaterial != null ? MaterialType.ConcreteMaterial : MaterialType.SteelMaterial;
+				MaterialType = wallElementTO.Section.ConcreteMaterial != null ? MaterialType.CONCRETE_REINFORCED : MaterialType.STEEL_BEAM;
 			} else {
 				// With no wall element there is no section to recalculate from, so the recalculate
 				// button is hidden. View must already be assigned.
@@ -208,7 +208,7 @@ namespace ParatiePlus.UI.ViewModel
 				uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.piStrainS, Environment.CurrentUomSystem);
 			}
 			var mp = "Mp (" + uomLabel + ")\n";
-			if (MaterialType == MaterialType.ConcreteMaterial || WallElementTO == null) {			
+			if (MaterialType == MaterialType.CONCRETE_REINFORCED || WallElementTO == null) {			
 				HeaderForMpPositive = mp + MpListEditorRes.Positive;
 				HeaderForMpNegative = mp + MpListEditorRes.Negative;	
 			} else {

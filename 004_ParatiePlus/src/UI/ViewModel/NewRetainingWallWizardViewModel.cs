@@ -2082,7 +2082,7 @@ namespace ParatiePlus.UI.ViewModel
                     GeneralSection sel = null;
 
                     double E = UomSystem.Convert(new PhysicalPressure(200000000d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value;
-                    E = new PhysicalPressure(E).Value;
+                    E = new PhysicalPressure(E).Value.Value;
 
                     double gs0 = SfT;
                     double epsl = 1.2;
@@ -2318,7 +2318,7 @@ namespace ParatiePlus.UI.ViewModel
             if (z1 >= 0)
             {
                 double gammawater = UomSystem.Convert(new PhysicalUnitWeight(10.0),  UomSystemEnum.SI, Environment.CurrentUomSystem).Value;
-                gammawater = new PhysicalUnitWeight(gammawater).Value;
+                gammawater = new PhysicalUnitWeight(gammawater).Value.Value;
 
 
                 double gamd1 = this._wz.TopSoil_Rwall.UnitWeightGammaDry.Value.Value;

@@ -21,6 +21,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
 
@@ -192,7 +193,7 @@ namespace ParatiePlus.UI.ViewModel
             get
             {
                 if (_flacAvailable == null)
-                    _flacAvailable = ServiceLocator.UsbKeyLicenseService.CheckModule((int)ModuleEnum.Flac_Export);
+                    _flacAvailable = ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.FLAC_MODULE);
                 return (bool)_flacAvailable;
             }
             set
@@ -659,7 +660,7 @@ namespace ParatiePlus.UI.ViewModel
             wallsurcharge.SurchargeAtLowerElevation = new PhysicalPressure(1);
             wallsurcharge.SurchargeAtTopElevation = new PhysicalPressure(1);
             wallsurcharge.TopElevation = new PhysicalLength(-2);
-            wallsurcharge.Wall = (WallElement)ServiceLocator.MainModelService.GetAllWallsInProject()[0];
+            wallsurcharge.Wall = (Wall)ServiceLocator.MainModelService.GetAllWallsInProject()[0];
             ServiceLocator.WallSurchargeService.AddWallSurcharge(wallsurcharge);
         }
 
@@ -683,7 +684,7 @@ namespace ParatiePlus.UI.ViewModel
             wallLineLoad.Px = new PhysicalLoad(1);
             wallLineLoad.Pz = new PhysicalLoad(1);
             wallLineLoad.M = new PhysicalMomentPerUnit(0);
-            wallLineLoad.Wall = (WallElement)ServiceLocator.MainModelService.GetAllWallsInProject()[0];
+            wallLineLoad.Wall = (Wall)ServiceLocator.MainModelService.GetAllWallsInProject()[0];
             ServiceLocator.WallLineLoadService.AddWallLineLoad(wallLineLoad);
         }
 
@@ -804,7 +805,7 @@ namespace ParatiePlus.UI.ViewModel
 
                     case UserRequestTypeEnum.LICENSE_MANAGER:
                         logger.Debug("EVENT RCV - UserRequestTO (LICENSE_MANAGER) - MODIFY");
-                        FlacAvailable = ServiceLocator.UsbKeyLicenseService.CheckModule((int)ModuleEnum.Flac_Export);
+                        FlacAvailable = ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.FLAC_MODULE);
                         break;
                 }
             }

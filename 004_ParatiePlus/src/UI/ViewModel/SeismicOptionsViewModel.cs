@@ -407,7 +407,7 @@ namespace ParatiePlus.UI.ViewModel
 
             List<SoilEstimateRelation2Row> items = SoiltypeItemSource.ToList();
 
-            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.BetaButton, RelationListCanvas, width: 235);
+            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.BetaButton, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
             soiltypeSelectionWindow.RelationsListBox.SelectionChanged += BetaCalculation_SelectionChanged;
 
@@ -510,7 +510,7 @@ namespace ParatiePlus.UI.ViewModel
 
             List<SoilEstimateRelation2Row> items = SoiltypeItemSource.ToList();
 
-            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.AlfaButton, RelationListCanvas, width: 235);
+            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.AlfaButton, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
             soiltypeSelectionWindow.RelationsListBox.SelectionChanged += AlfaCalculation_SelectionChanged;
         }
@@ -627,7 +627,7 @@ namespace ParatiePlus.UI.ViewModel
 
             List<SoilEstimateRelation2Row> items = SoiltypeItemSource.ToList();
 
-            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_ResponseFactor, RelationListCanvas, width: 235);
+            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_ResponseFactor, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
             soiltypeSelectionWindow.RelationsListBox.SelectionChanged += ReponseFactorCalculationForManualMethod_SelectionChanged;
         }
@@ -758,7 +758,7 @@ namespace ParatiePlus.UI.ViewModel
 
             List<SoilEstimateRelation2Row> items = SoiltypeItemSource.ToList();
 
-            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_ResponseFactor, RelationListCanvas, width: 235);
+            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_ResponseFactor, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
             soiltypeSelectionWindow.RelationsListBox.SelectionChanged += ReponseFactorCalculationForFormulasMethod_SelectionChanged;
         }
@@ -908,7 +908,7 @@ namespace ParatiePlus.UI.ViewModel
 
             List<SoilEstimateRelation2Row> items = SoiltypeItemSource.ToList();
 
-            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_Vmax, RelationListCanvas, width: 235);
+            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_Vmax, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
             soiltypeSelectionWindow.RelationsListBox.SelectionChanged += VmaxCalculation_SelectionChanged;
         }
@@ -1067,7 +1067,7 @@ namespace ParatiePlus.UI.ViewModel
 
             List<SoilEstimateRelation2Row> items = SoiltypeItemSource.ToList();
 
-            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_VmaxOnAmax, RelationListCanvas, width: 235);
+            RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_VmaxOnAmax, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
             soiltypeSelectionWindow.RelationsListBox.SelectionChanged += VmaxOnAmaxCalculation_SelectionChanged;
         }

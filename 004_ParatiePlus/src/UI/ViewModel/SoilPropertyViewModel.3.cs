@@ -118,10 +118,10 @@ namespace ParatiePlus.UI.ViewModel
                                 // This inverts gamma_sat/gammaw = (G+e)/(1+e) to get e =
                                 // (G−r)/(r−1). For example, G=2.65 and r=2.0 give e=0.65. A ratio
                                 // of exactly 1 divides by zero.
-                                double e = (SoilTO.Est_SpecificGravityG.Value.Value - gamrat) / (gamrat - 1);
+                                double voidRatio = (SoilTO.Est_SpecificGravityG.Value.Value - gamrat) / (gamrat - 1);
                                 // The dry weight is only updated when G is known. Without G, only
                                 // the saturated weight changes and no warning is shown.
-                                SoilTO.Est_GammaDry = new PhysicalUnitWeight(gammaw * new PhysicalPure(Math.Round((SoilTO.Est_SpecificGravityG.Value.Value) / (1 + e), 2)));
+                                SoilTO.Est_GammaDry = new PhysicalUnitWeight(gammaw * new PhysicalPure(Math.Round((SoilTO.Est_SpecificGravityG.Value.Value) / (1 + voidRatio), 2)));
                             }
                         }
                     }

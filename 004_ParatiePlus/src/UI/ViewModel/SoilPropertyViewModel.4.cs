@@ -26,7 +26,7 @@ namespace ParatiePlus.UI.ViewModel {
             int index_selected = (sender as ListBox).SelectedIndex;
 
             double GammaWater = ServiceLocator.MainModelService.GetGammaWater();
-            double TollerancePorosity = (new PhysicalPermeabilityCoefficient(1) as PhysicalBase).GetPhysicalInCurrentUOM().Value.Value;
+            double TollerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
             if (index_selected == 0) { //E(vc) Calculated from Nspt
                 if (SoilTO.Est_Nspt != null)
@@ -36,7 +36,7 @@ namespace ParatiePlus.UI.ViewModel {
                         // The reference pressure of 1000 is converted into the current unit of
                         // measure, so E = 2.5 · pAtm · Nspt matches the user's pressure units.
                         // Example: Nspt 20 gives E = 50 times that reference pressure.
-                        double pAtm = (new PhysicalPressure(1000) as PhysicalBase).GetPhysicalInCurrentUOM().Value.Value;
+                        double pAtm = UomSystem.Convert(new PhysicalPressure(1000), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
                         SoilTO.Est_YoungModulusEvc = new PhysicalPressure(2.5 * pAtm * SoilTO.Est_Nspt.Value.Value);
                     }
@@ -73,7 +73,7 @@ namespace ParatiePlus.UI.ViewModel {
                             {
                                 // Gravity is converted into the current unit of measure so that
                                 // γd/g gives a mass density consistent with Vs.
-                                double g = (new PhysicalAcceleration(9.81) as PhysicalBase).GetPhysicalInCurrentUOM().Value.Value;
+                                double g = UomSystem.Convert(new PhysicalAcceleration(9.81), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
                                 double vs = SoilTO.Est_Vs.Value.Value;
                                 double ydry = SoilTO.Est_GammaDry.Value.Value;
 
@@ -164,7 +164,7 @@ namespace ParatiePlus.UI.ViewModel {
             int index_selected = (sender as ListBox).SelectedIndex;
 
             double GammaWater = ServiceLocator.MainModelService.GetGammaWater();
-            double TollerancePorosity = (new PhysicalPermeabilityCoefficient(1) as PhysicalBase).GetPhysicalInCurrentUOM().Value.Value;
+            double TollerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
             if (index_selected == 0) { //E(ur) Calculated from Evc
                 // Eur is always 1.6 · Evc, the only relation offered in the list. Example: Evc
@@ -230,7 +230,7 @@ namespace ParatiePlus.UI.ViewModel {
             int index_selected = (sender as ListBox).SelectedIndex;
 
             double GammaWater = ServiceLocator.MainModelService.GetGammaWater();
-            double TollerancePorosity = (new PhysicalPermeabilityCoefficient(1) as PhysicalBase).GetPhysicalInCurrentUOM().Value.Value;
+            double TollerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
             string explain_formula = string.Empty; ;
 
             if (index_selected == 0)  //Estimation based on CPT (Robertson)
@@ -300,7 +300,7 @@ namespace ParatiePlus.UI.ViewModel {
                         // The factor converts one pressure unit into the current unit of measure,
                         // so the "6·Nspt [kPa]" rule gives the same physical result in any unit
                         // system. Example: Nspt 10 gives 60 kPa.
-                        double patm = (new PhysicalPressure(1) as PhysicalBase).GetPhysicalInCurrentUOM().Value.Value;
+                        double patm = UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
                         SoilTO.Est_Su = new PhysicalPressure(Math.Round(6 * patm * SoilTO.Est_Nspt.Value.Value, 2));
                         explain_formula = "6·Nspt [kPa]";

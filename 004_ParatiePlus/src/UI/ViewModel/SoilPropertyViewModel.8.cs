@@ -587,6 +587,53 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
 
+        /// <summary>
+        /// Sets the IGU and IRS bond parameters (Bustamante-Doix) from the soil type chosen in Doix
+        /// and the limit pressure Est_Pl. Nothing changes until both are given or when the soil
+        /// type is none of the listed ones; qskin comes out in SI and is stored in project units.
+        /// </summary>
+        public void ExecuteCalculateAlphaQskinCommand()
+        {
+            string item = (_view.Doix.SelectedItem as ComboBoxItem)?.Content?.ToString() ?? _view.Doix.SelectedItem?.ToString();
+            if (item == null || SoilTO.Est_Pl == null || SoilTO.Est_Pl.Value == null)
+            {
+                return;
+            }
+            PhysicalPure alfaIGU = SoilTO.BondTiebackAlfaIGU;
+            PhysicalPressure qskinuIGU = SoilTO.BondTiebackQskinuIGU;
+            PhysicalPure alfaIRS = SoilTO.BondTiebackAlfaIRS;
+            PhysicalPressure qskinuIRS = SoilTO.BondTiebackQskinuIRS;
+            bool clayAlert = CalculateAlphaQskin(item, SoilTO.Est_Pl, ref alfaIGU, ref qskinuIGU, ref alfaIRS, ref qskinuIRS);
+            if (ReferenceEquals(qskinuIGU, SoilTO.BondTiebackQskinuIGU))
+            {
+                return;
+            }
+            if (clayAlert)
+            {
+                logger.Debug("ExecuteCalculateAlphaQskinCommand - soil type does not match the soil behaviour");
+            }
+            UomSystemEnum projectUom = ServiceLocator.MainModelService.GetProject().ProjectUom;
+            SoilTO.BondTiebackAlfaIGU = alfaIGU;
+            SoilTO.BondTiebackAlfaIRS = alfaIRS;
+            SoilTO.BondTiebackQskinuIGU = new PhysicalPressure(UomSystem.Convert(qskinuIGU, UomSystemEnum.SI, projectUom));
+            SoilTO.BondTiebackQskinuIRS = new PhysicalPressure(UomSystem.Convert(qskinuIRS, UomSystemEnum.SI, projectUom));
+            RaisePropertyChanged(SoilTOPropertyName);
+        }
+
+        /// <summary>
+        /// Lists in the Doix group box the bond parameters now set for IGU and IRS injections.
+        /// </summary>
+        public void ExecuteFillDoixGroupBoxCommand()
+        {
+            _view.DoixListView.ItemsSource = new[]
+            {
+                SoilPropertyRes.BondTieback_AlfaIGU + ": " + SoilTO.BondTiebackAlfaIGU?.Value,
+                SoilPropertyRes.BondTieback_QskinuIGU + ": " + SoilTO.BondTiebackQskinuIGU?.Value,
+                SoilPropertyRes.BondTieback_AlfaIRS + ": " + SoilTO.BondTiebackAlfaIRS?.Value,
+                SoilPropertyRes.BondTieback_QskinuIRS + ": " + SoilTO.BondTiebackQskinuIRS?.Value,
+            };
+        }
+
         #endregion
     }
 }

@@ -413,7 +413,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             get
             {
-                return _calculateWgts_voidratioCommand ?? (_calculateWgts_voidratioCommand = new RelayCommand(
+                return _CalculateWgts_voidratioCommand ?? (_CalculateWgts_voidratioCommand = new RelayCommand(
                         ExecuteCalculateWgts_voidratioCommand));
             }
         }

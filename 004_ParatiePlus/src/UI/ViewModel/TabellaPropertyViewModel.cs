@@ -1234,8 +1234,8 @@ namespace ParatiePlus.UI.ViewModel
                     // Z is validated before the remaining fields are read. An anchor with an
                     // invalid Z, or one whose end point falls outside the design section, is
                     // reported and never added.
-                    if (!ServiceLocator.TieBackService.IsTiebackZValid(_tieBack, returnEvenIfInvalid: false)) errorBuilder.AppendLine(string.Format(InputDataTableTiebackPropertyRes.MessageBox_ImportZCoordinate, _tieBack.Name)); //"Non è possibile importare il tirante "
-                    else if (!ServiceLocator.TieBackService.IsTiebackEndPointOutOfDesignSectionExtension(_tieBack, ServiceLocator.MainModelService.GetCurrentDesignSection(), returnEvenIfInvalid: false)) errorBuilder.AppendLine(string.Format(InputDataTableTiebackPropertyRes.MessageBox_TiebackOutOfBoundaries, _tieBack.Name)); //"Non è possibile importare il tirante "
+                    if (!ServiceLocator.TieBackService.IsTiebackZValid(_tieBack, showWarning: false)) errorBuilder.AppendLine(string.Format(InputDataTableTiebackPropertyRes.MessageBox_ImportZCoordinate, _tieBack.Name)); //"Non è possibile importare il tirante "
+                    else if (!ServiceLocator.TieBackService.IsTiebackEndPointOutOfDesignSectionExtension(_tieBack, ServiceLocator.MainModelService.GetCurrentDesignSection(), showWarning: false)) errorBuilder.AppendLine(string.Format(InputDataTableTiebackPropertyRes.MessageBox_TiebackOutOfBoundaries, _tieBack.Name)); //"Non è possibile importare il tirante "
                     else
                     {
                         // Looks up the section by exact name. An unknown or empty name keeps the
@@ -1266,7 +1266,7 @@ namespace ParatiePlus.UI.ViewModel
                         if (CheckIsNumericalAndNotNegative(importedTieback.ItemArray.ElementAt(++parameterIndex).ToString()))
                         {
                             _tieBack.Angle = new PhysicalAngle(double.Parse(importedTieback.ItemArray.ElementAt(parameterIndex).ToString()));
-                            if (!ServiceLocator.TieBackService.IsTiebackAngleValid(_tieBack, returnEvenIfInvalid: false))
+                            if (!ServiceLocator.TieBackService.IsTiebackAngleValid(_tieBack, showWarning: false))
                             {
                                 // The permitted range shown to the user depends on the wall's exit
                                 // cosine. A cosine of exactly 1 gives 0 to 89; any other value

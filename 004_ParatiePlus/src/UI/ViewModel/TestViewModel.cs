@@ -249,7 +249,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Opens the rectangular reinforcement dialog with a null argument, outside any section
             // context.
-            ReinfLongitRectPropertyView modify = new ReinfLongitRectPropertyView(null);
+            ReinfLongitRectPropertyView modify = new ReinfLongitRectPropertyView((Rebar)null);
             modify.Show();
         }
         #endregion

@@ -733,7 +733,7 @@ public class WallElementPropertyViewModel : MvvmlightCompatViewModel
 
                 double tStar = 0;
                 // tStar is received from the call but not used afterwards.
-                mpList = ServiceLocator.WallElementService.GetConcreteMpList(WallElementTO, reinforcementExtension, out tStar);
+                mpList = ServiceLocator.WallElementService.GetConcreteMpList(WallElementTO, reinforcementExtension, ref tStar);
             }
             else if (wallElement.Section.SteelMaterial != null)
             {

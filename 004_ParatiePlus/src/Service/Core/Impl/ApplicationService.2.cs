@@ -533,7 +533,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultYDisplacement = value;
                     // The Y and Z displacement toggles both send SHOW_RESULT_DISPLACEMENT.
                     // Receivers cannot tell which axis changed from the request type alone.
-                    GraphicOptions.Draw(ResultType.DISPLACEMENTY, value);
+                    GraphicOptions.Draw(ResultType.YDISPLACEMENT, value);
                     var userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_DISPLACEMENT);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_DISPLACEMENT) - MODIFY");
                     WeakReferenceMessenger.Default.Send(new Event<UserRequestTO>(EventType.MODIFY, userRequestTO));
@@ -551,7 +551,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultZDisplacement = value;
                     // This sends the same request type as the Y displacement toggle. The axis is
                     // carried only by the ResultType passed to GraphicOptions.Draw.
-                    GraphicOptions.Draw(ResultType.DISPLACEMENTZ, value);
+                    GraphicOptions.Draw(ResultType.ZDISPLACEMENT, value);
                     var userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_DISPLACEMENT);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_DISPLACEMENT) - MODIFY");
                     WeakReferenceMessenger.Default.Send(new Event<UserRequestTO>(EventType.MODIFY, userRequestTO));
@@ -567,7 +567,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultBeamMoment != value)
                 {
                     _showResultBeamMoment = value;
-                    GraphicOptions.Draw(ResultType.MOMENT, value);
+                    GraphicOptions.Draw(ResultType.BEAM_MOMENT, value);
                     var userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_BEAM_MOMENT);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_BEAM_MOMENT) - MODIFY");
                     WeakReferenceMessenger.Default.Send(new Event<UserRequestTO>(EventType.MODIFY, userRequestTO));
@@ -583,7 +583,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultBeamShear != value)
                 {
                     _showResultBeamShear = value;
-                    GraphicOptions.Draw(ResultType.SHEAR, value);
+                    GraphicOptions.Draw(ResultType.BEAM_SHEAR, value);
                     var userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_BEAM_SHEAR);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_BEAM_SHEAR) - MODIFY");
                     WeakReferenceMessenger.Default.Send(new Event<UserRequestTO>(EventType.MODIFY, userRequestTO));
@@ -599,7 +599,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultBeamHoopForce != value)
                 {
                     _showResultBeamHoopForce = value;
-                    GraphicOptions.Draw(ResultType.HOOPFORCE, value);
+                    GraphicOptions.Draw(ResultType.BEAM_HOOP_FORCE, value);
                     var userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_BEAM_HOOP_FORCE);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_BEAM_HOOP_FORCE) - MODIFY");
                     WeakReferenceMessenger.Default.Send(new Event<UserRequestTO>(EventType.MODIFY, userRequestTO));
@@ -615,7 +615,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultBeamAxial != value)
                 {
                     _showResultBeamAxial = value;
-                    GraphicOptions.Draw(ResultType.AXIAL, value);
+                    GraphicOptions.Draw(ResultType.BEAM_AXIAL, value);
                     var userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_BEAM_AXIAL);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_BEAM_AXIAL) - MODIFY");
                     WeakReferenceMessenger.Default.Send(new Event<UserRequestTO>(EventType.MODIFY, userRequestTO));

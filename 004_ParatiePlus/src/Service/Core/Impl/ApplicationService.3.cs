@@ -32,7 +32,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // GraphicOptions is updated before the message goes out, because the drawing
                     // code that reacts to the message reads from GraphicOptions to decide which
                     // results to draw.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.PLATEMOM, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SLAB_MOMENT, value);
 
                     // Each wall result has its own request type, so a receiver can tell which
                     // diagram was switched on or off.
@@ -61,7 +61,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // The same pattern as the slab moment: equality check, then the field, then
                     // GraphicOptions, then the MODIFY message, in that order.
                     _showResultSlabShear = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.PLATESHEAR, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SLAB_SHEAR, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SLAB_SHEAR);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SLAB_SHEAR) - MODIFY");
@@ -84,7 +84,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultOneLegMoment = value;
                     // The one-leg results go through Draw with their own ResultType, so they can
                     // be shown or hidden independently of the slab results above.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.ONELEGMOM, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.ONE_LEG_MOMENT, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_ONE_LEG_MOMENT);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_ONE_LEG_MOMENT) - MODIFY");
@@ -104,7 +104,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultOneLegShear != value)
                 {
                     _showResultOneLegShear = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.ONELEGSHEAR, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.ONE_LEG_SHEAR, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_ONE_LEG_SHEAR);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_ONE_LEG_SHEAR) - MODIFY");
@@ -126,7 +126,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultAxialLeftLeg = value;
                     // The left and right axial results are separate flags with separate
                     // ResultTypes, so either leg can be shown alone.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.NAXIALLEFT, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.AXIAL_LEFT_LEG, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_AXIAL_LEFT_LEG);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_AXIAL_LEFT_LEG) - MODIFY");
@@ -146,7 +146,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultAxialRightLeg != value)
                 {
                     _showResultAxialRightLeg = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.NAXIALRIGHT, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.AXIAL_RIGHT_LEG, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_AXIAL_RIGHT_LEG);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_AXIAL_RIGHT_LEG) - MODIFY");
@@ -168,7 +168,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultCwallMoment = value;
                     // The value is passed straight to Draw, so true shows the diagram and false
                     // hides it; no other flag is touched.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.CWALLMOM, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.CWALL_MOMENT, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_CWALL_MOMENT);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_CWALL_MOMENT) - MODIFY");
@@ -190,7 +190,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultJointUnitShearForce = value;
                     // The joint shear and joint plastic deformation flags are independent;
                     // switching one does not change the other.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.JOINTTAU, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.JOINT_UNIT_SHEAR_FORCE, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_JOINT_UNIT_SHEAR_FORCE);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_JOINT_UNIT_SHEAR_FORCE) - MODIFY");
@@ -210,7 +210,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultJointPlasticDeformation != value)
                 {
                     _showResultJointPlasticDeformation = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.GAMPLAS, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.JOINT_PLASTIC_DEFORMATION, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_JOINT_PLASTIC_DEFORMATION);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_JOINT_PLASTIC_DEFORMATION) - MODIFY");
@@ -353,7 +353,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultSoilSigmav = value;
                     // The soil results from here on each map one flag to one ResultType and one
                     // request type, so each soil diagram is toggled on its own.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SIGMAV, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_SIGMAV, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_SIGMAV);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_SIGMAV) - MODIFY");
@@ -373,7 +373,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilSigmah != value)
                 {
                     _showResultSoilSigmah = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SIGMAH, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_SIGMAH, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_SIGMAH);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_SIGMAH) - MODIFY");
@@ -395,7 +395,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultSoilPore = value;
                     // Pore pressure is switched with POREPRESS, the same way as the soil stresses
                     // above, and sends its own request type.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.POREPRESS, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_PORE, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_PORE);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_PORE) - MODIFY");
@@ -415,7 +415,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilGradient != value)
                 {
                     _showResultSoilGradient = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.GRADIENT, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_GRADIENT, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_GRADIENT);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_GRADIENT) - MODIFY");
@@ -437,7 +437,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultSoilUstar = value;
                     // Every soil flag sends a MODIFY event, including when a result is switched
                     // off, so receivers redraw to remove diagrams as well as to add them.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.USTAR, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_USTAR, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_USTAR);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_USTAR) - MODIFY");
@@ -460,7 +460,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // The active-side and passive-side values are separate flags (SUA and SUP
                     // here, APPCOHEA and APPCOHEP below), so one side can be shown without the
                     // other.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SUA, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_SU_A, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_SU_A);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_SU_A) - MODIFY");
@@ -480,7 +480,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilSuP != value)
                 {
                     _showResultSoilSuP = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SUP, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_SU_P, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_SU_P);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_SU_P) - MODIFY");
@@ -500,7 +500,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilAppcoheA != value)
                 {
                     _showResultSoilAppcoheA = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.APPCOHEA, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_APPCOHE_A, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_APPCOHE_A);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_APPCOHE_A) - MODIFY");
@@ -520,7 +520,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilAppcoheP != value)
                 {
                     _showResultSoilAppcoheP = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.APPCOHEP, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_APPCOHE_P, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_APPCOHE_P);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_APPCOHE_P) - MODIFY");
@@ -540,7 +540,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilZtau != value)
                 {
                     _showResultSoilZtau = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.ZTAU, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_ZTAU, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_ZTAU);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_ZTAU) - MODIFY");
@@ -562,7 +562,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultSoilEvc = value;
                     // Each soil stiffness value (EVC, EUR, EU, KU) has its own flag, ResultType
                     // and request type, and none of them affects another.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.EVC, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_EVC, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_EVC);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_EVC) - MODIFY");
@@ -582,7 +582,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilEur != value)
                 {
                     _showResultSoilEur = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.EUR, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_EUR, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_EUR);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_EUR) - MODIFY");
@@ -602,7 +602,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSoilEu != value)
                 {
                     _showResultSoilEu = value;
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.EU, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_EU, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_EU);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_EU) - MODIFY");
@@ -624,7 +624,7 @@ namespace ParatiePlus.Service.Core.Impl
                     _showResultSoilKu = value;
                     // As in every setter, GraphicOptions is updated before the message so that
                     // drawing code which reacts to the message sees the new visibility.
-                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.KU, value);
+                    GraphicOptions.Draw(ParatieAnalysis.Result.ResultType.SOIL_KU, value);
 
                     TransferObject.UserRequestTO userRequestTO = new TransferObject.UserRequestTO(TransferObject.UserRequestTypeEnum.SHOW_RESULT_SOIL_KU);
                     logger.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_SOIL_KU) - MODIFY");

@@ -86,7 +86,7 @@ namespace ParatiePlus.Service.Core.Impl
 				if (_showResultSoilPeq != value)
 				{
 					_showResultSoilPeq = value;
-					GraphicOptions.Draw(ResultType.INTC, value);
+					GraphicOptions.Draw(ResultType.SOIL_PEQ, value);
 
 					UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_SOIL_PEQ);
 					logger?.Debug(
@@ -130,7 +130,7 @@ namespace ParatiePlus.Service.Core.Impl
 				if (_showResultTSFMoment != value)
 				{
 					_showResultTSFMoment = value;
-                    GraphicOptions.Draw(ResultType.TSF_Moment, value);
+                    GraphicOptions.Draw(ResultType.ENVELOPE_RATIO_MOMENT_CAVER, value);
 
 					UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_TSF_MOMENT);
 					logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_TSF_MOMENT + ") - " + EventType.MODIFY);
@@ -151,7 +151,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultTSFConcrete != value)
                 {
                     _showResultTSFConcrete = value;
-                    GraphicOptions.Draw(ResultType.TSF_ConcreteCheck, value);
+                    GraphicOptions.Draw(ResultType.ENVELOPE_RATIO_CONCRETE, value);
 
                     UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_TSF_CONCRETE);
                     logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_TSF_CONCRETE + ") - " + EventType.MODIFY);
@@ -172,7 +172,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultTSFRebar != value)
                 {
                     _showResultTSFRebar = value;
-                    GraphicOptions.Draw(ResultType.TSF_SteelCheck, value);
+                    GraphicOptions.Draw(ResultType.ENVELOPE_RATIO_REBAR, value);
 
                     UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_TSF_REBAR);
                     logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_TSF_REBAR + ") - " + EventType.MODIFY);
@@ -195,7 +195,7 @@ namespace ParatiePlus.Service.Core.Impl
 				if (_showResultCaverMoment != value)
 				{
 					_showResultCaverMoment = value;
-					GraphicOptions.Draw(ResultType.TSF_PML, value);
+					GraphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER, value);
 
 					UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_CAVER_MOMENT);
 					logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_CAVER_MOMENT + ") - " + EventType.MODIFY);
@@ -216,7 +216,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultTSFShear != value)
 				{
 					_showResultTSFShear = value;
-					GraphicOptions.Draw(ResultType.TSF_Shear, value);
+					GraphicOptions.Draw(ResultType.ENVELOPE_RATIO_SHEAR_CAVER, value);
 
 					UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_TSF_SHEAR);
 					logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_TSF_SHEAR + ") - " + EventType.MODIFY);
@@ -237,7 +237,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultCrackWidth != value)
 				{
 					_showResultCrackWidth = value;
-					GraphicOptions.Draw(ResultType.TSF_CrackWidth, value);
+					GraphicOptions.Draw(ResultType.ENVELOPE_CRACK_WIDTH, value);
 
 					UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_CRACK_WIDTH);
 					logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_CRACK_WIDTH + ") - " + EventType.MODIFY);
@@ -258,7 +258,7 @@ namespace ParatiePlus.Service.Core.Impl
 				if (_showResultRatioMoment != value)
 				{
 					_showResultRatioMoment = value;
-                    GraphicOptions.Draw(ResultType.TSF_MomentRatio, value);
+                    GraphicOptions.Draw(ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD, value);
 
                     UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_RATIO_MOMENT);
 					logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_RATIO_MOMENT + ") - " + EventType.MODIFY);
@@ -278,7 +278,7 @@ namespace ParatiePlus.Service.Core.Impl
                 if (_showResultSteelworldCapacity != value)
                 {
                     _showResultSteelworldCapacity = value;
-                    GraphicOptions.Draw(ResultType.Steelworld_Capacity, value);
+                    GraphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD, value);
 
                     UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_STLW_CAPACITY);
                     logger?.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_STLW_MOMENT) - " + EventType.MODIFY);
@@ -315,7 +315,7 @@ namespace ParatiePlus.Service.Core.Impl
 				if (_showResultRatioShear != value)
 				{
 					_showResultRatioShear = value;
-                    GraphicOptions.Draw(ResultType.TSF_ShearRatio, value);
+                    GraphicOptions.Draw(ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD, value);
 
                     UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_RATIO_SHEAR);
 					logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_RATIO_SHEAR + ") - " + EventType.MODIFY);

@@ -83,10 +83,10 @@ namespace ParatiePlus.Service.Core.Impl
 
                 // Each wall result type is pruned on its own; a new wall graph type needs its own
                 // call here or its scales outlive deleted walls.
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_DEFORMATIONS, structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_SCANT_FAILURES,    structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_MOMENTS,           structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_TOTAL_EARTH_THRUST, structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.DISPLACEMENT, structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.BEAM_SHEAR,    structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.BEAM_MOMENT,           structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.SOIL_FORCE, structuralElementIds);
             }
         }
 
@@ -112,15 +112,15 @@ namespace ParatiePlus.Service.Core.Impl
                     }
                 }
 
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_COMBINED_WALL_NDS_FAILURES,    structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_COMBINED_WALL_MDS_FAILURES,    structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_COMBINED_WALL_NERS_FAILURES,   structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_COMBINED_WALL_MERS_FAILURES,   structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_COMBINED_WALL_FACED_BY_SOIL_IGHS_FAILURES,    structuralElementIds);
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_COMBINED_WALL_FACED_NOT_BY_SOIL_IGHS_FAILURES, structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.AXIAL_LEFT_LEG,    structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.CWALL_MOMENT,    structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.AXIAL_RIGHT_LEG,   structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.ONE_LEG_MOMENT,   structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.JOINT_UNIT_SHEAR_FORCE,    structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.ONE_LEG_SHEAR, structuralElementIds);
                 // The Boone-Westland settlement graph is keyed by combined-wall ids, so it is
                 // pruned here and not in the plain wall method.
-                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.GRF_BOONE_WESTLAND_SETTLEMENT, structuralElementIds);
+                ParatieViewInfo.RemoveMissingElements(ParatieAnalysis.Result.ResultType.SETTLEMENT, structuralElementIds);
             }
         }
 

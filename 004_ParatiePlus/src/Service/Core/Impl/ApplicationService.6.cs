@@ -405,7 +405,7 @@ namespace ParatiePlus.Service.Core.Impl
             }
             else if (baseDO is ResultBeamAxialDO)
             {
-                rType = ResultType.BEAM_NORMAL;
+                rType = ResultType.BEAM_AXIAL;
             }
             else if (baseDO is ResultBeamHoopForceDO)
             {
@@ -413,11 +413,11 @@ namespace ParatiePlus.Service.Core.Impl
             }
             else if (baseDO is ResultOneLegMomentDO)
             {
-                rType = ResultType.LEG_MOMENT;
+                rType = ResultType.ONE_LEG_MOMENT;
             }
             else if (baseDO is ResultOneLegShearDO)
             {
-                rType = ResultType.LEG_SHEAR;
+                rType = ResultType.ONE_LEG_SHEAR;
             }
             else if (baseDO is ResultSoilDO)
             {
@@ -425,15 +425,15 @@ namespace ParatiePlus.Service.Core.Impl
             }
             else if (baseDO is ResultAxialLeftLegDO)
             {
-                rType = ResultType.LEG_NORMAL_FORCE_LEFT;
+                rType = ResultType.AXIAL_LEFT_LEG;
             }
             else if (baseDO is ResultAxialRightLegDO)
             {
-                rType = ResultType.LEG_NORMAL_FORCE_RIGHT;
+                rType = ResultType.AXIAL_RIGHT_LEG;
             }
             else if (baseDO is ResultCwallMomentDO)
             {
-                rType = ResultType.CDW_MOMENT;
+                rType = ResultType.CWALL_MOMENT;
             }
             else if (baseDO is ResultJointUnitShearForceDO)
             {
@@ -445,47 +445,47 @@ namespace ParatiePlus.Service.Core.Impl
             }
             else if (baseDO is ResultCaverCrackWidthDO)
             {
-                rType = ResultType.CAVER_CRACKWIDTH;
+                rType = ResultType.ENVELOPE_CRACK_WIDTH;
             }
             else if (baseDO is ResultCaverMomentCapacityDO)
             {
-                rType = ResultType.CAVER_MOMCAPACITY;
+                rType = ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER;
             }
             else if (baseDO is ResultCaverShearCapacityDO)
             {
-                rType = ResultType.CAVER_SHEARCAPACITY;
+                rType = ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER;
             }
             else if (baseDO is ResultCaverTSFConcreteDO)
             {
-                rType = ResultType.CAVER_TSF_CONCRETE;
+                rType = ResultType.ENVELOPE_RATIO_CONCRETE;
             }
             else if (baseDO is ResultCaverTSFRebarDO)
             {
-                rType = ResultType.CAVER_TSF_STEELPIP;
+                rType = ResultType.ENVELOPE_RATIO_REBAR;
             }
             else if (baseDO is ResultCaverTSFShearDO)
             {
-                rType = ResultType.CAVER_BEAM_SHEAR;
+                rType = ResultType.ENVELOPE_RATIO_SHEAR_CAVER;
             }
             else if (baseDO is ResultCaverSafetyDO)
             {
-                rType = ResultType.SAFETY_RATIO;
+                rType = ResultType.ENVELOPE_RATIO_MOMENT_CAVER;
             }
             else if (baseDO is ResultSteelWorldRatioMomentDO)
             {
-                rType = ResultType.STEELWORLD_RATIO_MOMENT;
+                rType = ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD;
             }
             else if (baseDO is ResultSteelWorldRatioShearDO)
             {
-                rType = ResultType.STEELWORLD_RATIO_SHEAR;
+                rType = ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD;
             }
             else if (baseDO is ResultSteelWorldMomentCapacityDO)
             {
-                rType = ResultType.STEELWORLD_MOMCAPACITY;
+                rType = ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD;
             }
             else if (baseDO is ResultSteelWorldShearCapacityDO)
             {
-                rType = ResultType.STEELWORLD_SHEARCAPACITY;
+                rType = ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD;
             }
 
             if (rType != (ResultType)(-1))
@@ -603,10 +603,10 @@ namespace ParatiePlus.Service.Core.Impl
             PhysicalForce force = new PhysicalForce(1);
             switch (type)
             {
-                case ResultType.WALL_DISPLACEMENT:
+                case ResultType.DISPLACEMENT:
                 case ResultType.JOINT_PLASTIC_DEFORMATION:
-                case ResultType.CAVER_CRACKWIDTH:
-                case ResultType.ANCHOR_DISPLACEMENT:
+                case ResultType.ENVELOPE_CRACK_WIDTH:
+                case ResultType.ZDISPLACEMENT:
                     // The ratio is translated into length. Units are [Length/Length]
                     UomChangeManager.ChangeUomOnProperty(length, oldUom, newUom);
                     // Length-per-length ratios scale by the length factor. A zero factor leaves
@@ -614,14 +614,12 @@ namespace ParatiePlus.Service.Core.Impl
                     if (length.Value.Value == 0) return ratio;
                     ratio *= length.Value.Value;
                     break;
-                case ResultType.WALL_MOMENT:
-                case ResultType.CWALL_MOMENT:
                 case ResultType.BEAM_MOMENT:
-                case ResultType.LEG_MOMENT:
-                case ResultType.CDW_MOMENT:
+                case ResultType.CWALL_MOMENT:
+                case ResultType.ONE_LEG_MOMENT:
                 case ResultType.SLAB_MOMENT:
-                case ResultType.CAVER_MOMCAPACITY:
-                case ResultType.STEELWORLD_MOMCAPACITY:
+                case ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER:
+                case ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD:
                     // The ratio is translated into Nm. Units are [Length/Nm]
                     UomChangeManager.ChangeUomOnProperty(force, oldUom, newUom);
                     if (force.Value.Value == 0) return ratio;
@@ -629,17 +627,15 @@ namespace ParatiePlus.Service.Core.Impl
                     // factor of 1000 divides the ratio by 1000.
                     ratio *= 1 / force.Value.Value;
                     break;
-                case ResultType.WALL_SHEAR:
                 case ResultType.BEAM_SHEAR:
                 case ResultType.BEAM_HOOP_FORCE:
-                case ResultType.WALL_NORMAL:
-                case ResultType.BEAM_NORMAL:
-                case ResultType.LEG_SHEAR:
-                case ResultType.LEG_NORMAL_FORCE_LEFT:
-                case ResultType.LEG_NORMAL_FORCE_RIGHT:
+                case ResultType.BEAM_AXIAL:
+                case ResultType.ONE_LEG_SHEAR:
+                case ResultType.AXIAL_LEFT_LEG:
+                case ResultType.AXIAL_RIGHT_LEG:
                 case ResultType.SLAB_SHEAR:
-                case ResultType.ANCHOR_FORCE:
-                case ResultType.BEAM_NORMAL_BOLTED:
+                case ResultType.WIRE:
+                case ResultType.ELPL:
                     // The ratio is translated into Nm. Units are [Length/Nm]
                     UomChangeManager.ChangeUomOnProperty(length, oldUom, newUom);
                     UomChangeManager.ChangeUomOnProperty(force, oldUom, newUom);
@@ -648,19 +644,13 @@ namespace ParatiePlus.Service.Core.Impl
                     // force factor.
                     ratio *= force.Value.Value / length.Value.Value;
                     break;
-                case ResultType.SOIL_EFFECTIVE_STRESS_LEFT:
-                case ResultType.SOIL_EFFECTIVE_STRESS_RIGHT:
-                case ResultType.SOIL_TOTAL_STRESS_LEFT:
-                case ResultType.SOIL_TOTAL_STRESS_RIGHT:
-                case ResultType.SOIL_ACTIVE_PRESSURE_LEFT:
-                case ResultType.SOIL_ACTIVE_PRESSURE_RIGHT:
-                case ResultType.SOIL_PASSIVE_PRESSURE_LEFT:
-                case ResultType.SOIL_PASSIVE_PRESSURE_RIGHT:
+                case ResultType.SOIL_EFF_SIGMAH:
+                case ResultType.SOIL_SIGMAH:
+                case ResultType.SOIL_SU_A:
+                case ResultType.SOIL_SU_P:
                 case ResultType.JOINT_UNIT_SHEAR_FORCE:
-                case ResultType.CWALL_HOOP_FORCE:
-                case ResultType.WATER_PRESSURE_LEFT:
-                case ResultType.WATER_PRESSURE_RIGHT:
-                case ResultType.STEELWORLD_REBARSTRESS:
+                case ResultType.SOIL_PORE:
+                case ResultType.SOIL_APPCOHE_A:
                     // The ratio is translated into Nm. Units are [Nm/Nm2]
                     PhysicalArea surface = new PhysicalArea(1);
                     UomChangeManager.ChangeUomOnProperty(surface, oldUom, newUom);
@@ -670,13 +660,13 @@ namespace ParatiePlus.Service.Core.Impl
                     ratio *= force.Value.Value / surface.Value.Value;
                     break;
                 // Dimensionless ratios need no conversion.
-                case ResultType.SOIL_SAFETY_FACTOR:
-                case ResultType.SAFETY_RATIO:
-                case ResultType.CAVER_BEAM_SHEAR:
-                case ResultType.CAVER_TSF_CONCRETE:
-                case ResultType.CAVER_TSF_STEELPIP:
-                case ResultType.STEELWORLD_RATIO_MOMENT:
-                case ResultType.STEELWORLD_RATIO_SHEAR:
+                case ResultType.SOIL_KP:
+                case ResultType.ENVELOPE_RATIO_MOMENT_CAVER:
+                case ResultType.ENVELOPE_RATIO_SHEAR_CAVER:
+                case ResultType.ENVELOPE_RATIO_CONCRETE:
+                case ResultType.ENVELOPE_RATIO_REBAR:
+                case ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD:
+                case ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD:
                     // Adimensionals
                     break;
                 default:

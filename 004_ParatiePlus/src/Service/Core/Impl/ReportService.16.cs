@@ -221,7 +221,7 @@ public partial class ReportService : IReportService
             rowWall = [ReportWizardRes.ResourceManager.GetString("Wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.Name];
         // The caption resource key is chosen from the result type: Y displacement gets its own key
         // and every other type uses the Z key.
-        ArrayList rowType = [ReportWizardRes.ResourceManager.GetString((type == ResultType.DisplacementY ? "Y-" : "Z-") + "Displacement", LanguageHandler.GetCurrentCulture())];
+        ArrayList rowType = [ReportWizardRes.ResourceManager.GetString((type == ResultType.YDISPLACEMENT ? "Y-" : "Z-") + "Displacement", LanguageHandler.GetCurrentCulture())];
 
         txtData.Add(imgRow);
         txtData.Add(rowAssumption);
@@ -351,7 +351,7 @@ public partial class ReportService : IReportService
             // This filter decides which branch of the loop below can run for a given type.
             foreach (var element in stage.Parent.StructuralElementList)
             {
-                if (type == ResultType.Shear || type == ResultType.Moment)
+                if (type == ResultType.BEAM_SHEAR || type == ResultType.BEAM_MOMENT)
                 {
                     if (element is Slab slab && element.Wall.IsEnabled)
                     {

@@ -47,57 +47,57 @@ namespace ParatiePlus.Service.Core.Impl
 
             switch (type)
             {
-                case ResultType.RESULT_AXIAL_LEFT_LEG:
+                case ResultType.AXIAL_LEFT_LEG:
                     // Leg, joint and one-leg results require a CombinedWallElement. Any other
                     // element type fails the cast with InvalidCastException.
                     resultBaseDO = new ResultAxialLeftLegDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (CombinedWallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_AXIAL_RIGHT_LEG:
+                case ResultType.AXIAL_RIGHT_LEG:
                     resultBaseDO = new ResultAxialRightLegDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (CombinedWallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_MOMENT_COMBINED_WALL:
+                case ResultType.CWALL_MOMENT:
                     resultBaseDO = new ResultCwallMomentDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (CombinedWallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_JOINT_PLASTIC_DEFORMATION:
+                case ResultType.JOINT_PLASTIC_DEFORMATION:
                     resultBaseDO = new ResultJointPlasticDeformationDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (CombinedWallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_JOINT_UNIT_SHEAR_FORCE:
+                case ResultType.JOINT_UNIT_SHEAR_FORCE:
                     resultBaseDO = new ResultJointUnitShearForceDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (CombinedWallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_MOMENT_ONE_LEG:
+                case ResultType.ONE_LEG_MOMENT:
                     resultBaseDO = new ResultOneLegMomentDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (CombinedWallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_SHEAR_ONE_LEG:
+                case ResultType.ONE_LEG_SHEAR:
                     resultBaseDO = new ResultOneLegShearDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (CombinedWallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_BEAM_AXIAL:
+                case ResultType.BEAM_AXIAL:
                     // Beam axial and hoop charts take no wall element, so null is passed.
                     resultBaseDO = new ResultBeamAxialDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, null, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_BEAM_HOOP:
+                case ResultType.BEAM_HOOP_FORCE:
                     // The hoop force DO has no extra-title parameter, so extraTitle is not shown
                     // for this type.
                     resultBaseDO = new ResultBeamHoopForceDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, null, maxMoment, momentUom, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_BEAM_MOMENT:
+                case ResultType.BEAM_MOMENT:
                     // Beam moment and shear require a plain WallElement.
                     resultBaseDO = new ResultBeamMomentDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (WallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.RESULT_BEAM_SHEAR:
+                case ResultType.BEAM_SHEAR:
                     resultBaseDO = new ResultBeamShearDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, rightResultList, wall, (WallElement)wallElement, maxMoment, momentUom, extraTitle, isEnvelope, graphicOptions);
                     break;
 
-                case ResultType.STEEL_CAVER_CRACK_WITDTH:
+                case ResultType.ENVELOPE_CRACK_WIDTH:
 
                     string strStirrupsAreaLabel = string.Empty;
                     string strCrackWidthLabel = string.Empty;
@@ -111,32 +111,32 @@ namespace ParatiePlus.Service.Core.Impl
                     break;
 
 
-                case ResultType.STEEL_CAVER_TSF_CONCRETE:
+                case ResultType.ENVELOPE_RATIO_CONCRETE:
                     resultBaseDO = new ResultCaverTSFConcreteDO(geometryInfo, drawingCanvas, null, null, null, leftResultList, wallElement, maxMoment, graphicOptions);
                     break;
 
 
-                case ResultType.STEEL_CAVER_TSF_REBAR:
+                case ResultType.ENVELOPE_RATIO_REBAR:
                     resultBaseDO = new ResultCaverTSFRebarDO(geometryInfo, drawingCanvas, null, null, null, leftResultList, wallElement, maxMoment, graphicOptions);
                     break;
 
                 // Moment and shear safety coefficients use the same DO type and the same
                 // arguments, so the two charts differ only through the data in leftResultList.
-                case ResultType.STEEL_CAVER_SAFETY_COEFF_MOMENT:
+                case ResultType.ENVELOPE_RATIO_MOMENT_CAVER:
                     resultBaseDO = new ResultCaverSafetyDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, wallElement, maxMoment, graphicOptions);
                     break;
 
-                case ResultType.STEEL_CAVER_SAFETY_COEFF_SHEAR:
+                case ResultType.ENVELOPE_RATIO_SHEAR_CAVER:
                     resultBaseDO = new ResultCaverSafetyDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, wallElement, maxMoment, graphicOptions);
                     break;
 
                 // Only the left list is used by the single-series safety charts. rightResultList
                 // is ignored.
-                case ResultType.STEEL_WORLD_SAFETY_COEFF_MOMENT:
+                case ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD:
                     resultBaseDO = new ResultSteelWorldRatioMomentDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, wallElement, maxMoment, graphicOptions);
                     break;
 
-                case ResultType.STEEL_WORLD_SAFETY_COEFF_SHEAR:
+                case ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD:
                     resultBaseDO = new ResultSteelWorldRatioShearDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, leftResultList, wallElement, maxMoment, graphicOptions);
                     break;
 
@@ -169,11 +169,11 @@ namespace ParatiePlus.Service.Core.Impl
             // Slab results are drawn along X with top and bottom series instead of left and right.
             switch (type)
             {
-                case ResultType.RESULT_SLAB_SHEAR:
+                case ResultType.SLAB_SHEAR:
                     resultBaseHorizontalDO = new ResultSlabShearDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, resultTop, resultBottom, maxMoment, momentUom, extraTitle, isEnvelope, slab, graphicOptions);
                     break;
 
-                case ResultType.RESULT_SLAB_MOMENT:
+                case ResultType.SLAB_MOMENT:
                     resultBaseHorizontalDO = new ResultSlabMomentDO(geometryInfo, drawingCanvas, sensitiveCanvas, editCanvas, overlayedCanvas, resultTop, resultBottom, maxMoment, momentUom, extraTitle, isEnvelope, slab, graphicOptions);
                     break;
 
@@ -457,7 +457,7 @@ namespace ParatiePlus.Service.Core.Impl
             graphicOptions.DrawSeepageContourPressures = true;
 
             // Seepage pore pressure is selected after the three seepage layers are enabled.
-            graphicOptions.Draw(ResultType.SEEPAGE_PORE_PRESSURE, false);
+            graphicOptions.Draw(ResultType.SOIL_PORE, false);
             graphicOptions.IsGraphAPrintableVersion = true;
             graphicOptions.IsStageAPrintableVersion = true;
             graphicOptions.DrawStageBackground = false;

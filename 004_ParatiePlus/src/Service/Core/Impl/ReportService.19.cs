@@ -209,13 +209,13 @@ namespace ParatiePlus.Service.Core.Impl
             const string prefix = "tab_";
             var result = string.Empty;
 
-            ParatieDisplacementResultService displacementResultService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(stage.Parent, designAssumption, ParatieAnalysis.Result.ResultType.Displacement, ignoreIncremental);
+            ParatieDisplacementResultService displacementResultService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(stage.Parent, designAssumption, ParatieAnalysis.Result.ResultType.DISPLACEMENT, ignoreIncremental);
             ParatieDisplacementResultService zdisplacementResultService = null;
             // The Z displacement service is requested only when the Z degree of freedom is active.
             // Otherwise the Z list stays null and no Z column is written.
             if (stage.Parent.AnalysisProperty.ZDofActive)    // verifica per il 2D
             { 
-                zdisplacementResultService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(stage.Parent, designAssumption, ParatieAnalysis.Result.ResultType.DisplacementZ, ignoreIncremental); 
+                zdisplacementResultService = ServiceLocator.AnalysisService.GetParatieDisplacementResultService(stage.Parent, designAssumption, ParatieAnalysis.Result.ResultType.ZDISPLACEMENT, ignoreIncremental); 
             }
             if (displacementResultService != null)
             {
@@ -412,11 +412,11 @@ namespace ParatiePlus.Service.Core.Impl
                             switch (type)
                             {
 
-                                case ParatieAnalysis.Result.ResultType.M1:
+                                case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_MOMENT_CAVER:
                                     value = zValue.Value.RatioMoment.Safety;
                                     break;
 
-                                case ParatieAnalysis.Result.ResultType.T2:
+                                case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_SHEAR_CAVER:
                                     if (zValue.Value.RatioShearList != null && zValue.Value.RatioShearList.Count > 0)
                                     {
                                         // With a single shear entry, index 0 is read. With two or
@@ -442,15 +442,15 @@ namespace ParatiePlus.Service.Core.Impl
 
                                     break;
 
-                                case ParatieAnalysis.Result.ResultType.WK:
+                                case ParatieAnalysis.Result.ResultType.ENVELOPE_CRACK_WIDTH:
                                     value = zValue.Value.RatioMoment.CrackWidth;
                                     break;
 
-                                case ParatieAnalysis.Result.ResultType.AllCC:
+                                case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_CONCRETE:
                                     value = zValue.Value.RatioMoment.SafetyConcrete;
                                     break;
 
-                                case ParatieAnalysis.Result.ResultType.AllST:
+                                case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_REBAR:
                                     value = zValue.Value.RatioMoment.SafetyRebar;
                                     break;
 
@@ -489,7 +489,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // Only the crack-width result carries a unit in its column header. For the
                         // other result types uom stays empty, so nothing is appended to the
                         // header.
-                        if (type == ParatieAnalysis.Result.ResultType.WK)
+                        if (type == ParatieAnalysis.Result.ResultType.ENVELOPE_CRACK_WIDTH)
                         {
                             string diameterLabel = string.Empty;
                             VerificationModule.Utils.VerificationUtils.getStirrupsAreaCrackWidthLabel(ref diameterLabel, ref uom);

@@ -284,11 +284,11 @@ namespace ParatiePlus.Service.Core.Impl
 
                                     switch (type)
                                     {
-                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_CAVER_RATIO_MOMENT:
+                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_MOMENT_CAVER:
                                             value = zValueCaverPair.Value.RatioMoment.Safety;
                                             break;
 
-                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_CAVER_RATIO_SHEAR:
+                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_SHEAR_CAVER:
                                             // With one shear entry its direction-3 value is used;
                                             // with two or more the second entry's is used. With
                                             // none the value stays 0.
@@ -301,15 +301,15 @@ namespace ParatiePlus.Service.Core.Impl
                                             }
                                             break;
 
-                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_CAVER_RATIO_CRACK:
+                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_CRACK_WIDTH:
                                             value = zValueCaverPair.Value.RatioMoment.CrackWidth;
                                             break;
 
-                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_CAVER_RATIO_COMPRESSION:
+                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_CONCRETE:
                                             value = zValueCaverPair.Value.RatioMoment.SafetyConcrete;
                                             break;
 
-                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_CAVER_RATIO_TENSION:
+                                        case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_REBAR:
                                             value = zValueCaverPair.Value.RatioMoment.SafetyRebar;
                                             break;
 
@@ -740,11 +740,11 @@ namespace ParatiePlus.Service.Core.Impl
 
                                 switch (type)
                                 {
-                                    case ParatieAnalysis.Result.ResultType.ENVELOPE_STEELWORLD_RATIO_MOMENT:
+                                    case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD:
                                         moment = zValueSteelWorldPair.Value.RatioMoment;
                                         break;
 
-                                    case ParatieAnalysis.Result.ResultType.ENVELOPE_STEELWORLD_RATIO_SHEAR:
+                                    case ParatieAnalysis.Result.ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD:
                                         moment = zValueSteelWorldPair.Value.RatioShear;
                                         break;
 

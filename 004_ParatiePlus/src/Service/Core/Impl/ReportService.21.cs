@@ -167,10 +167,10 @@ namespace ParatiePlus.Service.Core.Impl
                                 // type shows a message box and then throws.
                                 switch (type)
                                 {
-                                    case ResultType.RatioMomentSteelWorld:
+                                    case ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD:
                                         value = resultZ.Value.RatioMoment;
                                         break;
-                                    case ResultType.RatioShearSteelWorld:
+                                    case ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD:
                                         value = resultZ.Value.RatioShear;
                                         break;
                                     default:
@@ -276,12 +276,12 @@ namespace ParatiePlus.Service.Core.Impl
                     // Wall instance.
                     if (baseStructuralElement as WallElement != null && (baseStructuralElement as WallElement).Wall == wall)
                     {
-                        List<ZValuePair> momentsResult = paratieBeamResultService.GetResult(ResultType.Moment, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
-                        List<ZValuePair> shearResult = paratieBeamResultService.GetResult(ResultType.Shear, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
+                        List<ZValuePair> momentsResult = paratieBeamResultService.GetResult(ResultType.BEAM_MOMENT, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
+                        List<ZValuePair> shearResult = paratieBeamResultService.GetResult(ResultType.BEAM_SHEAR, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
                         List<ZValuePair> axialResult = null;
                         if (stage.Parent.AnalysisProperty.ZDofActive)
                         {
-                            axialResult = paratieBeamResultService.GetResult(ResultType.Axial, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
+                            axialResult = paratieBeamResultService.GetResult(ResultType.BEAM_AXIAL, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
                             if (axialResult == null)
                             {
                                 // With the Z degree of freedom active, a missing axial result
@@ -293,7 +293,7 @@ namespace ParatiePlus.Service.Core.Impl
                         List<ZValuePair> hoopForceResult = null;
                         if (stage.Parent.Axisymm)
                         {
-                            hoopForceResult = paratieBeamResultService.GetResult(ResultType.HoopForce, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
+                            hoopForceResult = paratieBeamResultService.GetResult(ResultType.BEAM_HOOP_FORCE, (baseStructuralElement as WallElement).Id, stage.Id, designAssumption.Id);
                             if (hoopForceResult == null)
                             {
                                 // In an axisymmetric model, a missing hoop-force result likewise

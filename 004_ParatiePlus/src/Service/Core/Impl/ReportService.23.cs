@@ -252,34 +252,34 @@ namespace ParatiePlus.Service.Core.Impl
             var soilResult = ServiceLocator.AnalysisService.GetParatieSoilResultService(stage.Parent, designAssumption, ignoreIncremental);
             if (soilResult != null)
             {
-                var pressureListEffective = soilResult.GetResult(ResultType.EffectivePressure, wall.Id, stage.Id, s, designAssumption.Id);
-                var pressureListWater = soilResult.GetResult(ResultType.WaterPressure, wall.Id, stage.Id, s, designAssumption.Id);
-                var pressureListTotal = soilResult.GetResult(ResultType.TotalPressure, wall.Id, stage.Id, s, designAssumption.Id);
-                var soilListState = Conversion.TranslateSoilState(soilResult.GetResult(ResultType.SoilStateSoil, wall.Id, stage.Id, s, designAssumption.Id));
-                var soilPressureListLeft = soilResult.GetResult(ResultType.TotalPressureLeft, wall.Id, stage.Id, s, designAssumption.Id);
-                var soilPressureListRight = soilResult.GetResult(ResultType.TotalPressureRight, wall.Id, stage.Id, s, designAssumption.Id);
-                var soilConstrainListLower = soilResult.GetResult(ResultType.TotalSoilConstrainLowerBound, wall.Id, stage.Id, s, designAssumption.Id);
-                var ageListYield = soilResult.GetResult(ResultType.ShearStrengthYield, wall.Id, stage.Id, s, designAssumption.Id);
-                var ageListPeak = soilResult.GetResult(ResultType.ShearStressPeak, wall.Id, stage.Id, s, designAssumption.Id);
-                var ageListMobilized = soilResult.GetResult(ResultType.MobilizedShearStress, wall.Id, stage.Id, s, designAssumption.Id);
-                var tresca = soilResult.GetResult(ResultType.Tresca, wall.Id, stage.Id, s, designAssumption.Id);
-                var zDof = soilResult.GetResult(ResultType.ZDOF, wall.Id, stage.Id, s, designAssumption.Id);
+                var pressureListEffective = soilResult.GetResult(ResultType.SOIL_EFF_SIGMAH, wall.Id, stage.Id, s, designAssumption.Id);
+                var pressureListWater = soilResult.GetResult(ResultType.SOIL_PORE, wall.Id, stage.Id, s, designAssumption.Id);
+                var pressureListTotal = soilResult.GetResult(ResultType.SOIL_SIGMAH, wall.Id, stage.Id, s, designAssumption.Id);
+                var soilListState = Conversion.TranslateSoilState(soilResult.GetResult(ResultType.SOIL_STATE, wall.Id, stage.Id, s, designAssumption.Id));
+                var soilPressureListLeft = soilResult.GetResult(ResultType.SOIL_APPCOHE_A, wall.Id, stage.Id, s, designAssumption.Id);
+                var soilPressureListRight = soilResult.GetResult(ResultType.SOIL_APPCOHE_P, wall.Id, stage.Id, s, designAssumption.Id);
+                var soilConstrainListLower = soilResult.GetResult(ResultType.SOIL_PEQ, wall.Id, stage.Id, s, designAssumption.Id);
+                var ageListYield = soilResult.GetResult(ResultType.SOIL_SU_A, wall.Id, stage.Id, s, designAssumption.Id);
+                var ageListPeak = soilResult.GetResult(ResultType.SOIL_SU_P, wall.Id, stage.Id, s, designAssumption.Id);
+                var ageListMobilized = soilResult.GetResult(ResultType.SOIL_ADHESION, wall.Id, stage.Id, s, designAssumption.Id);
+                var tresca = soilResult.GetResult(ResultType.SOIL_COHESION, wall.Id, stage.Id, s, designAssumption.Id);
+                var zDof = soilResult.GetResult(ResultType.SOIL_ZTAU, wall.Id, stage.Id, s, designAssumption.Id);
                 // zDof is not part of this null check. It is read only when ZDofActive is set, so
                 // a null zDof with that flag on would fail in the row loop.
                 if (pressureListEffective != null && pressureListWater != null && pressureListTotal != null && soilListState != null && soilPressureListLeft != null && soilPressureListRight != null && soilConstrainListLower != null && ageListYield != null && ageListPeak != null && ageListMobilized != null && tresca != null)
                 {
-                    soilResult.GetUom(ResultType.EffectivePressure);
-                    var uomWaterP = soilResult.GetUom(ResultType.WaterPressure);
-                    var uomTotalP = soilResult.GetUom(ResultType.TotalPressure);
-                    var uomSoilState = soilResult.GetUom(ResultType.SoilStateSoil);
-                    var uomTotalLeft = soilResult.GetUom(ResultType.TotalPressureLeft);
-                    var uomTotalRight = soilResult.GetUom(ResultType.TotalPressureRight);
-                    var uomTotalLowerBound = soilResult.GetUom(ResultType.TotalSoilConstrainLowerBound);
-                    var uomYieldShearStrength = soilResult.GetUom(ResultType.ShearStrengthYield);
-                    var uomPeakShearStrength = soilResult.GetUom(ResultType.ShearStressPeak);
-                    var uomMobilizedShearStress = soilResult.GetUom(ResultType.MobilizedShearStress);
-                    var uomTresca = soilResult.GetUom(ResultType.Tresca);
-                    var uomZDOF = soilResult.GetUom(ResultType.ZDOF);
+                    soilResult.GetUom(ResultType.SOIL_EFF_SIGMAH);
+                    var uomWaterP = soilResult.GetUom(ResultType.SOIL_PORE);
+                    var uomTotalP = soilResult.GetUom(ResultType.SOIL_SIGMAH);
+                    var uomSoilState = soilResult.GetUom(ResultType.SOIL_STATE);
+                    var uomTotalLeft = soilResult.GetUom(ResultType.SOIL_APPCOHE_A);
+                    var uomTotalRight = soilResult.GetUom(ResultType.SOIL_APPCOHE_P);
+                    var uomTotalLowerBound = soilResult.GetUom(ResultType.SOIL_PEQ);
+                    var uomYieldShearStrength = soilResult.GetUom(ResultType.SOIL_SU_A);
+                    var uomPeakShearStrength = soilResult.GetUom(ResultType.SOIL_SU_P);
+                    var uomMobilizedShearStress = soilResult.GetUom(ResultType.SOIL_ADHESION);
+                    var uomTresca = soilResult.GetUom(ResultType.SOIL_COHESION);
+                    var uomZDOF = soilResult.GetUom(ResultType.SOIL_ZTAU);
 
                     var table = new ArrayList();
                     // The first row carries labels and blank padding cells only so that it matches
@@ -290,8 +290,8 @@ namespace ParatiePlus.Service.Core.Impl
                     // under the same flag.
                     if (stage.Parent.AnalysisProperty.ZDofActive) { firstRow.Add(string.Empty); }
                     table.Add(firstRow);
-                    var secondRow = new ArrayList() { ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.WaterPressure), LanguageHandler.GetCurrentCulture()) + (uomWaterP != string.Empty ? " (" + FormatText(uomWaterP) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.TotalPressure), LanguageHandler.GetCurrentCulture()) + (uomTotalP != string.Empty ? " (" + FormatText(uomTotalP) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SoilStateSoil), LanguageHandler.GetCurrentCulture()) + (uomSoilState != string.Empty ? " (" + FormatText(uomSoilState) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.TotalPressureLeft), LanguageHandler.GetCurrentCulture()) + (uomTotalLeft != string.Empty ? " (" + FormatText(uomTotalLeft) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.TotalPressureRight), LanguageHandler.GetCurrentCulture()) + (uomTotalRight != string.Empty ? " (" + FormatText(uomTotalRight) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.TotalSoilConstrainLowerBound), LanguageHandler.GetCurrentCulture()) + (uomTotalLowerBound != string.Empty ? " (" + FormatText(uomTotalLowerBound) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.ShearStrengthYield), LanguageHandler.GetCurrentCulture()) + (uomYieldShearStrength != string.Empty ? " (" + FormatText(uomYieldShearStrength) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.ShearStressPeak), LanguageHandler.GetCurrentCulture()) + (uomPeakShearStrength != string.Empty ? " (" + FormatText(uomPeakShearStrength) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.MobilizedShearStress), LanguageHandler.GetCurrentCulture()) + (uomMobilizedShearStress != string.Empty ? " (" + FormatText(uomMobilizedShearStress) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.Tresca), LanguageHandler.GetCurrentCulture()) + (uomTresca != string.Empty ? " (" + FormatText(uomTresca) + ")" : string.Empty)};
-                    if (stage.Parent.AnalysisProperty.ZDofActive) { secondRow.Add(ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.ZDOF), LanguageHandler.GetCurrentCulture()) + (uomZDOF != string.Empty ? " (" + FormatText(uomZDOF) + ")" : string.Empty)); }
+                    var secondRow = new ArrayList() { ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_PORE), LanguageHandler.GetCurrentCulture()) + (uomWaterP != string.Empty ? " (" + FormatText(uomWaterP) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_SIGMAH), LanguageHandler.GetCurrentCulture()) + (uomTotalP != string.Empty ? " (" + FormatText(uomTotalP) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_STATE), LanguageHandler.GetCurrentCulture()) + (uomSoilState != string.Empty ? " (" + FormatText(uomSoilState) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_APPCOHE_A), LanguageHandler.GetCurrentCulture()) + (uomTotalLeft != string.Empty ? " (" + FormatText(uomTotalLeft) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_APPCOHE_P), LanguageHandler.GetCurrentCulture()) + (uomTotalRight != string.Empty ? " (" + FormatText(uomTotalRight) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_PEQ), LanguageHandler.GetCurrentCulture()) + (uomTotalLowerBound != string.Empty ? " (" + FormatText(uomTotalLowerBound) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_SU_A), LanguageHandler.GetCurrentCulture()) + (uomYieldShearStrength != string.Empty ? " (" + FormatText(uomYieldShearStrength) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_SU_P), LanguageHandler.GetCurrentCulture()) + (uomPeakShearStrength != string.Empty ? " (" + FormatText(uomPeakShearStrength) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_ADHESION), LanguageHandler.GetCurrentCulture()) + (uomMobilizedShearStress != string.Empty ? " (" + FormatText(uomMobilizedShearStress) + ")" : string.Empty), ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_COHESION), LanguageHandler.GetCurrentCulture()) + (uomTresca != string.Empty ? " (" + FormatText(uomTresca) + ")" : string.Empty)};
+                    if (stage.Parent.AnalysisProperty.ZDofActive) { secondRow.Add(ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(ResultType.SOIL_ZTAU), LanguageHandler.GetCurrentCulture()) + (uomZDOF != string.Empty ? " (" + FormatText(uomZDOF) + ")" : string.Empty)); }
                     table.Add(secondRow);
 
                     // Produces one body row per depth point of the effective-pressure list.

@@ -124,7 +124,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 ArrayList tab = new ArrayList();
 
-                ArrayList rigaID1 = new ArrayList { "Selected Design Assumptions", ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture())+": "+ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString( type == ParatieAnalysis.Result.ResultType.Y ? "Y-"+ "Displacement" : "Z-" + "Displacement", LanguageHandler.GetCurrentCulture()), ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString() };
+                ArrayList rigaID1 = new ArrayList { "Selected Design Assumptions", ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture())+": "+ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString( type == ParatieAnalysis.Result.ResultType.YDISPLACEMENT ? "Y-"+ "Displacement" : "Z-" + "Displacement", LanguageHandler.GetCurrentCulture()), ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString() };
                 tab.Add(rigaID1);
                 ArrayList tabRiga3 = new ArrayList { ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Z", LanguageHandler.GetCurrentCulture())+" (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")",
                                                       ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("LeftSide", LanguageHandler.GetCurrentCulture())+" (" + uomStr + ")",

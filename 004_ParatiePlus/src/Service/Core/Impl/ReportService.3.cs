@@ -86,13 +86,13 @@ namespace ParatiePlus.Service.Core.Impl
                         if (reportOptions.InsertDisplacementDescription)
                         {
                             List<ResultType> resultTypeList = new List<ResultType>();
-                            resultTypeList.Add(ResultType.Y_DIS);
+                            resultTypeList.Add(ResultType.YDISPLACEMENT);
 
                             // Vertical displacement is only reported when the analysis has the Z
                             // degree of freedom active. Otherwise only Y is tabled and charted.
                             if (designSection.AnalysisProperty.ZDofActive)
                             {
-                                resultTypeList.Add(ResultType.Z_DIS);
+                                resultTypeList.Add(ResultType.ZDISPLACEMENT);
                             }
 
                             foreach (Stage stage in designSection.StageList)
@@ -185,7 +185,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             // Selects the localized resource key prefix. Any type
                                             // other than Y_DIS is treated as Z here, because the
                                             // list only ever holds Y_DIS and Z_DIS.
-                                            input = resultType == ResultType.Y_DIS ? "Y-" : "Z-";
+                                            input = resultType == ResultType.YDISPLACEMENT ? "Y-" : "Z-";
 
                                             sb.Append(CreateTextWithHeading3(localCount + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(input + "Displacement", LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name + " - Stage: " + stage.Name));
 
@@ -278,7 +278,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                                                 if (text != string.Empty)
                                                 {
-                                                    sb.Append(CreateTextWithHeading3(localCount + ReportWizardRes.ResourceManager.GetString("EnvelopeTable", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(((resultType == ResultType.Y_DIS ? "Y-" : "Z-") + "Displacement"), LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name + " " + wall.Name));
+                                                    sb.Append(CreateTextWithHeading3(localCount + ReportWizardRes.ResourceManager.GetString("EnvelopeTable", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(((resultType == ResultType.YDISPLACEMENT ? "Y-" : "Z-") + "Displacement"), LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name + " " + wall.Name));
                                                     sb.Append(text);
                                                     sb.Append(CreateBreakPage(false));
                                                 }
@@ -412,18 +412,18 @@ namespace ParatiePlus.Service.Core.Impl
                                 List<ResultType> resultTypeList = new List<ResultType>();
                                 if (reportOptions.InsertMomentDescription)
                                 {
-                                    resultTypeList.Add(ResultType.M);
+                                    resultTypeList.Add(ResultType.BEAM_MOMENT);
                                 }
                                 if (reportOptions.InsertShearDescription)
                                 {
-                                    resultTypeList.Add(ResultType.Q);
+                                    resultTypeList.Add(ResultType.BEAM_SHEAR);
                                 }
 
                                 // Axial force charts need the Z degree of freedom. If it is
                                 // inactive, N is dropped even when requested.
                                 if (designSection.AnalysisProperty.ZDofActive && reportOptions.InsertAxialDescription)
                                 {
-                                    resultTypeList.Add(ResultType.N);
+                                    resultTypeList.Add(ResultType.BEAM_AXIAL);
                                 }
 
                                 // Hoop force only exists for axisymmetric sections.
@@ -431,7 +431,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 {
                                     if (reportOptions.InsertHoopForceDescription)
                                     {
-                                        resultTypeList.Add(ResultType.HOOP_FORCE);
+                                        resultTypeList.Add(ResultType.BEAM_HOOP_FORCE);
                                     }
                                 }
 
@@ -441,11 +441,11 @@ namespace ParatiePlus.Service.Core.Impl
                                 {
                                     if (reportOptions.InsertMomentDescription)
                                     {
-                                        resultTypeList.Add(ResultType.M_SLAB);
+                                        resultTypeList.Add(ResultType.SLAB_MOMENT);
                                     }
                                     if (reportOptions.InsertShearDescription)
                                     {
-                                        resultTypeList.Add(ResultType.Q_SLAB);
+                                        resultTypeList.Add(ResultType.SLAB_SHEAR);
                                     }
                                 }
 
@@ -598,8 +598,8 @@ namespace ParatiePlus.Service.Core.Impl
                         // A fixed set of combined wall quantities, stresses first and then
                         // internal forces. Unlike the beam list, it ignores the per-type
                         // description flags.
-                        ResultType[] graphTypes = { ResultType.SIG_NX, ResultType.SIG_NY, ResultType.TAU_XY, 
-                                                           ResultType.M_CWALL, ResultType.N_CWALL, ResultType.Q_CWALL };
+                        ResultType[] graphTypes = { ResultType.AXIAL_LEFT_LEG, ResultType.AXIAL_RIGHT_LEG, ResultType.JOINT_UNIT_SHEAR_FORCE, 
+                                                           ResultType.CWALL_MOMENT, ResultType.ONE_LEG_MOMENT, ResultType.ONE_LEG_SHEAR };
                         foreach (DesignAssumption designAssumption in designSection.DesignAssumptionList)
                         {
                             if (designAssumption.IsNominal)
@@ -1302,12 +1302,12 @@ namespace ParatiePlus.Service.Core.Impl
                             // The fixed order of the soil chart types sets the order of the
                             // subsections. Z soil displacement is appended only when the Z degree
                             // of freedom is active.
-                            List<ResultType> resultTypeList = new List<ResultType>() { ResultType.X_DIS, ResultType.HORIZONTAL_STRESS, 
-                                                                                                            ResultType.VERTICAL_STRESS, ResultType.PRESSURE, ResultType.SHEAR_STRESS };
+                            List<ResultType> resultTypeList = new List<ResultType>() { ResultType.SOIL_EDISPL, ResultType.SOIL_SIGMAH, 
+                                                                                                            ResultType.SOIL_SIGMAV, ResultType.SOIL_PORE, ResultType.SOIL_ZTAU };
 
                             if (designSection.AnalysisProperty.ZDofActive)
                             {
-                                resultTypeList.Add(ResultType.SOIL_Z_DIS);
+                                resultTypeList.Add(ResultType.SETTLEMENT);
                             }
 
                             foreach (ResultType resultType in resultTypeList)

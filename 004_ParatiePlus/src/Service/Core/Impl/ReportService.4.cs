@@ -24,42 +24,40 @@ namespace ParatiePlus.Service.Core.Impl
         {
             switch (type)
             {
-                case ResultType.AxialLeftLeg: return "AxialLeftLeg";
-                case ResultType.AxialLeftRight: return "AxialLeftRight";
-                case ResultType.OverallMoment: return "OverallMoment";
-                case ResultType.JointDeformation: return "JointDeformation";
-                case ResultType.JointForce: return "JointForce";
-                case ResultType.OneLegMoment: return "OneLegMoment";
-                case ResultType.OneLegShear: return "OneLegShear";
-                case ResultType.Moment: return "Moment";
-                case ResultType.Shear: return "Shear";
-                case ResultType.Moment_NTC: return "Moment";
-                case ResultType.Shear_NTC: return "Shear";
-                case ResultType.HoopForce: return "HoopForce";
-                case ResultType.Axial: return "Axial";
-                case ResultType.Displacement: return "Displacement";
-                case ResultType.SigmaV: return "SigmaV";
-                case ResultType.SigmaH: return "SigmaH";
-                case ResultType.State: return "State";
-                case ResultType.Cohesion: return "Cohesion";
-                case ResultType.Pore: return "Pore";
-                case ResultType.Gradient: return "Gradient";
-                case ResultType.Ka: return "Ka";
-                case ResultType.Kp: return "Kp";
-                case ResultType.Ustar: return "Ustar";
-                case ResultType.Peq: return "Peq";
-                case ResultType.RatioMomentCaver: return "RatioMomentCaver";
-                case ResultType.RatioShearCaver: return "RatioShearCaver";
-                case ResultType.RatioConcreteCaver: return "RatioConcreteCaver";
-                case ResultType.RatioRebarCaver: return "RatioRebarCaver";
-                case ResultType.CrackWidth: return "CrackWidth";
-                case ResultType.RatioMoment: return "RatioMomentSteelWorld";
-                case ResultType.RatioShear: return "RatioShearSteelWorld";
-                case ResultType.MomentCapacity: return "MomentCapacitySteelWorld";
-                case ResultType.ShearCapacity: return "ShearCapacitySteelWorld";
-                case ResultType.Moment_EC2: return "MomentCapacitySteelWorld";
-                case ResultType.Shear_EC2: return "ShearCapacitySteelWorld";
-                case ResultType.ZTau: return "ZTau";
+                case ResultType.AXIAL_LEFT_LEG: return "AxialLeftLeg";
+                case ResultType.AXIAL_RIGHT_LEG: return "AxialLeftRight";
+                case ResultType.CWALL_MOMENT: return "OverallMoment";
+                case ResultType.JOINT_PLASTIC_DEFORMATION: return "JointDeformation";
+                case ResultType.JOINT_UNIT_SHEAR_FORCE: return "JointForce";
+                case ResultType.ONE_LEG_MOMENT: return "OneLegMoment";
+                case ResultType.ONE_LEG_SHEAR: return "OneLegShear";
+                case ResultType.BEAM_MOMENT: return "Moment";
+                case ResultType.BEAM_SHEAR: return "Shear";
+                case ResultType.BEAM_HOOP_FORCE: return "HoopForce";
+                case ResultType.BEAM_AXIAL: return "Axial";
+                case ResultType.DISPLACEMENT: return "Displacement";
+                case ResultType.SOIL_SIGMAV: return "SigmaV";
+                case ResultType.SOIL_SIGMAH: return "SigmaH";
+                case ResultType.SOIL_STATE: return "State";
+                case ResultType.SOIL_COHESION: return "Cohesion";
+                case ResultType.SOIL_PORE: return "Pore";
+                case ResultType.SOIL_GRADIENT: return "Gradient";
+                case ResultType.SOIL_KA: return "Ka";
+                case ResultType.SOIL_KP: return "Kp";
+                case ResultType.SOIL_USTAR: return "Ustar";
+                case ResultType.SOIL_PEQ: return "Peq";
+                case ResultType.ENVELOPE_RATIO_MOMENT_CAVER: return "RatioMomentCaver";
+                case ResultType.ENVELOPE_RATIO_SHEAR_CAVER: return "RatioShearCaver";
+                case ResultType.ENVELOPE_RATIO_CONCRETE: return "RatioConcreteCaver";
+                case ResultType.ENVELOPE_RATIO_REBAR: return "RatioRebarCaver";
+                case ResultType.ENVELOPE_CRACK_WIDTH: return "CrackWidth";
+                case ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD: return "RatioMomentSteelWorld";
+                case ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD: return "RatioShearSteelWorld";
+                case ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD: return "MomentCapacitySteelWorld";
+                case ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD: return "ShearCapacitySteelWorld";
+                case ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER: return "MomentCapacitySteelWorld";
+                case ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER: return "ShearCapacitySteelWorld";
+                case ResultType.SOIL_ZTAU: return "ZTau";
                 // An unmapped type shows a message box before throwing, so calling this off the UI
                 // thread or in batch mode still raises the dialog.
                 default: MessageBox.Show("ReportService.GetResultTypeLabel: type unknown"); throw new NotSupportedException("ReportService.GetResultTypeLabel");
@@ -74,14 +72,14 @@ namespace ParatiePlus.Service.Core.Impl
         {
             switch (type)
             {
-                case ResultType.RatioMomentCaver:
-                case ResultType.RatioShearCaver:
-                case ResultType.MomentCapacity:
-                case ResultType.ShearCapacity:
+                case ResultType.ENVELOPE_RATIO_MOMENT_CAVER:
+                case ResultType.ENVELOPE_RATIO_SHEAR_CAVER:
+                case ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD:
+                case ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD:
                     return LimitStateEnum.ULTIMATE;
-                case ResultType.CrackWidth:
-                case ResultType.RatioConcreteCaver:
-                case ResultType.RatioRebarCaver:
+                case ResultType.ENVELOPE_CRACK_WIDTH:
+                case ResultType.ENVELOPE_RATIO_CONCRETE:
+                case ResultType.ENVELOPE_RATIO_REBAR:
                     return LimitStateEnum.SERVICE;
                 default: MessageBox.Show("ReportService.GetResultTypeLimitState: type unknown"); throw new NotSupportedException("ReportService.GetResultTypeLimitState");
             }

@@ -300,10 +300,10 @@ namespace ParatiePlus.Service.Core.Impl
                                         // Horizontal displacement is always graphed. Vertical
                                         // displacement is added only when the Z degree of freedom
                                         // is active.
-                                        resultTypeList.Add(ResultType.DispXAll);
+                                        resultTypeList.Add(ResultType.DISPLACEMENT);
                                         if (designSection.AnalysisProperty.ZDofActive)
                                         {
-                                            resultTypeList.Add(ResultType.DispZAll);
+                                            resultTypeList.Add(ResultType.ZDISPLACEMENT);
                                         }
 
                                         foreach (Stage stage in designSection.StageList)
@@ -374,17 +374,17 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (reportOptions.InsertMomentDescription)
                                             {
-                                                resultTypeList.Add(ResultType.MomentAll);
+                                                resultTypeList.Add(ResultType.BEAM_MOMENT);
                                             }
                                             if (reportOptions.InsertShearDescription)
                                             {
-                                                resultTypeList.Add(ResultType.ShearAll);
+                                                resultTypeList.Add(ResultType.BEAM_SHEAR);
                                             }
                                             if (designSection.AnalysisProperty.ZDofActive)
                                             {
                                                 if (reportOptions.InsertAxialDescription)
                                                 {
-                                                    resultTypeList.Add(ResultType.AxialAll);
+                                                    resultTypeList.Add(ResultType.BEAM_AXIAL);
                                                 }
                                             }
                                             // Hoop force exists only in axisymmetric analyses, so
@@ -394,7 +394,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             {
                                                 if (reportOptions.InsertHoopForceDescription)
                                                 {
-                                                    resultTypeList.Add(ResultType.HoopForceAll);
+                                                    resultTypeList.Add(ResultType.BEAM_HOOP_FORCE);
                                                 }
                                             }
                                             // Slab maxima are added when any slab exists anywhere
@@ -405,11 +405,11 @@ namespace ParatiePlus.Service.Core.Impl
                                             {
                                                 if (reportOptions.InsertMomentDescription)
                                                 {
-                                                    resultTypeList.Add(ResultType.SlabMmax);
+                                                    resultTypeList.Add(ResultType.SLAB_MOMENT);
                                                 }
                                                 if (reportOptions.InsertShearDescription)
                                                 {
-                                                    resultTypeList.Add(ResultType.SlabVmax);
+                                                    resultTypeList.Add(ResultType.SLAB_SHEAR);
                                                 }
                                             }
 
@@ -465,12 +465,12 @@ namespace ParatiePlus.Service.Core.Impl
                                             resultTypeList.Clear();
                                             // All six combined-wall result maxima are always
                                             // graphed. No report option filters them.
-                                            resultTypeList.Add(ResultType.CwMmax);
-                                            resultTypeList.Add(ResultType.CwVmax);
-                                            resultTypeList.Add(ResultType.CwNmax);
-                                            resultTypeList.Add(ResultType.CwSmax);
-                                            resultTypeList.Add(ResultType.CwQXmax);
-                                            resultTypeList.Add(ResultType.CwQYmax);
+                                            resultTypeList.Add(ResultType.CWALL_MOMENT);
+                                            resultTypeList.Add(ResultType.ONE_LEG_SHEAR);
+                                            resultTypeList.Add(ResultType.AXIAL_LEFT_LEG);
+                                            resultTypeList.Add(ResultType.ONE_LEG_MOMENT);
+                                            resultTypeList.Add(ResultType.JOINT_UNIT_SHEAR_FORCE);
+                                            resultTypeList.Add(ResultType.AXIAL_RIGHT_LEG);
 
                                             foreach (ResultType resultType in resultTypeList)
                                             {
@@ -531,7 +531,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         // Only horizontal displacement is previewed. Vertical
                                         // displacement is left out even when the Z degree of
                                         // freedom is active.
-                                        string htmlAux = CreatePreviewImages(ResultType.DispXAll, designSection, design, wall: null, string.Empty, tempFolder, reportOptions, ref countTab, ref imagePathLocalList, ref countImg);
+                                        string htmlAux = CreatePreviewImages(ResultType.DISPLACEMENT, designSection, design, wall: null, string.Empty, tempFolder, reportOptions, ref countTab, ref imagePathLocalList, ref countImg);
                                         if (htmlAux != string.Empty)
                                         {
                                             contentText.Append(htmlAux);
@@ -546,35 +546,35 @@ namespace ParatiePlus.Service.Core.Impl
                                     {
                                         if (reportOptions.InsertMomentDescription)
                                         {
-                                            resultTypeList.Add(ResultType.MomentAll);
+                                            resultTypeList.Add(ResultType.BEAM_MOMENT);
                                         }
                                         if (reportOptions.InsertShearDescription)
                                         {
-                                            resultTypeList.Add(ResultType.ShearAll);
+                                            resultTypeList.Add(ResultType.BEAM_SHEAR);
                                         }
                                         if (designSection.AnalysisProperty.ZDofActive)
                                         {
                                             if (reportOptions.InsertAxialDescription)
                                             {
-                                                resultTypeList.Add(ResultType.AxialAll);
+                                                resultTypeList.Add(ResultType.BEAM_AXIAL);
                                             }
                                         }
                                         if (designSection.Axisymm == true)
                                         {
                                             if (reportOptions.InsertHoopForceDescription)
                                             {
-                                                resultTypeList.Add(ResultType.HoopForceAll);
+                                                resultTypeList.Add(ResultType.BEAM_HOOP_FORCE);
                                             }
                                         }
                                         if (ServiceLocator.SlabService.GetAllSlabsInProject().Count > 0)
                                         {
                                             if (reportOptions.InsertMomentDescription)
                                             {
-                                                resultTypeList.Add(ResultType.SlabMmax);
+                                                resultTypeList.Add(ResultType.SLAB_MOMENT);
                                             }
                                             if (reportOptions.InsertShearDescription)
                                             {
-                                                resultTypeList.Add(ResultType.SlabVmax);
+                                                resultTypeList.Add(ResultType.SLAB_SHEAR);
                                             }
                                         }
                                         foreach (ResultType resultType in resultTypeList)
@@ -596,12 +596,12 @@ namespace ParatiePlus.Service.Core.Impl
                                     if (combinedWallElementList.Count > 0)
                                     {
                                         resultTypeList.Clear();
-                                        resultTypeList.Add(ResultType.CwMmax);
-                                        resultTypeList.Add(ResultType.CwVmax);
-                                        resultTypeList.Add(ResultType.CwNmax);
-                                        resultTypeList.Add(ResultType.CwSmax);
-                                        resultTypeList.Add(ResultType.CwQXmax);
-                                        resultTypeList.Add(ResultType.CwQYmax);
+                                        resultTypeList.Add(ResultType.CWALL_MOMENT);
+                                        resultTypeList.Add(ResultType.ONE_LEG_SHEAR);
+                                        resultTypeList.Add(ResultType.AXIAL_LEFT_LEG);
+                                        resultTypeList.Add(ResultType.ONE_LEG_MOMENT);
+                                        resultTypeList.Add(ResultType.JOINT_UNIT_SHEAR_FORCE);
+                                        resultTypeList.Add(ResultType.AXIAL_RIGHT_LEG);
 
                                         foreach (ResultType resultType in resultTypeList)
                                         {

@@ -160,12 +160,12 @@ namespace ParatiePlus.Service.Core.Impl
                             // keeps wallList[0] from being read on an empty list.
                             if (reportOptions.InsertGraphResult && wallList.Count > 0)
                             {
-                                resultTypeList.Add(ResultType.Disp);
+                                resultTypeList.Add(ResultType.DISPLACEMENT);
                                 // The total-displacement graph is added only when the Z degree of
                                 // freedom is active.
                                 if (designSection.AnalysisProperty.ZDofActive)
                                 {
-                                    resultTypeList.Add(ResultType.Utotal);
+                                    resultTypeList.Add(ResultType.ZDISPLACEMENT);
                                 }
                                 foreach (ResultType resultType in resultTypeList)
                                 {
@@ -205,24 +205,24 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             List<ResultType> resultTypeList = new List<ResultType>();
                             if (reportOptions.InsertMomentDescription)
-                                resultTypeList.Add(ResultType.Mom);
+                                resultTypeList.Add(ResultType.BEAM_MOMENT);
                             if (reportOptions.InsertShearDescription)
-                                resultTypeList.Add(ResultType.Shea);
+                                resultTypeList.Add(ResultType.BEAM_SHEAR);
                             if (designSection.AnalysisProperty.ZDofActive)
                             {
                                 if (reportOptions.InsertAxialDescription)
-                                    resultTypeList.Add(ResultType.Axia);
+                                    resultTypeList.Add(ResultType.BEAM_AXIAL);
                             }
                             if (designSection.Axisymm && reportOptions.InsertHoopForceDescription)
-                                resultTypeList.Add(ResultType.HoopForce);
+                                resultTypeList.Add(ResultType.BEAM_HOOP_FORCE);
                             // Joint moment and shear results depend on any slab in the whole
                             // project, not only on slabs in this design section.
                             if (ServiceLocator.SlabService.GetAllSlabsInProject().Count > 0)
                             {
                                 if (reportOptions.InsertMomentDescription)
-                                    resultTypeList.Add(ResultType.JntBendingMoment);
+                                    resultTypeList.Add(ResultType.SLAB_MOMENT);
                                 if (reportOptions.InsertShearDescription)
-                                    resultTypeList.Add(ResultType.JntShearForce);
+                                    resultTypeList.Add(ResultType.SLAB_SHEAR);
                             }
                             
                             foreach (ResultType resultType in resultTypeList)
@@ -290,12 +290,12 @@ namespace ParatiePlus.Service.Core.Impl
                             // per-quantity report option is checked for them.
                             var resultTypeList = new List<ResultType>()
                             {
-                                ResultType.WallBendingMoment,
-                                ResultType.WallShearForce,
-                                ResultType.WallAxialForce,
-                                ResultType.WallShearForcePerLength,
-                                ResultType.WallFibreStress,
-                                ResultType.WallFibreStressPerLength,
+                                ResultType.CWALL_MOMENT,
+                                ResultType.ONE_LEG_SHEAR,
+                                ResultType.AXIAL_LEFT_LEG,
+                                ResultType.JOINT_UNIT_SHEAR_FORCE,
+                                ResultType.AXIAL_RIGHT_LEG,
+                                ResultType.JOINT_PLASTIC_DEFORMATION,
                             };
 
                             foreach (var resultType in resultTypeList)

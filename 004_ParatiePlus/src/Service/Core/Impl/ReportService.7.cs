@@ -128,13 +128,13 @@ namespace ParatiePlus.Service.Core.Impl
 								// is enabled, and they come before the other Caver types.
 								if (ServiceLocator.ApplicationService.EnableForVersion(18))
 								{
-									list5.Add(ResultType.EnvelopeNkmaxCaver);
-									list5.Add(ResultType.EnvelopeNkminCaver);
+									list5.Add(ResultType.ENVELOPE_RATIO_CONCRETE);
+									list5.Add(ResultType.ENVELOPE_RATIO_REBAR);
 								}
 
-								list5.Add(ResultType.EnvelopecaverModPl);
-								list5.Add(ResultType.EnvelopecaverMomentum);
-								list5.Add(ResultType.EnvelopecaverShear);
+								list5.Add(ResultType.ENVELOPE_CRACK_WIDTH);
+								list5.Add(ResultType.ENVELOPE_RATIO_MOMENT_CAVER);
+								list5.Add(ResultType.ENVELOPE_RATIO_SHEAR_CAVER);
 
 								number = string.Empty;
 
@@ -266,8 +266,8 @@ namespace ParatiePlus.Service.Core.Impl
 								if (list5w != null)
 								{
 									List<ResultType> list6 = new List<ResultType>();
-									list6.Add(ResultType.SteelWorldEnvelopeRatioStd);
-									list6.Add(ResultType.SteelWorldEnvelopeCalcRatio);
+									list6.Add(ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD);
+									list6.Add(ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD);
 
 									foreach (ResultType item4 in list6)
 									{

@@ -245,24 +245,18 @@ namespace ParatiePlus.Service.Core.Impl
                 // the current stage; every other type starts at zero offset.
                 switch (_type)
                 {
-                    case ResultType.MOMENT:
-                    case ResultType.SHEAR:
-                    case ResultType.DISPL:
-                    case ResultType.AXIAL:
-                    case ResultType.COST:
-                    case ResultType.ANCHORLENG:
-                    case ResultType.YIELD:
-                    case ResultType.ANCHOR_ELEMREACTION:
-                    case ResultType.USAGEFACT:
-                    case ResultType.UNUSEDANCHORLENG:
-                    case ResultType.DEFLECTION_OF_WALL:
-                    case ResultType.BOND_LENGTH:
-                    case ResultType.TIE_BACK_FORCE:
+                    case ResultType.BEAM_MOMENT:
+                    case ResultType.BEAM_SHEAR:
+                    case ResultType.DISPLACEMENT:
+                    case ResultType.BEAM_AXIAL:
+                    case ResultType.ELPL:
+                    case ResultType.WIRE:
+                    case ResultType.SOIL_EDISPL:
                         this._viewInfo = new ParatieResultViewInfo();
                         this._viewInfo.DeltaX = 0.0;
                         this._viewInfo.SetMaxValue(maxValue);
                         break;
-                    case ResultType.BALANCE_OF_PRESSURES:
+                    case ResultType.SOIL_FORCE:
                         this._viewInfo = new ParatieResultViewInfo();
                         PhysicalLength depth = ModelAnalyzer.GetExcavationElevationAroundWall(_wall, ServiceLocator.ApplicationService.CurrentStage).Item2;
                         this._viewInfo.DeltaX = depth.Value.Value;
