@@ -38,7 +38,7 @@ public class AddFixedSupportAction : ParatiePlusAction {
         }
         // Converts a 2 m SI length into the project's units, so the step between supports stays 2
         // m whatever the display units are.
-        double height= UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+        double height= UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
         height = new PhysicalLength(height).Value.Value;
         // Moves the new support to the next free elevation among the section's structural
         // elements, which overrides any Z copied from the source.

@@ -23,7 +23,7 @@ namespace ParatiePlus.Command
             _spring = ServiceLocator.SpringService.CreateDefaultSpring(_wall);
             // Placement step of 2 in metric units, converted to the project's unit system so the
             // spacing stays the same physical length whatever units the project uses.
-            double step = (double)new PhysicalLength(2).Convert(UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+            double step = (double)UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
             if (Pater != null)
             {
                 _spring.HasWaler = Pater.HasWaler;

@@ -88,7 +88,7 @@ namespace ParatiePlus.Command
         {
             double representedZ = (double)paterZ.Value;
             int divisionFactor = 2;
-            double step = (double)new PhysicalLength(divisionFactor).Convert(UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+            double step = (double)UomSystem.Convert(new PhysicalLength(divisionFactor), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
             var maxLimitationsPair = ServiceLocator.MainModelService.GetWallExtension(stage.Parent.WallLeft);
             var minLimitationsPair = ServiceLocator.MainModelService.GetWallExtension(stage.Parent.WallRight);
             // The shared range is the overlap of the two walls: the smaller of the upper ends and
@@ -104,7 +104,7 @@ namespace ParatiePlus.Command
                 else
                 {
                     divisionFactor--;
-                    step = (double)new PhysicalLength(divisionFactor).Convert(UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+                    step = (double)UomSystem.Convert(new PhysicalLength(divisionFactor), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
                 }
             }
             return new PhysicalLength(representedZ);

@@ -2,6 +2,7 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
+using Model = ParatiePlusModel.Model;
 using log4net.Util;
 using Microsoft.Win32;
 using System;
@@ -77,7 +78,7 @@ namespace ParatiePlus.Command
 
                 // The shift is taken as an internal-unit length and converted to the project units
                 // before being added to coordinates already held in project units.
-                dist = new PhysicalLength(distance).Convert(UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                dist = UomSystem.Convert(new PhysicalLength(distance), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
                 actualDistance = dist;
                 // Left copies move toward smaller x, every other case (null or false) moves toward
@@ -209,7 +210,7 @@ namespace ParatiePlus.Command
                     double distance;
                     // Here the shift is always a fixed 2 converted to project units, with no
                     // wall-gap cap and no elevation update from the ground profile.
-                    double dist = new PhysicalLength(2).Convert(UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                    double dist = UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
                     distance = dist;
                     if(left != null && (bool) left)
                     {

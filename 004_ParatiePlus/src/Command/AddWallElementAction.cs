@@ -58,8 +58,8 @@ namespace ParatiePlus.Command
                     _wallElement.Mp = Pater.Mp != null ? new PhysicalMomentPerUnit(Pater.Mp.Value.Value) : new PhysicalMomentPerUnit(0.0d);
                     // A missing friction angle falls back to 25 degrees uphill and 20 degrees
                     // downhill, converted from SI to the project units.
-                    _wallElement.Flac_wallSoilFrictionUphill = new PhysicalAngle(Pater.Flac_wallSoilFrictionUphill == null ? UomSystem.Convert(new PhysicalAngle(25), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value : Pater.Flac_wallSoilFrictionUphill.Value);
-                    _wallElement.Flac_wallSoilFrictionDownhill = new PhysicalAngle(Pater.Flac_wallSoilFrictionDownhill == null ? UomSystem.Convert(new PhysicalAngle(20), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value : Pater.Flac_wallSoilFrictionDownhill.Value);
+                    _wallElement.Flac_wallSoilFrictionUphill = new PhysicalAngle(Pater.Flac_wallSoilFrictionUphill == null ? UomSystem.Convert(new PhysicalAngle(25), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value : Pater.Flac_wallSoilFrictionUphill.Value);
+                    _wallElement.Flac_wallSoilFrictionDownhill = new PhysicalAngle(Pater.Flac_wallSoilFrictionDownhill == null ? UomSystem.Convert(new PhysicalAngle(20), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value : Pater.Flac_wallSoilFrictionDownhill.Value);
                     
                 }
                 Name = "AddWallElementAction";

@@ -31,7 +31,7 @@ namespace ParatiePlus.Command
 
                 // The 2-unit offset is converted from SI to the project's units before it is
                 // subtracted.
-                var Distance = UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                var Distance = UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
                 Distance = new PhysicalLength(Distance).Value.Value;
 
                 var wallExtension = ServiceLocator.MainModelService.GetWallExtension(wall);
@@ -47,9 +47,9 @@ namespace ParatiePlus.Command
                 var project = ServiceLocator.MainModelService.GetProject();
                 // Missing pater values fall back to Px 1, Pz 0 and M 0 in SI, converted to project
                 // units.
-                _wallLineLoad.Px = new PhysicalLoad(pater.Px != null ? pater.Px.Value : UomSystem.Convert(new PhysicalLoad(1.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value.Value);
-                _wallLineLoad.Pz = new PhysicalLoad(pater.Pz != null ? pater.Pz.Value : UomSystem.Convert(new PhysicalLoad(0.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value.Value);
-                _wallLineLoad.M = new PhysicalMomentPerUnit(pater.M != null ? pater.M.Value : UomSystem.Convert(new PhysicalMomentPerUnit(0.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value.Value);
+                _wallLineLoad.Px = new PhysicalLoad(pater.Px != null ? pater.Px.Value : UomSystem.Convert(new PhysicalLoad(1.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+                _wallLineLoad.Pz = new PhysicalLoad(pater.Pz != null ? pater.Pz.Value : UomSystem.Convert(new PhysicalLoad(0.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+                _wallLineLoad.M = new PhysicalMomentPerUnit(pater.M != null ? pater.M.Value : UomSystem.Convert(new PhysicalMomentPerUnit(0.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
                 _wallLineLoad.IsLiveLoad = pater.IsLiveLoad;
                 _wallLineLoad.IsConnectedToSlaveNode = pater.IsConnectedToSlaveNode;
             }

@@ -32,7 +32,7 @@ namespace ParatiePlus.Command
                 _pater = pater;
 
                 // The 2-unit offset is converted from SI to the project's units.
-                var Distance = UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                var Distance = UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
                 Distance = new PhysicalLength(Distance).Value.Value;
 
                 var project = ServiceLocator.MainModelService.GetProject();
@@ -61,8 +61,8 @@ namespace ParatiePlus.Command
                 _wallSurcharge.IsLoadPermanent = pater.IsLoadPermanent;
                 // Missing surcharge values default to 1 SI pressure at each end, converted to
                 // project units.
-                _wallSurcharge.SurchargeAtLowerElevation = new PhysicalPressure(pater.SurchargeAtLowerElevation != null ? pater.SurchargeAtLowerElevation.Value: UomSystem.Convert(new PhysicalPressure(1.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value.Value);
-                _wallSurcharge.SurchargeAtTopElevation = new PhysicalPressure(pater.SurchargeAtTopElevation != null ? pater.SurchargeAtTopElevation.Value : UomSystem.Convert(new PhysicalPressure(1.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value.Value);
+                _wallSurcharge.SurchargeAtLowerElevation = new PhysicalPressure(pater.SurchargeAtLowerElevation != null ? pater.SurchargeAtLowerElevation.Value: UomSystem.Convert(new PhysicalPressure(1.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+                _wallSurcharge.SurchargeAtTopElevation = new PhysicalPressure(pater.SurchargeAtTopElevation != null ? pater.SurchargeAtTopElevation.Value : UomSystem.Convert(new PhysicalPressure(1.0d), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
                 _wallSurcharge.IsLiveLoad = pater.IsLiveLoad;
                 _wallSurcharge.IsConnectedToSlaveNode = pater.IsConnectedToSlaveNode;
             }

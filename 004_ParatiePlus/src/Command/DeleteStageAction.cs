@@ -79,7 +79,7 @@ namespace ParatiePlus.Command
                 // The "StageId" token in the resource text is replaced by the name of the stage
                 // that becomes last. For example, deleting index 3 of 4 names the stage at index
                 // 2.
-                MessageBox.Show("*** " + SeismicOptionsRes.Warning_Caption + " ***" + Environment.NewLine +
+                MessageBox.Show("*** " + SeismicOptionsRes.Warning_Caption + " ***" + System.Environment.NewLine +
                     SeismicOptionsRes.Warning_DeletingLastStage.Replace("StageId", _designSection.StageList[stageLastIndex - 1].Name),
                 GlobalRes.MessageBox_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
             }

@@ -23,7 +23,7 @@ namespace ParatiePlus.Command
 
             // The previous system is read at construction, so undo restores whatever was active
             // when the action was created.
-            this.oldUom = Environment.CurrentUomSystem;
+            this.oldUom = ParatiePlusModel.Model.Environment.CurrentUomSystem;
 
             Name = "ModifyProjectUomAction";
         }

@@ -2,6 +2,7 @@ using log4net;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Collections.Generic;

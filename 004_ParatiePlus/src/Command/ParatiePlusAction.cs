@@ -8,6 +8,15 @@ namespace ParatiePlus.Command
     /// </summary>
     public abstract class ParatiePlusAction : AbstractAction, IParatiePlusAction
     {
+        /// <summary>
+        /// Codes returned by IsInvalidatingAnalysisStratigraphy and IsInvalidatingFiltration (see
+        /// CommandManager): 0 leaves the results valid; the filtration codes combine bitwise, so
+        /// both flags give 3, the whole project.
+        /// </summary>
+        public const int NotInvalidating = 0;
+        public const int StratigraphyOnlyInvalidating = 1;
+        public const int SubSoilFiltrationInvalidating = 2;
+
         public abstract string Name { get; set; }
 
         public int StageId { get; protected set; }

@@ -16,10 +16,7 @@ namespace ParatiePlus.Event
 
         #region Public Properties
         public EventType Type { get; set; }
-        /// <summary>
-        /// Typed as object, so receivers must cast back to T.
-        /// </summary>
-        public object Target { get; set; }
+        public T Target { get; set; }
         #endregion
         #endregion
     }

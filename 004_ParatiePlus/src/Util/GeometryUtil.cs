@@ -70,7 +70,7 @@ namespace ParatiePlus.Util
 
             // Clipper2 rounds coordinates to PrecisionForClipper2 decimal places, so the result
             // vertices can differ slightly from the input ones.
-            intersect = Clipper2Lib.Clipper.Intersect(polygonsCPDa, polygonsCPDb, FillRule.NonZero, ModelAnalyzerConstants.PrecisionForClipper2);
+            intersect = Clipper2Lib.Clipper.Intersect(polygonsCPDa, polygonsCPDb, Clipper2Lib.FillRule.NonZero, ModelAnalyzerConstants.PrecisionForClipper2);
 
             List<PolygonXZ> result = new List<PolygonXZ>();
             for (int i = 0; i < intersect.Count; i++)

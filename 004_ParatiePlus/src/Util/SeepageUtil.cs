@@ -123,7 +123,7 @@ namespace ParatiePlus.Util
 
             // This uses the NonZero fill rule with the shared Clipper2 precision, so coordinates
             // are rounded to that many decimals before the test.
-            clipResult = Clipper.Difference(path1list, path2list, FillRule.NonZero, ModelAnalyzerConstants.PrecisionForClipper2);
+            clipResult = Clipper.Difference(path1list, path2list, Clipper2Lib.FillRule.NonZero, ModelAnalyzerConstants.PrecisionForClipper2);
 
             if (clipResult != null && clipResult.Count > 0)
             {

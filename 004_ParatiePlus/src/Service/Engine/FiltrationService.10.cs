@@ -341,7 +341,7 @@ namespace ParatiePlus.Service.Engine
         /// <returns>La totalita di stage generati.</returns>
         private int GenerateStagesForFlac(ref List<string> masterFile, List<int[]> statusLst, List<SeepageRegion> regions, Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO, bool isSoilWithPlasticHardReactivated, ref string isFileUsedByOtherProcess)
         {
-            var enter = Environment.NewLine;
+            var enter = System.Environment.NewLine;
             var ts = enter + ";-----------------------------------------------------------------------------" + enter;
             // This keeps only the file name, without folder or extension. Every .sav and .dat name
             // below is built from it, so it must match the name used when the base model was
@@ -359,7 +359,7 @@ namespace ParatiePlus.Service.Engine
             string lastFileSaved;
             //all added stages and surchres are stored in this list
             var allAddedStages = new List<string>();
-            long surchargeStructID = 0;
+            int surchargeStructID = 0;
             //loop over all user selected stages
             for (int stageIndex = 0; stageIndex < statusLst.Count; stageIndex++)
             {
@@ -531,7 +531,7 @@ namespace ParatiePlus.Service.Engine
 
         private string GetInitalCommandsForStage(List<string> allAddedStages, string lastFileSaved, bool isSoilModelsFileAdded)
         {
-            var enter = Environment.NewLine;
+            var enter = System.Environment.NewLine;
             string initResult;
             if (allAddedStages.Count != 0)
             {

@@ -38,7 +38,7 @@ namespace ParatiePlus.Service.Engine
             // Area and inertia are per unit length. Spacing is passed on separately when the cable
             // property is written.
             var areaPerUnit = FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(currentStrut.Section)
-                .Value;
+                .Value.Value;
             double strutDensity = 0, strutYoung = 0, strutYeld, strutDelta = 0, strutTotalStiffness;
 
             // For a pile section, steel values are read only when a density value is present.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using OxyPlot.Annotations;
+using CustomExtensions;
 using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
@@ -25,7 +26,7 @@ public partial class FiltrationService : IFiltrationService
         ref List<string> tiebackHistories
     )
     {
-        var angleRadians = ((currentTieback.Angle.Value.Value)).ConvertDegreesToRadians();
+        var angleRadians = ((currentTieback.Angle.Value.Value)).ToRadians();
 
         // The cable runs from the head at (X, Z) back along the anchor angle, so the free end lies
         // FreeLength behind the head in both coordinates. For example, FreeLength 10 and 30

@@ -450,15 +450,15 @@ namespace ParatiePlus.Service.Engine
                 {
                     // For each stage and enabled wall, pressures are stored for both the left and
                     // the right face.
-                    pressures.AddPressures(stage, leftWall, true, GetPressuresOnWall(leftWall, stage, leftSide: true));
-                    pressures.AddPressures(stage, leftWall, false, GetPressuresOnWall(leftWall, stage, leftSide: false));
+                    pressures.AddPressures(stage, leftWall, true, GetPressuresOnWall(leftWall, stage, isLeftSide: true));
+                    pressures.AddPressures(stage, leftWall, false, GetPressuresOnWall(leftWall, stage, isLeftSide: false));
                 }
 
                 //se presenti eseguo i ricavo le pressioni e il ciclo per il muro a dx
                 if (rightWall != null)
                 {
-                    pressures.AddPressures(stage, rightWall, true, GetPressuresOnWall(rightWall, stage, leftSide: true));
-                    pressures.AddPressures(stage, rightWall, false, GetPressuresOnWall(rightWall, stage, leftSide: false));
+                    pressures.AddPressures(stage, rightWall, true, GetPressuresOnWall(rightWall, stage, isLeftSide: true));
+                    pressures.AddPressures(stage, rightWall, false, GetPressuresOnWall(rightWall, stage, isLeftSide: false));
                 }
             }
             return pressures;

@@ -32,11 +32,11 @@ namespace ParatiePlus.Service.Engine
             else
             {
                 if (SeepageUtil.IsLineInBoundaries(line, minX, minX, minZ, waterLevel))
-                    line.ExcessPressure = this.CalculateExcessPressure(zwt, waterLevel);
+                    line.ExcessPressure = CalculateExcessPressure(zwt, waterLevel);
                 if (SeepageUtil.IsLineInBoundaries(line, maxX, maxX, minZ, waterLevel))
-                    line.ExcessPressure = this.CalculateExcessPressure(zwt, waterLevel);
+                    line.ExcessPressure = CalculateExcessPressure(zwt, waterLevel);
                 if (SeepageUtil.IsLineInBoundaries(line, minX, maxX, minZ, minZ))
-                    line.ExcessPressure = this.CalculateExcessPressure(zwt, waterLevel);
+                    line.ExcessPressure = CalculateExcessPressure(zwt, waterLevel);
             }
         }
 

@@ -184,7 +184,7 @@ public partial class FiltrationService : IFiltrationService
         DesignSection ds = stage.Parent;
         double minX = ds.XMin.Value.Value;
         double? maxX = null;
-        List<PointXZ> intersections = this.GetIntersectionsBetweenLinearWaterAndTopLine(stage);
+        List<PointXZ> intersections = GetIntersectionsBetweenLinearWaterAndTopLine(stage);
         PointXZ? intersectionMinX = ParatiePlusModelAnalyzer.ModelAnalyzer.GetTopLineElevationOnX(minX, stage);
         Wall wall = ds.WallLeft != null && ds.WallLeft.IsEnabled ? ds.WallLeft : ds.WallRight;
 
@@ -260,7 +260,7 @@ public partial class FiltrationService : IFiltrationService
         DesignSection ds = stage.Parent;
         double maxX = ds.XMax.Value.Value;
         double? maxX2 = null;
-        List<PointXZ> intersections = this.GetIntersectionsBetweenLinearWaterAndTopLine(stage);
+        List<PointXZ> intersections = GetIntersectionsBetweenLinearWaterAndTopLine(stage);
         PointXZ? intersectionMaxX = ParatiePlusModelAnalyzer.ModelAnalyzer.GetTopLineElevationOnX(maxX, stage);
         Wall wall = ds.WallRight != null && ds.WallRight.IsEnabled ? ds.WallRight : ds.WallLeft;
 
@@ -424,9 +424,9 @@ public partial class FiltrationService : IFiltrationService
     /// </summary>
     private bool HasFullLake(Stage stage, Wall wall, bool isLeftSide)
     {
-        double zwtLeft = this.GetZwtLeft(stage.Water);
-        double zwtMiddle = this.GetZwtMiddle(stage.Water);
-        double zwtRight = this.GetZwtRight(stage.Water);
+        double zwtLeft = GetZwtLeft(stage.Water);
+        double zwtMiddle = GetZwtMiddle(stage.Water);
+        double zwtRight = GetZwtRight(stage.Water);
         _ = ParatiePlusModelAnalyzer.ModelAnalyzer.GetWallExtension(wall, stage.Parent).Item2.Value.Value;
         // Uphill and downhill parts swap when ExitCosine is not positive, so the uphill comparison
         // always uses the side that faces uphill for this wall.

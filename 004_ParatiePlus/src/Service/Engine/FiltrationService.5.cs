@@ -158,8 +158,8 @@ namespace ParatiePlus.Service.Engine
                 {      
                     // A vertex equal to the next vertex, or to the one after it, marks a repeated
                     // point or a zero-width spike; such a piece is dropped.
-                    if (polygon[i].x.AreNumberSimilar(polygon[(i + 1) % polygon.Count].x) && polygon[i].y.AreNumberSimilar(polygon[(i + 1) % polygon.Count].y)
-                        || polygon[i].x.AreNumberSimilar(polygon[(i + 2) % polygon.Count].x) && polygon[i].y.AreNumberSimilar(polygon[(i + 2) % polygon.Count].y))
+                    if (FormulasLibrary.FormulasLibrary.AreNumberSimilar(polygon[i].x, polygon[(i + 1) % polygon.Count].x) && FormulasLibrary.FormulasLibrary.AreNumberSimilar(polygon[i].y, polygon[(i + 1) % polygon.Count].y)
+                        || FormulasLibrary.FormulasLibrary.AreNumberSimilar(polygon[i].x, polygon[(i + 2) % polygon.Count].x) && FormulasLibrary.FormulasLibrary.AreNumberSimilar(polygon[i].y, polygon[(i + 2) % polygon.Count].y))
                     {
                         // Inserting at the front keeps the indexes in descending order, so
                         // removing one does not shift the ones still to be removed.
@@ -711,6 +711,22 @@ namespace ParatiePlus.Service.Engine
             }
             
             return clousedPolygons;
+        }
+
+        /// <summary>
+        /// A polygon vertex and the number of times it occurs in the polygon.
+        /// </summary>
+        private class n<TElement, TCounter>
+        {
+            public n(TElement element, TCounter counter)
+            {
+                Element = element;
+                Counter = counter;
+            }
+
+            public TElement Element { get; }
+
+            public TCounter Counter { get; }
         }
     }
 }

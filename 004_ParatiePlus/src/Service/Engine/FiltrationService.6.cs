@@ -28,7 +28,7 @@ namespace ParatiePlus.Service.Engine
             {
                 var modelName = flac2DInterfacePropertiesTO.DataFilePathName.Split('\\').Last();
 
-                var newLine = Environment.NewLine;
+                var newLine = System.Environment.NewLine;
                 var delimiterOptions = newLine + ";-----------------------------------------------------------------------------" + newLine;
                 var delimiter = $"{newLine};-----------------------------------------------------------------------------{newLine};-----------------------------------------------------------------------------{newLine}";
                 var callScript = new List<string>();
@@ -386,7 +386,7 @@ namespace ParatiePlus.Service.Engine
             }
             else
             {
-                string newline = Environment.NewLine;
+                string newline = System.Environment.NewLine;
                 ratioFlowCond = "model solve fluid ratio-flow " + flac2DInterfacePropertiesTO.ModelSolveRatioFlow.Value.Value.ToString("e5") + newline +
                                 "model cycle 10000";
             }

@@ -217,7 +217,7 @@ namespace ParatiePlus.Service.Engine
 			if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.INHERIT && soilModels.Count == 0) return string.Empty;
 
 			var additionalScriptPart = new List<string>();
-			string newline = Environment.NewLine;
+			string newline = System.Environment.NewLine;
 			string scriptEnd = @$"{newline};-----------------------------------------------------------------------------{newline};-----------------------------------------------------------------------------{newline}";
 
 			// File name without folder and extension, e.g. "C:\\a\\Wall.dat" gives "Wall"; a name

@@ -418,7 +418,7 @@ namespace ParatiePlus.Service.Engine
                                 // The tieback check also needs a safety code other than NONE. It
                                 // runs once for each assumption in the loop, and each run starts
                                 // again from the whole section.
-                                if (designSection.DesignProperty.TiebackSafetyCode != TiebackSafetyCodeEnum.NONE &&
+                                if (designSection.DesignProperty.TiebackSafetyCode != TiebackSafetyCode.NONE &&
                                     tiebackRunVerificationSafety)
                                 {
                                     RunTiebackVerificationOnDesignSection(project, designSection);
@@ -3450,7 +3450,7 @@ namespace ParatiePlus.Service.Engine
             string message = StirrupsMessage(designSectionId, designAssumptionId);
             // Returns one element per line. An empty message gives a list holding a single empty
             // string.
-            messageList = message.Split(new[] { Environment.NewLine }, StringSplitOptions.None).ToList();
+            messageList = message.Split(new[] { System.Environment.NewLine }, StringSplitOptions.None).ToList();
             return messageList;
         }
     }

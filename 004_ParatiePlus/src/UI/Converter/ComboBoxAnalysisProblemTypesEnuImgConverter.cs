@@ -37,18 +37,18 @@ namespace ParatiePlus.UI.Converter
                 // into an empty path.
                 switch ((ProblemTypeEnum)value)
                 {
-                    case ProblemTypeEnum.excavTypeBinTypeWalls:
+                    case ProblemTypeEnum.BinTypeWalls:
                         // Pack URIs into this assembly's resources; a renamed or moved png shows
                         // nothing rather than failing.
                         retValue = "/ParatiePlus;component/UI/Skin/Icon/excavTypeBinTypeWalls.png";
                         break;
-                    case ProblemTypeEnum.excavTypeFacingWalls:
+                    case ProblemTypeEnum.FacingWalls:
                         retValue = "/ParatiePlus;component/UI/Skin/Icon/excavTypeFacingWalls.png";
                         break;
-                    case ProblemTypeEnum.excavTypeLeftSideExcavation:
+                    case ProblemTypeEnum.LeftSideExcavation:
                         retValue = "/ParatiePlus;component/UI/Skin/Icon/excavTypeLeftSideExcavation.png";
                         break;
-                    case ProblemTypeEnum.excavTypeRightSideExcavation:
+                    case ProblemTypeEnum.RightSideExcavation:
                         retValue = "/ParatiePlus;component/UI/Skin/Icon/excavTypeRightSideExcavation.png";
                         break;
 

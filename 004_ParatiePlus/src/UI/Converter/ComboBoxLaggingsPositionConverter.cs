@@ -35,19 +35,19 @@ namespace ParatiePlus.UI.Converter
                 // language.
                 switch ((LaggingPlacementTypeEnum)value)
                 {
-                    case LaggingPlacementTypeEnum.LeftIn:
+                    case LaggingPlacementTypeEnum.LEFT_INNER:
                         rtVal = WallSectionsCatalogRes.LaggingPlacementLeftIn;
                         break;
-                    case LaggingPlacementTypeEnum.LeftOut:
+                    case LaggingPlacementTypeEnum.LEFT_OUTER:
                         rtVal = WallSectionsCatalogRes.LaggingPlacementLeftOut;
                         break;
-                    case LaggingPlacementTypeEnum.Middle:
+                    case LaggingPlacementTypeEnum.MIDDLE:
                         rtVal = WallSectionsCatalogRes.LaggingPlacementMiddle;
                         break;
-                    case LaggingPlacementTypeEnum.RightIn:
+                    case LaggingPlacementTypeEnum.RIGHT_INNER:
                         rtVal = WallSectionsCatalogRes.LaggingPlacementRightIn;
                         break;
-                    case LaggingPlacementTypeEnum.RightOut:
+                    case LaggingPlacementTypeEnum.RIGHT_OUTER:
                         rtVal = WallSectionsCatalogRes.LaggingPlacementRightOut;
                         break;
                 }

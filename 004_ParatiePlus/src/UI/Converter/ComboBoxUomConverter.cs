@@ -68,16 +68,16 @@ namespace ParatiePlus.UI.Converter
             // names, so check both when adding a system.
             switch (value)
             {
-                case UomSystemEnum.m_kN_K_s:
+                case UomSystemEnum.M_KN_S_K:
                     retValue = MenuRes.menuComboUom_M_KN_K_S;
                     break;
-                case UomSystemEnum.in_lb_s_F:
+                case UomSystemEnum.IN_LB_S_K:
                     retValue = MenuRes.menuComboUom_IN_LB_S_K;
                     break;
-                case UomSystemEnum.cm_kN_s_K:
+                case UomSystemEnum.CM_KN_S_K:
                     retValue = MenuRes.menuComboUom_CM_KN_S_K;
                     break;
-                case UomSystemEnum.ft_LBF_s_F:
+                case UomSystemEnum.FT_KIPS_S_F:
                     retValue = MenuRes.menuComboUom_FT_KIPS_S_F;
                     break;
             }

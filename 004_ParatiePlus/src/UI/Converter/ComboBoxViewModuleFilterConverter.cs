@@ -68,19 +68,19 @@ namespace ParatiePlus.UI.Converter
             // A filter value with no case gets an empty label.
             switch (value)
             {
-                case DesignAssumptionPropertyViewModuleEnum.All:
+                case DesignAssumptionPropertyViewModuleEnum.ALL:
                     retValue = DesignAssumptionRes.menuComboAnalysis_ALL;
                     break;
-                case DesignAssumptionPropertyViewModuleEnum.Paratie:
+                case DesignAssumptionPropertyViewModuleEnum.PARATIE:
                     retValue = DesignAssumptionRes.menuComboAnalysis_PARATIE;
                     break;
-                case DesignAssumptionPropertyViewModuleEnum.TypeA:
+                case DesignAssumptionPropertyViewModuleEnum.TYPE_A:
                     retValue = DesignAssumptionRes.menuComboAnalysis_TYPE_A;
                     break;
-                case DesignAssumptionPropertyViewModuleEnum.TypeM:
+                case DesignAssumptionPropertyViewModuleEnum.TYPE_M:
                     retValue = DesignAssumptionRes.menuComboAnalysis_TYPE_M;
                     break;
-                case DesignAssumptionPropertyViewModuleEnum.TypeR:
+                case DesignAssumptionPropertyViewModuleEnum.TYPE_R:
                     retValue = DesignAssumptionRes.menuComboAnalysis_TYPE_R;
                     break;
             }

@@ -34,10 +34,10 @@ namespace ParatiePlus.UI.Converter
                 case "beta":
                 case "m":
                     // These factors are editable only under NTC2018 or EC2.
-                    return designDominion == ConcreteDesignDominium.NTC2018 || designDominion == ConcreteDesignDominium.EC2;
+                    return designDominion == ConcreteDesignDominium.NTC || designDominion == ConcreteDesignDominium.EC2;
                 case "epscu":
                     // epscu is also editable under BS8110.
-                    return designDominion == ConcreteDesignDominium.NTC2018 || designDominion == ConcreteDesignDominium.EC2 ||
+                    return designDominion == ConcreteDesignDominium.NTC || designDominion == ConcreteDesignDominium.EC2 ||
                            designDominion == ConcreteDesignDominium.BS8110;
 
             } return false;

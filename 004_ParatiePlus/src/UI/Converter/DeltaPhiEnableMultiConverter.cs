@@ -18,8 +18,8 @@ namespace ParatiePlus.UI.Converter
         {
             bool result = true;
             int countDeltaSet = 0;
-            DeltaUse audeltaSet = DeltaUse.UseGlobalParameters;
-            DeltaUse adeltaSet = DeltaUse.UseGlobalParameters;
+            DeltaUse audeltaSet = DeltaUse.DELTA_PHI;
+            DeltaUse adeltaSet = DeltaUse.DELTA_PHI;
 
             foreach (var val in values)
             {
@@ -59,11 +59,11 @@ namespace ParatiePlus.UI.Converter
             // so a change to wall placements alone does not re-run this.
             foreach (Wall wall in ServiceLocator.MainModelService.GetAllWallsInProject())
             {
-                if (wall.WallPlacement == WallPlacementEnum.WallActive)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT)
                 {
                     wasActive = true;
                 }
-                else if (wall.WallPlacement == WallPlacementEnum.WallPassive)
+                else if (wall.WallPlacement == WallPlacementEnum.RIGHT)
                 {
                     passiveActive = true;
                 }
@@ -71,9 +71,9 @@ namespace ParatiePlus.UI.Converter
 
             // Only the sides that actually have walls count; with no active or passive walls the
             // input stays enabled.
-            if ((wasActive && passiveActive && (audeltaSet != DeltaUse.UseGlobalParameters && (adeltaSet != DeltaUse.UseGlobalParameters))) ||
-                (wasActive && !passiveActive && (audeltaSet != DeltaUse.UseGlobalParameters)) ||
-                (passiveActive && !wasActive && (adeltaSet != DeltaUse.UseGlobalParameters)))
+            if ((wasActive && passiveActive && (audeltaSet != DeltaUse.DELTA_PHI && (adeltaSet != DeltaUse.DELTA_PHI))) ||
+                (wasActive && !passiveActive && (audeltaSet != DeltaUse.DELTA_PHI)) ||
+                (passiveActive && !wasActive && (adeltaSet != DeltaUse.DELTA_PHI)))
             {
                 result = false;
             }

@@ -45,19 +45,19 @@ namespace ParatiePlus.UI.Converter
                     {
                         // For these enums NONE means unset and collapses the field; any other
                         // member falls through to visible.
-                        if ((SoilBehaviourEnum)inputProp == SoilBehaviourEnum.NONE) return Visibility.Collapsed;
+                        if ((SoilBehaviourEnum)inputProp == SoilBehaviourEnum.UNDEFINED) return Visibility.Collapsed;
                     }
                     else if (inputProp is SoilClayBehaviourEnum)
                     {
-                        if ((SoilClayBehaviourEnum)inputProp == SoilClayBehaviourEnum.NONE) return Visibility.Collapsed;
+                        if ((SoilClayBehaviourEnum)inputProp == SoilClayBehaviourEnum.UNDEFINED) return Visibility.Collapsed;
                     }
                     else if (inputProp is ConcreteSectionTypeEnum)
                     {
-                        if ((ConcreteSectionTypeEnum)inputProp == ConcreteSectionTypeEnum.NONE) return Visibility.Collapsed;
+                        if ((ConcreteSectionTypeEnum)inputProp == ConcreteSectionTypeEnum.None) return Visibility.Collapsed;
                     }
                     else if (inputProp is SteelSectionTypeEnum)
                     {
-                        if ((SteelSectionTypeEnum)inputProp == SteelSectionTypeEnum.NONE) return Visibility.Collapsed;
+                        if ((SteelSectionTypeEnum)inputProp == SteelSectionTypeEnum.None) return Visibility.Collapsed;
                     }
 
                     // Any other non-null property value counts as set.

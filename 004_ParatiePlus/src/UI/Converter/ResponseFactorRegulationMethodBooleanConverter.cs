@@ -30,13 +30,13 @@ namespace ParatiePlus.UI.Converter
                     switch (parameter.ToString())
                     {
                         case "Eurocode":
-                            result = methodEnum == ResponseFactorRegulationMethodsEnum.EUROCODE;
+                            result = methodEnum == ResponseFactorRegulationMethodsEnum.Eurocode;
                             break;
                         case "Ntc":
-                            result = methodEnum == ResponseFactorRegulationMethodsEnum.NTC;
+                            result = methodEnum == ResponseFactorRegulationMethodsEnum.Ntc;
                             break;
                         case "Other":
-                            result = methodEnum == ResponseFactorRegulationMethodsEnum.OTHER;
+                            result = methodEnum == ResponseFactorRegulationMethodsEnum.Other;
                             break;
                     }
                 }
@@ -55,20 +55,20 @@ namespace ParatiePlus.UI.Converter
             // returned, so unchecking a button still writes that method.
             bool visible = (bool)value;
             // An unrecognised or null parameter falls back to OTHER.
-            ResponseFactorRegulationMethodsEnum methodEnum = ResponseFactorRegulationMethodsEnum.OTHER;
+            ResponseFactorRegulationMethodsEnum methodEnum = ResponseFactorRegulationMethodsEnum.Other;
 
             if (parameter != null)
             {
                 switch (parameter.ToString())
                 {
                     case "Eurocode":
-                        methodEnum = ResponseFactorRegulationMethodsEnum.EUROCODE;
+                        methodEnum = ResponseFactorRegulationMethodsEnum.Eurocode;
                         break;
                     case "Ntc":
-                        methodEnum = ResponseFactorRegulationMethodsEnum.NTC;
+                        methodEnum = ResponseFactorRegulationMethodsEnum.Ntc;
                         break;
                     case "Other":
-                        methodEnum = ResponseFactorRegulationMethodsEnum.OTHER;
+                        methodEnum = ResponseFactorRegulationMethodsEnum.Other;
                         break;
                 }
             }

@@ -32,19 +32,19 @@ namespace ParatiePlus.UI.Converter
                     switch (parameter.ToString())
                     {
                         case "Eurocode":
-                            if (methodEnum == ResponseFactorRegulationMethodsEnum.EUROCODE)
+                            if (methodEnum == ResponseFactorRegulationMethodsEnum.Eurocode)
                             {
                                 result = Visibility.Visible;
                             }
                             break;
                         case "Ntc":
-                            if (methodEnum == ResponseFactorRegulationMethodsEnum.NTC)
+                            if (methodEnum == ResponseFactorRegulationMethodsEnum.Ntc)
                             {
                                 result = Visibility.Visible;
                             }
                             break;
                         case "Other":
-                            if (methodEnum == ResponseFactorRegulationMethodsEnum.OTHER)
+                            if (methodEnum == ResponseFactorRegulationMethodsEnum.Other)
                             {
                                 result = Visibility.Visible;
                             }

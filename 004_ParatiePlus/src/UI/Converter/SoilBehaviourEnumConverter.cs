@@ -24,19 +24,19 @@ namespace ParatiePlus.UI.Converter
             // throws here rather than reaching the default branch.
             switch ((SoilBehaviourEnum)Enum.Parse(typeof(SoilBehaviourEnum), value.ToString()))
             {
-                case SoilBehaviourEnum.Clay:
+                case SoilBehaviourEnum.CLAY:
                     return SoilPropertyRes.SoilType_Clay;
 
-                case SoilBehaviourEnum.NotCongruent:
+                case SoilBehaviourEnum.OTHER:
                     return SoilPropertyRes.SoilType_Other;
 
-                case SoilBehaviourEnum.Rock:
+                case SoilBehaviourEnum.ROCK:
                     return SoilPropertyRes.SoilType_Rock;
 
-                case SoilBehaviourEnum.SandGravel:
+                case SoilBehaviourEnum.SAND_GRAVEL:
                     return SoilPropertyRes.SoilType_SandGravel;
 
-                case SoilBehaviourEnum.Silt:
+                case SoilBehaviourEnum.SILT:
                     return SoilPropertyRes.SoilType_SandGravel;
 
                 default:
@@ -50,28 +50,28 @@ namespace ParatiePlus.UI.Converter
             // through to NotCongruent.
             if (value.ToString() == SoilPropertyRes.SoilType_Clay)
             {
-                return SoilBehaviourEnum.Clay;
+                return SoilBehaviourEnum.CLAY;
             }
             else if (value.ToString() == SoilPropertyRes.SoilType_Other)
             {
-                return SoilBehaviourEnum.NotCongruent;
+                return SoilBehaviourEnum.OTHER;
             }
             else if (value.ToString() == SoilPropertyRes.SoilType_Rock)
             {
-                return SoilBehaviourEnum.Rock;
+                return SoilBehaviourEnum.ROCK;
             }
             else if (value.ToString() == SoilPropertyRes.SoilType_SandGravel)
             {
-                return SoilBehaviourEnum.SandGravel;
+                return SoilBehaviourEnum.SAND_GRAVEL;
             }
             else if (value.ToString() == SoilPropertyRes.SoilType_Silt)
             {
-                return SoilBehaviourEnum.SandGravel;
+                return SoilBehaviourEnum.SAND_GRAVEL;
             }
             else
             {
                 // Any label that matches none of the above is stored as NotCongruent.
-                return SoilBehaviourEnum.NotCongruent;
+                return SoilBehaviourEnum.OTHER;
             }
         }
         #endregion

@@ -37,15 +37,15 @@ namespace ParatiePlus.UI.Converter
             Soil soil = value[1] as Soil;
 
             // Non-clay soils get no drainage label whatever their clay behaviour says.
-            if (soil.Behaviour == SoilBehaviourEnum.Clay)
+            if (soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 switch (clayBehaviour.ClayBehaviour)
                 {
-                    case SoilClayBehaviourEnum.Drained:
+                    case SoilClayBehaviourEnum.DRAINED:
 
                         return SoilPropertyRes.SoilType_ClayDrained;
 
-                    case SoilClayBehaviourEnum.Unrained:
+                    case SoilClayBehaviourEnum.UNDRAINED:
                         return SoilPropertyRes.SoilType_ClayUnrained;
                 }
             }

@@ -33,7 +33,7 @@ namespace ParatiePlus.UI.Converter
             if(null != soil)
             {
                 elasticPropertyType = soil.ElasticProperty;
-                behavior = soil.Behaviour == SoilBehaviourEnum.Clay;
+                behavior = soil.Behaviour == SoilBehaviourEnum.CLAY;
             }
             else
                 elasticPropertyType  = (SoilElasticPropertyEnum)value;
@@ -41,11 +41,11 @@ namespace ParatiePlus.UI.Converter
             #region tabular match
             // Parameter strings must match these names exactly; any other parameter always gives
             // Collapsed.
-            if (stringParam == "ElasticConstant" && elasticPropertyType == SoilElasticPropertyEnum.Constant)
+            if (stringParam == "ElasticConstant" && elasticPropertyType == SoilElasticPropertyEnum.CONSTANT_MODULI)
                 visibilityEnabled = true;
-            else if (stringParam == "ElasticVariable" && elasticPropertyType == SoilElasticPropertyEnum.Variable)
+            else if (stringParam == "ElasticVariable" && elasticPropertyType == SoilElasticPropertyEnum.VARIABLE_MODULI)
                 visibilityEnabled = true;
-            else if (stringParam == "ElasticWinkler" && elasticPropertyType == SoilElasticPropertyEnum.Winkler)
+            else if (stringParam == "ElasticWinkler" && elasticPropertyType == SoilElasticPropertyEnum.WINKLER_CONSTANTS)
                 visibilityEnabled = true;
             #endregion
 

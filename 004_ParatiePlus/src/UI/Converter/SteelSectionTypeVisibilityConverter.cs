@@ -30,7 +30,7 @@ namespace ParatiePlus.UI.Converter
                     if (param == "None")
                         return Visibility.Hidden;
                     break;
-                case SteelSectionTypeEnum.TUBO:
+                case SteelSectionTypeEnum.O:
                     if (param == "O")
                         return Visibility.Hidden;
                     break;
@@ -38,16 +38,16 @@ namespace ParatiePlus.UI.Converter
                     if (param == "I")
                         return Visibility.Hidden;
                     break;
-                case SteelSectionTypeEnum.Channel_U:
+                case SteelSectionTypeEnum.C:
                     if (param == "C")
                         return Visibility.Hidden;
                     break;
-                case SteelSectionTypeEnum.Back_to_Back_Channels:
+                case SteelSectionTypeEnum.CC:
                     if (param == "CC")
                         return Visibility.Hidden;
                     break;
                 // A Bar section also hides the fields tagged "I".
-                case SteelSectionTypeEnum.Bar:
+                case SteelSectionTypeEnum.BAR:
                     if (param == "BAR" || param == "I")
                         return Visibility.Hidden;
                     break;

@@ -33,7 +33,7 @@ namespace ParatiePlus.UI.Converter
                     if (param == "None")
                         return Visibility.Hidden;
                     break;
-                case SteelSectionTypeEnum.TUBO:
+                case SteelSectionTypeEnum.O:
                     if (param == "O")
                         return Visibility.Hidden;
                     break;
@@ -41,17 +41,17 @@ namespace ParatiePlus.UI.Converter
                     if (param == "I")
                         return Visibility.Visible;
                     break;
-                case SteelSectionTypeEnum.Channel_U:
+                case SteelSectionTypeEnum.C:
                     if (param == "C")
                         return Visibility.Visible;
                     break;
-                case SteelSectionTypeEnum.Back_to_Back_Channels:
+                case SteelSectionTypeEnum.CC:
                     if (param == "CC")
                         return Visibility.Visible;
                     break;
                 // A Bar section hides the fields tagged "I" or "BAR" while still reserving their
                 // space.
-                case SteelSectionTypeEnum.Bar:
+                case SteelSectionTypeEnum.BAR:
                     if (param == "BAR" || param == "I")
                         return Visibility.Hidden;
                     break;

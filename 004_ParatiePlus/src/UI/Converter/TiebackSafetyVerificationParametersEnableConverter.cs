@@ -19,16 +19,16 @@ namespace ParatiePlus.UI.Converter
             switch (parameter.ToString())
             {
                 case "FS_GEO":
-                    return desProp.TiebackSafetyCode == TiebackSafetyCode.NTC2018;
+                    return desProp.TiebackSafetyCode == TiebackSafetyCode.NTC;
                 case "FS_STR":
                     // The structural factor is never editable, whatever the code.
                     return false;
                 case "XsiA3":
-                    return desProp.TiebackSafetyCode == TiebackSafetyCode.AnchorPrestressingGuidelinesPil1995 ||
-                        desProp.TiebackSafetyCode == TiebackSafetyCode.CNR10015;
+                    return desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL ||
+                        desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL;
                 case "gammaS":
-                    return desProp.TiebackSafetyCode == TiebackSafetyCode.AnchorPrestressingGuidelinesPil1995 ||
-                        desProp.TiebackSafetyCode == TiebackSafetyCode.CNR10015 || desProp.TiebackSafetyCode == TiebackSafetyCode.NTC2018;
+                    return desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL ||
+                        desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL || desProp.TiebackSafetyCode == TiebackSafetyCode.NTC;
             }
             // Unknown parameter names stay disabled.
             return false;

@@ -29,20 +29,14 @@ namespace ParatiePlus.UI.Converter {
                     }
 
                     break;
-                case WalerSectionTypeEnum.PROFILE_CC:
+                case WalerSectionTypeEnum.CC:
                     if (parameterString == "CC") {
                         return Visibility.Visible;
                     }
 
                     break;
                 // The parallel and tangent HH profiles share the "HH" panel.
-                case WalerSectionTypeEnum.PROFILE_HH_PARALLEL:
-                    if (parameterString == "HH") {
-                        return Visibility.Visible;
-                    }
-
-                    break;
-                case WalerSectionTypeEnum.PROFILE_HH_TANGENT:
+                case WalerSectionTypeEnum.HH:
                     if (parameterString == "HH") {
                         return Visibility.Visible;
                     }

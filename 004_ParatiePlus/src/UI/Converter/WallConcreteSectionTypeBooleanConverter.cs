@@ -19,16 +19,16 @@ namespace ParatiePlus.UI.Converter {
                 // An unknown parameter name leaves the result false.
                 switch (parameter.ToString()) {
                     case "Solid":
-                        isConverted = value_ == ConcreteSectionTypeEnum.SOLID;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Solid;
                         break;
                     case "Tangent":
-                        isConverted = value_ == ConcreteSectionTypeEnum.TANGENT;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Tangent;
                         break;
                     case "Secant":
-                        isConverted = value_ == ConcreteSectionTypeEnum.SECANT;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Secant;
                         break;
                     case "Tshape":
-                        isConverted = value_ == ConcreteSectionTypeEnum.T_SHAPE;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Tshape;
                         break;
                 }
             }

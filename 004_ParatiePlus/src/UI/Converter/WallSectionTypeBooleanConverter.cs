@@ -25,10 +25,10 @@ namespace ParatiePlus.UI.Converter {
                             isConverted = value_ == WallSectionTypeEnum.GENERIC;
                             break;
                         case "SOLID_OR_PILES":
-                            isConverted = value_ == WallSectionTypeEnum.CONCRETE;
+                            isConverted = value_ == WallSectionTypeEnum.SOLID_OR_PILES;
                             break;
                         case "SHEETPILES":
-                            isConverted = value_ == WallSectionTypeEnum.SHEETPILE;
+                            isConverted = value_ == WallSectionTypeEnum.SHEETPILES;
                             break;
                     }
                 }
@@ -55,10 +55,10 @@ namespace ParatiePlus.UI.Converter {
                         conv_ = WallSectionTypeEnum.GENERIC;
                         break;
                     case "SOLID_OR_PILES":
-                        conv_ = WallSectionTypeEnum.CONCRETE;
+                        conv_ = WallSectionTypeEnum.SOLID_OR_PILES;
                         break;
                     case "SHEETPILES":
-                        conv_ = WallSectionTypeEnum.SHEETPILE;
+                        conv_ = WallSectionTypeEnum.SHEETPILES;
                         break;
                 }
             }

@@ -18,16 +18,16 @@ namespace ParatiePlus.UI.Converter {
                 // WallConcreteSectionTypeBooleanConverter, so keep the two lists in step.
                 switch (parameter.ToString()) {
                     case "Solid":
-                        isConverted = value_ == ConcreteSectionTypeEnum.SOLID;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Solid;
                         break;
                     case "Tangent":
-                        isConverted = value_ == ConcreteSectionTypeEnum.TANGENT;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Tangent;
                         break;
                     case "Secant":
-                        isConverted = value_ == ConcreteSectionTypeEnum.SECANT;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Secant;
                         break;
                     case "Tshape":
-                        isConverted = value_ == ConcreteSectionTypeEnum.T_SHAPE;
+                        isConverted = value_ == ConcreteSectionTypeEnum.Tshape;
                         break;
                 }
             }

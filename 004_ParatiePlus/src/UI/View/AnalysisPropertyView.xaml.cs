@@ -57,7 +57,7 @@ namespace ParatiePlus.UI.View
          {
             // The surcharge mesh step only matters when a slope contribution is computed, so it is
             // disabled for NONE.
-            if ((DataContext as AnalysisPropertyViewModel).AnalysisPropertyTO.SlopeContribution == SlopeContributionCalculationMode.NONE)
+            if ((DataContext as AnalysisPropertyViewModel).AnalysisPropertyTO.SlopeContribution == SlopeContributionCalculationMode.EQUIVALENT_SLOPE)
             {
                DeltaMeshSurcharge.IsEnabled = false;
             }

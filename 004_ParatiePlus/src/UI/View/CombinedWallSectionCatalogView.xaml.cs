@@ -253,7 +253,7 @@ public partial class CombinedWallSectionCatalogView : Window
 
             // Sheet pile mode enables only its profile and material pickers. The custom concrete
             // and steel controls keep the state they had.
-            if (combinedWallSectionTO.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.SheetPile)
+            if (combinedWallSectionTO.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.SHEETPILES)
             {
                 SheetPileProfile.IsEnabled = true;
                 SheetPileMaterial.IsEnabled = true;
@@ -261,7 +261,7 @@ public partial class CombinedWallSectionCatalogView : Window
                 (DataContext as CombinedWallSectionCatalogViewModel).HomogeneizationMaterial = mtrl;
                 (DataContext as CombinedWallSectionCatalogViewModel).ForceUpdateMaterialHomogeneization();
             }
-            else if (combinedWallSectionTO.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.CustomWallSection)
+            else if (combinedWallSectionTO.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.GENERIC)
             {
                 if (combinedWallSectionTO != null)
                 {
@@ -269,39 +269,39 @@ public partial class CombinedWallSectionCatalogView : Window
                     SheetPileMaterial.IsEnabled = false;
 
                     ConcreteMaterial.IsEnabled =
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Soldier ||
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.PrestressedRods ||
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.ContinuousPrestressedRods;
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Solid ||
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Tangent ||
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Secant;
                     ConcreteDiameter.IsEnabled =
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.PrestressedRods ||
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.ContinuousPrestressedRods;
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Tangent ||
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Secant;
                     ConcreteSpacing.IsEnabled =
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.PrestressedRods ||
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.ContinuousPrestressedRods;
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Tangent ||
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Secant;
                     // Effectiveness applies only to a combined section, so it needs both concrete
                     // and steel.
                     ConcreteEffectiveness.IsEnabled =
-                        combinedWallSectionTO.ConcreteSectionType != ParatiePlusModel.Model.ConcreteSectionTypeEnum.NoConcrete &&
-                        combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel;
-                    SteelMaterial.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel;
-                    SteelProfileO.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel;
-                    SteelProfileI.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel;
-                    SteelProfileC.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel;
+                        combinedWallSectionTO.ConcreteSectionType != ParatiePlusModel.Model.ConcreteSectionTypeEnum.None &&
+                        combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None;
+                    SteelMaterial.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None;
+                    SteelProfileO.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None;
+                    SteelProfileI.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None;
+                    SteelProfileC.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None;
                     // The three profile combos sit in one grid cell and all bind to SteelSection.
                     // Only the one that matches the steel type is shown, so they never overlap
                     // visibly.
-                    SteelProfileO.Visibility = combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.IProfile ? Visibility.Visible : Visibility.Collapsed;
-                    SteelProfileI.Visibility = combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.HProfile ? Visibility.Visible : Visibility.Collapsed;
+                    SteelProfileO.Visibility = combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.I ? Visibility.Visible : Visibility.Collapsed;
+                    SteelProfileI.Visibility = combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.I ? Visibility.Visible : Visibility.Collapsed;
                     SteelProfileC.Visibility =
-                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.UProfile ||
-                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.UeProfile
+                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.C ||
+                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.CC
                         ? Visibility.Visible : Visibility.Collapsed;
-                    SteelProfile.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel;
+                    SteelProfile.IsEnabled = combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None;
                     // Hidden, not Collapsed, keeps the label's space so the layout does not shift
                     // when the steel type changes.
                     SteelProfile.Visibility =
-                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel ||
-                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.TubularProfile
+                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.None ||
+                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.BAR
                         ? Visibility.Hidden : Visibility.Visible;
 
                     // Catalogue values are copied only when the steel type combo or the I-profile
@@ -311,7 +311,7 @@ public partial class CombinedWallSectionCatalogView : Window
                     {
                         // Compares enum names as strings. SelectedItem must not be null here, or
                         // ToString throws.
-                        if (this.SteelSectionType.SelectedItem.ToString() == ParatiePlusModel.Model.SteelSectionTypeEnum.IProfile.ToString())
+                        if (this.SteelSectionType.SelectedItem.ToString() == ParatiePlusModel.Model.SteelSectionTypeEnum.I.ToString())
                         {
                             ((CombinedWallSectionCatalogViewModel)this.DataContext).SetSteelOValuesFromCatalog(this.SteelProfileO.SelectedItem);
                         }
@@ -320,7 +320,7 @@ public partial class CombinedWallSectionCatalogView : Window
                     // The visibility blocks below run in order, and each one sets its fields for a
                     // single steel type. A steel type matched by no block keeps whatever the
                     // previous call left.
-                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.TubularProfile)
+                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.BAR)
                     {
                         this.SteelODiameter.Visibility = Visibility.Visible;
                         this.SteelODiameter_label.Visibility = Visibility.Visible;
@@ -344,7 +344,7 @@ public partial class CombinedWallSectionCatalogView : Window
                         this.SteelWel_label_abbr.Visibility = Visibility.Hidden;
                     }
 
-                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.IProfile)
+                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.I)
                     {
                         this.SteelODiameter.Visibility = Visibility.Visible;
                         this.SteelOThickness.Visibility = Visibility.Visible;
@@ -366,9 +366,9 @@ public partial class CombinedWallSectionCatalogView : Window
                         this.SteelWel_label_abbr.Visibility = Visibility.Hidden;
                     }
 
-                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.HProfile ||
-                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.UProfile ||
-                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.UeProfile)
+                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.I ||
+                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.C ||
+                        combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.CC)
                     {
                         this.SteelODiameter.Visibility = Visibility.Hidden;
                         this.SteelOThickness.Visibility = Visibility.Hidden;
@@ -390,7 +390,7 @@ public partial class CombinedWallSectionCatalogView : Window
                         this.SteelWel_label_abbr.Visibility = Visibility.Visible;
                     }
 
-                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel)
+                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.None)
                     {
                         this.UnusedSteelProfileComboBox.Visibility = Visibility.Hidden;
                         this.SteelProfile.Visibility = Visibility.Hidden;
@@ -414,7 +414,7 @@ public partial class CombinedWallSectionCatalogView : Window
                         this.SteelWel_label_abbr.Visibility = Visibility.Hidden;
                     }
 
-                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.TubularProfile)
+                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.BAR)
                     {
                         // For a tubular profile the thickness is forced to half the diameter, so
                         // the tube is treated as a full bar: a diameter of 0.2 gives a thickness
@@ -422,7 +422,7 @@ public partial class CombinedWallSectionCatalogView : Window
                         // a tubular profile is overwritten.
                         combinedWallSectionTO.SteelOThickness = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(combinedWallSectionTO.SteelODiameter.Value.Value / 2);
                     }
-                    else if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.IProfile && combinedWallSectionTO.SteelSection != null)
+                    else if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.I && combinedWallSectionTO.SteelSection != null)
                     {
                         combinedWallSectionTO.SteelODiameter = combinedWallSectionTO.SteelSection.D;
                         combinedWallSectionTO.SteelOThickness = combinedWallSectionTO.SteelSection.Thk;
@@ -432,12 +432,12 @@ public partial class CombinedWallSectionCatalogView : Window
                     // absent or soldier type. With rods, the spacing comes from the concrete
                     // spacing below.
                     SteelSpacing.IsEnabled =
-                        combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.NoSteel &&
-                        (combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.NoConcrete ||
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Soldier);
+                        combinedWallSectionTO.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None &&
+                        (combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.None ||
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Solid);
 
-                    if (combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.ContinuousPrestressedRods ||
-                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.PrestressedRods)
+                    if (combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Secant ||
+                        combinedWallSectionTO.ConcreteSectionType == ParatiePlusModel.Model.ConcreteSectionTypeEnum.Tangent)
                     {
                         // With prestressed rods, the steel spacing follows the concrete spacing.
                         // It is pushed only when a spacing value exists, so an empty concrete

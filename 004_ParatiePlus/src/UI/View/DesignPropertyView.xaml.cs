@@ -14,5 +14,11 @@ namespace ParatiePlus.UI.View
             (DataContext as DesignPropertyViewModel).View = this;
             (DataContext as DesignPropertyViewModel).Init();
         }
+
+        public void Destroy()
+        {
+            (DataContext as DesignPropertyViewModel).View = null;
+            DataContext = null;
+        }
     }
 }

@@ -33,11 +33,11 @@ namespace ParatiePlus.UI.View
 
         private void RadioWood_Click(object sender, RoutedEventArgs e)
         {
-            (DataContext as SeismicOptCulvertViewModel).SetManualModeChoice(SeismicManualModeEnum.Wood);
+            (DataContext as SeismicOptCulvertViewModel).SetManualModeChoice(SeismicManualModeEnum.WOOD);
         } 
         private void RadioMononobeOkabe_Click(object sender, RoutedEventArgs e)
         {
-            (DataContext as SeismicOptCulvertViewModel).SetManualModeChoice(SeismicManualModeEnum.MononobeOkabe);
+            (DataContext as SeismicOptCulvertViewModel).SetManualModeChoice(SeismicManualModeEnum.MONONOBE_OKABE);
         }
         private void Txt_Alpha1_Error(object sender, ValidationErrorEventArgs e)
         {
@@ -75,7 +75,7 @@ namespace ParatiePlus.UI.View
 
         private void RadiosSemirigid_Click(object sender, RoutedEventArgs e)
         {
-            (DataContext as SeismicOptCulvertViewModel).SetManualModeChoice(SeismicManualModeEnum.Semirigid);
+            (DataContext as SeismicOptCulvertViewModel).SetManualModeChoice(SeismicManualModeEnum.SEMIRIGID);
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ public partial class SeismicOptionsView : Window
     {
         if ((DataContext as SeismicOptionsViewModel).SeismicOptionsTO != null)
         {
-            if ((DataContext as SeismicOptionsViewModel).SeismicOptionsTO.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.Manual)
+            if ((DataContext as SeismicOptionsViewModel).SeismicOptionsTO.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.MANUAL)
             {
                 Radio_Manual.IsChecked = true;
                 Radio_Formula.IsChecked = false;
@@ -128,17 +128,17 @@ public partial class SeismicOptionsView : Window
 
     private void RadioWood_Click(object sender, RoutedEventArgs e)
     {
-        (DataContext as SeismicOptionsViewModel).SetManualModeChoice(SeismicManualModeEnum.PeckWood);
+        (DataContext as SeismicOptionsViewModel).SetManualModeChoice(SeismicManualModeEnum.WOOD);
     }
 
     private void RadioMononobeOkabe_Click(object sender, RoutedEventArgs e)
     {
-        (DataContext as SeismicOptionsViewModel).SetManualModeChoice(SeismicManualModeEnum.MononobeOkabe);
+        (DataContext as SeismicOptionsViewModel).SetManualModeChoice(SeismicManualModeEnum.MONONOBE_OKABE);
     }
 
     private void RadiosSemirigid_Click(object sender, RoutedEventArgs e)
     {
-        (DataContext as SeismicOptionsViewModel).SetManualModeChoice(SeismicManualModeEnum.SemirigidWaterAndEarthPressures);
+        (DataContext as SeismicOptionsViewModel).SetManualModeChoice(SeismicManualModeEnum.SEMIRIGID);
     }
 
     private void Correlationa1a2Canvas_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -223,7 +223,7 @@ public partial class SeismicOptionsView : Window
     {
         if (Radio_Manual.IsChecked.Value)
         {
-            (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.ResponseFactorCalculationMethod = ResponseFactorCalculationMethodsEnum.Manual;
+            (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.ResponseFactorCalculationMethod = ResponseFactorCalculationMethodsEnum.MANUAL;
             Txt_DxPerm.IsEnabled = false;
             Txt_Tc.IsEnabled = false;
             Txt_Vmax.IsEnabled = false;
@@ -236,7 +236,7 @@ public partial class SeismicOptionsView : Window
         }
         else
         {
-            (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.ResponseFactorCalculationMethod = ResponseFactorCalculationMethodsEnum.PermanentDisplacement;
+            (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.ResponseFactorCalculationMethod = ResponseFactorCalculationMethodsEnum.BY_FORMULA;
             Txt_DxPerm.IsEnabled = true;
             Txt_Tc.IsEnabled = true;
             Txt_Vmax.IsEnabled = false;

@@ -56,11 +56,11 @@ namespace ParatiePlus.UI.View {
             var temp = (DataContext as SlopeStabilityAnalysisPropertyViewModel).SlopeStabilityAnalysisPropertyTO;
 
             if (temp is not null) {
-                if ((sender as ComboBox).SelectedItem == null || ((SlopeStabilityMethodTypeEnum)(sender as ComboBox).SelectedItem == SlopeStabilityMethodTypeEnum.BishopSimplified && temp.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.Grid_XC_ZC_R)) {
+                if ((sender as ComboBox).SelectedItem == null || ((SlopeStabilityMethodTypeEnum)(sender as ComboBox).SelectedItem == SlopeStabilityMethodTypeEnum.BISHOP && temp.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.CENTER_RADIUS)) {
 
                     // Setting the property to null and then back to the same object makes the view
                     // model raise a change, so the bindings pick up the new method.
-                    temp.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.Grid_X1_X2_ZC;
+                    temp.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.INTERVALS;
                     (DataContext as SlopeStabilityAnalysisPropertyViewModel).SlopeStabilityAnalysisPropertyTO = null;
                     (DataContext as SlopeStabilityAnalysisPropertyViewModel).SlopeStabilityAnalysisPropertyTO = temp;
 

@@ -223,7 +223,7 @@ namespace ParatiePlus.UI.View
                     // This assumes a design section has already been picked for the row. Choosing
                     // clay behaviour first would leave DS null.
                     var DS = (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.DS;
-                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.ModifiedSoilTO.ClayBehaviour = SoilClayBehaviourEnum.Drained;
+                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.ModifiedSoilTO.ClayBehaviour = SoilClayBehaviourEnum.DRAINED;
                     // Drained behaviour is still stored when the section is total-stress-path
                     // only. The user only gets a warning and is not blocked.
                     if (DS.AnalysisProperty.TotalStressPathOnly == true)
@@ -234,7 +234,7 @@ namespace ParatiePlus.UI.View
                 }
                 if (e.AddedItems[0] as string == SoilPropertyRes.SoilType_ClayUnrained)
                 {
-                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.ModifiedSoilTO.ClayBehaviour = SoilClayBehaviourEnum.Undrained;
+                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.ModifiedSoilTO.ClayBehaviour = SoilClayBehaviourEnum.UNDRAINED;
                 }
 
             }

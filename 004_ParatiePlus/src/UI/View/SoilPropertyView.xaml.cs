@@ -127,7 +127,7 @@ namespace ParatiePlus.UI.View
         /// </summary>
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            if (((ViewModel.SoilPropertyViewModel)this.DataContext).SoilTO.Behaviour == ParatiePlusModel.Model.SoilBehaviourEnum.Clay)
+            if (((ViewModel.SoilPropertyViewModel)this.DataContext).SoilTO.Behaviour == ParatiePlusModel.Model.SoilBehaviourEnum.CLAY)
             {
                 ((ViewModel.SoilPropertyViewModel)this.DataContext).IsEnabledTabClay = true;
                 ((ViewModel.SoilPropertyViewModel)this.DataContext).IsEnabledTabGranular = false;

@@ -34,13 +34,13 @@ namespace ParatiePlus.UI.View
             {
                 switch ((this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType)
                 {
-                    case TiebackSectionTypeEnum.Strand:
+                    case TiebackSectionTypeEnum.STRANDS_BARS:
                         Strand_Chk.IsChecked = true;
                         break;
-                    case TiebackSectionTypeEnum.Solid:
+                    case TiebackSectionTypeEnum.SOLID_BARS:
                         Solid_Chk.IsChecked = true;
                         break;
-                    case TiebackSectionTypeEnum.User:
+                    case TiebackSectionTypeEnum.USER_DEFINED:
                         User_Chk.IsChecked = true;
                         break;
                 }
@@ -60,7 +60,7 @@ namespace ParatiePlus.UI.View
                 {
                     if ((bool)Strand_Chk.IsChecked)
                     {
-                        (this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType = TiebackSectionTypeEnum.Strand;
+                        (this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
                     }
                 }
 
@@ -68,7 +68,7 @@ namespace ParatiePlus.UI.View
                 {
                     if ((bool)Solid_Chk.IsChecked)
                     {
-                        (this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType = TiebackSectionTypeEnum.Solid;
+                        (this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType = TiebackSectionTypeEnum.SOLID_BARS;
                     }
                 }
 
@@ -76,7 +76,7 @@ namespace ParatiePlus.UI.View
                 {
                     if ((bool)User_Chk.IsChecked)
                     {
-                        (this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType = TiebackSectionTypeEnum.User;
+                        (this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType = TiebackSectionTypeEnum.USER_DEFINED;
                     }
                 }
             }
@@ -95,21 +95,21 @@ namespace ParatiePlus.UI.View
             {
                 switch ((this.DataContext as TieBackSectionCatalogViewModel).TieBackSectionTO.TiebackSectionType)
                 {
-                    case TiebackSectionTypeEnum.Strand:
+                    case TiebackSectionTypeEnum.STRANDS_BARS:
                         this.Solid_Combo.IsEnabled = false;
                         this.Area_Txt.IsEnabled = false;
                         this.Strand_Combo.IsEnabled = true;
                         this.N0_Txt.IsEnabled = true;
                         break;
 
-                    case TiebackSectionTypeEnum.Solid:
+                    case TiebackSectionTypeEnum.SOLID_BARS:
                         this.Strand_Combo.IsEnabled = false;
                         this.Area_Txt.IsEnabled = false;
                         this.Solid_Combo.IsEnabled = true;
                         this.N0_Txt.IsEnabled = true;
                         break;
 
-                    case TiebackSectionTypeEnum.User:
+                    case TiebackSectionTypeEnum.USER_DEFINED:
                         this.Strand_Combo.IsEnabled = false;
                         this.Solid_Combo.IsEnabled = false;
                         this.N0_Txt.IsEnabled = false;

@@ -44,13 +44,9 @@ namespace ParatiePlus.UI.View
 
             switch ((this.DataContext as WalerSectionCatalogViewModel).WalerSectionTO.WalerSectionType)
             {
-                case WalerSectionTypeEnum.Rectangular:
+                case WalerSectionTypeEnum.RECTANGULAR:
                     break;
-                case WalerSectionTypeEnum.Circular:
-                    break;
-                case WalerSectionTypeEnum.Steel:
-                    break;
-                case WalerSectionTypeEnum.Truss:
+                case WalerSectionTypeEnum.H:
                     break;
             }
         }
@@ -73,13 +69,9 @@ namespace ParatiePlus.UI.View
             {
                 switch ((this.DataContext as WalerSectionCatalogViewModel).WalerSectionTO.WalerSectionType)
                 {
-                    case WalerSectionTypeEnum.Rectangular:
+                    case WalerSectionTypeEnum.RECTANGULAR:
                         break;
-                    case WalerSectionTypeEnum.Circular:
-                        break;
-                    case WalerSectionTypeEnum.Steel:
-                        break;
-                    case WalerSectionTypeEnum.Truss:
+                    case WalerSectionTypeEnum.H:
                         break;
                 }
             }

@@ -252,7 +252,7 @@ namespace ParatiePlus.UI.View
                 // it.
                 if (comboBox != null && comboBox.Name == "ConcreteSectionType" && comboBox.SelectedItem != null)
                 {
-                    if ((ConcreteSectionTypeEnum)comboBox.SelectedItem == ConcreteSectionTypeEnum.Piles)
+                    if ((ConcreteSectionTypeEnum)comboBox.SelectedItem == ConcreteSectionTypeEnum.Tangent)
                     {
                         // Permeable is offered only for piles used in walls. The (bool) casts on
                         // IsChecked assume the checkboxes stay two-state, since a null value would
@@ -278,9 +278,9 @@ namespace ParatiePlus.UI.View
                 // sheet pile and the concrete type is OnlyConcrete or None.
                 if (!(bool)this.chkForRakers.IsChecked && !(bool)this.chkForTruss.IsChecked)
                 {
-                    this.chkForSlabs.IsEnabled = !(bool)IsSheetPile.IsChecked && (to.SectionType != WallSectionTypeEnum.Concrete || (to.ConcreteSectionType == ConcreteSectionTypeEnum.OnlyConcrete || to.ConcreteSectionType == ConcreteSectionTypeEnum.None));
+                    this.chkForSlabs.IsEnabled = !(bool)IsSheetPile.IsChecked && (to.SectionType != WallSectionTypeEnum.SOLID_OR_PILES || (to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.None));
                 }
-                if (to.SectionType == WallSectionTypeEnum.SheetPile)
+                if (to.SectionType == WallSectionTypeEnum.SHEETPILES)
                 {
                     this.lblBetaB.IsEnabled = false;
                     this.lblBetaD.IsEnabled = false;
@@ -309,7 +309,7 @@ namespace ParatiePlus.UI.View
                     (this.DataContext as WallSectionCatalogViewModel).HomogeneizationMaterial = homogMat;
                     (this.DataContext as WallSectionCatalogViewModel).ForceUpdateMaterialHomogeneization();
                 }
-                else if (to.SectionType == WallSectionTypeEnum.Concrete)
+                else if (to.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                 {
                     this.lblBetaB.IsEnabled = false;
                     this.lblBetaD.IsEnabled = false;
@@ -327,14 +327,14 @@ namespace ParatiePlus.UI.View
                         // Concrete material is editable for OnlyConcrete, Piles, Solid and Custom,
                         // which excludes None. Hidden rather than Collapsed keeps each row's
                         // space, so the layout does not jump when the type changes.
-                        this.ConcreteMaterial.IsEnabled = to.ConcreteSectionType == ConcreteSectionTypeEnum.OnlyConcrete || to.ConcreteSectionType == ConcreteSectionTypeEnum.Piles || to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Custom;
+                        this.ConcreteMaterial.IsEnabled = to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent || to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape;
                         this.ConcreteMaterial.Visibility = ConcreteMaterial.IsEnabled ? Visibility.Visible : Visibility.Hidden;
                         this.LblConcreteMaterial.Visibility = ConcreteMaterial.Visibility;
 
                         // A Custom concrete section hides the whole steel group and instead shows
                         // the T-section fields: panel spacing, front thickness, web length and web
                         // thickness.
-                        if (to.ConcreteSectionType == ConcreteSectionTypeEnum.Custom)
+                        if (to.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
                         {
                             this.SteelGroupBox.Visibility = Visibility.Hidden;
 
@@ -375,15 +375,15 @@ namespace ParatiePlus.UI.View
                             this.ConcreteWebThickness.Visibility = Visibility.Hidden;
                         }
 
-                        this.ConcreteThickness.IsEnabled = to.ConcreteSectionType == ConcreteSectionTypeEnum.OnlyConcrete;
-                        this.ConcreteDiameter.IsEnabled = to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Piles;
+                        this.ConcreteThickness.IsEnabled = to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid;
+                        this.ConcreteDiameter.IsEnabled = to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent;
                         // Concrete spacing exists only for piles or solid sections that are used
                         // in walls.
-                        this.ConcreteSpacing.IsEnabled = (to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Piles) && (bool)this.chkForWalls.IsChecked;
+                        this.ConcreteSpacing.IsEnabled = (to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent) && (bool)this.chkForWalls.IsChecked;
                         // Effectiveness depends on spacing being enabled and on a steel section
                         // being set. Its visibility also drives the homogenisation button and
                         // label.
-                        this.ConcreteEffectiveness.IsEnabled = this.ConcreteSpacing.IsEnabled && to.SteelSectionType != SteelSectionTypeEnum.NotSet;
+                        this.ConcreteEffectiveness.IsEnabled = this.ConcreteSpacing.IsEnabled && to.SteelSectionType != SteelSectionTypeEnum.None;
 
                         this.ConcreteThickness.Visibility = ConcreteThickness.IsEnabled ? Visibility.Visible : Visibility.Hidden;
                         this.LblConcreteThickness.Visibility = ConcreteThickness.Visibility;
@@ -403,17 +403,17 @@ namespace ParatiePlus.UI.View
                         this.btnHomogOptions.Visibility = ConcreteEffectiveness.Visibility;
                         this.lblHomogLogic.Visibility = ConcreteEffectiveness.Visibility;
 
-                        this.SteelMaterial.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.NotSet;
-                        this.SteelProfileO.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.NotSet;
-                        this.SteelProfileI.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.NotSet;
-                        this.SteelProfileC.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.NotSet;
+                        this.SteelMaterial.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.None;
+                        this.SteelProfileO.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.None;
+                        this.SteelProfileI.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.None;
+                        this.SteelProfileC.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.None;
 
                         // The three profile combos sit in the same Grid cell, so only one may take
                         // part in layout at a time. Collapsed is used here instead of Hidden for
                         // that reason. ITruss and CProfile share the C combo.
-                        this.SteelProfileO.Visibility = to.SteelSectionType == SteelSectionTypeEnum.CircularProfile ? Visibility.Visible : Visibility.Collapsed;
-                        this.SteelProfileI.Visibility = to.SteelSectionType == SteelSectionTypeEnum.IProfile ? Visibility.Visible : Visibility.Collapsed;
-                        this.SteelProfileC.Visibility = to.SteelSectionType == SteelSectionTypeEnum.ITruss || to.SteelSectionType == SteelSectionTypeEnum.CProfile ? Visibility.Visible : Visibility.Collapsed;
+                        this.SteelProfileO.Visibility = to.SteelSectionType == SteelSectionTypeEnum.O ? Visibility.Visible : Visibility.Collapsed;
+                        this.SteelProfileI.Visibility = to.SteelSectionType == SteelSectionTypeEnum.I ? Visibility.Visible : Visibility.Collapsed;
+                        this.SteelProfileC.Visibility = to.SteelSectionType == SteelSectionTypeEnum.CC || to.SteelSectionType == SteelSectionTypeEnum.C ? Visibility.Visible : Visibility.Collapsed;
 
                         // When the steel type or the circular profile combo changes, the circular
                         // diameter and thickness are reloaded from the selected catalogue item.
@@ -421,7 +421,7 @@ namespace ParatiePlus.UI.View
                         {
                             if ((sender as ComboBox) == this.SteelSectionType || (sender as ComboBox) == this.SteelProfileO)
                             {
-                                if (this.SteelSectionType.SelectedItem.ToString() == SteelSectionTypeEnum.CircularProfile.ToString())
+                                if (this.SteelSectionType.SelectedItem.ToString() == SteelSectionTypeEnum.O.ToString())
                                 {
                                     (this.DataContext as WallSectionCatalogViewModel).SetSteelOValuesFromCatalog(this.SteelProfileO.SelectedItem);
                                 }
@@ -432,15 +432,15 @@ namespace ParatiePlus.UI.View
                         // earlier ones. The final NotSet block hides everything regardless of what
                         // came before. Custom sections skip the steel field toggling because the
                         // steel group is already hidden.
-                        if (to.SteelSectionType == SteelSectionTypeEnum.CircularProfile || to.SteelSectionType == SteelSectionTypeEnum.CircularPipe)
+                        if (to.SteelSectionType == SteelSectionTypeEnum.O || to.SteelSectionType == SteelSectionTypeEnum.BAR)
                         {
-                            if (to.ConcreteSectionType != ConcreteSectionTypeEnum.Custom)
+                            if (to.ConcreteSectionType != ConcreteSectionTypeEnum.Tshape)
                             {
                                 this.SteelODiameter.Visibility = Visibility.Visible;
                                 this.SteelODiameter_label.Visibility = Visibility.Visible;
                                 this.SteelODiameter_label_abbr.Visibility = Visibility.Visible;
 
-                                if (to.SteelSectionType == SteelSectionTypeEnum.CircularProfile)
+                                if (to.SteelSectionType == SteelSectionTypeEnum.O)
                                 {
                                     this.SteelProfile.Visibility = Visibility.Visible;
                                     this.SteelOThickness.Visibility = Visibility.Visible;
@@ -476,11 +476,11 @@ namespace ParatiePlus.UI.View
                             }
                         }
 
-                        if (to.SteelSectionType == SteelSectionTypeEnum.ITruss
-                            || to.SteelSectionType == SteelSectionTypeEnum.CProfile
-                            || to.SteelSectionType == SteelSectionTypeEnum.IProfile)
+                        if (to.SteelSectionType == SteelSectionTypeEnum.CC
+                            || to.SteelSectionType == SteelSectionTypeEnum.C
+                            || to.SteelSectionType == SteelSectionTypeEnum.I)
                         {
-                            if (to.ConcreteSectionType != ConcreteSectionTypeEnum.Custom)
+                            if (to.ConcreteSectionType != ConcreteSectionTypeEnum.Tshape)
                             {
                                 this.SteelODiameter.Visibility = Visibility.Hidden;
                                 this.SteelOThickness.Visibility = Visibility.Hidden;
@@ -508,7 +508,7 @@ namespace ParatiePlus.UI.View
                                 // The truss-only fields are shown only for ITruss with the Truss
                                 // usage ticked. With ITruss and Truss unticked, these fields keep
                                 // whatever visibility they already had.
-                                if (to.SteelSectionType == SteelSectionTypeEnum.ITruss)
+                                if (to.SteelSectionType == SteelSectionTypeEnum.CC)
                                 {
                                     if ((bool)this.chkForTruss.IsChecked)
                                     {
@@ -534,7 +534,7 @@ namespace ParatiePlus.UI.View
                             }
                         }
 
-                        if (to.SteelSectionType != SteelSectionTypeEnum.ITruss)
+                        if (to.SteelSectionType != SteelSectionTypeEnum.CC)
                         {
                             this.SteelS.Visibility = Visibility.Hidden;
                             this.SteelAl.Visibility = Visibility.Hidden;
@@ -555,7 +555,7 @@ namespace ParatiePlus.UI.View
                             this.SteelLambda1_label_abbr.Visibility = Visibility.Hidden;
                         }
 
-                        if (to.SteelSectionType == SteelSectionTypeEnum.NotSet)
+                        if (to.SteelSectionType == SteelSectionTypeEnum.None)
                         {
                             this.UnusedSteelProfileComboBox.Visibility = Visibility.Hidden;
                             this.SteelProfile.Visibility = Visibility.Hidden;
@@ -604,7 +604,7 @@ namespace ParatiePlus.UI.View
                         // set.
                         if ((bool)this.chkForWalls.IsChecked || (bool)this.chkForSlabs.IsChecked)
                         {
-                            if (to.SteelSectionType != SteelSectionTypeEnum.NotSet)
+                            if (to.SteelSectionType != SteelSectionTypeEnum.None)
                             {
                                 this.SteelSpacing.Visibility = Visibility.Visible;
                                 this.SteelSpacingLabel.Visibility = Visibility.Visible;
@@ -627,7 +627,7 @@ namespace ParatiePlus.UI.View
                         // A CircularPipe stores its thickness as half the diameter, which
                         // describes a full solid bar. For example, D = 0.30 gives t = 0.15. A
                         // diameter with no value leaves the thickness untouched.
-                        if (to.SteelSectionType == SteelSectionTypeEnum.CircularPipe)
+                        if (to.SteelSectionType == SteelSectionTypeEnum.BAR)
                         {
                             if (to.SteelODiameter != null)
                             {
@@ -637,7 +637,7 @@ namespace ParatiePlus.UI.View
                                 }
                             }
                         }
-                        else if (to.SteelSectionType == SteelSectionTypeEnum.CircularProfile)
+                        else if (to.SteelSectionType == SteelSectionTypeEnum.O)
                         {
                             // For a CircularProfile, the diameter and thickness always follow the
                             // selected catalogue section whenever one is selected. Manual values
@@ -652,12 +652,12 @@ namespace ParatiePlus.UI.View
                         // Steel spacing is editable only with no concrete or with OnlyConcrete.
                         // For piles and solid sections it is driven by the concrete spacing, as
                         // the next step shows.
-                        this.SteelSpacing.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.NotSet && (to.ConcreteSectionType == ConcreteSectionTypeEnum.OnlyConcrete || to.ConcreteSectionType == ConcreteSectionTypeEnum.None);
+                        this.SteelSpacing.IsEnabled = to.SteelSectionType != SteelSectionTypeEnum.None && (to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.None);
 
                         // For piles and solid sections the concrete spacing is copied into the
                         // steel spacing, so the two cannot differ. ConcreteSpacing itself is
                         // expected to be non-null here.
-                        if (to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Piles)
+                        if (to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent)
                         {
                             if (to.ConcreteSpacing.Value.HasValue)
                             {
@@ -670,14 +670,14 @@ namespace ParatiePlus.UI.View
                         this.MaterialConcreteRadio.IsEnabled = to.HasLagging;
 
                         if (to.HasLagging)
-                            this.MaterialConcreteCombo.IsEnabled = to.LaggingMaterialType == LaggingMaterialTypeEnum.Concrete;
+                            this.MaterialConcreteCombo.IsEnabled = to.LaggingMaterialType == LaggingMaterialTypeEnum.CONCRETE;
                         else
                             this.MaterialConcreteCombo.IsEnabled = false;
 
                         this.MaterialTimberRadio.IsEnabled = to.HasLagging;
 
                         if (to.HasLagging)
-                            this.MaterialTimberCombo.IsEnabled = to.LaggingMaterialType == LaggingMaterialTypeEnum.Wood;
+                            this.MaterialTimberCombo.IsEnabled = to.LaggingMaterialType == LaggingMaterialTypeEnum.WOOD;
                         else
                             this.MaterialTimberCombo.IsEnabled = false;
 
@@ -782,7 +782,7 @@ namespace ParatiePlus.UI.View
                 // A sheet pile is possible only when the section is for walls alone.
                 this.IsSheetPile.IsEnabled = (bool)this.chkForWalls.IsChecked && !(bool)this.chkForSlabs.IsChecked;
 
-                if (this.chkForWalls.IsChecked != null && (bool)this.chkForWalls.IsChecked && to.ConcreteSectionType == ConcreteSectionTypeEnum.Piles)
+                if (this.chkForWalls.IsChecked != null && (bool)this.chkForWalls.IsChecked && to.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent)
                 {
                     this.chkPermeable.IsEnabled = true;
                     if (!to.Permeable.HasValue)
@@ -807,7 +807,7 @@ namespace ParatiePlus.UI.View
             else
             {
                 this.chkForWalls.IsEnabled = true;
-                this.chkForSlabs.IsEnabled = !(bool)IsSheetPile.IsChecked && (to.SectionType != WallSectionTypeEnum.Concrete || (to.ConcreteSectionType == ConcreteSectionTypeEnum.OnlyConcrete || to.ConcreteSectionType == ConcreteSectionTypeEnum.None));
+                this.chkForSlabs.IsEnabled = !(bool)IsSheetPile.IsChecked && (to.SectionType != WallSectionTypeEnum.SOLID_OR_PILES || (to.ConcreteSectionType == ConcreteSectionTypeEnum.Solid || to.ConcreteSectionType == ConcreteSectionTypeEnum.None));
             }
 
             if (this.chkForWalls.IsChecked != null && (bool)this.chkForWalls.IsChecked && !(bool)this.chkForSlabs.IsChecked)
@@ -829,10 +829,10 @@ namespace ParatiePlus.UI.View
                 if ((bool)this.chkForWalls.IsChecked)
                 {
                     csTypeEnumList.Add(ConcreteSectionTypeEnum.None);
-                    csTypeEnumList.Add(ConcreteSectionTypeEnum.OnlyConcrete);
-                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Piles);
                     csTypeEnumList.Add(ConcreteSectionTypeEnum.Solid);
-                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Custom);
+                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Tangent);
+                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Solid);
+                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Tshape);
                 }
 
 
@@ -843,7 +843,7 @@ namespace ParatiePlus.UI.View
                     csTypeEnumList.Clear();
 
                     csTypeEnumList.Add(ConcreteSectionTypeEnum.None);
-                    csTypeEnumList.Add(ConcreteSectionTypeEnum.OnlyConcrete);
+                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Solid);
                 }
 
                 // Rakers and truss add None and Piles. These usages are mutually exclusive with
@@ -851,7 +851,7 @@ namespace ParatiePlus.UI.View
                 if ((bool)this.chkForTruss.IsChecked || (bool)this.chkForRakers.IsChecked)
                 {
                     csTypeEnumList.Add(ConcreteSectionTypeEnum.None);
-                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Piles);
+                    csTypeEnumList.Add(ConcreteSectionTypeEnum.Tangent);
                 }
 
                 // If the current concrete type is no longer allowed, it falls back to None before
@@ -1007,7 +1007,7 @@ namespace ParatiePlus.UI.View
                     {
                         if (MaterialConcreteRadio.IsChecked.Value)
                         {
-                            to.LaggingMaterialType = LaggingMaterialTypeEnum.Concrete;
+                            to.LaggingMaterialType = LaggingMaterialTypeEnum.CONCRETE;
                             this.MaterialConcreteCombo.IsEnabled = true;
                             this.MaterialTimberCombo.IsEnabled = false;
                         }
@@ -1017,7 +1017,7 @@ namespace ParatiePlus.UI.View
                     {
                         if (MaterialTimberRadio.IsChecked.Value)
                         {
-                            to.LaggingMaterialType = LaggingMaterialTypeEnum.Wood;
+                            to.LaggingMaterialType = LaggingMaterialTypeEnum.WOOD;
                             this.MaterialConcreteCombo.IsEnabled = false;
                             this.MaterialTimberCombo.IsEnabled = true;
                         }

@@ -35,13 +35,9 @@ namespace ParatiePlus.UI.View
                 switch (((ParatiePlus.UI.ViewModel.AnnularRingSectionCatalogViewModel)this.DataContext)
                         .AnnularRingSectionTO.AnnularRingSectionType)
                 {
-                    case AnnularRingSectionTypeEnum.Undefined:
+                    case AnnularRingSectionTypeEnum.H:
                         break;
-                    case AnnularRingSectionTypeEnum.Pipe:
-                        break;
-                    case AnnularRingSectionTypeEnum.EquivalentCircle:
-                        break;
-                    case AnnularRingSectionTypeEnum.EquivalentRectangle:
+                    case AnnularRingSectionTypeEnum.RECTANGULAR:
                         break;
                 }
             }

@@ -390,7 +390,7 @@ public partial class ModelExplorerViewModel : MvvmlightCompatViewModel
 			return;
 		}
 		// A null soil opens the list view. Both flags are off for the ordinary soil list.
-		new SoilPropertyView(null, isSoilCloud: false, isMalleolo: false).ShowDialog();
+		new SoilPropertyView(null).ShowDialog();
 	}
 
 	public RelayCommand AddSoilCommand => _addSoilCommand ?? (_addSoilCommand = new RelayCommand(ExecuteAddSoilCommand));
@@ -433,7 +433,7 @@ public partial class ModelExplorerViewModel : MvvmlightCompatViewModel
 		if (modelExplorerItemViewModel != null && modelExplorerItemViewModel.Item.Type == ModelExplorerItemTypeEnum.SOIL)
 		{
 			Soil soilById = ServiceLocator.MainModelService.GetSoilById(modelExplorerItemViewModel.Item.Id);
-			new SoilPropertyView(soilById, isSoilCloud: false, isMalleolo: false).ShowDialog();
+			new SoilPropertyView(soilById).ShowDialog();
 		}
 	}
 

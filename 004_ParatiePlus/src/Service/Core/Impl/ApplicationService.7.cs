@@ -105,7 +105,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             get
             {
-                if (this._paratieResultViewInfoSlabL == null)
+                if (_paratieResultViewInfoSlabL == null)
                 {
                     _paratieResultViewInfoSlabL = new ParatieResultViewInfo();
                     _paratieResultViewInfoSlabL.DeltaX = 0;
@@ -113,7 +113,7 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 return _paratieResultViewInfoSlabL;
             }
-            set { this._paratieResultViewInfoSlabL = value; }
+            set { _paratieResultViewInfoSlabL = value; }
         }
         /// <summary>
         /// Same lazy defaults as the left slab view info, kept separately per side.
@@ -122,7 +122,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             get
             {
-                if (this._paratieResultViewInfoSlabR == null)
+                if (_paratieResultViewInfoSlabR == null)
                 {
                     _paratieResultViewInfoSlabR = new ParatieResultViewInfo();
                     _paratieResultViewInfoSlabR.DeltaX = 0;
@@ -130,7 +130,7 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 return _paratieResultViewInfoSlabR;
             }
-            set { this._paratieResultViewInfoSlabR = value; }
+            set { _paratieResultViewInfoSlabR = value; }
         }
         private static bool _showAlwaysGridResult = true;
         private static bool _showMaxMinOnResult = true;

@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.DependencyInjection;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
+using PhysicalQuantities = ParatiePlusModel.Model.PhysicalQuantities;
 using System.Windows.Media.Media3D;
 using ParatiePlus.Util;
 

@@ -176,28 +176,28 @@ namespace ParatiePlus.Service.Core.Impl
             // Only a missing spacing falls back to 1 in SI, converted into the project's unit
             // system; an absent angle, Z or stiffness just becomes 0 with no conversion. For
             // example, 1 m in SI becomes the same length expressed in the project's units.
-            springCloned.HorizontalSpacing = spring.HorizontalSpacing != null ? new PhysicalLength(spring.HorizontalSpacing.Value) : new PhysicalLength((new PhysicalLength(1)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.HorizontalSpacing = spring.HorizontalSpacing != null ? new PhysicalLength(spring.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             springCloned.Z = spring.Z != null ? new PhysicalLength(spring.Z.Value) : new PhysicalLength(0);
             springCloned.SpringType = spring.SpringType;
             springCloned.BaseShape = spring.BaseShape;
             springCloned.SpringBehaviour = spring.SpringBehaviour;
-            springCloned.BaseWidth = spring.BaseWidth != null ? new PhysicalLength(spring.BaseWidth.Value) : new PhysicalLength((new PhysicalLength(1)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
-            springCloned.BaseLength = spring.BaseLength != null ? new PhysicalLength(spring.BaseLength.Value) : new PhysicalLength((new PhysicalLength(1)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
-            springCloned.BaseDia = spring.BaseDia != null ? new PhysicalLength(spring.BaseDia.Value) : new PhysicalLength((new PhysicalLength(1)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseWidth = spring.BaseWidth != null ? new PhysicalLength(spring.BaseWidth.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseLength = spring.BaseLength != null ? new PhysicalLength(spring.BaseLength.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseDia = spring.BaseDia != null ? new PhysicalLength(spring.BaseDia.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             // The foundation defaults are given in SI (ultimate pressure 5000, critical pressure
             // 3000, critical displacement 0.2, initial modulus 20000) and are converted, so a
             // project in another unit system gets the same physical value.
-            springCloned.BaseQultimate = spring.BaseQultimate != null ? new PhysicalPressure(spring.BaseQultimate.Value) : new PhysicalPressure((new PhysicalPressure(5000)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
-            springCloned.BaseQcritical = spring.BaseQcritical != null ? new PhysicalPressure(spring.BaseQcritical.Value) : new PhysicalPressure((new PhysicalPressure(3000)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
-            springCloned.BaseYcritical = spring.BaseYcritical != null ? new PhysicalLength(spring.BaseYcritical.Value) : new PhysicalLength((new PhysicalLength(0.2)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
-            springCloned.BaseGinit = spring.BaseGinit != null ? new PhysicalPressure(spring.BaseGinit.Value) : new PhysicalPressure((new PhysicalPressure(20000)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseQultimate = spring.BaseQultimate != null ? new PhysicalPressure(spring.BaseQultimate.Value) : new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(5000), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseQcritical = spring.BaseQcritical != null ? new PhysicalPressure(spring.BaseQcritical.Value) : new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(3000), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseYcritical = spring.BaseYcritical != null ? new PhysicalLength(spring.BaseYcritical.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseGinit = spring.BaseGinit != null ? new PhysicalPressure(spring.BaseGinit.Value) : new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(20000), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             // The Poisson ratio is a pure number, so the conversion is expected to leave 0.2
             // unchanged; it is still routed through Convert like the other defaults.
-            springCloned.BasePoissonRatio = spring.BasePoissonRatio != null ? new PhysicalPure(spring.BasePoissonRatio.Value) : new PhysicalPure((new PhysicalPure(0.2)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BasePoissonRatio = spring.BasePoissonRatio != null ? new PhysicalPure(spring.BasePoissonRatio.Value) : new PhysicalPure(UomSystem.Convert(new PhysicalPure(0.2), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             // A zero default converts to zero in any unit system, so only the type of the value
             // matters here.
-            springCloned.BaseKinit = spring.BaseKinit != null ? new PhysicalTranslationalStiffness(spring.BaseKinit.Value) : new PhysicalTranslationalStiffness((new PhysicalTranslationalStiffness(0.0)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
-            springCloned.BasePlimit = spring.BasePlimit != null ? new PhysicalForce(spring.BasePlimit.Value) : new PhysicalForce((new PhysicalForce(0.0)).Convert(UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BaseKinit = spring.BaseKinit != null ? new PhysicalTranslationalStiffness(spring.BaseKinit.Value) : new PhysicalTranslationalStiffness(UomSystem.Convert(new PhysicalTranslationalStiffness(0.0), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            springCloned.BasePlimit = spring.BasePlimit != null ? new PhysicalForce(spring.BasePlimit.Value) : new PhysicalForce(UomSystem.Convert(new PhysicalForce(0.0), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
 
             if (spring.Waler == null)
             {

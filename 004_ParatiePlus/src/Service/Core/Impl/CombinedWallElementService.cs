@@ -223,7 +223,7 @@ namespace ParatiePlus.Service.Core.Impl
             
             // This is one metre expressed in the project's units. It is the length of the leader's
             // tail offset.
-            PhysicalLength? tempLength = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
+            double? tempLength = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
             tempLength = new PhysicalLength(tempLength.Value).Value;
             double length = tempLength.Value;
 

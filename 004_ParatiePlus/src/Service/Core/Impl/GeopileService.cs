@@ -1,4 +1,5 @@
 using QuaveVia;
+using CommunityToolkit.Mvvm.Messaging;
 using ParatiePlus.Command;
 using ParatiePlus.Service.Core;
 using ParatiePlus.TransferObject;

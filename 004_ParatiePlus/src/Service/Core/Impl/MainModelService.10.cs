@@ -48,7 +48,7 @@ namespace ParatiePlus.Service.Core.Impl
 			var liveLoadPattern = wdata.LiveLoadPattern_Embk;
 
 			
-			PhysicalLength val = UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+			PhysicalLength val = new PhysicalLength(UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 			double suppXmin = new PhysicalLength(val.Value).Value.Value;
 
 
@@ -114,7 +114,7 @@ namespace ParatiePlus.Service.Core.Impl
 						// The code constants are in SI units. They are converted to the project's
 						// unit system so that they match the wizard values read above, which are
 						// already in project units.
-						PhysicalPressure defaultLiveQ = UomSystem.Convert(new PhysicalPressure(20), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+						PhysicalPressure defaultLiveQ = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(20), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 						Q_RARE_LIVE = new PhysicalPressure(defaultLiveQ.Value).Value.Value;
 						liveUniformSrf.StartPressure = new PhysicalPressure(Q_RARE_LIVE);
 						liveUniformSrf.EndPressure = new PhysicalPressure(Q_RARE_LIVE);
@@ -136,13 +136,13 @@ namespace ParatiePlus.Service.Core.Impl
 					return;
 				case LiveLoadPatternDistributionOnTop.LM71:
 					{
-						PhysicalLength val1 = UomSystem.Convert(new PhysicalLength(3), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+						PhysicalLength val1 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 						double modD = new PhysicalLength(val1.Value).Value.Value;
-						PhysicalLength val2 = UomSystem.Convert(new PhysicalLength(2.8), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+						PhysicalLength val2 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.8), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 						double DistAssi = new PhysicalLength(val2.Value).Value.Value;
-						PhysicalLength val3 = UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+						PhysicalLength val3 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 						double DistRuotaRilev = new PhysicalLength(val3.Value).Value.Value;
-						PhysicalPressure defaultLiveQ = UomSystem.Convert(new PhysicalPressure(52.08), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+						PhysicalPressure defaultLiveQ = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(52.08), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 						Q_RARE_LIVE = new PhysicalPressure(defaultLiveQ.Value).Value.Value;
 
 						//FAR
@@ -262,11 +262,11 @@ namespace ParatiePlus.Service.Core.Impl
 			SurfaceSurcharge railSrf = new SurfaceSurcharge();
 			railSrf = ServiceLocator.SurfaceSurchargeService.CreateDefaultSurfaceSurcharge(null, false);
 
-			PhysicalPressure defaultQ = UomSystem.Convert(new PhysicalPressure(14.4), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+			PhysicalPressure defaultQ = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(14.4), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 			double Q10 = new PhysicalPressure(defaultQ.Value).Value.Value;
-			PhysicalLength val6 = UomSystem.Convert(new PhysicalLength(10.1), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+			PhysicalLength val6 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(10.1), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 			double Dist10 = new PhysicalLength(val6.Value).Value.Value;
-			PhysicalLength val7 = UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+			PhysicalLength val7 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 			double DistTR = new PhysicalLength(val7.Value).Value.Value;
 			
 			railSrf.StartPressure = new PhysicalPressure(Q10);

@@ -6,6 +6,7 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
+using Model = ParatiePlusModel.Model;
 using System;
 using System.Collections.Generic;
 using System.Text;

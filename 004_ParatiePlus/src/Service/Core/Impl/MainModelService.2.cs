@@ -58,7 +58,7 @@ namespace ParatiePlus.Service.Core.Impl
             Drawing.ViewModel.StageViewModel.IsLoadingProject = true;
 
             //Salvataggio automatico progetto Backup
-            if (ServiceLocator.ApplicationService.Setting.AutoSave != SaveEnum.No.ToString())
+            if (ServiceLocator.ApplicationService.Setting.AutoSave != ParatiePlus.Settings.SaveEnum.No.ToString())
             {
                 // The file name must contain ".pplus", because a missing extension gives -1 and
                 // Substring throws. For example, "D:\w\wall.pplus" gives the backup

@@ -375,7 +375,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 // Length of one SI metre in project units; used as the horizontal length of the
                 // leader tail.
-                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
                 double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;
@@ -461,7 +461,7 @@ namespace ParatiePlus.Service.Core.Impl
                         break;
                 }
 
-                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
                 double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;

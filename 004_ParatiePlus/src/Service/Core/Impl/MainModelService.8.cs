@@ -107,7 +107,7 @@ namespace ParatiePlus.Service.Core.Impl
             // The section top sits 10 m above the highest of the three ground elevations. The 10 m
             // is given in SI units and converted, so the margin stays the same physical height
             // whatever the project units are.
-            double zmax = zsup + ((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(10.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value;
+            double zmax = zsup + ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(10.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
 
             designSection.XMin = new PhysicalLength(slopeXmin);
             designSection.XMax = new PhysicalLength(slopeXmax);
@@ -137,7 +137,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // Mesh steps are given in SI metres and converted to project units before they are
             // stored.
-            designSection.AnalysisProperty.DeltaMesh = new PhysicalLength(((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value);
+            designSection.AnalysisProperty.DeltaMesh = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             designSection.AnalysisProperty.DeltaPhiLeftDrive = new PhysicalPure(0.5);
             designSection.AnalysisProperty.DeltaPhiLeftResist = new PhysicalPure(0.5);
@@ -147,7 +147,7 @@ namespace ParatiePlus.Service.Core.Impl
             designSection.AnalysisProperty.DefaultSubSteps = 1;
 
             designSection.AnalysisProperty.SolveUntilStageNumber = 0;
-            designSection.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value);
+            designSection.AnalysisProperty.DeltaMeshSurcharge = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.4), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             designSection.AnalysisProperty.SlopeContribution = SlopeContributionCalculationMode.SURCHARGE;
             designSection.AnalysisProperty.Arching = false;
@@ -325,7 +325,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 // se è abilitato il modulo SEEPAGE
                 // Filtration
-                if (ServiceLocator.UsbKeyLicenseService.CheckModule(LicenseModule.Seepage))
+                if (ServiceLocator.UsbKeyLicenseService.CheckModule(LicenseService.SEEPAGE_MODULE))
                 {
                     water.WaterType = WaterTypeEnum.CUSTOM;
 
@@ -341,7 +341,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                     leftWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
 
-                    leftWaterLinePart.Elevation = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_left), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+                    leftWaterLinePart.Elevation = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_left), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 
                     water.WaterLineParts.Add(leftWaterLinePart);
 
@@ -349,13 +349,13 @@ namespace ParatiePlus.Service.Core.Impl
 
                     rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
 
-                    rightWaterLinePart.Elevation = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_right), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+                    rightWaterLinePart.Elevation = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(slopeZwt_right), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
 
                     water.WaterLineParts.Add(rightWaterLinePart);
                     water.UseFiltrationAnalysis = true;
 
-                    water.FiltrationProperty.LineMeshSize = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
-                    water.FiltrationProperty.MaximumElementArea = (PhysicalArea)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalArea(5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+                    water.FiltrationProperty.LineMeshSize = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
+                    water.FiltrationProperty.MaximumElementArea = new PhysicalArea(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalArea(5), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
                     water.FiltrationProperty.LeftBoundaryCondition = EdgeBoundaryConditionEnum.HYDROSTATIC;
                     water.FiltrationProperty.RightBoundaryCondition = EdgeBoundaryConditionEnum.HYDROSTATIC;
 
@@ -391,7 +391,7 @@ namespace ParatiePlus.Service.Core.Impl
             migratedStage.SlopeStabilityAnalysisProperty.Nu = new PhysicalPure(0.1);
             migratedStage.SlopeStabilityAnalysisProperty.Mu = new PhysicalPure(0.1);
             migratedStage.SlopeStabilityAnalysisProperty.Constant = new PhysicalPure(1);
-            migratedStage.SlopeStabilityAnalysisProperty.DeltaSlice = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+            migratedStage.SlopeStabilityAnalysisProperty.DeltaSlice = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
             migratedStage.SlopeStabilityAnalysisProperty.MaxIterationsNumber = new PhysicalPure(100);
             migratedStage.SlopeStabilityAnalysisProperty.CheckSliceBaseVSActivePassiveWedge = false;
 
@@ -415,8 +415,8 @@ namespace ParatiePlus.Service.Core.Impl
             migratedStage.SlopeStabilityAnalysisProperty.GridDensity = new PhysicalPure(5);
             migratedStage.SlopeStabilityAnalysisProperty.IntervalRadiusNumber = new PhysicalPure(5);
             // Radius caps are 50 m in SI units, converted to project units.
-            migratedStage.SlopeStabilityAnalysisProperty.MaxRadius = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
-            migratedStage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = (PhysicalLength)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom);
+            migratedStage.SlopeStabilityAnalysisProperty.MaxRadius = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
+            migratedStage.SlopeStabilityAnalysisProperty.MaxRadiusGrid = new PhysicalLength(ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, _project.ProjectUom));
             migratedStage.SlopeStabilityAnalysisProperty.MaxNumberOfPolylineSurfaces = new PhysicalPure(20);
 
             //Impostazione linee di scorrimento poligonali
@@ -450,7 +450,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // deltaX is 1 m expressed in project units, so the interval offsets below are
             // metre-based whatever the project units are.
-            double deltaX = ((PhysicalBase)ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom)).Value.Value;
+            double deltaX = ParatiePlusModel.Model.UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value;
 
             // The left entry interval runs from 5 m to 0.5 m left of the wall trace. The right
             // exit interval runs from the slope crest to 4.5 m beyond it. For example, xwall = 10

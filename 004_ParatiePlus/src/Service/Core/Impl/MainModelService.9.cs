@@ -245,7 +245,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // Different river-side and plain-side levels need a multiline water regime with
                 // filtration, so without the seepage module the section cannot be built and the
                 // caller gets null.
-                if (ServiceLocator.UsbKeyLicenseService.CheckModule(Licensing.ModuleCodeEnum.ModSeepage))
+                if (ServiceLocator.UsbKeyLicenseService.CheckModule(LicenseService.SEEPAGE_MODULE))
                 {
                     water.WaterType = WaterTypeEnum.CUSTOM;
                     water.LiningLeftWall = false;

@@ -163,7 +163,7 @@ namespace ParatiePlus.Service.Core.Impl
                             // Only a thread abort is caught and logged, and the stage then goes on
                             // with no image. Any other exception propagates out of the method. The
                             // finally block releases the view model in both cases.
-                            this.logger.Error(tae.Message, tae);
+                            logger.Error(tae.Message, tae);
                         }
                         finally
                         {
@@ -321,22 +321,22 @@ namespace ParatiePlus.Service.Core.Impl
                                 {
                                     case TopLinePartTypeEnum.LEFT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineLeft", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Irregular", LanguageHandler.GetCurrentCulture()) + ")" +
-                                ReportService.NEW_LINE_BREAK + "\r\n";
+                                ReportService.NEW_LINE_CHARACTER + "\r\n";
                                         break;
                                     case TopLinePartTypeEnum.MIDDLE:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineMiddle", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Irregular", LanguageHandler.GetCurrentCulture()) + ")" +
-                                ReportService.NEW_LINE_BREAK + "\r\n";
+                                ReportService.NEW_LINE_CHARACTER + "\r\n";
                                         break;
                                     case TopLinePartTypeEnum.RIGHT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineRight", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Irregular", LanguageHandler.GetCurrentCulture()) + ")" +
-                                ReportService.NEW_LINE_BREAK + "\r\n";
+                                ReportService.NEW_LINE_CHARACTER + "\r\n";
                                         break;
                                 }
                                 foreach (PointXZ point in topLinePart.Points)
                                 {
                                     description += ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER +
                                     "(" + point.X.Value.ToString() + ";" + point.Z.Value.Value.ToString() + ")" +
-                                    ReportService.NEW_LINE_BREAK + "\r\n";
+                                    ReportService.NEW_LINE_CHARACTER + "\r\n";
                                 }
                             }
                             else
@@ -351,15 +351,15 @@ namespace ParatiePlus.Service.Core.Impl
                                 {
                                     case TopLinePartTypeEnum.LEFT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineLeft", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Horizontal", LanguageHandler.GetCurrentCulture()) + ")" +
-                                ReportService.NEW_LINE_BREAK + "\r\n";
+                                ReportService.NEW_LINE_CHARACTER + "\r\n";
                                         break;
                                     case TopLinePartTypeEnum.MIDDLE:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineMiddle", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Horizontal", LanguageHandler.GetCurrentCulture()) + ")" +
-                                ReportService.NEW_LINE_BREAK + "\r\n";
+                                ReportService.NEW_LINE_CHARACTER + "\r\n";
                                         break;
                                     case TopLinePartTypeEnum.RIGHT:
                                         description += ReportWizardRes.ResourceManager.GetString("TopLineRight", LanguageHandler.GetCurrentCulture()) + " (" + ReportWizardRes.ResourceManager.GetString("Horizontal", LanguageHandler.GetCurrentCulture()) + ")" +
-                                ReportService.NEW_LINE_BREAK + "\r\n";
+                                ReportService.NEW_LINE_CHARACTER + "\r\n";
                                         break;
                                 }
                                 description += ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER +

@@ -151,7 +151,7 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										catch (ThreadAbortException ex)
 										{
-											this.logger.Error(ex.Message, ex);
+											logger.Error(ex.Message, ex);
 										}
 										finally
 										{
@@ -298,7 +298,7 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										catch (ThreadAbortException ex2)
 										{
-											this.logger.Error(ex2.Message, ex2);
+											logger.Error(ex2.Message, ex2);
 										}
 										finally
 										{
@@ -361,7 +361,7 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										catch (ThreadAbortException ex3)
 										{
-											this.logger.Error(ex3.Message, ex3);
+											logger.Error(ex3.Message, ex3);
 										}
 										finally
 										{
@@ -424,7 +424,7 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										catch (ThreadAbortException ex4)
 										{
-											this.logger.Error(ex4.Message, ex4);
+											logger.Error(ex4.Message, ex4);
 										}
 										finally
 										{
@@ -489,7 +489,7 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										catch (ThreadAbortException ex5)
 										{
-											this.logger.Error(ex5.Message, ex5);
+											logger.Error(ex5.Message, ex5);
 										}
 										finally
 										{
@@ -552,7 +552,7 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										catch (ThreadAbortException ex6)
 										{
-											this.logger.Error(ex6.Message, ex6);
+											logger.Error(ex6.Message, ex6);
 										}
 										finally
 										{
@@ -615,7 +615,7 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										catch (ThreadAbortException ex7)
 										{
-											this.logger.Error(ex7.Message, ex7);
+											logger.Error(ex7.Message, ex7);
 										}
 										finally
 										{

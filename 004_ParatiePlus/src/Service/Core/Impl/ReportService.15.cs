@@ -703,7 +703,7 @@ namespace ParatiePlus.Service.Core.Impl
                 lev3 = lev3 + 1;
             }
 
-            string title = ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + @" " + ReportWizardRes.ResourceManager.GetString(this.GetResultTypeLabel(type), LanguageHandler.GetCurrentCulture()) + @" " + designAssumption.Name;
+            string title = ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + @" " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(type), LanguageHandler.GetCurrentCulture()) + @" " + designAssumption.Name;
 
             sb.Append(CreateTextWithHeading3(tempTitle + title));
 

@@ -121,7 +121,7 @@ namespace ParatiePlus.Service.Core.Impl
                     graphObjectForStage.Width = width;
                     graphImageArray = ServiceLocator.GraphicService.GetPngImage(graphObjectForStage, 1, out actualWidth, out actualHeight);
                     (graphObjectForStage.DataContext as StageViewModel).Destroy();
-                    reportEnvelopeGraph += AddEnvelopeGraph(graphImageArray, actualWidth, actualHeight, this.GetResultTypeLabel(type), wall, imageFileName,
+                    reportEnvelopeGraph += AddEnvelopeGraph(graphImageArray, actualWidth, actualHeight, GetResultTypeLabel(type), wall, imageFileName,
                         tempFolder, reportOptions, ref tableCount, ref pathImageList, ref imageCount);
                 }
                 catch (ThreadAbortException ex)

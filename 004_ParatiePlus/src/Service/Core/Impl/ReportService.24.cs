@@ -15,6 +15,7 @@ using ParatiePlusModel.Model.ModelObject;
 using System.Reflection.PortableExecutable;
 using ParatieAnalysis.Result;
 using Environment = ParatiePlusModel.Model.Environment;
+using PhysicalQuantities = ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.Service.Core.Impl
 {
@@ -181,7 +182,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             ArrayList celaHeader = new ArrayList() { ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()), ReportWizardRes.ResourceManager.GetString("Force", LanguageHandler.GetCurrentCulture()) + " (" + FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE,
                       Environment.CurrentUomSystem)) + ")",
-                   ParatiePlusLocalization.ResultsTableRes.GridHeader_HoopForce + " (" + FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_LENGTH, Environment.CurrentUomSystem)) + ")"};
+                   ParatiePlusLocalization.ResultsTableRes.GridHeader_HoopForce + " (" + FormatText(UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem)) + ")"};
 
             tableDataList.Add(celaHeader);
 
@@ -440,9 +441,9 @@ namespace ParatiePlus.Service.Core.Impl
 
                 ArrayList headerRow2 = new ArrayList() { ReportWizardRes.ResourceManager.GetString("Tieback", LanguageHandler.GetCurrentCulture()),
                                                         ReportWizardRes.ResourceManager.GetString("Stage", LanguageHandler.GetCurrentCulture()),
-                                                        ReportWizardRes.ResourceManager.GetString("Reaction", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_LENGTH, Environment.CurrentUomSystem) + ")",
-                                                        ReportWizardRes.ResourceManager.GetString("GEO_resistance", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_LENGTH, Environment.CurrentUomSystem) + ")",
-                                                        ReportWizardRes.ResourceManager.GetString("STR_resistance", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_LENGTH, Environment.CurrentUomSystem) + ")",
+                                                        ReportWizardRes.ResourceManager.GetString("Reaction", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem) + ")",
+                                                        ReportWizardRes.ResourceManager.GetString("GEO_resistance", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem) + ")",
+                                                        ReportWizardRes.ResourceManager.GetString("STR_resistance", LanguageHandler.GetCurrentCulture()) + " (" + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem) + ")",
                                                         ReportWizardRes.ResourceManager.GetString("GEO_ratio", LanguageHandler.GetCurrentCulture()),
                                                         ReportWizardRes.ResourceManager.GetString("STR_ratio", LanguageHandler.GetCurrentCulture()),
                                                         TiebackVerificationRes.ResourceManager.GetString("TiebackCheck", LanguageHandler.GetCurrentCulture()),

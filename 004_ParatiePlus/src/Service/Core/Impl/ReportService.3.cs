@@ -540,7 +540,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                             // "EnvelopeTable" followed by the result type label.
                                                             // A type without a matching key gives a null lookup,
                                                             // which shows as an empty string in the title.
-                                                            input = "EnvelopeTable" + this.GetResultTypeLabel(resultType);
+                                                            input = "EnvelopeTable" + GetResultTypeLabel(resultType);
 
                                                             title = ReportWizardRes.ResourceManager.GetString(input, LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name + " " + wallElement.Name;
 
@@ -572,7 +572,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                             // means two breaks can follow in a row.
                                                             sb.Append(CreateBreakPage(false));
 
-                                                            input = "EnvelopeGraph" + this.GetResultTypeLabel(resultType);
+                                                            input = "EnvelopeGraph" + GetResultTypeLabel(resultType);
 
                                                             sb.Append(CreateTextWithHeading3(localCount + ReportWizardRes.ResourceManager.GetString(input, LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name));
                                                             sb.Append(text);
@@ -732,7 +732,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                                                     if (text != string.Empty)
                                                     {
-                                                        string graphLabel = "EnvelopeTable" + this.GetResultTypeLabel(graphTypes[i]);
+                                                        string graphLabel = "EnvelopeTable" + GetResultTypeLabel(graphTypes[i]);
 
                                                         title = ReportWizardRes.ResourceManager.GetString(graphLabel, LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name + " " + wallElement.Name;
 

@@ -223,7 +223,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // This is one metric length unit expressed in project units. It scales the tail offset
             // so the label sits at the same physical distance in any unit system.
-            double zStringFactor = UomSystem.Convert(new PhysicalLength(1) { Value = 1 }, UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value.Value;
+            double zStringFactor = UomSystem.Convert(new PhysicalLength(1) { Value = 1 }, UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
             double circleFactor = zStringFactor;
 
             // Modifico testo della leader

@@ -5,6 +5,7 @@ using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Collections.Generic;
 

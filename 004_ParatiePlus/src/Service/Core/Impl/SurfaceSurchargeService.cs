@@ -64,9 +64,9 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     // Loads with no wall are always left out. A load is kept only if both it and
                     // its wall are visible, unless visibility is globally ignored.
-                    if ((BaseModelObject.ignoreVisibility || surfSurch.IsVisible.Value) && surfSurch.Wall!=null)
+                    if ((BaseModelObject.ignoreVisibility || surfSurch.IsVisible.Value.Value) && surfSurch.Wall!=null)
                     {
-                        if(BaseModelObject.ignoreVisibility || surfSurch.Wall.IsVisible.Value)
+                        if(BaseModelObject.ignoreVisibility || surfSurch.Wall.IsVisible.Value.Value)
                             surfaceSurcharges.Add(surfSurch);
                     }
                 }
@@ -85,9 +85,9 @@ namespace ParatiePlus.Service.Core.Impl
                     var designSection = stage.Parent;
                     foreach (var SurfSurch in designSection.SurfaceSurchargeList)
                     {
-                        if ((BaseModelObject.ignoreVisibility || SurfSurch.IsVisible.Value) && SurfSurch.Wall!=null)
+                        if ((BaseModelObject.ignoreVisibility || SurfSurch.IsVisible.Value.Value) && SurfSurch.Wall!=null)
                         {
-                            if(BaseModelObject.ignoreVisibility || SurfSurch.Wall.IsVisible.Value)
+                            if(BaseModelObject.ignoreVisibility || SurfSurch.Wall.IsVisible.Value.Value)
                                 surfaceSurcharges.Add(SurfSurch);
                         }
                     }
@@ -182,7 +182,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // unit before it. Otherwise it goes on the right, from wall.X + 1 to wall.X + 4.
                 if (cos > 0)
                 {
-                    surfaceSurcharge.StartX = new PhysicalLength(wall.X - new PhysicalLength(4).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+                    surfaceSurcharge.StartX = new PhysicalLength(wall.X - UomSystem.Convert(new PhysicalLength(4), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
                     surfaceSurcharge.EndX = new PhysicalLength(wall.X - 1);
                 }
                 else
@@ -240,9 +240,9 @@ namespace ParatiePlus.Service.Core.Impl
             }
             surfaceSurcharge.DispersionAngle = new PhysicalAngle(45);
             double value = 10;
-            surfaceSurcharge.StartPressure = new PhysicalPressure(new PhysicalPressure(value).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
-            surfaceSurcharge.Resultant = new PhysicalLoad(new PhysicalLoad((double)surfaceSurcharge.StartPressure.Value).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
-            surfaceSurcharge.EndPressure = new PhysicalPressure(new PhysicalPressure(value).Convert(UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            surfaceSurcharge.StartPressure = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(value), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            surfaceSurcharge.Resultant = new PhysicalLoad(UomSystem.Convert(new PhysicalLoad((double)surfaceSurcharge.StartPressure.Value), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
+            surfaceSurcharge.EndPressure = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(value), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
             surfaceSurcharge.IsLiveLoad = false;
             surfaceSurcharge.ApplytoBothWalls = false;
 

@@ -369,7 +369,7 @@ public class TieBackService : ITieBackService
     public void ResetLeader(TieBack tieBack, Leader l)
     {
         var wall = tieBack.Wall;
-        PhysicalLength bp =
+        double? bp =
             UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService
                 .GetProject().ProjectUom);
         // One metric metre in the project's units, used as the horizontal step and, times 0.7, as
@@ -407,7 +407,7 @@ public class TieBackService : ITieBackService
         // Only 0.66 of the bond length is added so the bond-zone label sits inside the bond zone,
         // short of the anchor's far end.
         double length = (double)tieBack.FreeLength + 0.66 * (double)tieBack.BondLength;
-        PhysicalLength bp =
+        double? bp =
             UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService
                 .GetProject().ProjectUom);
         // One metric metre expressed in the project's units. It sets the label offsets, so they

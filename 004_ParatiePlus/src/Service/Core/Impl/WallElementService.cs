@@ -227,7 +227,7 @@ namespace ParatiePlus.Service.Core.Impl
             Project project = ServiceLocator.MainModelService.GetProject();
 
             /* Get physical profile of extrem of the wall */
-            WallExtension wallExt = ServiceLocator.MainModelService.GetWallExtension(wall);
+            var wallExt = ServiceLocator.MainModelService.GetWallExtension(wall);
 
             WallElement wallElement = new WallElement(GuidGenerator.GenerateNewGuid());
             DesignSection ds = ServiceLocator.MainModelService.GetCurrentDesignSection();
@@ -614,15 +614,15 @@ namespace ParatiePlus.Service.Core.Impl
                         // wall, its section and each material set on the section must all be
                         // visible; unset materials do not exclude the element. A disabled wall is
                         // always excluded.
-                        if ((BaseModelObject.ignoreVisibility || bwe.IsVisible.Value) && bwe.Wall.IsEnabled && (BaseModelObject.ignoreVisibility || bwe.Wall.IsVisible.Value) && (BaseModelObject.ignoreVisibility || bwe.GetSection().IsVisible.Value))
+                        if ((BaseModelObject.ignoreVisibility || bwe.IsVisible.Value.Value) && bwe.Wall.IsEnabled && (BaseModelObject.ignoreVisibility || bwe.Wall.IsVisible.Value.Value) && (BaseModelObject.ignoreVisibility || bwe.GetSection().IsVisible.Value.Value))
                         {
-                            if ((bwe.GetSection().ConcreteMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().ConcreteMaterial.IsVisible.Value)) || bwe.GetSection().ConcreteMaterial == null)
+                            if ((bwe.GetSection().ConcreteMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().ConcreteMaterial.IsVisible.Value.Value)) || bwe.GetSection().ConcreteMaterial == null)
                             {
-                                if ((bwe.GetSection().LaggingConcreteMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().LaggingConcreteMaterial.IsVisible.Value)) || bwe.GetSection().LaggingConcreteMaterial == null)
+                                if ((bwe.GetSection().LaggingConcreteMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().LaggingConcreteMaterial.IsVisible.Value.Value)) || bwe.GetSection().LaggingConcreteMaterial == null)
                                 {
-                                    if ((bwe.GetSection().SteelRebarMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().SteelRebarMaterial.IsVisible.Value)) || bwe.GetSection().SteelRebarMaterial == null)
+                                    if ((bwe.GetSection().SteelRebarMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().SteelRebarMaterial.IsVisible.Value.Value)) || bwe.GetSection().SteelRebarMaterial == null)
                                     {
-                                        if ((bwe.GetSection().SteelMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().SteelMaterial.IsVisible.Value)) || bwe.GetSection().SteelMaterial == null)
+                                        if ((bwe.GetSection().SteelMaterial != null && (BaseModelObject.ignoreVisibility || bwe.GetSection().SteelMaterial.IsVisible.Value.Value)) || bwe.GetSection().SteelMaterial == null)
                                         {
                                             baseWallElements.Add(element as BaseWallElement);
                                         }
@@ -833,7 +833,7 @@ namespace ParatiePlus.Service.Core.Impl
             steel.LawType = StressStrainLawType.BILINEAR;
 
 
-            Section section = null;
+            CAPver.Geometry.Section section = null;
 
             StressStrainResults myInter = null;
             double w = 0;

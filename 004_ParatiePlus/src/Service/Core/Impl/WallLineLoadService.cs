@@ -68,7 +68,7 @@ namespace ParatiePlus.Service.Core.Impl
                     if (wallLineLoad.Wall.IsEnabled)
                     {
                         if (BaseModelObject.ignoreVisibility ||
-                            (wallLineLoad.IsVisible.Value && wallLineLoad.Wall.IsVisible.Value))
+                            (wallLineLoad.IsVisible.Value.Value && wallLineLoad.Wall.IsVisible.Value.Value))
                         {
                             wallLineLoadList.Add(wallLineLoad);
                         }
@@ -90,7 +90,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     if (wallLineLoad.Wall.IsEnabled)
                     {
-                        if (BaseModelObject.ignoreVisibility || (wallLineLoad.IsVisible.Value && wallLineLoad.Wall.IsVisible.Value))
+                        if (BaseModelObject.ignoreVisibility || (wallLineLoad.IsVisible.Value.Value && wallLineLoad.Wall.IsVisible.Value.Value))
                         {
                             wallLineLoadList.Add(wallLineLoad);
                         }

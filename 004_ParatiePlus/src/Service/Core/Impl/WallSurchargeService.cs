@@ -70,7 +70,7 @@ namespace ParatiePlus.Service.Core.Impl
                     {
 
                         if (BaseModelObject.ignoreVisibility ||
-                            (wallSurcharge.IsVisible.Value && wallSurcharge.Wall.IsVisible.Value))
+                            (wallSurcharge.IsVisible.Value.Value && wallSurcharge.Wall.IsVisible.Value.Value))
                         {
                             wallSurchargeList.Add(wallSurcharge);
                         }
@@ -92,7 +92,7 @@ namespace ParatiePlus.Service.Core.Impl
                     if (wallSurcharge.Wall.IsEnabled)
                     {
                         if (BaseModelObject.ignoreVisibility ||
-                            (wallSurcharge.IsVisible.Value && wallSurcharge.Wall.IsVisible.Value))
+                            (wallSurcharge.IsVisible.Value.Value && wallSurcharge.Wall.IsVisible.Value.Value))
                         {
                             wallSurchargeList.Add(wallSurcharge);
                         }

@@ -25,11 +25,11 @@ namespace ParatiePlus.UI.Component.Converter
             switch ((SoilClayBehaviourEnum)value)
             {
                 // NOTSET, and any value with no case below, shows as an empty label.
-                case SoilClayBehaviourEnum.NOTSET:
+                case SoilClayBehaviourEnum.UNDEFINED:
                     return "";
-                case SoilClayBehaviourEnum.Drained:
+                case SoilClayBehaviourEnum.DRAINED:
                     return SoilPropertyRes.SoilType_ClayDrained;
-                case SoilClayBehaviourEnum.Undrained:
+                case SoilClayBehaviourEnum.UNDRAINED:
                     return SoilPropertyRes.SoilType_ClayUnrained;
             }
             return "";

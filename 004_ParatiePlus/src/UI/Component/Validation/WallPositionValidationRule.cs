@@ -22,7 +22,7 @@ public class WallPositionValidationRule : ValidationRule
         {
             // Placement decides which side's limit applies; a wall with neither placement, or no
             // wall set, falls through to the failure below.
-            if (WallToValidate != null && WallToValidate.WallPlacement == WallPlacementEnum.Left)
+            if (WallToValidate != null && WallToValidate.WallPlacement == WallPlacementEnum.LEFT)
             {
                 if (OtherWall != null)
                 {
@@ -49,7 +49,7 @@ public class WallPositionValidationRule : ValidationRule
                     return ValidationResult.ValidResult;
                 }
             }
-            else if (WallToValidate != null && WallToValidate.WallPlacement == WallPlacementEnum.Right)
+            else if (WallToValidate != null && WallToValidate.WallPlacement == WallPlacementEnum.RIGHT)
             {
                 if (OtherWall != null)
                 {

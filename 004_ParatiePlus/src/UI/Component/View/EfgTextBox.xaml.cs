@@ -13,6 +13,8 @@ namespace ParatiePlus.UI.Component.View
         public static readonly DependencyProperty PhysicalBaseProperty =
             DependencyProperty.Register("PhysicalBase", typeof(PhysicalBase), typeof(EfgTextBox),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly RoutedEvent TextChangedEvent =
+            EventManager.RegisterRoutedEvent("TextChanged", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(EfgTextBox));
 
         public EfgTextBox()
         {
@@ -23,6 +25,20 @@ namespace ParatiePlus.UI.Component.View
         {
             get { return (PhysicalBase)GetValue(PhysicalBaseProperty); }
             set { SetValue(PhysicalBaseProperty, value); }
+        }
+
+        /// <summary>
+        /// Raised on every change of the text, as the inner text box reports it.
+        /// </summary>
+        public event RoutedEventHandler TextChanged
+        {
+            add { AddHandler(TextChangedEvent, value); }
+            remove { RemoveHandler(TextChangedEvent, value); }
+        }
+
+        private void ContentTxtBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            RaiseEvent(new RoutedEventArgs(TextChangedEvent));
         }
     }
 }

@@ -147,7 +147,7 @@ namespace ParatiePlus.UI.Component.View
             try
             {
                 //if not available, throw an exception and draw "Not available rather than the draw
-                if (WallSectionTO.SectionType == WallSectionTypeEnum.Continuous)
+                if (WallSectionTO.SectionType == WallSectionTypeEnum.GENERIC)
                 {
                     throw new Exception("draw not available");
                 }
@@ -172,7 +172,7 @@ namespace ParatiePlus.UI.Component.View
                 }
 
                 //Only primary might be sheet pile || ContinuousSectionTypePile.SheetPile
-                if (WallSectionTO.SectionType == WallSectionTypeEnum.Primary)
+                if (WallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES)
                 {
                     // Only U and Z sheet pile profiles can be drawn; a missing profile or any
                     // other shape is routed to the "not available" label.
@@ -187,14 +187,14 @@ namespace ParatiePlus.UI.Component.View
                     //Concrete Piles
                     if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
                         DrawConcreteSolid(WallSectionTO, true, true);
-                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Wall)
+                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent)
                         DrawConcretePile(WallSectionTO, true, true);
                     else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Secant)
                         DrawConcretePile(WallSectionTO, true, true);
                     else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.None)
                     {
                     }
-                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.TShapedWall)
+                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
                     {
                         // not available
                     }
@@ -203,19 +203,19 @@ namespace ParatiePlus.UI.Component.View
                     if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.None)
                     {
                     }
-                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.TubeOPen || WallSectionTO.SteelSectionType == SteelSectionTypeEnum.TubeClosed)
+                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.O || WallSectionTO.SteelSectionType == SteelSectionTypeEnum.O)
                     {
                         // _Osection must be set before DrawSteelBeamO, because the create step
                         // only builds the thickness quote when it is true and the update step
                         // reads the same flag.
-                        _Osection = WallSectionTO.SteelSectionType == SteelSectionTypeEnum.TubeOPen;
+                        _Osection = WallSectionTO.SteelSectionType == SteelSectionTypeEnum.O;
                         DrawSteelBeamO(WallSectionTO, true, true);
                     }
                     else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.I)
                         DrawSteelBeamI(WallSectionTO, true, true);
                     else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.C)
                         DrawSteelBeamC(WallSectionTO, true, true);
-                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.Combined)
+                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.CC)
                         DrawSteelBeamCC(WallSectionTO, true, true);
                 }
             }
@@ -242,7 +242,7 @@ namespace ParatiePlus.UI.Component.View
             try
             {
                 //if not available, throw an exception and draw "Not available rather than the draw
-                if (WallSectionTO.SectionType == WallSectionTypeEnum.Continuous)
+                if (WallSectionTO.SectionType == WallSectionTypeEnum.GENERIC)
                 {
                     throw new Exception("draw not available");
                 }
@@ -264,7 +264,7 @@ namespace ParatiePlus.UI.Component.View
                 }
 
                //Only primary might be sheet pile || ContinuousSectionTypePile.SheetPile
-                if (WallSectionTO.SectionType == WallSectionTypeEnum.Primary)
+                if (WallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES)
                 {
                     if (WallSectionTO.SheetPileProfile == null || (WallSectionTO.SheetPileProfile.Shape != "U" && WallSectionTO.SheetPileProfile.Shape != "Z"))
                     {
@@ -277,11 +277,11 @@ namespace ParatiePlus.UI.Component.View
                     //Concrete Piles
                     if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
                         DrawConcreteSolid(WallSectionTO, true, true);
-                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Wall)
+                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent)
                         DrawConcretePile(WallSectionTO, true, true);
                     else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Secant)
                         DrawConcretePile(WallSectionTO, true, true);
-                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.TShapedWall)
+                    else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Tshape)
                         DrawConcreteTshape(WallSectionTO, true, true);
                     else if (WallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.None)
                     {
@@ -290,16 +290,16 @@ namespace ParatiePlus.UI.Component.View
                     if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.None)
                     {
                     }
-                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.TubeOPen || WallSectionTO.SteelSectionType == SteelSectionTypeEnum.TubeClosed)
+                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.O || WallSectionTO.SteelSectionType == SteelSectionTypeEnum.O)
                     {
-                        _Osection = WallSectionTO.SteelSectionType == SteelSectionTypeEnum.TubeOPen;
+                        _Osection = WallSectionTO.SteelSectionType == SteelSectionTypeEnum.O;
                         DrawSteelBeamO(WallSectionTO, true, true);
                     }
                     else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.I)
                         DrawSteelBeamI(WallSectionTO, true, true);
                     else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.C)
                         DrawSteelBeamC(WallSectionTO, true, true);
-                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.Combined)
+                    else if (WallSectionTO.SteelSectionType == SteelSectionTypeEnum.CC)
                         DrawSteelBeamCC(WallSectionTO, true, true);
                 }
             }
@@ -318,7 +318,7 @@ namespace ParatiePlus.UI.Component.View
                 WallSectionTO.ConcreteTSpacing, WallSectionTO.ConcreteFrontThickness,
                 WallSectionTO.ConcreteWebLength, WallSectionTO.ConcreteWebThickness,
                 WallSectionTO.SteelSpacing, WallSectionTO.SteelODiameter, WallSectionTO.SteelOThickness, WallSectionTO.SteelSection, 
-                WallSectionTO.SectionType == WallSectionTypeEnum.Primary, WallSectionTO.SheetPileProfile);
+                WallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES, WallSectionTO.SheetPileProfile);
         }
         private void CalculateValues(CombinedWallSectionTO WallSectionTO)
         {
@@ -329,7 +329,7 @@ namespace ParatiePlus.UI.Component.View
                 new PhysicalLength(0), new PhysicalLength(0),
                 new PhysicalLength(0), new PhysicalLength(0),
                 WallSectionTO.SteelSpacing, WallSectionTO.SteelODiameter, WallSectionTO.SteelOThickness, WallSectionTO.SteelSection,
-                WallSectionTO.SectionType == WallSectionTypeEnum.Primary, WallSectionTO.SheetPileProfile);
+                WallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES, WallSectionTO.SheetPileProfile);
            
         }
         /// <summary>
@@ -345,7 +345,7 @@ namespace ParatiePlus.UI.Component.View
             SheetPileSection sheetPileProfile)
         {
             //visual
-            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.Metrical);
+            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K);
 
             // When the current unit system cannot be converted, lengths are drawn as entered, with
             // a factor of 1.
@@ -354,7 +354,7 @@ namespace ParatiePlus.UI.Component.View
             bool isConcreteWall = concreteSectionType == ConcreteSectionTypeEnum.Solid;
             bool isConcreteNone = concreteSectionType == ConcreteSectionTypeEnum.None;
             bool isSteelBeamI = steelSectionType == SteelSectionTypeEnum.I;
-            bool isSteelBeamTube = steelSectionType == SteelSectionTypeEnum.TubeOPen;
+            bool isSteelBeamTube = steelSectionType == SteelSectionTypeEnum.O;
             
 
             // The preview always shows four repeated elements along the wall, whatever the real
@@ -376,7 +376,7 @@ namespace ParatiePlus.UI.Component.View
             // secant wall.
             _concreteInternalSpacingP = _concreteSpacingP - _concreteDiameterP;
             _concreteDistance = 0;
-            if (concreteSectionType == ConcreteSectionTypeEnum.TShapedWall)
+            if (concreteSectionType == ConcreteSectionTypeEnum.Tshape)
             {
                 _tshapeFlangeWidth = tshapeFlange.Value != null ? tshapeFlange.Value.Value * visualFactor : 0;
                 _tshapeFlangeThk = tshapeFlangeThk.Value != null ? tshapeFlangeThk.Value.Value * visualFactor : 0;
@@ -408,7 +408,7 @@ namespace ParatiePlus.UI.Component.View
             // zero.
             double _physicalWidth = isSheetPile ? (sheetPileProfile != null && sheetPileProfile.B.Value != null ? sheetPileProfile.B.Value.Value * visualFactor : 1) : 
                 (isConcreteWall? _concreteThicknessP : !isConcreteNone? _concreteDiameterP : isSteelBeamTube ? _steelDiameterP : isSteelBeamI ? _steelWidth : 1);
-            if (!isSheetPile && concreteSectionType == ConcreteSectionTypeEnum.TShapedWall)
+            if (!isSheetPile && concreteSectionType == ConcreteSectionTypeEnum.Tshape)
             {
                 // A T-shaped panel spans its flange thickness plus its web length across the wall.
                 _physicalWidth = _tshapeFlangeThk + _tshapeWebWidth;
@@ -418,7 +418,7 @@ namespace ParatiePlus.UI.Component.View
             // A solid wall, or a wall with no concrete, gets a nominal height of 1 so that the
             // vertical scale is limited only by the width.
             double _physicalHeight = isConcreteWall ? 1 : (isConcreteNone ? 1 : (_nos - 1) * _concreteInternalSpacingP + _nos * _concreteDiameterP);
-            if (concreteSectionType == ConcreteSectionTypeEnum.TShapedWall)
+            if (concreteSectionType == ConcreteSectionTypeEnum.Tshape)
             {
                 // Four T panels stacked one after another.
                 _physicalHeight = _tshapeFlangeWidth * _nos;
@@ -875,7 +875,7 @@ namespace ParatiePlus.UI.Component.View
             double QuoteX1t = 0, QuoteY1t = 0, QuoteX2t = 0, QuoteY2t = 0;
             double QuoteX2s = 0, QuoteY2s = 0, QuoteX1s = 0, QuoteY1s = 0;
 
-            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.Metrical);
+            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K);
 
             if (create)
             {
@@ -924,7 +924,7 @@ namespace ParatiePlus.UI.Component.View
                 // Without piles the first tube sits half a diameter below the wall top; inside
                 // piles it is centred on the pile's diameter.
                 double top = (_mainWallYS + _scale * _steelDiameterP / 2);
-                if (concreteSectionType == ConcreteSectionTypeEnum.Wall || concreteSectionType == ConcreteSectionTypeEnum.Secant)
+                if (concreteSectionType == ConcreteSectionTypeEnum.Tangent || concreteSectionType == ConcreteSectionTypeEnum.Secant)
                 {
                     top = (_mainWallYS + _scale * (_concreteDiameterP - _steelDiameterP) / 2);
                 }
@@ -1040,7 +1040,7 @@ namespace ParatiePlus.UI.Component.View
             double QuoteX1 = 0, QuoteY1 = 0, QuoteX2 = 0, QuoteY2 = 0;
             double QuoteXm1 = 0, QuoteYm1 = 0, QuoteXm2 = 0, QuoteYm2 = 0;
 
-            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.Metrical);
+            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K);
             double visualFactor = (v == null) ? 1 : v.Value;
             if (create)
             {
@@ -1099,7 +1099,7 @@ namespace ParatiePlus.UI.Component.View
                 double HEheight = height * _scale;
                 double HEwidth = width * _scale;
                 double top = (_mainWallYS + _scale * height / 2);
-                if (concreteSectionType == ConcreteSectionTypeEnum.Wall || concreteSectionType == ConcreteSectionTypeEnum.Secant)
+                if (concreteSectionType == ConcreteSectionTypeEnum.Tangent || concreteSectionType == ConcreteSectionTypeEnum.Secant)
                 {
                     top = ( _mainWallYS + _scale * (_concreteDiameterP - height) / 2);
                 }
@@ -1212,7 +1212,7 @@ namespace ParatiePlus.UI.Component.View
             double QuoteX1 = 0, QuoteY1 = 0, QuoteX2 = 0, QuoteY2 = 0;
             double QuoteXm1 = 0, QuoteYm1 = 0, QuoteXm2 = 0, QuoteYm2 = 0;
 
-            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.Metrical);
+            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K);
             double visualFactor = (v == null) ? 1 : v.Value;
             if (create)
             {
@@ -1263,7 +1263,7 @@ namespace ParatiePlus.UI.Component.View
                 double HEheight = height * _scale;
                 double HEwidth = width * _scale;
                 double top = (_mainWallYS + _scale * height / 2);
-                if (concreteSectionType == ConcreteSectionTypeEnum.Wall || concreteSectionType == ConcreteSectionTypeEnum.Secant)
+                if (concreteSectionType == ConcreteSectionTypeEnum.Tangent || concreteSectionType == ConcreteSectionTypeEnum.Secant)
                 {
                     top = (_mainWallYS + _scale * (_concreteDiameterP - height) / 2);
                 }
@@ -1357,7 +1357,7 @@ namespace ParatiePlus.UI.Component.View
             double QuoteX1 = 0, QuoteY1 = 0, QuoteX2 = 0, QuoteY2 = 0;
             double QuoteXm1 = 0, QuoteYm1 = 0, QuoteXm2 = 0, QuoteYm2 = 0;
 
-            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.Metrical);
+            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K);
             double visualFactor = (v == null) ? 1 : v.Value;
             if (create)
             {
@@ -1414,7 +1414,7 @@ namespace ParatiePlus.UI.Component.View
                 double HEheight = (2*height + WebSpacing) * _scale;
                 double HEwidth = width * _scale;
                 double top = (_mainWallYS + _scale * (height + WebSpacing/2));
-                if (concreteSectionType == ConcreteSectionTypeEnum.Wall || concreteSectionType == ConcreteSectionTypeEnum.Secant)
+                if (concreteSectionType == ConcreteSectionTypeEnum.Tangent || concreteSectionType == ConcreteSectionTypeEnum.Secant)
                 {
                     top = ( _mainWallYS + _scale *( _concreteDiameterP /2 - height - WebSpacing/2 )  );
                 }
@@ -1539,7 +1539,7 @@ namespace ParatiePlus.UI.Component.View
         /// </summary>
         public void DrawLaggings(PhysicalLength laggingThickness, LaggingPlacementTypeEnum laggingPlacement,  bool create, bool update)
         {
-            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.Metrical);
+            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K);
             double visualFactor = (v == null) ? 1 : v.Value;
             if (create)
             {
@@ -1555,19 +1555,19 @@ namespace ParatiePlus.UI.Component.View
                 double left = laggingThickness.Value.Value * visualFactor * _scale;
 
                 double laggingLeft;
-                if (laggingPlacement == LaggingPlacementTypeEnum.Intrados)
+                if (laggingPlacement == LaggingPlacementTypeEnum.LEFT_OUTER)
                 {
                     laggingLeft = _mainWallXS - left;
                 }
-                else if (laggingPlacement == LaggingPlacementTypeEnum.MetallicWall)
+                else if (laggingPlacement == LaggingPlacementTypeEnum.LEFT_INNER)
                 {
                     laggingLeft = _mainWallXS;
                 }
-                else if (laggingPlacement == LaggingPlacementTypeEnum.Middle)
+                else if (laggingPlacement == LaggingPlacementTypeEnum.MIDDLE)
                 {
                     laggingLeft = _mainWallXS + _mainWallWidthS/2 - left/2;
                 }
-                else if (laggingPlacement == LaggingPlacementTypeEnum.Extrados)
+                else if (laggingPlacement == LaggingPlacementTypeEnum.RIGHT_INNER)
                 {
                     laggingLeft = _mainWallXS + _mainWallWidthS  - left;
                 }
@@ -1596,7 +1596,7 @@ namespace ParatiePlus.UI.Component.View
         public void DrawSheetPile(SheetPileSection sheetPileSection, bool create, bool update)
         {
             //visual
-            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.Metrical);
+            double? v = UomSystem.Convert(new PhysicalLength(1), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K);
             double visualFactor = (v == null) ? 1 : v.Value;
             if (create)
             {
