@@ -3,6 +3,7 @@ namespace ParatiePlus
     using ActiproSoftware.Windows.Controls.Docking;
     using ActiproSoftware.Windows.Controls.Ribbon;
     using log4net;
+    using Microsoft.Extensions.DependencyInjection;
     using ParatiePlus.Properties;
     using ParatiePlus.UI.ViewModel;
     using ParatiePlus.Util;
@@ -25,6 +26,8 @@ namespace ParatiePlus
         /// </summary>
         public MainWindow()
         {
+            // The window shows the container's MainViewModel, the one the services update.
+            DataContext = ServiceLocator.Provider.GetRequiredService<MainViewModel>();
             InitializeComponent();
 
             //====================================

@@ -313,7 +313,7 @@ namespace ParatiePlus.Command
                     }
                     else
                     {
-                        foreach (dynamic item in _designSection.GetObjectListByType(type))
+                        foreach (dynamic item in (dynamic)_designSection.GetObjectListByType(type))
                         {
                             dynamic realItem;
                             // Items listed under the base structural type are resolved to their

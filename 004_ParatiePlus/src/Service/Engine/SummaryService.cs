@@ -1170,7 +1170,7 @@ namespace ParatiePlus.Service.Engine
                                 foreach (Stage tempStage in designSection.StageList)
                                 {
                                     //获取模型计算结果
-                                    ParatieWireResultService paratieCelaList = ServiceLocator.AnalysisService.GetParatieCelaResultService(tempStage, designSection, tempDA, spring, false);
+                                    ParatieCelaResultService paratieCelaList = ServiceLocator.AnalysisService.GetParatieCelaResultService(tempStage, designSection, tempDA, spring, false);
                                     // Unlike tiebacks, the service result and Wall are used here
                                     // with no null check.
                                     var item = paratieCelaList.GetCelaResult(spring.Wall.Id, tempDA.Id, tempStage.Id, spring.Id);
@@ -1229,7 +1229,7 @@ namespace ParatiePlus.Service.Engine
                                 foreach (Stage tempStage in designSection.StageList)
                                 {
                                     //获取模型计算结果
-                                    ParatieWireResultService paratieElplList = ServiceLocator.AnalysisService.GetParatieElplResultService(tempStage, designSection, tempDA, raker, false);
+                                    ParatieElplResultService paratieElplList = ServiceLocator.AnalysisService.GetParatieElplResultService(tempStage, designSection, tempDA, raker, false);
                                     var item = paratieElplList.GetElplResult(raker.Wall.Id, tempDA.Id, tempStage.Id, raker.Id);
                                     if (item != null)
                                     {
@@ -1316,7 +1316,7 @@ namespace ParatiePlus.Service.Engine
                                 foreach (Stage tempStage in designSection.StageList)
                                 {
                                     //获取模型计算结果
-                                    ParatieWireResultService paratieHoopList = ServiceLocator.AnalysisService.GetParatieAnnularRingResultService(tempStage, designSection, tempDA, annularring, false);
+                                    ParatieAnnularRingResultService paratieHoopList = ServiceLocator.AnalysisService.GetParatieAnnularRingResultService(tempStage, designSection, tempDA, annularring, false);
                                     var item = paratieHoopList.GetAnnularRingResult(annularring.Wall.Id, tempDA.Id, tempStage.Id, annularring.Id);
                                     if (item != null)
                                     {
@@ -1440,7 +1440,7 @@ namespace ParatiePlus.Service.Engine
                                 foreach (Stage tempStage in designSection.StageList)
                                 {
                                     //获取模型计算结果
-                                    ParatieWireResultService paratieWireList = ServiceLocator.AnalysisService.GetParatieTrussResultService(tempStage, designSection, tempDA, strut, false);
+                                    ParatieTrussResultService paratieWireList = ServiceLocator.AnalysisService.GetParatieTrussResultService(tempStage, designSection, tempDA, strut, false);
                                     var item = paratieWireList.GetTrussResult(strut.Wall.Id, tempDA.Id, tempStage.Id, strut.Id);
                                     if (item != null)
                                     {

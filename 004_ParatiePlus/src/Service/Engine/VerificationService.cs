@@ -16,6 +16,7 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModelAnalyzer;
+using ParatieAnalysis.Service;
 using VerificationModule.Engine;
 using VerificationModule.Exception;
 using VerificationModule.Input;
@@ -648,7 +649,7 @@ namespace ParatiePlus.Service.Engine
                             {
                                 // Waler results are stored only when the section has a waler to
                                 // verify. A truss-only section gets no waler-Caver entry.
-                                if (ModelAnalyzer.HasWalerForVerification(designSection))
+                                if (ModelAnalyzer.HasWalerForVerification(designSection, false))
                                 {
                                     if (!resultWalerCaverSafetyByDesignSectionAndDesignAssumption.ContainsKey(
                                             designSection.Id))
@@ -1078,7 +1079,7 @@ namespace ParatiePlus.Service.Engine
 
             if (resultCaverDomain != null)
             {
-                _caverDomainResultService.Populate(resultCaverDomain);
+                _caverDomainResultService.Populate(resultCaverDomain, true);
             }
 
             if (resultWalerCaverDomain != null)
@@ -1089,7 +1090,7 @@ namespace ParatiePlus.Service.Engine
                 }
                 else
                 {
-                    _caverDomainResultService.Populate(resultWalerCaverDomain);
+                    _caverDomainResultService.Populate(resultWalerCaverDomain, true);
                 }
             }
 

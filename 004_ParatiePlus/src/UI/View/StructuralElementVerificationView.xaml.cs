@@ -116,7 +116,7 @@ namespace ParatiePlus.UI.View {
 
                 // The details dialog opens only when a report was found and the Version18 feature
                 // is enabled.
-                if (reportText != string.Empty && ServiceLocator.ApplicationService.EnableForVersion(Versions.Version18)) {
+                if (reportText != string.Empty && ServiceLocator.ApplicationService.EnableForVersion(18)) {
                     // Empty filter and replacement lists leave the report text unchanged in the
                     // dialog.
                     var filter = new List<string>();
@@ -146,7 +146,7 @@ namespace ParatiePlus.UI.View {
                     reportText = selectedWaler.RatioBucklingReport;
                 }
 
-                if (reportText != string.Empty && ServiceLocator.ApplicationService.EnableForVersion(Versions.Version18)) {
+                if (reportText != string.Empty && ServiceLocator.ApplicationService.EnableForVersion(18)) {
                     var filter = new List<string>();
                     var replacement = new List<string>();
 
@@ -173,7 +173,7 @@ namespace ParatiePlus.UI.View {
                     reportText = selectedWaler.CrackWidthReport;
                 }
 
-                if (reportText != string.Empty && ServiceLocator.ApplicationService.EnableForVersion(Versions.Version18)) {
+                if (reportText != string.Empty && ServiceLocator.ApplicationService.EnableForVersion(18)) {
                     var filter = new List<string>();
                     var replacement = new List<string>();
 

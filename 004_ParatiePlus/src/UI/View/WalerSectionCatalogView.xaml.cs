@@ -22,7 +22,7 @@ namespace ParatiePlus.UI.View
             {
                 if (this.DataContext is WalerSectionCatalogViewModel viewModel)
                 {
-                    viewModel.SetView(this);
+                    viewModel.SetView(this, viewModel.WalerSectionTO);
                 }
                 CheckRadio();
             };

@@ -40,7 +40,7 @@ namespace ParatiePlus.UI.View
             // does nothing then.
             if (analysisTopLinePropertyViewModel.DependentDataSelectedLeft != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
                 if (dependentDataSelected.Data.SlopeAngleForKaDataLeftWallUphill.Modified == true)
                 {
                     // CommitEdit must come before Items.Refresh, since refreshing while a cell is
@@ -60,7 +60,7 @@ namespace ParatiePlus.UI.View
             ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel analysisTopLinePropertyViewModel = this.DataContext as ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel;
             if (analysisTopLinePropertyViewModel.DependentDataSelectedLeft != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
                 if (dependentDataSelected.Data.SlopeAngleForKaDataLeftWallDownhill.Modified == true)
                 {
                     Left_Grid.CommitEdit();
@@ -78,7 +78,7 @@ namespace ParatiePlus.UI.View
             ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel analysisTopLinePropertyViewModel = this.DataContext as ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel;
             if (analysisTopLinePropertyViewModel.DependentDataSelectedRight != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
                 if (dependentDataSelected.Data.SlopeAngleForKaDataRightWallUphill.Modified == true)
                 {
                     Right_Grid.CommitEdit();
@@ -92,7 +92,7 @@ namespace ParatiePlus.UI.View
             ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel analysisTopLinePropertyViewModel = this.DataContext as ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel;
             if (analysisTopLinePropertyViewModel.DependentDataSelectedRight != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
                 if (dependentDataSelected.Data.SlopeAngleForKaDataRightWallDownhill.Modified == true)
                 {
                     Right_Grid.CommitEdit();
@@ -133,7 +133,7 @@ namespace ParatiePlus.UI.View
             ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel analysisTopLinePropertyViewModel = this.DataContext as ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel;
             if (analysisTopLinePropertyViewModel.DependentDataSelectedLeft != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
                 // Only false is turned to true, so repeated key presses leave an already set flag
                 // untouched.
                 if (dependentDataSelected.Data.SlopeAngleForKaDataLeftWallUphill.Modified == false)
@@ -149,7 +149,7 @@ namespace ParatiePlus.UI.View
             ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel analysisTopLinePropertyViewModel = this.DataContext as ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel;
             if (analysisTopLinePropertyViewModel.DependentDataSelectedLeft != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedLeft;
                 if (dependentDataSelected.Data.SlopeAngleForKaDataLeftWallDownhill.Modified == false)
                 {
                     dependentDataSelected.Data.SlopeAngleForKaDataLeftWallDownhill.Modified = true;
@@ -162,7 +162,7 @@ namespace ParatiePlus.UI.View
             ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel analysisTopLinePropertyViewModel = this.DataContext as ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel;
             if (analysisTopLinePropertyViewModel.DependentDataSelectedRight != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
                 if (dependentDataSelected.Data.SlopeAngleForKaDataRightWallUphill.Modified == false)
                 {
                     dependentDataSelected.Data.SlopeAngleForKaDataRightWallUphill.Modified = true;
@@ -175,7 +175,7 @@ namespace ParatiePlus.UI.View
             ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel analysisTopLinePropertyViewModel = this.DataContext as ParatiePlus.UI.ViewModel.AnalysisTopLinePropertyViewModel;
             if (analysisTopLinePropertyViewModel.DependentDataSelectedRight != null)
             {
-                ParoDependentData dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
+                TBRowBetaAngle dependentDataSelected = analysisTopLinePropertyViewModel.DependentDataSelectedRight;
                 if (dependentDataSelected.Data.SlopeAngleForKaDataRightWallDownhill.Modified == false)
                 {
                     dependentDataSelected.Data.SlopeAngleForKaDataRightWallDownhill.Modified = true;

@@ -18,7 +18,7 @@ namespace ParatiePlus.UI.View
             this.InitializeComponent();
             this.Loaded += (_, __) =>
             {
-                (this.DataContext as ParatiePlus.UI.ViewModel.AnnularRingSectionCatalogViewModel)?.SetView(this);
+                (this.DataContext as ParatiePlus.UI.ViewModel.AnnularRingSectionCatalogViewModel)?.SetView(this, (this.DataContext as ParatiePlus.UI.ViewModel.AnnularRingSectionCatalogViewModel).AnnularRingSectionTO);
                 // CheckRadio runs after SetView, once the view model can reach this window.
                 this.CheckRadio();
             };

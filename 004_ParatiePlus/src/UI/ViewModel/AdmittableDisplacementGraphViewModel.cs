@@ -119,7 +119,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             GraphTitle = ParatiePlusLocalization.AdmittableDisplacementGraphRes.GraphTitle;
             XAxisLabel = ParatiePlusLocalization.AdmittableDisplacementGraphRes.XAxisLabel;
-            YAxisLabel = ParatiePlusLocalization.AdmittableDisplacementGraphRes.YAxisLabel + " (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.TIPO_LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")";
+            YAxisLabel = ParatiePlusLocalization.AdmittableDisplacementGraphRes.YAxisLabel + " (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")";
 
             // Placeholder pixel position until setView computes the real target. No view exists
             // yet, so TargetXPhysical resolves to 0 here.

@@ -48,8 +48,8 @@ namespace ParatiePlus.UI.ViewModel
         {
             PlasticHingeAlgorithms = new PlasticHingeAlgorithmTypeSource();
             ContactAlgorithms = new System.Collections.Generic.List<ParatiePlusModel.Model.ModelObject.ContactAlgorithmTypeEnum>();
-            ContactAlgorithms.Add(ContactAlgorithmTypeEnum.GAPPED_NONLINEAR_SPRING);
-            ContactAlgorithms.Add(ContactAlgorithmTypeEnum.BI_LINEAR_NONLINEAR_SPRING);
+            ContactAlgorithms.Add(ContactAlgorithmTypeEnum.LAGRANGE);
+            ContactAlgorithms.Add(ContactAlgorithmTypeEnum.PENALTY);
 
             // With no current stage there is no design section, so AnalysisPropertyTO stays null
             // and StageActivation stays empty. Apply and the preset handlers then fail on the null
@@ -132,10 +132,10 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (_analysisDeltaUse.Count <= 0)
                 {
-                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.ACTIVE_DELTA_USE);
-                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.PASSIVE_DELTA_USE);
-                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.BOTH_DELTA_USE);
-                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.NO_DELTA_USE);
+                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.DELTA_PHI);
+                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.DELTA_CONCRETE);
+                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.DELTA_STEEL);
+                    _analysisDeltaUse.Add(ParatiePlusModel.Model.ModelObject.DeltaUse.DELTA_USER);
                 }
 
                 return _analysisDeltaUse;
@@ -397,7 +397,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private bool ApplyModification()
         {
-            if (AnalysisPropertyTO.SlopeContribution == SlopeContributionCalculationMode.ON_WALL_ELEMENTS)
+            if (AnalysisPropertyTO.SlopeContribution == SlopeContributionCalculationMode.SURCHARGE)
             {
                 string _caption = "Warning";
                 var _result = MessageBox.Show(AnalysisPropertyRes.WarningOnEquivalentSurcharge, _caption, MessageBoxButton.YesNo, MessageBoxImage.Warning);
@@ -416,7 +416,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     continue;
                 }
-                if ((l.Soil.Behaviour == SoilBehaviourEnum.UNDRAINED) && this.AnalysisPropertyTO.TotalStressPathOnly)
+                if ((l.Soil.Behaviour == SoilBehaviourEnum.CLAY) && this.AnalysisPropertyTO.TotalStressPathOnly)
                 {
                     MessageBox.Show(AnalysisPropertyRes.ClayWithEuNull, GlobalRes.MessageBox_Warning, MessageBoxButton.OK);
                     _view.checkTSP.IsChecked = false;
@@ -522,7 +522,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // A valid wall keeps the user's choice. Result values not listed below also leave the
             // flag unchanged.
-            if (res == EnableWallInteractionCheckResult.ValidWall)
+            if (res == EnableWallInteractionCheckResult.Ok)
             {
                 return;
             }

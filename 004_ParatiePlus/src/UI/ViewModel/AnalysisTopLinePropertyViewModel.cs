@@ -141,7 +141,7 @@ namespace ParatiePlus.UI.ViewModel
                 _view = value;
                 // Columns are only adjusted when slope contribution is computed from the slope
                 // angle; in any other mode every column keeps its XAML visibility.
-                if (DesignSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.SlopeAngle)
+                if (DesignSection.AnalysisProperty.SlopeContribution == SlopeContributionCalculationMode.EQUIVALENT_SLOPE)
                 {
                     if (DesignSection.WallLeft != null && DesignSection.WallLeft.IsEnabled)
                     {

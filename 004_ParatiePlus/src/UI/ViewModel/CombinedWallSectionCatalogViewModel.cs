@@ -234,7 +234,7 @@ namespace ParatiePlus.UI.ViewModel
                     // per il pipe forziamo la creazione della sezione sulla base delle proprietà D e Thk della sezione personalizzata
                     if (value.SteelSectionType != SteelSectionTypeEnum.None)
                     {
-                        if (value.SteelSectionType == SteelSectionTypeEnum.TieRod || value.SteelSectionType == SteelSectionTypeEnum.Pipe)
+                        if (value.SteelSectionType == SteelSectionTypeEnum.BAR || value.SteelSectionType == SteelSectionTypeEnum.O)
                         {
                             if (oldSteelSection != null)
                             {
@@ -258,7 +258,7 @@ namespace ParatiePlus.UI.ViewModel
                                 // diameter, which describes a solid bar. For example, D = 40 gives
                                 // Thk = 20.
                                 CombinedWallSectionTO.SteelODiameter = value.SteelODiameter;
-                                if (value.SteelSectionType == SteelSectionTypeEnum.Pipe)
+                                if (value.SteelSectionType == SteelSectionTypeEnum.O)
                                     CombinedWallSectionTO.SteelOThickness = value.SteelOThickness;
                                 else
                                     CombinedWallSectionTO.SteelOThickness = new PhysicalLength((double)value.SteelODiameter.Value.Value / 2);
@@ -755,7 +755,7 @@ namespace ParatiePlus.UI.ViewModel
             // default materials.
             CombinedWallSectionTO combinedWallSectionTO = new CombinedWallSectionTO(GuidGenerator.GenerateNewGuid());
             combinedWallSectionTO.Name = "base";
-            combinedWallSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Default;
+            combinedWallSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.None;
             combinedWallSectionTO.ConcreteThickness = new PhysicalLength() { Value = 0 };
             combinedWallSectionTO.ConcreteDiameter = new PhysicalLength() { Value = 0 };
             combinedWallSectionTO.ConcreteSpacing = new PhysicalLength() { Value = 0 };
@@ -934,7 +934,7 @@ namespace ParatiePlus.UI.ViewModel
             // A preview opens only for a sheet pile section that has a profile assigned. Shapes
             // other than "Z" or "U" do nothing. The comparison is case-sensitive, unlike the
             // filter in Init.
-            if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.SheetPile &&
+            if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES &&
                 _combinedWallSectionTO.SheetPileProfile != null)
             {
                 if (_combinedWallSectionTO.SheetPileProfile.Shape == "Z")
@@ -958,7 +958,7 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowSheetPileCatalogCommand()
         {
             logger.Debug("ExecuteShowSheetPileCatalogCommand");
-            if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.SheetPile)
+            if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 // The catalogue view gets this view model so it can pass the chosen profile back,
                 // which is assumed to happen through SetSheetPileSection.
@@ -980,7 +980,7 @@ namespace ParatiePlus.UI.ViewModel
             // The default shear modulus of the mortar is 2,500,000 in SI units, which is 2500 MPa
             // if the unit is pascals. It is converted to the project's unit system before it is
             // shown and applied.
-            PhysicalPressure kPa2500 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(2500000), UomSystemEnum.MetricSI, project.ProjectUom));
+            PhysicalPressure kPa2500 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(2500000), UomSystemEnum.M_KN_S_K, project.ProjectUom));
             var option1 = kPa2500.Value.ToString() + " " + kPa2500.UomLabelOfCurrentUomSystem;
 
             logger.Debug("ExecuteCalculateGcCommand");
@@ -1005,7 +1005,7 @@ namespace ParatiePlus.UI.ViewModel
                 // The value is recomputed rather than reused from the popup label. It must be
                 // converted with the same expression as in ExecuteCalculateGcCommand so that the
                 // value shown and the value applied agree.
-                PhysicalPressure kPa2500 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(2500000), UomSystemEnum.MetricSI, project.ProjectUom));
+                PhysicalPressure kPa2500 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(2500000), UomSystemEnum.M_KN_S_K, project.ProjectUom));
                 // This goes through the property setter, so the shear stiffness is reset to zero
                 // as well.
                 ShearModulusOfMortar = kPa2500;
@@ -1024,7 +1024,7 @@ namespace ParatiePlus.UI.ViewModel
             Project project = ServiceLocator.MainModelService.GetProject();
             // The default limit shear strength of the mortar is 200 in SI units, converted to the
             // project's unit system.
-            PhysicalPressure kPa200 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(200), UomSystemEnum.MetricSI, project.ProjectUom));
+            PhysicalPressure kPa200 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(200), UomSystemEnum.M_KN_S_K, project.ProjectUom));
             var option1 = kPa200.Value.ToString() + " " + kPa200.UomLabelOfCurrentUomSystem;
 
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
@@ -1043,7 +1043,7 @@ namespace ParatiePlus.UI.ViewModel
             if (selectedIndex == 0)
             {
                 Project project = ServiceLocator.MainModelService.GetProject();
-                PhysicalPressure kPa200 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(200), UomSystemEnum.MetricSI, project.ProjectUom));
+                PhysicalPressure kPa200 = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(200), UomSystemEnum.M_KN_S_K, project.ProjectUom));
                 // The setter resets the shear resistance to zero.
                 LimitShearStrengthOfMortar = kPa200;
                 RaisePropertyChanged(CombinedWallSectionTOPropertyName);
@@ -1119,7 +1119,7 @@ namespace ParatiePlus.UI.ViewModel
             Project project = ServiceLocator.MainModelService.GetProject();
             // The label is built from a PhysicalLoad, but the value applied in the handler is a
             // PhysicalTranslationalStiffness. Both start from 15000 in SI units.
-            PhysicalLoad kPa15000 = new PhysicalLoad(UomSystem.Convert(new PhysicalLoad(15000), UomSystemEnum.MetricSI, project.ProjectUom));
+            PhysicalLoad kPa15000 = new PhysicalLoad(UomSystem.Convert(new PhysicalLoad(15000), UomSystemEnum.M_KN_S_K, project.ProjectUom));
             var option1 = kPa15000.Value.ToString() + " " + kPa15000.UomLabelOfCurrentUomSystem;
 
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
@@ -1138,7 +1138,7 @@ namespace ParatiePlus.UI.ViewModel
             if (selectedIndex == 0)
             {
                 Project project = ServiceLocator.MainModelService.GetProject();
-                PhysicalTranslationalStiffness kPa15000 = new PhysicalTranslationalStiffness(UomSystem.Convert(new PhysicalTranslationalStiffness(15000), UomSystemEnum.MetricSI, project.ProjectUom));
+                PhysicalTranslationalStiffness kPa15000 = new PhysicalTranslationalStiffness(UomSystem.Convert(new PhysicalTranslationalStiffness(15000), UomSystemEnum.M_KN_S_K, project.ProjectUom));
                 // The setter resets both shear results, since they depend on the crimp stiffness.
                 CrimpShearStiffness = kPa15000;
                 RaisePropertyChanged(CombinedWallSectionTOPropertyName);
@@ -1157,7 +1157,7 @@ namespace ParatiePlus.UI.ViewModel
             Project project = ServiceLocator.MainModelService.GetProject();
             // The default crimp shear resistance is 75 in SI units, converted to the project's
             // unit system.
-            PhysicalForce kN75= new PhysicalForce(UomSystem.Convert(new PhysicalForce(75), UomSystemEnum.MetricSI, project.ProjectUom));
+            PhysicalForce kN75= new PhysicalForce(UomSystem.Convert(new PhysicalForce(75), UomSystemEnum.M_KN_S_K, project.ProjectUom));
             var option1 = kN75.Value.ToString() + " " + kN75.UomLabelOfCurrentUomSystem;
 
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
@@ -1176,7 +1176,7 @@ namespace ParatiePlus.UI.ViewModel
             if (selectedIndex == 0)
             {
                 Project project = ServiceLocator.MainModelService.GetProject();
-                PhysicalForce kN75 = new PhysicalForce(UomSystem.Convert(new PhysicalForce(75), UomSystemEnum.MetricSI, project.ProjectUom));
+                PhysicalForce kN75 = new PhysicalForce(UomSystem.Convert(new PhysicalForce(75), UomSystemEnum.M_KN_S_K, project.ProjectUom));
                 CrimpShearResistance = kN75;
                 RaisePropertyChanged(CombinedWallSectionTOPropertyName);
             }
@@ -1260,7 +1260,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.EquivalentInertiaPerUnit = ServiceLocator.SectionService.CalculateEquivalentInertiaPerUnit(CombinedWallSectionTO);
                 CombinedWallSectionTO.EquivalentThickness = ServiceLocator.SectionService.CalculateEquivalentThickness(CombinedWallSectionTO);
                 CombinedWallSectionTO.ElementsDistance = ServiceLocator.SectionService.CalculateCombinedElementDistance(CombinedWallSectionTO);
-                if (CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SheetPile &&
+                if (CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES &&
                     CombinedWallSectionTO.SheetPileProfile != null)
                 {
                     // This uses the raw numeric W of the profile. It assumes W has a value.
@@ -1283,7 +1283,7 @@ namespace ParatiePlus.UI.ViewModel
         public void UpdateSheetPileFlag()
         {
             if (CombinedWallSectionTO == null) return;
-            if (CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SheetPile)
+            if (CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 CombinedWallSectionTO.IsSheetPile = true;
             }
@@ -1385,17 +1385,17 @@ namespace ParatiePlus.UI.ViewModel
         private void CheckIfShowWarnings()
         {
             if (CombinedWallSectionTO == null) { return; }
-            if (CombinedWallSectionTO.SectionType == WallSectionTypeEnum.Custom) { return; }
+            if (CombinedWallSectionTO.SectionType == WallSectionTypeEnum.GENERIC) { return; }
             // Solid and pile-wall sections use the pile formulas. Every other non-custom type uses
             // the sheet pile formulas.
-            var kShear = CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SolidElement || CombinedWallSectionTO.SectionType == WallSectionTypeEnum.PileWall ?
+            var kShear = CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SOLID_OR_PILES || CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SOLID_OR_PILES ?
                 FormulasLibrary.FormulasLibrary.CalculateShearStiffnessForPiles(CombinedWallSectionTO) :
                 FormulasLibrary.FormulasLibrary.CalculateShearStiffnessForSheetPiles(CombinedWallSectionTO);
             if (kShear != null && CombinedWallSectionTO?.ShearStiffness?.Value != 0)
             {
                 ShowShearStiffnessWarning = kShear.Value != CombinedWallSectionTO.ShearStiffness?.Value;
             }
-            var pShear = CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SolidElement || CombinedWallSectionTO.SectionType == WallSectionTypeEnum.PileWall ?
+            var pShear = CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SOLID_OR_PILES || CombinedWallSectionTO.SectionType == WallSectionTypeEnum.SOLID_OR_PILES ?
                 FormulasLibrary.FormulasLibrary.CalculateShearResistanceForPiles(CombinedWallSectionTO) :
                 FormulasLibrary.FormulasLibrary.CalculateShearResistanceForSheetPiles(CombinedWallSectionTO);
             if (pShear != null && CombinedWallSectionTO?.ShearResistance?.Value != 0)
@@ -1468,7 +1468,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // Reinforced elements block a change only when the section carries steel or is
                     // a sheet pile.
-                    if (_w.SectionType == WallSectionTypeEnum.SheetPile || _w.SteelSectionType != SteelSectionTypeEnum.None)
+                    if (_w.SectionType == WallSectionTypeEnum.SHEETPILES || _w.SteelSectionType != SteelSectionTypeEnum.None)
                     {
                         if (nrebars == 0)
                             retString += WallSectionsCatalogRes.Message_Reinforced_Elements;
@@ -1481,7 +1481,7 @@ namespace ParatiePlus.UI.ViewModel
             foreach (CombinedWallElement elem in ServiceLocator.CombinedWallElementService.GetAllCombinedWallElementsInProject())
             {
                 if (elem.Section.Id == _w.Id && elem.ReinforcementCage != null && elem.ReinforcementCage.LongitudinalReinforcements.Count > 0
-                    && _w.SectionType == WallSectionTypeEnum.PileWall)
+                    && _w.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                 {
                     double Hpile = (double)_w.ConcreteSpacing;
                     double tpile = (double)_w.ConcreteDistance;
@@ -1515,7 +1515,7 @@ namespace ParatiePlus.UI.ViewModel
             if (_combinedWallSectionTO == null)
                 return false;
 
-            if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.PileWall)
+            if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
             {
                 if (_combinedWallSectionTO.ConcreteDistance == null || _combinedWallSectionTO.ConcreteDistance.Value == null || _combinedWallSectionTO.ConcreteDistance.Value <= 0)
                 {
@@ -1526,7 +1526,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 if (_combinedWallSectionTO.ConcreteSectionType != ConcreteSectionTypeEnum.None)
                 {
-                    if (_combinedWallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.FullSection)
+                    if (_combinedWallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
                     {
                         if (_combinedWallSectionTO.ConcreteMaterial == null)
                             can_commit = false;
@@ -1535,7 +1535,7 @@ namespace ParatiePlus.UI.ViewModel
                     }
                     // Every concrete type other than FullSection (and None) is treated as discrete
                     // piles, which need a diameter, a spacing and a material.
-                    if (_combinedWallSectionTO.ConcreteSectionType != ConcreteSectionTypeEnum.FullSection)
+                    if (_combinedWallSectionTO.ConcreteSectionType != ConcreteSectionTypeEnum.Solid)
                     {
                         if (_combinedWallSectionTO.ConcreteDiameter == null || !_combinedWallSectionTO.ConcreteDiameter.Value.HasValue)
                             can_commit = false;
@@ -1549,28 +1549,28 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     if (_combinedWallSectionTO.SteelMaterial == null)
                         can_commit = false;
-                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.BeamIProfile)
+                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.I)
                     {
                         if (_combinedWallSectionTO.SteelSpacing == null || !_combinedWallSectionTO.SteelSpacing.Value.HasValue)
                             can_commit = false;
                         if (_combinedWallSectionTO.SteelSection == null)
                             can_commit = false;
                     }
-                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.BeamHeadProfile)
+                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.CC)
                     {
                         if (_combinedWallSectionTO.SteelSpacing == null || !_combinedWallSectionTO.SteelSpacing.Value.HasValue)
                             can_commit = false;
                         if (_combinedWallSectionTO.SteelSection == null)
                             can_commit = false;
                     }
-                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.BeamUProfile)
+                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.C)
                     {
                         if (_combinedWallSectionTO.SteelSpacing == null || !_combinedWallSectionTO.SteelSpacing.Value.HasValue)
                             can_commit = false;
                         if (_combinedWallSectionTO.SteelSection == null)
                             can_commit = false;
                     }
-                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.Pipe)
+                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.O)
                     {
                         if (_combinedWallSectionTO.SteelODiameter == null || !_combinedWallSectionTO.SteelODiameter.Value.HasValue)
                             can_commit = false;
@@ -1581,7 +1581,7 @@ namespace ParatiePlus.UI.ViewModel
                     }
                     // TieRod uses the same checks as Pipe, since the setter derives its thickness
                     // from its diameter.
-                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.TieRod)
+                    if (_combinedWallSectionTO.SteelSectionType == SteelSectionTypeEnum.BAR)
                     {
 
                         if (_combinedWallSectionTO.SteelODiameter == null || !_combinedWallSectionTO.SteelODiameter.Value.HasValue)
@@ -1594,12 +1594,12 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 if (_combinedWallSectionTO.HasLagging)
                 {
-                    if (_combinedWallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.Concrete
+                    if (_combinedWallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.CONCRETE
                         && _combinedWallSectionTO.LaggingConcreteMaterial == null)
                     {
                         can_commit = false;
                     }
-                    if (_combinedWallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.Wood
+                    if (_combinedWallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.WOOD
                         && _combinedWallSectionTO.LaggingWoodMaterial == null)
                     {
                         can_commit = false;
@@ -1607,7 +1607,7 @@ namespace ParatiePlus.UI.ViewModel
 
                 }
             }
-            else if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.SheetPile)
+            else if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 if (_combinedWallSectionTO.SheetPileProfile == null)
                 {
@@ -1642,7 +1642,7 @@ namespace ParatiePlus.UI.ViewModel
                     }
                 }
             }
-            else if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.Custom)
+            else if (_combinedWallSectionTO.SectionType == WallSectionTypeEnum.GENERIC)
 
             {
                 // A custom section needs a material, an inertia, a distance and an area. All of

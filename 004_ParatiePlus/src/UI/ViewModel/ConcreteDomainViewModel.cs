@@ -96,8 +96,8 @@ namespace ParatiePlus.UI.ViewModel
             PlotModelDomain.Title = ConcreteDomainRes.Domain;
             PlotModelDomain.PlotAreaBorderThickness = new OxyPlot.OxyThickness(0, 0, 0, 0);
             PlotModelDomain.PlotMargins = new OxyPlot.OxyThickness(10, 10, 10, 10);
-            AddAxisToPlotModel(AxisPosition.Bottom, _xAxisDomain, PlotModelDomain, "Force (" + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCEPERLENGTH, Environment.CurrentUomSystem) + ")");
-            AddAxisToPlotModel(AxisPosition.Right, _yAxisDomain, PlotModelDomain, "Bending (" + UomSystem.GetUomLabel(PhysicalTypeEnum.BENDINGMOMENTPERLENGTH, Environment.CurrentUomSystem) + ")");
+            AddAxisToPlotModel(AxisPosition.Bottom, _xAxisDomain, PlotModelDomain, "Force (" + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem) + ")");
+            AddAxisToPlotModel(AxisPosition.Right, _yAxisDomain, PlotModelDomain, "Bending (" + UomSystem.GetUomLabel(PhysicalTypeEnum.MOMENT_PER_UNIT, Environment.CurrentUomSystem) + ")");
         }
 
         public void SetView(ConcreteDomainView view, string dom = null)
@@ -163,7 +163,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // Only active ultimate-limit-state (SLU) assumptions get a row. DrawMoment
                     // relies on each row's Id to find its assumption again.
-                    if (DS.DesignAssumptionList[i].LimitState == LimitStateEnum.SLU)
+                    if (DS.DesignAssumptionList[i].LimitState == LimitStateEnum.ULTIMATE)
                     {
                         DataRow dr = table.NewRow();
                         dr["Design Assumption"] = GetValidName(DS.DesignAssumptionList[i].Name);
@@ -249,8 +249,8 @@ namespace ParatiePlus.UI.ViewModel
         {
             DataTable table = new DataTable();
             //unità di misura
-            String unitN = "N " + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCEPERLENGTH, Environment.CurrentUomSystem);
-            String unitM = "M " + UomSystem.GetUomLabel(PhysicalTypeEnum.BENDINGMOMENTPERLENGTH, Environment.CurrentUomSystem);
+            String unitN = "N " + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem);
+            String unitM = "M " + UomSystem.GetUomLabel(PhysicalTypeEnum.MOMENT_PER_UNIT, Environment.CurrentUomSystem);
 
             table.Columns.Clear();
             table.Columns.Add(new DataColumn(unitN));
@@ -485,8 +485,8 @@ namespace ParatiePlus.UI.ViewModel
                     PlotModelDomain.Title = ConcreteDomainRes.Domain + " - " + SelectedSection;
                     _xAxisDomain = new LinearAxis();
                     _yAxisDomain = new LinearAxis();
-                    AddAxisToPlotModel(AxisPosition.Bottom, _xAxisDomain, PlotModelDomain, "Force (" + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCEPERLENGTH, Environment.CurrentUomSystem) + ")");
-                    AddAxisToPlotModel(AxisPosition.Right, _yAxisDomain, PlotModelDomain, "Bending (" + UomSystem.GetUomLabel(PhysicalTypeEnum.BENDINGMOMENTPERLENGTH, Environment.CurrentUomSystem) + ")");
+                    AddAxisToPlotModel(AxisPosition.Bottom, _xAxisDomain, PlotModelDomain, "Force (" + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, Environment.CurrentUomSystem) + ")");
+                    AddAxisToPlotModel(AxisPosition.Right, _yAxisDomain, PlotModelDomain, "Bending (" + UomSystem.GetUomLabel(PhysicalTypeEnum.MOMENT_PER_UNIT, Environment.CurrentUomSystem) + ")");
                     double[] minmax = GetMinMax(_Domain.domainPoints);
                     // Each axis range is widened by 20% of the data span on both sides. Example:
                     // axial from -500 to 1500 gives an offset of 400, so the axis runs from -900
@@ -911,7 +911,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // Any project update or delete closes the view, since its tables and plots are
                 // built from the project state at Init.
-                case EventType.UPDATE:
+                case EventType.MODIFY:
                 case EventType.DELETE:
                     TerminateView();
                     break;

@@ -97,8 +97,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
         PlotModelSection = new PlotModel();
         PlotModelSection.PlotAreaBorderThickness = new OxyThickness(1);
         PlotModelSection.PlotMargins = new OxyThickness(10);
-        AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem) + ")", 0, 1.0);
-        AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem) + ")", 0, 1.0);
+        AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0, 1.0);
+        AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0, 1.0);
 
         // inplace initialization of the side/2 global grahic model
         PlotModelSide = new PlotModel();
@@ -331,8 +331,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
         double z1 = WallElement.ZMin.Value.Value;
         sb.AppendLine("Wall Element: " + WallElement.Name);
         sb.AppendLine(ReinfLongitRectPropertyRes.BoqSection + ": " + WallElement.GetSection().Name);
-        sb.AppendLine("Z inf: " + NumericUtils.PrintFormat(z1) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
-        sb.AppendLine("Z sup: " + NumericUtils.PrintFormat(z2) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+        sb.AppendLine("Z inf: " + NumericUtils.PrintFormat(z1) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+        sb.AppendLine("Z sup: " + NumericUtils.PrintFormat(z2) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
         sb.AppendLine(" ");
 
         // A zero or negative element height yields only the header, with no quantities.
@@ -351,14 +351,14 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
             // height. Section types not listed here leave it at 0.
             switch (gs.ConcreteSectionType)
             {
-                case ConcreteSectionTypeEnum.DIAPHRAGM:
+                case ConcreteSectionTypeEnum.Solid:
                     vconc = gs.ConcreteThickness.Value.Value;
                     // The diaphragm is measured on a 1 m wide strip, expressed in the current
                     // length unit.
-                    area = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.INTERNATIONAL_METRIC, Environment.CurrentUomSystem).Value;
+                    area = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                     vconc *= area;
                     break;
-                case ConcreteSectionTypeEnum.COMBINED_PILE_WALL:
+                case ConcreteSectionTypeEnum.Tshape:
                     var front = gs.ConcreteFrontThickness.Value.Value;
                     area = gs.ConcreteWebThickness.Value.Value;
                     double spacing = gs.ConcreteTSpacing.Value.Value;
@@ -367,8 +367,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                     // web below it.
                     vconc = front * spacing + length * area;
                     break;
-                case ConcreteSectionTypeEnum.BORED_PILE:
-                case ConcreteSectionTypeEnum.CONTIGUOUS_PILE:
+                case ConcreteSectionTypeEnum.Secant:
+                case ConcreteSectionTypeEnum.Tangent:
                     double diam = gs.ConcreteDiameter.Value.Value;
                     // This is the area of one pile. For example, a diameter of 0.8 gives π * 0.64
                     // / 4 ≈ 0.503, and a height of 10 gives about 5.03 as volume.
@@ -440,7 +440,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         double section = ring.CrossSectionAreaSingleBar();
                         // diarebs is the hook allowance per bar end: 10 diameters, but never less
                         // than 0.1 m. For example, a 12 mm link gives max(0.12, 0.1) = 0.12.
-                        double diarebs = Math.Max(ring.Diameter.Diameter.Value.Value * 10, UomSystem.Convert(new PhysicalLength(0.1), UomSystemEnum.INTERNATIONAL_METRIC, Environment.CurrentUomSystem).Value);
+                        double diarebs = Math.Max(ring.Diameter.Diameter.Value.Value * 10, UomSystem.Convert(new PhysicalLength(0.1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
                         // The cover is measured to the link centreline, so half the link diameter
                         // is added.
                         double cover = ring.Cover.Value.Value + ring.Diameter.Diameter / 2;
@@ -452,9 +452,9 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         {
                             switch (gs.ConcreteSectionType)
                             {
-                                case ConcreteSectionTypeEnum.DIAPHRAGM:
+                                case ConcreteSectionTypeEnum.Solid:
                                     double front = gs.ConcreteThickness.Value.Value;
-                                    double width = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.INTERNATIONAL_METRIC, Environment.CurrentUomSystem).Value;
+                                    double width = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                                     // Two or more legs form a closed loop around the 1 m strip,
                                     // with hooks at both ends. For example, front 0.8, width 1 and
                                     // cover 0.056 give 2 * (0.688 + 0.888) = 3.152 before hooks.
@@ -478,7 +478,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                         len_ring += 2 * diarebs * ring.StirrupsNumber;
                                     }
                                     break;
-                                case ConcreteSectionTypeEnum.COMBINED_PILE_WALL:
+                                case ConcreteSectionTypeEnum.Tshape:
                                     double frontw = gs.ConcreteFrontThickness.Value.Value;
                                     double webw = gs.ConcreteWebThickness.Value.Value;
                                     double webwl = gs.ConcreteWebLength.Value.Value;
@@ -495,8 +495,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                         len_ring += 2 * diarebs * (ring.StirrupsNumber - 2);
                                     }
                                     break;
-                                case ConcreteSectionTypeEnum.BORED_PILE:
-                                case ConcreteSectionTypeEnum.CONTIGUOUS_PILE:
+                                case ConcreteSectionTypeEnum.Secant:
+                                case ConcreteSectionTypeEnum.Tangent:
                                     double diamp = gs.ConcreteDiameter.Value.Value - 2 * ring.Cover.Value.Value;
                                     // alfa lengthens each turn for the helix pitch: 1 / cos(step /
                                     // diameter / 2). A step of 0 gives alfa = 1, a plain circle.
@@ -513,13 +513,13 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                     cage_no++;
                     // Volumes are converted to metric before multiplying by the 7850 kg/m³ steel
                     // density, so the weights are always in kg.
-                    sb.AppendLine($"{ReinfLongitRectPropertyRes.BoqCage}: {cage_no}   {ReinfLongitRectPropertyRes.BoqLongRebarWgt} {Math.Round(steeldensity * UomSystem.Convert(new PhysicalVolume(vsl), Environment.CurrentUomSystem, UomSystemEnum.INTERNATIONAL_METRIC).Value, 1)} kg  {ReinfLongitRectPropertyRes.BoqLinkWeight} {Math.Round(steeldensity * UomSystem.Convert(new PhysicalVolume(vss), Environment.CurrentUomSystem, UomSystemEnum.INTERNATIONAL_METRIC).Value, 1)} kg");
+                    sb.AppendLine($"{ReinfLongitRectPropertyRes.BoqCage}: {cage_no}   {ReinfLongitRectPropertyRes.BoqLongRebarWgt} {Math.Round(steeldensity * UomSystem.Convert(new PhysicalVolume(vsl), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K).Value, 1)} kg  {ReinfLongitRectPropertyRes.BoqLinkWeight} {Math.Round(steeldensity * UomSystem.Convert(new PhysicalVolume(vss), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K).Value, 1)} kg");
                     tvol += vsl;
                     tvols += vss;
                 }
-                tvol = (steeldensity) * UomSystem.Convert(new PhysicalVolume(tvol), Environment.CurrentUomSystem, UomSystemEnum.INTERNATIONAL_METRIC).Value;
-                tvols = (steeldensity) * UomSystem.Convert(new PhysicalVolume(tvols), Environment.CurrentUomSystem, UomSystemEnum.INTERNATIONAL_METRIC).Value;
-                vconc = UomSystem.Convert(new PhysicalVolume(vconc), Environment.CurrentUomSystem, UomSystemEnum.INTERNATIONAL_METRIC).Value;
+                tvol = (steeldensity) * UomSystem.Convert(new PhysicalVolume(tvol), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K).Value;
+                tvols = (steeldensity) * UomSystem.Convert(new PhysicalVolume(tvols), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K).Value;
+                vconc = UomSystem.Convert(new PhysicalVolume(vconc), Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K).Value;
                 // spad is the longest label length, so the totals' colons line up in a column.
                 int spad = (new[] { ReinfLongitRectPropertyRes.BoqLongRebarWgt, ReinfLongitRectPropertyRes.BoqLinkWeight, ReinfLongitRectPropertyRes.BoqTotReinfWgt, ReinfLongitRectPropertyRes.BoqConcreteVol, ReinfLongitRectPropertyRes.BoqReinfWgtPerc, ReinfLongitRectPropertyRes.BoqAreaPerc }).Max(s => s.Length);
 
@@ -575,12 +575,12 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
         PlotModelSide.Annotations.Add(env_line);
 
         // Dimensione verticale
-        AlignedMeasure(PlotModelSide, -b / 2, z1, -b / 2, z2, b, NumericUtils.PrintFormat(new PhysicalLength(z2 - z1)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+        AlignedMeasure(PlotModelSide, -b / 2, z1, -b / 2, z2, b, NumericUtils.PrintFormat(new PhysicalLength(z2 - z1)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
 
         // Without a steel section, cages are plain. Otherwise each cage label gets an error
         // marker.
-        bool bNoSteel = WallElement.GetSection().SectionType != WallSectionTypeEnum.SHEET_PILE &&
-                          WallElement.GetSection().SteelSectionType == SteelSectionTypeEnum.NO_SECTION;
+        bool bNoSteel = WallElement.GetSection().SectionType != WallSectionTypeEnum.SHEETPILES &&
+                          WallElement.GetSection().SteelSectionType == SteelSectionTypeEnum.None;
 
         // aggiungiamo le armature
         double x_c = 0;
@@ -690,8 +690,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
             var gs = WallElement.GetSection();
 
             PlotModelSection.Title = ConcreteDomainRes.Section + ":" + WallElement.GetSection().Name;
-            bool bNoSteel = WallElement.GetSection().SectionType != WallSectionTypeEnum.SHEET_PILE &&
-                          WallElement.GetSection().SteelSectionType == SteelSectionTypeEnum.NO_SECTION;
+            bool bNoSteel = WallElement.GetSection().SectionType != WallSectionTypeEnum.SHEETPILES &&
+                          WallElement.GetSection().SteelSectionType == SteelSectionTypeEnum.None;
 
             // et marks labels with an error only when a steel section coexists with longitudinal
             // cages.
@@ -700,15 +700,15 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
             var atxt = string.Empty;
             atxt += WallElement.GetSection().ConcreteMaterial != null ? WallElement.GetSection().ConcreteMaterial.Name : string.Empty;
             atxt += WallElement.GetSection().SteelRebarMaterial != null ? " - " + WallElement.GetSection().SteelRebarMaterial.Name : string.Empty;
-            atxt += "\n Z: " + NumericUtils.PrintFormat(Zcoord) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+            atxt += "\n Z: " + NumericUtils.PrintFormat(Zcoord) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
             PlotModelSection.Subtitle = atxt;
 
             PlotModelSection.Axes.Clear();
             _xAxisSection = new LinearAxis();
             _yAxisSection = new LinearAxis();
 
-            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem) + ")", 0.1, 0.1);
-            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem) + ")", 0.1, 0.1);
+            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0.1, 0.1);
+            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0.1, 0.1);
 
             double[] lims = GetMinMax(gs);
 
@@ -734,7 +734,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
             double ymax = double.MinValue;
             double hieffe = 0;
             bool bplottata = false;
-            if (gs.SectionType == WallSectionTypeEnum.SHEET_PILE)
+            if (gs.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 // Two profiles are drawn, at x = -B and x = +B. The sign flips twice, so y_c ends
                 // at -B and Abs restores B.
@@ -747,7 +747,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                 }
 
                 y_c = Math.Abs(y_c);
-                var txt = "2 B = " + NumericUtils.PrintFormat(2*gs.SheetPileProfile.B.Value.Value) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem) + "\n" + gs.SheetPileProfile.Code + "-" + gs.SteelMaterial.Name;
+                var txt = "2 B = " + NumericUtils.PrintFormat(2*gs.SheetPileProfile.B.Value.Value) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + "\n" + gs.SheetPileProfile.Code + "-" + gs.SteelMaterial.Name;
 
                 // The width dimension sits below the profile. It is pushed 35 % further when a
                 // manufacturer line adds a third text row.
@@ -768,20 +768,20 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                     gs.SheetPileProfile.Shape == "HZCOMB26")
                     x_cc = -1.2 * y_c;
 
-                AlignedMeasure(PlotModelSection, x_cc, -hsteel / 2, x_cc, hsteel / 2, 0.35 * hsteel, "H= " + NumericUtils.PrintFormat(gs.SheetPileProfile.H) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+                AlignedMeasure(PlotModelSection, x_cc, -hsteel / 2, x_cc, hsteel / 2, 0.35 * hsteel, "H= " + NumericUtils.PrintFormat(gs.SheetPileProfile.H) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
             }
 
-            if (gs.ConcreteMaterial != null && gs.SectionType == WallSectionTypeEnum.WALL)
+            if (gs.ConcreteMaterial != null && gs.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
             {
                 string rebarnomine = null;
                 bool bOffsetted = true;
                 double cdistance = 0;
                 switch (gs.ConcreteSectionType)
                 {
-                    case ConcreteSectionTypeEnum.DIAPHRAGM:
+                    case ConcreteSectionTypeEnum.Solid:
                         // area is 1 m in the current units. The diaphragm is drawn 3 m wide, and
                         // the dashed lines at ±0.5 m mark the 1 m strip the quantities refer to.
-                        double area = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.INTERNATIONAL_METRIC, Environment.CurrentUomSystem).Value;
+                        double area = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                         double spessore = gs.ConcreteThickness.Value.Value;
                         var diaframma = new PolygonAnnotation();
 
@@ -807,8 +807,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                             x_l += area;
                         }
                         //Add concrete sides thickness and area
-                        AlignedMeasure(PlotModelSection, -3 * area / 2, -spessore / 2, -3 * area / 2, spessore / 2, 0.25 * area, WallSectionsCatalogRes.ConcreteThickness + " " + NumericUtils.PrintFormat(gs.ConcreteThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
-                        AlignedMeasure(PlotModelSection, -area / 2, 0 - spessore / 2, area / 2, -spessore / 2, -0.25 * area, "1 " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+                        AlignedMeasure(PlotModelSection, -3 * area / 2, -spessore / 2, -3 * area / 2, spessore / 2, 0.25 * area, WallSectionsCatalogRes.ConcreteThickness + " " + NumericUtils.PrintFormat(gs.ConcreteThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+                        AlignedMeasure(PlotModelSection, -area / 2, 0 - spessore / 2, area / 2, -spessore / 2, -0.25 * area, "1 " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                         // armature?
                         if (csection != null)
                         {
@@ -925,13 +925,13 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                             }
                         }
                         break;
-                    case ConcreteSectionTypeEnum.BORED_PILE:
-                    case ConcreteSectionTypeEnum.CONTIGUOUS_PILE:
+                    case ConcreteSectionTypeEnum.Secant:
+                    case ConcreteSectionTypeEnum.Tangent:
                         double y_c = 0;
 
                         // Only a combined contiguous-pile section has two rows. cdistance is half
                         // the distance between the row axes.
-                        if (gs.ConcreteSectionType == ConcreteSectionTypeEnum.CONTIGUOUS_PILE && gs is CombinedWallSection)
+                        if (gs.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent && gs is CombinedWallSection)
                         {
                             bOffsetted = ((CombinedWallSection)gs).Offsetted;
                             cdistance = ((CombinedWallSection)gs).ConcreteDistance.Value.Value / 2;
@@ -942,7 +942,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         int n1 = _npiles_shown, i1 = 1;
                         // Bored piles, and rows set apart, start from row 0. A single contiguous
                         // row draws only row 1.
-                        if (gs.ConcreteSectionType == ConcreteSectionTypeEnum.BORED_PILE || cdistance != 0)
+                        if (gs.ConcreteSectionType == ConcreteSectionTypeEnum.Secant || cdistance != 0)
                         {
                             i1 = 0;
                         }
@@ -1001,14 +1001,14 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                         nome.EndPoint = new DataPoint(x_c - 0.4 * holeDiameter, y_c);
                                         nome.StartPoint = new DataPoint(x_c - 1 * holeDiameter, y_c - 0.3 * holeDiameter);
                                         nome.StrokeThickness = 1;
-                                        nome.Text = GlobalRes.Diameter_Short + " " + NumericUtils.PrintFormat(gs.ConcreteDiameter) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem) + et;
+                                        nome.Text = GlobalRes.Diameter_Short + " " + NumericUtils.PrintFormat(gs.ConcreteDiameter) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + et;
                                         nome.FontSize = 12;
                                         nome.TextVerticalAlignment = OxyPlot.VerticalAlignment.Middle;
                                         PlotModelSection.Annotations.Add(nome);
                                     }
 
                                     if (cont < n1 + isec)
-                                        AlignedMeasure(PlotModelSection, x_c, y_c, (x_c + distpalif), y_c, -1.0 * holeDiameter - 2 * cdistance, NumericUtils.PrintFormat(gs.ConcreteSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+                                        AlignedMeasure(PlotModelSection, x_c, y_c, (x_c + distpalif), y_c, -1.0 * holeDiameter - 2 * cdistance, NumericUtils.PrintFormat(gs.ConcreteSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                                 }
 
                                 if (plottaarmature)
@@ -1096,7 +1096,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
 
                                 // A steel profile is drawn at every pile centre. bplottata stops
                                 // the later steel block from drawing them again.
-                                if (gs.SteelSection != null || gs.SteelSectionType != SteelSectionTypeEnum.NO_SECTION)
+                                if (gs.SteelSection != null || gs.SteelSectionType != SteelSectionTypeEnum.None)
                                 {
                                     hieffe = AddSteelSection(PlotModelSection, gs, x_c, y_c, steel_contour_color, steel_fill_color);
                                     bplottata = true;
@@ -1109,9 +1109,9 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         }
 
                         if (cdistance != 0)
-                            AlignedMeasure(PlotModelSection, 0, -cdistance, 0, cdistance, distpalif / 2d, NumericUtils.PrintFormat((((CombinedWallSection)gs)).ConcreteDistance) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+                            AlignedMeasure(PlotModelSection, 0, -cdistance, 0, cdistance, distpalif / 2d, NumericUtils.PrintFormat((((CombinedWallSection)gs)).ConcreteDistance) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                         break;
-                    case ConcreteSectionTypeEnum.COMBINED_PILE_WALL:
+                    case ConcreteSectionTypeEnum.Tshape:
                         // front is the total depth of the T: front slab plus web length. The web
                         // runs from y = 0 to webl, and the flange from webl to front.
                         double front = gs.ConcreteFrontThickness.Value.Value + gs.ConcreteWebLength.Value.Value;
@@ -1139,15 +1139,15 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         PlotModelSection.Annotations.Add(env_line_2);
 
                         //Add concrete sides thickness and area
-                        AlignedMeasure(PlotModelSection, -spacing2 / 2, 0, -spacing2 / 2, front, 0.125 * front, NumericUtils.PrintFormat(new PhysicalLength(front)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
-                        AlignedMeasure(PlotModelSection, -spacing2 / 2, front, spacing2 / 2, front, 0.125 * front, NumericUtils.PrintFormat(gs.ConcreteTSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+                        AlignedMeasure(PlotModelSection, -spacing2 / 2, 0, -spacing2 / 2, front, 0.125 * front, NumericUtils.PrintFormat(new PhysicalLength(front)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+                        AlignedMeasure(PlotModelSection, -spacing2 / 2, front, spacing2 / 2, front, 0.125 * front, NumericUtils.PrintFormat(gs.ConcreteTSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
 
                         // Web dimensions and web stirrups appear only when the web has a non-zero
                         // length and thickness.
                         if ((webl * webt) > 0)
                         {
-                            AlignedMeasure(PlotModelSection, -webt / 2, 0, -webt / 2, webl, 0.125 * front, NumericUtils.PrintFormat(gs.ConcreteWebLength) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
-                            AlignedMeasure(PlotModelSection, -webt / 2, 0, webt / 2, 0, -0.125 * front, NumericUtils.PrintFormat(gs.ConcreteWebThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+                            AlignedMeasure(PlotModelSection, -webt / 2, 0, -webt / 2, webl, 0.125 * front, NumericUtils.PrintFormat(gs.ConcreteWebLength) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+                            AlignedMeasure(PlotModelSection, -webt / 2, 0, webt / 2, 0, -0.125 * front, NumericUtils.PrintFormat(gs.ConcreteWebThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                         }
 
                         #region Rebar and rings
@@ -1278,7 +1278,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
             }
 
             //Add steel section
-            if (gs.SteelSection != null || gs.SteelSectionType != SteelSectionTypeEnum.NO_SECTION)
+            if (gs.SteelSection != null || gs.SteelSectionType != SteelSectionTypeEnum.None)
             {
                 // plot delle sezioni acciaio
                 var sp = gs.SteelSpacing.Value.Value;
@@ -1303,10 +1303,10 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                     {
                         // The spacing dimension is drawn only when no pile drawing already shows
                         // the spacing.
-                        if (gs.ConcreteMaterial == null || gs.ConcreteSectionType == ConcreteSectionTypeEnum.NO_CONCRETE || gs.ConcreteSectionType == ConcreteSectionTypeEnum.DIAPHRAGM)
+                        if (gs.ConcreteMaterial == null || gs.ConcreteSectionType == ConcreteSectionTypeEnum.None || gs.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
                         {
                             var cdist = wallthickness(WallElement);
-                            AlignedMeasure(PlotModelSection, x_c, 0.55 * conb, x_c + sp, 0.55 * conb, cdist / 2 + conb * 0.5, NumericUtils.PrintFormat(gs.SteelSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem));
+                            AlignedMeasure(PlotModelSection, x_c, 0.55 * conb, x_c + sp, 0.55 * conb, cdist / 2 + conb * 0.5, NumericUtils.PrintFormat(gs.SteelSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                         }
                     }
                     else
@@ -1326,7 +1326,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                             qan.Text += gs.SteelSection.Code;
                         else
                         {
-                            var uom = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+                            var uom = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
                             qan.Text += "User Section OD." + NumericUtils.PrintFormat(gs.SteelODiameter) + uom + " THK " + NumericUtils.PrintFormat(gs.SteelOThickness) + uom;
                         }
 
@@ -1421,17 +1421,17 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
         ret[0] = ret[2] = double.MaxValue;
         ret[1] = ret[3] = double.MinValue;
         double ltot = 0;
-        double m = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.INTERNATIONAL_METRIC, Environment.CurrentUomSystem).Value;
+        double m = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
         switch (_section.SectionType)
         {
-            case WallSectionTypeEnum.DIAPHRAGM:
+            case WallSectionTypeEnum.GENERIC:
                 ltot = _section.EquivalentThickness.Value.Value;
                 ret[0] = -3* m/2;
                 ret[1] = -ret[0];
                 ret[2] = -ltot / 2;
                 ret[3] = -ret[2];
                 break;
-            case WallSectionTypeEnum.SHEET_PILE:
+            case WallSectionTypeEnum.SHEETPILES:
                 ltot = _section.SheetPileProfile.H.Value.Value;
                 var ra = 2.0;
                 if (_section.SheetPileProfile.Shape == "HZCOMB12" ||
@@ -1445,19 +1445,19 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                 ret[2] = -ltot / 2;
                 ret[3] = -ret[2];
                 break;
-            case WallSectionTypeEnum.WALL:
+            case WallSectionTypeEnum.SOLID_OR_PILES:
                 if (_section.ConcreteMaterial != null)
                 {
                     switch (_section.ConcreteSectionType)
                     {
-                        case ConcreteSectionTypeEnum.DIAPHRAGM:
+                        case ConcreteSectionTypeEnum.Solid:
                             ret[0] = -m / 2;
                             ret[1] = -ret[0];
                             ret[2] = -_section.ConcreteThickness.Value.Value / 2;
                             ret[3] = -ret[2];
                             break;
-                        case ConcreteSectionTypeEnum.BORED_PILE:
-                        case ConcreteSectionTypeEnum.CONTIGUOUS_PILE:
+                        case ConcreteSectionTypeEnum.Secant:
+                        case ConcreteSectionTypeEnum.Tangent:
                             double r = _section.ConcreteDiameter.Value.Value / 2;
                             double sp = _section.ConcreteSpacing.Value.Value;
                             //Bored pile
@@ -1471,7 +1471,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                             ret[3] = r + cdist;
 
                             break;
-                        case ConcreteSectionTypeEnum.COMBINED_PILE_WALL:
+                        case ConcreteSectionTypeEnum.Tshape:
                             var fr = _section.ConcreteFrontThickness.Value.Value + _section.ConcreteWebLength.Value.Value;
                             var ws = Math.Max(_section.ConcreteTSpacing.Value.Value, _section.ConcreteWebThickness.Value.Value);
                             ret[0] = -ws;
@@ -1489,18 +1489,18 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                     //vettori problematici, eseguo la ricerca euristica
                     double wd, mpt;
                     wd = mpt = 0;
-                    if (_section.SteelSection != null || _section.SteelSectionType != SteelSectionTypeEnum.NO_SECTION)
+                    if (_section.SteelSection != null || _section.SteelSectionType != SteelSectionTypeEnum.None)
                     {
                         switch (_section.SteelSectionType)
                         {
-                            case SteelSectionTypeEnum.CROSS:
-                            case SteelSectionTypeEnum.STEEL_TUBE:                                
+                            case SteelSectionTypeEnum.BAR:
+                            case SteelSectionTypeEnum.O:                                
                                 if (_section.SteelSection != null)
                                     wd = mpt = _section.SteelSection.D;
                                 else
                                     wd = mpt = _section.SteelODiameter;
                                 break;
-                            case SteelSectionTypeEnum.U:
+                            case SteelSectionTypeEnum.I:
                                 wd = _section.SteelSection.D;
                                 mpt = _section.SteelSection.Bf;
                                 break;
@@ -1508,7 +1508,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                 wd = _section.SteelSection.D;
                                 mpt = _section.SteelSection.Bf;
                                 break;
-                            case SteelSectionTypeEnum.DOUBLE_C:
+                            case SteelSectionTypeEnum.CC:
                                 wd = _section.SteelSection.D;
                                 mpt = 2 * _section.SteelSection.Bf;
                                 break;
@@ -1541,23 +1541,23 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
         var gs = e.GetSection();
         switch (gs.SectionType)
         {
-            case WallSectionTypeEnum.DIAPHRAGM:
+            case WallSectionTypeEnum.GENERIC:
                 ret = gs.EquivalentThickness.Value.Value;
                 break;
-            case WallSectionTypeEnum.SHEET_PILE:
+            case WallSectionTypeEnum.SHEETPILES:
                 ret = gs.SheetPileProfile.H.Value.Value;
                 break;
-            case WallSectionTypeEnum.WALL:
+            case WallSectionTypeEnum.SOLID_OR_PILES:
                 switch (gs.ConcreteSectionType)
                 {
-                    case ConcreteSectionTypeEnum.DIAPHRAGM:
+                    case ConcreteSectionTypeEnum.Solid:
                         ret = gs.ConcreteThickness.Value.Value;
                         break;
-                    case ConcreteSectionTypeEnum.BORED_PILE:
-                    case ConcreteSectionTypeEnum.CONTIGUOUS_PILE:
+                    case ConcreteSectionTypeEnum.Secant:
+                    case ConcreteSectionTypeEnum.Tangent:
                         ret = gs.ConcreteDiameter.Value.Value;
                         break;
-                    case ConcreteSectionTypeEnum.COMBINED_PILE_WALL:
+                    case ConcreteSectionTypeEnum.Tshape:
                         ret = gs.ConcreteFrontThickness.Value.Value + gs.ConcreteWebLength.Value.Value;
                         break;
                 }
@@ -1672,7 +1672,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
         {
             var b_pz = sheet.B.Value.Value;
             var h_pz = sheet.H.Value.Value;
-            var b_2 = UomSystem.Convert(new PhysicalLength(0.46), UomSystemEnum.INTERNATIONAL_METRIC, Environment.CurrentUomSystem).Value;
+            var b_2 = UomSystem.Convert(new PhysicalLength(0.46), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
             var b_2m = b_2 / 2;
             var dist = (b_pz - b_2) / 6;
             var sp = 0.04 * dist;
@@ -1715,7 +1715,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
             var b_1 = sheet.B.Value.Value;
             var h_1 = sheet.H.Value.Value;
 
-            var b_2 = UomSystem.Convert(new PhysicalLength(0.46), UomSystemEnum.INTERNATIONAL_METRIC, Environment.CurrentUomSystem).Value;
+            var b_2 = UomSystem.Convert(new PhysicalLength(0.46), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
             var b_2m = b_2 / 2;
             var dist = (b_1 - 2 * b_2) / 6;
             var sp = 0.04 * dist;
@@ -1887,14 +1887,14 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
     private double AddSteelSection(PlotModel plm, GeneralSection s, double xc, double yc, OxyColor contourcolor, OxyColor fillcolor)
     {
         double rr = 0;
-        if (s.SectionType == WallSectionTypeEnum.SHEET_PILE)
+        if (s.SectionType == WallSectionTypeEnum.SHEETPILES)
             rr = s.SheetPileProfile.H;
-        else if (s.SectionType == WallSectionTypeEnum.WALL)
+        else if (s.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
         {
             switch (s.SteelSectionType)
             {
-                case SteelSectionTypeEnum.CROSS:
-                case SteelSectionTypeEnum.STEEL_TUBE:
+                case SteelSectionTypeEnum.BAR:
+                case SteelSectionTypeEnum.O:
                     var od = s.SteelODiameter.Value.Value;
                     var t = s.SteelOThickness.Value.Value;
                     rr = od;
@@ -1904,11 +1904,11 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                     AddCSection(plm, xc, yc, s, steel_contour_color, steel_fill_color);
                     rr = s.SteelSection.D.Value.Value;
                     break;
-                case SteelSectionTypeEnum.DOUBLE_C:
+                case SteelSectionTypeEnum.CC:
                     AddCCSection(plm, xc, yc, s, steel_contour_color, steel_fill_color);
                     rr = s.SteelSection.D.Value.Value;
                     break;
-                case SteelSectionTypeEnum.U:
+                case SteelSectionTypeEnum.I:
                     AddISection(plm, xc, yc, s, steel_contour_color, steel_fill_color);
                     rr = s.SteelSection.D.Value.Value;
                     break;
@@ -2036,8 +2036,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
         if (ring != null)
         {
             // In metric, the step is printed ×1000, so a 0.2 m step reads 200.
-            double nmt = (Environment.CurrentUomSystem == UomSystemEnum.INTERNATIONAL_METRIC) ? 1000 : 1;
-            tan = ring.Diameter.Name + "/" + (ring.Step * nmt).ToString() + "\n Top    Z: " + NumericUtils.PrintFormat(ring.StartingQuote) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem) + "\n Bottom Z: " + NumericUtils.PrintFormat(ring.StartingQuote - ring.Length) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, Environment.CurrentUomSystem);
+            double nmt = (Environment.CurrentUomSystem == UomSystemEnum.M_KN_S_K) ? 1000 : 1;
+            tan = ring.Diameter.Name + "/" + (ring.Step * nmt).ToString() + "\n Top    Z: " + NumericUtils.PrintFormat(ring.StartingQuote) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + "\n Bottom Z: " + NumericUtils.PrintFormat(ring.StartingQuote - ring.Length) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
             // The leg count is printed only when it differs from the usual 2.
             if (ring.StirrupsNumber != 2)
                 tan += "\n" + ReinfLongitRectPropertyRes.LabelStirrupsNumber + " " + NumericUtils.PrintFormat(ring.StirrupsNumber);

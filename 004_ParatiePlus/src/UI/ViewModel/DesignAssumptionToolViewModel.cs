@@ -160,14 +160,14 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // The panel is locked for the whole run. Every terminal state below, whether
                 // finished, failed or interrupted, unlocks it.
-                case AnalysisEventType.STARTED:
+                case AnalysisEventType.START:
                     // Inibire input dell'utente
                     EnableView(false);
                     break;
 
-                case AnalysisEventType.FINISHED:
-                case AnalysisEventType.FAILED:
-                case AnalysisEventType.INTERRUPTED:
+                case AnalysisEventType.FINISH:
+                case AnalysisEventType.FINISH_WITH_ERRORS:
+                case AnalysisEventType.ABORT:
                     // Ripristinare input dell'utente
                     EnableView(true);
                     break;
@@ -178,14 +178,14 @@ namespace ParatiePlus.UI.ViewModel
         {
             switch (e.Type)
             {
-                case VerificationEventType.STARTED:
+                case VerificationEventType.START:
                     // Inibire input dell'utente
                     EnableView(false);
                     break;
 
-                case VerificationEventType.FINISHED:
-                case VerificationEventType.FAILED:
-                case VerificationEventType.INTERRUPTED:
+                case VerificationEventType.FINISH:
+                case VerificationEventType.FINISH_WITH_ERRORS:
+                case VerificationEventType.ABORT:
                     // Ripristinare input dell'utente
                     EnableView(true);
                     break;

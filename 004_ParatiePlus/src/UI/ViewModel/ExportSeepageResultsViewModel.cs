@@ -104,10 +104,10 @@ namespace ParatiePlus.UI.ViewModel
 
                         // Column names carry the unit label of the current unit system, and the
                         // same names are used to index the row cells below.
-                        string leglenth = "Y " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-                        string legz = "Z " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-                        string legp = "U " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Pressure, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-                        string legpe = "Ue " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.Pressure, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        string leglenth = "Y " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        string legz = "Z " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        string legp = "U " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        string legpe = "Ue " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         dt3.Columns.Add(new DataColumn("Node"));
                         dt3.Columns.Add(new DataColumn(leglenth));
                         dt3.Columns.Add(new DataColumn(legz));

@@ -71,9 +71,9 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (_flac_granularSoils.Count <= 0)
                 {
-                    _flac_granularSoils.Add(FLACScriptSoilModelEnum.GRANULAR_SPST_NORMALIZED);
-                    _flac_granularSoils.Add(FLACScriptSoilModelEnum.GRANULAR_ELASTICO);
-                    _flac_granularSoils.Add(FLACScriptSoilModelEnum.GRANULAR_MC_NORMALIZZATO);
+                    _flac_granularSoils.Add(FLACScriptSoilModelEnum.PLASTIC_HARDENING);
+                    _flac_granularSoils.Add(FLACScriptSoilModelEnum.ELASTIC);
+                    _flac_granularSoils.Add(FLACScriptSoilModelEnum.MOHR_COULOMB);
                 }
                 return _flac_granularSoils;
             }
@@ -204,33 +204,33 @@ namespace ParatiePlus.UI.ViewModel
                     properties = new Flac2DInterfaceProperties(GuidGenerator.GenerateNewGuid())
                     {
                         ZoneLengthDefault = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5),
-                                                               UomSystemEnum.SI,
+                                                               UomSystemEnum.M_KN_S_K,
                                                                ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
 
                         Gravity = new PhysicalAcceleration(UomSystem.Convert(new PhysicalAcceleration(10),
-                                                            UomSystemEnum.SI,
+                                                            UomSystemEnum.M_KN_S_K,
                                                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
 
                         DataFilePathName = string.Empty,
-                        GranuralSoilModel = FLACScriptSoilModelEnum.GRANULAR_SPST_NORMALIZED,
+                        GranuralSoilModel = FLACScriptSoilModelEnum.PLASTIC_HARDENING,
                         TypicalGroutMovement = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.005),
-                                                            UomSystemEnum.SI,
+                                                            UomSystemEnum.M_KN_S_K,
                                                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
 
                         DefaultDeltaForConcrete = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(25),
-                                                            UomSystemEnum.SI,
+                                                            UomSystemEnum.M_KN_S_K,
                                                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
 
                         DefaultDeltaForSteel = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(20),
-                                                            UomSystemEnum.SI,
+                                                            UomSystemEnum.M_KN_S_K,
                                                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
 
                         WaterPressure = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(0.1),
-                                                            UomSystemEnum.SI,
+                                                            UomSystemEnum.M_KN_S_K,
                                                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
 
                         BulkModulus = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(2),
-                                                            UomSystemEnum.SI,
+                                                            UomSystemEnum.M_KN_S_K,
                                                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value),
                     };
 

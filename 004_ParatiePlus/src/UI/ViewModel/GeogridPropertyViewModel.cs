@@ -42,7 +42,7 @@ namespace ParatiePlus.UI.ViewModel
             // A geosynthetic with no capacity, or with zero capacity, opens the catalogue view
             // straight away so a value can be picked. The result is copied only if it is non-zero,
             // so closing the view without a choice leaves the element unchanged.
-            if(GeogridTO.GeogridType == GeogridTypeEnum.Geosynthetic && (GeogridTO.Geogrid_Tensile_Capacity == null || !GeogridTO.Geogrid_Tensile_Capacity.Value.HasValue || GeogridTO.Geogrid_Tensile_Capacity.Value == 0))
+            if(GeogridTO.GeogridType == GeogridTypeEnum.GEOGRID && (GeogridTO.Geogrid_Tensile_Capacity == null || !GeogridTO.Geogrid_Tensile_Capacity.Value.HasValue || GeogridTO.Geogrid_Tensile_Capacity.Value == 0))
             {
                 var tadm = new TransferObject.GeogridTO();
                 new View.GeosyntheticsTadmView(tadm, true);
@@ -320,10 +320,10 @@ namespace ParatiePlus.UI.ViewModel
 
             switch (geogrid.GeogridType)
             {
-                case GeogridTypeEnum.SoilNail:
+                case GeogridTypeEnum.SOIL_NAIL:
                     resistance = geogrid.SoilNail_Tensile_Capacity.Value.Value;
                     break;
-                case GeogridTypeEnum.Geosynthetic:
+                case GeogridTypeEnum.GEOGRID:
                     resistance = geogrid.Geogrid_Tensile_Capacity.Value.Value;
                     break;
             }

@@ -152,7 +152,7 @@ namespace ParatiePlus.UI.ViewModel
             this.PlotModelSoil.Axes.Clear();
             // The stress label is tidied for display: ";" is removed and "^2" and "^3" become
             // superscript characters.
-            string thelabel = UomSystem.GetUomLabel(PhysicalTypeEnum.physicalStress, ParatiePlusModel.Model.Environment.CurrentUomSystem).Replace(";", "").Replace("^2", "²").Replace("^3", "³");
+            string thelabel = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem).Replace(";", "").Replace("^2", "²").Replace("^3", "³");
             AddAxisToPlotModel(_pAxis, AxisPosition.Bottom, "p [" + thelabel + "]", "V", PlotModelSoil);
             AddAxisToPlotModel(_zSoilAxis, AxisPosition.Left, "Z [" + uz + "]", "Z", PlotModelSoil);
             plotControllerSoil.BindMouseDown(OxyMouseButton.Middle, OxyPlot.PlotCommands.PanAt);
@@ -211,7 +211,7 @@ namespace ParatiePlus.UI.ViewModel
         /// Each default is stated in metric units and converted to the current unit system, so the
         /// physical default stays the same whatever system is active.
         /// </summary>
-        private PhysicalPressure _cohe = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(0.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalPressure _cohe = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(0.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string CohePropertyName = "Cohe";
         public PhysicalPressure Cohe
         {
@@ -219,7 +219,7 @@ namespace ParatiePlus.UI.ViewModel
             set { Set(CohePropertyName, ref _cohe, value); update(); }
         }
 
-        private PhysicalUnitWeight _gammaSat = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(19.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalUnitWeight _gammaSat = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(19.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string GammaSatPropertyName = "GammaSat";
         public PhysicalUnitWeight GammaSat
         {
@@ -227,7 +227,7 @@ namespace ParatiePlus.UI.ViewModel
             set { Set(GammaSatPropertyName, ref _gammaSat, value); update(); }
         }
 
-        private PhysicalLength _pileDia = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalLength _pileDia = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string PileDiaPropertyName = "PileDia";
         public PhysicalLength PileDia
         {
@@ -235,7 +235,7 @@ namespace ParatiePlus.UI.ViewModel
             set { Set(PileDiaPropertyName, ref _pileDia, value); update(); }
         }
 
-        private PhysicalLength _pileLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalLength _pileLength = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string PileLengthPropertyName = "PileLength";
         public PhysicalLength PileLength
         {
@@ -243,7 +243,7 @@ namespace ParatiePlus.UI.ViewModel
             set { Set(PileLengthPropertyName, ref _pileLength, value); update(); }
         }
 
-        private PhysicalMoment _my = new PhysicalMoment(UomSystem.Convert(new PhysicalMoment(250.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalMoment _my = new PhysicalMoment(UomSystem.Convert(new PhysicalMoment(250.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string MyPropertyName = "My";
         public PhysicalMoment My
         {
@@ -251,7 +251,7 @@ namespace ParatiePlus.UI.ViewModel
             set { Set(MyPropertyName, ref _my, value); update(); }
         }
 
-        private PhysicalLength _hspacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalLength _hspacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string HspacingPropertyName = "Hspacing";
         public PhysicalLength Hspacing
         {
@@ -263,7 +263,7 @@ namespace ParatiePlus.UI.ViewModel
         /// Zc is a negative elevation measured from ground level at 0. The default of -1 metric
         /// places the load 1 m below ground.
         /// </summary>
-        private PhysicalLength _zc = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalLength _zc = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string ZcPropertyName = "Zc";
         public PhysicalLength Zc
         {
@@ -275,7 +275,7 @@ namespace ParatiePlus.UI.ViewModel
         /// Water table elevation. The default of -9 is below the 8 m default pile, so by default no
         /// pile node is submerged.
         /// </summary>
-        private PhysicalLength _zwt = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-9.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value);
+        private PhysicalLength _zwt = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-9.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
         public const string ZwtPropertyName = "Zwt";
         public PhysicalLength Zwt
         {
@@ -653,7 +653,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // Unit weight of water, given as 10 in metric and converted to the current unit
             // system.
-            double a = UomSystem.Convert(new PhysicalUnitWeight(10.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value;
+            double a = UomSystem.Convert(new PhysicalUnitWeight(10.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
             a = new PhysicalUnitWeight(a).Value.Value;
 
             // b is the saturated unit weight, c is the running node elevation starting at ground
@@ -1046,7 +1046,7 @@ namespace ParatiePlus.UI.ViewModel
             RaisePropertyChanged(GeopileEstimatorViewModel.KpdownSubPropertyName);
 
 
-            double a = UomSystem.Convert(new PhysicalUnitWeight(10.0), UomSystemEnum.METRIC, Environment.CurrentUomSystem).Value;
+            double a = UomSystem.Convert(new PhysicalUnitWeight(10.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
             a = new PhysicalUnitWeight(a).Value.Value;
 
             double b = _gammaSat.Value.Value;

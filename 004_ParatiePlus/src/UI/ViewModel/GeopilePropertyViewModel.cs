@@ -69,7 +69,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // onem holds the value of 1 m in the current unit system, for example 3.28 when the
             // system uses feet.
-            double? tmp_onem = UomSystem.Convert((PhysicalBase)new PhysicalLength(1.0), UomSystemEnum.SI,
+            double? tmp_onem = UomSystem.Convert((PhysicalBase)new PhysicalLength(1.0), UomSystemEnum.M_KN_S_K,
                 ParatiePlusModel.Model.Environment.CurrentUomSystem);
             tmp_onem = ((PhysicalBase)new PhysicalLength(tmp_onem)).Value;
             onem = tmp_onem.Value;

@@ -333,10 +333,10 @@ namespace ParatiePlus.UI.ViewModel
                     // The Ltds setter already recomputes Tallow here, but before the unit
                     // conversion; the call at the end recomputes it from the converted value.
                     this.Ltds = new PhysicalForcePerUnit(_d);
-                    if (ParatiePlusModel.Model.Environment.CurrentUomSystem != ParatiePlusModel.Model.UomSystemEnum.SI_STRICT)
+                    if (ParatiePlusModel.Model.Environment.CurrentUomSystem != ParatiePlusModel.Model.UomSystemEnum.M_KN_S_K)
                     {
                         UomChangeManager.ChangeUomOnProperty(this.Ltds,
-                                                                ParatiePlusModel.Model.UomSystemEnum.SI_STRICT,
+                                                                ParatiePlusModel.Model.UomSystemEnum.M_KN_S_K,
                                                                 ParatiePlusModel.Model.Environment.CurrentUomSystem);
                     }
                 }

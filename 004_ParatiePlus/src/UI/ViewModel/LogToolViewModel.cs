@@ -101,29 +101,29 @@ namespace ParatiePlus.UI.ViewModel
         {
 
             ForegroundByLogType = new Dictionary<LogType, Brush>();
-            ForegroundByLogType.Add(LogType.TYPE_SYSTEM, Brushes.Gray);
-            ForegroundByLogType.Add(LogType.TYPE_ANALYSIS, Brushes.DarkBlue);
+            ForegroundByLogType.Add(LogType.SYSTEM, Brushes.Gray);
+            ForegroundByLogType.Add(LogType.ANALYSIS, Brushes.DarkBlue);
 
             BackgroundByLogLevel = new Dictionary<LogLevel, Brush>();
-            BackgroundByLogLevel.Add(LogLevel.LEVEL_ERROR, Brushes.PeachPuff);
-            BackgroundByLogLevel.Add(LogLevel.LEVEL_INFO, Brushes.Beige);
+            BackgroundByLogLevel.Add(LogLevel.ERROR, Brushes.PeachPuff);
+            BackgroundByLogLevel.Add(LogLevel.INFO, Brushes.Beige);
             // Debug has a colour but is left out of the enabled set, so debug lines start hidden.
-            BackgroundByLogLevel.Add(LogLevel.LEVEL_DEBUG, Brushes.LightGoldenrodYellow);
+            BackgroundByLogLevel.Add(LogLevel.DEBUG, Brushes.LightGoldenrodYellow);
 
             EnabledLogType = new HashSet<LogType>();
-            EnabledLogType.Add(LogType.TYPE_SYSTEM);
-            EnabledLogType.Add(LogType.TYPE_ANALYSIS);
+            EnabledLogType.Add(LogType.SYSTEM);
+            EnabledLogType.Add(LogType.ANALYSIS);
 
             EnabledLogLevel = new HashSet<LogLevel>();
-            EnabledLogLevel.Add(LogLevel.LEVEL_ERROR);
-            EnabledLogLevel.Add(LogLevel.LEVEL_INFO);
+            EnabledLogLevel.Add(LogLevel.ERROR);
+            EnabledLogLevel.Add(LogLevel.INFO);
 
             // Check boxes are set from the sets so the view matches the starting filter.
-            View.ShowTypeSystem.IsChecked = EnabledLogType.Contains(LogType.TYPE_SYSTEM);
-            View.ShowTypeAnalysis.IsChecked = EnabledLogType.Contains(LogType.TYPE_ANALYSIS);
-            View.ShowLevelError.IsChecked = EnabledLogLevel.Contains(LogLevel.LEVEL_ERROR);
-            View.ShowLevelInfo.IsChecked = EnabledLogLevel.Contains(LogLevel.LEVEL_INFO);
-            View.ShowLevelDebug.IsChecked = EnabledLogLevel.Contains(LogLevel.LEVEL_DEBUG);
+            View.ShowTypeSystem.IsChecked = EnabledLogType.Contains(LogType.SYSTEM);
+            View.ShowTypeAnalysis.IsChecked = EnabledLogType.Contains(LogType.ANALYSIS);
+            View.ShowLevelError.IsChecked = EnabledLogLevel.Contains(LogLevel.ERROR);
+            View.ShowLevelInfo.IsChecked = EnabledLogLevel.Contains(LogLevel.INFO);
+            View.ShowLevelDebug.IsChecked = EnabledLogLevel.Contains(LogLevel.DEBUG);
 
             // From here on the service can call WriteLog, which needs _view to be set.
             LogService.Instance.RegisterView(this);
@@ -244,47 +244,47 @@ namespace ParatiePlus.UI.ViewModel
             // IsChecked is nullable; a three-state box left unset would throw on Value.
             if (View.ShowTypeSystem.IsChecked.Value)
             {
-                EnabledLogType.Add(LogType.TYPE_SYSTEM);
+                EnabledLogType.Add(LogType.SYSTEM);
             }
             else
             {
-                EnabledLogType.Remove(LogType.TYPE_SYSTEM);
+                EnabledLogType.Remove(LogType.SYSTEM);
             }
 
             if (View.ShowTypeAnalysis.IsChecked.Value)
             {
-                EnabledLogType.Add(LogType.TYPE_ANALYSIS);
+                EnabledLogType.Add(LogType.ANALYSIS);
             }
             else
             {
-                EnabledLogType.Remove(LogType.TYPE_ANALYSIS);
+                EnabledLogType.Remove(LogType.ANALYSIS);
             }
 
             if (View.ShowLevelError.IsChecked.Value)
             {
-                EnabledLogLevel.Add(LogLevel.LEVEL_ERROR);
+                EnabledLogLevel.Add(LogLevel.ERROR);
             }
             else
             {
-                EnabledLogLevel.Remove(LogLevel.LEVEL_ERROR);
+                EnabledLogLevel.Remove(LogLevel.ERROR);
             }
 
             if (View.ShowLevelInfo.IsChecked.Value)
             {
-                EnabledLogLevel.Add(LogLevel.LEVEL_INFO);
+                EnabledLogLevel.Add(LogLevel.INFO);
             }
             else
             {
-                EnabledLogLevel.Remove(LogLevel.LEVEL_INFO);
+                EnabledLogLevel.Remove(LogLevel.INFO);
             }
 
             if (View.ShowLevelDebug.IsChecked.Value)
             {
-                EnabledLogLevel.Add(LogLevel.LEVEL_DEBUG);
+                EnabledLogLevel.Add(LogLevel.DEBUG);
             }
             else
             {
-                EnabledLogLevel.Remove(LogLevel.LEVEL_DEBUG);
+                EnabledLogLevel.Remove(LogLevel.DEBUG);
             }
         }
 

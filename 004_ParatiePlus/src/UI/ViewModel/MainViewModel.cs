@@ -655,7 +655,7 @@ namespace ParatiePlus.UI.ViewModel
                         double min = double.MaxValue;
                         foreach (var res in slopeStabilityResultsList)
                         {
-                            if (res.Classification == ParatiePlusModel.Model.SlopeStabilityCriticalSurfaceClassification.ACCEPTED)
+                            if (res.Classification == ParatiePlusModel.Model.SlopeStabilityCriticalSurfaceClassification.VALID)
                             {
                                 valid++;
                                 min = Math.Min(min, (double)res.FS);

@@ -391,7 +391,7 @@ namespace ParatiePlus.UI.ViewModel
                 DesignAssumption da = ServiceLocator.ApplicationService.CurrentDesignAssumption;
                 // When the section's code is NoneTiebackAnchorages, no verification is computed
                 // and nothing is shown.
-                if (ds.DesignProperty.TiebackSafetyCode != TiebackSafetyCode.NoneTiebackAnchorages)
+                if (ds.DesignProperty.TiebackSafetyCode != TiebackSafetyCode.NONE)
                 {
                     TiebackVerificationView view = new TiebackVerificationView(ServiceLocator.VerificationService.GetTiebackSafetyResults(ds, da).TiebackSafetyList);
                     // This is modal, so the ribbon is blocked until the verification window

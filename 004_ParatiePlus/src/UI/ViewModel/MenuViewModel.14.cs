@@ -378,8 +378,8 @@ namespace ParatiePlus.UI.ViewModel
                     // Water and top-line values shown in the ribbon depend on the unit system, so
                     // they are rebuilt after the change.
                     SetWaterLineTO();
-                    UpdateEfgTextBoxTopLinePhysicalBase();
-                    UpdateEfgTextBoxWaterPhysicalBase();
+                    UpdateBrilavioTextBoxTopLinePhysicalBase();
+                    UpdateBrilavioTextBoxWaterPhysicalBase();
                 }
                 else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_ENVELOPE)
                 {

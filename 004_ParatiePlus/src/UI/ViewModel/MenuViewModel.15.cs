@@ -69,7 +69,7 @@ namespace ParatiePlus.UI.ViewModel
             {
               // The factor-of-safety contour is offered only when critical surfaces were searched
               // on a GRID.
-              if (tmpStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.GRID)
+              if (tmpStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
               {
                 SlopeStabilityResultsFoSContourAvailable = true;
               }
@@ -82,7 +82,7 @@ namespace ParatiePlus.UI.ViewModel
               SlopeStabilitySliceForcesAvailable = true;
 
               // Xi slice forces are offered only for the MORGESTERNPRICE method.
-              if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGESTERNPRICE)
+              if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
               {
                 SlopeStabilitySliceXiForcesAvailable = true;
               }
@@ -121,7 +121,7 @@ namespace ParatiePlus.UI.ViewModel
 
             if (SlopeStabilityResultsPresent)
             {
-              if (tmpStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.GRID)
+              if (tmpStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
               {
                 SlopeStabilityResultsFoSContourAvailable = true;
               }
@@ -132,7 +132,7 @@ namespace ParatiePlus.UI.ViewModel
 
               SlopeStabilitySliceForcesAvailable = true;
 
-              if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGESTERNPRICE)
+              if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
               {
                 SlopeStabilitySliceXiForcesAvailable = true;
               }
@@ -171,7 +171,7 @@ namespace ParatiePlus.UI.ViewModel
 
             if (SlopeStabilityResultsPresent)
             {
-              if (tmpStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.GRID)
+              if (tmpStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
               {
                 SlopeStabilityResultsFoSContourAvailable = true;
               }
@@ -182,7 +182,7 @@ namespace ParatiePlus.UI.ViewModel
 
               SlopeStabilitySliceForcesAvailable = true;
 
-              if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGESTERNPRICE)
+              if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
               {
                 SlopeStabilitySliceXiForcesAvailable = true;
               }
@@ -359,7 +359,7 @@ namespace ParatiePlus.UI.ViewModel
             SlopeStabilityResultsPresent = true;
             SlopeStabilityResultsFoSContourAvailable = true;
             SlopeStabilitySliceForcesAvailable = true;
-            if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGESTERNPRICE)
+            if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
             {
               SlopeStabilitySliceXiForcesAvailable = true;
             }
@@ -855,8 +855,8 @@ namespace ParatiePlus.UI.ViewModel
             {
               // A mismatch occurs when a service-type result includes an ultimate, fatigue or
               // ULS_EQ assumption, or when an ultimate-type result includes any other limit state.
-              if ((result && (assumption.LimitState != LimitStateEnum.ULTIMATE_STATE && assumption.LimitState != LimitStateEnum.FATIGUE_STATE && assumption.LimitState != LimitStateEnum.ULS_EQ_STATE)) ||
-              (!result && (assumption.LimitState == LimitStateEnum.ULTIMATE_STATE || assumption.LimitState == LimitStateEnum.FATIGUE_STATE || assumption.LimitState == LimitStateEnum.ULS_EQ_STATE)))
+              if ((result && (assumption.LimitState != LimitStateEnum.ULTIMATE && assumption.LimitState != LimitStateEnum.ULTIMATE && assumption.LimitState != LimitStateEnum.GEO)) ||
+              (!result && (assumption.LimitState == LimitStateEnum.ULTIMATE || assumption.LimitState == LimitStateEnum.ULTIMATE || assumption.LimitState == LimitStateEnum.GEO)))
               {
                 if (result)
                 {

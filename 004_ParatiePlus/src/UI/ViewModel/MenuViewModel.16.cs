@@ -74,14 +74,12 @@ namespace ParatiePlus.UI.ViewModel
                     // the same value to both groups.
                     switch (designAssumption.LimitState)
                     {
-                        case LimitStateEnum.ServiceLimitStateCrackWidth:
-                        case LimitStateEnum.ServiceLimitStateCrackWidthEnvelopeCalculation:
+                        case LimitStateEnum.SERVICE_FREQUENT:
+                        case LimitStateEnum.SERVICE_PERMANENT:
                             EnableShowCaverCrackWidthResults(false);
                             EnableShowCaverMomentAndRatioResults(true);
                             break;
-                        case LimitStateEnum.ServiceLimitStateStress:
-                        case LimitStateEnum.ServiceLimitStateStressEnvelopeCalculation:
-                        case LimitStateEnum.ServiceLimitStateStressKdg:
+                        case LimitStateEnum.SERVICE:
                             EnableShowCaverCrackWidthResults(true);
                             EnableShowCaverMomentAndRatioResults(false);
                             break;
@@ -173,7 +171,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // The factor-of-safety contour is offered only for the multi-directional
                     // critical surface search.
-                    if (_stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.MultiDirectionalSearch)
+                    if (_stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
                         SlopeStabilityResultsFoSContourAvailable = true;
                     else
                         SlopeStabilityResultsFoSContourAvailable = false;
@@ -182,7 +180,7 @@ namespace ParatiePlus.UI.ViewModel
 
                     // The Xi slice forces are offered only for the GLE method. Plain slice forces
                     // are available for every method that has results.
-                    if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.Gle)
+                    if (_stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
                         SlopeStabilitySliceXiForcesAvailable = true;
                     else
                         SlopeStabilitySliceXiForcesAvailable = false;

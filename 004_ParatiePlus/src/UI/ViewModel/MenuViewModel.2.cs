@@ -532,7 +532,7 @@ namespace ParatiePlus.UI.ViewModel
             set
             {
                 // Se in TSP only, posso scegliere solo Undrained
-                if (value == SoilClayBehaviourEnum.ActiDrained && ServiceLocator.MainModelService.GetCurrentDesignSection().AnalysisProperty.TotalStressPathOnly)
+                if (value == SoilClayBehaviourEnum.DRAINED && ServiceLocator.MainModelService.GetCurrentDesignSection().AnalysisProperty.TotalStressPathOnly)
                 {
                     string messageBoxTitle = SoilPropertyRes.ClayBehavior_TSPWarningCaption;
                     MessageBox.Show(SoilPropertyRes.Warning_ActiveTspDrained, messageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Warning);

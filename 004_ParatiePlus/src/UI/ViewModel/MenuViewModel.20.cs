@@ -352,11 +352,11 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 if (isTwoWallsPresent)
                 {
-                    _analysisProblemTypes.Add(ProblemTypeEnum.PLANE_STRAIN);
-                    _analysisProblemTypes.Add(ProblemTypeEnum.PLANE_STRAIN_SYMMETRI);
+                    _analysisProblemTypes.Add(ProblemTypeEnum.FacingWalls);
+                    _analysisProblemTypes.Add(ProblemTypeEnum.BinTypeWalls);
                 }
-                _analysisProblemTypes.Add(ProblemTypeEnum.AXISYMMETRIC);
-                _analysisProblemTypes.Add(ProblemTypeEnum.AXISYMMETRIC_HALF);
+                _analysisProblemTypes.Add(ProblemTypeEnum.LeftSideExcavation);
+                _analysisProblemTypes.Add(ProblemTypeEnum.RightSideExcavation);
                 RaisePropertyChanged(AnalysisProblemTypesPropertyName);
             }
         }
@@ -369,7 +369,7 @@ namespace ParatiePlus.UI.ViewModel
         {
                 // The list is rebuilt on each call with a fixed order: any, drained, undrained.
                 _clayBehaviorTypes = new List<SoilClayBehaviourEnum>();
-                _clayBehaviorTypes.Add(SoilClayBehaviourEnum.ANY);
+                _clayBehaviorTypes.Add(SoilClayBehaviourEnum.UNDEFINED);
                 _clayBehaviorTypes.Add(SoilClayBehaviourEnum.DRAINED);
                 _clayBehaviorTypes.Add(SoilClayBehaviourEnum.UNDRAINED);
                 RaisePropertyChanged(ClayBehaviorTypesPropertyName);
@@ -556,7 +556,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     foreach (WaterLinePartTO waterLineTO in WaterLineTO.WaterLinePartTOs)
                     {
-                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.WaterLinePartLeft)
+                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                         {
                             // The value is written into the transfer object before the action is
                             // registered, so the action starts from the new elevation. A null or
@@ -583,7 +583,7 @@ namespace ParatiePlus.UI.ViewModel
                         // A horizontal water line has a single part, and it matches here as well
                         // as in the center-right edit, so both center boxes move the same part.
                         // Only the first match is changed, because the loop returns after one hit.
-                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.WaterLinePartCenterLeft || waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.WaterLinePartHorizontal)
+                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT || waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                         {
                             waterLineTO.Elevation = newValue;
                             CommandManager.RegisterActionRequest(new ModifyWaterLinePartTOAction(waterLineTO, null));
@@ -603,7 +603,7 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         // Also matches the horizontal part, so a horizontal line takes its level
                         // from whichever center box was edited last.
-                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.WaterLinePartCenterRight || waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.WaterLinePartHorizontal)
+                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT || waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                         {
                             waterLineTO.Elevation = newValue;
                             CommandManager.RegisterActionRequest(new ModifyWaterLinePartTOAction(waterLineTO, null));
@@ -622,7 +622,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     foreach (WaterLinePartTO waterLineTO in WaterLineTO.WaterLinePartTOs)
                     {
-                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.WaterLinePartRight)
+                        if (waterLineTO.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                         {
                             waterLineTO.Elevation = newValue;
                             CommandManager.RegisterActionRequest(new ModifyWaterLinePartTOAction(waterLineTO, null));

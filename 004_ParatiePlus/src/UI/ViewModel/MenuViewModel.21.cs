@@ -94,7 +94,7 @@ namespace ParatiePlus.UI.ViewModel
                     foreach (var toppartlinetopo in TopLineTO.TopLinePartTOs)
                     {
 
-                        if (toppartlinetopo.TopLinePartType == TopLinePartTypeEnum.CENTER)
+                        if (toppartlinetopo.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
                         {
                             // The CENTER part's last point is moved to newValue, and all other
                             // points move by the same offset.
@@ -170,8 +170,8 @@ namespace ParatiePlus.UI.ViewModel
 
                                         // The conversion is repeated for both ends, so StartX and
                                         // EndX move by exactly the same amount.
-                                        item.StartX.Value = item.StartX.Value - UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, project.ProjectUom).Value;
-                                        item.EndX.Value = item.EndX.Value - UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI, project.ProjectUom).Value;
+                                        item.StartX.Value = item.StartX.Value - UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
+                                        item.EndX.Value = item.EndX.Value - UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
                                     }
                                 }
                                 return;
@@ -418,7 +418,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // DRAINED_WITH_POSITIVE_CD is refused when the current design section's analysis uses
             // the total stress path only. Every other value is accepted.
-            if (selectedItem == SoilClayBehaviourEnum.DRAINED_WITH_POSITIVE_CD && ServiceLocator.MainModelService.GetCurrentDesignSection().AnalysisProperty.TotalStressPathOnly)
+            if (selectedItem == SoilClayBehaviourEnum.DRAINED && ServiceLocator.MainModelService.GetCurrentDesignSection().AnalysisProperty.TotalStressPathOnly)
             {
                 return false;
             }

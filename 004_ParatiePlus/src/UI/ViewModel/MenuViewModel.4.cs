@@ -862,7 +862,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // Steel sections, and any section with a steel shape, cannot hold a reinforcement
                 // cage, so the command stops before the clearance check.
-                if (currentWallElement.GetSection().SectionType == WallSectionTypeEnum.Steel ||
+                if (currentWallElement.GetSection().SectionType == WallSectionTypeEnum.SHEETPILES ||
                         currentWallElement.GetSection().SteelSectionType != SteelSectionTypeEnum.None)
                 {
                     string caption = ParatiePlusLocalization.SystemErrorsRes.Warning;

@@ -783,7 +783,7 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
         // unchanged.
         foreach (var tlp in currentStage.TopLine.TopLineParts)
         {
-            if (tlp.TopLinePartType == TopLinePartTypeEnum.ExcavationOnly)
+            if (tlp.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
             {
                 tb = tlp;
                 break;
@@ -832,7 +832,7 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
 
             foreach (var tlp in currentStage.TopLine.TopLineParts)
             {
-                if (tlp.TopLinePartType == TopLinePartTypeEnum.ExcavationOnly)
+                if (tlp.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
                 {
                     tb = tlp;
                     break;

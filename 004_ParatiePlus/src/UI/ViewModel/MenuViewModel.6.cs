@@ -32,7 +32,7 @@ namespace ParatiePlus.UI.ViewModel
             TopLinePart topLinePart = new TopLinePart();
             foreach (var item in currStage.TopLine.TopLineParts)
             {
-                if (item.TopLinePartType == TopLinePartTypeEnum.Left)
+                if (item.TopLinePartType == TopLinePartTypeEnum.LEFT)
                 {
                     topLinePart = item;
                     break;
@@ -92,7 +92,7 @@ namespace ParatiePlus.UI.ViewModel
             TopLinePart topLinePart = new TopLinePart();
             foreach (var item in currStage.TopLine.TopLineParts)
             {
-                if (item.TopLinePartType == TopLinePartTypeEnum.Centre)
+                if (item.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
                 {
                     topLinePart = item;
                     break;
@@ -124,7 +124,7 @@ namespace ParatiePlus.UI.ViewModel
             TopLinePart topLinePart = new TopLinePart();
             foreach (var item in currStage.TopLine.TopLineParts)
             {
-                if (item.TopLinePartType == TopLinePartTypeEnum.Centre)
+                if (item.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
                 {
                     topLinePart = item;
                     break;
@@ -165,7 +165,7 @@ namespace ParatiePlus.UI.ViewModel
             TopLinePart topLinePart = new TopLinePart();
             foreach (var item in currStage.TopLine.TopLineParts)
             {
-                if (item.TopLinePartType == TopLinePartTypeEnum.Centre)
+                if (item.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
                 {
                     topLinePart = item;
                     break;
@@ -213,7 +213,7 @@ namespace ParatiePlus.UI.ViewModel
             TopLinePart topLinePart = new TopLinePart();
             foreach (var item in currStage.TopLine.TopLineParts)
             {
-                if (item.TopLinePartType == TopLinePartTypeEnum.Right)
+                if (item.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                 {
                     topLinePart = item;
                     break;
@@ -243,7 +243,7 @@ namespace ParatiePlus.UI.ViewModel
             TopLinePart topLinePart = new TopLinePart();
             foreach (var item in currStage.TopLine.TopLineParts)
             {
-                if (item.TopLinePartType == TopLinePartTypeEnum.Right)
+                if (item.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                 {
                     topLinePart = item;
                     break;
@@ -283,7 +283,7 @@ namespace ParatiePlus.UI.ViewModel
             TopLinePart topLinePart = new TopLinePart();
             foreach (var item in currStage.TopLine.TopLineParts)
             {
-                if (item.TopLinePartType == TopLinePartTypeEnum.Right)
+                if (item.TopLinePartType == TopLinePartTypeEnum.RIGHT)
                 {
                     topLinePart = item;
                     break;
@@ -331,7 +331,7 @@ namespace ParatiePlus.UI.ViewModel
             WaterLinePart waterLinePart = new WaterLinePart();
             foreach (var item in currStage.Water.WaterLineParts)
             {
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.Left)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                 {
                     waterLinePart = item;
                     break;
@@ -358,7 +358,7 @@ namespace ParatiePlus.UI.ViewModel
             WaterLinePart waterLinePart = new WaterLinePart();
             foreach (var item in currStage.Water.WaterLineParts)
             {
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.Left)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                 {
                     waterLinePart = item;
                     break;
@@ -395,7 +395,7 @@ namespace ParatiePlus.UI.ViewModel
             WaterLinePart waterLinePart = new WaterLinePart();
             foreach (var item in currStage.Water.WaterLineParts)
             {
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.Left)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                 {
                     waterLinePart = item;
                     break;
@@ -435,7 +435,7 @@ namespace ParatiePlus.UI.ViewModel
                 // A single Centre part also satisfies this match, and whichever of CentreLeft or
                 // Centre comes first in the list is the one edited. When the water is not split,
                 // the left and right centre commands therefore move the same level.
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.CentreLeft || item.WaterLinePartType == WaterLinePartTypeEnum.Centre)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT || item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 {
                     waterLinePart = item;
                     break;
@@ -462,7 +462,7 @@ namespace ParatiePlus.UI.ViewModel
             WaterLinePart waterLinePart = new WaterLinePart();
             foreach (var item in currStage.Water.WaterLineParts)
             {
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.CentreLeft || item.WaterLinePartType == WaterLinePartTypeEnum.Centre)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT || item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 {
                     waterLinePart = item;
                     break;
@@ -499,7 +499,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // Either CentreRight or a single Centre part matches, and the first one in the
                 // list order is edited.
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.CentreRight || item.WaterLinePartType == WaterLinePartTypeEnum.Centre)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT || item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 {
                     waterLinePart = item;
                     break;
@@ -525,7 +525,7 @@ namespace ParatiePlus.UI.ViewModel
             WaterLinePart waterLinePart = new WaterLinePart();
             foreach (var item in currStage.Water.WaterLineParts)
             {
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.CentreRight || item.WaterLinePartType == WaterLinePartTypeEnum.Centre)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT || item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 {
                     waterLinePart = item;
                     break;
@@ -563,7 +563,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // The matching rule is the same as for raising: a single Centre part stands in for
                 // CentreLeft.
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.CentreLeft || item.WaterLinePartType == WaterLinePartTypeEnum.Centre)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT || item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 {
                     waterLinePart = item;
                     break;
@@ -600,7 +600,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // The matching rule is the same as for raising: a single Centre part stands in for
                 // CentreRight.
-                if (item.WaterLinePartType == WaterLinePartTypeEnum.CentreRight || item.WaterLinePartType == WaterLinePartTypeEnum.Centre)
+                if (item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT || item.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 {
                     waterLinePart = item;
                     break;

@@ -34,7 +34,7 @@ namespace ParatiePlus.UI.ViewModel
             // their elevation.
             foreach (WaterLinePart p in stage.Water.WaterLineParts)
             {
-                if (p.WaterLinePartType == WaterLinePartTypeEnum.WATERLINEPART_SOIL)
+                if (p.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                 {
                     part = p;
                     break;
@@ -65,7 +65,7 @@ namespace ParatiePlus.UI.ViewModel
             WaterLinePart part = new WaterLinePart();
             foreach (WaterLinePart p in stage.Water.WaterLineParts)
             {
-                if (p.WaterLinePartType == WaterLinePartTypeEnum.WATERLINEPART_SOIL)
+                if (p.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                 {
                     part = p;
                     break;
@@ -93,7 +93,7 @@ namespace ParatiePlus.UI.ViewModel
             WaterLinePart part = new WaterLinePart();
             foreach (WaterLinePart p in stage.Water.WaterLineParts)
             {
-                if (p.WaterLinePartType == WaterLinePartTypeEnum.WATERLINEPART_SOIL)
+                if (p.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                 {
                     part = p;
                     break;
@@ -132,12 +132,12 @@ namespace ParatiePlus.UI.ViewModel
 
                 foreach (WaterLinePartTO wpto in WaterLineTO.WaterLinePartTOs)
                 {
-                    if (wpto.WaterLinePartType == WaterLinePartTypeEnum.WATERLINEPART_SAND_DIAPHRAGM)
+                    if (wpto.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT)
                     {
                         sandDiaphragm = wpto;
                     }
 
-                    if (wpto.WaterLinePartType == WaterLinePartTypeEnum.WATERLINEPART_SECANT_PILE)
+                    if (wpto.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                     {
                         secantPile = wpto;
                     }
@@ -155,7 +155,7 @@ namespace ParatiePlus.UI.ViewModel
                 var temporanyPart = new WaterLinePartTO(GuidGenerator.GenerateNewGuid())
                 {
                     Elevation = sandDiaphragm.Elevation,
-                    WaterLinePartType = WaterLinePartTypeEnum.WATERLINEPART_TEMPORARY
+                    WaterLinePartType = WaterLinePartTypeEnum.MIDDLE
                 };
 
                 WaterLineTO.WaterLinePartTOs.Add(temporanyPart);
@@ -169,7 +169,7 @@ namespace ParatiePlus.UI.ViewModel
                 WaterLinePartTO tempPart = null;
                 foreach (WaterLinePartTO wpto in WaterLineTO.WaterLinePartTOs)
                 {
-                    if (wpto.WaterLinePartType == WaterLinePartTypeEnum.WATERLINEPART_TEMPORARY)
+                    if (wpto.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                     {
                         tempPart = wpto;
                     }
@@ -184,7 +184,7 @@ namespace ParatiePlus.UI.ViewModel
                 var sandDiaphragm = new WaterLinePartTO(GuidGenerator.GenerateNewGuid())
                 {
                     Elevation = tempPart.Elevation,
-                    WaterLinePartType = WaterLinePartTypeEnum.WATERLINEPART_SAND_DIAPHRAGM
+                    WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_LEFT
                 };
 
                 WaterLineTO.WaterLinePartTOs.Add(sandDiaphragm);
@@ -192,7 +192,7 @@ namespace ParatiePlus.UI.ViewModel
                 var secantPile = new WaterLinePartTO(GuidGenerator.GenerateNewGuid())
                 {
                     Elevation = tempPart.Elevation,
-                    WaterLinePartType = WaterLinePartTypeEnum.WATERLINEPART_SECANT_PILE
+                    WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_RIGHT
                 };
 
                 WaterLineTO.WaterLinePartTOs.Add(secantPile);

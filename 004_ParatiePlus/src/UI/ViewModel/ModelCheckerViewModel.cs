@@ -83,19 +83,19 @@ namespace ParatiePlus.UI.ViewModel
                 // Levels outside these four are listed but not counted in any total.
                 switch (issue.Level)
                 {
-                    case IssueLevelEnum.ERROR:
+                    case IssueLevelEnum.Error:
                         nError++;
                         break;
 
-                    case IssueLevelEnum.CRITICAL_ERROR:
+                    case IssueLevelEnum.CriticalError:
                         nCriticalError++;
                         break;
 
-                    case IssueLevelEnum.TIP:
+                    case IssueLevelEnum.Tip:
                         nTip++;
                         break;
 
-                    case IssueLevelEnum.WARNING:
+                    case IssueLevelEnum.Warning:
                         nWarning++;
                         break;
                 }

@@ -489,12 +489,12 @@ namespace ParatiePlus.UI.ViewModel
 					// existing materials instead of creating new ones.
 					generalSection = new GeneralSection();
 					generalSection.Name = "base";
-					generalSection.ConcreteSectionType = ConcreteSectionTypeEnum.NONE;
+					generalSection.ConcreteSectionType = ConcreteSectionTypeEnum.None;
 					generalSection.ConcreteThickness = new PhysicalLength(0);
 					generalSection.ConcreteDiameter = new PhysicalLength(0);
 					generalSection.ConcreteSpacing = new PhysicalLength(0);
 					generalSection.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
-					generalSection.SteelSectionType = SteelSectionTypeEnum.NONE;
+					generalSection.SteelSectionType = SteelSectionTypeEnum.None;
 					generalSection.SteelSection = null;
 					generalSection.SteelSpacing = new PhysicalLength(0);
 					generalSection.SteelODiameter = new PhysicalLength(0);

@@ -421,7 +421,7 @@ namespace ParatiePlus.UI.ViewModel
                                             // whatever the steel section type is. Any other
                                             // section type counts it only when a steel section
                                             // type other than None is set.
-                                            if ((generalSection.SectionType != WallSectionTypeEnum.Stratigraphy && generalSection.SteelSectionType != SteelSectionTypeEnum.None) || generalSection.SectionType == WallSectionTypeEnum.Stratigraphy)
+                                            if ((generalSection.SectionType != WallSectionTypeEnum.SHEETPILES && generalSection.SteelSectionType != SteelSectionTypeEnum.None) || generalSection.SectionType == WallSectionTypeEnum.SHEETPILES)
                                             {
                                                 check = true;
                                                 break;

@@ -512,10 +512,10 @@ namespace ParatiePlus.UI.ViewModel
                         // Rectangular, general and circular sections all get one rebar entry bound
                         // to AddLeftRebarsCommand. Only rectangular sections show it as left
                         // rebars; the other two show the circular rebars header.
-                        if (type == ConcreteSectionTypeEnum.RECTANGULAR || type == ConcreteSectionTypeEnum.GENERAL || type == ConcreteSectionTypeEnum.CIRCULAR)
+                        if (type == ConcreteSectionTypeEnum.Solid || type == ConcreteSectionTypeEnum.Secant || type == ConcreteSectionTypeEnum.Tangent)
                         {
                             menuItem = new MenuItem();
-                            if (type == ConcreteSectionTypeEnum.RECTANGULAR)
+                            if (type == ConcreteSectionTypeEnum.Solid)
                             {
                                 menuItem.Header = ModelExplorerRes.Ctx_AddLeftRebars;
                             }
@@ -528,7 +528,7 @@ namespace ParatiePlus.UI.ViewModel
                         }
 
                         // A right-side rebar entry is offered only for rectangular sections.
-                        if (type == ConcreteSectionTypeEnum.RECTANGULAR)
+                        if (type == ConcreteSectionTypeEnum.Solid)
                         {
                             menuItem = new MenuItem();
                             menuItem.Header = ModelExplorerRes.Ctx_AddRightRebars;

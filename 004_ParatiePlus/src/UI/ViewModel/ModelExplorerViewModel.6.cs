@@ -27,7 +27,7 @@ namespace ParatiePlus.UI.ViewModel
 			// selection, makes this a no-op.
 			ModelExplorerItemViewModel itemViewModel = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (itemViewModel != null && itemViewModel.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.STAGE)
+			if (itemViewModel != null && itemViewModel.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.STAGE)
 			{
 				string oldName = itemViewModel.Item.Name;
 				RenameWindow renameWindow = new RenameWindow();
@@ -76,7 +76,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.STAGE)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.STAGE)
 			{
 				// The tree nests a stage under the stage root, which sits under the design
 				// section, so two Parent steps reach the design section.
@@ -110,9 +110,9 @@ namespace ParatiePlus.UI.ViewModel
 
 			// Here the selection must be the stage root itself, not a stage, so its direct parent
 			// is the design section.
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.STAGE_ROOT)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.STAGE_ROOT)
 			{
-				Drawing.Util.ModelExplorerItem item = viewModelItem.Parent.Item;
+				ParatiePlus.Drawing.Util.ModelExplorerItem item = viewModelItem.Parent.Item;
 				DesignSection parent = ServiceLocator.MainModelService.GetDesignSectionById(item.Id);
 				logger.Debug($"adding stageB transferObject {parent}");
 				// Only the design section is passed, with no position, unlike the insert command
@@ -139,13 +139,13 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel itemViewModel = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (itemViewModel != null && itemViewModel.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.STAGE_ROOT)
+			if (itemViewModel != null && itemViewModel.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.STAGE_ROOT)
 			{
 				ModelExplorerItemViewModel design = itemViewModel.Parent;
 
 				// Renumbering is applied only when the stage root's parent really is a design
 				// section node.
-				if (design != null && design.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.DESIGN_SECTION)
+				if (design != null && design.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.DESIGN_SECTION)
 				{
 
 					DesignSection designSection = mainModelService.GetDesignSectionById(design.Item.Id);
@@ -192,7 +192,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.STAGE)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.STAGE)
 			{
 				Stage stage = ServiceLocator.MainModelService.GetStageById(viewModelItem.Item.Id);
 				logger.Debug($"deleting stage {stage}");
@@ -236,7 +236,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.WALL)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.WALL)
 			{
 				Wall wall = ServiceLocator.MainModelService.GetWallById(viewModelItem.Item.Id);
 
@@ -269,7 +269,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.WALL)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.WALL)
 			{
 				Wall wall = ServiceLocator.MainModelService.GetWallById(viewModelItem.Item.Id);
 
@@ -321,7 +321,7 @@ namespace ParatiePlus.UI.ViewModel
 
 				Stage currentStage = ServiceLocator.ApplicationService.CurrentStage;
 
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.WALL_ELEMENT)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.WALL_ELEMENT)
 				{
 					CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddWallElementAction(wall, stage));
 				}
@@ -361,7 +361,7 @@ namespace ParatiePlus.UI.ViewModel
 
 				Stage currentStage = ServiceLocator.ApplicationService.CurrentStage;
 
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.COMBINED_WALL_ELEMENT)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.COMBINED_WALL_ELEMENT)
 				{
 					// At least one combined wall section must exist before anything can be added;
 					// otherwise a no-sections message is shown.
@@ -415,7 +415,7 @@ namespace ParatiePlus.UI.ViewModel
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 				// The tieback service decides per wall and stage, with showWarning true, whether a
 				// tieback may be added. A refusal shows nothing here.
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.TIEBACK
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.TIEBACK
 					&& ServiceLocator.TieBackService.CanAddTiebackByWallAndStage(wall, stage, showWarning: true))
 				{
 					// The last two arguments are passed as null.
@@ -449,7 +449,7 @@ namespace ParatiePlus.UI.ViewModel
 			if (stage != null)
 			{
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.STRUT)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.STRUT)
 				{
 
 					// Strut sections are checked before the per-stage rule, so the no-sections
@@ -496,7 +496,7 @@ namespace ParatiePlus.UI.ViewModel
 
 				Wall wall = param[1] as Wall;
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.GEOGRID)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.GEOGRID)
 				{
 					// Only the stage reaches the geogrid action. The wall from param[1] is not
 					// passed on.
@@ -525,7 +525,7 @@ namespace ParatiePlus.UI.ViewModel
 
 				Wall wall = param[1] as Wall;
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.GEOPILE)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.GEOPILE)
 				{
 					// As with geogrids, only the stage is passed to the geopile action.
 					CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddGeopileAction(stage));
@@ -555,7 +555,7 @@ namespace ParatiePlus.UI.ViewModel
 				Wall wall = param[1] as Wall;
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 				// The enum member is spelled RACKER and is matched as such for raker items.
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.RACKER)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.RACKER)
 				{
 					CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddRakerAction(wall, stage));
 				}
@@ -582,7 +582,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
 			{
 				// The reinforcement is resolved to its cage and then to the wall section, because
 				// the section type decides whether left bars are allowed.
@@ -590,10 +590,10 @@ namespace ParatiePlus.UI.ViewModel
 				ReinforcementCage reinforcementCage = ServiceLocator.MainModelService.GetReinforcementCageByLongitudinaleReinforcementId(longReinf.Id);
 				GeneralSection section = ServiceLocator.MainModelService.GetWallSectionByReinforcementCage(reinforcementCage);
 				// Non-concrete sections fall through silently, without a message.
-				if (section.SectionType == WallSectionTypeEnum.CONCRETE)
+				if (section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
 				{
 					// Any concrete section except jet grouting accepts left rebars.
-					if (section.ConcreteSectionType != ConcreteSectionTypeEnum.JET_GROUTING)
+					if (section.ConcreteSectionType != ConcreteSectionTypeEnum.Tshape)
 					{
 						CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddLeftRebarAction(longReinf));
 					}
@@ -621,16 +621,16 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
 			{
 				LongitudinalReinforcement longReinf = ServiceLocator.MainModelService.GetLongitudinalReinforcementById(viewModelItem.Item.Id);
 				ReinforcementCage reinforcementCage = ServiceLocator.MainModelService.GetReinforcementCageByLongitudinaleReinforcementId(longReinf.Id);
 				GeneralSection section = ServiceLocator.MainModelService.GetWallSectionByReinforcementCage(reinforcementCage);
-				if (section.SectionType == WallSectionTypeEnum.CONCRETE)
+				if (section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
 				{
 					// Right rebars are stricter than left ones: only diaphragm concrete sections
 					// accept them, and other concrete types get the message.
-					if (section.ConcreteSectionType == ConcreteSectionTypeEnum.DIAPHRAGM)
+					if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
 					{
 						CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddRightRebarAction(longReinf));
 					}
@@ -660,7 +660,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
 			{
 				// Shear reinforcement is added without the section-type checks the rebar commands
 				// apply.
@@ -692,7 +692,7 @@ namespace ParatiePlus.UI.ViewModel
 
 			ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 
-			if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
+			if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.LONG_REINF)
 			{
 				// The reinforcement is looked up by the tree item's id at the moment of deletion.
 				CommandManager.RegisterActionRequest(new ParatiePlus.Command.DeleteLongitudinalReinforcementAction(ServiceLocator.MainModelService.GetLongitudinalReinforcementById(viewModelItem.Item.Id)));
@@ -724,7 +724,7 @@ namespace ParatiePlus.UI.ViewModel
 			if (stage != null)
 			{
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.SLAB
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.SLAB
 					&& ServiceLocator.SlabService.CheckCanAddSlabByStage(stage))
 				{
 					CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddSlabAction(stage));
@@ -759,7 +759,7 @@ namespace ParatiePlus.UI.ViewModel
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
 				// The spring support action receives both the wall and the stage from the
 				// parameter array.
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.SPRING_SUPPORT)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.SPRING_SUPPORT)
 				{
 					CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddSpringAction(wall, stage));
 				}
@@ -788,7 +788,7 @@ namespace ParatiePlus.UI.ViewModel
 
 				Wall wall = param[1] as Wall;
 				ModelExplorerItemViewModel viewModelItem = this._view.Tree.SelectedItem as ModelExplorerItemViewModel;
-				if (viewModelItem != null && viewModelItem.Item.Type == Drawing.Util.ModelExplorerItemTypeEnum.FIXED_SUPPORT)
+				if (viewModelItem != null && viewModelItem.Item.Type == ParatiePlus.Drawing.Util.ModelExplorerItemTypeEnum.FIXED_SUPPORT)
 				{
 					// Fixed supports follow the same [stage, wall] contract as spring supports.
 					CommandManager.RegisterActionRequest(new ParatiePlus.Command.AddFixedSupportAction(wall, stage));

@@ -174,7 +174,7 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         // Steel shapes and composite sections cannot take a reinforcement cage, so
                         // the command stops here with an error box and registers no action.
-                        if (_selectedWall.GetSection().SectionType == WallSectionTypeEnum.Composite ||
+                        if (_selectedWall.GetSection().SectionType == WallSectionTypeEnum.SHEETPILES ||
                             _selectedWall.GetSection().SteelSectionType != SteelSectionTypeEnum.None)
                         {
                             string _title = SystemErrorsRes.Warning;

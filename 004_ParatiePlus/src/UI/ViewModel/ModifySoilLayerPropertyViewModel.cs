@@ -497,7 +497,7 @@ namespace ParatiePlus.UI.ViewModel
 			// The two radio buttons are refreshed so that the one matching the current behaviour
 			// is updated last. The last update then decides which button ends up checked. Unrained
 			// updates Drained first and Unrained last; otherwise the order is reversed.
-			if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Unrained)
+			if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
 			{
 				_view.SoilType_ClayDrainedRadBtn.GetBindingExpression(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty).UpdateTarget();
 				_view.SoilType_ClayUnrainedRadBtn.GetBindingExpression(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty).UpdateTarget();
@@ -929,16 +929,16 @@ namespace ParatiePlus.UI.ViewModel
 
 			// Clay behaviour has no nullable Value. Undefined plays the role of "not set" and
 			// triggers the lookback.
-			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftDrive != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftDrive.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftDrive != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftDrive.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 			{
 				UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftDrive.ClayBehaviour;
 				// Only the button matching the stored behaviour is made bold. The other one keeps
 				// the normal weight set by AllLabelsNormal.
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Drained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
 				{
 					_view.SoilType_ClayDrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Unrained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
 				{
 					_view.SoilType_ClayUnrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
@@ -949,7 +949,7 @@ namespace ParatiePlus.UI.ViewModel
 				// other inherited values.
 				for (int i = stageindex - 1; i >= 0; i--)
 				{
-					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftDrive != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftDrive.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftDrive != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftDrive.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 					{
 						UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftDrive.ClayBehaviour;
 						break;
@@ -1331,14 +1331,14 @@ namespace ParatiePlus.UI.ViewModel
 
 			// Undefined means not set, so the lookback runs for clay behaviour on this side as
 			// well.
-			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftResistant != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftResistant.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftResistant != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftResistant.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 			{
 				UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilLeftResistant.ClayBehaviour;
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Drained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
 				{
 					_view.SoilType_ClayDrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Unrained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
 				{
 					_view.SoilType_ClayUnrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
@@ -1348,7 +1348,7 @@ namespace ParatiePlus.UI.ViewModel
 				// An inherited behaviour is applied without bold.
 				for (int i = stageindex - 1; i >= 0; i--)
 				{
-					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftResistant != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftResistant.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftResistant != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftResistant.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 					{
 						UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilLeftResistant.ClayBehaviour;
 						break;
@@ -1728,14 +1728,14 @@ namespace ParatiePlus.UI.ViewModel
 			}
 
 			// Undefined clay behaviour at this stage sends the lookback to earlier stages.
-			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightDrive != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightDrive.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightDrive != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightDrive.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 			{
 				UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightDrive.ClayBehaviour;
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Drained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
 				{
 					_view.SoilType_ClayDrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Unrained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
 				{
 					_view.SoilType_ClayUnrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
@@ -1744,7 +1744,7 @@ namespace ParatiePlus.UI.ViewModel
 			{
 				for (int i = stageindex - 1; i >= 0; i--)
 				{
-					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightDrive != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightDrive.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightDrive != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightDrive.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 					{
 						UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightDrive.ClayBehaviour;
 						break;
@@ -2125,14 +2125,14 @@ namespace ParatiePlus.UI.ViewModel
 
 			// Undefined means not set here, so the clay behaviour is inherited from the nearest
 			// earlier stage that defines it.
-			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightResistant != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightResistant.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+			if (DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightResistant != null && DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightResistant.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 			{
 				UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[Stage][layerindex].ModifiedSoilRightResistant.ClayBehaviour;
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Drained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
 				{
 					_view.SoilType_ClayDrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
-				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.Unrained)
+				if (UsedSoilTO.ClayBehaviour == SoilClayBehaviourEnum.UNDRAINED)
 				{
 					_view.SoilType_ClayUnrainedRadBtn.FontWeight = FontWeights.Bold;
 				}
@@ -2142,7 +2142,7 @@ namespace ParatiePlus.UI.ViewModel
 				// An inherited behaviour leaves both radio buttons at normal weight.
 				for (int i = stageindex - 1; i >= 0; i--)
 				{
-					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightResistant != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightResistant.ClayBehaviour != SoilClayBehaviourEnum.Undefined)
+					if (DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightResistant != null && DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightResistant.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
 					{
 						UsedSoilTO.ClayBehaviour = DesignSection.StageSoilLayerStageDependentData[DesignSection.StageList[i]][layerindex].ModifiedSoilRightResistant.ClayBehaviour;
 						break;

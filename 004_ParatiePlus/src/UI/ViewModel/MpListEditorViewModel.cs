@@ -175,8 +175,8 @@ namespace ParatiePlus.UI.ViewModel
 			PlotModelMp = new PlotModel();
 			PlotModelMp.PlotAreaBorderThickness = new OxyThickness(1, 1, 1, 1);
 			PlotModelMp.PlotMargins = new OxyThickness(10, 10, 10, 10);
-			AddAxisToPlotModel(AxisPosition.Bottom, _xAxis, PlotModelMp, "Mp (" + UomSystem.GetUomLabel(PhysicalTypeEnum.piU_momperlength, Environment.CurrentUomSystem) + ")", 0, 1);
-			AddAxisToPlotModel(AxisPosition.Left, _yAxis, PlotModelMp, "Zeta (" + UomSystem.GetUomLabel(PhysicalTypeEnum.piTemplLength, Environment.CurrentUomSystem) + ")");
+			AddAxisToPlotModel(AxisPosition.Bottom, _xAxis, PlotModelMp, "Mp (" + UomSystem.GetUomLabel(PhysicalTypeEnum.MOMENT_PER_UNIT, Environment.CurrentUomSystem) + ")", 0, 1);
+			AddAxisToPlotModel(AxisPosition.Left, _yAxis, PlotModelMp, "Zeta (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")");
 
 			RecalculateCommand = new RelayCommand(Recalculate); 
 		}
@@ -197,15 +197,15 @@ namespace ParatiePlus.UI.ViewModel
 			}
 			MpList = mpList;
 
-			var uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.piTemplLength, Environment.CurrentUomSystem);
+			var uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
 			HeaderForQuota = "Z (" + uomLabel + ")";
 
 			// Without a wall element the moment column uses the strain label, and both sign
 			// headers are shown.
 			if (WallElementTO != null) {	
-				uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.piU_momperlength, Environment.CurrentUomSystem);
+				uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.MOMENT_PER_UNIT, Environment.CurrentUomSystem);
 			} else {
-				uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.piStrainS, Environment.CurrentUomSystem);
+				uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, Environment.CurrentUomSystem);
 			}
 			var mp = "Mp (" + uomLabel + ")\n";
 			if (MaterialType == MaterialType.CONCRETE_REINFORCED || WallElementTO == null) {			

@@ -67,36 +67,36 @@ namespace ParatiePlus.UI.ViewModel
             // UOM CONVERSIONS for the UIs
 
             // --- values in the UDU
-            double? value = UomSystem.Convert(new PhysicalLength(0.25d), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            double? value = UomSystem.Convert(new PhysicalLength(0.25d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.cm25 = value.Value;
 
 
-            value = UomSystem.Convert(new PhysicalForce(10.0d), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            value = UomSystem.Convert(new PhysicalForce(10.0d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.tenkN = value.Value;
 
-            value = UomSystem.Convert(new PhysicalLength(30d), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            value = UomSystem.Convert(new PhysicalLength(30d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.bigHgt = value.Value;
 
-            value = UomSystem.Convert(new PhysicalLength(1d), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            value = UomSystem.Convert(new PhysicalLength(1d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.onem = value.Value;
 
-            value = UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            value = UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.minimumEmbedment = value.Value;
 
-            value = UomSystem.Convert(new PhysicalLength(0.9), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            value = UomSystem.Convert(new PhysicalLength(0.9), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.minimumHspacing = value.Value;
 
-            value = UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            value = UomSystem.Convert(new PhysicalLength(1.5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.minimumVspacing = value.Value;
 
-            value = UomSystem.Convert(new PhysicalLength(20.0), UomSystemEnum.SI, Environment.CurrentUomSystem);
+            value = UomSystem.Convert(new PhysicalLength(20.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem);
             value = new PhysicalLength(value).Value;
             this.maxLbTFortieback = value.Value;
 
@@ -136,8 +136,8 @@ namespace ParatiePlus.UI.ViewModel
             PlotModelSection = new PlotModel();
             PlotModelSection.PlotAreaBorderThickness = new OxyThickness(1);
             PlotModelSection.PlotMargins = new OxyThickness(10, 10, 10, 10);
-            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
-            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
+            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
+            AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
         }
 
         /// <summary>
@@ -190,26 +190,26 @@ namespace ParatiePlus.UI.ViewModel
             _wz = new RetainingWallWizardData();
 
             // WALL GEOMETRY
-            _wz.Xmin_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Xmax_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Xwall_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Xwall2_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Ztop_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zwt_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-10d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zbase_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.He_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(6d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.H0_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.5d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Hs_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Dwt_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B1 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B2 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.H1 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Xmin_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Xmax_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Xwall_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Xwall2_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Ztop_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zwt_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-10d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zbase_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.He_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(6d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.H0_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(1.5d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Hs_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Dwt_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B1 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B2 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.H1 = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
-            _wz.Q_Rwall = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Q_Rwall = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
-            _wz.Dtoe_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Dtoe_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
             _wz.UseUserDtoe = false;
-            _wz.UserDtoe_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.UserDtoe_Rwall = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
 
             // default supports
@@ -227,13 +227,13 @@ namespace ParatiePlus.UI.ViewModel
             _wz.GenerateWalers = false;                     
 
             _wz.TiebackAngle = new PhysicalAngle(25d);
-            _wz.TiebackHorizontaleSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.5), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.TiebackDrillingDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.TiebackRefResistance = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(120d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.TiebackHorizontaleSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2.5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.TiebackDrillingDiameter = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.2), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.TiebackRefResistance = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(120d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
             _wz.TiebackRefAlpha = new PhysicalPure(1.2d);
-            _wz.TiebackMaxForce = new PhysicalForce(UomSystem.Convert(new PhysicalForce(1200d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.TiebackMaxForce = new PhysicalForce(UomSystem.Convert(new PhysicalForce(1200d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
-            _wz.ExtraExcavation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.ExtraExcavation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
             RaisePropertyChanged(ProposedDPropertyName);
             RaisePropertyChanged(RecommendedHSPropertyName);
@@ -243,7 +243,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // DEFAULT COMMON CALC VALUES COLLECTION for STRUTTED WALLS
             _wz.Wizard = RetainingWallWizardEnum.MULTILEVEL_TIEBACK_EXCAVATION;
-            _wz.StrutHorizontaleSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(4.0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.StrutHorizontaleSpacing = new PhysicalLength(UomSystem.Convert(new PhysicalLength(4.0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
             _wz.StrutPrestress = false;
 
@@ -1010,8 +1010,8 @@ namespace ParatiePlus.UI.ViewModel
                 _xAxisSection = new LinearAxis();
                 _yAxisSection = new LinearAxis();
                 // Add the X and Y axes to the PlotModel
-                AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
-                AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
+                AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
+                AddAxisToPlotModel(OxyPlot.Axes.AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")");
 
                 // Set up the axis properties to optimize display
                 double[] minzmaxz = GetMinMax();
@@ -1388,7 +1388,7 @@ namespace ParatiePlus.UI.ViewModel
 
             switch (ws.WalerSectionType)
             {
-                case WalerSectionTypeEnum.C3D:
+                case WalerSectionTypeEnum.H:
                     {
 
                         s3 = new LineSeries();
@@ -1423,7 +1423,7 @@ namespace ParatiePlus.UI.ViewModel
 
                         return;
                     }
-                case WalerSectionTypeEnum.HP:
+                case WalerSectionTypeEnum.HH:
                     {
                         // factor2 takes the values -1 and 1, which draws the two profiles 0.25 m
                         // apart on either side of the support level.
@@ -1464,7 +1464,7 @@ namespace ParatiePlus.UI.ViewModel
                         return;
                     }
 
-                case WalerSectionTypeEnum.D2:
+                case WalerSectionTypeEnum.CC:
                     {
                         for (double factor2 = -1; factor2 < 2; factor2 += 2)
                         {
@@ -1847,7 +1847,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // This is a fixed soil unit weight of 19 in SI units. Its only use is overwritten when
             // lateralstress replaces tieforcep.
-            double Weilungsgewicht = UomSystem.Convert(new PhysicalUnitWeight(19), UomSystemEnum.SI, Environment.CurrentUomSystem).Value;
+            double Weilungsgewicht = UomSystem.Convert(new PhysicalUnitWeight(19), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
 
             double maxFT = this._wz.TiebackMaxForce.Value.Value;
 
@@ -1981,7 +1981,7 @@ namespace ParatiePlus.UI.ViewModel
 
 
 
-                double lm = UomSystem.Convert(new PhysicalLength(4.5), UomSystemEnum.SI, Environment.CurrentUomSystem).Value;
+                double lm = UomSystem.Convert(new PhysicalLength(4.5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                 if (fs > 0)
                 {
                   
@@ -2041,13 +2041,13 @@ namespace ParatiePlus.UI.ViewModel
                             double strandArea = 0;
                             switch (tbsec.TiebackSectionType)
                             {
-                                case TiebackSectionTypeEnum.Plate:
+                                case TiebackSectionTypeEnum.USER_DEFINED:
                                     strandArea = tbsec.StrandArea.Value.Value;
                                     break;
-                                case TiebackSectionTypeEnum.RebarBar:
+                                case TiebackSectionTypeEnum.SOLID_BARS:
                                     strandArea = tbsec.StrandArea.Value.Value;
                                     break;
-                                case TiebackSectionTypeEnum.Strand:
+                                case TiebackSectionTypeEnum.STRANDS_BARS:
                                     strandArea = tbsec.StrandArea.Value.Value;
                                     break;
                                 default:
@@ -2081,7 +2081,7 @@ namespace ParatiePlus.UI.ViewModel
 
                     GeneralSection sel = null;
 
-                    double E = UomSystem.Convert(new PhysicalPressure(200000000d), UomSystemEnum.SI, Environment.CurrentUomSystem).Value;
+                    double E = UomSystem.Convert(new PhysicalPressure(200000000d), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                     E = new PhysicalPressure(E).Value.Value;
 
                     double gs0 = SfT;
@@ -2195,15 +2195,15 @@ namespace ParatiePlus.UI.ViewModel
                         // The waler option filters by type: DOUBLEC keeps D2, DOUBLEH keeps HP, H
                         // keeps C3D, and ALL keeps every type. When a steel is chosen, only that
                         // steel's sections are kept.
-                        if (waler.WalerSectionType != WalerSectionTypeEnum.D2 && this._wz.WalerOption == RetainingWallWizardWalerOptionEnum.DOUBLEC)
+                        if (waler.WalerSectionType != WalerSectionTypeEnum.CC && this._wz.WalerOption == RetainingWallWizardWalerOptionEnum.DOUBLEC)
                         {
                             continue;
                         }
-                        if (waler.WalerSectionType != WalerSectionTypeEnum.HP && this._wz.WalerOption == RetainingWallWizardWalerOptionEnum.DOUBLEH)
+                        if (waler.WalerSectionType != WalerSectionTypeEnum.HH && this._wz.WalerOption == RetainingWallWizardWalerOptionEnum.DOUBLEH)
                         {
                             continue;
                         }
-                        if (waler.WalerSectionType != WalerSectionTypeEnum.C3D && this._wz.WalerOption == RetainingWallWizardWalerOptionEnum.H)
+                        if (waler.WalerSectionType != WalerSectionTypeEnum.H && this._wz.WalerOption == RetainingWallWizardWalerOptionEnum.H)
                         {
                             continue;
                         }
@@ -2216,7 +2216,7 @@ namespace ParatiePlus.UI.ViewModel
 
 
                         double walerno = 1;
-                        if (waler.WalerSectionType == WalerSectionTypeEnum.D2 || waler.WalerSectionType == WalerSectionTypeEnum.HP)
+                        if (waler.WalerSectionType == WalerSectionTypeEnum.CC || waler.WalerSectionType == WalerSectionTypeEnum.HH)
                         {
                             walerno = 2;
                         }
@@ -2317,7 +2317,7 @@ namespace ParatiePlus.UI.ViewModel
 
             if (z1 >= 0)
             {
-                double gammawater = UomSystem.Convert(new PhysicalUnitWeight(10.0),  UomSystemEnum.SI, Environment.CurrentUomSystem).Value;
+                double gammawater = UomSystem.Convert(new PhysicalUnitWeight(10.0),  UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                 gammawater = new PhysicalUnitWeight(gammawater).Value.Value;
 
 
@@ -2449,9 +2449,9 @@ namespace ParatiePlus.UI.ViewModel
                     bool permeableWallFlag = false;
                     // This check reads Section without a null check, so a section must have been
                     // chosen before creating.
-                    if (this._wz.Section.SectionType == WallSectionTypeEnum.CONCRETE_WALL)
+                    if (this._wz.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
                     {
-                        if (this._wz.Section.ConcreteSectionType != ConcreteSectionTypeEnum.SOLID)
+                        if (this._wz.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid)
                         {
                             // Piles spaced wider than their diameter leave gaps, so water flow
                             // through the wall is flagged.
@@ -2500,9 +2500,9 @@ namespace ParatiePlus.UI.ViewModel
 
                             if (aab.WalerSection != null)
                             {
-                                if (aab.WalerSection.WalerSectionType != WalerSectionTypeEnum.D2)
+                                if (aab.WalerSection.WalerSectionType != WalerSectionTypeEnum.CC)
                                 {
-                                    if (aab.WalerSection.WalerSectionType != WalerSectionTypeEnum.HP)
+                                    if (aab.WalerSection.WalerSectionType != WalerSectionTypeEnum.HH)
                                     {
                                         inappropriateWalers++;
                                     }

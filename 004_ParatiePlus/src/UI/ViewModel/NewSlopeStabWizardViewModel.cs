@@ -183,30 +183,30 @@ namespace ParatiePlus.UI.ViewModel
 
             // embankment
 
-            _wz.Xmin_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Xmax_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Xwall_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Ztop_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zwt_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-10), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zbase_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.H1_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(6), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B1_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(9), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.H2_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B2_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B3_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Q_Embk = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Qdistance_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Xmin_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Xmax_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(50), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Xwall_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Ztop_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zwt_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-10), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zbase_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.H1_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(6), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B1_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(9), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.H2_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B2_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B3_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Q_Embk = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Qdistance_Embk = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
 
-            _wz.Xwall_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zplane_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zbase_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zwtriver_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zwtplane_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Hside_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Bside_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Briver_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Bplane_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(30), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Xwall_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zplane_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zbase_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zwtriver_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zwtplane_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Hside_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(2), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Bside_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(3), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Briver_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(8), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Bplane_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(30), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
 
 
@@ -217,51 +217,51 @@ namespace ParatiePlus.UI.ViewModel
 
             double db = 4;
             double largh = 1.5;// larghezza della banca
-            _wz.H1_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(h1), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.H2_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(h2), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.H1_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(h1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.H2_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(h2), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
             double x = db;
            
             // All of x is computed in SI metres and converted only when stored, so the running sum
             // must stay in SI until each Convert call.
-            _wz.B4_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.B4_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
             // Levee crest widths are built outward from the crest: each step adds one left and one
             // right slope run, so widths grow by twice the horizontal projection. With db = 4, h2
             // = 5 and n1 = 1.5, B3 = 4 + 2*(5*1.5) = 19 m in SI.
             x = x + 2*(h2*n1);
-            _wz.B3_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.B3_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
             // The berm width is added on both sides: 19 + 2*1.5 = 22 m for B2.
             x = x + 2 * largh; // larghezza banca
-            _wz.B2_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.B2_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
             // The lower slope adds 2*h1*n1 = 2*2*1.5 = 6 m, giving B1 = 28 m. The B1..B4 values
             // are therefore nested widths, and changing h1, h2, n1, db or largh shifts every width
             // after it.
             x = x + 2*h1*n1;
-            _wz.B1_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.B1_Levee = new PhysicalLength(UomSystem.Convert(new PhysicalLength(x), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
 
         
             // slope
 
-            _wz.Xwall_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zbase_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zwtleft_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.Zwtright_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Xwall_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zbase_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-50), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zwtleft_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.Zwtright_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
 
-            _wz.Zleft_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B1_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(20), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Zleft_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(10), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B1_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(20), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
             // Slope ratios are dimensionless and are stored without unit conversion.
             _wz.N1_Slope = new PhysicalPure(10); 
           
-            _wz.Zmid_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B2_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(4.5), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Zmid_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B2_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(4.5), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
             _wz.N2_Slope = new PhysicalPure(10); 
             
-            _wz.Zright_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-3), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
-            _wz.B3_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(20), UomSystemEnum.SI, Environment.CurrentUomSystem).Value);
+            _wz.Zright_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-3), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
+            _wz.B3_Slope = new PhysicalLength(UomSystem.Convert(new PhysicalLength(20), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value);
             _wz.N3_Slope = new PhysicalPure(10); 
 
             // the Soils may be here initialized only after having set AvailableSoils !

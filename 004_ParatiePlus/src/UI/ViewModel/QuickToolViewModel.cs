@@ -463,9 +463,9 @@ namespace ParatiePlus.UI.ViewModel
 
                             // With an outright right wall, at least one wall element must carry an
                             // outright wall; otherwise the run is abandoned.
-                            if (currentDesignSection.WallRight != null && currentDesignSection.WallRight.WallPlacement == WallPlacementEnum.OUTRIGHT)
+                            if (currentDesignSection.WallRight != null && currentDesignSection.WallRight.WallPlacement == WallPlacementEnum.RIGHT)
                             {
-                                if (!currentDesignSection.StructuralElementList.OfType<WallElement>().Any(we => we.Wall != null && we.Wall.WallPlacement == WallPlacementEnum.OUTRIGHT))
+                                if (!currentDesignSection.StructuralElementList.OfType<WallElement>().Any(we => we.Wall != null && we.Wall.WallPlacement == WallPlacementEnum.RIGHT))
                                 {
                                     MessageBox.Show(ParatiePlusLocalization.AnalysisRes.Analysis_AxisDontHaveWall, "", MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
@@ -700,7 +700,7 @@ namespace ParatiePlus.UI.ViewModel
 
         private void ExecuteLogSystemCommand()
         {
-            LogService.Instance.Log(LogType.System, "Test System log");
+            LogService.Instance.Log(LogType.SYSTEM, "Test System log");
         }
 
         private RelayCommand? _logDebugCommand;
@@ -715,7 +715,7 @@ namespace ParatiePlus.UI.ViewModel
 
         private void ExecuteLogDebugCommand()
         {
-            LogService.Instance.Log(LogType.Analysis, "Test Analysis Error log", LogLevel.Debug);
+            LogService.Instance.Log(LogType.ANALYSIS, "Test Analysis Error log", LogLevel.DEBUG);
         }
 
         private RelayCommand? _steelWorldCommand;
@@ -910,7 +910,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // For clay with elastic properties under a total-stress-path-only analysis, Eu
                 // must be set and nonzero.
-                if ((soilLayer.Soil.ElasticProperty != SoilElasticPropertyEnum.NO_ELASTIC)
+                if ((soilLayer.Soil.ElasticProperty != SoilElasticPropertyEnum.UNDEFINED)
                     && (soilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
                     && (currentDesignSection.AnalysisProperty.TotalStressPathOnly))
                 {

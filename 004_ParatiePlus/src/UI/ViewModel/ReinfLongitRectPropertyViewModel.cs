@@ -149,8 +149,8 @@ namespace ParatiePlus.UI.ViewModel
             PlotModelSection.PlotAreaBorderThickness = new OxyThickness(1, 1, 1, 1);
             PlotModelSection.PlotMargins = new OxyThickness(10, 10, 10, 10);
 
-            AddAxisToPlotModel(AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem) + ")", 0, 1);
-            AddAxisToPlotModel(AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem) + ")", 0, 1);
+            AddAxisToPlotModel(AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0, 1);
+            AddAxisToPlotModel(AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0, 1);
         }
 
         public void Init(Rebar rebar)
@@ -237,7 +237,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Combined sections are treated like circular ones here and in every section-type
             // switch below.
-            bool circular = (_wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Circular || _wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Combined);
+            bool circular = (_wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Tangent || _wallElement.GetSection().ConcreteSectionType == ConcreteSectionTypeEnum.Offset);
             List<RebarTO> list_rebar = new List<RebarTO>();
             list_rebar = new List<RebarTO>();
             list_rebar.AddRange(_longitudinalReinforcementTO.LeftRebarsTOList);
@@ -1067,7 +1067,7 @@ namespace ParatiePlus.UI.ViewModel
             // --------- Rebars ------//
             LongitudinalReinforcementTO lr = LongitudinalReinforcementTO;
             List<RebarTO> rebarList = lr.LeftRebarsTOList ?? new List<RebarTO>();
-            if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Rectangular)
+            if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
             {
                 if (lr.LeftRebarsTOList != null && lr.RightRebarsTOList != null)
                 {
@@ -1147,7 +1147,7 @@ namespace ParatiePlus.UI.ViewModel
                         return false;
                     }
 
-                    if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Rectangular)
+                    if (section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid)
                     {
 
                         // In a rectangular section a bar may not lie past the mid-plane of the
@@ -1180,12 +1180,12 @@ namespace ParatiePlus.UI.ViewModel
         {
             switch (section.ConcreteSectionType)
             {
-                case ConcreteSectionTypeEnum.Rectangular:
+                case ConcreteSectionTypeEnum.Solid:
                     return section.ConcreteThickness.Value.Value / 2;
-                case ConcreteSectionTypeEnum.Circular:
-                case ConcreteSectionTypeEnum.Combined:
+                case ConcreteSectionTypeEnum.Tangent:
+                case ConcreteSectionTypeEnum.Offset:
                     return section.ConcreteDiameter.Value.Value;
-                case ConcreteSectionTypeEnum.TShaped:
+                case ConcreteSectionTypeEnum.Tshape:
                     logger.Debug("section.ConcreteFrontThickness.Value.Value" + section.ConcreteFrontThickness.Value.Value.ToString());
                     return Math.Min(section.ConcreteFrontThickness.Value.Value / 2, section.ConcreteWebLength.Value.Value / 2);                    
                 default:
@@ -1537,8 +1537,8 @@ namespace ParatiePlus.UI.ViewModel
                     string info = string.Empty;
                     info = info + (WallElement.GetSection().ConcreteMaterial != null ? WallElement.GetSection().ConcreteMaterial.Name: string.Empty);
                     info = info + (WallElement.GetSection().SteelRebarMaterial != null ? " - " + WallElement.GetSection().SteelRebarMaterial.Name : string.Empty);
-                    info = info + " Top    Z: " + NumericUtils.PrintFormat(LongitudinalReinforcementTO.StartingQuote) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem);
-                    info = info + " Bottom Z: " + NumericUtils.PrintFormat(LongitudinalReinforcementTO.StartingQuote - LongitudinalReinforcementTO.Length) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem);
+                    info = info + " Top    Z: " + NumericUtils.PrintFormat(LongitudinalReinforcementTO.StartingQuote) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
+                    info = info + " Bottom Z: " + NumericUtils.PrintFormat(LongitudinalReinforcementTO.StartingQuote - LongitudinalReinforcementTO.Length) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
                     PlotModelSection.Subtitle = info;
 
                     // Axes are rebuilt on every redraw so that changes to PlotGrid and PlotAxes
@@ -1551,8 +1551,8 @@ namespace ParatiePlus.UI.ViewModel
                         _xAxisSection = new LinearAxis();
                         _yAxisSection = new LinearAxis();
 
-                        AddAxisToPlotModel(AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem) + ")", 0, 1);
-                        AddAxisToPlotModel(AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem) + ")", 0, 1);
+                        AddAxisToPlotModel(AxisPosition.Bottom, _xAxisSection, PlotModelSection, "X (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0, 1);
+                        AddAxisToPlotModel(AxisPosition.Left, _yAxisSection, PlotModelSection, "Y (" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem) + ")", 0, 1);
 
                         var pmxy1 = GetMinMax(section);
                         // Each range is padded by 20% of its span on both sides. An x range of
@@ -1577,11 +1577,11 @@ namespace ParatiePlus.UI.ViewModel
 
                     switch (concreteSectionType)
                         {
-                        case ConcreteSectionTypeEnum.Rectangular:
+                        case ConcreteSectionTypeEnum.Solid:
 
                             // The rectangular plot shows a strip one metre wide, expressed in the
                             // current length unit, over the full thickness.
-                            var totalwidth = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.International, Environment.CurrentUomSystem).Value;
+                            var totalwidth = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                             var totalheight = section.ConcreteThickness.Value.Value;
 
                             var parete = new PolygonAnnotation();
@@ -1596,8 +1596,8 @@ namespace ParatiePlus.UI.ViewModel
                             parete.Fill = concrete_fill_color;
                             parete.Layer = AnnotationLayer.BelowAxes;
                             PlotModelSection.Annotations.Add(parete);
-                            AlignedMeasure(PlotModelSection, -totalwidth / 2, 0, -totalwidth / 2, totalheight, 0.25 * totalwidth, WallSectionsCatalogRes.ConcreteThickness + " " + NumericUtils.PrintFormat(section.ConcreteThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
-                            AlignedMeasure(PlotModelSection, -totalwidth / 2, 0, totalwidth / 2, 0, -0.25 * totalwidth, "1 " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
+                            AlignedMeasure(PlotModelSection, -totalwidth / 2, 0, -totalwidth / 2, totalheight, 0.25 * totalwidth, WallSectionsCatalogRes.ConcreteThickness + " " + NumericUtils.PrintFormat(section.ConcreteThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+                            AlignedMeasure(PlotModelSection, -totalwidth / 2, 0, totalwidth / 2, 0, -0.25 * totalwidth, "1 " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
 
                             IList<RebarTO> listTO = LongitudinalReinforcementTO.LeftRebarsTOList;
                             // Pass 1 draws the left bars from the bottom face and pass 2 draws the
@@ -1747,11 +1747,11 @@ namespace ParatiePlus.UI.ViewModel
                             break;
                         #endregion
                         #region circular and combined
-                        case ConcreteSectionTypeEnum.Combined:
-                        case ConcreteSectionTypeEnum.Circular:
+                        case ConcreteSectionTypeEnum.Offset:
+                        case ConcreteSectionTypeEnum.Tangent:
 
                             var combinedSection = section as CombinedWallSection;
-                            if (concreteSectionType == ConcreteSectionTypeEnum.Combined && combinedSection != null)
+                            if (concreteSectionType == ConcreteSectionTypeEnum.Offset && combinedSection != null)
                             {
                                 // For combined sections, zoffset is half the distance between the
                                 // two pile rows. Rows are drawn at ±zoffset, and Offsetted decides
@@ -1767,7 +1767,7 @@ namespace ParatiePlus.UI.ViewModel
                             // With a single row (circular, or combined with zero distance), the
                             // loop starts at row 0. Combined sections with a nonzero distance also
                             // start at row 0, so both rows are drawn.
-                            if (concreteSectionType == ConcreteSectionTypeEnum.Circular || zoffset != 0)
+                            if (concreteSectionType == ConcreteSectionTypeEnum.Tangent || zoffset != 0)
                             {
                                 indjj = 0;
                                 ny = ny;
@@ -1831,7 +1831,7 @@ namespace ParatiePlus.UI.ViewModel
                                             arrowAnnotation.EndPoint = new DataPoint(x - 0.4 * diameter, dist);
                                             arrowAnnotation.StartPoint = new DataPoint(x - diameter, dist - 0.3 * diameter);
                                             arrowAnnotation.StrokeThickness = 1;
-                                            arrowAnnotation.Text = GlobalRes.Diameter_Short + " " + NumericUtils.PrintFormat(section.ConcreteDiameter) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem);
+                                            arrowAnnotation.Text = GlobalRes.Diameter_Short + " " + NumericUtils.PrintFormat(section.ConcreteDiameter) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
                                             arrowAnnotation.FontSize = 12;
                                             arrowAnnotation.TextVerticalAlignment = OxyPlot.VerticalAlignment.Middle;
                                             PlotModelSection.Annotations.Add(arrowAnnotation);
@@ -1841,7 +1841,7 @@ namespace ParatiePlus.UI.ViewModel
                                         // neighbouring piles in row 1, so the last pile gets none.
                                         if (ipile < (ny + jjz))
                                         {
-                                            AlignedMeasure(PlotModelSection, x, dist, x + spacing, dist, -diameter - 2*zoffset, NumericUtils.PrintFormat(section.ConcreteSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
+                                            AlignedMeasure(PlotModelSection, x, dist, x + spacing, dist, -diameter - 2*zoffset, NumericUtils.PrintFormat(section.ConcreteSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                                         }
 
 
@@ -1948,12 +1948,12 @@ namespace ParatiePlus.UI.ViewModel
                             if (zoffset != 0)
                             {
                                 AlignedMeasure(PlotModelSection, 0, -zoffset, 0, zoffset, spacing/2,
-                                    NumericUtils.PrintFormat(((CombinedWallSection)section).ConcreteDistance) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
+                                    NumericUtils.PrintFormat(((CombinedWallSection)section).ConcreteDistance) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                             }
                             break;
                         #endregion
                         #region T
-                        case ConcreteSectionTypeEnum.TShaped:
+                        case ConcreteSectionTypeEnum.Tshape:
 
                             // totale larghezza 
                             var totalwidthT = section.ConcreteFrontThickness.Value.Value + section.ConcreteWebLength.Value.Value;
@@ -1977,16 +1977,16 @@ namespace ParatiePlus.UI.ViewModel
                             PlotModelSection.Annotations.Add(panel);
                             // footer total height
                             AlignedMeasure(PlotModelSection, -spacingT / 2, 0, -spacingT / 2, totalwidthT, 0.25 * totalwidthT,
-                                NumericUtils.PrintFormat(new PhysicalLength(totalwidthT)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
+                                NumericUtils.PrintFormat(new PhysicalLength(totalwidthT)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                             AlignedMeasure(PlotModelSection, -spacingT / 2, totalwidthT, spacingT / 2, totalwidthT, 0.25 * totalwidthT,
-                                NumericUtils.PrintFormat(section.ConcreteTSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
+                                NumericUtils.PrintFormat(section.ConcreteTSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                             // Web dimensions are drawn only when both web thickness and web length
                             // are positive.
                             if(websectiontickness*web>0)
                             {
                                 AlignedMeasure(PlotModelSection, -web / 2, 0, -web / 2, websectiontickness, 0.25 * totalwidthT,
-                                    NumericUtils.PrintFormat(section.ConcreteWebLength) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
-                                AlignedMeasure(PlotModelSection, -web / 2, 0, web / 2, 0, -0.25 * totalwidthT, NumericUtils.PrintFormat(section.ConcreteWebThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem));
+                                    NumericUtils.PrintFormat(section.ConcreteWebLength) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+                                AlignedMeasure(PlotModelSection, -web / 2, 0, web / 2, 0, -0.25 * totalwidthT, NumericUtils.PrintFormat(section.ConcreteWebThickness) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
                             }
 
                             if (LongitudinalReinforcementTO.GenericRebarsTOList != null && LongitudinalReinforcementTO.GenericRebarsTOList.Count > 0)
@@ -2185,10 +2185,10 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (ring.Step != 0)
                 {
-                    double f = Environment.CurrentUomSystem == UomSystemEnum.International ? 1000 : 1;
+                    double f = Environment.CurrentUomSystem == UomSystemEnum.M_KN_S_K ? 1000 : 1;
                     stirrupAnnotation = ring.Diameter.Name + "/" + (ring.Step * f);
-                    stirrupAnnotation += "\n Top    Z: " + NumericUtils.PrintFormat(ring.StartingQuote) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem);
-                    stirrupAnnotation += "\n Bottom Z: " + NumericUtils.PrintFormat(ring.StartingQuote - ring.Length) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.length, Environment.CurrentUomSystem);
+                    stirrupAnnotation += "\n Top    Z: " + NumericUtils.PrintFormat(ring.StartingQuote) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
+                    stirrupAnnotation += "\n Bottom Z: " + NumericUtils.PrintFormat(ring.StartingQuote - ring.Length) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem);
                     if (ring.StirrupsNumber != 2)
                     {
                         stirrupAnnotation += "\n" + ReinfLongitRectPropertyRes.LabelStirrupsNumber + " " + NumericUtils.PrintFormat(ring.StirrupsNumber);
@@ -2357,15 +2357,15 @@ namespace ParatiePlus.UI.ViewModel
             minMax[1] = minMax[3] = double.MinValue;
             switch (_section.ConcreteSectionType)
             {
-                case ConcreteSectionTypeEnum.Rectangular:
-                    var width = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.International, Environment.CurrentUomSystem).Value;
+                case ConcreteSectionTypeEnum.Solid:
+                    var width = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
                     minMax[0] = -width / 2;
                     minMax[1] = -minMax[0];
                     minMax[2] = 0;
                     minMax[3] = _section.ConcreteThickness.Value.Value;
                     break;
-                case ConcreteSectionTypeEnum.Circular:
-                case ConcreteSectionTypeEnum.Combined:
+                case ConcreteSectionTypeEnum.Tangent:
+                case ConcreteSectionTypeEnum.Offset:
                     var radius = _section.ConcreteDiameter.Value.Value / 2;
                     var spacing = _section.ConcreteSpacing.Value.Value;
                     // This spans ny piles edge to edge. With D 0.8, spacing 1 and 2 piles, x runs
@@ -2380,7 +2380,7 @@ namespace ParatiePlus.UI.ViewModel
                     minMax[2] = -radius - offset;
                     minMax[3] = radius + offset;
                     break;
-                case ConcreteSectionTypeEnum.TShaped:
+                case ConcreteSectionTypeEnum.Tshape:
                     var totalheight = _section.ConcreteFrontThickness.Value.Value + _section.ConcreteWebLength.Value.Value;
                     var totalwidth = Math.Max(_section.ConcreteTSpacing.Value.Value, _section.ConcreteWebThickness.Value.Value);
                     // T sections use the wider of flange and web on both sides, which leaves room

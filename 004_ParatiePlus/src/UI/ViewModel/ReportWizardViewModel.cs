@@ -495,7 +495,7 @@ namespace ParatiePlus.UI.ViewModel
                         // Both conditions are needed. Results alone do not qualify a stage; its
                         // slope stability method must also be 3D projections.
                         if (slopeStabilityResults != null && slopeStabilityResults.Count > 0 
-                            && stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum._3DProjections)
+                            && stage.SlopeStabilityAnalysisProperty.SlopeStabilityMethod == SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE)
                         {
                             vectresult = true;
                             return vectresult;
@@ -545,7 +545,7 @@ namespace ParatiePlus.UI.ViewModel
                         slopeStabilityResults = ServiceLocator.SlopeStabilityService.GetResults(stage, designAssumption);
 
                         if (slopeStabilityResults != null && slopeStabilityResults.Count > 0
-                            && stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.Automatic_radius)
+                            && stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
                         {
                             vectresult = true;
                             return vectresult;

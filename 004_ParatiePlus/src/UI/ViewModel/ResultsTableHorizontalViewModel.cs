@@ -66,7 +66,7 @@ public class ResultsTableHorizontalViewModel : MvvmlightCompatViewModel
 
         // Positions are labeled in the length unit of the current unit system, while values use
         // the caller-supplied uom.
-        string uomX = UomSystem.GetUomLabel(PhysicalTypeEnum.Length_m, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+        string uomX = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
         // A null or empty bottom list selects the single-face layout; resultsTop must then be
         // non-null, since it is enumerated below.
         if ((resultsBottom == null) || (resultsBottom.Count == 0))

@@ -930,7 +930,7 @@ namespace ParatiePlus.UI.ViewModel
             // receives false, so View must already be set before Init is called.
             McapacityResultPresent = momentcapacity;
             var label = ResultsTableRes.GridHeader_Quota;
-            var uomLabel = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            var uomLabel = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             HeaderForQuota = label + " (" + uomLabel + ")";
 
 
@@ -1043,7 +1043,7 @@ namespace ParatiePlus.UI.ViewModel
             Element = " ";
 
             var label = ResultsTableRes.GridHeader_Quota;
-            var uomLabel = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            var uomLabel = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             HeaderForQuota = label + " (" + uomLabel + ")";
 
             // Setting this to false drops the moment-capacity columns from both grids. See the
@@ -1170,7 +1170,7 @@ namespace ParatiePlus.UI.ViewModel
                         // per length, so the second unit comes from the unit system and not from
                         // the service.
                         wireUom = paratieAnnularRingResultService.GetAnnularRingForceUom();
-                        hoopUom = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.ForcePerLength, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        hoopUom = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         isAnulus = true;
                         // Reset isCela so that the ring header branch below is chosen even if the
                         // spring branch had set the flag.

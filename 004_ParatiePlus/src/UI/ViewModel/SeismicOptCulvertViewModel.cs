@@ -168,7 +168,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             get
             {
-                return UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                return UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             }
         }
 
@@ -212,8 +212,8 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (_dampingTypes.Count <= 0)
                 {
-                    _dampingTypes.Add(SeismicPushoverDampingCriteriaEnum.MasingEquivalent);
-                    _dampingTypes.Add(SeismicPushoverDampingCriteriaEnum.LaGuardiaEquivalent);
+                    _dampingTypes.Add(SeismicPushoverDampingCriteriaEnum.NOT_PLASTIC_ACCUMULATIVE);
+                    _dampingTypes.Add(SeismicPushoverDampingCriteriaEnum.PLASTIC_ACCUMULATIVE);
                 }
                 return _dampingTypes;
             }
@@ -437,13 +437,13 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 if (i <= 1)
                 {
-                    AddAxisToPlotModel(AxisPosition.Bottom, xAxis, pm, "u [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]", 0, 1);
+                    AddAxisToPlotModel(AxisPosition.Bottom, xAxis, pm, "u [" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]", 0, 1);
                     AddAxisToPlotModel(AxisPosition.Left, yAxis, pm, "kh [g]", 0, 1);
                 }
                 else if (i > 0 && i <= 3)
                 {
-                    AddAxisToPlotModel(AxisPosition.Bottom, xAxis, pm, "x [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]", 0, 1);
-                    AddAxisToPlotModel(AxisPosition.Left, yAxis, pm, "z [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]", 0, 1);
+                    AddAxisToPlotModel(AxisPosition.Bottom, xAxis, pm, "x [" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]", 0, 1);
+                    AddAxisToPlotModel(AxisPosition.Left, yAxis, pm, "z [" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]", 0, 1);
                 }
                 i++;
             }
@@ -516,8 +516,8 @@ namespace ParatiePlus.UI.ViewModel
                 RightPushoverResults = null;
                 CapacityCurveRight = null;
             }
-            View.DataGridLeftWall.Columns[1].Header = "u [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
-            View.DataGridRightWall.Columns[1].Header = "u [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
+            View.DataGridLeftWall.Columns[1].Header = "u [" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
+            View.DataGridRightWall.Columns[1].Header = "u [" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
 
             // createdstages records whether earthquake stages already existed when the dialog
             // opened.
@@ -1114,7 +1114,7 @@ namespace ParatiePlus.UI.ViewModel
                 _seismicOptionsTO.KhStep = new PhysicalPure(kmin);
                 // The default maximum wall movement is 0.5 in SI length units, converted to the
                 // project's unit system.
-                _seismicOptionsTO.MaxPushoverWallMovement = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.Si, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+                _seismicOptionsTO.MaxPushoverWallMovement = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
                 RaisePropertyChanged(_seismicOptionsTOPropertyName);
             }
 
@@ -1535,7 +1535,7 @@ namespace ParatiePlus.UI.ViewModel
                     // Only La Guardia damping splits the displacement into uI and uII. With Masing
                     // damping the maximum displacement stays the performance-point displacement
                     // and no C or T markers are drawn.
-                    if (SeismicOptionsTO.SeismicPushoverDampingCriteria == SeismicPushoverDampingCriteriaEnum.LaGuardiaEquivalent)
+                    if (SeismicOptionsTO.SeismicPushoverDampingCriteria == SeismicPushoverDampingCriteriaEnum.PLASTIC_ACCUMULATIVE)
                     {
                         double uI = 0;
                         double uII = 0;
@@ -1619,7 +1619,7 @@ namespace ParatiePlus.UI.ViewModel
                 // g is converted into project units so that q/g is dimensionless in time squared
                 // and T0 comes out in seconds. Example in SI: q = 0.2 m gives T0 = 2π·√(0.2/9.81)
                 // ≈ 0.90 s.
-                double g = UomSystem.Convert(new PhysicalAcceleration(9.81), UomSystemEnum.Si, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+                double g = UomSystem.Convert(new PhysicalAcceleration(9.81), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
                 t0 = 2 * Math.PI * Math.Sqrt(q / g);
                 neq = NeqInterpolatorLog.GetN(rT, t0);
@@ -1658,7 +1658,7 @@ namespace ParatiePlus.UI.ViewModel
                     CapacityPoint uIpoint = null;
                     CapacityPoint uIIpoint = null;
 
-                    if (SeismicOptionsTO.SeismicPushoverDampingCriteria == SeismicPushoverDampingCriteriaEnum.LaGuardiaEquivalent)
+                    if (SeismicOptionsTO.SeismicPushoverDampingCriteria == SeismicPushoverDampingCriteriaEnum.PLASTIC_ACCUMULATIVE)
                     {
                         double uI = 0;
                         double uII = 0;
@@ -1805,7 +1805,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             switch (manualMode)
             {
-                case SeismicManualModeEnum.Automatic:
+                case SeismicManualModeEnum.WOOD:
                     // Reset all the radio button to 1
                     SeismicOptionsTO.B = new PhysicalPure(1);
                     if (SeismicOptionsTO.ResponseFactor != null)
@@ -1827,10 +1827,10 @@ namespace ParatiePlus.UI.ViewModel
                         }
                     }
                     break;
-                case SeismicManualModeEnum.ManualRestrained:
+                case SeismicManualModeEnum.MONONOBE_OKABE:
                     SeismicOptionsTO.B = new PhysicalPure(0.375);
                     break;
-                case SeismicManualModeEnum.ManualPropped:
+                case SeismicManualModeEnum.SEMIRIGID:
                     SeismicOptionsTO.B = new PhysicalPure(0.75);
                     break;
             }
@@ -1919,7 +1919,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public void Execute(string version, Project project, DesignSection designSection, bool emptyTemporaryFolder, SeepagePressures seepagePressures = null)
         {
-            LogService.Instance.Log(LogType.Info, "Paratie Analysis starts " + DateTime.Now.ToShortTimeString());
+            LogService.Instance.Log(LogType.SYSTEM, "Paratie Analysis starts " + DateTime.Now.ToShortTimeString());
             CurrentDesignSection = designSection;
             string currentDirectory = Directory.GetCurrentDirectory();
             InputFileName.Clear();
@@ -1945,7 +1945,7 @@ namespace ParatiePlus.UI.ViewModel
                         if (stages[i].Name == stages[j].Name)
                         {
                             MessageBox.Show(AnalysisRes.AnalysisStageError_Message, AnalysisRes.AnalysisStageError_Caption, MessageBoxButton.OK);
-                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.AnalysisAborted);
+                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.ABORT_ANALYSIS);
                         }
                     }
                 }
@@ -1965,7 +1965,7 @@ namespace ParatiePlus.UI.ViewModel
                         // bare file name, so the current directory must be the job folder for each
                         // assumption. The finally block restores it.
                         Directory.SetCurrentDirectory(tempFolderPath);
-                        LogService.Instance.Log(LogType.Info, "Generating paratie input file in " + tempFolderPath);
+                        LogService.Instance.Log(LogType.SYSTEM, "Generating paratie input file in " + tempFolderPath);
                         // The folder name carries the section and assumption ids. Inside the
                         // folder every job has the same file stem.
                         jobName = "ParatiePlus";
@@ -1980,7 +1980,7 @@ namespace ParatiePlus.UI.ViewModel
 
                         ParatieAnalysisEngine.CreateKBDFile(jobName);
 
-                        LogService.Instance.Log(LogType.Info, "Call PARATIE pre-processor");
+                        LogService.Instance.Log(LogType.SYSTEM, "Call PARATIE pre-processor");
                         CallPreProcessor(inputFilePath, jobName);
                         // The pre-processor's missing output is the failure signal. Its error
                         // file, if any, is shown before aborting.
@@ -1993,10 +1993,10 @@ namespace ParatiePlus.UI.ViewModel
                                     MessageBox.Show(ParatieAnalysisEngine.ReadPmainErrorFile(reader), GlobalRes.MessageBox_Warning + " - " + AnalysisRes.AnalysisWgenError_Caption, MessageBoxButton.OK);
                                 }
                             }
-                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.PreProcessFileNotFound);
+                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.PREPROCESS_FILE_NOT_FOUND);
                         }
 
-                        LogService.Instance.Log(LogType.Info, "Call PARATIE solver");
+                        LogService.Instance.Log(LogType.SYSTEM, "Call PARATIE solver");
                         CallSolver(inputFilePath, jobName);
                         if (!ParatieAnalysisEngine.CheckForBinaryResults(jobName))
                         {
@@ -2007,7 +2007,7 @@ namespace ParatiePlus.UI.ViewModel
                                     MessageBox.Show(ParatieAnalysisEngine.ReadPmainErrorFile(reader), GlobalRes.MessageBox_Warning + " - " + AnalysisRes.AnalysisPmainError_Caption, MessageBoxButton.OK);
                                 }
                             }
-                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.SolverFileNotFound);
+                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.SOLVER_FILE_NOT_FOUND);
                         }
 
                         // The fit coefficients of the wall being recomputed are reset, because
@@ -2050,32 +2050,32 @@ namespace ParatiePlus.UI.ViewModel
                 logger.Error("error during analysis", pex);
                 switch (pex.Code)
                 {
-                    case ParatieExceptionCodeEnum.CannotReadPostProcessFile:
-                        LogService.Instance.Log(LogType.Info, "Post-process file not created");
+                    case ParatieExceptionCodeEnum.POSTPROCESS_FILE_NOT_FOUND:
+                        LogService.Instance.Log(LogType.SYSTEM, "Post-process file not created");
                         break;
-                    case ParatieExceptionCodeEnum.AnalysisAborted:
-                        LogService.Instance.Log(LogType.Info, "Analysis aborted");
+                    case ParatieExceptionCodeEnum.ABORT_ANALYSIS:
+                        LogService.Instance.Log(LogType.SYSTEM, "Analysis aborted");
                         break;
-                    case ParatieExceptionCodeEnum.PreProcessFileNotFound:
-                        LogService.Instance.Log(LogType.Info, "Pre-process file not found");
+                    case ParatieExceptionCodeEnum.PREPROCESS_FILE_NOT_FOUND:
+                        LogService.Instance.Log(LogType.SYSTEM, "Pre-process file not found");
                         break;
-                    case ParatieExceptionCodeEnum.SolverFileNotFound:
-                        LogService.Instance.Log(LogType.Info, "Solver file not found");
+                    case ParatieExceptionCodeEnum.SOLVER_FILE_NOT_FOUND:
+                        LogService.Instance.Log(LogType.SYSTEM, "Solver file not found");
                         break;
-                    case ParatieExceptionCodeEnum.CannotAccessTemporaryFolder:
-                        LogService.Instance.Log(LogType.Info, "Temporary folder is not accessible");
+                    case ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE:
+                        LogService.Instance.Log(LogType.SYSTEM, "Temporary folder is not accessible");
                         break;
-                    case ParatieExceptionCodeEnum.CannotCreateTemporaryFiles:
-                        LogService.Instance.Log(LogType.Info, "Unable to create temporary files");
+                    case ParatieExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES:
+                        LogService.Instance.Log(LogType.SYSTEM, "Unable to create temporary files");
                         break;
-                    case ParatieExceptionCodeEnum.UnexpectedError:
-                        LogService.Instance.Log(LogType.Info, "Unexpected error");
+                    case ParatieExceptionCodeEnum.UNSPECIFIED_EXCEPTION:
+                        LogService.Instance.Log(LogType.SYSTEM, "Unexpected error");
                         break;
-                    case ParatieExceptionCodeEnum.BadDataInterface:
-                        LogService.Instance.Log(LogType.Info, "Bad data in Paratie interface, submit this to assistance");
+                    case ParatieExceptionCodeEnum.BAD_DATA_IN_PARATIE_ANALYSIS_INPUT_DATA:
+                        LogService.Instance.Log(LogType.SYSTEM, "Bad data in Paratie interface, submit this to assistance");
                         break;
-                    case ParatieExceptionCodeEnum.NotEnoughData:
-                        LogService.Instance.Log(LogType.Info, "Not enough data to run Paratie (e.g. wall data missing)");
+                    case ParatieExceptionCodeEnum.NOT_ENOUGH_DATA_FOR_PARATIE_ANALYSIS:
+                        LogService.Instance.Log(LogType.SYSTEM, "Not enough data to run Paratie (e.g. wall data missing)");
                         break;
                 }
                 // Known analysis codes are logged and then rethrown unchanged. Any other exception
@@ -2085,8 +2085,8 @@ namespace ParatiePlus.UI.ViewModel
             catch (System.Exception ex)
             {
                 logger.Error("error during analysis", ex);
-                LogService.Instance.Log(LogType.Info, "Unexpected error");
-                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.UnexpectedError, ex);
+                LogService.Instance.Log(LogType.SYSTEM, "Unexpected error");
+                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.UNSPECIFIED_EXCEPTION, ex);
             }
             finally
             {
@@ -2105,7 +2105,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     foreach (AnalysisSoilLayer layer in designSection.AnalysisStratigraphy.LeftWallAnalysisLayers)
                     {
-                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.PureCohesive && layer.Used == true)
+                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY && layer.Used == true)
                         {
                             leftWallClay = true;
                             break;
@@ -2116,7 +2116,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     foreach (AnalysisSoilLayer layer in designSection.AnalysisStratigraphy.RightWallAnalysisLayers)
                     {
-                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.PureCohesive && layer.Used == true)
+                        if (layer.SoilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY && layer.Used == true)
                         {
                             rightWallClay = true;
                             break;
@@ -2125,7 +2125,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 if ((leftWallClay == true || rightWallClay == true) && designSection.SeismicOptions.IncludeSeismicLoads)
                 {
-                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.Matsuo)
+                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         MessageBox.Show(ModelCheckerRes.SeismicOptionForClay, ModelCheckerRes.SeismicOption, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
@@ -2140,7 +2140,7 @@ namespace ParatiePlus.UI.ViewModel
         private string CreateTemporaryFolder(string projectName)
         {
             string tempParatieFolderPath = Path.Combine(ParatieAnalysis.Settings.SettingsManager.TemporaryBaseFolder, ParatieAnalysis.Settings.SettingsManager.TemporaryParatieSubFolder);
-            LogService.Instance.Log(LogType.Info, "Creating temporary folder for analysis filed in " + tempParatieFolderPath);
+            LogService.Instance.Log(LogType.SYSTEM, "Creating temporary folder for analysis filed in " + tempParatieFolderPath);
             if (!Directory.Exists(tempParatieFolderPath))
             {
                 try
@@ -2150,7 +2150,7 @@ namespace ParatiePlus.UI.ViewModel
                 catch (Exception ex)
                 {
                     logger.Error("cannot create temporary folder", ex);
-                    throw new ParatieAnalysisException(ParatieExceptionCodeEnum.CannotAccessTemporaryFolder, ex);
+                    throw new ParatieAnalysisException(ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE, ex);
                 }
 
             }
@@ -2168,9 +2168,9 @@ namespace ParatiePlus.UI.ViewModel
             catch (Exception ex)
             {
                 logger.Error("cannot create temporary folder", ex);
-                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.CannotAccessTemporaryFolder, ex);
+                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE, ex);
             }
-            LogService.Instance.Log(LogType.Info, "PARATIE temporary file folder is " + fullProjectPath);
+            LogService.Instance.Log(LogType.SYSTEM, "PARATIE temporary file folder is " + fullProjectPath);
             return fullProjectPath;
         }
 
@@ -2245,7 +2245,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 logger.Error("missing layer data", ex);
                 BaseModelObject.ignoreVisibility = false;
-                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.NotEnoughData, ex);
+                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.NOT_ENOUGH_DATA_FOR_PARATIE_ANALYSIS, ex);
             }
             foreach (IBaseElement element in elements)
             {
@@ -2268,7 +2268,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 logger.Error("cannot create paratie input file", ex);
                 BaseModelObject.ignoreVisibility = false;
-                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.CannotCreateTemporaryFiles, ex);
+                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.UNABLE_TO_CREATE_TEMPORARY_FILES, ex);
 
             }
             finally
@@ -2294,7 +2294,7 @@ namespace ParatiePlus.UI.ViewModel
             List<IBaseElement> mewall = new List<IBaseElement>();
             List<SoilProperties> soilProperties = new List<SoilProperties>();
 
-            LogService.Instance.Log(LogType.Info, "Defining general settings");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining general settings");
             // General settings
             elements.Add(new RemarkElement("1: Defining general settings"));
             elements.Add(ElementBuilder.BuildUnitElement(project));
@@ -2303,19 +2303,19 @@ namespace ParatiePlus.UI.ViewModel
             elements.Add(ElementBuilder.BuildOptionsElement(designSection.AnalysisProperty, designSection));
             elements.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.Info, "Defining wall(s)");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining wall(s)");
             // Walls
             elements.Add(new RemarkElement("2: Defining wall(s)"));
             elements.AddRange(ElementBuilder.BuildWallElements(project, designSection));
             elements.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.Info, "Defining surfaces for wall(s)");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining surfaces for wall(s)");
             // Surfaces
             elements.Add(new RemarkElement("3: Defining surfaces for wall(s)"));
             elements.AddRange(ElementBuilder.BuildSoilElements(project, designSection));
             elements.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.Info, "Defining soil layers");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining soil layers");
             // Soil
             elements.Add(new RemarkElement("4: Defining soil layers"));
 
@@ -2347,7 +2347,7 @@ namespace ParatiePlus.UI.ViewModel
 
             elements.Add(new EmptyLineElement());
 
-            LogService.Instance.Log(LogType.Info, "Defining structural materials");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining structural materials");
             // Materials
             elements.Add(new RemarkElement("5: Defining structural materials"));
             List<BaseMaterial> usedMaterials = ParatiePlusModelAnalyzer.ModelAnalyzer.GetAllUsedMaterials(designSection);
@@ -2373,7 +2373,7 @@ namespace ParatiePlus.UI.ViewModel
             }
 
             elements.Add(new EmptyLineElement());
-            LogService.Instance.Log(LogType.Info, "Defining structural elements");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining structural elements");
             // Structural elements
             elements.Add(new RemarkElement("6: Defining structural elements"));
             // Beams
@@ -2442,7 +2442,7 @@ namespace ParatiePlus.UI.ViewModel
                 elements.Add(new EmptyLineElement());
             }
 
-            LogService.Instance.Log(LogType.Info, "Defining steps");
+            LogService.Instance.Log(LogType.SYSTEM, "Defining steps");
             elements.Add(new RemarkElement("7: Defining Steps"));
             PhysicalPure khMin = SeismicOptionsTO.KhMin;
             PhysicalPure khMax = SeismicOptionsTO.KhMax;
@@ -2537,7 +2537,7 @@ namespace ParatiePlus.UI.ViewModel
             catch (Exception ex)
             {
                 logger.Error("cannot delete the temporary file", ex);
-                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.CannotAccessTemporaryFolder, ex);
+                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE, ex);
             }
             try
             {
@@ -2550,7 +2550,7 @@ namespace ParatiePlus.UI.ViewModel
             catch (Exception ex)
             {
                 logger.Error("cannot delete the temporary folder", ex);
-                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.CannotAccessTemporaryFolder, ex);
+                throw new ParatieAnalysisException(ParatieExceptionCodeEnum.TEMPORARY_FOLDER_INACCESSIBLE, ex);
             }
         }
         /// <summary>
@@ -3291,7 +3291,7 @@ namespace ParatiePlus.UI.ViewModel
                         catch (Exception ex)
                         {
                             logger.Error("error reading pushover file", ex);
-                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.CannotReadPostProcessFile, ex);
+                            throw new ParatieAnalysisException(ParatieExceptionCodeEnum.POSTPROCESS_FILE_NOT_FOUND, ex);
                         }
 
                     }
@@ -3449,7 +3449,7 @@ namespace ParatiePlus.UI.ViewModel
                 xsiPrev = xsi;
                 // Masing damping depends only on the displacement ratio. La Guardia damping also
                 // needs the demand ordinate at the intersection and the full hyperbola parameters.
-                if (SeismicOptionsTO.SeismicPushoverDampingCriteria == SeismicPushoverDampingCriteriaEnum.MasingEquivalent)
+                if (SeismicOptionsTO.SeismicPushoverDampingCriteria == SeismicPushoverDampingCriteriaEnum.NOT_PLASTIC_ACCUMULATIVE)
                 {
                     xsi = FormulasLibrary.FormulasLibrary.XsiMasing(uctmp, dsol);
                 }

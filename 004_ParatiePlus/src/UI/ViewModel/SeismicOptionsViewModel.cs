@@ -432,9 +432,9 @@ namespace ParatiePlus.UI.ViewModel
                         // The constants assume Us in MKS units, so other unit systems are
                         // converted first. Feeding a raw imperial value would give a different
                         // beta.
-                        if (ParatiePlusModel.Model.Environment.CurrentUomSystem != UomSystemEnum.Mks)
+                        if (ParatiePlusModel.Model.Environment.CurrentUomSystem != UomSystemEnum.M_KN_S_K)
                         {
-                            Us_UomSystem = UomSystem.Convert(SeismicOptionsTO.Us, ParatiePlusModel.Model.Environment.CurrentUomSystem, UomSystemEnum.Mks).Value.Value;
+                            Us_UomSystem = UomSystem.Convert(SeismicOptionsTO.Us, ParatiePlusModel.Model.Environment.CurrentUomSystem, UomSystemEnum.M_KN_S_K).Value;
                         }
                         else
                         {
@@ -606,7 +606,7 @@ namespace ParatiePlus.UI.ViewModel
 
             if (SeismicOptionsTO != null)
             {
-                if (SeismicOptionsTO.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.Manual)
+                if (SeismicOptionsTO.ResponseFactorCalculationMethod == ResponseFactorCalculationMethodsEnum.MANUAL)
                     ExecuteCalculateResponseFactorForManualMethod();
                 else
                     ExecuteCalculateResponseFactorForFormulasMethod();
@@ -937,7 +937,7 @@ namespace ParatiePlus.UI.ViewModel
                                                 {
                                                     double sFactor = SeismicOptionsTO.SiteSoilResponseFactor.Value.Value * SeismicOptionsTO.TopographicSiteResponseFactor.Value.Value * SeismicOptionsTO.ImportanceFactor.Value.Value;
                                                     double a = SeismicOptionsTO.BaseAccelerationCoefficient.Value.Value;
-                                                    double g = new PhysicalAcceleration(UomSystem.Convert(new PhysicalAcceleration(9.81), UomSystemEnum.Mks, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
+                                                    double g = new PhysicalAcceleration(UomSystem.Convert(new PhysicalAcceleration(9.81), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
                                                     double tc = SeismicOptionsTO.TcSeconds.Value.Value;
                                                     SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity(0.16 * tc * a * sFactor * g);
                                                 }
@@ -1112,7 +1112,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             switch (manualMode)
             {
-                case SeismicManualModeEnum.ALFAandBETA:
+                case SeismicManualModeEnum.WOOD:
                     SeismicOptionsTO.B = new PhysicalPure(1);
                     // R is reset to 1 only if it already holds a value.
                     if (SeismicOptionsTO.ResponseFactor != null)
@@ -1131,11 +1131,11 @@ namespace ParatiePlus.UI.ViewModel
                                 }
                     break;
 
-                case SeismicManualModeEnum.ONLYALFA:
+                case SeismicManualModeEnum.MONONOBE_OKABE:
                     SeismicOptionsTO.B = new PhysicalPure(0.375);
                     break;
 
-                case SeismicManualModeEnum.WITHOUTALFA:
+                case SeismicManualModeEnum.SEMIRIGID:
                     SeismicOptionsTO.B = new PhysicalPure(0.75);
                     break;
             }
@@ -1152,7 +1152,7 @@ namespace ParatiePlus.UI.ViewModel
             // With showWarning true, an NTC alpha·beta product below 0.2 stops the apply here.
             if (UpdateResponseFactor(true) == true)
             {
-                if (SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.EURO)
+                if (SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Eurocode)
                 {
                     var result = CalculatedAccelerationEurocode;
                     if (result != null)
@@ -1285,8 +1285,8 @@ namespace ParatiePlus.UI.ViewModel
 
             if (UpdateResponseFactor(false))
             {
-                var result = SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.EURO ? CalculatedAccelerationEurocode : CalculatedAccelerationNTC;
-                KhCode = SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.EURO ? " (EC8)" : " (NTC)";
+                var result = SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Eurocode ? CalculatedAccelerationEurocode : CalculatedAccelerationNTC;
+                KhCode = SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Eurocode ? " (EC8)" : " (NTC)";
                 RaisePropertyChanged(_khCodePropertyName);
 
                 if (result != null)
@@ -1323,10 +1323,10 @@ namespace ParatiePlus.UI.ViewModel
         {
             bool result = true;
 
-            if (SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.EURO)
+            if (SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Eurocode)
                 CalculatedAccelerationEurocode = FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForEurocode(SeismicOptionsTO);
 
-            if (SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.NTC)
+            if (SeismicOptionsTO.ResponseFactorRegulationMethod == ResponseFactorRegulationMethodsEnum.Ntc)
             {
                 CalculatedAccelerationNTC = FormulasLibrary.FormulasLibrary.CalculateDesignAccelerationForNtc(SeismicOptionsTO);
 

@@ -1313,23 +1313,23 @@ namespace ParatiePlus.UI.ViewModel;
         /// </summary>
         private void initheaders()
         {
-            string aLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string b_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.AreaPerUnit, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string aLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string b_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.AREA_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             b_Label = b_Label.Replace(";", "");
             b_Label = b_Label.Replace("^2", "\u00b2");
             b_Label = b_Label.Replace("^3", "\u00b3");
-            string ix_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.MomentOfInertiaPerUnit, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string ix_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.MOMENT_OF_INERTIA_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             ix_Label = ix_Label.Replace(";", "");
             ix_Label = ix_Label.Replace("^2", "\u00b2");
             ix_Label = ix_Label.Replace("^3", "\u00b3");
             ix_Label = ix_Label.Replace("^4", "\u2074");
-            string welx_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.SectionModulusPerUnit, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string welx_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.SECTION_MODULUS_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             welx_Label = welx_Label.Replace(";", "");
             welx_Label = welx_Label.Replace("^2", "\u00b2");
             welx_Label = welx_Label.Replace("^3", "\u00b3");
-            string alpha_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.Pure, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string alpha_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             
-            string wgt_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.MassDensity, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string wgt_Label = UomSystem.GetUomLabel(PhysicalTypeEnum.MASS_DENSITY, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             wgt_Label = wgt_Label.Replace(";", "");
             wgt_Label = wgt_Label.Replace("^2", "\u00b2");
             wgt_Label = wgt_Label.Replace("^3", "\u00b3");

@@ -69,7 +69,7 @@ namespace ParatiePlus.UI.ViewModel
          // This is a newline plus the pressure unit label in brackets. The three column headers
          // append it so the unit shows on a second line. It is set only here, so the headers have
          // no unit until Init runs.
-         _pressure_uom = "\n ("+UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")";
+         _pressure_uom = "\n ("+UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem) + ")";
       }
 
       string _pressure_uom;

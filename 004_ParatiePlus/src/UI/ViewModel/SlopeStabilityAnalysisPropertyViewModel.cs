@@ -1394,22 +1394,22 @@ namespace ParatiePlus.UI.ViewModel
                     ret += "\nMORGENSTERN & PRICE PARAMETERS ARE WRONG";
             }
 
-            if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.CENTER_RADIUS_METHOD)
+            if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.CENTER_RADIUS)
             {
                 if (!CheckCenterRadiusParameters(ref ret))
                     ret += "\nCENTER & RADIUS CRITERIA ARE WRONG";
             }
-            else if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.INTERVALS_METHOD)
+            else if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.INTERVALS)
             {
                 if (!CheckIntervalsParameters(ref ret))
                     ret += "\nINTERVAL CRITERIA ARE WRONG";
             }
-            else if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.GRID_OF_CENTERS_METHOD)
+            else if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID)
             {
                 if (!CheckGridParameters(ref ret))
                     ret += "\nGRID OF CENTERS CRITERIA ARE WRONG";
             }
-            else if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.FOR_POLYLINE)
+            else if (local.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.POLYLINE)
             {
                 if (!CheckForPolylineParameters(ref ret))
                     ret += "\nPOLYLINE CRITERIA ARE WRONG";
@@ -1433,7 +1433,7 @@ namespace ParatiePlus.UI.ViewModel
             SlopeStabilityAnalysisPropertyTO local = SlopeStabilityAnalysisPropertyTO;
             switch (local.ShapeFunctionType)
             {
-                case ShapeFunctionsTypeEnum.COSTANT:
+                case ShapeFunctionsTypeEnum.CONSTANT:
                     if (local.Constant == null || !local.Constant.Value.HasValue)
                     {
                         ret += "\nPARAMETER FOR COSTANT SHAPE FUNCTION FOR M&P METHOD NOT ASSIGNED";

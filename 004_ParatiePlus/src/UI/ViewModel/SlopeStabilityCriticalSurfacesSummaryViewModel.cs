@@ -71,7 +71,7 @@ namespace ParatiePlus.UI.ViewModel
 
                 // Surfaces from the NURBS method have no centre and radius, so the X, Z and R
                 // columns are hidden for it.
-                if (ServiceLocator.ApplicationService.CurrentStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.MorgensternPrice_Nurbs)
+                if (ServiceLocator.ApplicationService.CurrentStage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == ParatiePlusModel.Model.CriticalSurfaceMethodTypeEnum.POLYLINE)
                 {
                     CircularCriticalSurfaceResult = false;
                     if(_view != null)

@@ -163,7 +163,7 @@ namespace ParatiePlus.UI.ViewModel
             get
             {
 
-                return UomSystem.GetUomLabel(PhysicalTypeEnum.Pure, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                return UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             }
 
@@ -209,7 +209,7 @@ namespace ParatiePlus.UI.ViewModel
 
                 // Area is shown as volume per length, with a cube exponent written as a
                 // superscript.
-                return UomSystem.GetUomLabel(PhysicalTypeEnum.Volume, ParatiePlusModel.Model.Environment.CurrentUomSystem).Replace("^3","³") + "/" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                return UomSystem.GetUomLabel(PhysicalTypeEnum.VOLUME, ParatiePlusModel.Model.Environment.CurrentUomSystem).Replace("^3","³") + "/" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             }
 

@@ -230,7 +230,7 @@ namespace ParatiePlus.UI.ViewModel
                 dr[strfrontforceheader] =  NumericUtils.PrintFormat(geoforces.StructuralFrontLoad);
                 // A factor of 0 zeroes the mobilized force and marks the row as opposite to the
                 // sliding direction.
-                double realFactor = QuaveVia.CeAS_Formulas.Geoelementfactor((double)_currentResult.DIR, geoforces.Angle); 
+                double realFactor = QuaveVia.PeldeRo_Formulas.Geoelementfactor((double)_currentResult.DIR, geoforces.Angle); 
                 // Mobilized = current load x Alfa_geo_passive_elements x factor; for example 50 x
                 // 0.8 x 1 = 40 in the current load unit.
                 double mobilizedForce = geoforces.CurrentLoad(fs_value).Value.Value * _currentResult.Alfa_geo_passive_elements * realFactor;             

@@ -73,8 +73,8 @@ namespace ParatiePlus.UI.ViewModel
             {               
                 // Completion and error are handled the same way; every other event type leaves the
                 // window open.
-                case SlopeStabilityAnalysisEventType.RUN_COMPLETED:
-                case SlopeStabilityAnalysisEventType.ANALYSIS_ERROR:
+                case SlopeStabilityAnalysisEventType.FINISH:
+                case SlopeStabilityAnalysisEventType.FINISH_WITH_ERRORS:
                     // Assumes a view was assigned before any terminal event arrives.
                     _view.Close();
                     break;                

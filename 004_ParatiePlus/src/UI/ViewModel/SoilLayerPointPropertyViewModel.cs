@@ -73,7 +73,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // Only open layers have end points. In a lens every vertex has two neighbours, so
             // IsEdge stays false.
-            if (this.soilLayer.SoilLayerType != SoilLayerTypeEnum.Lens)
+            if (this.soilLayer.SoilLayerType != SoilLayerTypeEnum.LENS)
             {
                 if (index == 0 || index == this.soilLayer.Points.Count - 1)
                 {
@@ -224,7 +224,7 @@ namespace ParatiePlus.UI.ViewModel
             // Only interior points of a ground layer are checked. The new X must stay within the X
             // range of the two neighbouring points, ends included, so the profile keeps its order
             // along X. The first and last points are not limited here.
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Ground && index > 0 && index < soilLayer.Points.Count - 1)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE && index > 0 && index < soilLayer.Points.Count - 1)
             {
                 Point p1 = soilLayer.Points[index - 1];
                 Point p2 = soilLayer.Points[index + 1];
@@ -238,7 +238,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
             }
 
-            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.Lens)
+            if (soilLayer.SoilLayerType == SoilLayerTypeEnum.LENS)
             {
                 if (!IsPointAccettable(PointTO, index))
                 {

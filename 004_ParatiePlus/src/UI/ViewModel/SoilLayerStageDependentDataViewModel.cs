@@ -966,7 +966,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Clay behaviour counts as changed when it differs from None. The other properties
             // count when their Value is not null.
-            if (modifiedSoil.ClayBehaviour != SoilClayBehaviourEnum.None)
+            if (modifiedSoil.ClayBehaviour != SoilClayBehaviourEnum.UNDEFINED)
             {
                 DataGridTextColumn gridClass = UpdateDataGridColumns(SoilPropertyRes.SoilType_ClayBehaviour, index);
                 Binding bindingSoilType = new Binding("ModifiedSoilTO.ClayBehaviour")

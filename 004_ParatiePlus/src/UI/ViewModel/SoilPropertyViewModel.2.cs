@@ -32,7 +32,7 @@ namespace ParatiePlus.UI.ViewModel
                 // Defaults are filled in only when the tab becomes enabled while the soil is still
                 // DrainedUndrained. The behaviour is then switched to DrainedAndUndrained, so
                 // enabling the tab again later does not overwrite what the user typed.
-                if (value && this.SoilTO.ClayBehaviour == SoilClayBehaviourEnum.DrainedUndrained) // then set reasonable value
+                if (value && this.SoilTO.ClayBehaviour == SoilClayBehaviourEnum.UNDEFINED) // then set reasonable value
                 {
                     // create copy of current soil to restore it if undo
                     Soil aCopySoil = SoilTO.CreateMO(this.SoilTO);
@@ -42,13 +42,13 @@ namespace ParatiePlus.UI.ViewModel
                     // The edited soil is a separate TO built from the current one, so the copy
                     // above stays untouched.
                     SoilTO aSoilTO = SoilTO.CreateTO(this.SoilTO);
-                    aSoilTO.ClayBehaviour = SoilClayBehaviourEnum.DrainedAndUndrained;
+                    aSoilTO.ClayBehaviour = SoilClayBehaviourEnum.DRAINED;
                     // Defaults are given in SI and converted to the project units. For example,
                     // 3000 SI is shown as 3000 only when the project itself uses SI.
-                    aSoilTO.ElasticConstantEu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(3000), UomSystemEnum.SI, _project.ProjectUom).Value);
+                    aSoilTO.ElasticConstantEu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(3000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
                     aSoilTO.ResistanceClayFiCV = new PhysicalAngle(26.0);
                     aSoilTO.ResistanceClayFiP = new PhysicalAngle(18.0);
-                    aSoilTO.ResistanceClaySu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10000), UomSystemEnum.SI, _project.ProjectUom).Value);
+                    aSoilTO.ResistanceClaySu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
                     aSoilTO.ResistanceClaySuGradient = new PhysicalUnitWeight(0.0);
                     aSoilTO.ResistanceClayAppCohe = new PhysicalPressure(0.0);
                     aSoilTO.ResistanceClayAppCoheGradient = new PhysicalUnitWeight(0.0);
@@ -193,9 +193,9 @@ namespace ParatiePlus.UI.ViewModel
                 // the setter that is empty is filled with the same three models.
                 if (_flacModel.Count <= 0)
                 {
-                    _flacModel.Add(FLACSoilModelEnum.ElasticModel);
-                    _flacModel.Add(FLACSoilModelEnum.SaturatedHardeningSoilModelWithSmallStrain);
-                    _flacModel.Add(FLACSoilModelEnum.MohrCoulombModel);
+                    _flacModel.Add(FLACSoilModelEnum.ELASTIC);
+                    _flacModel.Add(FLACSoilModelEnum.PLASTIC_HARDENING);
+                    _flacModel.Add(FLACSoilModelEnum.MOHR_COULOMB);
                 }
                 return _flacModel;
             }
@@ -317,15 +317,15 @@ namespace ParatiePlus.UI.ViewModel
             // The soil records the project file it was created from and the moment it was created.
             newST.SourceJob = ServiceLocator.ApplicationService.PathFileProject;
             newST.Birthdate = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString();
-            newST.UnitWeightGammaSat = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(19), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newST.UnitWeightGammaDry = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(17.5), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newST.UnitWeightGammaSat = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(19), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newST.UnitWeightGammaDry = new PhysicalUnitWeight(UomSystem.Convert(new PhysicalUnitWeight(17.5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             // insert a permeability coefficient coherent with the project uom, this value is stored in m/s
-            newST.PermeabilityKx = new PhysicalPermeabilityCoefficient(UomSystem.Convert(new PhysicalPermeabilityCoefficient(1.0E-5), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newST.PermeabilityKx = new PhysicalPermeabilityCoefficient(UomSystem.Convert(new PhysicalPermeabilityCoefficient(1.0E-5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             // Vertical permeability starts equal to horizontal permeability.
             newST.PermeabilityKz = newST.PermeabilityKx;
 
-            newST.Behaviour = SoilBehaviourEnum.MohrCoulomb;
+            newST.Behaviour = SoilBehaviourEnum.SAND_GRAVEL;
 
             // These defaults describe a medium sand, as the description below tells the user.
             newST.InitialStressK0nc = new PhysicalPure(0.5);
@@ -337,9 +337,9 @@ namespace ParatiePlus.UI.ViewModel
             newST.ResistanceWallAdhesion = new PhysicalPressure(0.0);
             newST.Alpha_up = new PhysicalPure(0.0);
             newST.Alpha_down = new PhysicalPure(0.0);
-            newST.ElasticProperty = SoilElasticPropertyEnum.Evc_Eur;
-            newST.ElasticConstantEvc = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(30000), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newST.ElasticConstantEur = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(40000), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newST.ElasticProperty = SoilElasticPropertyEnum.CONSTANT_MODULI;
+            newST.ElasticConstantEvc = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(30000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newST.ElasticConstantEur = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(40000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             newST.Description = @"***To be reviewed by the user, at the moment a medium sand is assumed***";
             newST.GraphicsColor = Colors.Red;
@@ -355,16 +355,16 @@ namespace ParatiePlus.UI.ViewModel
             newST.BondTiebackAlfaGravity = new PhysicalPure(1.0);
             newST.BondTiebackAlfaIGU = new PhysicalPure(1.0);
             newST.BondTiebackAlfaIRS = new PhysicalPure(1.0);
-            newST.BondTiebackQskinuGravity = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(50.0), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newST.BondTiebackQskinuIGU = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(100.0), UomSystemEnum.SI, _project.ProjectUom).Value);
-            newST.BondTiebackQskinuIRS = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(150.0), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newST.BondTiebackQskinuGravity = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(50.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newST.BondTiebackQskinuIGU = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(100.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            newST.BondTiebackQskinuIRS = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(150.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
 
             // add clay only stuff
-            newST.ClayBehaviour = SoilClayBehaviourEnum.DrainedAndUndrained;
-            newST.ElasticConstantEu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(3000), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newST.ClayBehaviour = SoilClayBehaviourEnum.DRAINED;
+            newST.ElasticConstantEu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(3000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newST.ResistanceClayFiCV = new PhysicalAngle(26.0);
             newST.ResistanceClayFiP = new PhysicalAngle(18.0);
-            newST.ResistanceClaySu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10000), UomSystemEnum.SI, _project.ProjectUom).Value);
+            newST.ResistanceClaySu = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(10000), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             newST.ResistanceClaySuGradient = new PhysicalUnitWeight(0.0);
             newST.ResistanceClayAppCohe = new PhysicalPressure(0.0);
             newST.ResistanceClayAppCoheGradient = new PhysicalUnitWeight(0.0);

@@ -221,7 +221,7 @@ namespace ParatiePlus.UI.ViewModel
                                     // trasf is the value of 1 m/s in the current unit system.
                                     // Dividing the entered velocities by it brings them back to
                                     // m/s, so the hard-coded constants below stay valid in SI.
-                                    double trasf = (new PhysicalVelocity(UomSystem.Convert(new PhysicalVelocity(1), UomSystemEnum.SI, Environment.CurrentUomSystem))).Value.Value;
+                                    double trasf = (new PhysicalVelocity(UomSystem.Convert(new PhysicalVelocity(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem))).Value.Value;
                                     double Vs = SoilTO.Est_Vs.Value.Value / trasf;
                                     double Vp = SoilTO.Est_Vp.Value.Value / trasf;
                                     double G = SoilTO.Est_SpecificGravityG.Value.Value;
@@ -414,7 +414,7 @@ namespace ParatiePlus.UI.ViewModel
             PhysicalUnitWeight gammaw = ServiceLocator.MainModelService.GetGammaWater();
             // trasf is the value of 1 SI permeability unit in the current unit system. The presets
             // below are SI values, and multiplying by trasf converts them for display.
-            double trasf = (new PhysicalPermeabilityCoefficient(UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.SI, Environment.CurrentUomSystem))).Value.Value;
+            double trasf = (new PhysicalPermeabilityCoefficient(UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem))).Value.Value;
             int kindOfCalc = ((Selector)sender).SelectedIndex;
             switch (kindOfCalc)
             {
@@ -427,7 +427,7 @@ namespace ParatiePlus.UI.ViewModel
                             // in centimetres. For example, D10 = 0.02 cm gives k = 0.0004 SI units
                             // before conversion, which means a coefficient of 1 (per cm·s) is
                             // built in.
-                            double trasfLen = (new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.SI, Environment.CurrentUomSystem))).Value.Value;
+                            double trasfLen = (new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem))).Value.Value;
                             double d10 = SoilTO.Est_D10.Value.Value / trasfLen;
                             // Hazen: k grows with the square of D10 in centimetres. A zero D10
                             // gives k = 0 without any warning.

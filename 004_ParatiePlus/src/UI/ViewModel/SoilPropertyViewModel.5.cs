@@ -178,7 +178,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                     var preassureA = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalPressure(
                             ParatiePlusModel.Model.UomSystem.Convert(
                                 new ParatiePlusModel.Model.PhysicalQuantities.PhysicalPressure(1d),
-                                UomSystemEnum.Metric, ParatiePlusModel.Model.Environment.CurrentUomSystem))
+                                UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem))
                         .Value.Value;
 
                     // The log argument never falls below 150. A missing, zero or negative vertical
@@ -201,7 +201,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                     if ((sender as Selector).SelectedIndex > 0) QCV = 3;
                     var Fipeak = new PhysicalAngle(ParatiePlusModel.Model.UomSystem.Convert(
                         new PhysicalAngle(QCV * infi),
-                        UomSystemEnum.Metric, ParatiePlusModel.Model.Environment.CurrentUomSystem));
+                        UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem));
 
                     // The value computed here is Fipeak − Ficv, not Fipeak. The callback adds Ficv
                     // to it, which is why Ficv is required above.

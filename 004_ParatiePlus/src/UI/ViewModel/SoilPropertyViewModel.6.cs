@@ -53,7 +53,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
         // The reference pressure is built in SI and converted, so the ratio with the user's stress
         // stays unitless whatever unit system is active.
         var patm = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(100),
-            UomSystemEnum.Si,
+            UomSystemEnum.M_KN_S_K,
             Environment.CurrentUomSystem));
         // The selected index matches the order in which rows were added in
         // ExecuteCalculateCNCommand; reordering that list changes which exponent is applied.
@@ -174,22 +174,22 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                 // The angle is given in SI and converted, so the stored value matches the current
                 // unit system.
                 SoilTO.Est_Ficv = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(28.0),
-                    UomSystemEnum.Si,
+                    UomSystemEnum.M_KN_S_K,
                     Environment.CurrentUomSystem));
                 break;
             case 1:
                 SoilTO.Est_Ficv = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(30.0),
-                    UomSystemEnum.Si,
+                    UomSystemEnum.M_KN_S_K,
                     Environment.CurrentUomSystem));
                 break;
             case 2:
                 SoilTO.Est_Ficv = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(32.0),
-                    UomSystemEnum.Si,
+                    UomSystemEnum.M_KN_S_K,
                     Environment.CurrentUomSystem));
                 break;
             case 3:
                 SoilTO.Est_Ficv = new PhysicalAngle(UomSystem.Convert(new PhysicalAngle(33.0),
-                    UomSystemEnum.Si,
+                    UomSystemEnum.M_KN_S_K,
                     Environment.CurrentUomSystem));
                 break;
         }
@@ -357,7 +357,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                             // KtoM is 0.001 in SI length converted to the current unit system, so
                             // dividing D50 by it turns D50 into multiples of that SI length.
                             var KtoM = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.001),
-                                UomSystemEnum.Si,
+                                UomSystemEnum.M_KN_S_K,
                                 Environment.CurrentUomSystem)).Value.Value;
                             // emax-emin = 0.23 + 0.06 / D50, with D50 expressed as computed above.
                             // Example: D50 = 0.0003 in SI gives 0.3 after division, so 0.23 + 0.2

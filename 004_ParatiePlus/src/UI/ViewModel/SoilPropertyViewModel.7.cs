@@ -30,7 +30,7 @@ namespace ParatiePlus.UI.ViewModel
             // The undrained branch applies the clay strength estimates; every other behaviour,
             // including a null SoilTO, goes to the drained friction angle. A null SoilTO would
             // fail in that branch when reading its estimates.
-            if (SoilTO != null && SoilTO.Behaviour == SoilBehaviourEnum.Undrained)
+            if (SoilTO != null && SoilTO.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 // udm
                 if (_view.ChkFicvClays.IsChecked != null)
@@ -380,7 +380,7 @@ namespace ParatiePlus.UI.ViewModel
             // Undrained layers take the friction angle from the clay Mohr-Coulomb field, all
             // others from the drained one; a null or zero angle stops with a warning before the
             // sine is taken.
-            if (SoilTO.Behaviour == SoilBehaviourEnum.Undrained)
+            if (SoilTO.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 if (SoilTO.ResistanceCLAYMohrCoulombFi != null)
                     if (SoilTO.ResistanceCLAYMohrCoulombFi.Value != null)

@@ -232,14 +232,14 @@ namespace ParatiePlus.UI.ViewModel
             logger.Debug("ExecuteCalculatePlCommand");
             string txtnspt = String.Empty;
             string txtqc = String.Empty;
-            if (SoilTO.Behaviour == SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour)
+            if (SoilTO.Behaviour == SoilBehaviourEnum.SAND_GRAVEL)
             {
                 txtnspt = "50 Nspt [kPa]";
                 txtqc = "0.125 qc [CPT]";
                 cNspt = 50;
                 cQc = (double)0.125;
             }
-            else if ((SoilTO.Behaviour == SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour) || (SoilTO.Behaviour == SoilBehaviourEnum.CohesionBehaviour))
+            else if ((SoilTO.Behaviour == SoilBehaviourEnum.SAND_GRAVEL) || (SoilTO.Behaviour == SoilBehaviourEnum.CLAY))
             {
                 txtnspt = "67 Nspt [kPa]";
                 txtqc = "0.33 qc [CPT]";
@@ -284,7 +284,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             // Nspt is a blow count with no units, so the factor is scaled into the
                             // pressure unit of the display.
-                            PhysicalPressure pressure = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem));
+                            PhysicalPressure pressure = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem));
                             Double p1 = pressure.Value.Value;
                             SoilTO.Est_Pl = new PhysicalPressure(cNspt * p1 * (double)SoilTO.Est_Nspt.Value);
                         }
@@ -339,14 +339,14 @@ namespace ParatiePlus.UI.ViewModel
             logger.Debug("ExecuteCalculatePl1Command");
             string txtnspt = String.Empty;
             string txtqc = String.Empty;
-            if (SoilTO.Behaviour == SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour)
+            if (SoilTO.Behaviour == SoilBehaviourEnum.SAND_GRAVEL)
             {
                 txtnspt = "50 Nspt [kPa]";
                 txtqc = "0.125 qc [CPT]";
                 cNspt = 50;
                 cQc = (double)0.125;
             }
-            else if ((SoilTO.Behaviour == SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour) || (SoilTO.Behaviour == SoilBehaviourEnum.CohesionBehaviour))
+            else if ((SoilTO.Behaviour == SoilBehaviourEnum.SAND_GRAVEL) || (SoilTO.Behaviour == SoilBehaviourEnum.CLAY))
             {
                 txtnspt = "67 Nspt [kPa]";
                 txtqc = "0.33 qc [CPT]";
@@ -384,7 +384,7 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         if (SoilTO.Est_Nspt.Value != null)
                         {
-                            PhysicalPressure pressure = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.SI, ParatiePlusModel.Model.Environment.CurrentUomSystem));
+                            PhysicalPressure pressure = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem));
                             Double p1 = pressure.Value.Value;
                             SoilTO.Est_Pl = new PhysicalPressure(cNspt * p1 * (double)SoilTO.Est_Nspt.Value);
                         }
@@ -452,14 +452,14 @@ namespace ParatiePlus.UI.ViewModel
             Project currentproject = ServiceLocator.MainModelService.GetProject();
             // The pressure is converted from project units to SI first, so that the coefficients
             // below apply whatever unit system is in use.
-            var p =UomSystem.Convert(pressure, currentproject.ProjectUom, UomSystemEnum.SI);
+            var p =UomSystem.Convert(pressure, currentproject.ProjectUom, UomSystemEnum.M_KN_S_K);
             ComboBoxItem Doix_Selez = (ComboBoxItem)_view.Doix.SelectedItem;
             // Scaled down by 1000 before entering qskin, which multiplies by 1000 again after
             // applying the coefficients. With 2000 in SI, p is 2.
             p = p / 1000;
             if (SoilPropertyRes.SoilType_Gravel.Equals(item))//Ghiaia
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SAND_GRAVEL;
                 alfaIGU = new PhysicalPure(1.3);
                 alfaIRS = new PhysicalPure(1.8);
                 qskinuIGU = new PhysicalPressure(qskin(0, 0.1, (double)p));
@@ -467,7 +467,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_SandyGravel.Equals(item))//Ghiaia sabbiosa
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SAND_GRAVEL;
                 alfaIGU = new PhysicalPure(1.2);
                 alfaIRS = new PhysicalPure(1.6);
                 qskinuIGU = new PhysicalPressure(qskin(0, 0.1, (double)p));
@@ -475,7 +475,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_GravellySand.Equals(item))//Sabbia ghiaiosa trachite
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SAND_GRAVEL;
                 alfaIGU = new PhysicalPure(1.2);
                 alfaIRS = new PhysicalPure(1.5);
                 qskinuIGU = new PhysicalPressure(qskin(0, 0.1, (double)p));
@@ -483,7 +483,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_CoarseSand.Equals(item))
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SAND_GRAVEL;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.4);
                 qskinuIGU = new PhysicalPressure(qskin(0, 0.1, (double)p));
@@ -491,7 +491,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_MediumSand.Equals(item))//Sabbia media
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SAND_GRAVEL;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.4);
                 qskinuIGU = new PhysicalPressure(qskin(0, 0.1, (double)p));
@@ -499,7 +499,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_FineSand.Equals(item))//Sabbia fine
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SAND_GRAVEL;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.4);
                 qskinuIGU = new PhysicalPressure(qskin(0, 0.1, (double)p));
@@ -509,7 +509,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // Silty sand is accepted for both the cohesionless and the silt behaviours, so the
                 // alert shows only when the behaviour is neither.
-                clayAlert = (SoilTO.Behaviour != SoilBehaviourEnum.CohesionlessLowPlasticityBehaviour) && (SoilTO.Behaviour != SoilBehaviourEnum.SiltAndSiltySandBehaviour);
+                clayAlert = (SoilTO.Behaviour != SoilBehaviourEnum.SAND_GRAVEL) && (SoilTO.Behaviour != SoilBehaviourEnum.SILT);
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.4);
                 qskinuIGU = new PhysicalPressure(qskin(0, 0.1, (double)p));
@@ -517,7 +517,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_Silt.Equals(item))//Limo
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SiltAndSiltySandBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.SILT;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.4);
                 // Silt and clay use a larger intercept and a smaller slope than the granular
@@ -527,7 +527,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_Clay.Equals(item))//Argilla
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CohesionBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.CLAY;
                 alfaIGU = new PhysicalPure(1.2);
                 alfaIRS = new PhysicalPure(1.8);
                 qskinuIGU = new PhysicalPressure(qskin(0.04, 0.06, (double)p));
@@ -537,7 +537,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // The marl and limestone types expect rock-like behaviour and share the same qskin
                 // coefficients.
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.RockLikeBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.ROCK;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.8);
                 qskinuIGU = new PhysicalPressure(qskin(0.1, 0.05, (double)p));
@@ -545,7 +545,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_MarlyLimestone.Equals(item))//Calcare marnoso
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.RockLikeBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.ROCK;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.8);
                 qskinuIGU = new PhysicalPressure(qskin(0.1, 0.05, (double)p));
@@ -553,7 +553,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             else if (SoilPropertyRes.SoilType_WeatheredLimestone.Equals(item))//Calcare alterato
             {
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.RockLikeBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.ROCK;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.8);
                 qskinuIGU = new PhysicalPressure(qskin(0.1, 0.05, (double)p));
@@ -563,7 +563,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // Weathered rock uses the same intercept for both injection types and differs only
                 // in slope. At p = 2, IGU gives 240 and IRS gives 300.
-                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.RockLikeBehaviour;
+                clayAlert = SoilTO.Behaviour != SoilBehaviourEnum.ROCK;
                 alfaIGU = new PhysicalPure(1.1);
                 alfaIRS = new PhysicalPure(1.2);
                 qskinuIGU = new PhysicalPressure(qskin(0.04, 0.1, (double)p));
@@ -615,8 +615,8 @@ namespace ParatiePlus.UI.ViewModel
             UomSystemEnum projectUom = ServiceLocator.MainModelService.GetProject().ProjectUom;
             SoilTO.BondTiebackAlfaIGU = alfaIGU;
             SoilTO.BondTiebackAlfaIRS = alfaIRS;
-            SoilTO.BondTiebackQskinuIGU = new PhysicalPressure(UomSystem.Convert(qskinuIGU, UomSystemEnum.SI, projectUom));
-            SoilTO.BondTiebackQskinuIRS = new PhysicalPressure(UomSystem.Convert(qskinuIRS, UomSystemEnum.SI, projectUom));
+            SoilTO.BondTiebackQskinuIGU = new PhysicalPressure(UomSystem.Convert(qskinuIGU, UomSystemEnum.M_KN_S_K, projectUom));
+            SoilTO.BondTiebackQskinuIRS = new PhysicalPressure(UomSystem.Convert(qskinuIRS, UomSystemEnum.M_KN_S_K, projectUom));
             RaisePropertyChanged(SoilTOPropertyName);
         }
 

@@ -131,7 +131,7 @@ namespace ParatiePlus.UI.ViewModel
             // Load Soil Classification
             //-----------------------------------------------
 
-            double edbar = UomSystem.Convert(_soilTO.Est_DMT_ED, ServiceLocator.MainModelService.GetProject().ProjectUom, UomSystemEnum.SI).GetValueOrDefault() / 100.0;
+            double edbar = UomSystem.Convert(_soilTO.Est_DMT_ED, ServiceLocator.MainModelService.GetProject().ProjectUom, UomSystemEnum.M_KN_S_K).GetValueOrDefault() / 100.0;
             // The classification gets the unrounded Id, while the stored Est_DMT_ID is rounded to
             // 3 decimals.
             Tuple<string, double> Marchetti_and_Crapps_81_classification = DMT_Marchetti_and_Crapps(Id, edbar);
@@ -191,7 +191,7 @@ namespace ParatiePlus.UI.ViewModel
 
                 // FI is an angle in SI degrees. It is converted to the current unit system for
                 // display.
-                _dMT_Phi = new PhysicalAngle (UomSystem.Convert(new PhysicalAngle(System.Math.Round((double)FI, 2)), UomSystemEnum.SI, Environment.CurrentUomSystem));
+                _dMT_Phi = new PhysicalAngle (UomSystem.Convert(new PhysicalAngle(System.Math.Round((double)FI, 2)), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem));
                 _dMT_explain_phi = "Marchetti (1997)";
             }
 
@@ -438,7 +438,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Uses the same SI/100 scaling as the classification, so the plotted point matches the
             // class shown.
-            double Ed = UomSystem.Convert(_soilTO.Est_DMT_ED, ServiceLocator.MainModelService.GetProject().ProjectUom, UomSystemEnum.SI).GetValueOrDefault() / 100.0; // kg/cmq
+            double Ed = UomSystem.Convert(_soilTO.Est_DMT_ED, ServiceLocator.MainModelService.GetProject().ProjectUom, UomSystemEnum.M_KN_S_K).GetValueOrDefault() / 100.0; // kg/cmq
             double Id = _soilTO.Est_DMT_ID.Value.Value;
 
             // Log10 below needs strictly positive values, so the chart is skipped otherwise.
@@ -604,7 +604,7 @@ namespace ParatiePlus.UI.ViewModel
                     double Nspt = _soilTO.Est_Nspt.Value.Value * bb;
                     // 1000 in SI pressure units is 1 MPa, so N*ratio is read as MPa. With N=20 and
                     // ratio 0.42, qc = 8.4 MPa, which is 8400 kPa.
-                    double Uomgain = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1000),UomSystemEnum.SI, Environment.CurrentUomSystem)).Value.Value;  //Pressure 1 MPa -> kPa or kn/M2
+                    double Uomgain = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1000),UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem)).Value.Value;  //Pressure 1 MPa -> kPa or kn/M2
                     _soilTO.Est_TipResistanceQc = new PhysicalPressure(Uomgain * Nspt);
                     this.RaisePropertyChanged(SoilTOPropertyName);
                     this.RelationListCanvas.Children.RemoveRange(0, this.RelationListCanvas.Children.Count);
@@ -640,9 +640,9 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Undrained modes are switched to effective stress. Other behaviours are left
             // unchanged.
-            if( s.Behaviour == SoilBehaviourEnum.UndrainedShear || s.Behaviour == SoilBehaviourEnum.UndrainedShearAndWinkler )
+            if( s.Behaviour == SoilBehaviourEnum.CLAY || s.Behaviour == SoilBehaviourEnum.CLAY )
             {
-                s.Behaviour = SoilBehaviourEnum.EffectiveStress;
+                s.Behaviour = SoilBehaviourEnum.SAND_GRAVEL;
             }
         }
 
@@ -666,11 +666,11 @@ namespace ParatiePlus.UI.ViewModel
 
             DesignSection ds = ServiceLocator.ApplicationService.CurrentStage.Parent;
             
-            if (SoilTO.Behaviour == SoilBehaviourEnum.ClayThrust)
+            if (SoilTO.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 if (ds.AnalysisProperty.TotalStressPathOnly)
                 {
-                    if (SoilTO.ElasticProperty != SoilElasticPropertyEnum.Winkler)
+                    if (SoilTO.ElasticProperty != SoilElasticPropertyEnum.WINKLER_CONSTANTS)
                     {
                         if (!SoilTO.ElasticConstantEu.Value.HasValue || SoilTO.ElasticConstantEu.Value.Value == 0)
                         {
@@ -738,7 +738,7 @@ namespace ParatiePlus.UI.ViewModel
             soilSummaryDic.Add("UnitWeightGammaSat",soil.UnitWeightGammaSat);
             soilSummaryDic.Add("PermeabilityKz",soil.PermeabilityKz);
 
-            if (soil.Behaviour == SoilBehaviourEnum.ClayThrust)
+            if (soil.Behaviour == SoilBehaviourEnum.CLAY)
             {
                 soilSummaryDic.Add("ResistanceClayFiCV",soil.ResistanceClayFiCV);
                 soilSummaryDic.Add("ResistanceClayThrustKacv",soil.ResistanceClayThrustKacv);
@@ -761,14 +761,14 @@ namespace ParatiePlus.UI.ViewModel
 
             switch (soil.ElasticProperty)
             {
-                case SoilElasticPropertyEnum.ConstantElasticModulus:
+                case SoilElasticPropertyEnum.CONSTANT_MODULI:
                     soilSummaryDic.Add("ElasticConstantEvc",soil.ElasticConstantEvc);
                     soilSummaryDic.Add("ElasticConstantEur",soil.ElasticConstantEur);
                     soilSummaryDic.Add("Alpha_up", soil.Alpha_up);
                     soilSummaryDic.Add("Alpha_down",soil.Alpha_down);
                     break;
 
-                case SoilElasticPropertyEnum.ElasticModulusVariableWithDepth:
+                case SoilElasticPropertyEnum.VARIABLE_MODULI:
                     soilSummaryDic.Add("ElasticVariableRvc",soil.ElasticVariableRvc);
                     soilSummaryDic.Add("ElasticVariableRurRvc",soil.ElasticVariableRurRvc);
                     soilSummaryDic.Add("ElasticVariableAv",soil.ElasticVariableAv);
@@ -779,7 +779,7 @@ namespace ParatiePlus.UI.ViewModel
                     soilSummaryDic.Add("Alpha_down", soil.Alpha_down);
                     break;
 
-                case SoilElasticPropertyEnum.Winkler:
+                case SoilElasticPropertyEnum.WINKLER_CONSTANTS:
                     soilSummaryDic.Add("ElasticWinklerKvc",soil.ElasticWinklerKvc);
                     soilSummaryDic.Add("ElasticWinklerKur",soil.ElasticWinklerKur);
                     break;

@@ -319,12 +319,12 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
 
                 // A soil with no behaviour or a user supplied one is treated as granular here, so
                 // the clay tab is only enabled for soils already marked as clay.
-                if (_soilTO.Behaviour == SoilBehaviourEnum.NONE || _soilTO.Behaviour == SoilBehaviourEnum.UserSupplied)
-                    _soilTO.Behaviour = SoilBehaviourEnum.Granular;
+                if (_soilTO.Behaviour == SoilBehaviourEnum.UNDEFINED || _soilTO.Behaviour == SoilBehaviourEnum.OTHER)
+                    _soilTO.Behaviour = SoilBehaviourEnum.SAND_GRAVEL;
 
                 // Exactly one of the granular and clay tabs is enabled at any time, chosen from
                 // the behaviour just normalised above.
-                if (_soilTO.Behaviour == SoilBehaviourEnum.Clay)
+                if (_soilTO.Behaviour == SoilBehaviourEnum.CLAY)
                 {
                     IsEnabledTabGranular = false;
                     IsEnabledTabClay = true;
@@ -338,10 +338,10 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                 ExecuteUpdateSummary();
                 // This goes through the IsSoilDrained setter, so a drained clay under total stress
                 // path only raises the warning and leaves the previous drained flag in place.
-                IsSoilDrained = SoilTO.ClayBehaviour == SoilClayBehaviourEnum.Drained;
+                IsSoilDrained = SoilTO.ClayBehaviour == SoilClayBehaviourEnum.DRAINED;
                 // Reads the current design section on every selection change, so a section must
                 // exist whenever a soil is selected.
-                IsClayAndTSP = SoilTO.Behaviour == SoilBehaviourEnum.Clay && ServiceLocator.MainModelService
+                IsClayAndTSP = SoilTO.Behaviour == SoilBehaviourEnum.CLAY && ServiceLocator.MainModelService
                     .GetCurrentDesignSection().AnalysisProperty.TotalStressPathOnly;
             }
         }
@@ -372,7 +372,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
             Set(IsSoilDrainedPropertyName, ref _isSoilDrained, value);
             // The soil's clay behaviour is written even when the value is unchanged, and this
             // needs a selected soil; with none it would throw.
-            SoilTO.ClayBehaviour = value ? SoilClayBehaviourEnum.Drained : SoilClayBehaviourEnum.Undrained;
+            SoilTO.ClayBehaviour = value ? SoilClayBehaviourEnum.DRAINED : SoilClayBehaviourEnum.UNDRAINED;
         }
     }
 

@@ -256,7 +256,7 @@ namespace ParatiePlus.UI.ViewModel
                                         // g = 9.81 m/s^2
                                         PhysicalPressure gg = new PhysicalPressure(9.81);
                                         // 1000 sigmaV/(9.81 9.81) = sigmaV/ 96.2361
-                                        var sigmaVirtual = Math.Pow(new PhysicalPressure(UomSystem.Convert(gg, UomSystemEnum.UomSI_metric, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value, 0.5);
+                                        var sigmaVirtual = Math.Pow(new PhysicalPressure(UomSystem.Convert(gg, UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value, 0.5);
                                         // 66*log10(1000qc/... -98; Jamiolkowsky (1988)
                                         SoilTO.Est_Dr = new PhysicalPure(Math.Max(0, Math.Round(-98 + 66 * Math.Log10((double)SoilTO.Est_TipResistanceQc.Value / Math.Pow((double)SoilTO.Est_SigmaFirstV.Value, 0.5) / sigmaVirtual))));
                                         _view.DrText.GetBindingExpression(BrilavioTextBox.PhysicalBaseProperty).UpdateTarget();
@@ -302,7 +302,7 @@ namespace ParatiePlus.UI.ViewModel
                                         // the current unit system. Dividing both qc and sigma'v by
                                         // it makes the ratios below dimensionless in any unit
                                         // system.
-                                        var pa = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.UomSI_metric, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
+                                        var pa = new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
                                         double c0 = 157;
                                         double c1 = 0.55;
                                         double a = 2.41;

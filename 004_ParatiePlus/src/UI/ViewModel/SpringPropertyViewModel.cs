@@ -216,7 +216,7 @@ namespace ParatiePlus.UI.ViewModel
                 // √(6/π) ≈ 1.382.
                 rad = Math.Sqrt(row / Math.PI);
             }
-            else if (_springTO.BaseShape == SpringBaseShapeEnum.ROUND)
+            else if (_springTO.BaseShape == SpringBaseShapeEnum.CIRCULAR)
             {
                 rad = (_springTO.BaseDia.Value.Value) / 2;
                 row = rad * rad * Math.PI;
@@ -254,7 +254,7 @@ namespace ParatiePlus.UI.ViewModel
             // calculation qbarcritical
             if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR)
                 qcritical = _springTO.BaseQcritical.Value.Value;
-            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.ELASTIC_PERFECTLY_PLASTIC)
+            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR)
             {
                 var qdesign = _springTO.BaseQcritical.Value.Value;
                 qcritical = 0.0;
@@ -294,7 +294,7 @@ namespace ParatiePlus.UI.ViewModel
             var rad = _radius;
             // calculation qbarcritical
             if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR) { }
-            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.ELASTIC_PERFECTLY_PLASTIC)
+            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR)
             {
                 if (areaActualBase > 0)
                 {

@@ -94,13 +94,13 @@ namespace ParatiePlus.UI.ViewModel
         public void Init()
         {
             Ec =
-                new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(30000000), UomSystemEnum.SI,
+                new PhysicalPressure(UomSystem.Convert(new PhysicalPressure(30000000), UomSystemEnum.M_KN_S_K,
                     Environment.CurrentUomSystem).Value);
             Tvalue =
-                new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.SI,
+                new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.6), UomSystemEnum.M_KN_S_K,
                     Environment.CurrentUomSystem).Value);
             Dvalue =
-                new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.SI,
+                new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K,
                     Environment.CurrentUomSystem).Value);
         }
 

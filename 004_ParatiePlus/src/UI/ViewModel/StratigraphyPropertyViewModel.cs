@@ -120,7 +120,7 @@ namespace ParatiePlus.UI.ViewModel {
                 // only points are the two hidden bottom corners. Otherwise their IsEnabled is
                 // bound to Point through NullIsEnabledConverter.
                 if (SoilLayerTO != null) {
-                    if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.QUOTATURE_ZOOM)) {
+                    if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.LENS)) {
                         if (SoilLayerTO.PointTOs == null || SoilLayerTO.PointTOs.Count == 0) {
                             _view.InsertUpButton.IsEnabled = _view.InsertDownButton.IsEnabled = true;
                         } else {
@@ -144,7 +144,7 @@ namespace ParatiePlus.UI.ViewModel {
                             }
                             b_exp.UpdateTarget();
                         }
-                    } else if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.COMPLEX)) {
+                    } else if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.POLYLINE)) {
                         // A COMPLEX layer with exactly two points shows nothing in the grid,
                         // because CreatePointList hides the last two.
                         if (SoilLayerTO.PointTOs == null || SoilLayerTO.PointTOs.Count == 0 || SoilLayerTO.PointTOs.Count == 2) {
@@ -443,7 +443,7 @@ namespace ParatiePlus.UI.ViewModel {
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
             //Adds a new SoilLayerTO
             SoilLayerTO newSoilLayerTO = new SoilLayerTO(GuidGenerator.GenerateNewGuid());
-            newSoilLayerTO.SoilLayerType = StratigraphyTO.HorizontalLayers ? SoilLayerTypeEnum.HORIZONTAL : SoilLayerTypeEnum.COMPLEX;
+            newSoilLayerTO.SoilLayerType = StratigraphyTO.HorizontalLayers ? SoilLayerTypeEnum.HORIZONTAL : SoilLayerTypeEnum.POLYLINE;
             newSoilLayerTO.Soil = _availableSoils.Count > 0 ? _availableSoils[0] : null;
             newSoilLayerTO.Ocr = 1;
             newSoilLayerTO.Ko = newSoilLayerTO.Soil != null ? FormulasLibrary.FormulasLibrary.CalculateKoForSoilLayer(newSoilLayerTO) : 0;
@@ -550,7 +550,7 @@ namespace ParatiePlus.UI.ViewModel {
                     // puts the new point one metre left of it. A QUOTATURE_ZOOM polygon is closed,
                     // so the midpoint with the last point is used.
                     if (index - 1 < 0) {
-                        if (!SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.QUOTATURE_ZOOM)) {
+                        if (!SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.LENS)) {
                             newPoint = new PointXZ(SoilLayerTO.PointTOs[index].X.Value.Value - diffX, SoilLayerTO.PointTOs[index].Z.Value.Value);
                         } else {
                             newPoint = new PointXZ(SoilLayerTO.PointTOs[SoilLayerTO.PointTOs.Count - 1].X.Value.Value + (SoilLayerTO.PointTOs[index].X.Value.Value - SoilLayerTO.PointTOs[SoilLayerTO.PointTOs.Count - 1].X.Value.Value) / 2,
@@ -624,7 +624,7 @@ namespace ParatiePlus.UI.ViewModel {
                 double diff = ServiceLocator.ApplicationService.MeterUnitToCurrentUom.Value.Value;
                 if (index != -1) {
                     PointXZ newPoint = new PointXZ();
-                    if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.COMPLEX)) {
+                    if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.POLYLINE)) {
                         // For COMPLEX, the last two points are the hidden bottom corners. When the
                         // next point would be one of them, the new point goes one metre to the
                         // right instead of taking a midpoint toward the bottom.
@@ -634,7 +634,7 @@ namespace ParatiePlus.UI.ViewModel {
                             newPoint = new PointXZ(SoilLayerTO.PointTOs[index].X.Value.Value + (SoilLayerTO.PointTOs[index + 1].X.Value.Value - SoilLayerTO.PointTOs[index].X.Value.Value) / 2,
                                 SoilLayerTO.PointTOs[index].Z.Value.Value + (SoilLayerTO.PointTOs[index + 1].Z.Value.Value - SoilLayerTO.PointTOs[index].Z.Value.Value) / 2);
                         }
-                    } else if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.QUOTATURE_ZOOM)) {
+                    } else if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.LENS)) {
                         // QUOTATURE_ZOOM is closed: after the last point, the midpoint is taken
                         // with the first point.
                         if ((index + 1) >= SoilLayerTO.PointTOs.Count) {
@@ -706,14 +706,14 @@ namespace ParatiePlus.UI.ViewModel {
                 _view.PointGrid.SelectedIndex = index != -1 ? index : 0;
                 CanCommit = CheckIfCanCommit();
 
-                if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.QUOTATURE_ZOOM)) {
+                if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.LENS)) {
                     if (SoilLayerTO.PointTOs == null || SoilLayerTO.PointTOs.Count == 0) {
                         _view.InsertUpButton.IsEnabled = _view.InsertDownButton.IsEnabled = true;
                     } else {
                         _view.InsertDownButton.GetBindingExpression(Button.IsEnabledProperty).UpdateTarget();
                         _view.InsertUpButton.GetBindingExpression(Button.IsEnabledProperty).UpdateTarget();
                     }
-                } else if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.COMPLEX)) {
+                } else if (SoilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.POLYLINE)) {
                     if (SoilLayerTO.PointTOs == null || SoilLayerTO.PointTOs.Count == 0 || SoilLayerTO.PointTOs.Count == 2) {
                         _view.InsertUpButton.IsEnabled = _view.InsertDownButton.IsEnabled = true;
                     } else {
@@ -1073,7 +1073,7 @@ namespace ParatiePlus.UI.ViewModel {
             if (_soilLayerTO != null) {
                 if (_soilLayerTO.PointTOs != null) {
                     PointList.Clear();
-                    if (_soilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.COMPLEX)) {
+                    if (_soilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.POLYLINE)) {
                         int count = _soilLayerTO.PointTOs.Count - 2, j = 0;
                         foreach (PointXZ p in _soilLayerTO.PointTOs) {
                             if (j >= count)
@@ -1081,7 +1081,7 @@ namespace ParatiePlus.UI.ViewModel {
                             PointList.Add(p);
                             j++;
                         }
-                    } else if (_soilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.QUOTATURE_ZOOM)) {
+                    } else if (_soilLayerTO.SoilLayerType.Equals(SoilLayerTypeEnum.LENS)) {
                         foreach (PointXZ p in _soilLayerTO.PointTOs) {
                             PointList.Add(p);
                         }
@@ -1176,7 +1176,7 @@ namespace ParatiePlus.UI.ViewModel {
                             if (curSoilLayerTO.HorizontalElevation.Value != null) {
                                 DesignSection curDesignSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
 
-                                curSoilLayerTO.SoilLayerType = SoilLayerTypeEnum.COMPLEX;
+                                curSoilLayerTO.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
                                 curSoilLayerTO.PointTOs.Clear();
 
                                 //if property prointTOs is null, then add points based on horizontalElevation
@@ -1224,7 +1224,7 @@ namespace ParatiePlus.UI.ViewModel {
         /// </summary>
         public bool CheckIfCanChangeToHorizontalLayer() {
             foreach (SoilLayerTO sl in StratigraphyTO.SoilLayerTOs) {
-                if (sl.SoilLayerType == SoilLayerTypeEnum.QUOTATURE_ZOOM) {
+                if (sl.SoilLayerType == SoilLayerTypeEnum.LENS) {
                     return false;
                 }
             }
@@ -1268,7 +1268,7 @@ namespace ParatiePlus.UI.ViewModel {
                     // A COMPLEX layer that was empty gets its two bottom corners appended after
                     // the paste. The pasted rows then form the visible top edge.
                     bool wasEmpty = false;
-                    if (SoilLayerTO.SoilLayerType == SoilLayerTypeEnum.COMPLEX && SoilLayerTO.PointTOs.Count == 0) {
+                    if (SoilLayerTO.SoilLayerType == SoilLayerTypeEnum.POLYLINE && SoilLayerTO.PointTOs.Count == 0) {
                         wasEmpty = true;
                     }
                     foreach (var p in newpoints) {
@@ -1331,12 +1331,12 @@ namespace ParatiePlus.UI.ViewModel {
                                         canCommit = false;
                                     }
                                     break;
-                                case SoilLayerTypeEnum.COMPLEX:
+                                case SoilLayerTypeEnum.POLYLINE:
                                     if (sTo.PointTOs == null || sTo.PointTOs.Count < 3) {
                                         canCommit = false;
                                     }
                                     break;
-                                case SoilLayerTypeEnum.QUOTATURE_ZOOM:
+                                case SoilLayerTypeEnum.LENS:
                                     if (sTo.PointTOs == null || sTo.PointTOs.Count < 2) {
                                         canCommit = false;
                                     }

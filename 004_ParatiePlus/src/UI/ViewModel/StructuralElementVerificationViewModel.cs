@@ -106,10 +106,10 @@ namespace ParatiePlus.UI.ViewModel
             List<WalerSafety> concreteWalerVerificationList,
             List<TrussSafety> trussVerificationList)
         {
-            string diameterLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.Diameter , ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string diameterLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH , ParatiePlusModel.Model.Environment.CurrentUomSystem);
             
-            string forceLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.Force,ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string forcePerMeterLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.ForcePerMeter, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string forceLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE,ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string forcePerMeterLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string areaLabel = string.Empty;
             string displacementLabel = string.Empty;
 
@@ -144,11 +144,11 @@ namespace ParatiePlus.UI.ViewModel
             // of moment and shear ratios, so the two ratio headers change meaning. The same test
             // is repeated in DesignAssumptionUpdate and both copies must stay in step.
             if (DesignAssumption.LimitState ==
-                LimitStateEnum.SLE_Characteristic ||
+                LimitStateEnum.SERVICE ||
                 DesignAssumption.LimitState ==
-                LimitStateEnum.SLE_Seismic ||
+                LimitStateEnum.SERVICE_FREQUENT ||
                 DesignAssumption.LimitState ==
-                LimitStateEnum.SLE_QuasiPermanent
+                LimitStateEnum.SERVICE_PERMANENT
                 )
             {
                 HeaderForRatioMoment = StructuralElementVerificationRes.ConcreteRatio;
@@ -517,11 +517,11 @@ namespace ParatiePlus.UI.ViewModel
             // Re-evaluated here because the new design assumption can move between ultimate and
             // serviceability limit states.
             if (DesignAssumption.LimitState ==
-                LimitStateEnum.SLE_Characteristic ||
+                LimitStateEnum.SERVICE ||
                 DesignAssumption.LimitState ==
-                LimitStateEnum.SLE_Seismic ||
+                LimitStateEnum.SERVICE_FREQUENT ||
                 DesignAssumption.LimitState ==
-                LimitStateEnum.SLE_QuasiPermanent
+                LimitStateEnum.SERVICE_PERMANENT
                 )
             {
                 HeaderForRatioMoment = StructuralElementVerificationRes.ConcreteRatio;

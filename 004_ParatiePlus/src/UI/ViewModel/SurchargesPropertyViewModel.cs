@@ -213,7 +213,7 @@ namespace ParatiePlus.UI.ViewModel
         {
 
             var project = ServiceLocator.MainModelService.GetProject();
-            string lengthUom = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.Length, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string lengthUom = UomSystem.GetUomLabel(ParatiePlusModel.Model.PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             // Shared by both walls; each warning sets it before use, so the left message never
             // leaks into the right.

@@ -371,12 +371,12 @@ namespace ParatiePlus.UI.ViewModel
                 return !IsPlacedBetweenWalls();
             }
 
-            else if (SurfaceSurchargeTO.Wall.WallPlacement == WallPlacementEnum.Sx)
+            else if (SurfaceSurchargeTO.Wall.WallPlacement == WallPlacementEnum.LEFT)
             {
                 return CheckIfSurchargeLeftWallIsPlacedDownhill();
             }
 
-            else if (SurfaceSurchargeTO.Wall.WallPlacement == WallPlacementEnum.Dx)
+            else if (SurfaceSurchargeTO.Wall.WallPlacement == WallPlacementEnum.RIGHT)
             {
                 return CheckIfSurchargeRightWallIsPlacedDownhill();
             }
@@ -503,7 +503,7 @@ namespace ParatiePlus.UI.ViewModel
 
                 else
                 {
-                    if (SurfaceSurchargeTO.Wall.WallPlacement == WallPlacementEnum.Dx)
+                    if (SurfaceSurchargeTO.Wall.WallPlacement == WallPlacementEnum.RIGHT)
                     {
                         WallPositionName = SurfaceSurchargePropertyRes.Right;
                     }

@@ -190,32 +190,32 @@ namespace ParatiePlus.UI.ViewModel
 
 
             //gestione intestazioni per unita' di misura
-            var uomLabel = " [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Length,
+            var uomLabel = " [" + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH,
                 ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
 
             _intestazioneUltimateLoad = TieBackPropertyRes.UltimateLoad + " [" +
-                                       UomSystem.GetUomLabel(PhysicalTypeEnum.Force,
+                                       UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE,
                                            ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
-            _intestazioneQskin = TieBackPropertyRes.Qskin + " [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Pressure,
+            _intestazioneQskin = TieBackPropertyRes.Qskin + " [" + UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE,
                 ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
             _intestazionePreLoad = TieBackPropertyRes.PreLoad + " [" +
-                                  UomSystem.GetUomLabel(PhysicalTypeEnum.Force,
+                                  UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE,
                                       ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
             _intestazioneHorizontalSpacing = TieBackPropertyRes.HorizontalSpacing + uomLabel;
 
-            _intestazioneAngle = TieBackPropertyRes.Angle + " [" + UomSystem.GetUomLabel(PhysicalTypeEnum.Angle,
+            _intestazioneAngle = TieBackPropertyRes.Angle + " [" + UomSystem.GetUomLabel(PhysicalTypeEnum.ANGLE,
                 ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
 
             _intestazioneDrillingDiameter = TieBackPropertyRes.DrillingDiameter + uomLabel;
             _intestazioneLfixPercentage = TieBackPropertyRes.PercentLfix + " [" +
-                                         UomSystem.GetUomLabel(PhysicalTypeEnum.Percentage,
+                                         UomSystem.GetUomLabel(PhysicalTypeEnum.PERCENTAGE,
                                              ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
             _intestazioneLBulbo  = TieBackPropertyRes.BondLength + uomLabel;
             _intestazioneLLibera = TieBackPropertyRes.FreeLength + uomLabel;
 
             _intestazioneZ = TieBackPropertyRes.Z + uomLabel;
             _intestazioneWallMovement = InputDataTableTiebackPropertyRes.WallMovement + " [" +
-                                       UomSystem.GetUomLabel(PhysicalTypeEnum.Percentage,
+                                       UomSystem.GetUomLabel(PhysicalTypeEnum.PERCENTAGE,
                                            ParatiePlusModel.Model.Environment.CurrentUomSystem) + "]";
             _intestazioneElevationOnFoundation = InputDataTableTiebackPropertyRes.ElevationOnFoundation + uomLabel;
         }
@@ -658,10 +658,10 @@ namespace ParatiePlus.UI.ViewModel
                                 switch (item.ItemArray.ElementAt(par).ToString().ToUpper())
                                 {
                                     case "LEFT":
-                                        importedWallPlacement = WallPlacementEnum.Left;
+                                        importedWallPlacement = WallPlacementEnum.LEFT;
                                         break;
                                     case "RIGHT":
-                                        importedWallPlacement = WallPlacementEnum.Right;
+                                        importedWallPlacement = WallPlacementEnum.RIGHT;
                                         break;
                                     default:
                                         isProp = true;
@@ -852,13 +852,13 @@ namespace ParatiePlus.UI.ViewModel
                                     {
                                         case "GRAVITY_GROUTING":
                                             importedMethod =
-                                                TieBack.TiebackGroutingMethodEnum.OpenGravityGroutingTieback;
+                                                TieBack.TiebackGroutingMethodEnum.GRAVITY_GROUTING;
                                             break;
                                         case "IGU":
-                                            importedMethod = TieBack.TiebackGroutingMethodEnum.IGUTieback;
+                                            importedMethod = TieBack.TiebackGroutingMethodEnum.IGU;
                                             break;
                                         case "IRS":
-                                            importedMethod = TieBack.TiebackGroutingMethodEnum.IRSTieback;
+                                            importedMethod = TieBack.TiebackGroutingMethodEnum.IRS;
                                             break;
                                         default:
                                             isMethod = true;

@@ -36,9 +36,9 @@ namespace ParatiePlus.UI.ViewModel
         public TestViewModel()
         {
             UomSystemList = new List<UomSystemEnum>();
-            UomSystemList.Add(UomSystemEnum.Metric);
-            UomSystemList.Add(UomSystemEnum.SI);
-            UomSystemList.Add(UomSystemEnum.English);
+            UomSystemList.Add(UomSystemEnum.CM_KN_S_K);
+            UomSystemList.Add(UomSystemEnum.M_KN_S_K);
+            UomSystemList.Add(UomSystemEnum.FT_KIPS_S_F);
 
             _MODEL_SOIL = new Soil();
             Soil = CloneSoil(_MODEL_SOIL);

@@ -335,11 +335,11 @@ namespace ParatiePlus.UI.ViewModel
         {
             if (TieBackSectionTO != null)
             {
-                if (TieBackSectionTO.TiebackSectionType == TiebackSectionTypeEnum.STRAND && TieBackSectionTO.StrandBarDiameter != null)
+                if (TieBackSectionTO.TiebackSectionType == TiebackSectionTypeEnum.STRANDS_BARS && TieBackSectionTO.StrandBarDiameter != null)
 
                     TieBackSectionTO.StrandArea = new PhysicalArea(TieBackSectionTO.StrandBarDiameter.Area.Value.Value * TieBackSectionTO.BarNumber);
 
-                if (TieBackSectionTO.TiebackSectionType == TiebackSectionTypeEnum.BAR && TieBackSectionTO.SolidBarDiameter != null)
+                if (TieBackSectionTO.TiebackSectionType == TiebackSectionTypeEnum.SOLID_BARS && TieBackSectionTO.SolidBarDiameter != null)
 
                     TieBackSectionTO.StrandArea = new PhysicalArea(Math.Pow(TieBackSectionTO.SolidBarDiameter.Diameter.Value.Value, 2) / 4.0 * TieBackSectionTO.BarNumber * Math.PI);        
             }

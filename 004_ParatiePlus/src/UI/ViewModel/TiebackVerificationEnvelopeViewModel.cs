@@ -34,7 +34,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public void Init(string resultName, List<TiebackSafety> verificationList)
         {
-            var lenghtUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH2, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            var lenghtUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
             HeaderForGeotechnicalResistance = ParatiePlusLocalization.TiebackVerificationRes.TiebackGeotechnicalResistance + " (" + lenghtUnit + ")";
             HeaderForStructuralResistance = ParatiePlusLocalization.TiebackVerificationRes.TiebackStructuralResistance + " (" + lenghtUnit + ")";

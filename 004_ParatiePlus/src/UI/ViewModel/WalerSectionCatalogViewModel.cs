@@ -253,7 +253,7 @@ namespace ParatiePlus.UI.ViewModel
             if (this.WalerSectionTOList.Count > 0)
             {
                 newWalerDefault.Name = "new waler section";
-                newWalerDefault.WalerSectionType = WalerSectionTypeEnum.RectangularConcrete;
+                newWalerDefault.WalerSectionType = WalerSectionTypeEnum.RECTANGULAR;
                 newWalerDefault.ConcreteMaterial = null;
                 newWalerDefault.Width = new PhysicalLength(0.25);
                 newWalerDefault.Height = new PhysicalLength(0.25);
@@ -261,7 +261,7 @@ namespace ParatiePlus.UI.ViewModel
             else
             {
                 newWalerDefault.Name = "new waler section";
-                newWalerDefault.WalerSectionType = WalerSectionTypeEnum.RectangularConcrete;
+                newWalerDefault.WalerSectionType = WalerSectionTypeEnum.RECTANGULAR;
                 newWalerDefault.ConcreteMaterial = null;
                 newWalerDefault.Width = new PhysicalLength(0.25);
                 newWalerDefault.Height = new PhysicalLength(0.25);          
@@ -365,7 +365,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // Every type other than RectangularConcrete is treated as steel and needs a steel
             // material and profile instead of width and height.
-            var isConcrete = this.WalerSectionTO.WalerSectionType == WalerSectionTypeEnum.RectangularConcrete;
+            var isConcrete = this.WalerSectionTO.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR;
             var isSteel = !isConcrete;
 
             if (isConcrete)
@@ -441,7 +441,7 @@ namespace ParatiePlus.UI.ViewModel
             }
 
             //verification
-            if (this.IncludeArmature && this.WalerSectionTO.WalerSectionType == WalerSectionTypeEnum.RectangularConcrete)
+            if (this.IncludeArmature && this.WalerSectionTO.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
             {
                 bool isRebarGuideInformationPopulated =
                 this.WalerSectionTO.RebarCover?.Value != null && 

@@ -740,7 +740,7 @@ public class WallElementPropertyViewModel : MvvmlightCompatViewModel
                 GeneralSection section = WallElementTO.Section;
                 double I = 0;
                 double t = 0;
-                if (section.SectionType == WallSectionTypeEnum.Profiled)
+                if (section.SectionType == WallSectionTypeEnum.SHEETPILES)
                 {
                     I = (double)section.SteelSection.Zx;
                     t = (double)section.SteelSection.Tf;
@@ -748,7 +748,7 @@ public class WallElementPropertyViewModel : MvvmlightCompatViewModel
                 }
                 else if (section.SteelSection != null)
                 {
-                    if (section.SteelSection.Type == BeamTypeEnum.Tubular)
+                    if (section.SteelSection.Type == BeamTypeEnum.OBeam)
                     {
                         double diameter = (double)section.SteelODiameter;
                         double thickness = (double)section.SteelOThickness;
@@ -1000,15 +1000,15 @@ public class WallElementPropertyViewModel : MvvmlightCompatViewModel
                         {
                             different = true;
                         }
-                        else if (previous.ConcreteSectionType != ConcreteSectionTypeEnum.Undefined && selected.ConcreteSectionType != ConcreteSectionTypeEnum.Undefined)
+                        else if (previous.ConcreteSectionType != ConcreteSectionTypeEnum.None && selected.ConcreteSectionType != ConcreteSectionTypeEnum.None)
                         {
-                            if (previous.ConcreteSectionType == ConcreteSectionTypeEnum.CircularBored && selected.ConcreteSectionType != ConcreteSectionTypeEnum.CircularBored)
+                            if (previous.ConcreteSectionType == ConcreteSectionTypeEnum.Offset && selected.ConcreteSectionType != ConcreteSectionTypeEnum.Offset)
                             {
                                 different = true;
                             }
-                            else if ((previous.ConcreteSectionType == ConcreteSectionTypeEnum.CircularDouble && selected.ConcreteSectionType != ConcreteSectionTypeEnum.CircularContoGirato)
-                            || (previous.ConcreteSectionType == ConcreteSectionTypeEnum.CircularContoGirato && selected.ConcreteSectionType != ConcreteSectionTypeEnum.CircularDouble)
-                            || (previous.ConcreteSectionType == ConcreteSectionTypeEnum.Rectangular && selected.ConcreteSectionType != ConcreteSectionTypeEnum.Rectangular))
+                            else if ((previous.ConcreteSectionType == ConcreteSectionTypeEnum.Tangent && selected.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
+                            || (previous.ConcreteSectionType == ConcreteSectionTypeEnum.Secant && selected.ConcreteSectionType != ConcreteSectionTypeEnum.Tangent)
+                            || (previous.ConcreteSectionType == ConcreteSectionTypeEnum.Solid && selected.ConcreteSectionType != ConcreteSectionTypeEnum.Solid))
                             {
                                 different = true;
                             }

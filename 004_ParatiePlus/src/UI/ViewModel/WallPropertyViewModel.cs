@@ -70,11 +70,11 @@ namespace ParatiePlus.UI.ViewModel
 
                 // Only an enabled wall on the opposite side becomes OtherWall, so a disabled or
                 // absent partner leaves position validation to this wall and the section.
-                if (wall.WallPlacement == WallPlacementEnum.WallLeft && DesignSection.WallRight != null && DesignSection.WallRight.IsEnabled)
+                if (wall.WallPlacement == WallPlacementEnum.LEFT && DesignSection.WallRight != null && DesignSection.WallRight.IsEnabled)
                 {
                     WallPositionValidationRule.OtherWall = DesignSection.WallRight;
                 }
-                if (wall.WallPlacement == WallPlacementEnum.WallRight && DesignSection.WallLeft != null && DesignSection.WallLeft.IsEnabled)
+                if (wall.WallPlacement == WallPlacementEnum.RIGHT && DesignSection.WallLeft != null && DesignSection.WallLeft.IsEnabled)
                 {
                     WallPositionValidationRule.OtherWall = DesignSection.WallLeft;
                 }

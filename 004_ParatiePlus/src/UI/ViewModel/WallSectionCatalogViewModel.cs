@@ -28,11 +28,11 @@ namespace ParatiePlus.UI.ViewModel {
         private Action editCallback;
         public WallSectionCatalogViewModel() {
             LaggingsPlacementList = new ObservableCollection<LaggingPlacementTypeEnum>() {
-                                                                                              LaggingPlacementTypeEnum.AllTheWall,
-                                                                                              LaggingPlacementTypeEnum.WallBelowSheetPileTipOnly,
-                                                                                              LaggingPlacementTypeEnum.OnlyOnSheetPilesOmittingTips,
-                                                                                              LaggingPlacementTypeEnum.OnlyOnSheetPilesOmittingLeftTip,
-                                                                                              LaggingPlacementTypeEnum.OnlyOnSheetPilesOmittingRightTip
+                                                                                              LaggingPlacementTypeEnum.LEFT_OUTER,
+                                                                                              LaggingPlacementTypeEnum.LEFT_INNER,
+                                                                                              LaggingPlacementTypeEnum.MIDDLE,
+                                                                                              LaggingPlacementTypeEnum.RIGHT_INNER,
+                                                                                              LaggingPlacementTypeEnum.RIGHT_OUTER
                                                                                           };
         }
 
@@ -163,8 +163,8 @@ namespace ParatiePlus.UI.ViewModel {
                     // can be reapplied after the binding refresh that Set triggers.
                     var lastSteelSection = value.SteelSection;
                     Set<GeneralSectionTO>( WallSectionTOPropertyName , ref _wallSectionTO , value );
-                    if( value.SteelSectionType != SteelSectionTypeEnum.NoSteelSection ) {
-                        if( value.SteelSectionType == SteelSectionTypeEnum.Pipe || value.SteelSectionType == SteelSectionTypeEnum.PipeExternal ) {
+                    if( value.SteelSectionType != SteelSectionTypeEnum.None ) {
+                        if( value.SteelSectionType == SteelSectionTypeEnum.O || value.SteelSectionType == SteelSectionTypeEnum.BAR ) {
                             if( lastSteelSection != null ) {
                                 // For pipe sections the typed diameter and thickness win whenever
                                 // they differ from the stored catalog profile; the profile object
@@ -190,7 +190,7 @@ namespace ParatiePlus.UI.ViewModel {
                     }
                     // The lagging material radio buttons are set directly on the view, so this
                     // setter needs View to be assigned before any non-null section is selected.
-                    if( WallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.Concrete ) {
+                    if( WallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.CONCRETE ) {
                         View.MaterialConcreteRadio.IsChecked = true;
                     } else {
                         View.MaterialTimberRadio.IsChecked = true;
@@ -238,7 +238,7 @@ namespace ParatiePlus.UI.ViewModel {
                 // rather than false.
                 if( _concreteSectionType != value ) {
                     if( WallSectionTO != null ) {
-                        if( value == ConcreteSectionTypeEnum.Permeable ) {
+                        if( value == ConcreteSectionTypeEnum.Offset ) {
                             WallSectionTO.Permeable = true;
                             GeneralSection.PermeableWarningDisplayed = false;
                         } else {
@@ -529,9 +529,9 @@ namespace ParatiePlus.UI.ViewModel {
             GeneralSectionTO generalSectionTO = new GeneralSectionTO( GuidGenerator.GenerateNewGuid() );
             generalSectionTO.ConvertTo( project.ProjectUom );
             generalSectionTO.Name = "base";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.NoConcreteSection;
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.None;
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.NoSteelSection;
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.None;
             generalSectionTO.SteelSection = null;
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelMaterial = ServiceLocator.MainModelService.GetDefaultSteelMaterial();
@@ -780,7 +780,7 @@ namespace ParatiePlus.UI.ViewModel {
             logger.Debug( "ExecuteShowSheetPilePreviewCommand" );
             // A preview opens only for sheet-pile sections with a profile, and only for shapes "Z"
             // or "U"; any other shape shows nothing.
-            if( _wallSectionTO.SectionType == WallSectionTypeEnum.SheetPile && _wallSectionTO.SheetPileProfile != null ) {
+            if( _wallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES && _wallSectionTO.SheetPileProfile != null ) {
                 if( _wallSectionTO.SheetPileProfile.Shape == "Z" ) {
                     _sheetPileZPreview = new PreviewSheetPileSectionZTypeView();
                     _sheetPileZPreview.ShowDialog();
@@ -804,7 +804,7 @@ namespace ParatiePlus.UI.ViewModel {
 
         private void ExecuteShowSheetPileCatalogCommand() {
             logger.Debug( "ExecuteShowSheetPileCatalogCommand" );
-            if( _wallSectionTO.SectionType == WallSectionTypeEnum.SheetPile ) {
+            if( _wallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES ) {
                 SheetPileCatalogView view = new SheetPileCatalogView( SheetPileProfileList , WallSectionTO.SheetPileProfile, this );
                 view.ShowDialog();
             }
@@ -829,7 +829,7 @@ namespace ParatiePlus.UI.ViewModel {
                 WallSectionTO.EquivalentInertiaPerUnit = ServiceLocator.SectionService.CalculateEquivalentInertiaPerUnit( WallSectionTO );
                 WallSectionTO.EquivalentThickness = ServiceLocator.SectionService.CalculateEquivalentThickness( WallSectionTO );
 
-                if( WallSectionTO.SectionType == WallSectionTypeEnum.SheetPile && WallSectionTO.SheetPileProfile != null ) {
+                if( WallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES && WallSectionTO.SheetPileProfile != null ) {
                     // Only a sheet-pile section with a profile gets a weight per unit, taken from
                     // the profile W value; every other case clears it to null.
                     WallSectionTO.WeightPerUnit = new PhysicalMassDensity( WallSectionTO.SheetPileProfile.W.Value.Value );
@@ -846,7 +846,7 @@ namespace ParatiePlus.UI.ViewModel {
                 return;
             }
 
-            if( WallSectionTO.SectionType == WallSectionTypeEnum.SheetPile ) {
+            if( WallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES ) {
                 WallSectionTO.IsSheetPile = true;
             } else {
                 WallSectionTO.IsSheetPile = false;
@@ -917,9 +917,9 @@ namespace ParatiePlus.UI.ViewModel {
                     wang.ReinforcementCage != null && wang.ReinforcementCage.LongitudinalReinforcements.Count > 0
                     &&
                         (
-                            _w.SectionType == WallSectionTypeEnum.SheetPile
+                            _w.SectionType == WallSectionTypeEnum.SHEETPILES
                             ||
-                            _w.SteelSectionType != SteelSectionTypeEnum.NoSteelSection
+                            _w.SteelSectionType != SteelSectionTypeEnum.None
                         )
                 ) {
                     msg = msg + " <" + wang.Name + ">";
@@ -949,9 +949,9 @@ namespace ParatiePlus.UI.ViewModel {
                 return false;
             }
 
-            if( _wallSectionTO.SectionType == WallSectionTypeEnum.FromCatalog ) {
-                if( _wallSectionTO.ConcreteSectionType != ConcreteSectionTypeEnum.NoConcreteSection ) {
-                    if( _wallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Diaphragm ) {
+            if( _wallSectionTO.SectionType == WallSectionTypeEnum.SOLID_OR_PILES ) {
+                if( _wallSectionTO.ConcreteSectionType != ConcreteSectionTypeEnum.None ) {
+                    if( _wallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Solid ) {
                         if( _wallSectionTO.ConcreteMaterial == null ) {
                             result = false;
                             MessageBox.Show( WallSectionsCatalogRes.WarningNoConcrete , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
@@ -963,7 +963,7 @@ namespace ParatiePlus.UI.ViewModel {
                             return false;
                         }
                     }
-                    if( _wallSectionTO.ConcreteSectionType != ConcreteSectionTypeEnum.Diaphragm ) {
+                    if( _wallSectionTO.ConcreteSectionType != ConcreteSectionTypeEnum.Solid ) {
                         if( _wallSectionTO.ConcreteDiameter == null || !_wallSectionTO.ConcreteDiameter.Value.HasValue ) {
                             result = false;
                             MessageBox.Show( WallSectionsCatalogRes.WarningNoConcreteDia , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
@@ -979,7 +979,7 @@ namespace ParatiePlus.UI.ViewModel {
                             MessageBox.Show( WallSectionsCatalogRes.WarningNoConcrete , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
                             return false;
                         }
-                        if( _wallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.SecantPileWall ) {
+                        if( _wallSectionTO.ConcreteSectionType == ConcreteSectionTypeEnum.Secant ) {
                             // Secant pile walls need the diameter to be no greater than the
                             // spacing.
                             if( _wallSectionTO.ConcreteDiameter.Value.Value > _wallSectionTO.ConcreteSpacing ) {
@@ -991,7 +991,7 @@ namespace ParatiePlus.UI.ViewModel {
                     }
                 }
 
-                if( _wallSectionTO.SteelSectionType != SteelSectionTypeEnum.NoSteelSection ) {
+                if( _wallSectionTO.SteelSectionType != SteelSectionTypeEnum.None ) {
                     if( _wallSectionTO.SteelMaterial == null ) {
                         result = false;
                         MessageBox.Show( WallSectionsCatalogRes.WarningNoSteel , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
@@ -999,11 +999,11 @@ namespace ParatiePlus.UI.ViewModel {
                     }
                     // A user-defined steel type without a section fails the check but shows no
                     // message and does not return early, so the remaining checks still run.
-                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.UserDefined && _wallSectionTO.SteelSection == null ) {
+                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.I && _wallSectionTO.SteelSection == null ) {
                         result = false;
                     }
 
-                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.Truss ) {
+                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.CC ) {
                         if( _wallSectionTO.SteelSection == null ) {
                             result = false;
                             MessageBox.Show( WallSectionsCatalogRes.WarningNoSteel , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
@@ -1028,12 +1028,12 @@ namespace ParatiePlus.UI.ViewModel {
                         }
                     }
 
-                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.INTERPILE && _wallSectionTO.SteelSection == null ) {
+                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.C && _wallSectionTO.SteelSection == null ) {
                         result = false;
                         MessageBox.Show( WallSectionsCatalogRes.WarningNoSteelSection , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
                         return false;
                     }
-                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.Pipe || _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.PipeExternal ) {
+                    if( _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.O || _wallSectionTO.SteelSectionType == SteelSectionTypeEnum.BAR ) {
                         if( _wallSectionTO.SteelODiameter == null || !_wallSectionTO.SteelODiameter.Value.HasValue ) {
                             result = false;
                             MessageBox.Show( WallSectionsCatalogRes.WarningNoSteelOD , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
@@ -1065,18 +1065,18 @@ namespace ParatiePlus.UI.ViewModel {
                 }
 
                 if( _wallSectionTO.HasLagging ) {
-                    if( _wallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.Concrete && _wallSectionTO.LaggingConcreteMaterial == null ) {
+                    if( _wallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.CONCRETE && _wallSectionTO.LaggingConcreteMaterial == null ) {
                         result = false;
                         MessageBox.Show( WallSectionsCatalogRes.WarningNoConcreteLagging , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
                         return false;
                     }
-                    if( _wallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.Timber && _wallSectionTO.LaggingWoodMaterial == null ) {
+                    if( _wallSectionTO.LaggingMaterialType == LaggingMaterialTypeEnum.WOOD && _wallSectionTO.LaggingWoodMaterial == null ) {
                         result = false;
                         MessageBox.Show( WallSectionsCatalogRes.WarningNoWoodLagging , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
                         return false;
                     }
                 }
-            } else if( _wallSectionTO.SectionType == WallSectionTypeEnum.SheetPile ) {
+            } else if( _wallSectionTO.SectionType == WallSectionTypeEnum.SHEETPILES ) {
                 if( _wallSectionTO.SheetPileProfile == null ) {
                     result = false;
                     MessageBox.Show( WallSectionsCatalogRes.WarningNoSheetpileSection , GlobalRes.MessageBox_Warning , MessageBoxButton.OK );
@@ -1106,7 +1106,7 @@ namespace ParatiePlus.UI.ViewModel {
                         }
                     }
                 }
-            } else if( _wallSectionTO.SectionType == WallSectionTypeEnum.GenericWall ) {
+            } else if( _wallSectionTO.SectionType == WallSectionTypeEnum.GENERIC ) {
                 // Generic walls accept zero but not negative area or inertia, and need a custom
                 // material.
                 if( _wallSectionTO.CustomArea == null || !_wallSectionTO.CustomArea.Value.HasValue || _wallSectionTO.CustomArea.Value.Value < 0 ) {
@@ -1209,14 +1209,14 @@ namespace ParatiePlus.UI.ViewModel {
             WallSectionTO.SteelSpacing = new PhysicalLength(
                 UomSystem.Convert(
                     new PhysicalLength( spacing ) ,
-                    UomSystemEnum.BASE ,
+                    UomSystemEnum.M_KN_S_K ,
                     ServiceLocator.MainModelService.GetProject().ProjectUom
                 ).Value
             );
             WallSectionTO.ConcreteSpacing = new PhysicalLength(
                 UomSystem.Convert(
                     new PhysicalLength( spacing ) ,
-                    UomSystemEnum.BASE ,
+                    UomSystemEnum.M_KN_S_K ,
                     ServiceLocator.MainModelService.GetProject().ProjectUom
                 ).Value
             );

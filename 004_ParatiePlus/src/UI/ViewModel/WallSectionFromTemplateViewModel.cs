@@ -88,7 +88,7 @@ namespace ParatiePlus.UI.ViewModel
             // size below is written as a number of metres times _lf. For example, a project in
             // millimetres gives _lf = 1000, so _lf * 0.6 becomes 600. A project in metres gives
             // _lf = 1, so the same size stays 0.6.
-            double? value = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.Meter, ServiceLocator.MainModelService.GetProject().ProjectUom);
+            double? value = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom);
             // Value.Value on a null conversion result throws InvalidOperationException, so Init
             // fails outright rather than leaving _lf at zero when the project unit cannot be
             // converted from metres.
@@ -137,7 +137,7 @@ namespace ParatiePlus.UI.ViewModel
             // A fresh id on every run means picking the same template twice yields two distinct
             // sections.
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Solid";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Solid;// Solid Concrete
 
@@ -165,12 +165,12 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Solid with O";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Solid;// Solid Concrete
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteThickness = new PhysicalLength(_lf * 0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.OProfile;// O Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.O;// O Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf * 0.8);//800mm
             generalSectionTO.SteelODiameter = new PhysicalLength(_lf * 0.5);//500mm
@@ -191,12 +191,12 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Solid with I";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Solid;// Solid Concrete
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteThickness = new PhysicalLength(_lf * 0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.IProfile; // I Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.I; // I Profile
             generalSectionTO.SteelRebarMaterial =ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSection = GetDefaultSteelIProfile();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf * 0.8);//800mm
@@ -221,12 +221,12 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Solid with C";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Solid;// Solid Concrete
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteThickness = new PhysicalLength(_lf * 0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CProfile;//C Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.C;//C Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf * 0.8);//800mm
@@ -254,12 +254,12 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Solid with CC";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Solid;// Solid Concrete
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteThickness = new PhysicalLength(_lf * 0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CCProfile;//CC Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CC;//CC Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf * 0.8);//800mm
@@ -284,9 +284,9 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "T diaphragms";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.TShape;
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tshape;
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             // The 2.5 m spacing is larger than the 0.8 m front plus the 1.7 m web's own thickness,
             // so neighbouring T webs stay apart.
@@ -314,9 +314,9 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Tangent";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularTangent;// Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;// Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter =new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf * 0.6);//600mm
@@ -340,13 +340,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Tangent with O";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularTangent;// Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;// Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf *0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.OProfile;// O Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.O;// O Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.6);//600mm
             generalSectionTO.SteelODiameter = new PhysicalLength(_lf * 0.4);//400mm
@@ -367,13 +367,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Tangent with I";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularTangent;// Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;// Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf*0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.IProfile; // I Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.I; // I Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.6);//600mm
             generalSectionTO.SteelSection = GetDefaultSteelIProfile();
@@ -396,13 +396,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Tangent with C";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularTangent;// Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;// Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf *0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CProfile; // C Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.C; // C Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.6);//600mm
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();
@@ -426,13 +426,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Tangent with CC";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularTangent;// Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;// Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf *0.6);//600mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CProfile; // C Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.C; // C Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.6);//600mm
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();
@@ -456,9 +456,9 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Secant";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularSecant;// Open Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Secant;// Open Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter =new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf*0.8); ;//800mm
@@ -484,13 +484,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Secant with O";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularSecant;// Open Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Secant;// Open Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf*0.8);//800mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.OProfile;// O Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.O;// O Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf * 0.8);//800mm
             generalSectionTO.SteelODiameter = new PhysicalLength(_lf * 0.4);//400mm
@@ -512,13 +512,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Secant with I";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularSecant;// Open Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Secant;// Open Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf*0.8);//800mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.IProfile; // I Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.I; // I Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.8);//800mm
             generalSectionTO.SteelSection = GetDefaultSteelIProfile();
@@ -542,13 +542,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Secant with C";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularSecant;// Open Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Secant;// Open Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf*0.8);//800mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CProfile; // C Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.C; // C Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.8);//800mm
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();
@@ -573,13 +573,13 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Secant with CC";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularSecant;// Open Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Secant;// Open Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter =new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf*0.8);//800mm
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CProfile; // C Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.C; // C Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing =new PhysicalLength( _lf *0.8);//800mm
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();
@@ -604,9 +604,9 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Lagging";
-            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.CircularTangent;// Cylinders
+            generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.Tangent;// Cylinders
             generalSectionTO.ConcreteMaterial = ServiceLocator.MainModelService.GetDefaultConcreteMaterial();
             generalSectionTO.ConcreteDiameter = new PhysicalLength(_lf * 0.6);//600mm
             generalSectionTO.ConcreteSpacing = new PhysicalLength(_lf*0.8);//800mm
@@ -635,10 +635,10 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Lagging with O";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.None;
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.OProfile;// O Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.O;// O Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.8);//800mm
             generalSectionTO.SteelODiameter = new PhysicalLength(_lf * 0.4);//400mm
@@ -661,10 +661,10 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Lagging with I";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.None;
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.IProfile;// I Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.I;// I Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.8);//800mm
             generalSectionTO.SteelSection = GetDefaultSteelIProfile();
@@ -690,10 +690,10 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Lagging with C";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.None;
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CProfile;// C Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.C;// C Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf * 0.8);//800mm
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();
@@ -720,10 +720,10 @@ namespace ParatiePlus.UI.ViewModel
         {
             GeneralSectionTO generalSectionTO = new(ServiceLocator.MainModelService.GetProject().ProjectUom);
             generalSectionTO.Id = GuidGenerator.GenerateNewGuid();
-            generalSectionTO.SectionType = WallSectionTypeEnum.ConcreteWall;// Concrete Wall
+            generalSectionTO.SectionType = WallSectionTypeEnum.SOLID_OR_PILES;// Concrete Wall
             generalSectionTO.Name = "Lagging with CC";
             generalSectionTO.ConcreteSectionType = ConcreteSectionTypeEnum.None;
-            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.CProfile;// C Profile
+            generalSectionTO.SteelSectionType = SteelSectionTypeEnum.C;// C Profile
             generalSectionTO.SteelRebarMaterial = ServiceLocator.MainModelService.GetDefaultSteelRebarMaterial();
             generalSectionTO.SteelSpacing = new PhysicalLength(_lf *0.8);//800mm
             generalSectionTO.SteelSection = GetDefaultSteelCProfile();

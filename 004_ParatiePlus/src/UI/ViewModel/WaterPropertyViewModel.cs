@@ -182,7 +182,7 @@ namespace ParatiePlus.UI.ViewModel
                 // Only a true value writes the enum, because the Hydrodin and Sym flags are set as
                 // opposite pairs and the false half of a pair must not overwrite the edge
                 // condition.
-                if (value) { WaterTO.Flac_LeftBoundaryCondition = EdgeBoundaryConditionEnum.Hydrodinamic; }
+                if (value) { WaterTO.Flac_LeftBoundaryCondition = EdgeBoundaryConditionEnum.HYDROSTATIC; }
                 Set(FlacLeftBoundaryConditionHydrodinPropertyName, ref _flacLeftBoundaryConditionHydrodin, value);
             }
         }
@@ -194,7 +194,7 @@ namespace ParatiePlus.UI.ViewModel
             get { return _flacLeftBoundaryConditionSym; }
             set
             {
-                if (value) { WaterTO.Flac_LeftBoundaryCondition = EdgeBoundaryConditionEnum.Symmetric; }
+                if (value) { WaterTO.Flac_LeftBoundaryCondition = EdgeBoundaryConditionEnum.SYMMETRIC; }
                 Set(FlacLeftBoundaryConditionSymPropertyName, ref _flacLeftBoundaryConditionSym, value);
             }
         }
@@ -206,7 +206,7 @@ namespace ParatiePlus.UI.ViewModel
             get { return _flacRightBoundaryConditionHydrodin; }
             set
             {
-                if (value) { WaterTO.Flac_RightBoundaryCondition = EdgeBoundaryConditionEnum.Hydrodinamic; }
+                if (value) { WaterTO.Flac_RightBoundaryCondition = EdgeBoundaryConditionEnum.HYDROSTATIC; }
                 Set(FlacRightBoundaryConditionHydrodinPropertyName, ref _flacRightBoundaryConditionHydrodin, value);
             }
         }
@@ -218,7 +218,7 @@ namespace ParatiePlus.UI.ViewModel
             get { return _flacRightBoundaryConditionSym; }
             set
             {
-                if (value) { WaterTO.Flac_RightBoundaryCondition = EdgeBoundaryConditionEnum.Symmetric; }
+                if (value) { WaterTO.Flac_RightBoundaryCondition = EdgeBoundaryConditionEnum.SYMMETRIC; }
                 Set(FlacRightBoundaryConditionSymPropertyName, ref _flacRightBoundaryConditionSym, value);
             }
         }
@@ -856,9 +856,9 @@ namespace ParatiePlus.UI.ViewModel
             PhysicalLength elevation = null;
             for (int i = 0; i <= WaterTO.WaterLinePartTOs.Count - 1; i++)
             {
-                if (WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.BeginningMiddlePart || WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.EndingMiddlePart)
+                if (WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT || WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_RIGHT)
                 {
-                    if (WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.BeginningMiddlePart)
+                    if (WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.MIDDLE_LEFT)
                     {
                         elevation = WaterTO.WaterLinePartTOs[i].Elevation;
                     }
@@ -869,7 +869,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
             }
             WaterLinePartTO middlePart = new WaterLinePartTO(GuidGenerator.GenerateNewGuid());
-            middlePart.WaterLinePartType = WaterLinePartTypeEnum.MiddlePart;
+            middlePart.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE;
             middlePart.Elevation = new PhysicalLength(elevation.Value.Value);
             WaterTO.WaterLinePartTOs.Add(middlePart);
         }
@@ -883,7 +883,7 @@ namespace ParatiePlus.UI.ViewModel
             PhysicalLength elevation = null;
             for (int i = 0; i < WaterTO.WaterLinePartTOs.Count; i++)
             {
-                if (WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.MiddlePart)
+                if (WaterTO.WaterLinePartTOs[i].WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                 {
                     elevation = WaterTO.WaterLinePartTOs[i].Elevation;
                     WaterTO.WaterLinePartTOs.Remove(WaterTO.WaterLinePartTOs[i]);
@@ -891,10 +891,10 @@ namespace ParatiePlus.UI.ViewModel
                 }
             }
             WaterLinePartTO beginningMiddlePart = new WaterLinePartTO(GuidGenerator.GenerateNewGuid());
-            beginningMiddlePart.WaterLinePartType = WaterLinePartTypeEnum.BeginningMiddlePart;
+            beginningMiddlePart.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_LEFT;
             beginningMiddlePart.Elevation = new PhysicalLength(elevation.Value.Value);
             WaterLinePartTO endingMiddlePart = new WaterLinePartTO(GuidGenerator.GenerateNewGuid());
-            endingMiddlePart.WaterLinePartType = WaterLinePartTypeEnum.EndingMiddlePart;
+            endingMiddlePart.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE_RIGHT;
             endingMiddlePart.Elevation = new PhysicalLength(elevation.Value.Value);
             WaterTO.WaterLinePartTOs.Add(beginningMiddlePart);
             WaterTO.WaterLinePartTOs.Add(endingMiddlePart);
@@ -1022,7 +1022,7 @@ namespace ParatiePlus.UI.ViewModel
                     bool isEmpty = false;
                     // Emptiness is recorded before inserting, so the closing points are added only
                     // when a ThreePoints line is pasted into an empty list.
-                    if(WaterTO.WaterType == WaterTypeEnum.ThreePoints&& WaterTO.WaterLinePointsTOs.Count == 0)
+                    if(WaterTO.WaterType == WaterTypeEnum.CUSTOM&& WaterTO.WaterLinePointsTOs.Count == 0)
                     {
                         isEmpty = true;
                     }
@@ -1056,7 +1056,7 @@ namespace ParatiePlus.UI.ViewModel
                 return;
             }
 
-            if (WaterTO.WaterType == WaterTypeEnum.ThreePoints)
+            if (WaterTO.WaterType == WaterTypeEnum.CUSTOM)
             {
                 if (WaterTO.WaterLinePointsTOs == null || WaterTO.WaterLinePointsTOs.Count == 0)
                 {
@@ -1109,7 +1109,7 @@ namespace ParatiePlus.UI.ViewModel
         private bool CheckIfCanCommit()
         {
             bool canCommit = true;
-            if (WaterTO.WaterType == WaterTypeEnum.ThreePoints)
+            if (WaterTO.WaterType == WaterTypeEnum.CUSTOM)
             {
                 // A ThreePoints line needs at least two points.
                 if (WaterTO.WaterLinePointsTOs == null || WaterTO.WaterLinePointsTOs.Count < 2)
@@ -1117,7 +1117,7 @@ namespace ParatiePlus.UI.ViewModel
                     canCommit = false;
                 }
             }
-            else if (WaterTO.WaterType == WaterTypeEnum.Horizontal)
+            else if (WaterTO.WaterType == WaterTypeEnum.LINEAR)
             {
                 if (HasWallLeft && !WaterTO.ZBalanceLeftBottomFlag)
                 {
@@ -1260,7 +1260,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private bool IsHorizontalConditionHydrostatic(EdgeBoundaryConditionEnum edgeBoundaryCondition)
         {
-            return edgeBoundaryCondition == EdgeBoundaryConditionEnum.Hydrodinamic;
+            return edgeBoundaryCondition == EdgeBoundaryConditionEnum.HYDROSTATIC;
         }
 
         /// <summary>
@@ -1278,7 +1278,7 @@ namespace ParatiePlus.UI.ViewModel
             // This flag is read from the model water, which the registered command has already
             // updated from WaterTO.
             if (targetWater.UseFiltrationAnalysis) { return; }
-            if (WaterTO.WaterType != WaterTypeEnum.Horizontal) { return; }
+            if (WaterTO.WaterType != WaterTypeEnum.LINEAR) { return; }
             if (!WaterTO.WaterLoweringFlag) { return; }
             if (WaterTO.WaterLoweringValue == null || !WaterTO.WaterLoweringValue.Value.HasValue) { return; }
 

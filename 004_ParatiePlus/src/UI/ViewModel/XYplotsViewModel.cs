@@ -140,7 +140,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             public SPRows() : base()
             {
-                String uomstr1 = UomSystem.GetUomLabel(PhysicalTypeEnum.STRESS_MEAS, Environment.CurrentUomSystem);
+                String uomstr1 = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
                 Hdh = "σ'h [" + uomstr1 + "]";
                 Hdv = "σ'v [" + uomstr1 + "]";
             }
@@ -716,7 +716,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             // Set labels
                             string uomforce = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, Environment.CurrentUomSystem);
-                            string uomstress = UomSystem.GetUomLabel(PhysicalTypeEnum.STRESS_MEAS, Environment.CurrentUomSystem);
+                            string uomstress = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
 
                             str_XaxisTitle = "σ_{h}^{'} [" + uomstress + "]";
                             str_YaxisTitle = "σ_{v}^{'} [" + uomstress + "]";
@@ -1222,7 +1222,7 @@ namespace ParatiePlus.UI.ViewModel
             LegendPos = AvailableLegendOptions.OUT_SIDE;
 
 
-            String uomstr = UomSystem.GetUomLabel(PhysicalTypeEnum.STRESS_MEAS, Environment.CurrentUomSystem);
+            String uomstr = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
             SPh_hdh = "σ'h [" + uomstr + "]";
             SPh_hdv = "σ'v [" + uomstr + "]";
             // Columns 1 and 2 of the stress-path grid hold σ'h and σ'v. Their headers carry the
@@ -1588,7 +1588,7 @@ namespace ParatiePlus.UI.ViewModel
             // and whatever the setter stored is overwritten.
             get
             {
-                String uomstr = UomSystem.GetUomLabel(PhysicalTypeEnum.STRESS_MEAS, Environment.CurrentUomSystem);
+                String uomstr = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
                 _sPh_hdh = "σ'h [" + uomstr + "]";
 
                 return this._sPh_hdh;
@@ -1603,7 +1603,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             get
             {
-                String uomstr = UomSystem.GetUomLabel(PhysicalTypeEnum.STRESS_MEAS, Environment.CurrentUomSystem);
+                String uomstr = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, Environment.CurrentUomSystem);
                 _sPh_hdv = "σ'v [" + uomstr + "]";
 
                 return this._sPh_hdv;
@@ -2630,7 +2630,6 @@ namespace ParatiePlus.UI.ViewModel
             switch (e.Type)
             {
                 // Removing or deleting the project closes the window.
-                case EventType.REMOVE:
                 case EventType.DELETE:
                     TerminateView();
                     break;

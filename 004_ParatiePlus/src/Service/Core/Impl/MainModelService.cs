@@ -77,7 +77,7 @@ namespace ParatiePlus.Service.Core.Impl
 			{
 				Type t = item.Object.GetType();
 				dynamic obj = Convert.ChangeType(item.Object, t);
-				dynamic dr = item.Stage.Parent.GetContainerByType(t)[obj];
+				dynamic dr = ((dynamic)item.Stage.Parent.GetContainerByType(t))[obj];
 				dr[item.Stage].Active = item.Active;
 			}
 			logger.Debug("EVENT SND - Stage Active flag - MODIFY");

@@ -364,14 +364,14 @@ namespace ParatiePlus.Service.Core.Impl
 
                             ImmagineBytes = ServiceLocator.GraphicService.GetPngImage(tmpDrawingCanvas, 1.0, ref dActualWidth, ref dActualHeight, false);
 
-                            resultBaseDO.Destroy();
+                            resultBaseDO.Destroy(null);
 
                         } catch (ThreadAbortException ex)
                         {
                             logger.Error(ex.Message, ex);
                             if (resultBaseDO is not null)
                             {
-                                resultBaseDO.Destroy();
+                                resultBaseDO.Destroy(null);
                             }
                         }
                     }

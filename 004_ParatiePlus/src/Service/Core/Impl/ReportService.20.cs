@@ -453,7 +453,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         // On success the drawing object is destroyed before the
                                         // picture is saved; on a thread abort it is destroyed in
                                         // the catch instead.
-                                        resultBaseDO.Destroy();
+                                        resultBaseDO.Destroy(null);
 
                                         // A page break goes before every picture except the first
                                         // of this wall, so each element's diagram starts on its
@@ -485,7 +485,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                                         if (resultBaseDO != null)
                                         {
-                                            resultBaseDO.Destroy();
+                                            resultBaseDO.Destroy(null);
                                         }
                                     }
                                 }

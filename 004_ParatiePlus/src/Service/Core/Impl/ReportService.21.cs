@@ -109,7 +109,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // These are fixed page-sized dimensions in WPF units, shared by the stage view and
                 // the graph canvas.
                 double height = 577.982992, width = 514.0459848;
-                GeometryInfo geoInfo = ServiceLocator.GraphicService.FitToView((double)stage.Parent.XMin.Value, (double)stage.Parent.XMax.Value, (double)stage.Parent.ZMin.Value, (double)stage.Parent.ZMax.Value, width, height);
+                GeometryInfo geoInfo = ServiceLocator.GraphicService.FitToView((double)stage.Parent.XMin.Value, (double)stage.Parent.XMax.Value, (double)stage.Parent.ZMin.Value, (double)stage.Parent.ZMax.Value, width, height, 0.5, 0.5, true);
 
                 StageView graphObjectForStage = new StageView(stage, geoInfo, graphicOption);
                 try
@@ -119,7 +119,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                     graphObjectForStage.Height = height;
                     graphObjectForStage.Width = width;
-                    graphImageArray = ServiceLocator.GraphicService.GetPngImage(graphObjectForStage, 1, out actualWidth, out actualHeight);
+                    graphImageArray = ServiceLocator.GraphicService.GetPngImage(graphObjectForStage, 1, ref actualWidth, ref actualHeight, false);
                     (graphObjectForStage.DataContext as StageViewModel).Destroy();
                     reportEnvelopeGraph += AddEnvelopeGraph(graphImageArray, actualWidth, actualHeight, GetResultTypeLabel(type), wall, imageFileName,
                         tempFolder, reportOptions, ref tableCount, ref pathImageList, ref imageCount);
@@ -207,7 +207,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                                 // Create the graph
                                 double height = 577.982992, width = 514.0459848;
-                                GeometryInfo geoInfo = ServiceLocator.GraphicService.FitToView((double)stage.Parent.XMin.Value, (double)stage.Parent.XMax.Value, (double)stage.Parent.ZMin.Value, (double)stage.Parent.ZMax.Value, width, height);
+                                GeometryInfo geoInfo = ServiceLocator.GraphicService.FitToView((double)stage.Parent.XMin.Value, (double)stage.Parent.XMax.Value, (double)stage.Parent.ZMin.Value, (double)stage.Parent.ZMax.Value, width, height, 0.5, 0.5, true);
                                 Canvas graphCanvas = new Canvas();
 
                                 ResultBaseDO resultDO = CreateResultDO(type, geoInfo,
@@ -231,7 +231,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                                     graphCanvas.Height = height;
                                     graphCanvas.Width = width;
-                                    graphImageArray = ServiceLocator.GraphicService.GetPngImage(graphCanvas, 1, out actualWidth, out actualHeight);
+                                    graphImageArray = ServiceLocator.GraphicService.GetPngImage(graphCanvas, 1, ref actualWidth, ref actualHeight, false);
                                     resultDO.Destroy(null);
                                     // A page break is inserted before every graph except the first
                                     // one.

@@ -193,7 +193,7 @@ namespace ParatiePlus.Service.Core.Impl
                             /* Displacements Graph */
                             DoubleMinMax minMaxRight = GetMinMaxOfResultList(dataRightList);
                             DoubleMinMax minMaxLeft = GetMinMaxOfResultList(dataLeftList);
-                            double minZ = GetMinMaxZOfResultList(dataLeftList);
+                            double minZ = GetMinMaxZOfResultList(dataLeftList).Min;
                             // The left envelope is mirrored to the negative side: with left max 3
                             // and right max 5 the range is (-3, 5), and max below becomes 5.
                             DoubleMinMax minMax = new DoubleMinMax(-minMaxLeft.Max, minMaxRight.Max);
@@ -482,7 +482,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                         DoubleMinMax minMaxRight = GetMinMaxOfResultList(dataRightList);
                         DoubleMinMax minMaxLeft = GetMinMaxOfResultList(dataLeftList);
-                        double minZ = GetMinMaxZOfResultList(dataLeftList);
+                        double minZ = GetMinMaxZOfResultList(dataLeftList).Min;
                         DoubleMinMax minMax = new DoubleMinMax(-minMaxLeft.Max, minMaxRight.Max);
 
                         double max = (Math.Abs(minMax.Max) > Math.Abs(minMax.Min)) ? Math.Abs(minMax.Max) : Math.Abs(minMax.Min);

@@ -345,8 +345,8 @@ namespace ParatiePlus.Service.Core.Impl
                                                         // list below. Changing one of the two would break
                                                         // the link between the HTML image and the file
                                                         // gathered later.
-                                                        string htmlAux = CreateDisplacementGraph(resultType, stage: stage, design: design, su: null,
-                                                                                                    imageName: imageBaseName + countImg.ToString() + imgEstension, tempFolder, reportOptions, ref countTab);
+                                                        string htmlAux = CreateDisplacementGraph(resultType, stage: stage, designAssumption: design, wall: null,
+                                                                                                    imageFileName: imageBaseName + countImg.ToString() + imgEstension, tempFolder, reportOptions, ref countTab);
                                                         if (htmlAux != string.Empty)
                                                         {
                                                             contentText.Append(htmlAux);
@@ -441,7 +441,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                         // countImg and the path list by ref and registers
                                                         // its own images. It may use more than one image
                                                         // number per call.
-                                                        string htmlAux = CreateWallGraph(resultType, stage: stage, design: design, su: null, imageBaseName, imgEstension, tempFolder, reportOptions,
+                                                        string htmlAux = CreateWallGraph(resultType, stage: stage, designAssumption: design, wall: null, imageBaseName, imgEstension, tempFolder, reportOptions,
                                                                                             ref countTab, ref countImg, ref imagePathLocalList);
                                                         if (htmlAux != string.Empty)
                                                         {
@@ -483,7 +483,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                     // empty result adds no title and uses no lev3
                                                     // number. This differs from the moment and shear
                                                     // loop above.
-                                                    string htmlAux = CreateWallGraph(resultType, stage: stage, design: design, su: null, imageBaseName, imgEstension, tempFolder, reportOptions,
+                                                    string htmlAux = CreateWallGraph(resultType, stage: stage, designAssumption: design, wall: null, imageBaseName, imgEstension, tempFolder, reportOptions,
                                                                                             ref countTab, ref countImg, ref imagePathLocalList);
                                                     if (htmlAux != string.Empty)
                                                     {

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using ParatiePlusModel.Model.PhysicalQuantities;
 
 namespace ParatiePlus.UI.Component.View
@@ -10,8 +11,12 @@ namespace ParatiePlus.UI.Component.View
     /// </summary>
     public partial class EfgTextBox : UserControl
     {
+        /// <summary>
+        /// The same property as BrilavioTextBox.PhysicalBase, so a binding on either box is found
+        /// through either field.
+        /// </summary>
         public static readonly DependencyProperty PhysicalBaseProperty =
-            DependencyProperty.Register("PhysicalBase", typeof(PhysicalBase), typeof(EfgTextBox),
+            BrilavioTextBox.PhysicalBaseProperty.AddOwner(typeof(EfgTextBox),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
         public static readonly RoutedEvent TextChangedEvent =
             EventManager.RegisterRoutedEvent("TextChanged", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(EfgTextBox));
@@ -25,6 +30,17 @@ namespace ParatiePlus.UI.Component.View
         {
             get { return (PhysicalBase)GetValue(PhysicalBaseProperty); }
             set { SetValue(PhysicalBaseProperty, value); }
+        }
+
+        /// <summary>
+        /// Adds a rule to the validation of the typed text.
+        /// </summary>
+        public ValidationRule ContentTextBoxValidationRule
+        {
+            set
+            {
+                BindingOperations.GetBinding(contentTxtBox, TextBox.TextProperty).ValidationRules.Add(value);
+            }
         }
 
         /// <summary>
