@@ -334,7 +334,7 @@ namespace ParatiePlus.UI.View
         /// </summary>
         private void RightResultsTable_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if (ServiceLocator.ApplicationService.EnableForVersion(UserLevel.UV_18))
+            if (ServiceLocator.ApplicationService.EnableForVersion(18))
             {
                 if (RightResultsTable.CurrentColumn != null)
                 {
@@ -369,7 +369,7 @@ namespace ParatiePlus.UI.View
 
         private void ResultsTable_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if (ServiceLocator.ApplicationService.EnableForVersion(UserLevel.UV_18))
+            if (ServiceLocator.ApplicationService.EnableForVersion(18))
             {
                 if (ResultsTable.CurrentColumn != null)
                 {

@@ -1,4 +1,5 @@
 using System.Windows;
+using ParatiePlus.UI.ViewModel;
 
 
 

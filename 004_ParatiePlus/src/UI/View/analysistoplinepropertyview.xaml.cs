@@ -1,5 +1,6 @@
 using log4net;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlus.UI.ViewModel;
 
 namespace ParatiePlus.UI.View
 {

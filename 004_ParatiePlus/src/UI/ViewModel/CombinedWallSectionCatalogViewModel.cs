@@ -788,11 +788,11 @@ namespace ParatiePlus.UI.ViewModel
             logger.Debug("ExecuteCalculateHomogOptionsCommand");
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
             SoilEstimateRelation2Row row;
-            row = new SoilEstimateRelation2Row(WallSectionsCatalogRes.HomoSteel, null);
+            row = new SoilEstimateRelation2Row(WallSectionsCatalogRes.HomoSteel, null, string.Empty);
             relationRowsList.Add(row);
-            row = new SoilEstimateRelation2Row(WallSectionsCatalogRes.HomogBoth, null);
+            row = new SoilEstimateRelation2Row(WallSectionsCatalogRes.HomogBoth, null, string.Empty);
             relationRowsList.Add(row);
-            row = new SoilEstimateRelation2Row(WallSectionsCatalogRes.HomoInternal, null);
+            row = new SoilEstimateRelation2Row(WallSectionsCatalogRes.HomoInternal, null, string.Empty);
             relationRowsList.Add(row);
             // The popup is anchored to the homogenization button on the shared canvas. The value
             // 235 is passed to the list control as is.
@@ -986,7 +986,7 @@ namespace ParatiePlus.UI.ViewModel
             logger.Debug("ExecuteCalculateGcCommand");
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
             SoilEstimateRelation2Row row;
-            row = new SoilEstimateRelation2Row(option1, null);
+            row = new SoilEstimateRelation2Row(option1, null, string.Empty);
             relationRowsList.Add(row);
             RelationsListForSoilEstimate comboRelations = new RelationsListForSoilEstimate(_view.Button_Gc, RelationListCanvas, 235);
             comboRelations.RelationsListItemsSource = relationRowsList.ToList();
@@ -1029,7 +1029,7 @@ namespace ParatiePlus.UI.ViewModel
 
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
             SoilEstimateRelation2Row row;
-            row = new SoilEstimateRelation2Row(option1, null);
+            row = new SoilEstimateRelation2Row(option1, null, string.Empty);
             relationRowsList.Add(row);
             RelationsListForSoilEstimate comboRelations = new RelationsListForSoilEstimate(_view.Button_qc, RelationListCanvas, 235);
             comboRelations.RelationsListItemsSource = relationRowsList.ToList();
@@ -1124,7 +1124,7 @@ namespace ParatiePlus.UI.ViewModel
 
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
             SoilEstimateRelation2Row row;
-            row = new SoilEstimateRelation2Row(option1, null);
+            row = new SoilEstimateRelation2Row(option1, null, string.Empty);
             relationRowsList.Add(row);
             RelationsListForSoilEstimate comboRelations = new RelationsListForSoilEstimate(_view.Button_KsSheetPile, RelationListCanvas, 235);
             comboRelations.RelationsListItemsSource = relationRowsList.ToList();
@@ -1162,7 +1162,7 @@ namespace ParatiePlus.UI.ViewModel
 
             ObservableCollection<SoilEstimateRelation2Row> relationRowsList = new ObservableCollection<SoilEstimateRelation2Row>();
             SoilEstimateRelation2Row row;
-            row = new SoilEstimateRelation2Row(option1, null);
+            row = new SoilEstimateRelation2Row(option1, null, string.Empty);
             relationRowsList.Add(row);
             RelationsListForSoilEstimate comboRelations = new RelationsListForSoilEstimate(_view.Button_PsSheetPile, RelationListCanvas, 235);
             comboRelations.RelationsListItemsSource = relationRowsList.ToList();

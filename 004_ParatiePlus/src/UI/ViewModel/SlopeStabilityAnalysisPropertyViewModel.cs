@@ -956,10 +956,10 @@ namespace ParatiePlus.UI.ViewModel
                 SoilEstimateRelation2Row row;
                 // The row order sets the SelectedIndex values that Kv_Button_SelectionChanged
                 // switches on.
-                row= new SoilEstimateRelation2Row("0.5 kh Downward");
+                row= new SoilEstimateRelation2Row("0.5 kh Downward", null, string.Empty);
                 rowsCollection.Add(row);
 
-                row = new SoilEstimateRelation2Row("0.5 kh Upward");
+                row = new SoilEstimateRelation2Row("0.5 kh Upward", null, string.Empty);
                 rowsCollection.Add(row);
 
                 RelationsListForSoilEstimate rellist;
@@ -1025,26 +1025,26 @@ namespace ParatiePlus.UI.ViewModel
                 ObservableCollection<SoilEstimateRelation2Row> rowsCollection = new ObservableCollection<SoilEstimateRelation2Row>();
 
                 SoilEstimateRelation2Row row;
-                row = new SoilEstimateRelation2Row("Eurocode 8 R=2");
+                row = new SoilEstimateRelation2Row("Eurocode 8 R=2", null, string.Empty);
                 rowsCollection.Add(row);
-                row = new SoilEstimateRelation2Row("NTC Tab7.11.1 SOIL A: ag/g>0.2");
+                row = new SoilEstimateRelation2Row("NTC Tab7.11.1 SOIL A: ag/g>0.2", null, string.Empty);
                 rowsCollection.Add(row);
-                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL A: 0.1<ag/g<0.2");
+                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL A: 0.1<ag/g<0.2", null, string.Empty);
                 rowsCollection.Add(row);
-                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL A: ag/g<0.1");
+                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL A: ag/g<0.1", null, string.Empty);
                 rowsCollection.Add(row);
-                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL BCDE: ag/g>0.2");
+                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL BCDE: ag/g>0.2", null, string.Empty);
                 rowsCollection.Add(row);
-                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL BCDE: 0.1<ag/g<0.2");
+                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL BCDE: 0.1<ag/g<0.2", null, string.Empty);
                 rowsCollection.Add(row);
-                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL BCDE: ag/g<0.1");
+                row = new SoilEstimateRelation2Row("NTC Tab7.11.I SOIL BCDE: ag/g<0.1", null, string.Empty);
                 rowsCollection.Add(row);
 
                 // The extra row appears only when the version check passes. It lands at index 7,
                 // which Beta_Button_SelectionChanged maps to 0.38.
                 if (ServiceLocator.ApplicationService.EnableForVersion(18, 1))
                 {
-                    row = new SoilEstimateRelation2Row("NTC 2018 scavi-rilevati");
+                    row = new SoilEstimateRelation2Row("NTC 2018 scavi-rilevati", null, string.Empty);
                     rowsCollection.Add(row);
                 }                
 

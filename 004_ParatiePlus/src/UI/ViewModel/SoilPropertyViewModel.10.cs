@@ -125,15 +125,15 @@ namespace ParatiePlus.UI.ViewModel {
                 // SelectedIndex 0..4 to these rows, so reordering or inserting a row shifts the
                 // mapping.
                 var relationsList = new ObservableCollection<SoilEstimateRelation2Row>();
-                SoilEstimateRelation2Row sr = new SoilEstimateRelation2Row("Gravels");
+                SoilEstimateRelation2Row sr = new SoilEstimateRelation2Row("Gravels", null, string.Empty);
                 relationsList.Add(sr);
-                sr = new SoilEstimateRelation2Row("Sands");
+                sr = new SoilEstimateRelation2Row("Sands", null, string.Empty);
                 relationsList.Add(sr);
-                sr = new SoilEstimateRelation2Row("Silty soils");
+                sr = new SoilEstimateRelation2Row("Silty soils", null, string.Empty);
                 relationsList.Add(sr);
-                sr = new SoilEstimateRelation2Row("Clays");
+                sr = new SoilEstimateRelation2Row("Clays", null, string.Empty);
                 relationsList.Add(sr);
-                sr = new SoilEstimateRelation2Row("Estimated");
+                sr = new SoilEstimateRelation2Row("Estimated", null, string.Empty);
                 relationsList.Add(sr);
 
 

@@ -52,9 +52,6 @@ using DocumentFormat.OpenXml.Presentation;
 using DocumentFormat.OpenXml.VariantTypes;
 using ParatiePlus;
 using DocumentFormat.OpenXml.Drawing.Diagrams;
-using Ltext = netDxf.Entities.Text;
-using MText = netDxf.Entities.MText;
-using Point3D = netDxf.Entities.Point;
 using Line = netDxf.Entities.Line;
 using netDxf.Entities;
 
