@@ -39,7 +39,7 @@ namespace ParatiePlus.UI.Converter
                     if (value is PhysicalLength)
                     {
                         double z = (value as PhysicalLength).Value.Value;
-                        visible = CeAS_Utility.TiebackOnVerticalTopLine(ServiceLocator.ApplicationService.CurrentStage, z);
+                        visible = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.TiebackOnVerticalTopLine(ServiceLocator.ApplicationService.CurrentStage, z);
                         break;
                     }
 

@@ -9,6 +9,7 @@ using log4net;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
 using ParatiePlus.UI.View;
+using ParatiePlus.UI.Interop;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlus.UI.Component.Converter;
