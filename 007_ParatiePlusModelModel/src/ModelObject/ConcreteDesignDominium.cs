@@ -11,6 +11,8 @@ namespace ParatiePlusModel.Model.ModelObject
 
         NTC,
 
-        ACI
+        ACI,
+
+        BS8110
     }
 }

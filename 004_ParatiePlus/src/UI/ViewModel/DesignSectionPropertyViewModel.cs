@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using log4net;
 using log4net.Core;
+using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
 using ParatiePlus.TransferObject;

@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Mvvm.Messaging.Messages;
+using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
 using ParatiePlus.TranferObject;

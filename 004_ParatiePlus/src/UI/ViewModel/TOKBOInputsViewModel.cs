@@ -1,3 +1,4 @@
+using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
