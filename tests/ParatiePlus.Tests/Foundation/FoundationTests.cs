@@ -4,6 +4,7 @@ using CAPver.Materials;
 using CAPver.StressAndStrain;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
+using SolreNix;
 using Xunit;
 
 namespace ParatiePlus.Tests.Foundation
@@ -41,6 +42,26 @@ namespace ParatiePlus.Tests.Foundation
         {
             double? psi = UomSystem.Convert(new PhysicalPressure(100), UomSystemEnum.M_KN_S_K, UomSystemEnum.IN_LB_S_K);
             Assert.Equal(14.504, psi.Value, 2);
+        }
+
+        private class RecordingView : ILogView
+        {
+            public readonly System.Collections.Generic.List<(LogType, string, LogLevel)> Entries = new System.Collections.Generic.List<(LogType, string, LogLevel)>();
+
+            public void WriteLog(LogType logType, string message, LogLevel logLevel) => Entries.Add((logType, message, logLevel));
+        }
+
+        [Fact]
+        public void LogServiceReplaysEarlierEntriesToALateViewAndDefaultsToInfo()
+        {
+            ILogService log = LogService.Instance;
+            log.Log(LogType.ANALYSIS, "before the view", LogLevel.ERROR);
+            var view = new RecordingView();
+            log.RegisterView(view);
+            log.Log(LogType.SYSTEM, "after the view");
+
+            Assert.Contains((LogType.ANALYSIS, "before the view", LogLevel.ERROR), view.Entries);
+            Assert.Equal((LogType.SYSTEM, "after the view", LogLevel.INFO), view.Entries[view.Entries.Count - 1]);
         }
     }
 }
