@@ -974,7 +974,7 @@ namespace ParatiePlusModel.Model
 
             if ("F" == qual)
             {
-                return 1 / 1.8;
+                return 1.8;
             }
 
             return 1;

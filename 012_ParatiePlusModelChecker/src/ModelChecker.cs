@@ -474,7 +474,7 @@ namespace ParatiePlusModelChecker
             // the grout check.
             switch (tiebackSection.TiebackSectionType)
             {
-                case TiebackSectionTypeEnum.STRANDS_BARS:
+                case TiebackSectionTypeEnum.SOLID_BARS:
 
 
                     // The diameter, material and count checks for this type run only when this
@@ -520,7 +520,7 @@ namespace ParatiePlusModelChecker
                     }
                     break;
 
-                case TiebackSectionTypeEnum.SOLID_BARS:
+                case TiebackSectionTypeEnum.STRANDS_BARS:
 
                     // As for the other bar type, the checks in this block apply only when this
                     // diameter object is present.

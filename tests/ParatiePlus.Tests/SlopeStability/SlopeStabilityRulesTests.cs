@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
+using QuaveVia;
+using SlopeStabilityModule.Engine;
+using Xunit;
+
+namespace ParatiePlus.Tests.SlopeStability
+{
+    public class SlopeStabilityRulesTests
+    {
+        // Slope 10 high at 45 degrees: ground (0,10)-(10,10)-(20,0)-(40,0); gamma 20; water at -9, below every surface.
+        private static double Ground(double x) => x <= 10 ? 10 : x <= 20 ? 20 - x : 0;
+
+        private static PointXZ P(double x, double z) => new PointXZ(x, z);
+
+        private static Stage Slope(Soil soil, SlopeStabilityAnalysisProperty property)
+        {
+            var section = new DesignSection("Slope", new PhysicalLength(0), new PhysicalLength(40), new PhysicalLength(-10), new PhysicalLength(10), false, null);
+            section.Stratigraphy = new Stratigraphy(1)
+            {
+                SoilLayers = new List<SoilLayer> { new SoilLayer(1) { Soil = soil, SoilLayerType = SoilLayerTypeEnum.HORIZONTAL, HorizontalElevation = new PhysicalLength(10) } }
+            };
+            var stage = new Stage("Stage 1") { Water = new Water(), Surcharges = new Surcharges(), Parent = section, SlopeStabilityAnalysisProperty = property };
+            stage.Water.WaterLineParts.Add(new WaterLinePart(1) { WaterLinePartType = WaterLinePartTypeEnum.LEFT, Elevation = new PhysicalLength(-9) });
+            stage.TopLine = new TopLine(1)
+            {
+                TopLineParts = new List<TopLinePart> { new TopLinePart(1) { TopLinePartType = TopLinePartTypeEnum.LEFT, Points = new List<PointXZ> { P(0, 10), P(10, 10), P(20, 0), P(40, 0) } } }
+            };
+            section.StageList.Add(stage);
+            section.StageSoilLayerStageDependentData[stage] = new List<SoilLayerStageDependentData> { new SoilLayerStageDependentData() };
+            return stage;
+        }
+
+        private static Soil Clay(SoilClayBehaviourEnum behaviour, double su, double cDrained, double phiDrained) => new Soil(1)
+        {
+            Name = "Clay", Behaviour = SoilBehaviourEnum.CLAY, ClayBehaviour = behaviour,
+            UnitWeightGammaDry = new PhysicalUnitWeight(20), UnitWeightGammaSat = new PhysicalUnitWeight(20),
+            ResistanceClaySu = new PhysicalPressure(su),
+            ResistanceCLAYMohrCoulombC = new PhysicalPressure(cDrained), ResistanceCLAYMohrCoulombFi = new PhysicalAngle(phiDrained),
+            // The granular strength fields must not be read for a clay.
+            ResistanceMohrCoulombC = new PhysicalPressure(1), ResistanceMohrCoulombFi = new PhysicalAngle(45),
+        };
+
+        [Theory]
+        // Undrained clay: slice strength is Su = 40 with phi 0; the drained c' 5 / phi' 35 is a decoy.
+        [InlineData(SoilClayBehaviourEnum.UNDRAINED, 40, 5, 35)]
+        // Drained clay: slice strength is the clay c' 40 / phi' 0; Su 5 is a decoy. Same strength, same FS.
+        [InlineData(SoilClayBehaviourEnum.DRAINED, 5, 40, 0)]
+        public void ClaySliceStrengthFollowsTheDrainageBranch(SoilClayBehaviourEnum behaviour, double su, double c, double phi)
+        {
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE, ShapeFunctionType = ShapeFunctionsTypeEnum.CONSTANT,
+                Constant = new PhysicalPure(1), DeltaSlice = new PhysicalLength(0.5), MaxIterationsNumber = new PhysicalPure(100),
+                X = new PhysicalLength(12), Z = new PhysicalLength(18), MinR = new PhysicalLength(12), MaxR = new PhysicalLength(13), RadiusNumber = new PhysicalPure(2)
+            };
+            var stage = Slope(Clay(behaviour, su, c, phi), property);
+            var project = new Project(new ProjectInfo("Clay slope", "", "")) { ProjectUom = UomSystemEnum.M_KN_S_K };
+            project.DesignSectionList.Add(stage.Parent);
+            var nominal = new DesignAssumption(1) { Name = "Nominal", IsNominal = true, PropertyList = new List<DesignAssumptionProperty>() };
+            CriticalSurface surface = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(property, stage).First(s => s.Radius.Value.Value == 12);
+
+            var result = PeldeRo_Formulas.MorgensternPriceAnalysis(26, project, "slope.ppx", stage, surface, null, new List<PointXZ>(), nominal);
+
+            // phi = 0 on a circle: moment equilibrium about the centre alone, whatever the interslice forces,
+            // FS = cu R^2 theta / sum(W (xc - x)). Circle (12,18) R 12 enters the crest at x = 12 - sqrt(80) = 3.056
+            // and leaves the face (z = 20 - x) at x = 7 + sqrt(47) = 13.856; theta = 0.99633 rad;
+            // driving moment, integrated here over 20000 strips, about 1656.2 kN m -> FS = 40 144 0.99633 / 1656.2 = 3.465.
+            double xc = 12, zc = 18, r = 12, xa = 12 - Math.Sqrt(80), xb = 7 + Math.Sqrt(47);
+            double theta = Math.Atan2(Ground(xb) - zc, xb - xc) - Math.Atan2(Ground(xa) - zc, xa - xc);
+            const int n = 20000;
+            double b = (xb - xa) / n, driving = 0;
+            for (int i = 0; i < n; i++)
+            {
+                double x = xa + (i + 0.5) * b;
+                driving += 20 * (Ground(x) - (zc - Math.Sqrt(r * r - (x - xc) * (x - xc)))) * (xc - x) * b;
+            }
+            double expected = 40 * r * r * theta / driving;
+            Assert.InRange(expected, 3.46, 3.47);
+            Assert.Equal(SlopeStabilityCriticalSurfaceClassification.VALID, result.Classification);
+            Assert.InRange(result.FS.Value.Value, expected * 0.985, expected * 1.015);
+        }
+
+        [Fact]
+        public void IntervalSearchDrawsCirclesThroughBothGroundPointsAndDropsThoseAboveTheGround()
+        {
+            // Left ground points 4 and 6 (crest, z 10), right ground points 22 and 26 (toe, z 0); radii from the
+            // smallest, chord^2 / (2 horizontal gap) (centre level with the left point), to MaxRadius 30 in 2 steps.
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                XStartIntervalLeft = new PhysicalLength(4), XEndIntervalLeft = new PhysicalLength(6), StartIntervalNumber = new PhysicalPure(1),
+                XStartIntervalRight = new PhysicalLength(22), XEndIntervalRight = new PhysicalLength(26), EndIntervalNumber = new PhysicalPure(1),
+                MaxRadius = new PhysicalLength(30), IntervalRadiusNumber = new PhysicalPure(2),
+            };
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), property);
+
+            List<CriticalSurface> surfaces = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromInterval(property, stage);
+
+            // Worked by hand, centre on the upper side of the chord at sqrt(R^2 - (chord/2)^2) from its midpoint:
+            // (4,22):  R 11.778 centre (15.778,10) kept; R 20.889 (21.827,20.888) and R 30 (26.684,29.632) pass above the toe (20,0).
+            // (4,26):  R 13.273 (17.273,10) kept; R 21.636 (22.427,21.339) kept, 0.16 under the toe; R 30 (26.363,29.998) above it.
+            // (6,22):  R 11.125 (17.125,10) kept; 20.563 and 30 above the toe.
+            // (6,26):  R 12.5 (18.5,10) kept; 21.25 and 30 above the toe.
+            var expected = new[]
+            {
+                (X: 15.7778, Z: 10.0, R: 11.7778, L: 4.0, Rt: 22.0, G: 0),
+                (X: 17.2727, Z: 10.0, R: 13.2727, L: 4.0, Rt: 26.0, G: 1),
+                (X: 22.4270, Z: 21.3393, R: 21.6364, L: 4.0, Rt: 26.0, G: 1),
+                (X: 17.1250, Z: 10.0, R: 11.125, L: 6.0, Rt: 22.0, G: 2),
+                (X: 18.5, Z: 10.0, R: 12.5, L: 6.0, Rt: 26.0, G: 3),
+            };
+            Assert.Equal(expected.Length, surfaces.Count);
+            for (int i = 0; i < expected.Length; i++)
+            {
+                var s = surfaces[i];
+                Assert.Equal(expected[i].X, s.X.Value.Value, 3);
+                Assert.Equal(expected[i].Z, s.Z.Value.Value, 3);
+                Assert.Equal(expected[i].R, s.Radius.Value.Value, 3);
+                Assert.Equal(expected[i].G, s.GroupNumber);
+                Assert.Equal(expected[i].L, s.StartPoint.X.Value.Value, 6);
+                Assert.Equal(expected[i].Rt, s.EndPoint.X.Value.Value, 6);
+            }
+        }
+    }
+}
