@@ -45,6 +45,10 @@ namespace ParatiePlus.UI.ViewModel
 
 
 
+        public ProjectInfoViewModel() : this(new TokboAPIkeyViewModel())
+        {
+        }
+
         public ProjectInfoViewModel(TokboAPIkeyViewModel tokboApiVM)
         {
             // init runs before _tokboApi is assigned and does not use it.

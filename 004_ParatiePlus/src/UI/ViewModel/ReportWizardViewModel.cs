@@ -226,7 +226,7 @@ namespace ParatiePlus.UI.ViewModel
         public const string InsertAnalysisDescriptionPropertyName = "InsertAnalysisDescription";
         private bool _insertAnalysisDescription = true;
 
-        public const string InsertGanttPropertyName = "InsertGant";
+        public const string InsertGanttPropertyName = "InsertGantt";
         private bool _insertGantt;
 
         public const string InsertVerificDescriptionPropertyName = "InsertVerificDescription";
@@ -304,7 +304,7 @@ namespace ParatiePlus.UI.ViewModel
         public const string InsertRatioMomentSteelWorldDescriptionPropertyName = "InsertRatioMomentSteelWorldDescription";
         private bool _insertRatioMomentSteelWorldDescription;
 
-        public const string InsertRatioShearSteelWorldDescriptionPropertyName = "InsertRatioSteelWorldCaverDescription";
+        public const string InsertRatioShearSteelWorldDescriptionPropertyName = "InsertRatioShearSteelWorldDescription";
         private bool _insertRatioShearSteelWorldDescription;
 
         public const string InsertRatioSteelWorldDescriptionPropertyName = "InsertRatioSteelWorldDescription";
@@ -2812,6 +2812,7 @@ namespace ParatiePlus.UI.ViewModel
             return new ReportOptions
             {
                 InsertAnalysisDescription = InsertAnalysisDescription,
+                InsertAnnularRingDescription = InsertAnnularRingDescription,
                 InsertCageDescription = InsertCageDescription,
                 InsertCaverReportFile = InsertCaverReportFile,
                 InsertDisplacementDescription = InsertDisplacementDescription,
@@ -2901,6 +2902,7 @@ namespace ParatiePlus.UI.ViewModel
                 VspSforziComprensioneNbaseConcio = VspSforziComprensioneNbaseConcio,
                 VspSforziTagliomobilitatobaseConcio = VspSforziTagliomobilitatobaseConcio,
                 InsertGantt = InsertGantt,
+                VspElementResults = VspElementResults,
                 VspDatiInputVsp = VspDatiInputVsp,
                 InsertVspDescription = InsertVspDescription
             };
