@@ -6,7 +6,9 @@ using System.Xml;
 using ParatieAnalysis.Output;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
+using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Analysis
@@ -62,6 +64,50 @@ namespace ParatiePlus.Tests.Analysis
             Assert.Equal(new[] { 0.0, 130.0, 26.0 }, moment.Select(p => System.Math.Round(p.Value, 6)));
             Assert.Equal(-52.0, beams.GetShearResult(5, 7, 3)[1].Value, 6);
             Assert.Equal("kN*m/m", beams.GetMomentUom());
+        }
+
+        // The end forces of slab SL1_8 (keyword 18, all steps in one set): moment 50 and shear 20 at end A, none at B.
+        private const string SlabXml = @"<postpara><output_data>
+  <result_set><info><keyword>18</keyword><stage>ALL STEPS INCLUDED</stage><wall>LeftWall_1</wall><group>SL1_8</group>
+    <result_record_content><entry><item>moment-a</item><unit>kN*m/m</unit></entry></result_record_content></info>
+    <result_body><entry><step>1</step><shear-a>20</shear-a><shear-b>0</shear-b><moment-a>-50</moment-a><moment-b>0</moment-b></entry></result_body></result_set>
+</output_data></postpara>";
+
+        [Fact]
+        public void SlabOnWinklerSpringsIsSolvedAlongItsSpan()
+        {
+            var stage = new Stage("Excavation") { Id = 7 };
+            var section = new DesignSection { WallLeft = new Wall(1) { X = new PhysicalLength(0) }, WallRight = new Wall(2) { X = new PhysicalLength(20) } };
+            section.StageList.Add(stage);
+            var assumption = new DesignAssumption(3);
+            assumption.PropertyList.First(p => p.Name == "F_dead_load_unfavour").Value = 1.3;
+            // EJ = 3e7 * 0.002 / 2 = 30000 and k = 120000, so lambda = (k / 4EJ)^(1/4) = 1: over a span of 20 the
+            // far end does not reach the near one.
+            var concrete = new ConcreteMaterial(4) { Name = "C30", Elastic = new PhysicalPressure(30000000) };
+            var slab = new Slab(8) { Name = "SL1", HorizontalSpacing = new PhysicalLength(2), WinklerConstant = new PhysicalUnitWeight(120000),
+                Section = new GeneralSection(9) { SectionType = WallSectionTypeEnum.GENERIC, CustomMaterial = concrete, CustomInertia = new PhysicalMomentOfInertiaPerUnit(0.002) } };
+
+            var slabs = new ParatieSlabResultService();
+            slabs.PopulateParatieSlabResult(Read(SlabXml), slab, stage, section, assumption, true);
+            var moment = slabs.GetMomentResults(7, 3, 8);
+            var shear = slabs.GetShearResults(7, 3, 8);
+
+            // Hand calculation, beam on springs loaded at one end (factored: M0 = 65, V0 = 26):
+            // M(x) = e^-x (M0 (cos x + sin x) + V0 sin x), V(x) = dM/dx = e^-x (V0 (cos x - sin x) - 2 M0 sin x).
+            Assert.Equal(101, moment.Count);
+            for (int i = 0; i < 101; i++)
+            {
+                double x = 0.2 * i, e = System.Math.Exp(-x), c = System.Math.Cos(x), s = System.Math.Sin(x);
+                Assert.Equal(x, moment[i].X, 1e-9);
+                Assert.Equal(e * (65 * (c + s) + 26 * s), moment[i].Value, 1e-6);
+                Assert.Equal(e * (26 * (c - s) - 130 * s), shear[i].Value, 1e-6);
+            }
+        }
+
+        private static Postpara Read(string xml)
+        {
+            using var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(xml)), new XmlDictionaryReaderQuotas());
+            return (Postpara)new DataContractSerializer(typeof(Postpara)).ReadObject(reader, true);
         }
     }
 }

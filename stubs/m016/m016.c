@@ -1,0 +1,5 @@
+/* Stand-in for m016.dll (004 LicenseService): the program never runs in demo mode, whatever the setting, file or
+   date. */
+#include "StandIn.h"
+
+EXPORT int DEMOMODE(void) { return 0; }
