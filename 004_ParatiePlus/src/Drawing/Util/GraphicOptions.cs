@@ -58,9 +58,7 @@ namespace ParatiePlus.Drawing.Util
             // below needs it.
             if (_drawResult == null)
                 _drawResult = new Dictionary<ResultType, bool>();
-            // This list sets which types Draw(type) knows about.
-            // ENVELOPE_SHEAR_CAPACITY_STEELWORLD and ENVELOPE_SHEAR_CAPACITY_CAVER are not
-            // registered, so Draw(type) on either of them throws. A new ResultType needs a line
+            // This list sets which types Draw(type) knows about. A new ResultType needs a line
             // here, and a title case in GetResultsDiagramRes if it gets a diagram.
             Draw(ResultType.DISPLACEMENT, false);
             Draw(ResultType.ZDISPLACEMENT, false);
@@ -96,6 +94,8 @@ namespace ParatiePlus.Drawing.Util
             Draw(ResultType.ENVELOPE_RATIO_REBAR, false);
             Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD, false);
             Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER, false);
+            Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD, false);
+            Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER, false);
             Draw(ResultType.SOIL_EVC, false);
             Draw(ResultType.SOIL_EUR, false);
             Draw(ResultType.SOIL_PEQ, false);

@@ -196,6 +196,7 @@ namespace ParatiePlus.Service.Core.Impl
 				{
 					_showResultCaverMoment = value;
 					GraphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER, value);
+					GraphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER, value);
 
 					UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_CAVER_MOMENT);
 					logger?.Debug("EVENT SND - UserRequestTO (" + UserRequestTypeEnum.SHOW_RESULT_CAVER_MOMENT + ") - " + EventType.MODIFY);
@@ -279,6 +280,7 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     _showResultSteelworldCapacity = value;
                     GraphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD, value);
+                    GraphicOptions.Draw(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD, value);
 
                     UserRequestTO userRequestTO = new UserRequestTO(UserRequestTypeEnum.SHOW_RESULT_STLW_CAPACITY);
                     logger?.Debug("EVENT SND - UserRequestTO (SHOW_RESULT_STLW_MOMENT) - " + EventType.MODIFY);
