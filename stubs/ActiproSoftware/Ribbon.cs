@@ -70,13 +70,18 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
         public ItemCollection Items => groups.Items;
     }
 
-    /// <summary>A group of ribbon controls, laid out side by side.</summary>
-    public class Group : ItemsControl
+    /// <summary>A group of ribbon controls, laid out side by side under the group's header.</summary>
+    [ContentProperty(nameof(Items))]
+    public class Group : GroupBox
     {
+        private readonly ItemsControl items = new ItemsControl { ItemsPanel = Panels.Horizontal() };
+
         public Group()
         {
-            ItemsPanel = Panels.Horizontal();
+            Content = items;
         }
+
+        public ItemCollection Items => items.Items;
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using ParatiePlus;
+using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.ViewModel;
 using System;
 using System.Windows;
@@ -62,6 +63,27 @@ namespace ParatiePlus.UI.View
                 (this.DataContext as MenuViewModel)!.ExecuteSubStepSetCommand(number);
             }
         }
+        /// <summary>
+        /// An elevation typed in one of the excavation or water level boxes is set at once, as the
+        /// sub-step count is; text that does not parse is ignored.
+        /// </summary>
+        private void ElevationTxt_TextChanged(object sender, RoutedEventArgs e)
+        {
+            var box = (BrilavioTextBox)sender;
+            if (!Double.TryParse(box.contentTxtBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value))
+            {
+                return;
+            }
+            var viewModel = (this.DataContext as MenuViewModel)!;
+            if (box == toplinepartleftTxt) viewModel.ExecuteLeftExcavSetCommand(value);
+            else if (box == toplinepartcenterTxt) viewModel.ExecuteCenterExcavSetCommand(value);
+            else if (box == toplinepartrightTxt) viewModel.ExecuteRightExcavSetCommand(value);
+            else if (box == waterlinepartleftTxt) viewModel.ExecuteLeftWaterLevelSetCommand(value);
+            else if (box == waterlinepartcenterleftTxt) viewModel.ExecuteCenterLeftWaterLevelSetCommand(value);
+            else if (box == waterlinepartcenterrightTxt) viewModel.ExecuteCenterRightWaterLevelSetCommand(value);
+            else if (box == waterlinepartrightTxt) viewModel.ExecuteRightWaterLevelSetCommand(value);
+        }
+
         private void NumericText_Validate(object sender, TextCompositionEventArgs e)
         {
             // Punctuation passes so separators can be typed; only the first character of each
