@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using ParatiePlus.UI.ViewModel;
@@ -19,6 +20,9 @@ namespace ParatiePlus.Tests.Program
         [Fact]
         public void DxfPolylinesBecomeLayersOfXzPointsWaitingToBeMapped()
         {
+            // The view model reaches ApplicationService, whose constructor asks the map service where the machine is;
+            // the program's own switch keeps that lookup off the network.
+            Environment.SetEnvironmentVariable("PARATIEPLUSMAPSERVICE", "DISABLED");
             string file = Path.Combine(Path.GetTempPath(), "ParatiePlus.Tests.DxfImport.dxf");
             File.WriteAllText(file, Drawing);
             var viewModel = new DXFImportViewModel { FileName = file };
