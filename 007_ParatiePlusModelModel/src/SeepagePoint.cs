@@ -26,8 +26,6 @@ namespace ParatiePlusModel.Model
 
         public int Index { get; set; }
 
-        public string SoilLayerName { get; set; }
-
         public PhysicalPressure ExcessPressure { get; set; }
 
         public PhysicalPressure TotalPressure { get; set; }

@@ -18,6 +18,4 @@ public class SeepageSurface
     /// Each inner list is one hole's contour; empty means no holes.
     /// </summary>
     public List<List<SeepageLine>> InnerContour { get; set; }
-
-    public List<SeepagePoint> PolygonPoints { get; set; } = new List<SeepagePoint>();
 }

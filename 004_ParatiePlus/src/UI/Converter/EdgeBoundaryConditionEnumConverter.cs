@@ -39,8 +39,9 @@ namespace ParatiePlus.UI.Converter
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The incoming value is ignored: the parameter alone picks the condition, which suits
-            // radio buttons that only write back when checked. A null parameter throws here.
+            // Only the checked button writes: the parameter picks the condition, and the button WPF
+            // clears writes nothing. A null parameter throws here.
+            if (!(value is bool isChecked && isChecked)) return Binding.DoNothing;
             switch (parameter.ToString())
             {
                 case "HYDROSTATIC":

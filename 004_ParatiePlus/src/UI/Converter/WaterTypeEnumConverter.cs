@@ -38,8 +38,9 @@ namespace ParatiePlus.UI.Converter {
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
-            // Returns the type named by the parameter whatever the checked state. An unknown name
-            // gives null.
+            // Only the checked button writes the type named by its parameter; the button WPF clears
+            // writes nothing. An unknown name gives null.
+            if (!(value is bool isChecked && isChecked)) return Binding.DoNothing;
             switch (parameter.ToString()) {
                 case "linear":
                     return WaterTypeEnum.LINEAR;

@@ -1235,7 +1235,7 @@ namespace ParatiePlus.UI.ViewModel
                     // invalid Z, or one whose end point falls outside the design section, is
                     // reported and never added.
                     if (!ServiceLocator.TieBackService.IsTiebackZValid(_tieBack, showWarning: false)) errorBuilder.AppendLine(string.Format(InputDataTableTiebackPropertyRes.MessageBox_ImportZCoordinate, _tieBack.Name)); //"Non è possibile importare il tirante "
-                    else if (!ServiceLocator.TieBackService.IsTiebackEndPointOutOfDesignSectionExtension(_tieBack, ServiceLocator.MainModelService.GetCurrentDesignSection(), showWarning: false)) errorBuilder.AppendLine(string.Format(InputDataTableTiebackPropertyRes.MessageBox_TiebackOutOfBoundaries, _tieBack.Name)); //"Non è possibile importare il tirante "
+                    else if (ServiceLocator.TieBackService.IsTiebackEndPointOutOfDesignSectionExtension(_tieBack, ServiceLocator.MainModelService.GetCurrentDesignSection(), showWarning: false)) errorBuilder.AppendLine(string.Format(InputDataTableTiebackPropertyRes.MessageBox_TiebackOutOfBoundaries, _tieBack.Name)); //"Non è possibile importare il tirante "
                     else
                     {
                         // Looks up the section by exact name. An unknown or empty name keeps the

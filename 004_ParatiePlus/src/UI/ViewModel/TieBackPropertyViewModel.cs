@@ -197,6 +197,7 @@ namespace ParatiePlus.UI.ViewModel
                 // The geopile button follows every TO change, including null, for which
                 // ExistGeopile returns false.
                 EnableGeopileAddButton = ExistGeopile();
+                EnableWallAddButton = ExistWall();
             }
         }
 

@@ -1,8 +1,0 @@
-namespace ParatiePlusModel.Model
-{
-    public enum ConstructionModeEnum
-    {
-        Standard,
-        LoadRedistribution
-    }
-}
