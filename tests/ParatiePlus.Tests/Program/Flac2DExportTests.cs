@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using ParatiePlus.Service.Engine;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using Xunit;
+
+namespace ParatiePlus.Tests.Program
+{
+    public class Flac2DExportTests
+    {
+        // The constructor reads the registry; the two steps below use no field of the service.
+        private static object Run(FiltrationService service, string method, params object[] args) =>
+            typeof(FiltrationService).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(service, args);
+
+        [Fact]
+        public void EachZoneIsGroupedUnderTheSoilLayerItsRegionWasGiven()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var sand = new SoilLayer { Soil = new Soil { Name = "Sand" } };
+            var clay = new SoilLayer { Soil = new Soil { Name = "Clay" }, SoilLayerType = SoilLayerTypeEnum.POLYLINE };
+            var stageMesh = new SeepageMesh();
+            stageMesh.Surfaces.Add(new SeepageRegion { SoilLayer = sand });
+            stageMesh.Surfaces.Add(new SeepageRegion { SoilLayer = clay });
+            // Three merged regions: the first lies in the clay, the second in the sand, the third in no stage.
+            var regions = new List<SeepageRegion> { new(), new(), new() };
+            var soilsAttached = new Dictionary<int, Tuple<int, int>> { [0] = Tuple.Create(0, 1), [1] = Tuple.Create(0, 0) };
+            Run(service, "AssingSoilFromDictionary", regions, soilsAttached, new List<SeepageMesh> { stageMesh });
+
+            var script = new List<string>();
+            Run(service, "GenerateSoilsGroupsForFlac", script, regions, new List<SoilLayer> { sand, clay });
+
+            Assert.Equal(new[]
+            {
+                "zone group \"Stratigraphy=Sand_HORIZONTAL\" range group \"Geometria=Surface2\"",
+                "",
+                "zone group \"Stratigraphy=Clay_POLYLINE\" range group \"Geometria=Surface1\"",
+            }, script);
+        }
+    }
+}
