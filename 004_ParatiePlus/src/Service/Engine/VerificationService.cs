@@ -118,7 +118,7 @@ namespace ParatiePlus.Service.Engine
             validWalerSafetyResultByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
             validTrussSafetyResultByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
             validWalerCaverResultsPresentByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
-            SettingsManager.CaverEngineFileLocation = @"C:\projects\ParatiePlus\ParatiePlus\CaverFiles";
+            SettingsManager.CaverEngineFileLocation = ServiceLocator.ApplicationService.CaverEngineFileLocation;
             _resultListByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, caver>>();
             _resultSteelWorldListByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, steelworld>>();
             resultTiebackSafetyByDesignSectionAndDesignAssumption =
