@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using ParatiePlus.TranferObject;
+using ParatiePlus.UI.ViewModel;
+using Xunit;
+
+namespace ParatiePlus.Tests.Program
+{
+    // The dialogs' answers, through their view models as the windows bind them. Each command ends by closing its
+    // window; there is none here, so that last step fails after the answer has been handed on.
+    public class DialogAnswerTests
+    {
+        [Fact]
+        public void StratigraphyQuestionHandsEachAnswerToTheCaller()
+        {
+            var answers = new List<ResultEnum>();
+            var viewModel = new IsInvalidatingAnalysisStratigraphyViewModel();
+            viewModel.SetUserResponseCallBack(answers.Add);
+
+            Record.Exception(() => viewModel.CancelOperation_Command.Execute(null));
+            Record.Exception(() => viewModel.ContinueReset_Command.Execute(null));
+            Record.Exception(() => viewModel.ContinueNotReset_Command.Execute(null));
+
+            Assert.Equal(new[] { ResultEnum.ABORT_OPERATION, ResultEnum.CONTINUE_AND_RESET, ResultEnum.CONTINUE_WITHOUT_RESET }, answers);
+        }
+
+        [Fact]
+        public void NorthEastOkWritesTheDegreesMinutesSecondsBackAsDecimals()
+        {
+            var point = new GeographicPointTO { Latitude = 45.7625, Longitude = 9.1, Placename = "Site" };
+            var viewModel = new NorthEastViewModel(point);
+            Assert.Equal(new[] { 45.0, 45, 45 }, new[] { viewModel.Lat_degs, viewModel.Lat_primes, viewModel.Lat_secs });
+
+            viewModel.Lat_primes = 30;
+            viewModel.Long_primes = 6;
+            viewModel.Long_secs = 36;
+            viewModel.Place_name = "Moved";
+            Record.Exception(() => viewModel.OkCommand.Execute(null));
+
+            Assert.Equal(45.5125, point.Latitude, 6);
+            Assert.Equal(9.11, point.Longitude, 6);
+            Assert.Equal("Moved", point.Placename);
+        }
+    }
+}
