@@ -30,6 +30,7 @@ namespace ParatiePlus.UI.ViewModel
             // The messenger holds recipients weakly, so this list sets when handlers stop firing,
             // not when the view model can be collected.
             WeakReferenceMessenger.Default.Unregister<Event<Project>>(this);
+            WeakReferenceMessenger.Default.Unregister<Event<ProjectInfo>>(this);
             WeakReferenceMessenger.Default.Unregister<Event<DesignSection>>(this);
             WeakReferenceMessenger.Default.Unregister<Event<SeismicOptions>>(this);
             WeakReferenceMessenger.Default.Unregister<Event<FiltrationProperty>>(this);

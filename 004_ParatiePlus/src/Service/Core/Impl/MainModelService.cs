@@ -51,7 +51,7 @@ namespace ParatiePlus.Service.Core.Impl
 			logger.Debug("constructor MainModelService");
 			// Runs the handler once before registering, so the initial state is applied without
 			// waiting for the first message.
-			UserRequestEventHandler(this, new Event<UserRequestTO>(EventType.MODIFY, null));
+			UserRequestEventHandler(this, new Event<UserRequestTO>(EventType.MODIFY, new UserRequestTO(UserRequestTypeEnum.UOM_CHANGE)));
 			WeakReferenceMessenger.Default.Register<Event<UserRequestTO>>(this, UserRequestEventHandler);
 			// Starts unmodified regardless of what the startup handler call did.
 			ModelModified = false;
