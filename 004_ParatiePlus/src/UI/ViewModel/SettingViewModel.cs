@@ -101,7 +101,8 @@ namespace ParatiePlus.UI.ViewModel
                 Set(CurrentUomSystemPropertyName, ref _currentUomSystem, value);
                 // The unit system is pushed to the model on every assignment, so the change is
                 // already in effect even if the dialog is then closed with CloseCommand instead of
-                // saved.
+                // saved. The copy takes it too, so Save keeps it as the default for new projects.
+                SettingTO.DefaultUom = value;
                 ServiceLocator.MainModelService.SetUom(value);
             } 
         }
@@ -132,7 +133,8 @@ namespace ParatiePlus.UI.ViewModel
                 Set(CurrentLanguagePropertyName, ref _currentLanguage, value);
                 // The language is applied right away rather than on save; the resulting
                 // language-change event rebuilds LocalizedResource so the dialog's own texts
-                // switch too.
+                // switch too. The copy takes it too, since Save replaces the settings with it.
+                SettingTO.DefaultLanguage = value;
                 ServiceLocator.ApplicationService.SetLanguage(value);
             }
         }
