@@ -24,7 +24,7 @@ namespace ParatiePlus.Util
             PreparedBy = preparedBy;
             Description = description;
             openedstage = openedStage;
-            structure = structure;
+            Structure = structure;
         }
 
         [DataMember(Order = 1)]
@@ -36,10 +36,9 @@ namespace ParatiePlus.Util
         [DataMember(Order = 3)]
         public string Description { get; set; }
 
-        /// <summary>
-        /// Order 4 is not used here, so a member added with that order would be written between
-        /// Description and openedstage.
-        /// </summary>
+        [DataMember(Order = 4)]
+        public string Structure { get; set; }
+
         [DataMember(Order = 5)]
         public int openedstage { get; set; }
     }

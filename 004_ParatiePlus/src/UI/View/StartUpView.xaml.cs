@@ -52,7 +52,7 @@ namespace ParatiePlus.UI.View
 
         /// <summary>
         /// The NavigationCompleted handler is hooked only here, so the address box does not follow
-        /// navigation until this overload runs.
+        /// navigation until this overload runs (called by the typed overload below).
         /// </summary>
         private void webView2_CoreWebView2InitializationCompleted(object sender, EventArgs e)
         {
@@ -175,6 +175,8 @@ namespace ParatiePlus.UI.View
         private void webView2_CoreWebView2InitializationCompleted(object sender, Microsoft.Web.WebView2.Core.CoreWebView2InitializationCompletedEventArgs e)
         {
             ServiceLocator.ApplicationService.StartUpView = true;
+            // The address box follows the navigation from here on.
+            webView2_CoreWebView2InitializationCompleted(sender, (EventArgs)e);
         }
 
 

@@ -308,6 +308,9 @@ namespace ParatiePlus.UI.ViewModel
                 case EventType.DELETE:
                     logger.Debug("EVENT RCV - ProjectEventHandler - DELETE");
                     InitStartUp();
+                    // The start page shows the recent projects again, the one just closed among them.
+                    var startUp = (StartUpViewModel)_startUpview.DataContext;
+                    startUp.LastProjectList = startUp.PopulateLastProjectList();
                     break;
                 case EventType.SET_CURRENT:
                     break;

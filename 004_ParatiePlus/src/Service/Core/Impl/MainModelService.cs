@@ -321,6 +321,8 @@ namespace ParatiePlus.Service.Core.Impl
 			viewinfo.rememberResults = ServiceLocator.ApplicationService.MenuRememberResults;
 			viewinfo.summaryViewInfo = ServiceLocator.ApplicationService.ParatieSummaryViewInfo.ToList();
 			viewinfo.viewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.ToList();
+			viewinfo.foSContourLegendViewInfo = ServiceLocator.ApplicationService.FoSContourLegendViewInfo;
+			viewinfo.soilTableSummaryViewInfo = ServiceLocator.ApplicationService.SoilTableSummaryViewInfo;
 
 
 			XmlWriter projWriter = null;
