@@ -110,7 +110,10 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
         }
     }
 
-    /// <summary>A button with a drop-down: a click raises Click/Command and opens its popup content.</summary>
+    /// <summary>
+    /// A button with a drop-down: a click raises Click/Command; a right click opens its popup content
+    /// without raising them.
+    /// </summary>
     [ContentProperty(nameof(PopupContent))]
     public class SplitButton : Button
     {
@@ -127,10 +130,10 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
             set => popup.Child = value as UIElement;
         }
 
-        protected override void OnClick()
+        protected override void OnMouseRightButtonUp(MouseButtonEventArgs e)
         {
-            base.OnClick();
             popup.IsOpen = true;
+            e.Handled = true;
         }
     }
 
