@@ -166,6 +166,9 @@ namespace ParatiePlus.UI.ViewModel
                 // The tabs must be built after GeometryInfo exists, because every StageView is
                 // created with it.
                 AlignTabs();
+                // The view is created while SET_CURRENT of this stage is being delivered, so that
+                // event never reaches this view model: the tab of the current stage is selected here.
+                SetCurrentStage(ApplicationService.CurrentStage);
             }
             else
             {
