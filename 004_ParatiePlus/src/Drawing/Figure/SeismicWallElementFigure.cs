@@ -199,7 +199,7 @@ namespace ParatiePlus.Drawing.Figure
                         // into this build.
                         StepElementBuilder.khCurrent = null;
                     }
-                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.MANUAL)
+                    if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         // The default of 1 is used when no Wood pressure percentage is set.
                         double pressionPercntage = 1;
@@ -229,7 +229,7 @@ namespace ParatiePlus.Drawing.Figure
                         {
                             surcharges = StepElementBuilder.CreateMononobeOkabeSeismicSurcharges(project, _wall, _stage, soilPropertiesList);
                         }
-                        else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.MONONOBE_OKABE)
+                        else if (designSection.SeismicOptions.SeismicManualMode == SeismicManualModeEnum.SEMIRIGID)
                         {
                             surcharges = StepElementBuilder.CreateMononobeOkabeSeismicSurcharges(project, _wall, _stage, soilPropertiesList);
                         }
