@@ -5,6 +5,7 @@ using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Drawing.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
+using SeepageAnalysis.Output;
 
 namespace ParatiePlus.Drawing.DrawingObject
 {
@@ -30,16 +31,22 @@ namespace ParatiePlus.Drawing.DrawingObject
         /// </summary>
         public List<List<PointXZ>> Lines { get; set; }
 
+        /// <summary>
+        /// The pressure values written as text at their points, in model coordinates.
+        /// </summary>
+        public List<PressurePoint> Labels { get; set; }
+
         protected ResultSeepageBaseDO(Stage stage, DesignAssumption designAssumption, GeometryInfo geometryInfo,
                                       Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas,
                                       Canvas externalOverlayedInfoCanvas, GraphicOptions graphicOptions,
-                                      List<List<PointXZ>> lines, Color color)
+                                      List<List<PointXZ>> lines, Color color, List<PressurePoint> labels = null)
         {
             Stage = stage;
             DesignAssumption = designAssumption;
             GeometryInfo = geometryInfo;
             _graphicOptions = graphicOptions;
             Lines = lines;
+            Labels = labels ?? new List<PressurePoint>();
 
             ViewCanvas = new Canvas();
             SensitiveCanvas = new Canvas();

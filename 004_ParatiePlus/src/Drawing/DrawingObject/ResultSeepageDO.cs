@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ParatiePlus.Drawing.Util;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using SeepageAnalysis.Output;
@@ -10,7 +11,8 @@ using SeepageAnalysis.Output;
 namespace ParatiePlus.Drawing.DrawingObject
 {
     /// <summary>
-    /// Isolines of total pressure, one line per curve.
+    /// Isolines of total pressure, one line per curve, each with its pressure written at its middle
+    /// point.
     /// </summary>
     public class ResultSeepageIsoTotalPressuresDO : ResultSeepageBaseDO
     {
@@ -18,13 +20,15 @@ namespace ParatiePlus.Drawing.DrawingObject
             Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas,
             GraphicOptions graphicOptions, List<IsoCurve> isoCurves)
             : base(stage, designAssumption, geometryInfo, externalViewCanvas, externalSensitiveCanvas, externalEditCanvas,
-                  externalOverlayedInfoCanvas, graphicOptions, isoCurves.Select(c => c.Points).ToList(), Colors.Blue)
+                  externalOverlayedInfoCanvas, graphicOptions, isoCurves.Select(c => c.Points).ToList(), Colors.Blue,
+                  isoCurves.Select(c => new PressurePoint(c.Points[c.Points.Count / 2], c.Pressure)).ToList())
         {
         }
     }
 
     /// <summary>
-    /// Isolines of excess pressure, one line per curve.
+    /// Isolines of excess pressure, one line per curve, each with its pressure written at its middle
+    /// point.
     /// </summary>
     public class ResultSeepageIsoExcessPressuresDO : ResultSeepageBaseDO
     {
@@ -32,13 +36,15 @@ namespace ParatiePlus.Drawing.DrawingObject
             Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas,
             GraphicOptions graphicOptions, List<IsoCurve> isoCurves)
             : base(stage, designAssumption, geometryInfo, externalViewCanvas, externalSensitiveCanvas, externalEditCanvas,
-                  externalOverlayedInfoCanvas, graphicOptions, isoCurves.Select(c => c.Points).ToList(), Colors.Magenta)
+                  externalOverlayedInfoCanvas, graphicOptions, isoCurves.Select(c => c.Points).ToList(), Colors.Magenta,
+                  isoCurves.Select(c => new PressurePoint(c.Points[c.Points.Count / 2], c.Pressure)).ToList())
         {
         }
     }
 
     /// <summary>
-    /// Lines of constant pressure, one line through the points of each contour.
+    /// Pressures on the contour: one line through the points of each contour, with the pressure of
+    /// each point written at it.
     /// </summary>
     public class ResultSeepageContourPressuresDO : ResultSeepageBaseDO
     {
@@ -46,13 +52,16 @@ namespace ParatiePlus.Drawing.DrawingObject
             Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas,
             GraphicOptions graphicOptions, List<ContourPressure> contourPressures)
             : base(stage, designAssumption, geometryInfo, externalViewCanvas, externalSensitiveCanvas, externalEditCanvas,
-                  externalOverlayedInfoCanvas, graphicOptions, contourPressures.Select(c => c.Points.Select(p => p.Point).ToList()).ToList(), Colors.DarkGreen)
+                  externalOverlayedInfoCanvas, graphicOptions, contourPressures.Select(c => c.Points.Select(p => p.Point).ToList()).ToList(), Colors.DarkGreen,
+                  contourPressures.SelectMany(c => c.Points).ToList())
         {
         }
     }
 
     /// <summary>
-    /// Flow arrows, each a line from its origin to the origin plus its flow vector.
+    /// Flow arrows, each a line from its origin along its flow vector. The vectors are scaled so
+    /// that the largest flow of the stage (FiltrationService.GetMaxArrow) is as long as the
+    /// water-table diagrams (NormalizationDistanceForWaterTable).
     /// </summary>
     public class ResultSeepageArrowsDO : ResultSeepageBaseDO
     {
@@ -60,13 +69,20 @@ namespace ParatiePlus.Drawing.DrawingObject
             Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas,
             GraphicOptions graphicOptions, List<SeepageAnalysis.Output.Arrow> arrows)
             : base(stage, designAssumption, geometryInfo, externalViewCanvas, externalSensitiveCanvas, externalEditCanvas,
-                  externalOverlayedInfoCanvas, graphicOptions,
-                  arrows.Select(a => new List<PointXZ>
-                  {
-                      a.Origin,
-                      new PointXZ(a.Origin.X.Value.Value + a.QX.Value.Value, a.Origin.Z.Value.Value + a.QZ.Value.Value)
-                  }).ToList(), Colors.Red)
+                  externalOverlayedInfoCanvas, graphicOptions, ScaleArrows(stage, arrows), Colors.Red)
         {
+        }
+
+        private static List<List<PointXZ>> ScaleArrows(Stage stage, List<SeepageAnalysis.Output.Arrow> arrows)
+        {
+            double maxArrow = ServiceLocator.FiltrationService.GetMaxArrow(stage);
+            // With no flow at all every arrow has zero length, and stays so.
+            double scale = maxArrow > 0 ? ServiceLocator.ApplicationService.NormalizationDistanceForWaterTable.Value.Value / maxArrow : 0;
+            return arrows.Select(a => new List<PointXZ>
+            {
+                a.Origin,
+                new PointXZ(a.Origin.X.Value.Value + a.QX.Value.Value * scale, a.Origin.Z.Value.Value + a.QZ.Value.Value * scale)
+            }).ToList();
         }
     }
 

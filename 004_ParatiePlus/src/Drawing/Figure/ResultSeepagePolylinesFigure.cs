@@ -4,17 +4,21 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 
 namespace ParatiePlus.Drawing.Figure;
 
 /// <summary>
-/// Draws the lines of a seepage result drawing object, one polyline per line of model points; it
-/// has no mouse handling, like ResultFiltrationArrowsFigure in its printable version.
+/// Draws the lines of a seepage result drawing object, one polyline per line of model points, and
+/// its pressure labels; it has no mouse handling, like ResultFiltrationArrowsFigure in its
+/// printable version.
 /// </summary>
 public class ResultSeepagePolylinesFigure : BaseFigure
 {
     public ResultSeepageBaseDO DrawingObject;
+
+    private List<Label> labels = new List<Label>();
 
     public ResultSeepagePolylinesFigure(GeometryInfo geometryInfo, Canvas canvas, ResultSeepageBaseDO drawingObject, Color color)
     {
@@ -34,13 +38,23 @@ public class ResultSeepagePolylinesFigure : BaseFigure
         }
         AddShapeListToCanvas();
 
+        // The labels go straight onto Canvas, not into ShapeList, so repainting never touches them.
+        foreach (var pressurePoint in DrawingObject.Labels)
+        {
+            var label = new Label();
+            FontManager.ApplyFontForSeepageResults(label);
+            label.Content = NumericUtils.PrintFormat(pressurePoint.Pressure.Value.Value);
+            labels.Add(label);
+            Canvas.Children.Add(label);
+        }
+
         Active = true;
 
         RepaintWithBrushes();
     }
 
     /// <summary>
-    /// Shapes are matched to lines by position, as they were created.
+    /// Shapes are matched to lines, and labels to their points, by position, as they were created.
     /// </summary>
     public override void Recalculate()
     {
@@ -52,6 +66,12 @@ public class ResultSeepagePolylinesFigure : BaseFigure
                 points.Add(GeometryInfo.PointXZPtoPointS(p));
             }
             ((Polyline)ShapeList[index]).Points = points;
+        }
+        for (var index = 0; index < labels.Count; index++)
+        {
+            var point = GeometryInfo.PointXZPtoPointS(DrawingObject.Labels[index].Point);
+            Canvas.SetLeft(labels[index], point.X);
+            Canvas.SetTop(labels[index], point.Y);
         }
     }
 }
