@@ -129,7 +129,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         }
 
         /// <summary>
-        /// Capacity curve for a combined wall element, scaled from the saved Caver_Moment settings
+        /// Capacity curve for a combined wall element, scaled from the saved ONE_LEG_MOMENT settings
         /// instead of the plain moment settings.
         /// </summary>
         public ResultCaverMomentCapacityDO(GeometryInfo geometryInfo,
@@ -169,9 +169,9 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 // Settings are keyed by the combined element's id; if there is no entry the scale
                 // falls back to maxValue.
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_MOMENT).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
                 {
-                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER)
+                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_MOMENT)
                                                                                     .GetByPlacement(combinedWallElement.Wall.WallPlacement)
                                                                                     .GetById(combinedWallElement.Id)
                                                                                     .GetViewInfo();

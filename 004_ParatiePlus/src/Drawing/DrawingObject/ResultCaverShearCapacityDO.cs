@@ -84,7 +84,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         }
 
         /// <summary>
-        /// Combined-element variant: scale comes from the saved Caver_ShearForce settings keyed by
+        /// Combined-element variant: scale comes from the saved ONE_LEG_SHEAR settings keyed by
         /// the combined element id.
         /// </summary>
         public ResultCaverShearCapacityDO(GeometryInfo geometryInfo,
@@ -123,9 +123,9 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_SHEAR).GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
                 {
-                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER)
+                    this.ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_SHEAR)
                     .GetByPlacement(combinedWallElement.Wall.WallPlacement)
                     .GetById(combinedWallElement.Id)
                     .GetViewInfo();

@@ -35,13 +35,14 @@ namespace ParatiePlus.Drawing.DrawingObject
             ViewResultBaseFigure.RepaintWithBrushes();
 
             // Saved view settings are reused only when one exists for this element id under
-            // SteelMom; otherwise, or when printing, a default view scaled to maxValue is used.
+            // BEAM_MOMENT, the moment diagram's key; otherwise, or when printing, a default view
+            // scaled to maxValue is used.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_MOMENT).
                     GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
                 {
-                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
+                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_MOMENT).
                         GetByPlacement(wallElement.Wall.WallPlacement).GetById(wallElement.Id).GetViewInfo();
                 }
                 else
@@ -61,8 +62,8 @@ namespace ParatiePlus.Drawing.DrawingObject
         }
 
         /// <summary>
-        /// Combined-element variant; its saved settings are looked up under SteelWorldMom instead
-        /// of SteelMom, keyed by the combined element id.
+        /// Combined-element variant; its saved settings are looked up under ONE_LEG_MOMENT instead
+        /// of BEAM_MOMENT, keyed by the combined element id.
         /// </summary>
         public ResultSteelWorldMomentCapacityDO(GeometryInfo geometryInfo, Canvas drawingCanvas,
              Canvas sensitiveCanvas, Canvas editCanvas, Canvas overlayedCanvas,
@@ -82,10 +83,10 @@ namespace ParatiePlus.Drawing.DrawingObject
 			{
 				// Contains is checked first so GetById is only called for ids that have saved
 				// settings.
-				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
+				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_MOMENT).
 						GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
 				{
-					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD).
+					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_MOMENT).
 						GetByPlacement(combinedWallElement.Wall.WallPlacement).GetById(combinedWallElement.Id).GetViewInfo();
 				}
 				else

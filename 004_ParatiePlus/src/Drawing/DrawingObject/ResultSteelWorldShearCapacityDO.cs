@@ -32,14 +32,14 @@ namespace ParatiePlus.Drawing.DrawingObject
             HideGridText = true;
             ViewResultBaseFigure.RepaintWithBrushes();
 
-            // Per-element saved settings under SteelShear are used only when present; otherwise,
-            // or when printing, the default view uses maxValue.
+            // Per-element saved settings under BEAM_SHEAR, the shear diagram's key, are used only
+            // when present; otherwise, or when printing, the default view uses maxValue.
             if (!graphicOptions.IsGraphAPrintableVersion)
             {
-                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
+                if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_SHEAR).
                     GetByPlacement(wallElement.Wall.WallPlacement).Contains(wallElement.Id))
                 {
-                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
+                    ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.BEAM_SHEAR).
                         GetByPlacement(wallElement.Wall.WallPlacement).GetById(wallElement.Id).GetViewInfo();
                 }
                 else
@@ -59,7 +59,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         }
 
         /// <summary>
-        /// Combined-element variant; its settings are keyed under SteelWorldShear by the combined
+        /// Combined-element variant; its settings are keyed under ONE_LEG_SHEAR by the combined
         /// element id.
         /// </summary>
         public ResultSteelWorldShearCapacityDO(GeometryInfo geometryInfo, Canvas drawingCanvas,
@@ -78,10 +78,10 @@ namespace ParatiePlus.Drawing.DrawingObject
 
 			if (!graphicOptions.IsGraphAPrintableVersion)
 			{
-				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
+				if (ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_SHEAR).
 				GetByPlacement(combinedWallElement.Wall.WallPlacement).Contains(combinedWallElement.Id))
 				{
-					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ENVELOPE_SHEAR_CAPACITY_STEELWORLD).
+					ViewInfo = ServiceLocator.ApplicationService.ParatieViewInfo.GetByType(ResultType.ONE_LEG_SHEAR).
 					GetByPlacement(combinedWallElement.Wall.WallPlacement).GetById(combinedWallElement.Id).GetViewInfo();
 				}
 				else
