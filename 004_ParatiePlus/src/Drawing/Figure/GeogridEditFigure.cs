@@ -38,7 +38,7 @@ public class GeogridEditFigure : GeogridFigure
         head.StrokeDashArray = new DoubleCollection() { 4, 2, 4, 2 };
 
         Brush = new SolidColorBrush(Colors.Transparent);
-        shape.Stroke = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.GEOGRID ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green);
+        shape.Stroke = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.SOIL_NAIL ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green);
         shape.StrokeThickness = 2.0;
 
         MouseEventShape = new Polyline { Stroke = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0)), StrokeThickness = ServiceLocator.ApplicationService.Setting.ViewSetting.MouseOverThickness };
