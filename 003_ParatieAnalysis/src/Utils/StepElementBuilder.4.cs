@@ -72,10 +72,10 @@ namespace ParatieAnalysis.Utils
                         endZ = Math.Min(zMin, wallEl.Z.Value.Value);        //  punto di zeta minimo contenuto nel muro
                         staticMoment = FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(((WallElement)structEl).Section);
 
-                        // For contiguous RC piles the unit weight comes from the steel material
+                        // For sheet piles the unit weight comes from the steel material
                         // and is left at 0 when no density is set, which suppresses the load. The
                         // other section types dereference the densities without null checks.
-                        if (wallEl.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
+                        if (wallEl.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
                         {
                             if (wallEl.Section.SteelMaterial.Density != null)
                             {
@@ -87,7 +87,7 @@ namespace ParatieAnalysis.Utils
                         }
                         else
                         {
-                            gammaW = (wallEl.Section.SteelSectionType == SteelSectionTypeEnum.O ? wallEl.Section.ConcreteMaterial.Density.Value.Value : wallEl.Section.SteelMaterial.Density.Value.Value);
+                            gammaW = (wallEl.Section.SteelSectionType == SteelSectionTypeEnum.None ? wallEl.Section.ConcreteMaterial.Density.Value.Value : wallEl.Section.SteelMaterial.Density.Value.Value);
                         }
 
                     }
@@ -103,7 +103,7 @@ namespace ParatieAnalysis.Utils
                         // A combined wall element counts its section area twice.
                         staticMoment = 2 * elStaticMoment;
 
-                        if (((CombinedWallElement)structEl).Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
+                        if (((CombinedWallElement)structEl).Section.SectionType == WallSectionTypeEnum.SHEETPILES)
                         {
                             if (((CombinedWallElement)structEl).Section.SteelMaterial.Density != null)
                             {
@@ -115,7 +115,7 @@ namespace ParatieAnalysis.Utils
                         }
                         else
                         {
-                            gammaW = ((CombinedWallElement)structEl).Section.SteelSectionType == SteelSectionTypeEnum.O ? ((CombinedWallElement)structEl).Section.ConcreteMaterial.Density.Value.Value : ((CombinedWallElement)structEl).Section.SteelMaterial.Density.Value.Value;
+                            gammaW = ((CombinedWallElement)structEl).Section.SteelSectionType == SteelSectionTypeEnum.None ? ((CombinedWallElement)structEl).Section.ConcreteMaterial.Density.Value.Value : ((CombinedWallElement)structEl).Section.SteelMaterial.Density.Value.Value;
                         }
 
                     }

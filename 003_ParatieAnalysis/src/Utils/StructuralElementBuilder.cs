@@ -68,9 +68,9 @@ namespace ParatieAnalysis.Utils
             double refWidth = refEquivalentArea;
             double massPerUnit = 0;
 
-            // Diaphragm walls take density from the steel material and keep 0 when no density is
+            // Sheet piles take density from the steel material and keep 0 when no density is
             // set. Other sections assume a density is present and dereference it directly.
-            if (wallElement.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES)
+            if (wallElement.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 if (wallElement.Section.SteelMaterial.Density != null)
                 {
@@ -82,9 +82,9 @@ namespace ParatieAnalysis.Utils
             }
             else
             {
-                // Concrete-filled steel pipes take the concrete density, and every other
-                // non-diaphragm section takes the steel density.
-                massPerUnit = (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.O)
+                // Sections without a steel profile take the concrete density, and every other
+                // section takes the steel density.
+                massPerUnit = (wallElement.Section.SteelSectionType == SteelSectionTypeEnum.None)
                     ? (double)wallElement.Section.ConcreteMaterial.Density.Value
                     : (double)wallElement.Section.SteelMaterial.Density.Value;
             }

@@ -38,8 +38,8 @@ namespace ParatiePlus.Tests.Analysis
             Assert.Contains("LDATA Sand_2_11_L_0 0 LeftWall_1\nATREST 0.5 0.5 1\nWEIGHT 18 10 10\nRESISTANCE 0 35 0 0 0\n", d);
             Assert.Contains("LDATA Gravel_3_12_L_0 -6 LeftWall_1\n", d);
             Assert.Contains("YOUNG 60000 96000\nENDL", d);
-            // Sheet wall: thickness (12 I)^(1/3), area, inertia, weight A * 78.5; raker stiffness A / (L s).
-            Assert.Contains("BEAM WE1_5 LeftWall_1 -12 0 S355_21 0.16869 0.02 0.0004 1.57 ", d);
+            // Concrete diaphragm wall 0.8 m: thickness, area, inertia, weight A * 25 (concrete, not steel's 78.5); raker stiffness A / (L s).
+            Assert.Contains("BEAM WE1_5 LeftWall_1 -12 0 C25_22 0.8 0.8 0.042667 20 ", d);
             Assert.Contains("ELPL R1_6 LeftWall_1 -1 S355_21 0.0005 ", d);
             // First stage: Rankine coefficients of each layer, the wall goes in.
             Assert.Contains("CHANGE Sand_2_11_L_0 U-KA=0.271 LeftWall_1\nCHANGE Sand_2_11_L_0 U-KP=3.69 LeftWall_1", d);
@@ -69,10 +69,11 @@ namespace ParatiePlus.Tests.Analysis
             section.AnalysisStratigraphy.LeftWallAnalysisLayers.Add(new AnalysisSoilLayer { SoilLayer = lower, Elevation = new PhysicalLength(-6), Used = true });
 
             var steel = new SteelMaterial { Id = 21, Name = "S355", Elastic = new PhysicalPressure(210000000), Density = new PhysicalUnitWeight(78.5) };
+            var concrete = new ConcreteMaterial(22) { Name = "C25", Elastic = new PhysicalPressure(30000000), Density = new PhysicalUnitWeight(25) };
             var wallSection = new GeneralSection(31)
             {
-                Name = "Sheet", SectionType = WallSectionTypeEnum.GENERIC, CustomMaterial = steel, SteelMaterial = steel,
-                CustomArea = new PhysicalAreaPerUnit(0.02), CustomInertia = new PhysicalMomentOfInertiaPerUnit(0.0004),
+                Name = "Diaphragm", SectionType = WallSectionTypeEnum.SOLID_OR_PILES, ConcreteSectionType = ConcreteSectionTypeEnum.Solid,
+                ConcreteThickness = new PhysicalLength(0.8), ConcreteMaterial = concrete, SteelMaterial = steel,
             };
             var wallElement = new WallElement { Id = 5, Name = "WE1", Wall = wall, Z = new PhysicalLength(0), ZMin = new PhysicalLength(-12), Section = wallSection };
             var rakerSection = new GeneralSection(32)
