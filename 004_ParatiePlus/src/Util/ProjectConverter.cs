@@ -317,15 +317,16 @@ namespace ParatiePlus.Util
                 ServiceLocator.SlopeStabilityService.CheckSlopeStabilityResults();
             }
 
-            // Before 22.0.8, the soil behaviours Mohr-Coulomb and drained both become undrained.
+            // Before 22.0.8, drained clay behaviour becomes undrained; the soil class is kept. The
+            // Mohr-Coulomb mode has no clay behaviour member, so it changes nothing.
             // Files at exactly 0.8 are excluded by the strict less-than.
             if ((majorVersion <= 22 && minorVersion < 0.8) || majorVersion < 22)
             {
                 foreach (Soil soil in project.SoilList)
                 {
-                    if (soil.Behaviour == SoilBehaviourEnum.SAND_GRAVEL || soil.Behaviour == SoilBehaviourEnum.SAND_GRAVEL)
+                    if (soil.ClayBehaviour == SoilClayBehaviourEnum.DRAINED)
                     {
-                        soil.Behaviour = SoilBehaviourEnum.CLAY;
+                        soil.ClayBehaviour = SoilClayBehaviourEnum.UNDRAINED;
                         ServiceLocator.MainModelService.SetModelModified(true);
                     }
                 }

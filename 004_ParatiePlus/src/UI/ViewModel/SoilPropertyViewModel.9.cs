@@ -638,12 +638,9 @@ namespace ParatiePlus.UI.ViewModel
         #region common
         private void resetBehaviour(SoilTO s)
         {
-            // Undrained modes are switched to effective stress. Other behaviours are left
-            // unchanged.
-            if( s.Behaviour == SoilBehaviourEnum.CLAY || s.Behaviour == SoilBehaviourEnum.CLAY )
-            {
-                s.Behaviour = SoilBehaviourEnum.SAND_GRAVEL;
-            }
+            // The undrained-shear modes that were switched to effective stress are legacy soil
+            // models that no soil class or clay behaviour holds (the dialog's own drained toggle
+            // writes UNDRAINED), so no soil is changed here.
         }
 
         private void UpdateColumnCanUserNavigate()
