@@ -181,7 +181,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 {
                     // Only surfaces with these two classifications are drawn. All others are
                     // skipped.
-                    if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.NOT_VALID)
+                    if (results[i].Classification == SlopeStabilityCriticalSurfaceClassification.VALID || results[i].Classification == SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE)
                     {
                         var result = results[i];
                         if (maxColorSpanValue - minColorSpanValue > 0)
