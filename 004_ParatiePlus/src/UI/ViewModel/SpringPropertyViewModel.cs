@@ -254,13 +254,13 @@ namespace ParatiePlus.UI.ViewModel
             // calculation qbarcritical
             if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR)
                 qcritical = _springTO.BaseQcritical.Value.Value;
-            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR)
+            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.HYPERBOLIC)
             {
                 var qdesign = _springTO.BaseQcritical.Value.Value;
                 qcritical = 0.0;
                 if (areaActualBase > 0)
                 {
-                    // With ELASTIC_PERFECTLY_PLASTIC the entered value is treated as a design
+                    // With HYPERBOLIC the entered value is treated as a design
                     // pressure and raised to the critical pressure that reaches the limit at
                     // BaseYcritical. For example, qdesign 100, area 4 and Ycritical 0.01 make the
                     // subtracted term 40000, so kinit 200000 gives 100 * 200000 / 160000 = 125.
@@ -270,7 +270,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
             }
             // BasePlimit is always rewritten. With a BILINEAR spring, BaseQcritical is used as it
-            // is; with any other behaviour, qcritical stays 0 and so does the limit force.
+            // is; with HYPERBOLIC it is the raised value above (0 when the base has no area).
             _springTO.BasePlimit = new PhysicalForce(Math.Round(qcritical * areaActualBase));
             RaisePropertyChanged(_springTOPropertyName);
         }
@@ -294,7 +294,7 @@ namespace ParatiePlus.UI.ViewModel
             var rad = _radius;
             // calculation qbarcritical
             if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR) { }
-            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.BILINEAR)
+            else if (_springTO.SpringBehaviour == SimplePlasticBehaviourEnum.HYPERBOLIC)
             {
                 if (areaActualBase > 0)
                 {
