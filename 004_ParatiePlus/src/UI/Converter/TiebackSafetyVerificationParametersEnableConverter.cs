@@ -25,10 +25,10 @@ namespace ParatiePlus.UI.Converter
                     return false;
                 case "XsiA3":
                     return desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL ||
-                        desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL;
+                        desProp.TiebackSafetyCode == TiebackSafetyCode.EC7;
                 case "gammaS":
                     return desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL ||
-                        desProp.TiebackSafetyCode == TiebackSafetyCode.TRADITIONAL || desProp.TiebackSafetyCode == TiebackSafetyCode.NTC;
+                        desProp.TiebackSafetyCode == TiebackSafetyCode.EC7 || desProp.TiebackSafetyCode == TiebackSafetyCode.NTC;
             }
             // Unknown parameter names stay disabled.
             return false;
