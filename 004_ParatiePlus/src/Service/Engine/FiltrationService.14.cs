@@ -218,26 +218,26 @@ namespace ParatiePlus.Service.Engine
                                                  List<SeepageRegion> regions,
                                                  ref bool isSoilWithPlasticHardReactivated)
         {
-            // With the Elasti script model, regions are assigned together only when all of them
-            // share the same side (all Plasti, or all non-Plasti). A mixed set falls through to
+            // With the inherit script model, regions are assigned together only when all of them
+            // share the same side (all modified Cam-clay, or none). A mixed set falls through to
             // the split assignment in the last branch.
-            if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING ||
-                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.ELASTIC && regionsToActivate.Count ==
-                 regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).Count()))
+            if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.MODIFIED_CAMCLAY ||
+                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.INHERIT && regionsToActivate.Count ==
+                 regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.MODIFIED_CAMCLAY).Count()))
             {
-                AssignSoilLayerToSurfacesEscavations(regionsToActivate, ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.PLASTIC_HARDENING, regions);
+                AssignSoilLayerToSurfacesEscavations(regionsToActivate, ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MODIFIED_CAMCLAY, regions);
             }
             else if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.MOHR_COULOMB ||
                      flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING ||
-                     (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.ELASTIC && regionsToActivate.Count ==
-                      regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel != FLACSoilModelEnum.PLASTIC_HARDENING).Count()))
+                     (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.INHERIT && regionsToActivate.Count ==
+                      regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel != FLACSoilModelEnum.MODIFIED_CAMCLAY).Count()))
             {
                 AssignSoilLayerToSurfacesEscavations(regionsToActivate, ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MOHR_COULOMB, regions);
 
                 // The model is assigned as Mohr, but the flag records that plastic-hardening soils
                 // were reactivated, so the caller can add the further steps those soils need.
                 if (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.PLASTIC_HARDENING ||
-                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.ELASTIC &&
+                (flac2DInterfacePropertiesTO.GranuralSoilModel == FLACScriptSoilModelEnum.INHERIT &&
                 regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).Count() > 0))
                 {
                     //Reactive soil type with plastic hard and plastic hardening with actual soil model mohr because plastic hard needs steps to be reactivated
@@ -246,10 +246,10 @@ namespace ParatiePlus.Service.Engine
             }
             else
             {
-                // Each call filters by the soil's own model. Soils that are PlasticHardening match
+                // Each call filters by the soil's own model. Soils that are PLASTIC_HARDENING match
                 // neither filter here and only set the flag below. An empty filtered list still
                 // writes the header comment and blank lines.
-                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.PLASTIC_HARDENING, regions);
+                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.MODIFIED_CAMCLAY).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MODIFIED_CAMCLAY, regions);
                 AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.MOHR_COULOMB).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MOHR_COULOMB, regions);
                 if (regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).Count() > 0)
                 {
