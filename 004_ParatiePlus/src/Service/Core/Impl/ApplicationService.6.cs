@@ -607,6 +607,7 @@ namespace ParatiePlus.Service.Core.Impl
                 case ResultType.JOINT_PLASTIC_DEFORMATION:
                 case ResultType.ENVELOPE_CRACK_WIDTH:
                 case ResultType.ZDISPLACEMENT:
+                case ResultType.SOIL_EDISPL:
                     // The ratio is translated into length. Units are [Length/Length]
                     UomChangeManager.ChangeUomOnProperty(length, oldUom, newUom);
                     // Length-per-length ratios scale by the length factor. A zero factor leaves
@@ -636,6 +637,7 @@ namespace ParatiePlus.Service.Core.Impl
                 case ResultType.SLAB_SHEAR:
                 case ResultType.WIRE:
                 case ResultType.ELPL:
+                case ResultType.SOIL_FORCE:
                     // The ratio is translated into Nm. Units are [Length/Nm]
                     UomChangeManager.ChangeUomOnProperty(length, oldUom, newUom);
                     UomChangeManager.ChangeUomOnProperty(force, oldUom, newUom);
@@ -651,6 +653,17 @@ namespace ParatiePlus.Service.Core.Impl
                 case ResultType.JOINT_UNIT_SHEAR_FORCE:
                 case ResultType.SOIL_PORE:
                 case ResultType.SOIL_APPCOHE_A:
+                case ResultType.SOIL_APPCOHE_P:
+                case ResultType.SOIL_SIGMAV:
+                case ResultType.SOIL_EFF_SIGMAV:
+                case ResultType.SOIL_USTAR:
+                case ResultType.SOIL_COHESION:
+                case ResultType.SOIL_PEQ:
+                case ResultType.SOIL_ADHESION:
+                case ResultType.SOIL_ZTAU:
+                case ResultType.SOIL_EVC:
+                case ResultType.SOIL_EUR:
+                case ResultType.SOIL_EU:
                     // The ratio is translated into Nm. Units are [Nm/Nm2]
                     PhysicalArea surface = new PhysicalArea(1);
                     UomChangeManager.ChangeUomOnProperty(surface, oldUom, newUom);
@@ -659,8 +672,22 @@ namespace ParatiePlus.Service.Core.Impl
                     // Stress-like results scale by force/area.
                     ratio *= force.Value.Value / surface.Value.Value;
                     break;
+                case ResultType.SOIL_KVC:
+                case ResultType.SOIL_KUR:
+                case ResultType.SOIL_KU:
+                    // Winkler moduli. Units are [Nm/Nm3]
+                    PhysicalArea face = new PhysicalArea(1);
+                    UomChangeManager.ChangeUomOnProperty(face, oldUom, newUom);
+                    UomChangeManager.ChangeUomOnProperty(length, oldUom, newUom);
+                    UomChangeManager.ChangeUomOnProperty(force, oldUom, newUom);
+                    if (force.Value.Value == 0) return ratio;
+                    ratio *= force.Value.Value / (face.Value.Value * length.Value.Value);
+                    break;
                 // Dimensionless ratios need no conversion.
                 case ResultType.SOIL_KP:
+                case ResultType.SOIL_KA:
+                case ResultType.SOIL_GRADIENT:
+                case ResultType.SOIL_STATE:
                 case ResultType.ENVELOPE_RATIO_MOMENT_CAVER:
                 case ResultType.ENVELOPE_RATIO_SHEAR_CAVER:
                 case ResultType.ENVELOPE_RATIO_CONCRETE:
