@@ -886,7 +886,7 @@ namespace ParatiePlusLocalization {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Report Files (*.pplocrep)|*.pplocrep|All Files (*.*)|*.*.
+        ///   Looks up a localized string similar to Report Files (*.odt)|*.odt|All Files (*.*)|*.*.
         /// </summary>
         public static string ReportSaveAs_Filter {
             get {

@@ -618,6 +618,14 @@ namespace ParatiePlus.Util
                 case ResultType.SOIL_PORE: { return InsertSoilPoreDescription; }
                 case ResultType.SOIL_GRADIENT: { return InsertGradientDescription; }
                 case ResultType.SOIL_USTAR: { return InsertSoilUStarDescription; }
+                // The tangential stress on the wall goes with the normal one.
+                case ResultType.SOIL_ZTAU: { return InsertSigmaHDescription; }
+                // The soil's wall displacements, horizontal and vertical, follow the displacement flag.
+                case ResultType.SOIL_EDISPL: { return InsertDisplacementDescription; }
+                case ResultType.SETTLEMENT: { return InsertDisplacementDescription; }
+                // The slab charts follow the beam flags they are added under.
+                case ResultType.SLAB_MOMENT: { return InsertMomentDescription; }
+                case ResultType.SLAB_SHEAR: { return InsertShearDescription; }
                 // Displacement has no flag of its own, so its description is always included.
                 case ResultType.DISPLACEMENT: { return true; }
 

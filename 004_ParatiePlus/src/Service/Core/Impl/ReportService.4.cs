@@ -58,6 +58,10 @@ namespace ParatiePlus.Service.Core.Impl
                 case ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER: return "MomentCapacitySteelWorld";
                 case ResultType.ENVELOPE_SHEAR_CAPACITY_CAVER: return "ShearCapacitySteelWorld";
                 case ResultType.SOIL_ZTAU: return "ZTau";
+                case ResultType.SOIL_EDISPL: return "Edispl";
+                case ResultType.SETTLEMENT: return "Z-Displacement";
+                case ResultType.SLAB_MOMENT: return "Moment";
+                case ResultType.SLAB_SHEAR: return "Shear";
                 // An unmapped type shows a message box before throwing, so calling this off the UI
                 // thread or in batch mode still raises the dialog.
                 default: MessageBox.Show("ReportService.GetResultTypeLabel: type unknown"); throw new NotSupportedException("ReportService.GetResultTypeLabel");

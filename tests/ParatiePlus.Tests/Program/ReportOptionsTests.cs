@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using ParatieAnalysis.Result;
+using ParatiePlus.Service.Core.Impl;
+using ParatiePlus.Util;
+using ParatiePlusLocalization;
+using Xunit;
+
+namespace ParatiePlus.Tests.Program
+{
+    public class ReportOptionsTests
+    {
+        [Fact]
+        public void EveryResultTypeTheReportPassesFollowsItsFlagAndHasAHeading()
+        {
+            // The types ReportService hands to InsertDescription (beam and slab charts, the soil charts), each with
+            // the wizard flag that decides it.
+            var flags = new Dictionary<ResultType, Action<ReportOptions>>
+            {
+                [ResultType.BEAM_MOMENT] = o => o.InsertMomentDescription = true,
+                [ResultType.BEAM_SHEAR] = o => o.InsertShearDescription = true,
+                [ResultType.BEAM_AXIAL] = o => o.InsertAxialDescription = true,
+                [ResultType.BEAM_HOOP_FORCE] = o => o.InsertHoopForceDescription = true,
+                [ResultType.SLAB_MOMENT] = o => o.InsertMomentDescription = true,
+                [ResultType.SLAB_SHEAR] = o => o.InsertShearDescription = true,
+                [ResultType.SOIL_EDISPL] = o => o.InsertDisplacementDescription = true,
+                [ResultType.SOIL_SIGMAH] = o => o.InsertSigmaHDescription = true,
+                [ResultType.SOIL_SIGMAV] = o => o.InsertSigmaVDescription = true,
+                [ResultType.SOIL_PORE] = o => o.InsertSoilPoreDescription = true,
+                [ResultType.SOIL_ZTAU] = o => o.InsertSigmaHDescription = true,
+                [ResultType.SETTLEMENT] = o => o.InsertDisplacementDescription = true,
+            };
+            foreach (var (type, setFlag) in flags)
+            {
+                var options = new ReportOptions();
+                Assert.False(options.InsertDescription(type));
+                setFlag(options);
+                Assert.True(options.InsertDescription(type));
+
+                // The chapter headings look the type's label up in the report's texts.
+                Assert.NotNull(ReportWizardRes.ResourceManager.GetString(ReportService.GetResultTypeLabel(type)));
+            }
+        }
+    }
+}
