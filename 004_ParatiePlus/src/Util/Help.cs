@@ -97,8 +97,8 @@ namespace ParatiePlus.Util
                 else
                 {
                     MessageBox.Show("File di help non trovato nelle cartelle:\n" +
-                                    Path.Combine(docRoot, DocumentationFolder, "it", IndexFileName) + "\n" +
-                                    Path.Combine(docRoot, DocumentationFolder, "en", IndexFileName),
+                                    Path.Combine(docRoot, "it", IndexFileName) + "\n" +
+                                    Path.Combine(docRoot, "en", IndexFileName),
                                     "Help", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
