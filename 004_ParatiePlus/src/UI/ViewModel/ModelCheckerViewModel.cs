@@ -59,7 +59,7 @@ namespace ParatiePlus.UI.ViewModel
 
             int nError = 0;        //errori bloccanti
             int nCriticalError = 0; //errori critici (correggibili senza warning);
-            int nTip = 1;         //suggerimenti
+            int nTip = 0;         //suggerimenti
             int nWarning = 0;      //avvertimenti
 
             foreach (ModelCheckIssue issue in issues)
