@@ -75,6 +75,9 @@ public class SeismicOptionsTO : ParatiePlusModel.Model.SeismicOptions
 			Alpha2 = modelObject.Alpha2 is not null
 				? new PhysicalPure(modelObject.Alpha2.Value)
 				: new PhysicalPure(),
+			WestergaardVerticalStep = modelObject.WestergaardVerticalStep is not null
+				? new PhysicalLength(modelObject.WestergaardVerticalStep.Value)
+				: new PhysicalLength(0.2),
 			WoodPressurePercentage = modelObject.WoodPressurePercentage is not null
 				? new PhysicalPure(modelObject.WoodPressurePercentage.Value)
 				: new PhysicalPure(),
@@ -206,6 +209,9 @@ public class SeismicOptionsTO : ParatiePlusModel.Model.SeismicOptions
 			Alpha2 = transferObject.Alpha2 is not null
 				? new PhysicalPure(transferObject.Alpha2.Value)
 				: new PhysicalPure(),
+			WestergaardVerticalStep = transferObject.WestergaardVerticalStep is not null
+				? new PhysicalLength(transferObject.WestergaardVerticalStep.Value)
+				: new PhysicalLength(0.2),
 			WoodPressurePercentage = transferObject.WoodPressurePercentage is not null
 				? new PhysicalPure(transferObject.WoodPressurePercentage.Value)
 				: new PhysicalPure(),
@@ -337,6 +343,9 @@ public class SeismicOptionsTO : ParatiePlusModel.Model.SeismicOptions
 			Alpha2 = seismicOptionsTO.Alpha2 is not null
 				? new PhysicalPure(seismicOptionsTO.Alpha2.Value)
 				: new PhysicalPure(),
+			WestergaardVerticalStep = seismicOptionsTO.WestergaardVerticalStep is not null
+				? new PhysicalLength(seismicOptionsTO.WestergaardVerticalStep.Value)
+				: new PhysicalLength(0.2),
 			WoodPressurePercentage = seismicOptionsTO.WoodPressurePercentage is not null
 				? new PhysicalPure(seismicOptionsTO.WoodPressurePercentage.Value)
 				: new PhysicalPure(),
@@ -722,6 +731,9 @@ public class SeismicOptionsTO : ParatiePlusModel.Model.SeismicOptions
 			return false;
 		if (!MaxPushoverWallMovement.EqualsByContent(
 				otherObject.MaxPushoverWallMovement))
+			return false;
+		if (!WestergaardVerticalStep.EqualsByContent(
+				otherObject.WestergaardVerticalStep))
 			return false;
 		// SeismicPushoverDampingCriteria and ApplyWoodOnOppositeWall are compared by value, like
 		// the other choice fields.

@@ -1105,11 +1105,12 @@ namespace ParatiePlus.UI.ViewModel
 
 
         /// <summary>
-        /// Sets B for the chosen manual mode. ALFAandBETA gives 1, ONLYALFA gives 0.375 and
+        /// Records the chosen manual mode and sets B for it. ALFAandBETA gives 1, ONLYALFA gives 0.375 and
         /// WITHOUTALFA gives 0.75.
         /// </summary>
         public void SetManualModeChoice(SeismicManualModeEnum manualMode)
         {
+            SeismicOptionsTO.SeismicManualMode = manualMode;
             switch (manualMode)
             {
                 case SeismicManualModeEnum.WOOD:
