@@ -1803,6 +1803,7 @@ namespace ParatiePlus.UI.ViewModel
         /// <param name="manualMode"></param>
         public void SetManualModeChoice(SeismicManualModeEnum manualMode)
         {
+            SeismicOptionsTO.SeismicManualMode = manualMode;
             switch (manualMode)
             {
                 case SeismicManualModeEnum.WOOD:
