@@ -48,5 +48,40 @@ namespace ParatiePlus.Tests.Program
             Assert.Equal(new[] { 0.0, 5, 0, 0 }, lens.Select(p => p.X.Value.Value));
             Assert.NotEmpty(viewModel.UomSystems);
         }
+
+        [Fact]
+        public void TheImportIsConfirmedOnceAWallIsChosenAndCarriesTheChosenUnits()
+        {
+            Environment.SetEnvironmentVariable("PARATIEPLUSMAPSERVICE", "DISABLED");
+            string file = Path.Combine(Path.GetTempPath(), "ParatiePlus.Tests.DxfImportOk.dxf");
+            File.WriteAllText(file, Drawing);
+            var viewModel = new DXFImportViewModel { FileName = file };
+            Record.Exception(() => viewModel.Init());
+            File.Delete(file);
+
+            // The ground line becomes the soil surface and the lens a soil layer; the preview's repaint (which needs
+            // the window) would leave the drawing's extent and each layer's points as they are set here.
+            var import = viewModel.DXFImportTO;
+            import.LayerMapping[0].MappedTo = new DXFLayerEntry { LayerMappingType = DXFLayerType.SOIL_SURFACE };
+            import.LayerMapping[1].MappedTo = new DXFLayerEntry { LayerMappingType = DXFLayerType.SOIL_LAYER };
+            import.LayerMapping.ForEach(m => m.MappedPoints = m.DXFLayer.GetPoints());
+            import.XMin = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(-10);
+            import.XMax = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(10);
+            viewModel.CurrentUomSystem = ParatiePlusModel.Model.UomSystemEnum.CM_KN_S_K;
+
+            // With no wall OK only lists the issues (its message box needs user32 here), and nothing is handed on.
+            Record.Exception(() => viewModel.OkCommand.Execute(null));
+            Assert.Equal(ParatiePlusModel.Model.UomSystemEnum.M_KN_S_K, import.ProjectUom);
+
+            // The Left wall box sets the flag and runs its command, which places the wall halfway across the drawing.
+            import.UseLeftWall = true;
+            viewModel.ToggleWallLeftCommand.Execute(null);
+            Assert.Equal(0.0, import.LeftWallPosition.Value);
+
+            // OK now passes the checks and hands the import, in the units chosen, to the model service (which needs
+            // a window here, so the import itself stops there).
+            Record.Exception(() => viewModel.OkCommand.Execute(null));
+            Assert.Equal(ParatiePlusModel.Model.UomSystemEnum.CM_KN_S_K, import.ProjectUom);
+        }
     }
 }

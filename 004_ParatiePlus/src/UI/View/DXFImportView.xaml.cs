@@ -77,6 +77,8 @@ namespace ParatiePlus.UI.View
 
 					(DataContext as DXFImportViewModel).DXFImportTO = null;
 					(DataContext as DXFImportViewModel).DXFImportTO = importTO;
+					// The repaint rewrites each mapping's MappedPoints, which the import reads.
+					UpdateCanvas();
 
 				}
 			}

@@ -373,6 +373,9 @@ namespace ParatiePlus.UI.ViewModel
 
             if (CanCommit(out issues))
             {
+                // The unit system chosen in the dialog is the one the import switches the project to.
+                DXFImportTO.ProjectUom = CurrentUomSystem ?? DXFImportTO.ProjectUom;
+
                 //Add default soill layer
                 if (DefaultSoil != null)
                 {
