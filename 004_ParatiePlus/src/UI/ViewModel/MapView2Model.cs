@@ -134,6 +134,13 @@ namespace ParatiePlus.UI.ViewModel
             catch (Exception ex)
             {
             }
+
+            // The address fields show what the map service finds at the point; it keeps the point's coordinates.
+            var address = _geographicPoint != null ? ParatiePlus.Util.ServiceLocator.MapService.GetAddress(_geographicPoint) : null;
+            if (address != null)
+            {
+                GeographicPoint = GeographicPointTO.CreateTO(address);
+            }
         }
         private void ExecuteOnMapCommandWithCoordinate(double _lat_dec, double _long_dec)
         {

@@ -32,7 +32,8 @@ namespace ParatiePlus.UI.ViewModel
         public async Task<string> PrepareTelemetryJsonAsync(DateTime start, DateTime end)
         {
             string apiKey = APIKeyProvider.Get(ApiKeyFilePath);
-            string macAddress = TieBackTO?.MacAddress;
+            // The sensor is the tieback's own MAC address, else the first of the sensors ticked for it.
+            string macAddress = string.IsNullOrWhiteSpace(TieBackTO?.MacAddress) ? TieBackTO?.CurrentMacAddressList?.FirstOrDefault() : TieBackTO.MacAddress;
             if (string.IsNullOrWhiteSpace(apiKey) || string.IsNullOrWhiteSpace(macAddress))
             {
                 return null;
