@@ -51,9 +51,8 @@ namespace ParatiePlus.UI.Converter
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The bool is cast but not read: whatever the checked state, the parameter's method is
-            // returned, so unchecking a button still writes that method.
-            bool visible = (bool)value;
+            // Only the checked button writes its method; the button WPF clears writes nothing.
+            if (!(value is bool visible && visible)) return Binding.DoNothing;
             // An unrecognised or null parameter falls back to OTHER.
             ResponseFactorRegulationMethodsEnum methodEnum = ResponseFactorRegulationMethodsEnum.Other;
 

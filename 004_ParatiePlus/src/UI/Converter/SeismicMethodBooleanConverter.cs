@@ -44,9 +44,8 @@ namespace ParatiePlus.UI.Converter
 
         public object ConvertBack(object value, Type targetType, object? parameter, CultureInfo culture)
         {
-            // useVisible is not read, so the parameter's method is returned regardless of the
-            // checked state.
-            bool useVisible = (bool)value;
+            // Only the checked button writes its method; the button WPF clears writes nothing.
+            if (!(value is bool useVisible && useVisible)) return Binding.DoNothing;
             // A null or unrecognised parameter falls back to AUTOMATIC.
             SeismicMethodEnum seismicMethodEnum = SeismicMethodEnum.AUTOMATIC;
 

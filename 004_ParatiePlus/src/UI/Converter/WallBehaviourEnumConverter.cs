@@ -41,9 +41,9 @@ namespace ParatiePlus.UI.Converter {
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
-            var bool_ = (bool)value;
-            // The result depends only on the parameter, not on the checked state. A missing or
-            // unknown parameter gives RIGID.
+            // Only the checked button writes its behaviour; the button WPF clears writes nothing. A
+            // missing or unknown parameter gives RIGID.
+            if (!(value is bool bool_ && bool_)) return Binding.DoNothing;
             var conv_ = WallBehaviorEnum.RIGID; // default value
             if (null != parameter) {
                 switch (parameter.ToString()) {
