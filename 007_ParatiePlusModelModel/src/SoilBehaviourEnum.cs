@@ -12,5 +12,8 @@ namespace ParatiePlusModel.Model
         CLAY,
         OTHER,
         WATER,
+        UndrainedShear,
+        UndrainedShearAndWinkler,
+        EffectiveStress,
     }
 }

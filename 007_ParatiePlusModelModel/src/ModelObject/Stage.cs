@@ -47,6 +47,10 @@ namespace ParatiePlusModel.Model.ModelObject
         /// </summary>
         public int Subincrements { get; set; }
 
+        public ConstructionModeEnum ConstructionMode { get; set; }
+
+        public bool AreLoadingActive { get; set; }
+
         /// <summary>
         /// Linia terenu.
         /// </summary>

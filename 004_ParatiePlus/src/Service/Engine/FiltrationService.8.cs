@@ -14,6 +14,8 @@ namespace ParatiePlus.Service.Engine
         private void GenerateWaterWarnings(ref List<string> warningsScriptForFlac)
         {
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
+            List<Stage> List_Stages_LoadRedistribution = designSection.StageList.Where(x => x.ConstructionMode == ConstructionModeEnum.LoadRedistribution).ToList();
+            AddWarning(ref warningsScriptForFlac, Flac2DRes.WarningWaterNotLinearSingular, Flac2DRes.WarningWaterNotLinearPlural, List_Stages_LoadRedistribution.Select(x => x.Name).ToList());
             // Water settings are read from the first stage only, so StageList must not be empty.
             Water currentWater = designSection.StageList.First().Water;
             if (currentWater.UseFiltrationAnalysis)
@@ -29,6 +31,14 @@ namespace ParatiePlus.Service.Engine
                     warningsScriptForFlac.Add(string.Format(Flac2DRes.WarningDifferentHydrBC, GlobalRes.Right));
                 }
             }
+            // Without both walls there are no central elevations, so the loading warning is
+            // skipped.
+            if (designSection.WallLeft == null || designSection.WallRight == null)
+            {
+                return;
+            }
+            List<Stage> List_Stages_Quote_Centrali = designSection.StageList.Where(x => x.AreLoadingActive == true).ToList();
+            AddWarning(ref warningsScriptForFlac, Flac2DRes.WarningQuteCentraliSingular, Flac2DRes.WarningQuteCentraliPlural, List_Stages_Quote_Centrali.Select(x => x.Name).ToList());
         }
 
         private void AddWarning(ref List<string> warningsScriptForFlac, string singular, string plural, List<string> names)

@@ -759,7 +759,7 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
 
 
     /// <summary>
-    /// Raises the first ExcavationOnly top-line part of the current stage by one excavation step.
+    /// Raises the first left top-line part of the current stage by one excavation step.
     /// </summary>
     private void ExecuteLeftExcavUpCommand()
     {
@@ -774,16 +774,16 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
             return;
         }
 
-        // If the stage has no part of type ExcavationOnly, this fresh TopLinePart is what gets
+        // If the stage has no left part, this fresh TopLinePart is what gets
         // converted and submitted. The action then carries a part that is not in the stage's top
         // line.
         var tb = new TopLinePart();
 
-        // Only the first ExcavationOnly part is taken. Any later parts of that type are left
+        // Only the first left part is taken. Any later parts of that type are left
         // unchanged.
         foreach (var tlp in currentStage.TopLine.TopLineParts)
         {
-            if (tlp.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
+            if (tlp.TopLinePartType == TopLinePartTypeEnum.LEFT)
             {
                 tb = tlp;
                 break;
@@ -815,7 +815,7 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
     #endregion ICommand LeftExcavUpCommand
 
     /// <summary>
-    /// Sets every point of the first ExcavationOnly top-line part to the absolute elevation valore,
+    /// Sets every point of the first left top-line part to the absolute elevation valore,
     /// which flattens the profile at that level. This differs from the up command, which offsets
     /// each point relative to its current value. When there is no current stage, nothing happens.
     /// </summary>
@@ -826,13 +826,13 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
         var currentStage = ServiceLocator.ApplicationService.CurrentStage;
         if (currentStage != null)
         {
-            // As in the up command, when no ExcavationOnly part exists this new empty part is what
+            // As in the up command, when no left part exists this new empty part is what
             // gets submitted.
             var tb = new TopLinePart();
 
             foreach (var tlp in currentStage.TopLine.TopLineParts)
             {
-                if (tlp.TopLinePartType == TopLinePartTypeEnum.MIDDLE)
+                if (tlp.TopLinePartType == TopLinePartTypeEnum.LEFT)
                 {
                     tb = tlp;
                     break;

@@ -638,9 +638,12 @@ namespace ParatiePlus.UI.ViewModel
         #region common
         private void resetBehaviour(SoilTO s)
         {
-            // The undrained-shear modes that were switched to effective stress are legacy soil
-            // models that no soil class or clay behaviour holds (the dialog's own drained toggle
-            // writes UNDRAINED), so no soil is changed here.
+            // Undrained modes are switched to effective stress. Other behaviours are left
+            // unchanged.
+            if( s.Behaviour == SoilBehaviourEnum.UndrainedShear || s.Behaviour == SoilBehaviourEnum.UndrainedShearAndWinkler )
+            {
+                s.Behaviour = SoilBehaviourEnum.EffectiveStress;
+            }
         }
 
         private void UpdateColumnCanUserNavigate()

@@ -1,0 +1,8 @@
+namespace ParatiePlusModel.Model
+{
+    public enum ConstructionModeEnum
+    {
+        Standard,
+        LoadRedistribution
+    }
+}
