@@ -4,6 +4,7 @@ using ParatiePlus.UI.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Globalization;
 using ParatiePlusModel.Model;
@@ -64,13 +65,14 @@ namespace ParatiePlus.UI.View
             }
         }
         /// <summary>
-        /// An elevation typed in one of the excavation or water level boxes is set at once, as the
-        /// sub-step count is; text that does not parse is ignored.
+        /// An elevation typed in one of the excavation or water level boxes is set when the box
+        /// writes it back to its quantity, as the user leaves the box. The levels the view model
+        /// shows there are not written back, so they set nothing; empty text is ignored.
         /// </summary>
-        private void ElevationTxt_TextChanged(object sender, RoutedEventArgs e)
+        private void ElevationTxt_SourceUpdated(object sender, DataTransferEventArgs e)
         {
             var box = (BrilavioTextBox)sender;
-            if (!Double.TryParse(box.contentTxtBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value))
+            if (box.PhysicalBase?.Value is not double value)
             {
                 return;
             }

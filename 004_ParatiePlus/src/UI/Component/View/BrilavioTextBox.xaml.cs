@@ -103,9 +103,8 @@ namespace ParatiePlus.UI.Component.View
 
         public Func<BrilavioTextBox, int> TextChangedCallBack { set; get; }
         /// <summary>
-        /// The inner text box's Text must already be bound before this is set; otherwise GetBinding
-        /// returns null and Add throws. Each set appends another rule rather than replacing the
-        /// previous one.
+        /// Adds a rule to the validation of the typed text. Each set appends another rule rather
+        /// than replacing the previous one.
         /// </summary>
         public ValidationRule ContentTextBoxValidationRule
         {
