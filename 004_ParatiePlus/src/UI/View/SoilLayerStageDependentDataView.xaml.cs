@@ -212,8 +212,9 @@ namespace ParatiePlus.UI.View
 
         private void ClayBehaviourCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Check if the user selected a row
-            if (dataGrid_EditMode.SelectedIndex != -1)
+            // Check if the user selected a row and this combo is that row's: the other rows' cells
+            // select their own values as they are drawn
+            if (dataGrid_EditMode.SelectedIndex != -1 && (sender as FrameworkElement).DataContext == dataGrid_EditMode.SelectedItem)
             {
                 // The selection is matched against localized resource strings, so ClayBehaviour is
                 // only set when the item equals one of the two labels. Any other item leaves it
@@ -242,8 +243,9 @@ namespace ParatiePlus.UI.View
 
         private void WallOrientationCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Check if the user selected a row
-            if (dataGrid_EditMode.SelectedIndex != -1)
+            // Check if the user selected a row and this combo is that row's: the other rows' cells
+            // select their own values as they are drawn
+            if (dataGrid_EditMode.SelectedIndex != -1 && (sender as FrameworkElement).DataContext == dataGrid_EditMode.SelectedItem)
             {
                 //Set the WallOrientation selected in the creation of a new SoilLayerStageDependentData
                 (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.WallOrientation = e.AddedItems[0] as string;
@@ -283,8 +285,9 @@ namespace ParatiePlus.UI.View
 
         private void SideWallCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Check if the user selected a row
-            if (dataGrid_EditMode.SelectedIndex != -1)
+            // Check if the user selected a row and this combo is that row's: the other rows' cells
+            // select their own values as they are drawn
+            if (dataGrid_EditMode.SelectedIndex != -1 && (sender as FrameworkElement).DataContext == dataGrid_EditMode.SelectedItem)
             {
                 //Set the SideWall selected in the creation of a new SoilLayerStageDependentData
                 (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.SideWall = e.AddedItems[0] as string;
