@@ -155,6 +155,12 @@ namespace ParatiePlusLocalization {
             }
         }
         
+        public static string PointX {
+            get {
+                return ResourceManager.GetString("PointX", resourceCulture);
+            }
+        }
+        
         public static string PointZ {
             get {
                 return ResourceManager.GetString("PointZ", resourceCulture);
