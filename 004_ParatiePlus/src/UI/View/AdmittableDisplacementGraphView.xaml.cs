@@ -14,5 +14,13 @@ namespace ParatiePlus.UI.View
             InitializeComponent();
             (DataContext as AdmittableDisplacementGraphViewModel).setView(this, agCoeff, ssFactor, stFactor, iFactor);
         }
+
+        /// <summary>
+        /// A typed ag, S, St, I or allowable displacement moves the target and recomputes R.
+        /// </summary>
+        private void Input_TextChanged(object sender, RoutedEventArgs e)
+        {
+            (DataContext as AdmittableDisplacementGraphViewModel).UpdateTarget();
+        }
     }
 }
