@@ -36,6 +36,7 @@ namespace ParatiePlus.UI.Converter {
 
                     break;
                 // The parallel and tangent HH profiles share the "HH" panel.
+                case WalerSectionTypeEnum.H:
                 case WalerSectionTypeEnum.HH:
                     if (parameterString == "HH") {
                         return Visibility.Visible;

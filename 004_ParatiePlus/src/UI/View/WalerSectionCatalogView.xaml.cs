@@ -22,7 +22,7 @@ namespace ParatiePlus.UI.View
             {
                 if (this.DataContext is WalerSectionCatalogViewModel viewModel)
                 {
-                    viewModel.SetView(this, viewModel.WalerSectionTO);
+                    viewModel.SetView(this);
                 }
                 CheckRadio();
             };
@@ -74,6 +74,7 @@ namespace ParatiePlus.UI.View
                     case WalerSectionTypeEnum.H:
                         break;
                 }
+                (this.DataContext as WalerSectionCatalogViewModel).UpdateProfileListSelected();
             }
         }
 

@@ -60,10 +60,20 @@ namespace ParatiePlus.UI.ViewModel
         public void SetView(WalerSectionCatalogView view, WalerSectionTO walerSectionTO, bool verificationIncluded = false, bool isTagArmatureVisible = true)
         {
             _view = view;
+            _view.DataContext = this;
 
             this.Init(walerSectionTO);
             this.IncludeArmature = verificationIncluded;
             this.IsIncludeArmatureVisible = isTagArmatureVisible;
+        }
+
+        /// <summary>
+        /// The view's Loaded handler hands itself over with this form; the caller's section, flags
+        /// and callback stay as SetView above set them.
+        /// </summary>
+        public void SetView(WalerSectionCatalogView view)
+        {
+            _view = view;
         }
 
         public void SetCallback(Action callback)
