@@ -113,6 +113,30 @@ namespace ParatiePlusLocalization {
             }
         }
         
+        public static string BooneAratio {
+            get {
+                return ResourceManager.GetString("BooneAratio", resourceCulture);
+            }
+        }
+        
+        public static string BooneDminratio {
+            get {
+                return ResourceManager.GetString("BooneDminratio", resourceCulture);
+            }
+        }
+        
+        public static string BooneDsratio {
+            get {
+                return ResourceManager.GetString("BooneDsratio", resourceCulture);
+            }
+        }
+        
+        public static string BooneInflectionConstant {
+            get {
+                return ResourceManager.GetString("BooneInflectionConstant", resourceCulture);
+            }
+        }
+        
         public static string ClayWithEuNull {
             get {
                 return ResourceManager.GetString("ClayWithEuNull", resourceCulture);
@@ -560,6 +584,12 @@ namespace ParatiePlusLocalization {
         public static string UseKaKp_Yes {
             get {
                 return ResourceManager.GetString("UseKaKp_Yes", resourceCulture);
+            }
+        }
+        
+        public static string VertFraction {
+            get {
+                return ResourceManager.GetString("VertFraction", resourceCulture);
             }
         }
         

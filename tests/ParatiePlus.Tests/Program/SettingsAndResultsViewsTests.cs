@@ -1,0 +1,41 @@
+using System.Linq;
+using Xunit;
+
+namespace ParatiePlus.Tests.Program
+{
+    /// <summary>
+    /// The analysis, dredge, cut, tieback-table, design, object-tree, design-section and settings dialogs hold what their
+    /// OK path saves, and the verification and slope result windows show their values: read from each view's XAML.
+    /// </summary>
+    public class SettingsAndResultsViewsTests
+    {
+        private const string A = "AnalysisPropertyTO.";
+
+        [Theory]
+        [InlineData("AnalysisPropertyView", A + "DeltaMesh " + A + "DeltaPhiLeftDrive " + A + "DeltaPhiLeftResist " + A + "DeltaPhiRightDrive "
+            + A + "DeltaPhiRightResist AnalysisDeltaUse " + A + "DeltaUseLeftWall " + A + "DeltaUseRightWall " + A + "UseKaKp "
+            + A + "BetaDependencyKa " + A + "BetaDependencyKp " + A + "DeltaDependencyKa " + A + "DeltaDependencyKp " + A + "SlopeContribution "
+            + A + "MaxIterationNumber " + A + "DefaultSubSteps " + A + "NoTension " + A + "ZDofActive ZDofAvailable " + A + "Arching "
+            + A + "ArchingMinActivePressure " + A + "ArchingMaxPassivePressure " + A + "Wgap " + A + "Alpha_up " + A + "Alpha_down "
+            + "PlasticHingeAlgorithms " + A + "PlasticHingeAlgorithm ContactAlgorithms " + A + "ContactAlgorithm " + A + "MaxPenetration "
+            + A + "PenaltyFactorForContact " + A + "PlasticHingeHardening " + A + "PlasticHingeStifperc PlasticHingeOptionsVisibility "
+            + A + "SettlEstPPlusVertFraction " + A + "SettlEstBooneAratio " + A + "SettlEstBooneDsratio " + A + "SettlEstBooneDminratio "
+            + A + "SettlEstBooneInflectionConstant StageActivation Data.DeltaPhiLeftDrive Data.DeltaPhiLeftResist Data.DeltaPhiRightDrive Data.DeltaPhiRightResist")]
+        public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
+            => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
+
+        [Theory]
+        [InlineData("AnalysisPropertyView", "SelectionChanged", "RadioButton_Checked")]
+        public void TheFirstCommitHandlerIsAttached(string view, string eventName, string handler)
+            => Assert.Contains(handler, ViewXaml.Load($"UI/View/{view}.xaml").Handlers(eventName));
+
+        [Theory]
+        [InlineData("AnalysisPropertyView", "StageActivation")]
+        public void TheGridDeclaresItsOwnColumns(string view, string itemsSource)
+        {
+            var grid = ViewXaml.Load($"UI/View/{view}.xaml").Descendants(ViewXaml.Wpf + "DataGrid")
+                .Single(g => (string)g.Attribute("ItemsSource") == "{Binding " + itemsSource + "}");
+            Assert.Equal("False", (string)grid.Attribute("AutoGenerateColumns"));
+        }
+    }
+}
