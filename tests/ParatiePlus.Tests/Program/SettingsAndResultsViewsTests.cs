@@ -21,6 +21,9 @@ namespace ParatiePlus.Tests.Program
             + A + "PenaltyFactorForContact " + A + "PlasticHingeHardening " + A + "PlasticHingeStifperc PlasticHingeOptionsVisibility "
             + A + "SettlEstPPlusVertFraction " + A + "SettlEstBooneAratio " + A + "SettlEstBooneDsratio " + A + "SettlEstBooneDminratio "
             + A + "SettlEstBooneInflectionConstant StageActivation Data.DeltaPhiLeftDrive Data.DeltaPhiLeftResist Data.DeltaPhiRightDrive Data.DeltaPhiRightResist")]
+        [InlineData("DredPropertyView", "Data.DredLeft.Active Data.DredLeft.Zred.Value Data.DredLeft.D_efactor.Value Data.DredLeft.D_ufactor.Value "
+            + "Data.DredLeft.U_efactor.Value Data.DredLeft.U_ufactor.Value Data.DredRight.Active Data.DredRight.Zred.Value Data.DredRight.D_efactor.Value "
+            + "Data.DredRight.D_ufactor.Value Data.DredRight.U_efactor.Value Data.DredRight.U_ufactor.Value IsCommittable")]
         public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
             => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
 
@@ -31,6 +34,7 @@ namespace ParatiePlus.Tests.Program
 
         [Theory]
         [InlineData("AnalysisPropertyView", "StageActivation")]
+        [InlineData("DredPropertyView", "StageActivation")]
         public void TheGridDeclaresItsOwnColumns(string view, string itemsSource)
         {
             var grid = ViewXaml.Load($"UI/View/{view}.xaml").Descendants(ViewXaml.Wpf + "DataGrid")
