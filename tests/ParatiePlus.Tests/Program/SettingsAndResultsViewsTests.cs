@@ -24,6 +24,7 @@ namespace ParatiePlus.Tests.Program
         [InlineData("DredPropertyView", "Data.DredLeft.Active Data.DredLeft.Zred.Value Data.DredLeft.D_efactor.Value Data.DredLeft.D_ufactor.Value "
             + "Data.DredLeft.U_efactor.Value Data.DredLeft.U_ufactor.Value Data.DredRight.Active Data.DredRight.Zred.Value Data.DredRight.D_efactor.Value "
             + "Data.DredRight.D_ufactor.Value Data.DredRight.U_efactor.Value Data.DredRight.U_ufactor.Value IsCommittable")]
+        [InlineData("ZcutPropertyView", "Data.Zcut.Active Data.Zcut.Quota.Value IsCommittable")]
         public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
             => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
 
@@ -35,6 +36,7 @@ namespace ParatiePlus.Tests.Program
         [Theory]
         [InlineData("AnalysisPropertyView", "StageActivation")]
         [InlineData("DredPropertyView", "StageActivation")]
+        [InlineData("ZcutPropertyView", "StageActivation")]
         public void TheGridDeclaresItsOwnColumns(string view, string itemsSource)
         {
             var grid = ViewXaml.Load($"UI/View/{view}.xaml").Descendants(ViewXaml.Wpf + "DataGrid")
