@@ -25,6 +25,12 @@ namespace ParatiePlus.Tests.Program
             + "Data.DredLeft.U_efactor.Value Data.DredLeft.U_ufactor.Value Data.DredRight.Active Data.DredRight.Zred.Value Data.DredRight.D_efactor.Value "
             + "Data.DredRight.D_ufactor.Value Data.DredRight.U_efactor.Value Data.DredRight.U_ufactor.Value IsCommittable")]
         [InlineData("ZcutPropertyView", "Data.Zcut.Active Data.Zcut.Quota.Value IsCommittable")]
+        [InlineData("TabellaPropertyView", "Name Wall Z.Value Section FreeLength.Value BondLength.Value LfixPercentage.Value DrillingDiameter.Value "
+            + "Angle.Value HorizontalSpacing.Value PreStress.Value CustomVerificationParameters GroutingMethod AlfaCoefficient.Value Qskin.Value "
+            + "PermanentAnchor ConsiderPlasticBehavior UltimateLoad.Value IsConnectedToSlaveNode HasWaler Waler.Name Waler.Section.Name "
+            + "FoundationMovement WallMovementFraction.Value ElevationOnWall.Value IntestazioneZ IntestazioneLLibera IntestazioneLBulbo "
+            + "IntestazioneLfixPercentage IntestazioneDrillingDiameter IntestazioneAngle IntestazioneHorizontalSpacing IntestazionePreLoad "
+            + "IntestazioneQskin IntestazioneUltimateLoad IntestazioneWallMovement IntestazioneElevationOnFoundation")]
         public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
             => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
 
@@ -37,11 +43,20 @@ namespace ParatiePlus.Tests.Program
         [InlineData("AnalysisPropertyView", "StageActivation")]
         [InlineData("DredPropertyView", "StageActivation")]
         [InlineData("ZcutPropertyView", "StageActivation")]
+        [InlineData("TabellaPropertyView", "TiebackTOList")]
         public void TheGridDeclaresItsOwnColumns(string view, string itemsSource)
         {
             var grid = ViewXaml.Load($"UI/View/{view}.xaml").Descendants(ViewXaml.Wpf + "DataGrid")
                 .Single(g => (string)g.Attribute("ItemsSource") == "{Binding " + itemsSource + "}");
             Assert.Equal("False", (string)grid.Attribute("AutoGenerateColumns"));
+        }
+
+        [Fact]
+        public void TheTiebackCopyIsAButtonInEachRow()
+        {
+            var copies = ViewXaml.Load("UI/View/TabellaPropertyView.xaml").Descendants().Where(e => (string)e.Attribute("Click") == "CopyTieback").ToList();
+            Assert.NotEmpty(copies);
+            Assert.All(copies, b => Assert.Contains(b.Ancestors(), a => a.Name.LocalName == "DataGridTemplateColumn"));
         }
     }
 }
