@@ -31,6 +31,8 @@ namespace ParatiePlus.Tests.Program
             + "FoundationMovement WallMovementFraction.Value ElevationOnWall.Value IntestazioneZ IntestazioneLLibera IntestazioneLBulbo "
             + "IntestazioneLfixPercentage IntestazioneDrillingDiameter IntestazioneAngle IntestazioneHorizontalSpacing IntestazionePreLoad "
             + "IntestazioneQskin IntestazioneUltimateLoad IntestazioneWallMovement IntestazioneElevationOnFoundation")]
+        [InlineData("StructuralElementVerificationView", "Reaction.Value Axial.Value Spacing Spacing.Value Length.Value RatioMoment RatioShear "
+            + "RatioBuckling CrackWidth HeaderForWalerTrussReaction HeaderForAxial HeaderForSpacing HeaderForLength")]
         public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
             => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
 
@@ -44,6 +46,9 @@ namespace ParatiePlus.Tests.Program
         [InlineData("DredPropertyView", "StageActivation")]
         [InlineData("ZcutPropertyView", "StageActivation")]
         [InlineData("TabellaPropertyView", "TiebackTOList")]
+        [InlineData("StructuralElementVerificationView", "WalerVerificationList")]
+        [InlineData("StructuralElementVerificationView", "ConcreteWalerVerificationList")]
+        [InlineData("StructuralElementVerificationView", "TrussVerificationList")]
         public void TheGridDeclaresItsOwnColumns(string view, string itemsSource)
         {
             var grid = ViewXaml.Load($"UI/View/{view}.xaml").Descendants(ViewXaml.Wpf + "DataGrid")
