@@ -33,6 +33,7 @@ namespace ParatiePlus.Tests.Program
             + "IntestazioneQskin IntestazioneUltimateLoad IntestazioneWallMovement IntestazioneElevationOnFoundation")]
         [InlineData("StructuralElementVerificationView", "Reaction.Value Axial.Value Spacing Spacing.Value Length.Value RatioMoment RatioShear "
             + "RatioBuckling CrackWidth HeaderForWalerTrussReaction HeaderForAxial HeaderForSpacing HeaderForLength")]
+        [InlineData("SlopeStabilityResultsView", "Method CurrentResult.FS.Value X_Initial_CS.Value Weight.Value BaseNormalReaction.Value MobilizedShear.Value")]
         public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
             => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
 
@@ -49,6 +50,7 @@ namespace ParatiePlus.Tests.Program
         [InlineData("StructuralElementVerificationView", "WalerVerificationList")]
         [InlineData("StructuralElementVerificationView", "ConcreteWalerVerificationList")]
         [InlineData("StructuralElementVerificationView", "TrussVerificationList")]
+        [InlineData("SlopeStabilityResultsView", "CurrentResult.SlicePropertiesList")]
         public void TheGridDeclaresItsOwnColumns(string view, string itemsSource)
         {
             var grid = ViewXaml.Load($"UI/View/{view}.xaml").Descendants(ViewXaml.Wpf + "DataGrid")
