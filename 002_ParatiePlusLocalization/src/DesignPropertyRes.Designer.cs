@@ -69,6 +69,12 @@ namespace ParatiePlusLocalization {
         /// <summary>
         ///   Looks up a localized string similar to epsilon_c2.
         /// </summary>
+        public static string CaverQuickLogic {
+            get {
+                return ResourceManager.GetString("CaverQuickLogic", resourceCulture);
+            }
+        }
+        
         public static string Concrete_epscc {
             get {
                 return ResourceManager.GetString("Concrete_epscc", resourceCulture);
@@ -141,6 +147,12 @@ namespace ParatiePlusLocalization {
         /// <summary>
         ///   Looks up a localized string similar to Material Constants for Concrete.
         /// </summary>
+        public static string ConcreteFactor_m {
+            get {
+                return ResourceManager.GetString("ConcreteFactor_m", resourceCulture);
+            }
+        }
+        
         public static string ConcreteGroupBox_Header {
             get {
                 return ResourceManager.GetString("ConcreteGroupBox_Header", resourceCulture);

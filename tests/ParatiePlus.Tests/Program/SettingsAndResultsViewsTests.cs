@@ -10,6 +10,7 @@ namespace ParatiePlus.Tests.Program
     public class SettingsAndResultsViewsTests
     {
         private const string A = "AnalysisPropertyTO.";
+        private const string D = "DesignPropertyTO.";
 
         [Theory]
         [InlineData("AnalysisPropertyView", A + "DeltaMesh " + A + "DeltaPhiLeftDrive " + A + "DeltaPhiLeftResist " + A + "DeltaPhiRightDrive "
@@ -33,12 +34,19 @@ namespace ParatiePlus.Tests.Program
             + "IntestazioneQskin IntestazioneUltimateLoad IntestazioneWallMovement IntestazioneElevationOnFoundation")]
         [InlineData("StructuralElementVerificationView", "Reaction.Value Axial.Value Spacing Spacing.Value Length.Value RatioMoment RatioShear "
             + "RatioBuckling CrackWidth HeaderForWalerTrussReaction HeaderForAxial HeaderForSpacing HeaderForLength")]
+        [InlineData("DesignPropertyView", "DesignPropertyTO " + D + "ConcreteDesignDominium " + D + "SteelDesignDominium " + D + "TiebackSafetyCode "
+            + D + "SteelwDetailLevel " + D + "gammaC " + D + "ca_gammaS " + D + "epscu " + D + "epscc " + D + "epssu " + D + "beta " + D + "alfacc " + D + "m "
+            + D + "Theta " + D + "CrackWidthK3 " + D + "CrackWidthK4 " + D + "ShearChecks " + D + "AxialChecks " + D + "CaverQuickLogic "
+            + D + "NoMinimumStirrups " + D + "CoefficienteDcore " + D + "BondLengthRatio " + D + "gammaM0 " + D + "gammaM1 " + D + "gammaM2 "
+            + D + "TiebackSafetyFactor " + D + "Xsi_a3 " + D + "gammaS " + D + "CustomStrFactor " + D + "GeosyntheticsSafetyFactor " + D + "NoTieBackHierarchy")]
         [InlineData("SlopeStabilityResultsView", "Method CurrentResult.FS.Value X_Initial_CS.Value Weight.Value BaseNormalReaction.Value MobilizedShear.Value")]
         public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
             => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
 
         [Theory]
         [InlineData("AnalysisPropertyView", "SelectionChanged", "RadioButton_Checked")]
+        [InlineData("DesignPropertyView", "SelectionChanged", "ConcreteCode_SelectionChanged")]
+        [InlineData("DesignPropertyView", "SelectionChanged", "SteelCode_SelectionChanged")]
         public void TheFirstCommitHandlerIsAttached(string view, string eventName, string handler)
             => Assert.Contains(handler, ViewXaml.Load($"UI/View/{view}.xaml").Handlers(eventName));
 
