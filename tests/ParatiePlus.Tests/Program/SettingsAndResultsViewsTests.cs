@@ -47,7 +47,8 @@ namespace ParatiePlus.Tests.Program
         [InlineData("AnalysisPropertyView", "SelectionChanged", "RadioButton_Checked")]
         [InlineData("DesignPropertyView", "SelectionChanged", "ConcreteCode_SelectionChanged")]
         [InlineData("DesignPropertyView", "SelectionChanged", "SteelCode_SelectionChanged")]
-        public void TheFirstCommitHandlerIsAttached(string view, string eventName, string handler)
+        [InlineData("AlberoView", "Click", "StageFlag_Click")]
+        public void TheHandlerIsAttached(string view, string eventName, string handler)
             => Assert.Contains(handler, ViewXaml.Load($"UI/View/{view}.xaml").Handlers(eventName));
 
         [Theory]
