@@ -40,6 +40,9 @@ namespace ParatiePlus.Tests.Program
             + D + "NoMinimumStirrups " + D + "CoefficienteDcore " + D + "BondLengthRatio " + D + "gammaM0 " + D + "gammaM1 " + D + "gammaM2 "
             + D + "TiebackSafetyFactor " + D + "Xsi_a3 " + D + "gammaS " + D + "CustomStrFactor " + D + "GeosyntheticsSafetyFactor " + D + "NoTieBackHierarchy")]
         [InlineData("DesignSectionPropertyView", "DesignSectionTO.SubstructuresList DesignSectionTO.SelectedSubstructureId TokboSubstructureEnabled")]
+        [InlineData("SettingView", "SettingTO.ViewSetting.GridDeltaXP SettingTO.ViewSetting.GridDeltaZP SettingTO.ViewSetting.SnapDeltaXP "
+            + "SettingTO.ViewSetting.SnapDeltaZP SettingTO.ViewSetting.MouseOverThickness SettingTO.ViewSetting.SignificantDigits "
+            + "SettingTO.DesignAssumptionCollectionFolder SettingTO.AlwaysFitToView SettingTO.PinGraphsScale")]
         [InlineData("SlopeStabilityResultsView", "Method CurrentResult.FS.Value X_Initial_CS.Value Weight.Value BaseNormalReaction.Value MobilizedShear.Value")]
         public void EveryMemberTheViewHoldsHasABinding(string view, string paths)
             => Assert.Empty(paths.Split(' ').Except(ViewXaml.Load($"UI/View/{view}.xaml").BindingPaths()));
