@@ -82,7 +82,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 if ((exitDirection > 0) && (leftWall))
                 {
-                    waterLinePart = uphill ? waterLinePartLeftSide : waterLinePartActiveRight ?? waterLinePartActiveLeft;
+                    waterLinePart = uphill ? waterLinePartLeftSide : waterLinePartActiveLeft ?? waterLinePartActiveRight;
                 }                    
                 else if (exitDirection > 0 && !leftWall)
                 {
