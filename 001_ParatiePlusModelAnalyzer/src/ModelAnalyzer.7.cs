@@ -102,11 +102,10 @@ namespace ParatiePlusModelAnalyzer
             {
                 return false;
             }
-            foreach (var designSection in project.DesignSectionList)
+            do
             {
-                // The project-level section lists are checked on each pass of the outer loop over
-                // design sections. As a result, a project with no design sections always reports
-                // the material as unused, even if a section refers to it.
+                // The project-level section lists are checked once, whether or not the project
+                // has design sections.
                 if (project.GeneralSectionList != null)
                 {
                     foreach (GeneralSection section in project.GeneralSectionList)
@@ -207,11 +206,11 @@ namespace ParatiePlusModelAnalyzer
                         }
                     }
                 }
-                // Each break above leaves only its own inner loop. This check is what stops the
-                // outer loop over design sections once a match is found.
+                // Each break above leaves only its own inner loop. This check leaves the
+                // single pass once a match is found.
                 if (found)
                     break;
-            }
+            } while (false);
             return found;
         }
 
@@ -533,14 +532,12 @@ namespace ParatiePlusModelAnalyzer
                 return false;
             }
 
-            // The hashcode of a point is the string concatenation of its x and z
-            // coordinates.
+            // All points share one hashcode, so equality is decided by Equals alone.
             public int GetHashCode(PointXZ point)
             {
-                // The hash uses the exact text of the coordinates, but Equals accepts points
-                // within a tolerance. Two points that Equals treats as equal can therefore hash
-                // differently, and hash-based collections may keep both of them.
-                return (point.X.Value.Value.ToString() + point.Z.Value.Value.ToString()).GetHashCode();
+                // Equals accepts points within a tolerance, so any hash derived from the
+                // coordinates could differ for points that Equals treats as equal.
+                return 0;
             }
         }
     }
