@@ -55,10 +55,8 @@ namespace ParatiePlusModelAnalyzer
                 {
                     if (wEl.Wall.Id == wall.Id && ds.StageWallElementDependentDataDictionary[wEl][stage].Active == true)
                     {
-                        // The width follows the section with the largest equivalent area per unit
-                        // among those met so far, not the widest one, so the result depends on how
-                        // the two measures relate.
-                        if (FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(wEl.Section) > wallWidth)
+                        // The width follows the widest section among those met so far.
+                        if (ModelAnalyzer.CalculateWallSectionWidth(wEl.Section).Value.Value > wallWidth)
                         {
                             wallWidth = ModelAnalyzer.CalculateWallSectionWidth(wEl.Section).Value.Value;
                         }
@@ -94,7 +92,7 @@ namespace ParatiePlusModelAnalyzer
                 {
                     if (cEl.Wall.Id == wall.Id && ds.StageCombinedWallElementDependentDataDictionary[cEl][stage].Active == true)
                     {
-                        if (FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(cEl.Section) > wallWidth)
+                        if (ModelAnalyzer.CalculateWallSectionWidth(cEl.Section).Value.Value > wallWidth)
                         {
                             wallWidth = ModelAnalyzer.CalculateWallSectionWidth(cEl.Section).Value.Value;
                         }
