@@ -231,9 +231,9 @@ namespace ParatiePlusModelAnalyzer
                     }
                 }
 
-                // The right wall block runs after the left one and overwrites its result. So if
-                // the left wall finds a common value and the right one does not, the stage ends up
-                // NotSet.
+                // The right wall block runs after the left one and overwrites its result, unless the
+                // left wall found no common value. So if the left wall finds a common value and the
+                // right one does not, the stage ends up NotSet.
                 SoilClayBehaviourEnum? claBehaviorSoilRightCommon = null;
                 if (isRightWall)
                 {
@@ -241,7 +241,9 @@ namespace ParatiePlusModelAnalyzer
                         listClayBehaviorSoilRightDrive[0] == listClayBehaviorSoilRightResistant[0])
                     {
                         claBehaviorSoilRightCommon = listClayBehaviorSoilRightDrive[0];
-                        commonClayBehaviorForSoilInStage = claBehaviorSoilRightCommon.Value;
+                        commonClayBehaviorForSoilInStage = !isLeftWall || claBehaviorSoilDriveSideLeftCommon.HasValue
+                            ? claBehaviorSoilRightCommon.Value
+                            : SoilClayBehaviourEnum.UNDEFINED;
                     }
                     else
                     {
