@@ -453,9 +453,9 @@ namespace ParatiePlusModelAnalyzer
 
         public static SoilLayer GetTopExcavationLayerOnWallByStageAndSide(Wall wall, Stage stage, bool isDriveSide)
         {
-            // Side 1 is used only for the drive side when ExitCosine is non-negative. In every
-            // other case side 2 is used.
-            int side = isDriveSide && wall.ExitCosine.Value.Value >= 0 ? 1 : 2;
+            // Side 1 is used for the drive side when ExitCosine is non-negative, and for the other
+            // side when ExitCosine is negative. In every other case side 2 is used.
+            int side = isDriveSide == (wall.ExitCosine.Value.Value >= 0) ? 1 : 2;
             return GetTopExcavationLayerOnWallByStageAndSide(wall, stage, side);
         }
 
