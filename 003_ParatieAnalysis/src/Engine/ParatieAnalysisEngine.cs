@@ -1171,11 +1171,12 @@ namespace ParatieAnalysis.Engine
             _externalProcess.StartInfo.Arguments = args;
             _externalProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             _externalProcess.StartInfo.CreateNoWindow = true;
-            // Standard output is redirected but never read. A large amount of output from wgen
-            // could therefore fill the pipe before WaitForExit returns.
+            // Standard output is redirected and read to the end before WaitForExit, so output
+            // from wgen cannot fill the pipe.
             _externalProcess.StartInfo.RedirectStandardOutput = true;
             _externalProcess.StartInfo.UseShellExecute = false;
             _externalProcess.Start();
+            _externalProcess.StandardOutput.ReadToEnd();
             _externalProcess.WaitForExit();
         }
 
