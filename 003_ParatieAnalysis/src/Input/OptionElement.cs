@@ -217,9 +217,8 @@ namespace ParatieAnalysis.Input
             {
                 toAppend += @"penalty ";
                 // Penetration is rounded to 5 decimals, e.g. 0.0123456 becomes 0.01235. It is
-                // formatted with the current culture, while the factor on the next line always
-                // uses the invariant culture.
-                toAppend += Math.Round(this.maxpenetration,5).ToString() + " ";
+                // formatted with the invariant culture, like the factor on the next line.
+                toAppend += Math.Round(this.maxpenetration,5).ToString(CultureInfo.InvariantCulture) + " ";
 
                 toAppend += this.penaltyfactorforcontact.ToString("G", CultureInfo.InvariantCulture);
             }
