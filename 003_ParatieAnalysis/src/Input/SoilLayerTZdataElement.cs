@@ -11,7 +11,7 @@ namespace ParatieAnalysis.Input;
 public class SoilLayerTZdataElement(string jtype,double kz, double wlim, double delta, double alpha,double qsmax)
     : IBaseSoilLayerPropertyElement
 {
-    public string Jtype { get; set; } = "LINEAR";
+    public string Jtype { get; set; } = jtype;
     public double Kz { get; set; } = kz;
     public double Delta { get; set; } = delta;
     public double Wlim { get; set; } = wlim;

@@ -1362,7 +1362,7 @@ namespace ParatieAnalysis.Utils
                 qslimit = value;
 	        }
             
-	        return new SoilLayerTZdataElement("LINEAR ", reactionConstant, deformationLimit, delta, alpha, qslimit);
+	        return new SoilLayerTZdataElement("LINEAR", reactionConstant, deformationLimit, delta, alpha, qslimit);
 	    }
 
         /// <summary>
