@@ -14,8 +14,7 @@ namespace ParatieAnalysis.Output
         public Entry() {}
 
         /// <summary>
-        /// Field-by-field copy of the values as strings. Ztau, Kvc, Kur, Eu and Ku are not copied,
-        /// so copies leave them null.
+        /// Field-by-field copy of the values as strings.
         /// </summary>
         public Entry(Entry entry)
         {
@@ -85,6 +84,11 @@ namespace ParatieAnalysis.Output
             ZdisplSlave = entry.ZdisplSlave;
             Evc = entry.Evc;
             Eur = entry.Eur;
+            Ztau = entry.Ztau;
+            Kvc = entry.Kvc;
+            Kur = entry.Kur;
+            Eu = entry.Eu;
+            Ku = entry.Ku;
         }
 
         /// <summary>
