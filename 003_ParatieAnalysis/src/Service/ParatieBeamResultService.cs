@@ -125,7 +125,7 @@ namespace ParatieAnalysis.Service
 									}
 									else
 									{
-										var tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_MOMENT).ZValuePairList.Except(momentListTemp);
+										var tempXValuePairs = momentListTemp.Except(newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_MOMENT).ZValuePairList);
 										tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_MOMENT).ZValuePairList.Concat(tempXValuePairs).OrderByDescending(o => o.Z);
 										newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_MOMENT).ZValuePairList = tempXValuePairs.ToList();
 									}
@@ -136,7 +136,7 @@ namespace ParatieAnalysis.Service
 									}
 									else
 									{
-										var tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_SHEAR).ZValuePairList.Except(shearListTemp);
+										var tempXValuePairs = shearListTemp.Except(newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_SHEAR).ZValuePairList);
 										tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_SHEAR).ZValuePairList.Concat(tempXValuePairs).OrderByDescending(o => o.Z);
 										newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_SHEAR).ZValuePairList = tempXValuePairs.ToList();
 									}
@@ -147,7 +147,7 @@ namespace ParatieAnalysis.Service
 									}
 									else
 									{
-										var tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_HOOP_FORCE).ZValuePairList.Except(hoopForceListTemp);
+										var tempXValuePairs = hoopForceListTemp.Except(newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_HOOP_FORCE).ZValuePairList);
 										tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_HOOP_FORCE).ZValuePairList.Concat(tempXValuePairs).OrderByDescending(o => o.Z);
 										newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_HOOP_FORCE).ZValuePairList = tempXValuePairs.ToList();
 									}
@@ -158,7 +158,7 @@ namespace ParatieAnalysis.Service
 									}
 									else
 									{
-										var tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_AXIAL).ZValuePairList.Except(axialListTemp);
+										var tempXValuePairs = axialListTemp.Except(newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_AXIAL).ZValuePairList);
 										tempXValuePairs = newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_AXIAL).ZValuePairList.Concat(tempXValuePairs).OrderByDescending(o => o.Z);
 										newBeamResult.GetByWallElement(groupId).GetByDesignAssumption(designAssumption.Id).GetByStage(stageId).GetByType(ResultType.BEAM_AXIAL).ZValuePairList = tempXValuePairs.ToList();
 									}
@@ -559,10 +559,10 @@ namespace ParatieAnalysis.Service
 			// each pair of neighbours. The larger value is held until the level of the next point,
 			// then it steps. For example, (10,5),(8,3) becomes (10,5),(10,3),(8,3), and
 			// (10,3),(8,5) becomes (10,3),(8,3),(8,5). A next value of 0 drops to zero at the
-			// current Z. The inserts go into the list held by the envelope, and the extra i++
+			// current Z. The inserts go into a copy of the envelope's list, and the extra i++
 			// steps over each inserted point.
 			var list = _beamEnvelope.GetByWall(wallId)
-							.GetByType(ResultType.BEAM_SHEAR).EnvelopeListRight;
+							.GetByType(ResultType.BEAM_SHEAR).EnvelopeListRight?.ToList();
 
 			for (int i = 0; list != null && i < list.Count - 1; i++)
 			{
@@ -592,7 +592,7 @@ namespace ParatieAnalysis.Service
 			// drop happens at the current Z, and otherwise the current value is held down to the
 			// next Z. For example, (10,-2),(8,-4) becomes (10,-2),(10,-4),(8,-4).
 			var list = _beamEnvelope.GetByWall(wallId)
-					   .GetByType(ResultType.BEAM_SHEAR).EnvelopeListLeft;
+					   .GetByType(ResultType.BEAM_SHEAR).EnvelopeListLeft?.ToList();
 
 			for (int i = 0; list != null && i < list.Count - 1; i++)
 			{
