@@ -413,12 +413,12 @@ namespace ParatieAnalysis.Service
 
         public Entry GetXQ1Result(int stageId, int designAssumptionId, int structuralElementId)
         {
-            return _slabResult.GetByDesignAssumption(designAssumptionId).GetByStage(stageId).GetByElement(structuralElementId).GetByType(ResultType.SLAB_XQ1).Result;
+            return _slabResult.GetByDesignAssumption(designAssumptionId).GetByStage(stageId).GetByElement(structuralElementId).GetByType(ResultType.SLAB_Q1).Result;
         }
 
         public Entry GetXQ2Result(int stageId, int designAssumptionId, int structuralElementId)
         {
-            return _slabResult.GetByDesignAssumption(designAssumptionId).GetByStage(stageId).GetByElement(structuralElementId).GetByType(ResultType.SLAB_XQ2).Result;
+            return _slabResult.GetByDesignAssumption(designAssumptionId).GetByStage(stageId).GetByElement(structuralElementId).GetByType(ResultType.SLAB_Q2).Result;
         }
 
         public Entry GetQ1Result(int stageId, int designAssumptionId, int structuralElementId)
@@ -487,7 +487,7 @@ namespace ParatieAnalysis.Service
         {
             var shearResults = GetShearResults(stage.Id, designAssumptionId, structuralElementId);
             XValuePair max = null;
-            for (int i = 0; i < shearResults.Count; i++)
+            for (int i = 0; shearResults != null && i < shearResults.Count; i++)
             {
                 var val = shearResults[i].Value;
                 if (max == null || max.Value < Math.Abs(val))
