@@ -52,9 +52,10 @@ public class ParatieThrustResultService
                         var side = ElementNameTranslator.GetLeftRightFromParatieElementName(resultSet.Info.Group);
                         foreach (var entry in resultSet.EntryList)
                         {
-                            // This Value access assumes every entry step translates to a stage;
-                            // unlike the displacement service, there is no null check first.
-                            var stageId = Conversion.TranslateParatieStageToStageId(designSection, entry.Step).Value;
+                            // Entries whose step does not translate to a stage are skipped.
+                            var stageIdOpt = Conversion.TranslateParatieStageToStageId(designSection, entry.Step);
+                            if (stageIdOpt == null) continue;
+                            var stageId = stageIdOpt.Value;
                             if (entry.True_effective_thrust != null)
                             {
                                 try
