@@ -150,6 +150,11 @@ namespace ParatieAnalysis.Service
                                                     Entry? increment = IncrementalResultsSettings.GetForceIncrement(trusResultByWallDesignAssumptionStageElement.Result, refEntry);
                                                     _trussResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(stageId).GetByElement(structuralElementKey).Result = increment;
                                                 }
+                                                else
+                                                {
+                                                    Entry fullEntry = CloneUtils.CloneEntry(trusResultByWallDesignAssumptionStageElement.Result);
+                                                    _trussResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(stageId).GetByElement(structuralElementKey).Result = fullEntry;
+                                                }
                                             }
                                             // total
                                             else if (refStageId == -2)
