@@ -34,10 +34,8 @@ public sealed class CultureGuard : IDisposable
             // Keeps the current culture's identity and takes only the number format from the
             // argument, so text such as dates follows the current culture while numbers follow the
             // given one.
-            var newCulture = new CultureInfo(Thread.CurrentThread.CurrentCulture.LCID)
-            {
-                NumberFormat = cultureInfo.NumberFormat,
-            };
+            var newCulture = (CultureInfo)Thread.CurrentThread.CurrentCulture.Clone();
+            newCulture.NumberFormat = cultureInfo.NumberFormat;
             Thread.CurrentThread.CurrentCulture = newCulture;
             Thread.CurrentThread.CurrentUICulture = newCulture;
             CultureInfo.DefaultThreadCurrentCulture = newCulture;
