@@ -66,10 +66,10 @@ namespace ParatieAnalysis.Utils
                 if (structEl is WallElement)
                 {
                     var wallEl = structEl as WallElement;
-                    if (wallEl.Z.Value.Value > zMax && wallEl.Wall == wall)
+                    if (wallEl.Z.Value.Value > zMin && wallEl.ZMin.Value.Value < zMax && wallEl.Wall == wall)
                     {
-                        startZ = Math.Max(zMax, wallEl.ZMin.Value.Value);   //  telo dell'elemento completamente contenuto nel muro
-                        endZ = Math.Min(zMin, wallEl.Z.Value.Value);        //  punto di zeta minimo contenuto nel muro
+                        startZ = Math.Min(zMax, wallEl.Z.Value.Value);   //  telo dell'elemento completamente contenuto nel muro
+                        endZ = Math.Max(zMin, wallEl.ZMin.Value.Value);        //  punto di zeta minimo contenuto nel muro
                         staticMoment = FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(((WallElement)structEl).Section);
 
                         // For sheet piles the unit weight comes from the steel material
@@ -95,10 +95,10 @@ namespace ParatieAnalysis.Utils
                 else if (structEl is CombinedWallElement)
                 {
                     var combinedWallEl = structEl as CombinedWallElement;
-                    if (combinedWallEl.Z.Value.Value > zMax && combinedWallEl.Wall == wall)
+                    if (combinedWallEl.Z.Value.Value > zMin && combinedWallEl.ZMin.Value.Value < zMax && combinedWallEl.Wall == wall)
                     {
-                        startZ = Math.Max(zMax, combinedWallEl.ZMin.Value.Value);   //  telo dell'elemento completamente contenuto nel muro
-                        endZ = Math.Min(zMin, combinedWallEl.Z.Value.Value);        //  punto di zeta minimo contenuto nel muro
+                        startZ = Math.Min(zMax, combinedWallEl.Z.Value.Value);   //  telo dell'elemento completamente contenuto nel muro
+                        endZ = Math.Max(zMin, combinedWallEl.ZMin.Value.Value);        //  punto di zeta minimo contenuto nel muro
                         double elStaticMoment = FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(((CombinedWallElement)structEl).Section);
                         // A combined wall element counts its section area twice.
                         staticMoment = 2 * elStaticMoment;
@@ -188,14 +188,14 @@ namespace ParatieAnalysis.Utils
                             // water-pervious. Disabling considerWater treats every segment as dry.
                             if (zWatMax >= startingPoint && zWatMax <= layerEnd && considerWater)
                             {
-                                gamma += (endingPoint - zWatMax) * soilLayer.Soil.UnitWeightGammaDry.Value.Value;
+                                gamma += (endingPoint - Math.Min(zWatMax, endingPoint)) * soilLayer.Soil.UnitWeightGammaDry.Value.Value;
                                 if (!isWaterPerviousSoil)
                                 {
-                                    gamma += (zWatMax - startingPoint) * soilLayer.Soil.UnitWeightGammaSat.Value.Value;
+                                    gamma += (Math.Min(zWatMax, endingPoint) - startingPoint) * soilLayer.Soil.UnitWeightGammaSat.Value.Value;
                                 }
                                 else
                                 {
-                                    gamma += (zWatMax - startingPoint) * soilLayer.Soil.UnitWeightGammaDry.Value.Value;
+                                    gamma += (Math.Min(zWatMax, endingPoint) - startingPoint) * soilLayer.Soil.UnitWeightGammaDry.Value.Value;
                                 }
                             }
                             else
