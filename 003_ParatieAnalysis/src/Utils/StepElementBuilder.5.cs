@@ -26,7 +26,7 @@ namespace ParatieAnalysis.Utils
             string layerPrefix = ParatieAnalysis.Utils.ElementNameTranslator.TranslateElement(soilLayer.Soil, soilLayer.Soil.Name) + "_" + soilLayer.Id.ToString();
             foreach (SoilProperties soilProperties in validSoilPropertiesList)
             {
-                if (soilProperties.SoilName.StartsWith(layerPrefix))
+                if (soilProperties.SoilName.StartsWith(layerPrefix) && (soilProperties.SoilName.Length == layerPrefix.Length || !char.IsDigit(soilProperties.SoilName[layerPrefix.Length])))
                 {
                     validSoilPropertiesListForLayer.Add(soilProperties);
                 }
@@ -60,7 +60,7 @@ namespace ParatieAnalysis.Utils
                     // written to the forced record below, which replaces any adhesion forced
                     // earlier for this layer, wall and side.
                     double? adhesion = null;
-                    if (modifiedSoil.ResistanceWallAdhesion.Value.HasValue)
+                    if (modifiedSoil.ResistanceWallAdhesion != null && modifiedSoil.ResistanceWallAdhesion.Value.HasValue)
                     {
                         adhesion = modifiedSoil.ResistanceWallAdhesion.Value.Value;
                     }
