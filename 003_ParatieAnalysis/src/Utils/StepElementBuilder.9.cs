@@ -185,7 +185,7 @@ namespace ParatieAnalysis.Utils
                 soilProperty.SoilName, wall.Id, true);
             // if the current data has been forced in a previus step no modification is required
             if (forcedParameters != null && (forcedParameters.UphillClayUndrainedShearStrength != null ||
-                forcedParameters.DownhillClayUndrainedShearStrengthGradient != null))
+                forcedParameters.UphillClayUndrainedShearStrengthGradient != null))
             {
                 Logger.Debug("UphillClayUndrainedShearStrenght parameter already forced; no redefinition required");
                 return;
