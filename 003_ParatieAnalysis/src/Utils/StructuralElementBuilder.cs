@@ -1543,7 +1543,7 @@ namespace ParatieAnalysis.Utils
         }
 
         /// <summary>
-        /// Returns the moment as text in the current culture. The result is "0" when behaviour is
+        /// Returns the moment as text in the invariant culture. The result is "0" when behaviour is
         /// elastic or Mp is missing.
         /// </summary>
         private static string BuildPlasticCapacity(bool hasPlasticBehaviour, PhysicalMomentPerUnit mp)
@@ -1551,7 +1551,7 @@ namespace ParatieAnalysis.Utils
             string plasticCapacity = string.Empty;
             if (hasPlasticBehaviour == true && mp != null && mp.Value.HasValue)
             {
-                plasticCapacity = mp.Value.Value.ToString();
+                plasticCapacity = mp.Value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             else
             {
