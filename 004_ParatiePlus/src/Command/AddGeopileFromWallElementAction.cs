@@ -34,7 +34,7 @@ public class AddGeopileFromWallElementAction : ParatiePlusAction {
             _geopile.X = new(Pater.X.Value.Value);
             _geopile.Section = Pater.Section;
 
-            // Capacities per unit length are turned into capacities per pile by dividing by the
+            // Capacities per unit length are turned into capacities per pile by multiplying by the
             // concrete spacing; an empty or null list keeps the default list.
             if (Pater.MpList != null && Pater.MpList.Count>0) {
 
@@ -44,9 +44,9 @@ public class AddGeopileFromWallElementAction : ParatiePlusAction {
                 List<MpData<PhysicalMoment>> list = [];
                 foreach (MpData<PhysicalMomentPerUnit> mp in Pater.MpList)
                 {
-                    // Worked example: 300 per unit with a concrete spacing of 0.5 gives 600 for
+                    // Worked example: 300 per unit with a concrete spacing of 0.5 gives 150 for
                     // one pile.
-                    list.Add(new MpData<PhysicalMoment>(mp.Z, new PhysicalMoment(mp.MpPositive / cSp), new PhysicalMoment(mp.MpNegative / cSp), mp.Description));
+                    list.Add(new MpData<PhysicalMoment>(mp.Z, new PhysicalMoment(mp.MpPositive * cSp), new PhysicalMoment(mp.MpNegative * cSp), mp.Description));
                 }
                 _geopile.MpList=list;
             }
