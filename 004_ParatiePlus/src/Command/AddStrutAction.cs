@@ -27,7 +27,7 @@ namespace ParatiePlus.Command
             _rightWall = stage.Parent.WallRight;
 
             // With no strut sections defined, no strut is created and _strut stays null;
-            // ExecuteCore then hands null to the strut service.
+            // ExecuteCore and UnExecuteCore then do nothing.
             if (StrutSectionsAvailable())
             {
                 _strut = ServiceLocator.StrutService.CreateDefaultStrut(_leftWall, _rightWall);
@@ -142,6 +142,8 @@ namespace ParatiePlus.Command
         }
         protected override void ExecuteCore()
         {
+            if (this._strut == null)
+                return;
             Stage step = ServiceLocator.MainModelService.GetStageById(this.StageId);
             ServiceLocator.StrutService.AddStrut(this._strut);
             ServiceLocator.StrutService.CreateStrutStageDependentData(step, this._strut);
@@ -165,6 +167,8 @@ namespace ParatiePlus.Command
 
         protected override void UnExecuteCore()
         {
+            if (this._strut == null)
+                return;
             ServiceLocator.StrutService.DeleteStrutStageDependentData(this._strut);
             ServiceLocator.StrutService.DeleteStrut(this._strut);
         }
