@@ -202,7 +202,7 @@ namespace ParatiePlus.Command
 
             //Check that on the wall there is no tieback
 
-            if (!ServiceLocator.MainModelService.GetCurrentDesignSection().StructuralElementList.OfType<TieBack>().Where(x => x.Wall.Id == wall.Id)
+            if (!ServiceLocator.MainModelService.GetCurrentDesignSection().StructuralElementList.OfType<TieBack>().Where(x => x.Wall != null && x.Wall.Id == wall.Id)
                 .Any(x => x.Z.Value.Value.Equals(paterZ.Value.Value)))
                 return new PhysicalLength(currentZ);
 
