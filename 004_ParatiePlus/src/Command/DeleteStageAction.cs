@@ -171,6 +171,14 @@ namespace ParatiePlus.Command
                 WallLineLoadStageDependentDataList, materialStageDependentDataList, slopeStageDependentDataList, analysisPropertyStageDependentData,
                 soilLayerStageDependentDataList);
 
+            dynamic slipRestraintContainer = _designSection.GetContainerByType(typeof(SlipRestraint));
+            foreach (var entry in slipRestraintStageDependentDataList)
+                slipRestraintContainer[entry.Key][_stage] = entry.Value;
+
+            dynamic combinedWallElementContainer = _designSection.GetContainerByType(typeof(CombinedWallElement));
+            foreach (var entry in combinedWallElementStageDependentDataList)
+                combinedWallElementContainer[entry.Key][_stage] = entry.Value;
+
             // Replaces the whole envelope selection with the copy taken at construction. If the
             // service held null at that time, an empty list is assigned here instead.
             ServiceLocator.ApplicationService.DesignAssumptionIdAndStageIdForEnvelope = designAssumptionIdAndStageIdForEnvelope;

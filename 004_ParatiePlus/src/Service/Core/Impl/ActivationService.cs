@@ -136,6 +136,20 @@ namespace ParatiePlus.Service.Core.Impl
                             designSection.StageSpringDependentDataDictionary[(structuralElement as Spring)].Remove(stage);
                         }
                     }
+                    else if (structuralElement is SlipRestraint)
+                    {
+                        if (designSection.StageSlipRestraintDependentDataDictionary.ContainsKey(structuralElement as SlipRestraint))
+                        {
+                            designSection.StageSlipRestraintDependentDataDictionary[(structuralElement as SlipRestraint)].Remove(stage);
+                        }
+                    }
+                    else if (structuralElement is CombinedWallElement)
+                    {
+                        if (designSection.StageCombinedWallElementDependentDataDictionary.ContainsKey(structuralElement as CombinedWallElement))
+                        {
+                            designSection.StageCombinedWallElementDependentDataDictionary[(structuralElement as CombinedWallElement)].Remove(stage);
+                        }
+                    }
                     else if (structuralElement is AnnularRing)
                     {
                         if (designSection.StageAnnularRingDependentDataDictionary.ContainsKey(structuralElement as AnnularRing))
