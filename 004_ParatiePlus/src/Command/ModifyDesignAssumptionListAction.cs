@@ -46,8 +46,8 @@ namespace ParatiePlus.Command
         public override string Name { get; set; }
 
         /// <summary>
-        /// Contains depends on the equality of DesignAssumptionTO. The first old assumption not
-        /// found in the new list decides the result: invalidating only if that one was active.
+        /// Contains depends on the equality of DesignAssumptionTO. Invalidating if any old
+        /// assumption not found in the new list was active.
         /// Additions alone never invalidate.
         /// </summary>
         public override bool IsInvalidatingAnalysis()
@@ -58,9 +58,9 @@ namespace ParatiePlus.Command
             foreach (DesignAssumptionTO oldDesignAssumption in oldDesignAssumptionTOList)
             {
 
-                if (!newDesignAssumptionTOList.Contains(oldDesignAssumption))
+                if (!newDesignAssumptionTOList.Contains(oldDesignAssumption) && oldDesignAssumption.IsActive)
                 {
-                    isInvalidating = oldDesignAssumption.IsActive;
+                    isInvalidating = true;
                     break;
                 }
 
