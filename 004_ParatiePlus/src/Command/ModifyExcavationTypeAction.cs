@@ -46,7 +46,7 @@ namespace ParatiePlus.Command
 
             // Only the left wall enabled: cross-section types give -1, primary-axis types give 1.
             // Any other problem type leaves the new value unset.
-            if (designSection.WallLeft.IsEnabled && (designSection.WallRight == null || !designSection.WallRight.IsEnabled))
+            if (designSection.WallLeft != null && designSection.WallLeft.IsEnabled && (designSection.WallRight == null || !designSection.WallRight.IsEnabled))
             {
                 switch (problemType)
                 {
@@ -60,7 +60,7 @@ namespace ParatiePlus.Command
                         break;
                 }
             }
-            else if (!designSection.WallLeft.IsEnabled && designSection.WallRight != null && designSection.WallRight.IsEnabled)
+            else if ((designSection.WallLeft == null || !designSection.WallLeft.IsEnabled) && designSection.WallRight != null && designSection.WallRight.IsEnabled)
             {
                 // Only the right wall enabled: the sign pairs differ from the left-wall case, with
                 // cylindrical cross-section and rectangular primary axis giving 1.
@@ -76,7 +76,7 @@ namespace ParatiePlus.Command
                         break;
                 }
             }
-            else if (designSection.WallLeft.IsEnabled && designSection.WallRight != null && designSection.WallRight.IsEnabled)
+            else if (designSection.WallLeft != null && designSection.WallLeft.IsEnabled && designSection.WallRight != null && designSection.WallRight.IsEnabled)
             {
                 // Both walls enabled: each problem type fixes both signs. For example, cylindrical
                 // cross-section gives left -1 and right 1, and rectangular cross-section gives -1
@@ -133,8 +133,8 @@ namespace ParatiePlus.Command
         /// </summary>
         public override bool HasDataChanged()
         {
-            if (oldLeftWallExitCosine.EqualsByContent(newLeftWallExitCosine) &&
-                oldRightWallExitCosine.EqualsByContent(newRightWallExitCosine))
+            if ((oldLeftWallExitCosine?.EqualsByContent(newLeftWallExitCosine) ?? newLeftWallExitCosine == null) &&
+                (oldRightWallExitCosine?.EqualsByContent(newRightWallExitCosine) ?? newRightWallExitCosine == null))
             {
                 return false;
             }
