@@ -79,13 +79,14 @@ namespace ParatiePlus.Command
 				return true;
 			}
 
-			// Reached only when the name lists match, yet the lookup uses the old key object, so a
-			// newList holding equal names under different instances throws KeyNotFoundException
-			// here.
+			// Reached only when the name lists match; when newList holds an equal name under a
+			// different instance, the entry is found by name instead.
 			foreach (BaseMaterial key in oldKeys)
 			{
 				Dictionary<Stage, MaterialStageDependentData> oldStageMaterialListValue = this.oldList[key];
-				Dictionary<Stage, MaterialStageDependentData> newStageMaterialListValue = this.newList[key];
+				Dictionary<Stage, MaterialStageDependentData> newStageMaterialListValue = this.newList.ContainsKey(key)
+					? this.newList[key]
+					: this.newList.First(kv => kv.Key.Name == key.Name).Value;
 
 				if (!Util.ContentListComparer.AreEqualByContents(oldStageMaterialListValue, newStageMaterialListValue))
 				{
