@@ -240,10 +240,10 @@ namespace ParatiePlus.Command
             {
                 if (oldStageDependentDataByDesignSectionId.ContainsKey(designSection.Id))
                 {
-                    // The cloned dictionary is assigned itself, not copied, so a second Execute
-                    // followed by undo would hand the same instance back again.
+                    // A copy of the cloned dictionary is assigned, so a later Execute cannot alter
+                    // the stored snapshot.
                     designSection.StageMaterialDependentDataDictionary =
-                        oldStageDependentDataByDesignSectionId[designSection.Id];
+                        ServiceLocator.CloneService.CloneMaterialDependentDataTO(oldStageDependentDataByDesignSectionId[designSection.Id]);
                 }
             }
 
