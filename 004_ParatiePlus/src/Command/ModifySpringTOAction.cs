@@ -87,7 +87,7 @@ namespace ParatiePlus.Command
                     // Otherwise the angle is folded into -180..180 and snapped to the nearest
                     // side. For example 270 becomes -90 and gives 0, while 200 becomes -160 and
                     // gives 180.
-                    var wallConstructionAngleInDegrees = Math.Atan2(Math.Sin(sectionTO.Angle.ToRadiant()), Math.Cos(sectionTO.Angle.ToRadiant())) * 180.0 / Math.PI;
+                    var wallConstructionAngleInDegrees = sectionTO.Angle != null ? Math.Atan2(Math.Sin(sectionTO.Angle.ToRadiant()), Math.Cos(sectionTO.Angle.ToRadiant())) * 180.0 / Math.PI : 0;
                     if ((wallConstructionAngleInDegrees > 90 && wallConstructionAngleInDegrees <= 180) || 
                        (wallConstructionAngleInDegrees >= -180 && wallConstructionAngleInDegrees < -90))
                     {
@@ -106,9 +106,10 @@ namespace ParatiePlus.Command
 
         protected override void UnExecuteCore()
         {
-            // Undo updates the waler first and writes the spring afterwards, the reverse of
-            // execute.
+            // Undo writes the spring first and updates the waler afterwards, as execute does.
             var sectionTO = SpringTO.CreateMO(oldSpringTO);
+            ServiceLocator.SpringService.ModifySpring(sectionTO);
+            ServiceLocator.SpringService.ModifySpringStageDependentData(sectionTO, StageSpringDependentDataTO.CreateMO(oldStageDependentData)[sectionTO]);
             if (sectionTO.Waler != null)
             {
                 var springDependentData = StageWalerDependentDataTO.CopySpringDependentDataToWalerDependentData(sectionTO.Waler);
@@ -122,7 +123,7 @@ namespace ParatiePlus.Command
                 }
                 else
                 {
-                    var wallConstructionAngleInDegrees = Math.Atan2(Math.Sin(sectionTO.Angle.ToRadiant()), Math.Cos(sectionTO.Angle.ToRadiant())) * 180.0 / Math.PI;
+                    var wallConstructionAngleInDegrees = sectionTO.Angle != null ? Math.Atan2(Math.Sin(sectionTO.Angle.ToRadiant()), Math.Cos(sectionTO.Angle.ToRadiant())) * 180.0 / Math.PI : 0;
                     if ((wallConstructionAngleInDegrees > 90 && wallConstructionAngleInDegrees <= 180) ||
                        (wallConstructionAngleInDegrees >= -180 && wallConstructionAngleInDegrees < -90))
                     {
@@ -136,8 +137,6 @@ namespace ParatiePlus.Command
 
                 sectionTO.Waler.HorizontalSpacing = sectionTO.HorizontalSpacing;
             }
-            ServiceLocator.SpringService.ModifySpring(sectionTO);
-            ServiceLocator.SpringService.ModifySpringStageDependentData(sectionTO, StageSpringDependentDataTO.CreateMO(oldStageDependentData)[sectionTO]);
         }
     }
 }
