@@ -88,7 +88,7 @@ namespace ParatiePlus.Command
                 {
                     // Atan2 of sin and cos folds any angle into (-180, 180]; for example 270
                     // becomes -90 and 200 becomes -160.
-                    double relativeAngle = Math.Atan2(Math.Sin(tieback.Angle.ToRadiant()), Math.Cos(tieback.Angle.ToRadiant())) * 180 / Math.PI;
+                    double relativeAngle = tieback.Angle != null ? Math.Atan2(Math.Sin(tieback.Angle.ToRadiant()), Math.Cos(tieback.Angle.ToRadiant())) * 180 / Math.PI : 0;
 
                     // A tieback pointing backward (beyond ±90) turns the waler to 180; otherwise
                     // it is 0. Exactly ±90 counts as 0.
@@ -104,9 +104,12 @@ namespace ParatiePlus.Command
 
         protected override void UnExecuteCore()
         {
-            // Undo rebuilds the tieback from the snapshot and realigns the waler before writing
-            // the tieback back.
+            // Undo rebuilds the tieback from the snapshot and writes it back before realigning
+            // the waler.
             TieBack tieback = TieBackTO.CreateMO(oldTieBackTO);
+
+            ServiceLocator.TieBackService.ModifyTieBack(tieback);
+            ServiceLocator.TieBackService.ModifyTieBackStageDependentData(tieback, StageTieBackDependentDataTO.CreateMO(oldStageDependentData)[tieback]);
 
             if (tieback.Waler != null)
             {
@@ -120,7 +123,7 @@ namespace ParatiePlus.Command
                     tieback.Waler.Angle = tieback.Angle != null ? new PhysicalAngle(tieback.Angle.Value) : new PhysicalAngle(0);
                 else
                 {
-                    double relativeAngle = Math.Atan2(Math.Sin(tieback.Angle.ToRadiant()), Math.Cos(tieback.Angle.ToRadiant())) * 180 / Math.PI;
+                    double relativeAngle = tieback.Angle != null ? Math.Atan2(Math.Sin(tieback.Angle.ToRadiant()), Math.Cos(tieback.Angle.ToRadiant())) * 180 / Math.PI : 0;
 
                     if ((relativeAngle > 90 && relativeAngle <= 180) || (relativeAngle >= -180 && relativeAngle < -90))
                         tieback.Waler.Angle = new PhysicalAngle(180);
@@ -130,9 +133,6 @@ namespace ParatiePlus.Command
 
                 tieback.Waler.HorizontalSpacing = tieback.HorizontalSpacing;
             }
-
-            ServiceLocator.TieBackService.ModifyTieBack(tieback);
-            ServiceLocator.TieBackService.ModifyTieBackStageDependentData(tieback, StageTieBackDependentDataTO.CreateMO(oldStageDependentData)[tieback]);
         }
     }
 }
