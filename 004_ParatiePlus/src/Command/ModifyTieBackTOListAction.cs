@@ -26,9 +26,9 @@ namespace ParatiePlus.Command
             List<TieBack> tieBackList = ServiceLocator.TieBackService.GetAllTieBacksInProject();
 
             oldTieBackTOList = TieBackTO.CreateTOList(tieBackList);
-            // The TOs are copied into a new list but not cloned, so later edits to those same
-            // objects also change the recorded new state.
-            newTieBackTOList = TieBackTOList.ToList();
+            // The TOs are cloned, so later edits to the bound objects do not change the recorded
+            // new state.
+            newTieBackTOList = TieBackTOList.Select(TieBackTO.Clone).ToList();
 
             Name = "ModifyTieBackTOListAction";
         }
