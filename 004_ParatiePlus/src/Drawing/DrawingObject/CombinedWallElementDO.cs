@@ -48,6 +48,8 @@ namespace ParatiePlus.Drawing.DrawingObject
         private double EditMaxZ;
         private double EditStartMouseZ;
         private double EditStartPointZ;
+        private double EditStartLevelZ;
+        private bool EditDropped;
 
         public CombinedWallElementDO(GeometryInfo geometryInfo, 
                                      Canvas externalViewCanvas, 
@@ -195,16 +197,19 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             this.EditStartMouseZ = GeometryInfo.YStoZP(e.GetPosition(this.EditCanvas).Y);
             this.EditStartPointZ = this.EditStartMouseZ;
+            this.EditDropped = false;
 
             if (this.CombinedWallElementSegmentSourceObject.SegmentIndex == 0)
             {
                 this.EditMinZ = this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO.ZMin.Value.Value;
                 this.EditMaxZ = this.DesignSection.ZMax.Value.Value;
+                this.EditStartLevelZ = this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO.Z.Value.Value;
             }
             else
             {
                 this.EditMinZ = this.DesignSection.ZMin.Value.Value;
                 this.EditMaxZ = this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO.Z.Value.Value;
+                this.EditStartLevelZ = this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO.ZMin.Value.Value;
             }
 
             this.CombinedWallElementSegmentSourceObject.Handle.SetDragBrush();
@@ -263,6 +268,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         {
             var stageCombinedWallElementDependentDataTO = StageCombinedWallElementDependentDataTO.CreateTO(this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO);
             CommandManager.RegisterActionRequest(new ModifyCombinedWallElementTOAction(this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO, stageCombinedWallElementDependentDataTO));
+            this.EditDropped = true;
 
             return true;
         }
@@ -273,6 +279,18 @@ namespace ParatiePlus.Drawing.DrawingObject
         /// </summary>
         public bool SegmentHandle_DragAndDropFinished()
         {
+            if (!this.EditDropped)
+            {
+                if (this.CombinedWallElementSegmentSourceObject.SegmentIndex == 0)
+                {
+                    this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO.Z = new PhysicalLength(this.EditStartLevelZ);
+                }
+                else
+                {
+                    this.CombinedWallElementSegmentSourceObject.CombinedWallElementTO.ZMin = new PhysicalLength(this.EditStartLevelZ);
+                }
+                this.CombinedWallElementSegmentSourceObject.Handle.CenterP.Z.Value = this.EditStartLevelZ;
+            }
             this.CombinedWallElementSegmentSourceObject.Handle.SetNormalBrush();
             this.Recalculate();
 

@@ -90,6 +90,8 @@ namespace ParatiePlus.Drawing.Util
             CanvasForDropEvent.DragOver -= DragOverHandler;
             SourceShape.GiveFeedback -= feedbackhandler;
             IsDragging = false;
+            // Runs after a drop and also after a cancelled drag or a drop elsewhere.
+            DragAndDropFinished();
         }
 
         void DragSource_GiveFeedback(object sender, GiveFeedbackEventArgs e)
@@ -107,9 +109,6 @@ namespace ParatiePlus.Drawing.Util
         void DropHandler(object sender, DragEventArgs e)
         {
             Drop(sender, e);
-            // This runs only after a drop on CanvasForDropEvent. A cancelled drag or a drop
-            // elsewhere never calls it.
-            DragAndDropFinished();
         }
     }
 }
