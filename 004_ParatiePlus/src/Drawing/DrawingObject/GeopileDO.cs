@@ -213,11 +213,11 @@ namespace ParatiePlus.Drawing.DrawingObject
             }
             else if (GeopileSegmentSourceObject.SegmentIndex == 2) // Drag whole
             {
-                // A whole drag clamps the centre, not the ends, to the section. With halfLength
-                // added back, the top or bottom can end up outside ZMin and ZMax by up to half the
-                // pile length.
-                EditMinZ = DesignSection.ZMin.Value.Value;
-                EditMaxZ = DesignSection.ZMax.Value.Value;
+                // A whole drag clamps the centre to the section narrowed by half the pile length,
+                // so with halfLength added back the top and bottom stay within ZMin and ZMax.
+                double halfLength = (GeopileSegmentSourceObject.GeopileTO.TopElevation.Value.Value - GeopileSegmentSourceObject.GeopileTO.BottomElevation.Value.Value) / 2;
+                EditMinZ = DesignSection.ZMin.Value.Value + halfLength;
+                EditMaxZ = DesignSection.ZMax.Value.Value - halfLength;
 
                 EditMinX = DesignSection.XMin.Value.Value;
                 EditMaxX = DesignSection.XMax.Value.Value;
