@@ -42,6 +42,9 @@ namespace ParatiePlus.Drawing.DrawingObject
         double EditNewZ;
         double EditMinZ;
         double EditMaxZ;
+        double DragStartX;
+        double DragStartZ;
+        bool DragDropped;
 
         public LeaderDO(GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Canvas externalExtraInfoCanvas, Leader leader, Stage stage, bool active)
         {
@@ -141,11 +144,17 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 EditMeasureFigure.Destroy();
             }
+            (EditCanvas.Parent as Panel)?.Children.Remove(EditCanvas);
+            (OverlayedInfoCanvas.Parent as Panel)?.Children.Remove(OverlayedInfoCanvas);
         }
 
         public bool PointHandle_StartDragInit(object dragSourceObject, MouseEventArgs e)
         {
             LeaderPointSourceObject = dragSourceObject as LeaderPointSourceObject;
+            PointXZ startPoint = LeaderPointSourceObject.PointIndex == 0 ? LeaderPointSourceObject.LeaderTO.LeadingPoint : LeaderPointSourceObject.LeaderTO.TailPoint;
+            DragStartX = (double)startPoint.X;
+            DragStartZ = (double)startPoint.Z;
+            DragDropped = false;
             // Significant points are fetched once per drag so Shift-snapping during drag-over does
             // not query the model on every mouse move.
             SignificantPoints = ServiceLocator.MainModelService.GetSignificantPoints(Stage);
@@ -235,6 +244,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         {
             // Only the drop registers an edit, so one drag produces a single undoable action
             // however many drag-over events occurred.
+            DragDropped = true;
             ParatiePlus.Command.CommandManager.RegisterActionRequest(new ModifyLeaderAction((LeaderTO)LeaderPointSourceObject.LeaderTO));
             return true;
         }
@@ -244,6 +254,21 @@ namespace ParatiePlus.Drawing.DrawingObject
             // Runs after the drop and also after a drag that ends without one, so the handle brush
             // is always restored.
             LeaderPointSourceObject.Handle.SetNormalBrush();
+            if (!DragDropped)
+            {
+                if (LeaderPointSourceObject.PointIndex == 0)
+                {
+                    LeaderPointSourceObject.LeaderTO.LeadingPoint.X.Value = DragStartX;
+                    LeaderPointSourceObject.LeaderTO.LeadingPoint.Z.Value = DragStartZ;
+                }
+                else
+                {
+                    LeaderPointSourceObject.LeaderTO.TailPoint.X.Value = DragStartX;
+                    LeaderPointSourceObject.LeaderTO.TailPoint.Z.Value = DragStartZ;
+                }
+                LeaderPointSourceObject.Handle.CenterP.X.Value = DragStartX;
+                LeaderPointSourceObject.Handle.CenterP.Z.Value = DragStartZ;
+            }
             Recalculate();
             return true;
         }
