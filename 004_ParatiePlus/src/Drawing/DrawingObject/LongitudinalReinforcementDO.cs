@@ -556,9 +556,9 @@ namespace ParatiePlus.Drawing.DrawingObject
             }
             if (LongitudinalRinforcementSourceObject.SegmentIndex == 0)
             {
-                // The top handle must stay at least 0.1 above the wall bottom, and it may go no
-                // higher than the wall top.
-                EditMinZ = WallElement.ZMin.Value!.Value + 0.1;
+                // The top handle must stay at least 0.1 above the wall bottom and above the current
+                // bottom end, and it may go no higher than the wall top.
+                EditMinZ = Math.Max(WallElement.ZMin.Value!.Value, EditStartingQuoteOriginalValue - EditLengthOriginalValue) + 0.1;
                 EditMaxZ = WallElement.Z.Value!.Value;
             }
             else
