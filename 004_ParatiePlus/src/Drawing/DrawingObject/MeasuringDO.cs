@@ -248,6 +248,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             if (this.ViewMeasureFigure != null)
             {
                 sensitiveCanvas.Children.Remove(this.SensitiveCanvas);
+                extraInfoCanvas.Children.Remove(this.ViewCanvas);
                 this.ViewMeasureFigure.Destroy();
             }
 
