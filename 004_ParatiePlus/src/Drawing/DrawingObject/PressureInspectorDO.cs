@@ -161,9 +161,9 @@ namespace ParatiePlus.Drawing.DrawingObject
                 PointXZ minP = new PointXZ(viewPortTO.MinPoint);
                 PointXZ maxP = new PointXZ(viewPortTO.MaxPoint);
 
-                // The handle is built from a copy of MinPoint, not from the window's middle. It
-                // shows at the window's center only after the first DragOver writes CenterP.
-                PointXZ center = new PointXZ(viewPortTO.MinPoint);
+                // The handle is built at the window's middle, halfway between MinPoint and
+                // MaxPoint.
+                PointXZ center = new PointXZ((minP.X.Value.Value + maxP.X.Value.Value) * 0.5, (minP.Z.Value.Value + maxP.Z.Value.Value) * 0.5);
                 DragAndDrop dragAndDrop = new DragAndDrop();
                 PressureInspectorSegmentHandle handle = new PressureInspectorSegmentHandle(geometryInfo, canvas, overlayedInfoCanvas, center, 10, 8, viewPortTO);
                 SegmentHandleList.Add(handle);
