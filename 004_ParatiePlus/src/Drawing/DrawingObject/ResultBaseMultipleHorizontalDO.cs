@@ -432,6 +432,10 @@ namespace ParatiePlus.Drawing.DrawingObject
                     ResultAxisZ.Destroy();
                 if (ViewResultGrid != null)
                     ViewResultGrid.Destroy();
+                if (EditResultGrid != null)
+                    EditResultGrid.Destroy();
+                if (EditCanvas != null && EditCanvas.Parent is Panel)
+                    ((Panel)EditCanvas.Parent).Children.Remove(EditCanvas);
                 if (MoveHandle != null)
                     MoveHandle.Destroy();
                 if (ScaleHandle != null)
