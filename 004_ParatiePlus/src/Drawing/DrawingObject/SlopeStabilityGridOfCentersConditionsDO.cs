@@ -215,7 +215,11 @@ namespace ParatiePlus.Drawing.DrawingObject
             EditNewX = NewX;
             EditNewZ = NewZ;
 
-            if (IsPointAccettable(SlopeStabilityAnalysisPropertyTO.PointA, SlopeStabilityAnalysisPropertyTO))
+            PointXZ oldPointA = SlopeStabilityAnalysisPropertyTO.PointA;
+            SlopeStabilityAnalysisPropertyTO.PointA = new PointXZ((double?)EditNewX, (double?)EditNewZ);
+            bool accettableA = IsPointAccettable(SlopeStabilityAnalysisPropertyTO.PointA, SlopeStabilityAnalysisPropertyTO);
+            SlopeStabilityAnalysisPropertyTO.PointA = oldPointA;
+            if (accettableA)
             {
                 SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointA = new PointXZ((double?)EditNewX, (double?)EditNewZ);
                 // Moving A changes only A's row and column. B keeps its X and takes A's new Z, and
@@ -303,7 +307,11 @@ namespace ParatiePlus.Drawing.DrawingObject
             EditNewX = NewX;
             EditNewZ = NewZ;
 
-            if (IsPointAccettable(SlopeStabilityAnalysisPropertyTO.PointC, SlopeStabilityAnalysisPropertyTO))
+            PointXZ oldPointC = SlopeStabilityAnalysisPropertyTO.PointC;
+            SlopeStabilityAnalysisPropertyTO.PointC = new PointXZ((double?)EditNewX, (double?)EditNewZ);
+            bool accettableC = IsPointAccettable(SlopeStabilityAnalysisPropertyTO.PointC, SlopeStabilityAnalysisPropertyTO);
+            SlopeStabilityAnalysisPropertyTO.PointC = oldPointC;
+            if (accettableC)
             {
                 SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointC = new PointXZ((double?)EditNewX, (double?)EditNewZ);
                 // Moving C changes only C's row and column. D keeps its X and takes C's new Z, and
