@@ -741,13 +741,12 @@ namespace ParatiePlus.Drawing.DrawingObject
                 double topLineY = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.GetZOnTopLineByX(Stage.TopLine, Stage.Parent.XMin.Value.Value);
                 // The line's Z is the top-line Z at the left model edge minus Dmin. With the top
                 // line at 10 and Dmin 3, the line starts at Z = 7.
-                EditStartPointZ = topLineY - DminForMinRadiusPointSourceObject.SlopeStabilityAnalysisPropertyTO.DminForMinRadiusGrid.Value.Value;
+                EditStartPointZ = topLineY - (DminForMinRadiusPointSourceObject.SlopeStabilityAnalysisPropertyTO.DminForMinRadiusGrid?.Value ?? (topLineY - DminForMinRadiusPointSourceObject.Handle.CenterP.Z.Value.Value));
                 DminForMinRadiusPointSourceObject.Handle.SetDragBrush();
                 // The drag is bounded below by the max-radius Z limit and above by the top line,
-                // so Dmin stays between 0 and topLineY - ZminForMaxRadiusGrid. Both values must be
-                // set before the drag starts, because .Value.Value is read here without a null
-                // check.
-                EditMinZ = DminForMinRadiusPointSourceObject.SlopeStabilityAnalysisPropertyTO.ZminForMaxRadiusGrid.Value.Value;
+                // so Dmin stays between 0 and topLineY - ZminForMaxRadiusGrid. When no Z limit is
+                // stored, the model's bottom edge is used, as in CreateEditHandler.
+                EditMinZ = DminForMinRadiusPointSourceObject.SlopeStabilityAnalysisPropertyTO.ZminForMaxRadiusGrid?.Value ?? Stage.Parent.ZMin.Value.Value;
                 EditMaxZ = topLineY;
                 
             }
@@ -963,8 +962,8 @@ namespace ParatiePlus.Drawing.DrawingObject
             if (this.ZQuoteForMaxRadiusPointSourceObject != null)
             {
                 EditStartMouseZ = GeometryInfo.YStoZP(e.GetPosition(EditCanvas).Y);
-                // Requires ZminForMaxRadiusGrid to hold a value; it is read with .Value.Value.
-                EditStartPointZ = ZQuoteForMaxRadiusPointSourceObject.SlopeStabilityAnalysisPropertyTO.ZminForMaxRadiusGrid.Value.Value;
+                // When no Z limit is stored, the model's bottom edge is used, as for drawing.
+                EditStartPointZ = ZQuoteForMaxRadiusPointSourceObject.SlopeStabilityAnalysisPropertyTO.ZminForMaxRadiusGrid?.Value ?? Stage.Parent.ZMin.Value.Value;
                 Tuple<PhysicalLength, PhysicalLength> oRigPointZ_Quote = new Tuple<PhysicalLength, PhysicalLength>(Stage.Parent.ZMin, Stage.Parent.ZMax);
                 ZQuoteForMaxRadiusPointSourceObject.Handle.SetDragBrush();
             }
