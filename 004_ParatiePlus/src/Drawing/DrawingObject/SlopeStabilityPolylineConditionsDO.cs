@@ -314,6 +314,14 @@ namespace ParatiePlus.Drawing.DrawingObject
             else if (EditNewX > EditMaxX)
                 EditNewX = EditMaxX;
 
+            // End points follow the top line at their current X.
+            if (SlopeStabilityPolylineSourceObject.PointIndex == 0 ||
+                SlopeStabilityPolylineSourceObject.PointIndex == SlopeStabilityAnalysisPropertyTO.PolylinePointGrids.Count - 1)
+            {
+                EditMaxZ = PeldeRo_Utility.GetZOnTopLineByX(Stage.TopLine, EditNewX);
+                EditMinZ = EditMaxZ;
+            }
+
             // The upper Z bound is tested first. If EditMinZ is ever larger than EditMaxZ, the
             // point ends at EditMaxZ and the lower bound is never applied.
             if (EditNewZ > EditMaxZ)        //è rovesciato perchè la z nel pgd è crescente verso il basso
