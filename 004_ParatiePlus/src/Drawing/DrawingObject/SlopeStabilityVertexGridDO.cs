@@ -123,6 +123,8 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 ExternalViewCanvas.Children.Add(ViewCanvas);
                 ExternalSensitiveCanvas.Children.Add(SensitiveCanvas);
+                // SwitchOff destroyed the handles, so they are built again here.
+                CreateEditHandler(GeometryInfo, EditCanvas, OverlayedInfoCanvas, PointIndex, SlopeStabilityAnalysisPropertyTO);
             }
             Visible = true;
             Recalculate();
