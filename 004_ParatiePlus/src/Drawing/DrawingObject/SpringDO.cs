@@ -286,7 +286,8 @@ namespace ParatiePlus.Drawing.DrawingObject
 				// The radian angle is turned into the current unit system before it is stored on
 				// the spring.
 				double angle = UomSystem.ConvertAngleFromRadian(angleInRadinsFromX, Environment.CurrentUomSystem);// angolo espresso nel sistema corrente
-				SpringPointSourceObject.SpringTO.Angle = new PhysicalAngle(angle);
+				if (!double.IsNaN(angleInRadinsFromX))
+					SpringPointSourceObject.SpringTO.Angle = new PhysicalAngle(angle);
 
 				SpringPointSourceObject.Handle.CenterP = GetEndPoint(SpringPointSourceObject.SpringTO);
 			}
