@@ -73,6 +73,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             externalSensitiveCanvas.Children.Add(SensitiveCanvas);
             externalEditCanvas.Children.Add(EditCanvas);
             externalOverlayedInfoCanvas.Children.Add(OverlayedInfoCanvas);
+            externalExtraInfoCanvas.Children.Add(ExtraInfoCanvas);
 
             // Selection state is read on creation so each figure starts with the right look before
             // the first Recalculate.
@@ -187,9 +188,10 @@ namespace ParatiePlus.Drawing.DrawingObject
             double minZ = System.Math.Min(leftWallExtension.Item2.Value.Value, rightWallExtension.Item2.Value.Value);
             double maxZ = System.Math.Max(leftWallExtension.Item1.Value.Value, rightWallExtension.Item1.Value.Value);
 
-            // EditStartPointZ equals the strut's Z here, so EditMinZ reduces to maxZ and EditMaxZ
-            // to minZ. For example, Z = -3, maxZ = 0 and minZ = -10 give the range -10 to 0 as
-            // bounds.
+            // GetWallExtension gives (bottom, top), so maxZ is the higher wall bottom and minZ the
+            // lower wall top. EditStartPointZ equals the strut's Z here, so EditMinZ reduces to
+            // maxZ and EditMaxZ to minZ. For example, bottoms -10 and -12 with tops 0 and -1 give
+            // the range -10 to -1 as bounds.
             double movableCompressionLength = StrutSegmentSourceObject.StrutTO.Z.Value.Value - maxZ;
             double movableTensionLength = StrutSegmentSourceObject.StrutTO.Z.Value.Value - minZ;
 
