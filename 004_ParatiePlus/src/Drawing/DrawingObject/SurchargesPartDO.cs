@@ -351,14 +351,14 @@ namespace ParatiePlus.Drawing.DrawingObject
         public bool SegmentHandle_StartDragInit(object dragSourceObject, MouseEventArgs e)
         {
             SurchargesPartSegmentSourceObject = dragSourceObject as SurchargesPartSegmentSourceObject;
-            // Store the mouse and starting elevations at drag start; these assume the elevation on
-            // the dragged side is not null.
+            // Store the mouse and starting elevations at drag start; as in CreateEditHandler, an
+            // uphill part without an uphill elevation starts from the downhill one.
             EditStartMouseZ = GeometryInfo.YStoZP(e.GetPosition(EditCanvas).Y);
             EditStartPointZ = 0;
 
             if (this.left)
             {
-                if (this.uphill)
+                if (this.uphill && SurchargesPartSegmentSourceObject.SurchargesTO.UphillElevationLeft != null)
                 {
                     EditStartPointZ = SurchargesPartSegmentSourceObject.SurchargesTO.UphillElevationLeft.Value.Value;
                 }
@@ -369,7 +369,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             }
             else
             {
-                if (this.uphill)
+                if (this.uphill && SurchargesPartSegmentSourceObject.SurchargesTO.UphillElevationRight != null)
                 {
                     EditStartPointZ = SurchargesPartSegmentSourceObject.SurchargesTO.UphillElevationRight.Value.Value;
                 }
