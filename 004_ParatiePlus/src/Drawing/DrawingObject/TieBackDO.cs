@@ -334,7 +334,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 			PointXZ tieBackLinkPoint = new PointXZ(this.TieBackPointSourceObject.TieBackTO.X, this.TieBackPointSourceObject.TieBackTO.Z);
 			PointXZ tieBackFreeExtremePoint = TieBackDO.GetEndPoint(this.TieBackPointSourceObject.TieBackTO);
 
-			if (CheckIfAngleIsValid(tieBackLinkPoint) == false)
+			if (this.TieBackPointSourceObject.PointIndex == 1 && CheckIfAngleIsValid(tieBackLinkPoint) == false)
 			{
 				// The angle check rejects the move by pinning X to the end handle's current X,
 				// leaving the dragged Z in place.
