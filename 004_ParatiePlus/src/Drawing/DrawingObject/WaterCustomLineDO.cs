@@ -69,6 +69,10 @@ namespace ParatiePlus.Drawing.DrawingObject
         private double EditNewZ;
         private double EditMinZ;
         private double EditMaxZ;
+        private List<PointXZ> _pointsBeforeDrag;
+        private double _dragStartX;
+        private double _dragStartZ;
+        private bool _dragDropped;
         #endregion
 
         #endregion
@@ -271,6 +275,11 @@ namespace ParatiePlus.Drawing.DrawingObject
 
 
 
+            _pointsBeforeDrag = new List<PointXZ>(PointListForEditFigure);
+            _dragStartX = this.PointListForEditFigure[WaterLinePointSourceObject.IndexInPointList].X.Value.Value;
+            _dragStartZ = this.PointListForEditFigure[WaterLinePointSourceObject.IndexInPointList].Z.Value.Value;
+            _dragDropped = false;
+
             WaterLinePointSourceObject.Handle.SetDragBrush();
             return true;
         }
@@ -338,6 +347,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         {
 
             //Command
+            _dragDropped = true;
             CommandManager.RegisterActionRequest(new ModifyWaterTOAction(WaterLinePointSourceObject.WaterTO, Stage));
 
 
@@ -348,6 +358,14 @@ namespace ParatiePlus.Drawing.DrawingObject
         {
 
             // Runs after both a drop and a cancelled drag, so the handle brush is always restored.
+            if (!_dragDropped && _pointsBeforeDrag != null)
+            {
+                WaterLinePointSourceObject.WaterTO.WaterLinePointsTOs = new System.Collections.ObjectModel.ObservableCollection<PointXZ>(_pointsBeforeDrag);
+                ModifyPointList(WaterLinePointSourceObject.WaterTO);
+                this.WaterLinePointSourceObject.Handle.CenterP.X.Value = _dragStartX;
+                this.WaterLinePointSourceObject.Handle.CenterP.Z.Value = _dragStartZ;
+            }
+            _pointsBeforeDrag = null;
             WaterLinePointSourceObject.Handle.SetNormalBrush();
             this.Recalculate();
 
