@@ -166,6 +166,9 @@ public class WaterTableSeepageDO : WaterTablePressuresDO
                 EditWaterLineFigure.Destroy();
             }
         }
+
+        // The pressure figure pair built by the base constructor is destroyed as well.
+        base.Destroy(sensitiveCanvas, editCanvas);
     }
 
     /// <summary>
