@@ -73,7 +73,7 @@ namespace ParatiePlus.Drawing.Figure
             this.AddOrDrawLines(true, true);
             AddOrDrawValueText(true, true);
 
-            // The handler is attached to the whole canvas and is never detached in Destroy.
+            // The handler is attached to the whole canvas and is detached in Destroy.
             this.Canvas.MouseDown += Canvas_MouseDown;
         }
 
@@ -85,7 +85,12 @@ namespace ParatiePlus.Drawing.Figure
 
         public void Destroy()
         {
-            // Removes the shapes from the canvas; the text blocks stay on it.
+            // Removes the shapes and the text blocks from the canvas.
+            this.Canvas.MouseDown -= Canvas_MouseDown;
+            if (this.TitleText != null)
+                this.Canvas.Children.Remove(this.TitleText);
+            if (this.ValueText != null)
+                this.Canvas.Children.Remove(this.ValueText);
             if (this.ShapeArc != null)
                 this.Canvas.Children.Remove(this.ShapeArc);
             if (this.ShapeArrowLine1 != null)
@@ -132,15 +137,16 @@ namespace ParatiePlus.Drawing.Figure
                 if (LengthP != null)
                 {
                     // The arc runs from Z*5/4 to Z*3/4 at the element's X, with radius |Z|/2.
-                    // Example: Z = 8 gives the points 10 and 6 and a radius of 4. These are raw
-                    // model values, not screen coordinates.
-                    arc1.Point = new Point(this.BaseStructuralElement.X.Value.Value,
-                    this.BaseStructuralElement.Z.Value.Value * 3 / 4);
-                    arc1.Size = new Size(Math.Abs(this.BaseStructuralElement.Z.Value.Value / 2),
-                    Math.Abs(this.BaseStructuralElement.Z.Value.Value / 2));
+                    // Example: Z = 8 gives the points 10 and 6 and a radius of 4. These model
+                    // values are converted to screen coordinates.
+                    arc1.Point = new Point(this.GeometryInfo.XPtoXS(this.BaseStructuralElement.X.Value.Value),
+                    this.GeometryInfo.ZPtoYS(this.BaseStructuralElement.Z.Value.Value * 3 / 4));
+                    double radiusS = Math.Abs(this.GeometryInfo.ZPtoYS(this.BaseStructuralElement.Z.Value.Value * 5 / 4) -
+                        this.GeometryInfo.ZPtoYS(this.BaseStructuralElement.Z.Value.Value * 3 / 4));
+                    arc1.Size = new Size(radiusS, radiusS);
 
                     //Traccio il path
-                    myPathFigure.StartPoint = new Point(this.BaseStructuralElement.X.Value.Value, this.BaseStructuralElement.Z.Value.Value * 5 / 4);
+                    myPathFigure.StartPoint = new Point(this.GeometryInfo.XPtoXS(this.BaseStructuralElement.X.Value.Value), this.GeometryInfo.ZPtoYS(this.BaseStructuralElement.Z.Value.Value * 5 / 4));
                     myPathFigure.Segments.Add(arc1);
 
                     myPathGeometry.Figures.Add(myPathFigure);
@@ -148,13 +154,13 @@ namespace ParatiePlus.Drawing.Figure
                 }
                 else
                 {
-                    arc1.Point = new Point(this.BaseStructuralElement.X.Value.Value,
-                    this.BaseStructuralElement.Z.Value.Value * 3 / 4);
+                    arc1.Point = new Point(this.GeometryInfo.XPtoXS(this.BaseStructuralElement.X.Value.Value),
+                    this.GeometryInfo.ZPtoYS(this.BaseStructuralElement.Z.Value.Value * 3 / 4));
                     // A zero size gives a flat arc, which WPF draws as a straight segment.
                     arc1.Size = new Size(0,0);
 
                     //Traccio il path
-                    myPathFigure.StartPoint = new Point(this.BaseStructuralElement.X.Value.Value, this.BaseStructuralElement.Z.Value.Value * 5 / 4);
+                    myPathFigure.StartPoint = new Point(this.GeometryInfo.XPtoXS(this.BaseStructuralElement.X.Value.Value), this.GeometryInfo.ZPtoYS(this.BaseStructuralElement.Z.Value.Value * 5 / 4));
                     myPathFigure.Segments.Add(arc1);
 
                     myPathGeometry.Figures.Add(myPathFigure);
