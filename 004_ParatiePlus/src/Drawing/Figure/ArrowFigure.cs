@@ -67,9 +67,8 @@ namespace ParatiePlus.Drawing.Figure
             TextBrush = Brushes.Green;
             AddOrDrawLines(true, true);
             AddOrDrawValueText(true, true);
-            // The handler is attached to the whole canvas, not to the arrow shapes. A double-click
-            // anywhere on the canvas therefore reaches every live figure, and Destroy does not
-            // detach it.
+            // The handler is attached to the whole canvas, not to the arrow shapes, until Destroy
+            // detaches it.
             Canvas.MouseDown += Canvas_MouseDown;
         }
 
@@ -102,10 +101,11 @@ namespace ParatiePlus.Drawing.Figure
         }
 
         /// <summary>
-        /// Removes this figure's shapes from the canvas. The MouseDown subscription stays in place.
+        /// Removes this figure's shapes from the canvas and detaches the MouseDown subscription.
         /// </summary>
         public void Destroy()
         {
+            Canvas.MouseDown -= Canvas_MouseDown;
             if (this.ShapeLine != null)
             {
                 Canvas.Children.Remove(this.ShapeLine);
