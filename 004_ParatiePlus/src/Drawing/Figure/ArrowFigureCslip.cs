@@ -120,6 +120,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 Canvas.Children.Remove(this.TitleText);
             }
+            Canvas.MouseDown -= Canvas_MouseDown;
         }
 
         private void AddOrDrawLines(bool add, bool draw)
