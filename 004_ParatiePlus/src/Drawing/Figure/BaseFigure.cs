@@ -446,6 +446,7 @@ namespace ParatiePlus.Drawing.Figure
                     ShapeList[k].Fill = normalBrush;
                     ShapeList[k].Stroke = normalStrokeBrush;
                     ShapeList[k].StrokeThickness = normalStrokeThicknessOriginal;
+                    ShapeList[k].OpacityMask = null;
 
 
                     if (Selected == true)
