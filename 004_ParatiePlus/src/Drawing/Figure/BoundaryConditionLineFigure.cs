@@ -169,6 +169,10 @@ namespace ParatiePlus.Drawing.Figure
             }
 
             // If neither pressure is set CreateToolTip builds nothing and Tooltip stays null here.
+            if (Tooltip == null)
+            {
+                return;
+            }
             Tooltip.Visibility = Visibility.Visible;
             // Placed at the cursor position at entry time; it does not follow the mouse
             // afterwards.
@@ -180,6 +184,10 @@ namespace ParatiePlus.Drawing.Figure
         private void HideTooltip()
         {
             // Tooltip is null here whenever no pressure was set.
+            if (Tooltip == null)
+            {
+                return;
+            }
             Tooltip.Visibility = Visibility.Hidden;
         }
 
