@@ -159,6 +159,10 @@ namespace ParatiePlus.Drawing.Figure
             }
 
             // Tooltip is null here when neither pressure is set.
+            if (Tooltip == null)
+            {
+                return;
+            }
             Tooltip.Visibility = Visibility.Visible;
             var mousePos = System.Windows.Input.Mouse.GetPosition(Canvas);
             Canvas.SetLeft(Tooltip, mousePos.X);
@@ -167,7 +171,10 @@ namespace ParatiePlus.Drawing.Figure
 
         private void HideTooltip()
         {
-            Tooltip.Visibility = Visibility.Hidden;
+            if (Tooltip != null)
+            {
+                Tooltip.Visibility = Visibility.Hidden;
+            }
         }
 
         /// <summary>
