@@ -219,6 +219,7 @@ namespace ParatiePlus.Drawing.Figure
         {
             if (this.Tooltip == null)
                 this.CreateToolTip();
+            this.Tooltip.SlopeStabilityAnalysisPropertyTO = this.SlopeStabilityAnalysisPropertyTO;
 
             // The tooltip is created lazily on the first hover and then reused. It is placed at
             // the mouse position relative to the drawing canvas.
@@ -238,6 +239,8 @@ namespace ParatiePlus.Drawing.Figure
         private void CreateToolTip()
         {
             this.Tooltip = new SlopeStabilityAnalysisGridOfCentersToolTip();
+            this.Tooltip.OriginalSlopeStabilityAnalysisPropertyTO = this.SlopeStabilityAnalysisPropertyTO;
+            this.OverlayedInfoCanvas.Children.Add(this.Tooltip);
         }
         #endregion
     }
