@@ -292,6 +292,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 this.CreateToolTip();
             }
+            this.Tooltip.SlopeStabilityAnalysisPropertyTO = this.SlopeStabilityAnalysisPropertyTO;
 
             this.Tooltip.Visibility = Visibility.Visible;
 
@@ -312,6 +313,8 @@ namespace ParatiePlus.Drawing.Figure
         private void CreateToolTip()
         {
             this.Tooltip = new SlopeStabilityAnalysisGridOfCentersToolTip();
+            this.Tooltip.OriginalSlopeStabilityAnalysisPropertyTO = this.SlopeStabilityAnalysisPropertyTO;
+            this.Canvas.Children.Add(this.Tooltip);
         }
         #endregion
     }
