@@ -137,7 +137,7 @@ public class FoSContourLegendFigure : BaseFigure
 
     private void ToolTipLegend_MouseMove(object sender, MouseEventArgs e)
     {
-        if (e.LeftButton == MouseButtonState.Pressed)
+        if (e.LeftButton == MouseButtonState.Pressed && mouseStartXZ != null)
         {
             foSContourLegendViewInfo.Moved = true;
 
