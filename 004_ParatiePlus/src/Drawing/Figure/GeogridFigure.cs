@@ -252,6 +252,14 @@ namespace ParatiePlus.Drawing.Figure
                 (ShapeList[i + 1] as Line).Stroke = (ModelObject as Geogrid).GeogridType == GeogridTypeEnum.SOIL_NAIL ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green);
                 (ShapeList[i + 1] as Line).StrokeThickness = 2;
             }
+            // Line shapes beyond the current number of nails are reduced to zero length so nothing is drawn for them.
+            for(int i = shapeCount; i < ShapeList.Count - 1; i++)
+            {
+                (ShapeList[i + 1] as Line).X1 = 0;
+                (ShapeList[i + 1] as Line).Y1 = 0;
+                (ShapeList[i + 1] as Line).X2 = 0;
+                (ShapeList[i + 1] as Line).Y2 = 0;
+            }
         }
 
         /// <summary>
