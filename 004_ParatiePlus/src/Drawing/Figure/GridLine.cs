@@ -117,7 +117,7 @@ namespace ParatiePlus.Drawing.Figure
                 int objectIndex = -1;
 
                 // The loop looks for the first shape on the grid canvas; if there is none, the
-                // index runs past the end and the list throws.
+                // list is cleared and nothing is forwarded.
                 do
                 {
                     objectIndex++;
@@ -125,10 +125,13 @@ namespace ParatiePlus.Drawing.Figure
                     if (hitResultsList[objectIndex] is Shape line && line.Parent == GridCanvas)
                         isGridLine = true;
                 }
-                while (!isGridLine);
+                while (!isGridLine && objectIndex < hitResultsList.Count - 1);
+
+                if (!isGridLine)
+                    hitResultsList.Clear();
 
                 //if is not in first position, all the objects before the gridline are removed and we got back to the first position
-                if (objectIndex != 0)
+                if (isGridLine && objectIndex != 0)
                 {
                     // Everything drawn above the grid line is dropped, so the search starts at the
                     // grid line.
