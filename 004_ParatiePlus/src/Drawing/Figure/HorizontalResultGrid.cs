@@ -291,9 +291,8 @@ namespace ParatiePlus.Drawing.Figure
             // horizontal range.
             MaxX = this.ResultAxisZ.MaxX;
             
-            // The results range is widened outward to whole units. This count, MaxZ-MinZ+1, sets
-            // how many tick and vertical grid lines get pre-allocated below. For example, a range
-            // of -2.3..4.1 gives -3..5, which is 9 lines.
+            // The results range is widened outward to whole units. For example, a range
+            // of -2.3..4.1 gives -3..5.
             MinZ = Math.Floor(drawingObject.MinMaxValues.Min);
             MaxZ = Math.Ceiling(drawingObject.MinMaxValues.Max);
             
@@ -332,7 +331,7 @@ namespace ParatiePlus.Drawing.Figure
 
             //ciclo per i segmenti delle X
             //opzioni dell'asse delle xx
-            for (int i = 0; i <= Math.Abs(MaxZ - MinZ); i++)
+            for (int i = 0; i <= Math.Abs(MaxX - MinX) / SegmentStepX + 1; i++)
             {
 
                 if(graphicOptions.DrawGraphAxisZ || isEdit)
