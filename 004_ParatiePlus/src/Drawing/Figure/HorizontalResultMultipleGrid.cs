@@ -283,8 +283,8 @@ namespace ParatiePlus.Drawing.Figure
                 }
             }
             
-	        // The left markers are added only when ResultListTop exists; the right markers and
-	        // tooltips are never added to the canvas here.
+	        // The left markers are added only when ResultListTop exists, the right markers only
+	        // when ResultListBottom exists.
 	        if (this.DrawingObject.ResultListTop != null)
 	        {
 		        this.Canvas.Children.Add(MaxOnFigL);
@@ -292,6 +292,15 @@ namespace ParatiePlus.Drawing.Figure
 		        if (graphicOptions.DrawGraphMinMax | isEdit) {
 			        this.Canvas.Children.Add(MaxToolTipL);
 			        this.Canvas.Children.Add(MinToolTipL);
+		        }
+	        }
+	        if (this.DrawingObject.ResultListBottom != null)
+	        {
+		        this.Canvas.Children.Add(MaxOnFigR);
+		        this.Canvas.Children.Add(MinOnFigR);
+		        if (graphicOptions.DrawGraphMinMax | isEdit) {
+			        this.Canvas.Children.Add(MaxToolTipR);
+			        this.Canvas.Children.Add(MinToolTipR);
 		        }
 	        }
             #endregion
@@ -662,7 +671,7 @@ namespace ParatiePlus.Drawing.Figure
                         // non-zero. Example: values 0, 0, 5, 7, 9 give startCount 1.
                         int startCount = list.Count - 1;
                         // Stops before the last two points. If none of the scanned values is
-                        // non-zero, startCount stays Count - 1 and the search below does not run.
+                        // non-zero, startCount stays Count - 1 and the search below checks only the last point.
                         for (int i = 0; i < list.Count - 2; i++)
                         {
                             if (list[i].Value != 0)
@@ -674,8 +683,8 @@ namespace ParatiePlus.Drawing.Figure
 
                         if (startCount >= 0)
                         {
-                            // Searches to Count - 2, so the last point is never compared.
-                            for (int i = startCount; i < list.Count - 1; i++)
+                            // Searches up to and including the last point.
+                            for (int i = startCount; i < list.Count; i++)
                             {
                                 if ((list[i].Value == value))
                                 {
@@ -689,7 +698,7 @@ namespace ParatiePlus.Drawing.Figure
                         {
 	                        // startCount -1 means the list starts non-zero; the search then begins
 	                        // at index 0.
-	                        for (int i = startCount = startCount+1; i < list.Count - 1; i++)
+	                        for (int i = startCount = startCount+1; i < list.Count; i++)
 	                        {
 		                        if ((list[i].Value == value))
 		                        {
