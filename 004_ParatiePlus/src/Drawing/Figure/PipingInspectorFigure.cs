@@ -110,10 +110,10 @@ namespace ParatiePlus.Drawing.Figure
             // Recalculate first so the label holds either "Invalid box" or the current text, which
             // is then reused as the dialog body.
             Recalculate();
-            string str = TooltipText.Content.ToString();
-            // The dialog is skipped only for an invalid box; "Click for Computations" still opens
-            // it.
-            if (str != "Invalid box")
+            string str = TooltipText.Content?.ToString();
+            // The dialog is skipped for an invalid box or an empty label; "Click for Computations"
+            // still opens it.
+            if (str != null && str != "Invalid box")
             {
                 List<string> additionalButtons = new List<string>() { "Piping Inspector", "Fs", "warning" };
                 GenericTextWindowBox.ShowDialog(" Info for this Piping Inspector", "Detailed Info from Selected Piping Inspector \r\n\r\n" + str, true, additionalButtons, null);
