@@ -138,13 +138,17 @@ namespace ParatiePlus.Drawing.Figure
                 (ShapeList[0] as Polyline).Points.Add(p);
             }
 
-            // Without a waler, ShapeList[1] keeps its previous points, so one removed during
-            // editing can stay on screen.
+            // Without a waler, ShapeList[1] is emptied, so one removed during editing is no
+            // longer drawn.
             if (raker.HasWaler && raker.Waler != null)
             {
                 (ShapeList[1] as Polyline).Points = WalerPoints.getWalerShape(raker.Waler, new PointXZ(raker.X, raker.Z), this);
                 (ShapeList[1] as Shape).Fill = new SolidColorBrush(Colors.Gray);
                 WalerPoints.addBarShapes(this, shapeCount);
+            }
+            else
+            {
+                (ShapeList[1] as Polyline).Points = new PointCollection();
             }
 
         }
