@@ -500,14 +500,14 @@ namespace ParatiePlus.Drawing.Figure
             double midPointZ = 0;
             if (MaxZ < midPointZ || MinZ > midPointZ)
                 midPointZ = Math.Floor(MinZ + (MaxZ - MinZ) / 2);
-            //start from -1 to max range
-            for (double z = midPointZ - SegmentStepZ; z <= MaxZ; z += SegmentStepZ)
+            //start from >= 0 to max range
+            for (double z = midPointZ; z <= MaxZ; z += SegmentStepZ)
             {
                 DrawGridHorizontalLine(z, i);
                 i++;
             }
-            //start from >= 0 to min range
-            for (double z = midPointZ; z >= MinZ; z -= SegmentStepZ)
+            //start from < 0 to min range
+            for (double z = midPointZ - SegmentStepZ; z >= MinZ; z -= SegmentStepZ)
             {
                 DrawGridHorizontalLine(z, i);
                 i++;
