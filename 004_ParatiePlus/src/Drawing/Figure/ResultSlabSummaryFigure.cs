@@ -153,7 +153,7 @@ namespace ParatiePlus.Drawing.Figure {
         /// marked as moved, so it overrides the automatic placement from then on.
         /// </summary>
         private void ToolTipLeft_MouseMove(object sender, MouseEventArgs e) {
-            if (e.LeftButton == MouseButtonState.Pressed) {
+            if (e.LeftButton == MouseButtonState.Pressed && mouseStartXZ != null) {
                 slabResultViewInfo.Moved = true;
                 // The position is taken relative to the badge itself, as is mouseStartXZ. Their
                 // difference is therefore how far the cursor has slid from the grab point since
