@@ -113,6 +113,7 @@ namespace ParatiePlus.Drawing.Figure
             ((UIElement)ToolTipLeft).MouseMove += ToolTipLeft_MouseMove;
             ((UIElement)ToolTipLeft).MouseDown += ToolTipLeft_MouseDown;
             ((UIElement)ToolTipLeft).MouseUp += ToolTipLeft_MouseUp;
+            ((UIElement)ToolTipLeft).MouseLeave += ToolTip_MouseLeave;
 
             
             // The right panel mirrors the left one but reads RightResultList and uses the
@@ -152,6 +153,7 @@ namespace ParatiePlus.Drawing.Figure
             ((UIElement)ToolTipRight).MouseMove += ToolTipRight_MouseMove;
             ((UIElement)ToolTipRight).MouseDown += ToolTipRight_MouseDown;
             ((UIElement)ToolTipRight).MouseUp += ToolTipRight_MouseUp;
+            ((UIElement)ToolTipRight).MouseLeave += ToolTip_MouseLeave;
 
 
             // View info is looked up by the wall's placement and then by side, so two walls with
@@ -310,7 +312,7 @@ namespace ParatiePlus.Drawing.Figure
         /// </summary>
         private void ToolTipLeft_MouseMove(object sender, MouseEventArgs e)
         {
-            if (e.LeftButton == MouseButtonState.Pressed)
+            if (e.LeftButton == MouseButtonState.Pressed && mouseStartXZ != null)
             {
                 // Setting Moved first makes Recalculate use the stored position instead of the
                 // wall anchor.
@@ -359,6 +361,7 @@ namespace ParatiePlus.Drawing.Figure
             if (e.LeftButton == MouseButtonState.Released)
             {
                 Panel.SetZIndex(ToolTipLeft, oldZIndex);
+                mouseStartXZ = null;
             }
         }
 
@@ -367,7 +370,7 @@ namespace ParatiePlus.Drawing.Figure
 
         private void ToolTipRight_MouseMove(object sender, MouseEventArgs e)
         {
-            if (e.LeftButton == MouseButtonState.Pressed)
+            if (e.LeftButton == MouseButtonState.Pressed && mouseStartXZ != null)
             {
                 paratieResultViewInfoRightSide.Moved = true;
                 
@@ -412,7 +415,13 @@ namespace ParatiePlus.Drawing.Figure
             if (e.LeftButton == MouseButtonState.Released)
             {
                 Panel.SetZIndex(ToolTipRight, oldZIndex);
+                mouseStartXZ = null;
             }
+        }
+
+        private void ToolTip_MouseLeave(object sender, MouseEventArgs e)
+        {
+            mouseStartXZ = null;
         }
     }
 }
