@@ -75,9 +75,9 @@ namespace ParatiePlus.Drawing.Figure
 
         public override void Recalculate()
         {
-            // Only the right-side results are drawn, with invert 0, so every value is mirrored
-            // about the wall axis.
-            Recalculate(ShapeList[0], DrawingObject.RightResultList, 0);
+            // Only the right-side results are drawn, with invert 1, so every value is placed as
+            // is on the right side of the wall.
+            Recalculate(ShapeList[0], DrawingObject.RightResultList, 1);
         }
 
         private void Recalculate(Shape shape, List<ZValuePair> resultList, int invert)
