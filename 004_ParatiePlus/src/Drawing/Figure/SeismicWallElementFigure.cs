@@ -299,9 +299,9 @@ namespace ParatiePlus.Drawing.Figure
                         //Figura se devo calcolare sincronizzata con la parte bassa del muro
                         if (seismicOptions.IsThrustCalculatedToBottomWall)
                         {
-                            // pointXZDownhill is dereferenced without a null check, so this throws
-                            // when the wall has no top line part on either side.
-                            DrawSeismicWallElementFigure(widthSurchargeUp, widthSurchargeDown, Math.Min(extendWall.Item2.Value.Value, pointXZDownhill.Z.Value.Value), extendWall.Item1.Value.Value, offsetForArrowOnX,
+                            // When the wall has no top line part on either side, the top of the
+                            // wall extension is used as the figure top.
+                            DrawSeismicWallElementFigure(widthSurchargeUp, widthSurchargeDown, Math.Min(extendWall.Item2.Value.Value, pointXZDownhill?.Z.Value.Value ?? extendWall.Item2.Value.Value), extendWall.Item1.Value.Value, offsetForArrowOnX,
                                 offsetForArrowOnZ, orientationCoeff, conversionFactor, -seismicOptions.VerticalAccelerationUphill.Value.Value, -seismicOptions.VerticalAccelerationDownhill.Value.Value, topPressure, bottomPressure, label, true);
                             return;
                         }
@@ -320,7 +320,7 @@ namespace ParatiePlus.Drawing.Figure
                         //Figura parte bassa del muro
                         if (seismicOptions.IsThrustCalculatedToBottomWall)
                         {
-                            DrawSeismicWallElementFigure(conversionFactor, conversionFactor, Math.Min(extendWall.Item2.Value.Value, pointXZDownhill.Z.Value.Value),
+                            DrawSeismicWallElementFigure(conversionFactor, conversionFactor, Math.Min(extendWall.Item2.Value.Value, pointXZDownhill?.Z.Value.Value ?? extendWall.Item2.Value.Value),
                                 extendWall.Item1.Value.Value, offsetForArrowOnX, offsetForArrowOnZ, orientationCoeff, conversionFactor, -seismicOptions.VerticalAccelerationUphill.Value.Value, -seismicOptions.VerticalAccelerationDownhill.Value.Value, topPressure, bottomPressure, label, false);
                             return;
                         }
