@@ -363,6 +363,7 @@ namespace ParatiePlus.Drawing.Figure
         private void DrawSeismicWaterAtResistSide(double startFigure)
         {
             var _cosAlpha = _wall.ExitCosine.Value.Value;
+            var _oneMeterConvFactor = ServiceLocator.ApplicationService.MeterUnitToCurrentUom.Value.Value;
 
             var _maxPressureValue = SoilAnalyzer.GetMaximumWestergardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
 
@@ -374,12 +375,12 @@ namespace ParatiePlus.Drawing.Figure
 
                 foreach (var _wallSurcharge in _wallSurchargeListForResistSide)
                 {
-                    // The factor 2 is applied without the meter to unit conversion used on the
-                    // drive side. If the peak overpressure is 0, this divides by zero.
-                    double _lengthDistance = Math.Abs(2 * _wallSurcharge.SurchargeAtTopElevation.Value.Value / _maxPressureValue);
+                    // The length is scaled the same way as on the drive side. See
+                    // GetDistanceFromFigure.
+                    double _lengthDistance = GetDistanceFromFigure(_maxPressureValue, _oneMeterConvFactor, Math.Abs(_wallSurcharge.SurchargeAtTopElevation.Value.Value));
                     (ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure - _cosAlpha * _lengthDistance), GeometryInfo.ZPtoYS(_wallSurcharge.TopElevation.Value.Value)));
 
-                    _lengthDistance = Math.Abs(2 * _wallSurcharge.SurchargeAtLowerElevation.Value.Value / _maxPressureValue);
+                    _lengthDistance = GetDistanceFromFigure(_maxPressureValue, _oneMeterConvFactor, Math.Abs(_wallSurcharge.SurchargeAtLowerElevation.Value.Value));
                     (ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure - _cosAlpha * _lengthDistance), GeometryInfo.ZPtoYS(_wallSurcharge.LowerElevation.Value.Value)));
                 }
 
@@ -406,12 +407,12 @@ namespace ParatiePlus.Drawing.Figure
 
             for (int _i = 0; _i < 4; _i++)
             {
-                // The resist pressure is not made absolute, and the shaft offset ignores
-                // orientation. This differs from the drive side arrows.
-                double _pressureValue = GetPressureAtElevation(_elevationPoint, _wallSurchargeListForResistSide);
+                // Shaft length uses the absolute pressure and the orientation, matching the
+                // drive side arrows.
+                double _pressureValue = Math.Abs(GetPressureAtElevation(_elevationPoint, _wallSurchargeListForResistSide));
                 double _distanceFromFigurePress = GetDistanceFromFigure(_maxPressureValue, _oneMeterConvFactor, _pressureValue);
 
-                (ShapeList[_indexOfStartArrowLineResit + _i] as Line).X1 = GeometryInfo.XPtoXS(startFigure - _distanceFromFigurePress);
+                (ShapeList[_indexOfStartArrowLineResit + _i] as Line).X1 = GeometryInfo.XPtoXS(startFigure - orientation * _distanceFromFigurePress);
                 (ShapeList[_indexOfStartArrowLineResit + _i] as Line).X2 = GeometryInfo.XPtoXS(startFigure);
                 (ShapeList[_indexOfStartArrowLineResit + _i] as Line).Y1 = (ShapeList[_indexOfStartArrowLineResit + _i] as Line).Y2 = GeometryInfo.ZPtoYS(_elevationPoint);
 
@@ -439,8 +440,8 @@ namespace ParatiePlus.Drawing.Figure
         /// <summary>
         /// Interpolates the surcharge linearly at an elevation. It checks exact matches against
         /// interval ends first, then points inside an interval or in the gap between consecutive
-        /// intervals. If the list has fewer than two intervals, or the elevation lies outside the
-        /// covered range, it returns 0.
+        /// intervals. If the list is empty, or the elevation lies outside the covered range, it
+        /// returns 0.
         /// </summary>
         private double GetPressureAtElevation(double elevation, List<WallSurcharge> wallSurchargeList)
         {
@@ -478,6 +479,14 @@ namespace ParatiePlus.Drawing.Figure
                 {
                     return ((elevation - wallSurchargeList[_i + 1].TopElevation.Value.Value) * ((wallSurchargeList[_i + 1].SurchargeAtLowerElevation.Value.Value - wallSurchargeList[_i + 1].SurchargeAtTopElevation.Value.Value) / (wallSurchargeList[_i + 1].LowerElevation.Value.Value - wallSurchargeList[_i + 1].TopElevation.Value.Value))) + wallSurchargeList[_i + 1].SurchargeAtTopElevation.Value.Value;
                 }
+            }
+            if (wallSurchargeList.Count == 1 && wallSurchargeList[0].TopElevation.Value.Value == elevation)
+            {
+                return wallSurchargeList[0].SurchargeAtTopElevation.Value.Value;
+            }
+            else if (wallSurchargeList.Count == 1 && wallSurchargeList[0].TopElevation.Value.Value > elevation && wallSurchargeList[0].LowerElevation.Value.Value <= elevation)
+            {
+                return ((elevation - wallSurchargeList[0].TopElevation.Value.Value) * ((wallSurchargeList[0].SurchargeAtLowerElevation.Value.Value - wallSurchargeList[0].SurchargeAtTopElevation.Value.Value) / (wallSurchargeList[0].LowerElevation.Value.Value - wallSurchargeList[0].TopElevation.Value.Value))) + wallSurchargeList[0].SurchargeAtTopElevation.Value.Value;
             }
             return result;
         }
