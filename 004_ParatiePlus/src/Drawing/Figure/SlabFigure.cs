@@ -170,6 +170,7 @@ public class SlabFigure : BaseFigure
         (ShapeList[2] as Polyline)!.Points.Clear();
         (ShapeList[3] as Polyline)!.Points.Clear();
         (ShapeList[4] as Polyline)!.Points.Clear();
+        (MouseEventShape as Polyline)!.Points.Clear();
         Slab slab = ModelObject as Slab;
         Wall wall = slab.Wall;
         Wall secondwall = slab.SecondWall;
