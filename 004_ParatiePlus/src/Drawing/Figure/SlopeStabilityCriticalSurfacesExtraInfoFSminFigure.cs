@@ -55,6 +55,14 @@ public class SlopeStabilityCriticalSurfacesExtraInfoFSminFigure : BaseFigure
 	/// </summary>
 	public new void Destroy()
 	{
+		if (TextList != null)
+		{
+			foreach (Label label in TextList)
+			{
+				Canvas.Children.Remove(label);
+			}
+			TextList.Clear();
+		}
 		base.Destroy();
 	}
 	/// <summary>
