@@ -216,7 +216,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // WALL LEFT
 
-            if (DesignSection.WallLeft == null || DesignSection.WallLeft.IsEnabled == false)
+            if (DesignSection?.WallLeft == null || DesignSection.WallLeft.IsEnabled == false)
             {
                 // Removal is guarded by Contains, so a wall that stays disabled across several
                 // passes does nothing more.
@@ -449,7 +449,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // WALL RIGHT
 
-            if (DesignSection.WallRight == null || DesignSection.WallRight.IsEnabled == false)
+            if (DesignSection?.WallRight == null || DesignSection.WallRight.IsEnabled == false)
             {
                 if (Canvas.Children.Contains(TextForKaWallRightSideRight))
                 {
