@@ -192,7 +192,7 @@ namespace ParatiePlus.Drawing.Figure
             // Distance between the cap points 7 and 8, so the hit line is as tall as the drawn
             // spring.
             MouseEventShape.StrokeThickness = Math.Sqrt(Math.Pow(PointList[7].X - PointList[8].X, 2) + Math.Pow(PointList[7].Y - PointList[8].Y, 2));
-            // When there is no waler the waler shape keeps its previous points; it is only
+            // When there is no waler the waler shape is emptied; it is only
             // refreshed when a waler is present.
             if (spring.HasWaler && spring.Waler != null)
             {
@@ -200,6 +200,10 @@ namespace ParatiePlus.Drawing.Figure
                     getWalerShape(spring.Waler, new PointXZ(spring.X, spring.Z), this);
                 (ShapeList[1] as Shape).Fill = new SolidColorBrush(Colors.Gray);
                 WalerPoints.addBarShapes(this, shapeCount);
+            }
+            else
+            {
+                (ShapeList[1] as Polyline).Points = new PointCollection();
             }
 
         }
