@@ -260,14 +260,14 @@ namespace ParatiePlus.Drawing.Figure
             double xStart = strut.X.Value.Value;
             // Bearing-beam heights move the outline ends inward so the body stops at the beam
             // faces.
-            if (strut.HasLeftWaler)
+            if (strut.HasLeftWaler && strut.Waler != null)
             {
                 xStart += strut.Waler.Height.Value.Value;
             }
             double xSBondBoundStart = GeometryInfo.XPtoXS(xStart);
 
             xStart = strut.X.Value.Value + strut.Length.Value.Value;
-            if (strut.HasRightWaler)
+            if (strut.HasRightWaler && strut.SecondWaler != null)
             {
                 xStart -= strut.SecondWaler.Height.Value.Value;
             }
