@@ -86,7 +86,11 @@ namespace ParatiePlus.Drawing.Figure {
             List<Point> preloads = GetScreenPreloadPoints();
 
             // The list is either empty (no positive preload per spacing) or holds exactly seven
-            // points; when empty the three lines and the text keep their previous positions.
+            // points; when empty the three lines and the text are hidden.
+            var preloadVisibility = preloads.Count > 0 ? Visibility.Visible : Visibility.Hidden;
+            foreach (var preloadShape in ShapeList)
+                preloadShape.Visibility = preloadVisibility;
+            Text.Visibility = preloadVisibility;
             if (preloads.Count > 0) {
                 (ShapeList[0] as Line).X1 = (preloads[0]).X;
                 (ShapeList[0] as Line).Y1 = (preloads[0]).Y;
@@ -117,9 +121,9 @@ namespace ParatiePlus.Drawing.Figure {
                 double zPoint = (((ModelObject as TieBack).ElevationOnWall).Value.Value);
                 double deltaZ = (((ModelObject as TieBack).Z).Value.Value) - zPoint;
                 double deltaX = 0;
-                // The tangent test uses the raw angle value while the division uses ToRadiant;
-                // with a 0 angle deltaX stays 0 and the dashed line collapses to a point.
-                if (Math.Tan((((ModelObject as TieBack).Angle).Value.Value)) != 0) {
+                // With a horizontal angle (a multiple of 180 degrees) deltaX stays 0 and the
+                // dashed line collapses to a point.
+                if ((((ModelObject as TieBack).Angle).Value.Value) % 180 != 0) {
                     deltaX = deltaZ / Math.Tan((((ModelObject as TieBack).Angle).ToRadiant()));
                 } 
                 double xPoint = ((ModelObject as TieBack).X).Value.Value - deltaX;
