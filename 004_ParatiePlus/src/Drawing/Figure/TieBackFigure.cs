@@ -200,8 +200,7 @@ namespace ParatiePlus.Drawing.Figure
         (ShapeList[1] as Polyline).Points.Add(pi);
       }
 
-      // Both the flag and a non-null waler are required; otherwise the waler shape keeps its
-      // previous points.
+      // Both the flag and a non-null waler are required; otherwise the waler shape is cleared.
       if (tieBack.HasWaler && tieBack.Waler != null)
       {
         (ShapeList[5] as Polyline).Points =
@@ -209,6 +208,10 @@ namespace ParatiePlus.Drawing.Figure
         (ShapeList[5] as Polyline).Fill = new SolidColorBrush(Colors.Gray);
         // Called again because the waler shape may need a different set of bar shapes.
         WalerPoints.addBarShapes(this, shapeCount);
+      }
+      else
+      {
+        (ShapeList[5] as Polyline).Points = new PointCollection();
       }
 
       for (int i = shapeCount; i < ShapeList.Count; i++)
