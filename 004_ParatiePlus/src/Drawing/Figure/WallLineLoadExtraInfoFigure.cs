@@ -93,11 +93,11 @@ namespace ParatiePlus.Drawing.Figure
         public override void Recalculate()
         {
             PhysicalLength x = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-            double? value = ((PhysicalBase)(this.ModelObject as WallLineLoad).Px).Value;
+            double? value = ((PhysicalBase)(this.ModelObject as WallLineLoad).Px)?.Value;
             // Side factor from the sign of Px: a load of zero or more gives -1, a negative load
-            // gives +1, so the label sits on the side the arrow points from. Px must hold a value
-            // here, because an empty value throws before the null checks further down.
-            int num = ((value.Value >= 0.0) ? (-1) : 1);
+            // gives +1, so the label sits on the side the arrow points from. A missing or empty
+            // Px counts as zero.
+            int num = ((value.GetValueOrDefault() >= 0.0) ? (-1) : 1);
             string str = "\n";
             double widthFigure = this.DrawingObject.WidthFigure;
             value = ((PhysicalBase)x).Value;
