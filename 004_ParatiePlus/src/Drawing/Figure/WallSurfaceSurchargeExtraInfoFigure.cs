@@ -87,7 +87,7 @@ namespace ParatiePlus.Drawing.Figure
             Dictionary<WallSurcharge, Dictionary<Stage, WallSurchargeStageDependentData>> multipV = ParatiePlus.Util.ServiceLocator.ApplicationService.CurrentStage.Parent.StageWallSurchargeDependentDataDictionary;
             double multiplierTop = 1;
             // Missing stage data leaves the multiplier at 1 for the sign and width setup. The
-            // label text below reads the multiplier without this guard.
+            // label text below also shows 1 when the stage data is missing.
             try { multiplierTop = multipV[ws][ServiceLocator.ApplicationService.CurrentStage].Multiplier.Value.Value; }
             catch { }
 
@@ -110,7 +110,13 @@ namespace ParatiePlus.Drawing.Figure
             Point pointHeadXDown = this.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(leftX + width), bottomY));
 
             //Show Extra-info
-            string multiplierString = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)Stage.Parent.StageWallSurchargeDependentDataDictionary[ws][Stage].Multiplier);
+            string multiplierString = "1";
+            Dictionary<Stage, WallSurchargeStageDependentData> stageDataDictionary;
+            WallSurchargeStageDependentData stageData;
+            if (Stage.Parent.StageWallSurchargeDependentDataDictionary.TryGetValue(ws, out stageDataDictionary) && stageDataDictionary.TryGetValue(Stage, out stageData))
+            {
+                multiplierString = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)stageData.Multiplier);
+            }
             string label = ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string condition = ws.IsConnectedToSlaveNode ? " (slave)" : "";
             this.TextTop.Content = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)topVal) + " * " + multiplierString + " " + label + condition;
