@@ -520,6 +520,12 @@ namespace ParatiePlus.Drawing.Figure
 
 
 
+                else
+                {
+                    (ShapeList[0] as Polyline).Points = new PointCollection();
+                    (ShapeList[7] as Path).Data = null;
+                }
+
                 // Right-wall lining of a Middle part, drawn into ShapeList[1] and ShapeList[8]
                 // with the *_2 values filled by SetZBalanceGeometryForMiddleRight_2.
                 if (StartX_2 != null)
@@ -616,6 +622,12 @@ namespace ParatiePlus.Drawing.Figure
                     group2.Figures = pathFigureCollection2;
                     (ShapeList[8] as Path).Fill = null;
                     (ShapeList[8] as Path).Data = group2;
+                }
+
+                else
+                {
+                    (ShapeList[1] as Polyline).Points = new PointCollection();
+                    (ShapeList[8] as Path).Data = null;
                 }
 
                 #region Ok
