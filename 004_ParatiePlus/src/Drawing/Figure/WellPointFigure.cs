@@ -135,6 +135,7 @@ namespace ParatiePlus.Drawing.Figure
             (ShapeList[0] as Polyline).Points = new PointCollection();
             (MouseEventShape as Polyline).Points = new PointCollection();
             (ShapeList[2] as Polyline).Points = new PointCollection();
+            (ShapeList[1] as Polygon).Points = new PointCollection();
             (ShapeList[3] as System.Windows.Shapes.Ellipse).Visibility = System.Windows.Visibility.Hidden;
             //When get Well point object from DB, Well point hold parent model object informations(Model object is abstract object)
             if (((ParatiePlusModel.Model.ModelObject.WellPoint)ModelObject).IsWellPoint) //is well Point
