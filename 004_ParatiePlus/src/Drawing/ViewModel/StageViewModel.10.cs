@@ -56,28 +56,30 @@ namespace ParatiePlus.Drawing.ViewModel
                                             }
                                         }
                                     }
-
-                                    // The right marker has the same requirements as the left,
-                                    // checked against the right entry and the right wall.
-                                    if (_stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_efactor != null &&
-                                        _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_ufactor != null &&
-                                        _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_efactor != null &&
-                                        _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_ufactor != null &&
-                                        _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.Zred != null)
-                                    {
-                                        if (_stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_efactor.Value != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_ufactor.Value != null &&
-                                        _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_efactor.Value != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_ufactor.Value != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.Zred.Value != null)
-                                        {
-                                            if (_stage.Parent.WallRight != null && _stage.Parent.WallRight.IsEnabled)
-                                            {
-                                                DredDO ttDO = new DredDO(_geometryInfo, ZcutCanvas, ZcutSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, ExtraInfoCanvas, _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight, _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage], _stage, true);
-                                                DredDOList.Add(ttDO);
-                                            }
-                                        }
-                                    }
                                 }
                             }
                         }
+                    }
+                }
+            }
+
+            // The right marker has the same requirements as the left,
+            // checked against an active right entry and the right wall.
+            if (_stage.Parent.AnalysisProperty != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData.ContainsKey(_stage) &&
+                _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.Active &&
+                _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_efactor != null &&
+                _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_ufactor != null &&
+                _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_efactor != null &&
+                _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_ufactor != null &&
+                _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.Zred != null)
+            {
+                if (_stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_efactor.Value != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.D_ufactor.Value != null &&
+                _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_efactor.Value != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.U_ufactor.Value != null && _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight.Zred.Value != null)
+                {
+                    if (_stage.Parent.WallRight != null && _stage.Parent.WallRight.IsEnabled)
+                    {
+                        DredDO ttDO = new DredDO(_geometryInfo, ZcutCanvas, ZcutSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, ExtraInfoCanvas, _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage].DredRight, _stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[_stage], _stage, true);
+                        DredDOList.Add(ttDO);
                     }
                 }
             }
