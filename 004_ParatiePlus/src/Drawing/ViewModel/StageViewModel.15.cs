@@ -473,8 +473,8 @@ namespace ParatiePlus.Drawing.ViewModel
                             List<XValuePair> tmpZList = paratieSlabResult.GetShearEnvelopeRight(slab.Id);
                             List<XValuePair> tmpZListSlave = paratieSlabResult.GetShearEnvelopeLeft(slab.Id);
 
-                            // The unit comes from the beam result service, not from the slab one.
-                            string uom = paratieStageResult.GetShearUom();
+                            // The unit comes from the beam result service when it exists, else from the slab one.
+                            string uom = paratieStageResult != null ? paratieStageResult.GetShearUom() : paratieSlabResult.GetShearUom();
 
                             if (tmpZList != null && tmpZList.Count == 0)
                             {
