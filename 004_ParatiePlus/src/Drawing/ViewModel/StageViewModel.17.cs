@@ -197,9 +197,9 @@ namespace ParatiePlus.Drawing.ViewModel
                     
                     if (zVP != null)
                     {
-                        // Unlike the other comparisons, the result value is taken with its sign,
-                        // so a negative maximum leaves maxValue unchanged.
-                        maxValue = Math.Max(maxValue, zVP.Value);
+                        // As in the other comparisons, the result value is taken as an absolute
+                        // value, so a negative maximum counts by its size.
+                        maxValue = Math.Max(maxValue, Math.Abs(zVP.Value));
                     }
 
                     if (caverResultService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_CAVER))
