@@ -586,6 +586,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                     _graphicOptions);
 
                                 ResultOneLegMomentDOList.Add(resOneLegMomDO);
+                                combElemIdResOlmDOdictionary.Add(cwe.Id, resOneLegMomDO);
                             }
 
                         } // end foreach cwe
