@@ -104,7 +104,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                             ZValuePair zValuePair;
                                             // When a point carries more than one shear ratio, the
                                             // second entry is plotted. Otherwise the first entry
-                                            // is plotted.
+                                            // is plotted, if there is one.
                                             if (item.Value.RatioShearList.Count > 1)
                                             {
                                                 zValuePair = new ZValuePair(item.Z, item.Value.RatioShearList[1].ShearDir3
@@ -118,7 +118,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                                 }
                                             }
 
-                                            else
+                                            else if (item.Value.RatioShearList.Count != 0)
                                             {
                                                 zValuePair = new ZValuePair(item.Z, item.Value.RatioShearList[0].ShearDir3
                                                 , item.Value.RatioShearList[0].Report);
