@@ -72,7 +72,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
           var steelWorldResultService = ServiceLocator.VerificationService.GetSteelWorldResultService(_stage.Parent, designAssumption);
 
-          if (baseWallElements != null)
+          if (baseWallElements != null && null != steelWorldResultService)
           {
             foreach (BaseWallElement baseWallElement in baseWallElements)
             {
@@ -240,7 +240,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
           var steelWorldResultService = ServiceLocator.VerificationService.GetSteelWorldResultService(_stage.Parent, designAssumption);
 
-          if (baseWallElements != null)
+          if (baseWallElements != null && null != steelWorldResultService)
           {
             foreach (BaseWallElement baseWallElement in baseWallElements)
             {
