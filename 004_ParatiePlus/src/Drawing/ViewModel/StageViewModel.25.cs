@@ -325,7 +325,8 @@ namespace ParatiePlus.Drawing.ViewModel
                 stackPanel.Children.Add(spazio2);
 
                 // messaggio relativo a TSF, se presente
-                string message = ServiceLocator.VerificationService.StirrupsMessage(_stage.Parent.Id, ServiceLocator.ApplicationService.CurrentDesignAssumption.Id);
+                DesignAssumption stirrupsDesignAssumption = _currentDesignAssumption ?? ServiceLocator.ApplicationService.CurrentDesignAssumption;
+                string message = stirrupsDesignAssumption != null ? ServiceLocator.VerificationService.StirrupsMessage(_stage.Parent.Id, stirrupsDesignAssumption.Id) : string.Empty;
                 // An empty message adds no warning line, but the blank separator above is still
                 // added.
                 if (message != string.Empty)
