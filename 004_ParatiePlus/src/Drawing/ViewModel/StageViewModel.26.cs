@@ -88,7 +88,7 @@ namespace ParatiePlus.Drawing.ViewModel
         {
             // The stage counts as selected when it is the earthquake stage chosen for either side.
             // This lets it show seismic wall elements even when it is not the last stage.
-            bool isThereStageIdSelected = _stage.Parent.SeismicOptions.LeftEarthquakeStageId == _stage.Id || _stage.Parent.SeismicOptions.RightEarthquakeStageId == _stage.Id;
+            bool isThereStageIdSelected = _stage.Parent.SeismicOptions != null && (_stage.Parent.SeismicOptions.LeftEarthquakeStageId == _stage.Id || _stage.Parent.SeismicOptions.RightEarthquakeStageId == _stage.Id);
 
             // The list is replaced with a new empty one on every call, so a stage that fails the
             // checks ends with an empty list rather than null.
