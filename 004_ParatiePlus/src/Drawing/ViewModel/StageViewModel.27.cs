@@ -505,7 +505,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 return;
             }
 
-            logger.Info("--->InitView<--- for stage <" + Stage.Name + ">");
+            logger.Info("--->InitView<--- for stage <" + Stage?.Name + ">");
 
             // The old figures must be destroyed before new ones are created. Otherwise shapes
             // would pile up on the canvases and the DO lists would keep stale entries.
