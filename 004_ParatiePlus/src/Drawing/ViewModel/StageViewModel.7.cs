@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using GuiLabs.Undo;
 using OxyPlot;
 using OxyPlot.Wpf;
@@ -514,11 +515,10 @@ namespace ParatiePlus.Drawing.ViewModel
 
                 transferObject.PolylinePointGrids = new List<PointGrid>();
 
-                // Each grid cell is one tenth of the signed X span between the first and last
-                // clicked points. For example, points from X=0 to X=20 give cells 2 wide and 2
-                // high. This value can be zero or negative when those X values are equal or
-                // reversed.
-                PhysicalLength dist = new PhysicalLength((ClickedPointsForCustomSlopeSurface[ClickedPointsForCustomSlopeSurface.Count - 1].X.Value.Value - ClickedPointsForCustomSlopeSurface[0].X.Value.Value) / 10);
+                // Each grid cell is one tenth of the X span covered by the clicked points. For
+                // example, points from X=0 to X=20 give cells 2 wide and 2 high, whatever order
+                // they were clicked in.
+                PhysicalLength dist = new PhysicalLength((ClickedPointsForCustomSlopeSurface.Max(p => p.X.Value.Value) - ClickedPointsForCustomSlopeSurface.Min(p => p.X.Value.Value)) / 10);
 
                 foreach (PointXZ p in ClickedPointsForCustomSlopeSurface)
                 {
