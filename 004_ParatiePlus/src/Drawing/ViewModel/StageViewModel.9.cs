@@ -263,7 +263,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                                                                                        ServiceLocator.ApplicationService.CurrentDesignAssumption, true);
                                         WaterTableDOList.Add(waterTableSeepageDO_LeftSIdeLeft);
 
-                                        ServiceLocator.FiltrationService.GetPressuresOnWall(Stage.Parent.WallLeft, Stage, true);
+                                        ServiceLocator.FiltrationService.GetPressuresOnWall(Stage.Parent.WallLeft, Stage, false);
                                         var waterTableSeepageDO_LeftSideRight = new WaterTableSeepageDO(_geometryInfo, WaterCanvas, WaterSensitiveCanvas, EditCanvas,
                                                                                                         OverlayedInfoCanvas, water, Stage.Parent.WallLeft, Stage,
                                                                                                         ServiceLocator.ApplicationService.CurrentDesignAssumption, false);
