@@ -418,7 +418,7 @@ namespace ParatiePlus.Drawing.ViewModel
                     Building3DSensitiveCanvas = _view.Building3DSensitiveCanvas;
                     AnalysisStratigraphySensitiveCanvas = _view.AnalysisStratigraphySensitiveCanvas;
                     AnalysisTopLineSensitiveCanvas = _view.AnalysisTopLineSensitiveCanvas;
-                    ResultSensitiveCanvas = _view.WallSurchargeSensitiveCanvas;
+                    ResultSensitiveCanvas = _view.ResultSensitiveCanvas;
                     BoundaryConditionsSensitiveCanvas = _view.BoundaryConditionsSensitiveCanvas;
                     ExtraInfoCanvas = _view.ExtraInfoCanvas;
                     EditCanvas = _view.EditCanvas;
