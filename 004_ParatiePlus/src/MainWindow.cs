@@ -71,9 +71,9 @@ namespace ParatiePlus
             {
                 string caption = ParatiePlusLocalization.GlobalRes.ClosingNotSaved_Caption;
                 MessageBoxResult dialogResult = MessageBox.Show(ParatiePlusLocalization.GlobalRes.ClosingNotSaved_Message, caption, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
-                // Only "No" keeps the window open. "Yes" and "Cancel" both let it close, and
+                // Only "No" lets the window close. "Yes" and "Cancel" both keep it open, and
                 // nothing is saved here.
-                if (dialogResult == MessageBoxResult.No)
+                if (dialogResult != MessageBoxResult.No)
                 {
                     e.Cancel = true;
                     closeApp = false;
