@@ -111,7 +111,7 @@ namespace ParatiePlus.Service.Core.Impl
             int b = 1;
             string testo = string.Empty;
 
-            while (a < msg.Length - 1)
+            while (a < msg.Length && b < msg.Length)
             {
 
                 // A line ends at a '\n' or at the last character. For "ab\ncd", b stops at 2 and
@@ -170,7 +170,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                     // The next line starts just past the break. b starts one character further on
                     // because the character at a is never checked as a break.
-                    a = b + 1; b = a + 1;
+                    a = b + 1; b = Math.Min(a + 1, msg.Length - 1);
                 }
                 else
                     b++;
@@ -233,7 +233,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             try
             {
-                System.Drawing.Image img = System.Drawing.Image.FromFile(@"SCREENSHOT.jpg");
+                using System.Drawing.Image img = System.Drawing.Image.FromFile(@"SCREENSHOT.jpg");
                 System.Drawing.Rectangle MarginBounds = e.MarginBounds;
                 // Whichever side is relatively longer fills the margin box, and the other side
                 // shrinks. For a 1200x600 image in 600x800 margins, 2 > 0.75, so the height
