@@ -344,22 +344,23 @@ namespace ParatiePlus.Service.Core.Impl
                     int designAssumptionID = tuple.Item1;
                     int stageID = tuple.Item2;
 
-                    // A pair is added once for every section that lacks it. With more than one
-                    // section, a single pair can therefore appear several times in tuplesToRemove.
+                    // A pair is added once, at the first section that lacks it, so it appears at
+                    // most once in tuplesToRemove.
                     foreach (DesignSection designSection in p.DesignSectionList)
                     {
                         if (designSection.StageList.Count(s => s.Id == stageID) != 0 && designSection.DesignAssumptionList.Count(d => d.Id == designAssumptionID) != 0)
                             continue;
 
                         tuplesToRemove.Add(tuple);
+                        break;
                     }
                 }
             }
 
             if (tuplesToRemove.Count > 0)
             {
-                // Compares counts rather than contents. Because of duplicates, the count can match
-                // even when some pairs are still valid.
+                // Compares counts rather than contents. Each pair is listed at most once, so the
+                // counts match only when no pair is still valid.
                 if (tuplesToRemove.Count == _designAssumptionIdAndStageIdForEnvelope.Count)
                 {
                     _designAssumptionIdAndStageIdForEnvelope = null;
