@@ -938,7 +938,7 @@ namespace ParatiePlus.Service.Core.Impl
             get
             {
                 // Reads from the current-user hive under the same key name that RegKey chooses.
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey(RegKey);
+                RegistryKey rk = Registry.CurrentUser.OpenSubKey(RegKey, true);
                 String value = rk.GetValue(RegistryKeyValue_UserConfigPath) as String;
                 // When no value is stored, this falls back to UserData\Config, but only if that
                 // folder already exists, and writes it back so later reads find it. Otherwise the
