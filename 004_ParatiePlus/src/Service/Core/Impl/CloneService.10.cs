@@ -8,8 +8,8 @@ namespace ParatiePlus.Service.Core.Impl;
 public partial class CloneService : ICloneService {
     /// <summary>
     /// Every physical quantity is copied into a new instance, and a null one becomes zero, so the
-    /// copy never shares a quantity object with the source. Wall and the limit fields are assigned
-    /// as they stand, not remapped through wallMapping.
+    /// copy never shares a quantity object with the source. Wall is remapped through wallMapping
+    /// when its clone is registered there; the limit fields are assigned as they stand.
     /// </summary>
     public SurfaceSurcharge CloneSurfaceSurcharge(SurfaceSurcharge surfaceSurcharge) {
         var newSurfaceSurcharge = new SurfaceSurcharge(GuidGenerator.GenerateNewGuid()) {
@@ -22,7 +22,7 @@ public partial class CloneService : ICloneService {
               EndPressure = surfaceSurcharge.EndPressure != null ? new PhysicalPressure(surfaceSurcharge.EndPressure.Value) : new PhysicalPressure(0),
               Resultant = surfaceSurcharge.Resultant != null ? new PhysicalLoad(surfaceSurcharge.Resultant.Value) : new PhysicalLoad(0),
               IsLiveLoad = surfaceSurcharge.IsLiveLoad,
-              Wall = surfaceSurcharge.Wall,
+              Wall = surfaceSurcharge.Wall != null && wallMapping.ContainsKey(surfaceSurcharge.Wall) ? wallMapping[surfaceSurcharge.Wall] : surfaceSurcharge.Wall,
               PlaceAnyWay = surfaceSurcharge.PlaceAnyWay,
               Concentrated = surfaceSurcharge.Concentrated,
               RightLimit = surfaceSurcharge.RightLimit,
