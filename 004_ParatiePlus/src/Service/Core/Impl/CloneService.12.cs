@@ -337,7 +337,7 @@ public partial class CloneService : ICloneService
             data.Multiplier = new PhysicalPure(1);
         }
         else
-            newData.Multiplier = data.Multiplier;
+            newData.Multiplier = data.Multiplier.Value != null ? new PhysicalPure(data.Multiplier.Value.Value) : new PhysicalPure();
 
         return newData;
     }
