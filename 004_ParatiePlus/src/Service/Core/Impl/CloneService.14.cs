@@ -52,13 +52,14 @@ public partial class CloneService : ICloneService
         // A null point list stays null on the copy instead of becoming an empty list.
         if (areaLoad3D.PointList_XY != null)
         {
-            // The list is new, but each pair reuses the same PhysicalLength key and value objects
-            // as the source, so those coordinates are shared with it.
+            // The list is new, and each pair's key and value are rebuilt from their Value, so no
+            // coordinate is shared with the source; a null coordinate stays null.
             cloned.PointList_XY = new List<KeyValuePair<PhysicalLength, PhysicalLength>>();
             foreach (KeyValuePair<PhysicalLength, PhysicalLength> coord in areaLoad3D.PointList_XY)
             {
                 cloned.PointList_XY.Add(new KeyValuePair<PhysicalLength, PhysicalLength>(
-                    coord.Key, coord.Value));
+                    coord.Key != null ? new PhysicalLength(coord.Key.Value) : null,
+                    coord.Value != null ? new PhysicalLength(coord.Value.Value) : null));
             }
         }
 
