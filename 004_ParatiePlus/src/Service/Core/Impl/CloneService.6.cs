@@ -311,6 +311,17 @@ namespace ParatiePlus.Service.Core.Impl
                 cloned.SecondWall = wallMapping[strut.SecondWall];
             }
 
+            // The strut is registered before its walers are cloned, so a waler that points back
+            // at this strut resolves to this copy through strutMapping.
+            if (!strutMapping.ContainsKey(strut))
+            {
+                strutMapping.Add(strut, cloned);
+            }
+            else
+            {
+                strutMapping[strut] = cloned;
+            }
+
             if (strut.Waler == null)
             {
                 cloned.Waler = null;
@@ -321,8 +332,8 @@ namespace ParatiePlus.Service.Core.Impl
             }
             else
             {
-                // CloneWaler resolves this strut through strutMapping, which is not yet filled for
-                // this strut. It throws unless an earlier clone of the strut left an entry.
+                // CloneWaler resolves this strut through strutMapping, which is already filled
+                // above.
                 cloned.Waler = CloneWaler(strut.Waler);
             }
 
@@ -339,9 +350,8 @@ namespace ParatiePlus.Service.Core.Impl
                 cloned.SecondWaler = CloneWaler(strut.SecondWaler);
             }
 
-            // The strut is registered only after its walers are cloned. A waler that points back
-            // at this strut therefore needs an earlier entry in strutMapping, or its lookup
-            // throws. A repeated clone replaces the earlier entry.
+            // The strut was already registered before its walers were cloned. A repeated clone
+            // replaces the earlier entry.
             if (!strutMapping.ContainsKey(strut))
             {
                 strutMapping.Add(strut, cloned);
