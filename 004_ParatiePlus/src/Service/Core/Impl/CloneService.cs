@@ -285,12 +285,10 @@ namespace ParatiePlus.Service.Core.Impl
             } while (found);
             cloned.Name = designSectionName;
 
-            // Writes the hash codes of each stage/soil-layer pair to "myfile.txt" in the current
-            // working directory, and overwrites that file on every call.
-            using (System.IO.StreamWriter file = new System.IO.StreamWriter("myfile.txt"))
+            // Logs the hash codes of each stage/soil-layer pair at debug level.
             {
                 foreach (var kvp in cloned.StageSoilLayerStageDependentData)
-                    file.WriteLine("[{0} {1}]", kvp.Key.GetHashCode(), kvp.Value.GetHashCode());
+                    logger.DebugFormat("[{0} {1}]", kvp.Key.GetHashCode(), kvp.Value.GetHashCode());
             }
 
             return cloned;
