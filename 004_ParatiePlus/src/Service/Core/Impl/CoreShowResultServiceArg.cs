@@ -108,8 +108,8 @@ public class ViewInfo : ViewInfoByResultType {
     public void RemoveMissingElements(ParatieAnalysis.Result.ResultType type, List<int> elementIds) {
         if (_dictionary.ContainsKey(type)) {
             // Count and ValueAt(i).Count are read again on each pass, so removing inside the loop
-            // shortens the bound. The key that slides into slot j after a removal is then skipped
-            // and never checked.
+            // shortens the bound. The index steps back after a removal, so the key that slides
+            // into slot j is checked next.
             for (int i = 0; i < GetByType(type).Count; i++) {
                 for (int j = 0; j < GetByType(type).ValueAt(i).Count; j++) {
                     int key = GetByType(type).ValueAt(i).KeyAt(j);
@@ -118,6 +118,7 @@ public class ViewInfo : ViewInfoByResultType {
                         // element entry. Removing entries changes the positions that KeyAt and
                         // ValueAt return for later indexes.
                         GetByType(type).ValueAt(i).Remove(key);
+                        j--;
                     }
                 }
             }
