@@ -27,7 +27,7 @@ public static class ExtensionMethods
 
         using (MemoryStream ms = new MemoryStream())
         {
-            using (XmlDictionaryWriter writer = XmlDictionaryWriter.CreateBinaryWriter(ms))
+            using (XmlDictionaryWriter writer = XmlDictionaryWriter.CreateBinaryWriter(ms, null, null, false))
             {
                 ser.WriteObject(writer, obj);
                 writer.Flush();
