@@ -59,8 +59,8 @@ namespace ParatiePlus.Service.Core.Impl
             if (activeStage != null && activeStage.Parent.WallLeft != null && activeStage.Parent.WallLeft.IsEnabled)
             {
                 // Places the footing halfway between XMin and the left wall's X, e.g. XMin 4 and
-                // wall X 10 give -3. With no active stage or no enabled left wall it stays at 0.
-                xPos = (activeStage.Parent.XMin.Value.Value - activeStage.Parent.WallLeft.X.Value.Value) / 2.0;
+                // wall X 10 give 7. With no active stage or no enabled left wall it stays at 0.
+                xPos = (activeStage.Parent.XMin.Value.Value + activeStage.Parent.WallLeft.X.Value.Value) / 2.0;
             }
             footing3D.Angle = new PhysicalAngle(0.0);
             footing3D.Force_P = new PhysicalForce(0.0);
