@@ -503,8 +503,8 @@ namespace ParatiePlus.Service.Core.Impl
             l.Text = "Element " + geopile.Name;
             l.Text += "\n1 " + GlobalRes.At + NumericUtils.PrintFormat(geopile.HorizontalSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             l.Text += "\n Capacity=" + NumericUtils.PrintFormat(geopile.PileCapacity) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            // Section must be set, because its name is read here.
-            l.Text += "\n Section=" + geopile.Section.Name + " Efficiency=" + NumericUtils.PrintFormat(geopile.Efficiency);
+            // The section name is read here and stays blank when no section is set.
+            l.Text += "\n Section=" + geopile.Section?.Name + " Efficiency=" + NumericUtils.PrintFormat(geopile.Efficiency);
             // The anchor is looked up in the current stage only, so the label can differ between
             // stages.
             TieBack tb = ServiceLocator.GeopileService.GetAttachedTieBack(geopile);
