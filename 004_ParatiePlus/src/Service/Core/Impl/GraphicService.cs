@@ -156,9 +156,9 @@ namespace ParatiePlus.Service.Core.Impl
                 using (drawingContext)
                 {
                     drawingContext.PushTransform(new ScaleTransform(scale, scale));
-                    // The rectangle is given in render units and then scaled again by the pushed
+                    // The rectangle is given in element units and scaled by the pushed
                     // transform, and it is trimmed by 10 units.
-                    drawingContext.DrawRectangle(sourceBrush, null, new Rect(new Point(0, 0), new Point(renderWidth - 10, renderHeight - 10)));
+                    drawingContext.DrawRectangle(sourceBrush, null, new Rect(new Point(0, 0), new Point(actualWidth - 10, actualHeight - 10)));
                 }
                     renderTarget.Render(drawingVisual);
 
@@ -193,8 +193,8 @@ namespace ParatiePlus.Service.Core.Impl
             byte[] _imageArray = null;
             Dispatcher.CurrentDispatcher.Invoke(() =>
             {
-                double actualHeight = width;
-                double actualWidth = height;
+                double actualHeight = height;
+                double actualWidth = width;
 
                 double renderHeight = actualHeight * scale;
                 double renderWidth = actualWidth * scale;
@@ -215,7 +215,7 @@ namespace ParatiePlus.Service.Core.Impl
                 using (drawingContext)
                 {
                     drawingContext.PushTransform(new ScaleTransform(scale, scale));
-                    drawingContext.DrawRectangle(sourceBrush, null, new Rect(new Point(0, 0), new Point(renderWidth - 10, renderHeight - 10)));
+                    drawingContext.DrawRectangle(sourceBrush, null, new Rect(new Point(0, 0), new Point(actualWidth - 10, actualHeight - 10)));
                 }
                 renderTarget.Render(drawingVisual);
 
@@ -233,7 +233,7 @@ namespace ParatiePlus.Service.Core.Impl
                     System.Windows.Clipboard.SetImage(renderTarget);
                 }
             });
-            // Reports centimetres built from the swapped dimensions.
+            // Reports centimetres built from the requested dimensions.
             imageHeight = height_intern;
             imageWidth = width_intern;
             // END SCREENSHOT
