@@ -35,6 +35,7 @@ namespace ParatiePlus.Service.Core.Impl
             WeakReferenceMessenger.Default.Register<Event.Event<CombinedWallElement>>(this, CWallEventHandler);
             WeakReferenceMessenger.Default.Register<Event.Event<SlipRestraint>>(this, CslipEventHandler); 
             WeakReferenceMessenger.Default.Register<Event.Event<Geogrid>>(this, GeogridEventHandler);
+            WeakReferenceMessenger.Default.Register<Event.Event<Geopile>>(this, GeopileEventHandler);
         }
 
         #endregion Construct
