@@ -653,7 +653,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                         // The unit system read from the file is the source of the conversion, and
                         // the current environment unit system is the target.
-                        AlignSoilListToCurrentUom(soilUom);
+                        UomChangeManager.ChangeSoilListUom(soilList, soilUom, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                     }
                 }
             }
