@@ -186,8 +186,8 @@ namespace ParatiePlus.Service.Core.Impl
             ComplexStratigraphies.HorizontalLayers = false;
 
             // The complex set indexes soils 0 to 3, so it needs at least four soils in SoilList.
-            // The Count > 0 check alone does not ensure that.
-            if (_project.SoilList.Count > 0)
+            // The check below ensures that.
+            if (_project.SoilList.Count > 3)
             {
                 SoilLayer soilLayer4 = new SoilLayer();
                 soilLayer4.Id = GuidGenerator.GenerateNewGuid();
@@ -324,7 +324,7 @@ namespace ParatiePlus.Service.Core.Impl
             ComplexStratigraphies.Name = "Complex Stratigraphy";
             ComplexStratigraphies.HorizontalLayers = false;
 
-            if (_project.SoilList.Count > 0)
+            if (_project.SoilList.Count > 3)
             {
                 SoilLayer soilLayer4 = new SoilLayer();
                 soilLayer4.Id = GuidGenerator.GenerateNewGuid();
