@@ -227,38 +227,38 @@ namespace ParatiePlus.Service.Core.Impl
             // When a project list is null, nothing is appended for that material kind.
             if (this._project.SteelMaterialList != null)
                 this._project.SteelMaterialList.AddRange(steelMaterialCatalogTO.Materials);
-            // The conversion runs over every material in the project list after the append, not
-            // only over the entries just read.
+            // The conversion runs only over the entries just read, not over the materials already
+            // in the project list.
             if (steelMaterialCatalogTO.Materials.Count > 0 && Model.Environment.CurrentUomSystem != steelMaterialCatalogTO.Uom)
-                foreach (SteelMaterial steel in this._project.SteelMaterialList)
+                foreach (SteelMaterial steel in steelMaterialCatalogTO.Materials)
                     UomChangeManager.ChangeProjectUom(steel, steelMaterialCatalogTO.Uom, Model.Environment.CurrentUomSystem);
 
             ConcreteMaterialCatalogTO concreteMaterialCatalogTO = ReadConcreteMaterialsFavoritesFile(ServiceLocator.ApplicationService.ConcreteMaterialFavoritesFilePath);
             if (this._project.ConcreteMaterialList != null)
                 this._project.ConcreteMaterialList.AddRange(concreteMaterialCatalogTO.Materials);
             if (concreteMaterialCatalogTO.Materials.Count > 0 && Model.Environment.CurrentUomSystem != concreteMaterialCatalogTO.Uom)
-                foreach (ConcreteMaterial concrete in this._project.ConcreteMaterialList)
+                foreach (ConcreteMaterial concrete in concreteMaterialCatalogTO.Materials)
                     UomChangeManager.ChangeProjectUom(concrete, concreteMaterialCatalogTO.Uom, Model.Environment.CurrentUomSystem);
 
             SteelRebarMaterialCatalogTO steelRebarMaterialCatalogTO = ReadSteelRebarMaterialsFavoritesFile(ServiceLocator.ApplicationService.SteelRebarMaterialFavoritesFilePath);
             if (this._project.SteelRebarMaterialList != null)
                 this._project.SteelRebarMaterialList.AddRange(steelRebarMaterialCatalogTO.Materials);
             if (steelRebarMaterialCatalogTO.Materials.Count > 0 && Model.Environment.CurrentUomSystem != steelRebarMaterialCatalogTO.Uom)
-                foreach (SteelRebarMaterial steelRebar in this._project.SteelRebarMaterialList)
+                foreach (SteelRebarMaterial steelRebar in steelRebarMaterialCatalogTO.Materials)
                     UomChangeManager.ChangeProjectUom(steelRebar, steelRebarMaterialCatalogTO.Uom, Model.Environment.CurrentUomSystem);
 
             WoodMaterialCatalogTO woodMaterialCatalogTO = ReadWoodMaterialsFavoritesFile(ServiceLocator.ApplicationService.WoodMaterialFavoritesFilePath);
             if (this._project.WoodMaterialList != null)
                 this._project.WoodMaterialList.AddRange(woodMaterialCatalogTO.Materials);
             if (woodMaterialCatalogTO.Materials.Count > 0 && Model.Environment.CurrentUomSystem != woodMaterialCatalogTO.Uom)
-                foreach (WoodMaterial rebar in this._project.WoodMaterialList)
+                foreach (WoodMaterial rebar in woodMaterialCatalogTO.Materials)
                     UomChangeManager.ChangeProjectUom(rebar, woodMaterialCatalogTO.Uom, Model.Environment.CurrentUomSystem);
 
             UserMaterialCatalogTO userMaterialCatalogTO = ReadUserMaterialsFavoritesFile(ServiceLocator.ApplicationService.UserMaterialFavoritesFilePath);
             if (this._project.UserMaterialList != null)
                 this._project.UserMaterialList.AddRange(userMaterialCatalogTO.Materials);
             if (userMaterialCatalogTO.Materials.Count > 0 && Model.Environment.CurrentUomSystem != userMaterialCatalogTO.Uom)
-                foreach (UserMaterial material in this._project.UserMaterialList)
+                foreach (UserMaterial material in userMaterialCatalogTO.Materials)
                     UomChangeManager.ChangeProjectUom(material, userMaterialCatalogTO.Uom, Model.Environment.CurrentUomSystem);
         }  //AddMaterialsFavoritesFile
 
