@@ -254,6 +254,8 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     System.Windows.MessageBox.Show(GlobalRes.OpenFileError_Message + " _proj",
                     GlobalRes.OpenFileError_Caption, MessageBoxButton.OK, MessageBoxImage.Error);
+                    Directory.Delete(all_produced_files_temp_path, true);
+                    return;
                 }
 
                 // VSP results
@@ -564,7 +566,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             TieBack tb = structuralElement as TieBack;
                             instance = typeof(TieBack);
-                            if (tb.Waler.Id == item.Id)
+                            if (tb.Waler != null && tb.Waler.Id == item.Id)
                             {
                                 if (dsec.StageTieBackDependentDataDictionary.ContainsKey(tb))
                                 {
@@ -612,7 +614,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             Spring sp = structuralElement as Spring;
                             instance = typeof(Spring);
-                            if (sp.Waler.Id == item.Id)
+                            if (sp.Waler != null && sp.Waler.Id == item.Id)
                             {
                                 if (dsec.StageSpringDependentDataDictionary.ContainsKey(sp))
                                 {
@@ -629,7 +631,7 @@ namespace ParatiePlus.Service.Core.Impl
                         {
                             Raker rk = structuralElement as Raker;
                             instance = typeof(Raker);
-                            if (rk.Waler.Id == item.Id)
+                            if (rk.Waler != null && rk.Waler.Id == item.Id)
                             {
                                 if (dsec.StageRakerDependentDataDictionary.ContainsKey(rk))
                                 {
