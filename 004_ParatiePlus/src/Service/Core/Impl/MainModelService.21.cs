@@ -223,9 +223,9 @@ namespace ParatiePlus.Service.Core.Impl
                     // catalog diameters. For example, with a max step of 0.20 and a catalog
                     // diameter of 0.008, the new step is 0.216. The existing steps are read in the
                     // project unit while the diameter is in catalog units, and the result is then
-                    // treated as metres below. Every existing stirrup must have a Step with a
-                    // value, or this throws.
-                    dalt = longitReinf.ShearReinforcementsList.Max(x => x.Step.Value.Value) + (2 * _rebarDiameterCatalogForEU.RebarDiameters[0].Diameter.Value.Value);
+                    // converted from the project unit to metres for the conversion below. Every
+                    // existing stirrup must have a Step with a value, or this throws.
+                    dalt = UomSystem.Convert(new PhysicalLength(longitReinf.ShearReinforcementsList.Max(x => x.Step.Value.Value) + (2 * _rebarDiameterCatalogForEU.RebarDiameters[0].Diameter.Value.Value)), _project.ProjectUom, UomSystemEnum.M_KN_S_K).Value;
                 }
 
 
