@@ -65,23 +65,24 @@ namespace ParatiePlus.Service.Core.Impl
             int otherLayers = 0;
             if (wallElement.ReinforcementCage != null && wallElement.ReinforcementCage.LongitudinalReinforcements.Count > 0)
             {
-                // maxDiameter sums every bar diameter in every existing layer rather than taking a
-                // maximum, so each new layer is pushed further inward by the full width of the
-                // layers before it.
+                // maxDiameter adds the largest bar diameter of each existing layer, so each new
+                // layer is pushed inward by one bar width per layer before it.
                 foreach (LongitudinalReinforcement rei in wallElement.ReinforcementCage.LongitudinalReinforcements)
                 {
+                    double layerDiameter = 0;
                     foreach (Rebar rebr in rei.GenericRebars)
                     {
-                        maxDiameter += rebr.Diameter.Diameter.Value.Value;
+                        layerDiameter = Math.Max(layerDiameter, rebr.Diameter.Diameter.Value.Value);
                     }
                     foreach (Rebar rebrL in rei.LeftRebars)
                     {
-                        maxDiameter += rebrL.Diameter.Diameter.Value.Value;
+                        layerDiameter = Math.Max(layerDiameter, rebrL.Diameter.Diameter.Value.Value);
                     }
                     foreach (Rebar rebrR in rei.RightRebars)
                     {
-                        maxDiameter += rebrR.Diameter.Diameter.Value.Value;
+                        layerDiameter = Math.Max(layerDiameter, rebrR.Diameter.Diameter.Value.Value);
                     }
+                    maxDiameter += layerDiameter;
                     // Counts existing longitudinal layers; any non-zero count later removes the
                     // stirrups from the new layer.
                     otherLayers++;
@@ -133,7 +134,7 @@ namespace ParatiePlus.Service.Core.Impl
             // cover below is in project units.
             double distanceFromConcreteBorder = (double)(UomSystem.Convert(new PhysicalLength((double?)0.05), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);//all cover is 5cm
             // Bar centre offset from the face: concrete cover, plus one stirrup diameter, plus
-            // half the larger main bar, plus the summed diameters of every bar already in the
+            // half the larger main bar, plus the largest bar diameter of each layer already in the
             // cage. Example with 0.05 cover, a 0.01 stirrup, 0.02 bars and no existing layers:
             // 0.05 + 0.01 + 0.01 = 0.07.
             double shearConcreteBordeDistance = distanceFromConcreteBorder + shearReinforcement.Diameter.Diameter.Value.Value + 0.5 * Math.Max(leftRebar.Diameter.Diameter.Value.Value, rightRebar.Diameter.Diameter.Value.Value) + maxDiameter;
