@@ -15,7 +15,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // Cleared first so the message only reflects this run, since the helpers append to it.
             wizmsg = "";
-            switch (wdata.Wizard)
+            switch (wdata?.Wizard)
             {
                 case SlopeStabWizardEnum.EMBANKMENT:
                 case SlopeStabWizardEnum.SIMPLE_EMBANKMENT:
