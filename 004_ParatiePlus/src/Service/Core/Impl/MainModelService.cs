@@ -550,7 +550,7 @@ namespace ParatiePlus.Service.Core.Impl
 			if (diff.Days >= 1)
 			{
 				var remoteExe = Path.Combine(ServiceLocator.ApplicationService.InstallDir, ServiceLocator.ApplicationService.MajorReleaseNumber(), "CheckRelease.exe");
-				var args = "ParatiePlus " + ServiceLocator.ApplicationService.VersionFilePath + " " + urlCheck + " debug";
+				var args = "ParatiePlus \"" + ServiceLocator.ApplicationService.VersionFilePath + "\" " + urlCheck + " debug";
 				var p = new ProcessAsync(remoteExe, args);
 				try
 				{
