@@ -135,7 +135,7 @@ namespace ParatiePlus.Service.Core.Impl
             // set default section
             List <GeneralSection> rakeSectionList = GetRakerSections();
             // If no section qualifies for rakers, Section stays unset, and ResetLeaderMidPoint
-            // reads Section.Name.
+            // shows no section name.
             if (rakeSectionList != null && rakeSectionList.Count > 0)
                 raker.Section = rakeSectionList[0];
             return raker;
@@ -224,7 +224,7 @@ namespace ParatiePlus.Service.Core.Impl
             // Tail starts at the mid-point leading point and runs 3 project metres along the exit
             // direction horizontally and 0.7 of that upward, as in ResetLeader.
             l.TailPoint = new PointXZ(w.X.Value - (dist * Math.Cos(raker.Angle * Math.PI / 180)) + w.ExitCosine.Value * space, raker.Z.Value - (dist * Math.Sin(raker.Angle * Math.PI / 180)) + 0.7 * space);
-            l.Text = "Section " + raker.Section.Name;
+            l.Text = "Section " + raker.Section?.Name;
         }
 
         public void ModifyRaker(Raker raker)
