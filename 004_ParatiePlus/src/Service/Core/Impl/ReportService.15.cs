@@ -41,16 +41,15 @@ namespace ParatiePlus.Service.Core.Impl
 
                 List<string> tmpList = ServiceLocator.VerificationService.StirrupsMessages(0, 0);
                 int i = 0;
-                do
+                while (i < tmpList.Count)
                 {
                     // StirrupsMessages(0, 0) is filtered in place so that only messages naming
-                    // this section are kept. The do/while reads tmpList[0] before it checks Count,
-                    // so an empty list from the service throws here.
+                    // this section are kept.
                     if (!tmpList[i].Contains(waler.Section.Name))
                         tmpList.RemoveAt(i);
                     else
                         i++;
-                } while (i < tmpList.Count);
+                }
                 foreach (string s in tmpList)
                     txtOut += TAB_CHARACTER + s + NEW_LINE_CHARACTER;
 
@@ -306,6 +305,7 @@ namespace ParatiePlus.Service.Core.Impl
             // that page breaks go only between them.
             count = 0;
             string caverFileName = string.Empty;
+            string steelWorldFileName = string.Empty;
             foreach (DesignAssumption design in designSection.DesignAssumptionList)
             {
                 if (design.IsActive)
@@ -375,12 +375,11 @@ namespace ParatiePlus.Service.Core.Impl
                     if ((reportOptions.InsertSteelWorldReportFile) & (verAvailableSTEELWORLD))
                     {
                         string FileInput = ServiceLocator.VerificationService.GetSteelWorldEXTFile();
-                        // This check shares caverFileName with the block above, so a SteelWorld
-                        // report is skipped only when its path equals the report attached just
-                        // before it.
-                        if (FileInput != null && FileInput != string.Empty && System.IO.File.Exists(FileInput) && FileInput != caverFileName)
+                        // Keeping the last inserted path in steelWorldFileName stops the same
+                        // report from being attached once per assumption.
+                        if (FileInput != null && FileInput != string.Empty && System.IO.File.Exists(FileInput) && FileInput != steelWorldFileName)
                         {
-                            caverFileName = FileInput;
+                            steelWorldFileName = FileInput;
                             txtIn.Clear();
 
                             tempTitle = string.Empty;
