@@ -199,6 +199,9 @@ public partial class ReportService : IReportService
         }
 
 
+        if (imageByteArray == null)
+            return buffer;
+
         // FileMode.Create overwrites any image of the same name already in the temporary folder.
         using (fs = new FileStream(Path.Combine(tempFolder, imageFileName), FileMode.Create, FileAccess.ReadWrite))
         {
@@ -433,6 +436,11 @@ public partial class ReportService : IReportService
                             if (resultDO != null)
                                 resultDO.Destroy(null);
                         }
+                    }
+                    else
+                    {
+                        imageCount--;
+                        skipCicleExecution = true;
                     }
                 }
                 else if (baseStructuralElement is Slab slab)
