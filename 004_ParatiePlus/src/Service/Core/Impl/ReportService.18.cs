@@ -221,6 +221,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                         // The chart is built only when span results exist for this element, stage
                         // and assumption.
+                        if (lresugbde == null) continue;
                         if (lresugbde != null)
                         {
                             var lstValues = new List<ZValuePair>();
@@ -510,6 +511,7 @@ namespace ParatiePlus.Service.Core.Impl
                         List<SteelWorldSpanResultByWallElementDesignAssumptionStageElement> lresugbde =
                             steelWorldService.GetSpanElementResult(currWE.Id, stage.Id, designAssumption.Id);
 
+                        if (lresugbde == null) continue;
                         if (lresugbde != null)
                         {
                             var lstValues = new List<ZValuePair>();
