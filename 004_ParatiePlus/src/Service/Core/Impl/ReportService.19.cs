@@ -41,6 +41,8 @@ namespace ParatiePlus.Service.Core.Impl
                
                 if (da.IsNominal)
                 {
+                    nameMessage = new ArrayList() { ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Name", LanguageHandler.GetCurrentCulture()) };
+                    symbolMessage = new ArrayList() { ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Symbol", LanguageHandler.GetCurrentCulture()) };
                     ArrayList singleSafetyMessage = new ArrayList() { da.Name };
                     // Exactly the first 22 properties are scanned, so PropertyList must hold at
                     // least 22 entries or indexing throws. Only Double2D properties produce a
