@@ -787,17 +787,17 @@ namespace ParatiePlus.Service.Core.Impl
                     // appended in parentheses.
                     if (screenshot.Title != null && screenshot.Title != string.Empty)
                     {
-                        subtitle += " - " + screenshot.Title;
+                        subtitle += " - " + screenshot.Title.Replace("<", MINOR_CHARACTER).Replace(">", MAJOR_CHARACTER);
                     }
 
-                    subtitle += " (" + screenshot.Info + ")";
+                    subtitle += " (" + screenshot.Info?.Replace("<", MINOR_CHARACTER).Replace(">", MAJOR_CHARACTER) + ")";
                     result.Append(CreateTextParagraph(subtitle));
 
                     // The detail text becomes its own paragraph under the caption, and only when
                     // it is non-empty.
                     if (screenshot.DetailText != null && screenshot.DetailText != string.Empty)
                     {
-                        result.Append(CreateTextParagraph(screenshot.DetailText));
+                        result.Append(CreateTextParagraph(screenshot.DetailText.Replace("<", MINOR_CHARACTER).Replace(">", MAJOR_CHARACTER)));
                     }
                 }
             }
