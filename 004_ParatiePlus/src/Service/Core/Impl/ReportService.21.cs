@@ -240,9 +240,8 @@ namespace ParatiePlus.Service.Core.Impl
                                         reportEnvelopeGraph += CreateBreakPage(false);
                                     }
                                     k++;
-                                    // The caption is always "RatioMomentSteelWorld", even when the
-                                    // type is the shear ratio.
-                                    reportEnvelopeGraph += AddEnvelopeGraph(graphImageArray, actualWidth, actualHeight, "RatioMomentSteelWorld", wall, imageFileName,
+                                    // The caption is the label of the result type.
+                                    reportEnvelopeGraph += AddEnvelopeGraph(graphImageArray, actualWidth, actualHeight, GetResultTypeLabel(type), wall, imageFileName,
                                         tempFolder, reportOptions, ref tableCount, ref pathImageList, ref imageCount);
                                 }
                                 catch (ThreadAbortException ex)
