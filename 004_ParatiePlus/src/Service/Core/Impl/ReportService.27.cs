@@ -452,7 +452,7 @@ namespace ParatiePlus.Service.Core.Impl
                             stage_copy = designSection.StageList[0];
                         }
 
-                        GeometryInfo geometryInfo = ServiceLocator.GraphicService.FitToView(stage.Parent.XMin.Value.Value, stage.Parent.XMax.Value.Value, stage.Parent.ZMin.Value.Value, stage.Parent.ZMax.Value.Value, PAGE_WIDTH_PX, 722.47874, 0.5, 0.5, true);
+                        GeometryInfo geometryInfo = ServiceLocator.GraphicService.FitToView(stage_copy.Parent.XMin.Value.Value, stage_copy.Parent.XMax.Value.Value, stage_copy.Parent.ZMin.Value.Value, stage_copy.Parent.ZMax.Value.Value, PAGE_WIDTH_PX, 722.47874, 0.5, 0.5, true);
                         StageView stageView = new StageView(stage_copy, geometryInfo, graphicOptions, null);
                         try
                         {
