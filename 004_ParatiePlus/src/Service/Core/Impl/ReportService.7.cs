@@ -339,6 +339,13 @@ namespace ParatiePlus.Service.Core.Impl
 
 													if (!reportOptions.InsertStage && item6.IsEnabled)
 													{
+														number = string.Empty;
+														if (reportOptions.AutomaticNumberingTitles)
+														{
+															number = lev1 + "." + lev2 + "." + lev3 + ". ";
+															lev3++;
+														}
+
 														result.Append(CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item4), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + item6.WallPlacement.ToString()));
 
 														_resetEvent.Set();
