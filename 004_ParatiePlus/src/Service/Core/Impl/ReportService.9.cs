@@ -64,7 +64,7 @@ namespace ParatiePlus.Service.Core.Impl
                             // Points with a missing X or Z are skipped silently rather than
                             // printed as blanks. The coordinates are joined with ";", for example
                             // X 2.5 and Z -3 give "(2.5;-3)".
-                            if (pointXZ.X != null && pointXZ.Z != null)
+                            if (pointXZ.X != null && pointXZ.Z != null && pointXZ.X.Value.HasValue && pointXZ.Z.Value.HasValue)
                                 tabla += "<text:tab/>" + "<text:tab/>" + "(" + pointXZ.X.Value.Value.ToString() + ";" + pointXZ.Z.Value.Value.ToString() + ")<text:line-break/>" + "\r\n";
                         }
                     }
