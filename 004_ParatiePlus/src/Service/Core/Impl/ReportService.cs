@@ -341,6 +341,8 @@ namespace ParatiePlus.Service.Core.Impl
                 }
                 catch (Exception)
                 {
+                    _currentPercentage = _totalPercentage + 1;
+                    _resetEvent.Set();
                     MessageBox.Show(SystemErrorsRes.ReportCreationError_Message, SystemErrorsRes.ReportCreationError_Caption, MessageBoxButton.OK);
                     _reportProgressView.Dispatcher.Invoke(new Action(() =>
                     {
@@ -377,6 +379,8 @@ namespace ParatiePlus.Service.Core.Impl
                             // Waits for the worker so savedReportFileName is final before it is
                             // handed to the dialog.
                             asyncCreateReportThread.Join();
+                            if (!generated)
+                                return;
 
                             //Dialog for save report file
                             _reportProgressView.Dispatcher.Invoke(new Action(() =>
