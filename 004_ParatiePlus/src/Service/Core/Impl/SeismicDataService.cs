@@ -43,7 +43,7 @@ namespace ParatiePlus.Service.Core.Impl
                         if (records > 1) // salta la prima riga
                         {
                             string[] fields = sLine.Split(['\t', ',']);
-                            if (fields.Length >= 4)    // assicura che la stringa abbia almeno id, isola, longitudine latitudine e tutti i valori 
+                            if (fields.Length >= 31)    // assicura che la stringa abbia almeno id, isola, longitudine latitudine e tutti i valori 
                             {
                                 ItalianSeismicPoint corner = new ItalianSeismicPoint();
                                 corner.Dummy_Id = StringUtils.FromStringToInt(fields[0].Trim());
@@ -104,7 +104,7 @@ namespace ParatiePlus.Service.Core.Impl
                         if (records > 0) // leggi tutte le linee
                         {
                             string[] fields = sLine.Split(['\t', ',']);
-                            if (fields.Length >= 4)    // assicura che la stringa abbia almeno id, isola, longitudine latitudine e tutti i valori 
+                            if (fields.Length >= 28)    // assicura che la stringa abbia almeno id, isola, longitudine latitudine e tutti i valori 
                             {
                                 ItalianSeismicPoint corner = new ItalianSeismicPoint();
                                 corner.Dummy_Id = 0;
