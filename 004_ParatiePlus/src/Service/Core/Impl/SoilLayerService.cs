@@ -67,12 +67,12 @@ public class SoilLayerService : ISoilLayerService
                     logger.Debug("Modifica sinistra-monte");
                     // The current override is passed in and the merged result is stored back, so
                     // earlier edits to other parameters in this stage are kept.
-                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftDrive = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftDrive, prevSoilTO);                    
+                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftDrive = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftDrive, previousSoil);                    
                 }
                 else
                 {
                     logger.Debug("Modifica sinistra-valle");
-                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftResistant = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftResistant, prevSoilTO);
+                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftResistant = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilLeftResistant, previousSoil);
                 }
             }
             else
@@ -80,12 +80,12 @@ public class SoilLayerService : ISoilLayerService
                 if (drive)
                 {
                     logger.Debug("Modifica destra-monte");
-                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightDrive = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightDrive,prevSoilTO);
+                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightDrive = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightDrive,previousSoil);
                 }
                 else
                 {
                     logger.Debug("Modifica destra-valle");
-                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightResistant = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightResistant,prevSoilTO);
+                    stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightResistant = SetModifiedSoil(originalSoil, newSoil, stage.Parent.StageSoilLayerStageDependentData[stage][index].ModifiedSoilRightResistant,previousSoil);
                 }
             }
 
@@ -182,7 +182,7 @@ public class SoilLayerService : ISoilLayerService
         {
             soil.ElasticConstantEu = newSoil.ElasticConstantEu;
         }
-        if (!oldSoil.ElasticStiffnessMultiplier.EqualsByContent(new PhysicalPure(1.0)))
+        if (!oldSoil.ElasticStiffnessMultiplier.EqualsByContent(newSoil.ElasticStiffnessMultiplier))
         {
             soil.ElasticStiffnessMultiplier = newSoil.ElasticStiffnessMultiplier;
         }
@@ -288,7 +288,7 @@ public class SoilLayerService : ISoilLayerService
             {
                 soil.ElasticConstantEu = newSoil.ElasticConstantEu;
             }
-            if (!prevSoil.ElasticStiffnessMultiplier.EqualsByContent(new PhysicalPure(1.0)))
+            if (!prevSoil.ElasticStiffnessMultiplier.EqualsByContent(newSoil.ElasticStiffnessMultiplier))
             {
                 soil.ElasticStiffnessMultiplier = newSoil.ElasticStiffnessMultiplier;
             }
@@ -869,6 +869,32 @@ public class SoilLayerService : ISoilLayerService
             }
         }
 
+        //Alpha up
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive.Alpha_up.Value != null)
+                {
+                    soil.Alpha_up = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive.Alpha_up;
+                    break;
+                }
+            }
+        }
+
+        //Alpha down
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive.Alpha_down.Value != null)
+                {
+                    soil.Alpha_down = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftDrive.Alpha_down;
+                    break;
+                }
+            }
+        }
+
         return soil;
     }
 
@@ -1179,6 +1205,32 @@ public class SoilLayerService : ISoilLayerService
                 if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.ElasticStiffnessMultiplier.Value != null)
                 {
                     soil.ElasticStiffnessMultiplier = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.ElasticStiffnessMultiplier;
+                    break;
+                }
+            }
+        }
+
+        //Alpha up
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.Alpha_up.Value != null)
+                {
+                    soil.Alpha_up = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.Alpha_up;
+                    break;
+                }
+            }
+        }
+
+        //Alpha down
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.Alpha_down.Value != null)
+                {
+                    soil.Alpha_down = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilLeftResistant.Alpha_down;
                     break;
                 }
             }
@@ -1501,6 +1553,32 @@ public class SoilLayerService : ISoilLayerService
             }
         }
 
+        //Alpha up
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive.Alpha_up.Value != null)
+                {
+                    soil.Alpha_up = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive.Alpha_up;
+                    break;
+                }
+            }
+        }
+
+        //Alpha down
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive.Alpha_down.Value != null)
+                {
+                    soil.Alpha_down = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightDrive.Alpha_down;
+                    break;
+                }
+            }
+        }
+
         return soil;
     }
 
@@ -1810,6 +1888,32 @@ public class SoilLayerService : ISoilLayerService
                 if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.ElasticStiffnessMultiplier.Value != null)
                 {
                     soil.ElasticStiffnessMultiplier = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.ElasticStiffnessMultiplier;
+                    break;
+                }
+            }
+        }
+
+        //Alpha up
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.Alpha_up.Value != null)
+                {
+                    soil.Alpha_up = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.Alpha_up;
+                    break;
+                }
+            }
+        }
+
+        //Alpha down
+        for (int i = se - 1; i >= 0; i--)
+        {
+            if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant != null)
+            {
+                if (ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.Alpha_down.Value != null)
+                {
+                    soil.Alpha_down = ds.StageSoilLayerStageDependentData[ds.StageList[i]][so].ModifiedSoilRightResistant.Alpha_down;
                     break;
                 }
             }
