@@ -389,9 +389,9 @@ namespace ParatiePlus.Service.Core.Impl
                     }
                     else
                     {
-                        // In this branch only RightLimit is assigned, and LeftLimit keeps whatever
-                        // value it already had.
+                        // In this branch the load spans from the section start to the wall.
                         surfaceSurcharge.RightLimit = surfaceSurcharge.Wall.X;
+                        surfaceSurcharge.LeftLimit = designSection.XMin;
                     }
                 }
                 else
