@@ -210,9 +210,10 @@ namespace ParatiePlus.Service.Core.Impl
         /// </summary>
         public Waler CreateWalerFromExisting(Wall wall, Stage stage, ref BaseStructuralElement structuralElement, Waler pater, int position = 0)
         {
-            // A null return (no sections in the catalogue) is passed straight to AddWaler, which
-            // reads its Wall.
+            // A null return (no sections in the catalogue) is passed back to the caller without
+            // registering anything.
             Waler r = ServiceLocator.WalerService.CreateDefaultWaler(wall, ref structuralElement, position);
+            if (r == null) return null;
             AddWaler(r);
             // Stage data must exist before callers edit it; creating it resets any data held for
             // this waler.
