@@ -45,6 +45,7 @@ namespace ParatiePlus.Service.Engine
         /// </summary>
         private bool disposed = false;
         private bool designWillFollow;
+        private readonly Queue<Tuple<bool, Project, DesignSection, SeepagePressures>> pendingDesignSectionRuns = new Queue<Tuple<bool, Project, DesignSection, SeepagePressures>>();
 
         /// <summary>
         /// Raw results, keyed by design section id and then design assumption id. They are filled
@@ -187,6 +188,10 @@ namespace ParatiePlus.Service.Engine
 
                 AnalysisMessageTO tO = e.Target as AnalysisMessageTO;
                 DesignSection designSection = tO.AnalyzedDesignSection;
+                if (designSection == null)
+                {
+                    return;
+                }
                 ClearResult(designSection.Id);
 
                 // handling of results
@@ -198,9 +203,11 @@ namespace ParatiePlus.Service.Engine
                     ReadResultFile(path, designSection.Id, kvp.Key);
 
                     DesignAssumption da = ServiceLocator.MainModelService.GetDesignAssumptionById(kvp.Key);
-                    // Validity is set right after the read, even when ReadResultFile failed and
-                    // only showed a message. A missing assumption id would pass null here.
-                    SetValidAnalysisResultsPresent(designSection, da, true);
+                    // Validity is set right after the read, and only when ReadResultFile stored a
+                    // result. A missing assumption id would pass null here.
+                    bool resultStored = this._resultListByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id)
+                        && this._resultListByDesignSectionAndDesignAssumption[designSection.Id].ContainsKey(kvp.Key);
+                    SetValidAnalysisResultsPresent(designSection, da, resultStored);
 
                 }
 
@@ -289,8 +296,9 @@ namespace ParatiePlus.Service.Engine
                 this.CheckSeismicLoad(ds);
                 SeepagePressures seepagePressures = ServiceLocator.FiltrationService.GetSeepagePressures(ds);
 
-                this.RunAnalysisOnDesignSection(designWillFollow, proj, ds, null, seepagePressures);
+                this.pendingDesignSectionRuns.Enqueue(Tuple.Create(designWillFollow, proj, ds, seepagePressures));
             }
+            this.RunNextPendingDesignSection();
         }
 
         /// <summary>
@@ -302,6 +310,7 @@ namespace ParatiePlus.Service.Engine
         {
             if (this.backgroundWorker.WorkerSupportsCancellation == true)
             {
+                this.pendingDesignSectionRuns.Clear();
                 this.engine.Abort();
                 this.backgroundWorker.CancelAsync();
             }
@@ -1653,6 +1662,7 @@ namespace ParatiePlus.Service.Engine
                 // worst case.
                 do
                 {
+                    toBeDone = false;
                     foreach (CoordinateValuePair cVP in resultCurve)
                     {
                         if (cVP.X < xmin || cVP.X > xmax)
@@ -1793,8 +1803,8 @@ namespace ParatiePlus.Service.Engine
 
         #region analysis process methods management
         /// <summary>
-        /// A request is dropped silently while a run is in progress. A loop over several sections
-        /// therefore starts only the first one. The design assumption argument is not passed to the
+        /// A request is dropped silently while a run is in progress, so runs over several sections
+        /// are queued and started one at a time. The design assumption argument is not passed to the
         /// engine.
         /// </summary>
         private void RunAnalysisOnDesignSection(bool designWillFollow, Project project, DesignSection designSection, DesignAssumption designAssumption = null, SeepagePressures seepagePressures = null)
@@ -1818,6 +1828,15 @@ namespace ParatiePlus.Service.Engine
             }
         }
 
+        private void RunNextPendingDesignSection()
+        {
+            if (!this.backgroundWorker.IsBusy && this.pendingDesignSectionRuns.Count > 0)
+            {
+                Tuple<bool, Project, DesignSection, SeepagePressures> next = this.pendingDesignSectionRuns.Dequeue();
+                this.RunAnalysisOnDesignSection(next.Item1, next.Item2, next.Item3, null, next.Item4);
+            }
+        }
+
         /// <summary>
         /// Runs on the worker thread. A new engine is made for each run, and the completion handler
         /// reads its file names afterwards, so this field must not be replaced between the two.
@@ -1838,6 +1857,7 @@ namespace ParatiePlus.Service.Engine
             catch (Exception ex)
             {
                 logger.Error("PARATIE EXCEPTION", ex);
+                throw;
             }
         }
 
@@ -1852,15 +1872,15 @@ namespace ParatiePlus.Service.Engine
             tO.AnalyzedDesignSection = this.engine.CurrentDesignSection;
             tO.DesignWillFollow = this.designWillFollow;
 
-            // DoWork catches every exception, so e.Error is normally null. A cancelled or aborted
-            // run can still report an error here. The cast assumes any such error is a
-            // ParatieAnalysisException.
+            // DoWork logs and rethrows every exception, so a failed, cancelled or aborted run
+            // reports its error here. An error that is not a ParatieAnalysisException maps to
+            // UNKNOWN.
             if (e.Error != null)
             {
                 logger.Debug("work completed with errors");
 
                 // error occurred, the analysisService component should notify an event to Gui with the right messageType
-                switch ((e.Error as ParatieAnalysisException).Code)
+                switch ((e.Error as ParatieAnalysisException)?.Code)
                 {
                     case ParatieExceptionCodeEnum.ABORT_ANALYSIS:
                         tO.AnalysisMessageType = AnalysisMessageTypeEnum.ABORT_ANALYSIS;
@@ -1908,6 +1928,8 @@ namespace ParatiePlus.Service.Engine
                 logger.Debug("EVENT SND - AnalysisEvent - FINISH");
                 WeakReferenceMessenger.Default.Send(new AnalysisEvent<AnalysisMessageTO>(AnalysisEventType.FINISH, tO));
             }
+
+            this.RunNextPendingDesignSection();
         }
 
         /// <summary>
@@ -2802,7 +2824,7 @@ namespace ParatiePlus.Service.Engine
                 // Sent as RESULT_LOADED, which the handler in this class treats like FINISH. It
                 // reads the files, marks the results valid, and re-broadcasts RESULT_READ. If the
                 // section id was not found, AnalyzedDesignSection stays null and that handler
-                // dereferences it.
+                // ignores the message.
                 WeakReferenceMessenger.Default.Send(new AnalysisEvent<AnalysisMessageTO>(AnalysisEventType.RESULT_LOADED, tO));
             }
 
