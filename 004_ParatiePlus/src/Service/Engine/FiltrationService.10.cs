@@ -5,6 +5,7 @@ using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 
@@ -24,7 +25,7 @@ namespace ParatiePlus.Service.Engine
         private void AssignPlasticHardToSoils(ref List<string> generateScripForFlac, List<SoilLayer> soilLayersLst, string fileName, Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO)
         {
             generateScripForFlac.Add(string.Empty);
-            generateScripForFlac.Add("model solve ratio " + flac2DInterfacePropertiesTO.ModelSolveRatio.Value.Value.ToString("e5"));
+            generateScripForFlac.Add("model solve ratio " + flac2DInterfacePropertiesTO.ModelSolveRatio.Value.Value.ToString("e5", CultureInfo.InvariantCulture));
 
             // Displacements, velocities and state are reset after solving, so later stages start
             // from zero deformation but keep the geostatic stresses.
@@ -80,9 +81,9 @@ namespace ParatiePlus.Service.Engine
             flacScript.Add("; Assigning constraints");
             // The bottom edge at ZMin is fixed vertically. The sides at XMin and XMax are fixed
             // horizontally only.
-            flacScript.Add($"zone gridpoint fix velocity-y 0 range position-y {z}");
-            flacScript.Add($"zone gridpoint fix velocity-x 0 range position-x {minX}");//sinistra
-            flacScript.Add($"zone gridpoint fix velocity-x 0 range position-x {maxX}");//destra
+            flacScript.Add($"zone gridpoint fix velocity-y 0 range position-y {z.ToString(CultureInfo.InvariantCulture)}");
+            flacScript.Add($"zone gridpoint fix velocity-x 0 range position-x {minX.ToString(CultureInfo.InvariantCulture)}");//sinistra
+            flacScript.Add($"zone gridpoint fix velocity-x 0 range position-x {maxX.ToString(CultureInfo.InvariantCulture)}");//destra
 
         }
 
