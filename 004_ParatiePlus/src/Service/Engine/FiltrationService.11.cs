@@ -285,11 +285,11 @@ namespace ParatiePlus.Service.Engine
             // Sovraccarico applicato al muro destro
             else if (current.Wall.WallPlacement.Equals(ParatiePlusModel.Model.WallPlacementEnum.RIGHT))
             {
-                bool isWallRightExists = (designSection.WallRight != null && designSection.WallRight.IsEnabled);
+                bool isWallLeftExists = (designSection.WallLeft != null && designSection.WallLeft.IsEnabled);
 
-                // This mirrors the left-wall rule. The "MIDDLE" region exists only when the right
+                // This mirrors the left-wall rule. The "MIDDLE" region exists only when the left
                 // wall is present and enabled.
-                group = isSurchargeGoingLeftToRight ? (isWallRightExists ? "MIDDLE" : "LEFT") : "RIGHT";
+                group = isSurchargeGoingLeftToRight ? (isWallLeftExists ? "MIDDLE" : "LEFT") : "RIGHT";
             }
 
             return group;
