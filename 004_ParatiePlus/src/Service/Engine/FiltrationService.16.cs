@@ -209,12 +209,12 @@ namespace ParatiePlus.Service.Engine
             linkCounter = linkCounter + 2;
 
             var counterPullStrut = 0;
-            // Every pass reads the entry for currentstage, not stage i, so the count is either
-            // zero or stageIndex - 1. When stageIndex is 1 or less the loop does not run. A strut
+            // Every pass reads the entry for the stage at position i, so the count is the number
+            // of earlier stages where the strut is active. When stageIndex is 1 or less the loop does not run. A strut
             // or stage missing from strutStageDepend throws on lookup.
             for (int i = 0; i < stageIndex - 1; i++)
             {
-                if (strutStageDepend[currentStrut][currentstage].Active == true)
+                if (strutStageDepend[currentStrut][currentstage.Parent.StageList[i]].Active == true)
                 {
                     counterPullStrut++;
                 }
