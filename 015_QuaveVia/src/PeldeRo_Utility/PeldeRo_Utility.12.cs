@@ -100,12 +100,12 @@ namespace QuaveVia.PeldeRo_Utility
             }
 
             /// <summary>
-            /// The hash is built from the exact X and Z text, so two points this comparer calls
-            /// equal can still hash differently when they are not identical.
+            /// All points share one hash, so equality is decided by Equals alone, as Equals accepts
+            /// points within a tolerance.
             /// </summary>
             public int GetHashCode(PointXZ point)
             {
-                return (point.X.Value.Value.ToString() + point.Z.Value.Value.ToString()).GetHashCode();
+                return 0;
             }
         }
 
