@@ -86,7 +86,7 @@ namespace ParatiePlusModelAnalyzer
                 }                    
                 else if (exitDirection > 0 && !leftWall)
                 {
-                    waterLinePart = uphill ? waterLinePartActiveLeft ?? waterLinePartInternalToWall : waterLinePartRightSide;
+                    waterLinePart = uphill ? waterLinePartActiveRight ?? waterLinePartInternalToWall : waterLinePartRightSide;
                 }                    
                 else if (exitDirection < 0 && leftWall)
                 {
@@ -94,7 +94,7 @@ namespace ParatiePlusModelAnalyzer
                 }                    
                 else
                 {
-                    waterLinePart = uphill ? waterLinePartRightSide : waterLinePartActiveLeft ?? waterLinePartInternalToWall;
+                    waterLinePart = uphill ? waterLinePartRightSide : waterLinePartActiveRight ?? waterLinePartInternalToWall;
                 }                    
             }
             else
