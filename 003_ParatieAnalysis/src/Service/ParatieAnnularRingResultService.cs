@@ -177,7 +177,7 @@ namespace ParatieAnalysis.Service
                                         {
                                             // Incremental case: the stored value is the active
                                             // stage minus the reference stage. If the reference
-                                            // entry is missing, nothing is stored for that
+                                            // entry is missing, the full value is stored for that
                                             // element.
                                             if (referenceStageId >= 0)
                                             {
@@ -189,6 +189,10 @@ namespace ParatieAnalysis.Service
                                                     Entry entryIncrement = IncrementalResultsSettings.GetForceIncrement(byResult.Result, entryReference);
 
                                                     _AnnularRingResult.GetByWall(wallIdKey).GetByDesignAssumption(designAssumpId).GetByStage(activeStageId).GetByElement(resultId).Result = entryIncrement;
+                                                }
+                                                else
+                                                {
+                                                    _AnnularRingResult.GetByWall(wallIdKey).GetByDesignAssumption(designAssumpId).GetByStage(activeStageId).GetByElement(resultId).Result = CloneUtils.CloneEntry(byResult.Result);
                                                 }
                                             }
                                             else if(referenceStageId == -2)

@@ -146,8 +146,8 @@ namespace ParatieAnalysis.Service
                                             if (refStageId >= 0)
                                             {
                                                 Entry refEntry = celaResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(refStageId).GetByElement(structuralElementKey).Result;
-                                                // If there is no reference entry, nothing is stored
-                                                // and any earlier value for this key is kept.
+                                                // If there is no reference entry, the full value is
+                                                // stored.
                                                 if (refEntry != null)
                                                 {
                                                     // The increment is computed by GetForceIncrement on
@@ -155,6 +155,11 @@ namespace ParatieAnalysis.Service
                                                     // moment.
                                                     Entry? increment = IncrementalResultsSettings.GetForceIncrement(celaResultByWallDesignAssumptionStageElement.Result, refEntry);
                                                     _celaResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(stageId).GetByElement(structuralElementKey).Result = increment;
+                                                }
+                                                else
+                                                {
+                                                    Entry fullEntry = CloneUtils.CloneEntry(celaResultByWallDesignAssumptionStageElement.Result);
+                                                    _celaResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(stageId).GetByElement(structuralElementKey).Result = fullEntry;
                                                 }
                                             }
                                             // total

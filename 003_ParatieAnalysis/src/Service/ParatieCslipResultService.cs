@@ -169,7 +169,7 @@ namespace ParatieAnalysis.Service
                                         {
                                             // Incremental case: the stored value is the active
                                             // stage minus the reference stage. If the reference
-                                            // entry is missing, nothing is stored for that
+                                            // entry is missing, the full value is stored for that
                                             // element.
                                             if (referenceStageId >= 0)
                                             {
@@ -181,6 +181,10 @@ namespace ParatieAnalysis.Service
                                                     Entry entryIncrement = IncrementalResultsSettings.GetForceIncrement(byResult.Result, entryReference);
 
                                                     _cslipResult.GetByWall(wallIdKey).GetByDesignAssumption(designAssumpId).GetByStage(activeStageId).GetByElement(resultId).Result = entryIncrement;
+                                                }
+                                                else
+                                                {
+                                                    _cslipResult.GetByWall(wallIdKey).GetByDesignAssumption(designAssumpId).GetByStage(activeStageId).GetByElement(resultId).Result = CloneUtils.CloneEntry(byResult.Result);
                                                 }
                                             }
                                             else if (referenceStageId == -2)

@@ -132,12 +132,17 @@ namespace ParatieAnalysis.Service
                                             if (refStageId >= 0)
                                             {
                                                 Entry refEntry = elplResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(refStageId).GetByElement(structuralElementKey).Result;
-                                                // If there is no reference entry, nothing is stored
-                                                // and any earlier value for this key is kept.
+                                                // If there is no reference entry, the full value is
+                                                // stored.
                                                 if (refEntry != null)
                                                 {
                                                     Entry? increment = IncrementalResultsSettings.GetForceIncrement(elplResultByWallDesignAssumptionStageElement.Result, refEntry);
                                                     _elplResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(stageId).GetByElement(structuralElementKey).Result = increment;
+                                                }
+                                                else
+                                                {
+                                                    Entry fullEntry = CloneUtils.CloneEntry(elplResultByWallDesignAssumptionStageElement.Result);
+                                                    _elplResult.GetByWall(wallKey).GetByDesignAssumption(designAssKey).GetByStage(stageId).GetByElement(structuralElementKey).Result = fullEntry;
                                                 }
                                             }
                                             // total

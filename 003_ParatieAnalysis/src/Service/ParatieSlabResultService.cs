@@ -223,11 +223,15 @@ namespace ParatieAnalysis.Service
                                                 {
                                                     var entryOnRefStage = localSlabResult.GetByDesignAssumption(daKey).GetByStage(referenceStageId)
                                                                                 .GetByElement(daStageKey).GetByType(types[i]).Result;
-                                                    // With no stored reference entry, localEntry stays
-                                                    // null and null is published for every type.
+                                                    // With no stored reference entry, the full value
+                                                    // is published for every type.
                                                     if (entryOnRefStage != null)
                                                     {
                                                         localEntry = IncrementalResultsSettings.GetForceIncrement(localdaStageElementResult.GetByType(types[i]).Result, entryOnRefStage);
+                                                    }
+                                                    else
+                                                    {
+                                                        localEntry = CloneUtils.CloneEntry(localdaStageElementResult.GetByType(types[i]).Result);
                                                     }
                                                 }
                                                 _slabResult.GetByDesignAssumption(daKey).GetByStage(stageId).GetByElement(daStageKey)

@@ -181,9 +181,8 @@ namespace ParatieAnalysis.Service
                                                     .GetByDesignAssumption(designAssumptionKey)
                                                     .GetByStage(stageIdPreviouStage).GetByElement(wallElementKey).Result;
 
-                                                // If the reference stage has no entry, nothing is
-                                                // written for this stage, and any value stored
-                                                // earlier stays in place.
+                                                // If the reference stage has no entry, the full
+                                                // value is written for this stage.
                                                 if (result1 != null)
                                                 {
                                                     Entry incrementalResult =
@@ -195,6 +194,13 @@ namespace ParatieAnalysis.Service
                                                         .GetByDesignAssumption(designAssumptionKey)
                                                         .GetByStage(stageId)
                                                         .GetByElement(wallElementKey).Result = incrementalResult;
+                                                }
+                                                else
+                                                {
+                                                    _wireResult.GetByWall(wallKey)
+                                                        .GetByDesignAssumption(designAssumptionKey)
+                                                        .GetByStage(stageId)
+                                                        .GetByElement(wallElementKey).Result = CloneUtils.CloneEntry(populateResultByWallDesignAssumptionStageElement.Result);
                                                 }
 
                                             }
