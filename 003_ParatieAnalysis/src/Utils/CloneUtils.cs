@@ -76,7 +76,16 @@ namespace ParatieAnalysis.Utils
                 YdisplSlave = entry.YdisplSlave,
                 Yrea = entry.Yrea,
                 Z = entry.Z,
-                Zcoord = entry.Zcoord
+                Zcoord = entry.Zcoord,
+                Zdispl = entry.Zdispl,
+                ZdisplSlave = entry.ZdisplSlave,
+                Ztau = entry.Ztau,
+                Evc = entry.Evc,
+                Eur = entry.Eur,
+                Kvc = entry.Kvc,
+                Kur = entry.Kur,
+                Eu = entry.Eu,
+                Ku = entry.Ku
             };
         }
     }
