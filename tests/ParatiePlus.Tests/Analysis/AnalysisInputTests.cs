@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using ParatieAnalysis.Input;
 using ParatieAnalysis.Utils;
@@ -46,6 +47,23 @@ namespace ParatiePlus.Tests.Analysis
             Assert.Contains("GEOM 0 0\nSURCHARGE 0 0 0 0\nWATER -8 0 -12 0 0\nADD WE1_5\nENDSTEP", d);
             // Excavation to -4 right of the wall, and the raker goes in.
             Assert.EndsWith("STEP Excavation_42\nSETWALL LeftWall_1\nGEOM 0 -4\nSURCHARGE 0 0 0 0\nWATER -8 0 -12 0 0\nADD R1_6\nENDSTEP\n", d);
+        }
+
+        [Fact]
+        public void PenaltyContactIsWrittenWithADecimalPointOnACommaCulture()
+        {
+            var property = new AnalysisProperty(1) { ContactAlgorithm = ContactAlgorithmTypeEnum.PENALTY, MaxPenetration = new PhysicalLength(0.0123456) };
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+                // Penetration rounded to 5 decimals, then the default penalty factor 100.
+                Assert.Contains("option control contact penalty 0.01235 100", new OptionElement(property, new DesignSection()).Render());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private static (Project, DesignSection, DesignAssumption) Cantilever()

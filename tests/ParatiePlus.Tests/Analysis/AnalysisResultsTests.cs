@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -64,6 +65,38 @@ namespace ParatiePlus.Tests.Analysis
             Assert.Equal(new[] { 0.0, 130.0, 26.0 }, moment.Select(p => System.Math.Round(p.Value, 6)));
             Assert.Equal(-52.0, beams.GetShearResult(5, 7, 3)[1].Value, 6);
             Assert.Equal("kN*m/m", beams.GetMomentUom());
+        }
+
+        // Wall element WE1_5 of stage 1 written as two result sets, the upper and the lower half.
+        private const string SplitSetsXml = @"<postpara><output_data>
+  <result_set><info><keyword>12</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>WE1_5</group>
+    <result_record_content><entry><item>moment</item><unit>kN*m/m</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>0</z><moment>0</moment><shear>0</shear></entry>
+      <entry><step>1</step><z>-5</z><moment>100</moment><shear>-40</shear></entry>
+    </result_body></result_set>
+  <result_set><info><keyword>12</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>WE1_5</group>
+    <result_record_content><entry><item>moment</item><unit>kN*m/m</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>-7</z><moment>60</moment><shear>10</shear></entry>
+      <entry><step>1</step><z>-10</z><moment>20</moment><shear>10</shear></entry>
+    </result_body></result_set>
+</output_data></postpara>";
+
+        [Fact]
+        public void ResultSetsOfOneWallElementAndStageAreMergedByDepth()
+        {
+            var section = new DesignSection();
+            section.StageList.Add(new Stage("Excavation") { Id = 7 });
+            var assumption = new DesignAssumption(3) { PropertyList = new List<DesignAssumptionProperty>() };
+
+            var beams = new ParatieBeamResultService();
+            beams.PopulateParatieBeamResult(Read(SplitSetsXml), section, assumption, true);
+
+            // Each point once, both halves kept, from the top down.
+            var moment = beams.GetMomentResult(5, 7, 3);
+            Assert.Equal(new[] { (0.0, 0.0), (-5.0, 100.0), (-7.0, 60.0), (-10.0, 20.0) }, moment.Select(p => (p.Z, p.Value)));
+            Assert.Equal(new[] { 0.0, -40.0, 10.0, 10.0 }, beams.GetShearResult(5, 7, 3).Select(p => p.Value));
         }
 
         // The end forces of slab SL1_8 (keyword 18, all steps in one set): moment 50 and shear 20 at end A, none at B.

@@ -96,5 +96,17 @@ namespace ParatiePlus.Tests.ModelAnalyzer
             double expected = Math.Pow(Math.Tan(Math.PI / 4 - phiD / 2), 2);
             Assert.Equal(expected, SoilAnalyzer.GetUphillActiveThrustCoefficient(null, wall, s2, layer, da).Value, 3);
         }
+
+        [Fact]
+        public void MaterialOfAProjectSectionIsInUseBeforeAnyDesignSectionExists()
+        {
+            var concrete = new ConcreteMaterial(22) { Name = "C25" };
+            var project = new Project(new ProjectInfo("P", "", ""));
+            project.GeneralSectionList.Add(new GeneralSection(31) { ConcreteMaterial = concrete });
+
+            // No design section yet: the section list still holds the material.
+            Assert.True(ParatiePlusModelAnalyzer.ModelAnalyzer.IsCurrentlyUsed(concrete, project));
+            Assert.False(ParatiePlusModelAnalyzer.ModelAnalyzer.IsCurrentlyUsed(new ConcreteMaterial(23), project));
+        }
     }
 }
