@@ -94,7 +94,7 @@ namespace ParatiePlus.Command
                 {
                     // Atan2 of sine and cosine normalises the angle into -180..180, e.g. 270
                     // becomes -90 and 200 becomes -160.
-                    double angle = Math.Atan2(Math.Sin(raker.Angle.ToRadiant()), Math.Cos(raker.Angle.ToRadiant())) * 180.0 / Math.PI;
+                    double angle = raker.Angle != null ? Math.Atan2(Math.Sin(raker.Angle.ToRadiant()), Math.Cos(raker.Angle.ToRadiant())) * 180.0 / Math.PI : 0;
                     // Angles pointing to the other side, beyond ±90, give a beam facing 180; all
                     // others give 0. For example, -160 gives 180 and -90 gives 0.
                     if ((angle > 90 && angle <= 180) || (angle >= -180 && angle < -90))
@@ -107,9 +107,10 @@ namespace ParatiePlus.Command
 
         protected override void UnExecuteCore()
         {
-            // On undo the beam is realigned before the strut is written back, the reverse of the
-            // execute order.
+            // On undo the strut is written back before the beam is realigned, as execute does.
             Raker raker = RakerTO.CreateMO(oldRakerTO);
+            ServiceLocator.RakerService.ModifyRaker(raker);
+            ServiceLocator.RakerService.ModifyRakerStageDependentData(raker, StageRakerDependentDataTO.CreateMO(oldStageDependentData)[raker]);
             if (raker.Waler != null)
             {
                 Dictionary<Waler, Dictionary<Stage, WalerStageDependentData>> oldDepData = StageWalerDependentDataTO.CopyRakerDependentDataToWalerDependentData(raker.Waler);
@@ -122,15 +123,13 @@ namespace ParatiePlus.Command
                 }
                 else
                 {
-                    double angle = Math.Atan2(Math.Sin(raker.Angle.ToRadiant()), Math.Cos(raker.Angle.ToRadiant())) * 180.0 / Math.PI;
+                    double angle = raker.Angle != null ? Math.Atan2(Math.Sin(raker.Angle.ToRadiant()), Math.Cos(raker.Angle.ToRadiant())) * 180.0 / Math.PI : 0;
                     if ((angle > 90 && angle <= 180) || (angle >= -180 && angle < -90))
                         raker.Waler.Angle = new PhysicalAngle(180.0);
                     else
                         raker.Waler.Angle = new PhysicalAngle(0.0);
                 }
             }
-            ServiceLocator.RakerService.ModifyRaker(raker);
-            ServiceLocator.RakerService.ModifyRakerStageDependentData(raker, StageRakerDependentDataTO.CreateMO(oldStageDependentData)[raker]);
         }
 
         #endregion

@@ -112,8 +112,10 @@ namespace ParatiePlus.Command
             // current model.
             Strut strut = StrutTO.CreateMO(oldStrutTO);
             
-            // On undo the walers are realigned before the strut is written back, the reverse order
-            // of Execute.
+            // On undo the strut is written back before the walers are realigned, as Execute does.
+            ServiceLocator.StrutService.ModifyStrut(strut);
+            ServiceLocator.StrutService.ModifyStrutStageDependentData(strut, StageStrutDependentDataTO.CreateMO(oldStageDependentData)[strut]);
+
             if (strut.Waler != null)
             {
                 Dictionary<Waler, Dictionary<Stage, WalerStageDependentData>> dependentDataWaler = StageWalerDependentDataTO.CopyStrutDependentDataToWalerDependentData(strut.Waler);
@@ -133,9 +135,6 @@ namespace ParatiePlus.Command
                 strut.SecondWaler.Z = strut.Z;
                 strut.SecondWaler.HorizontalSpacing = strut.HorizontalSpacing;
             }
-
-            ServiceLocator.StrutService.ModifyStrut(strut);
-            ServiceLocator.StrutService.ModifyStrutStageDependentData(strut, StageStrutDependentDataTO.CreateMO(oldStageDependentData)[strut]);
         }
     }
 }
