@@ -25,7 +25,7 @@ namespace ParatiePlus.Command
             var soils = ServiceLocator.MainModelService.GetSoils();
             oldSoilTOList = SoilTO.CreateTOList(soils);
 
-            newSoilTOList = SoilTOList.ToList();
+            newSoilTOList = SoilTO.CreateTOList(SoilTO.CreateMOList(SoilTOList.ToList()));
             Name = nameof(ModifySoilTOListAction);
         }
 
