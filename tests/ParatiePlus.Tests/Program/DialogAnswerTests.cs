@@ -1,6 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using ParatiePlus.Command;
 using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
+using ParatiePlusModel.Model.ModelObject;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -39,6 +44,23 @@ namespace ParatiePlus.Tests.Program
             Assert.Equal(45.5125, point.Latitude, 6);
             Assert.Equal(9.11, point.Longitude, 6);
             Assert.Equal("Moved", point.Placename);
+        }
+
+        [Fact]
+        public void DesignAssumptionsOkThatRemovesAnActiveOneInvalidatesTheAnalysis()
+        {
+            // The action keeps the envelope choice of ApplicationService, whose constructor asks the map service where
+            // the machine is; the program's own switch keeps that lookup off the network.
+            Environment.SetEnvironmentVariable("PARATIEPLUSMAPSERVICE", "DISABLED");
+            var section = new DesignSection();
+            section.DesignAssumptionList.Add(new DesignAssumption(1) { Name = "SLE", IsActive = false });
+            section.DesignAssumptionList.Add(new DesignAssumption(2) { Name = "A1+M1", IsActive = true });
+            section.DesignAssumptionList.Add(new DesignAssumption(3) { Name = "A2+M2", IsActive = true });
+
+            // The dialog's list without the first two: an inactive one and then an active one.
+            var kept = new ObservableCollection<DesignAssumptionTO> { DesignAssumptionTO.CreateTO(section.DesignAssumptionList[2]) };
+
+            Assert.True(new ModifyDesignAssumptionListAction(section, kept).IsInvalidatingAnalysis());
         }
     }
 }
