@@ -338,6 +338,7 @@ namespace ParatiePlus.Drawing.Figure
                 {
                     ShapeList[i].Stroke = StrokeBrush;
                     ShapeList[i].StrokeThickness = StrokeThicknessOriginal;
+                    ShapeList[i].OpacityMask = null;
 
                     if (Selected)
                     {
