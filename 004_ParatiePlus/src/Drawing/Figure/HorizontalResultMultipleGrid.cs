@@ -116,13 +116,21 @@ namespace ParatiePlus.Drawing.Figure
 	            this.AxisX.StrokeThickness = 1;
 	            this.Canvas.Children.Add(this.AxisX);
 	            this.AxisXSegmentList = new List<Line>();
+	            for (int count = 0; count <= Math.Abs(MaxX - MinX) / SegmentStepX + 1; count++)
+	            {
+	                Line l = new Line();
+	                l.Stroke = Brushes.Black;
+	                l.StrokeThickness = 1;
+	                this.AxisXSegmentList.Add(l);
+	                this.Canvas.Children.Add(l);
+	            }
             }
-            // GridList first gets numberOfSegment lines for the vertical grid, then the Z loop
+            // GridList first gets one line per X step for the vertical grid, then the Z loop
             // below adds one per horizontal grid line.
             if (graphicOptions.DrawGraphGrid | isEdit)
             {
 	            this.GridList = new List<Line>();
-	            for (int count = 0; count < this.ResultAxisZ.numberOfSegment; count++)
+	            for (int count = 0; count <= Math.Abs(MaxX - MinX) / SegmentStepX + 1; count++)
 	            {
 	                Line l = new Line();
 	                l.Stroke = new SolidColorBrush(Color.FromArgb(200, 200, 200, 200));
@@ -132,20 +140,12 @@ namespace ParatiePlus.Drawing.Figure
 	                this.Canvas.Children.Add(l);
 	            }
             }
-            // Makes one tick and, if needed, one horizontal grid line per Z step from Min up to
-            // and including Max, e.g. Min 0, Max 10, step 2.5 gives 5 lines. The Draw methods use
-            // the same loop, so the counts match.
+            // Makes one horizontal grid line per Z step from Min up to and including Max, e.g.
+            // Min 0, Max 10, step 2.5 gives 5 lines. The Draw methods use the same loop, so the
+            // counts match.
             double minZ = this.DrawingObject.MinMaxValues.Min;
             while (minZ <= this.DrawingObject.MinMaxValues.Max)
             {
-                if (graphicOptions.DrawGraphAxisZ | isEdit)
-                {
-                    Line l = new Line();
-	                l.Stroke = Brushes.Black;
-	                l.StrokeThickness = 1;
-	                this.AxisXSegmentList.Add(l);
-	                this.Canvas.Children.Add(l);
-                }
                 if (graphicOptions.DrawGraphGrid | isEdit)
                 {
 	                Line l = new Line();
