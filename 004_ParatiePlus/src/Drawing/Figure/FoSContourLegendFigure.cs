@@ -60,6 +60,7 @@ public class FoSContourLegendFigure : BaseFigure
         ((FoSContourLegendToolTip) ToolTipLegend).MouseMove += ToolTipLegend_MouseMove;
         ((FoSContourLegendToolTip) ToolTipLegend).MouseDown += ToolTipLegend_MouseDown;
         ((FoSContourLegendToolTip) ToolTipLegend).MouseUp += ToolTipLegend_MouseUp;
+        ((FoSContourLegendToolTip) ToolTipLegend).MouseLeave += ToolTipLegend_MouseLeave;
 
         if (ServiceLocator.ApplicationService.FoSContourLegendViewInfo == null)
         {
@@ -186,7 +187,13 @@ public class FoSContourLegendFigure : BaseFigure
         if (e.LeftButton != MouseButtonState.Pressed)
         {
             Panel.SetZIndex(ToolTipLegend, oldZIndex);
+            mouseStartXZ = null;
         }
+    }
+
+    private void ToolTipLegend_MouseLeave(object sender, MouseEventArgs e)
+    {
+        mouseStartXZ = null;
     }
 
     private List<PhysicalPure> CreateLegendList()

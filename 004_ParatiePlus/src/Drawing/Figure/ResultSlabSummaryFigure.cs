@@ -74,6 +74,7 @@ namespace ParatiePlus.Drawing.Figure {
             ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseMove += ToolTipLeft_MouseMove;
             ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseDown += ToolTipLeft_MouseDown;
             ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseUp += ToolTipLeft_MouseUp;
+            ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseLeave += ToolTipLeft_MouseLeave;
             // The per-slab view state lives in the application service, not in this figure. A
             // figure built again for the same slab id therefore finds the position and Moved flag
             // left by the earlier one.
@@ -206,7 +207,12 @@ namespace ParatiePlus.Drawing.Figure {
             // layering.
             if (e.LeftButton == MouseButtonState.Released) {
                 Panel.SetZIndex(ToolTipLeft, oldZIndex);
+                mouseStartXZ = null;
             }
+        }
+
+        private void ToolTipLeft_MouseLeave(object sender, MouseEventArgs e) {
+            mouseStartXZ = null;
         }
     }
 }

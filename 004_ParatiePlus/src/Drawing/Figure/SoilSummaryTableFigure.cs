@@ -213,6 +213,7 @@ namespace ParatiePlus.Drawing.Figure
             if (e.LeftButton == MouseButtonState.Released)
             {
                 Panel.SetZIndex(ToolTipLegend, oldZIndex);
+                mouseStartXZ = null;
             }
         }
 
@@ -226,6 +227,7 @@ namespace ParatiePlus.Drawing.Figure
         private void ToolTipLegend_MouseLeave(object sender, MouseEventArgs e)
         {
             Mouse.OverrideCursor = null;
+            mouseStartXZ = null;
         }
     }
 }
