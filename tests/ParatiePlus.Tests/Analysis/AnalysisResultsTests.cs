@@ -1,12 +1,16 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using ParatieAnalysis.Output;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
+using ParatiePlus.Drawing.Figure;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -135,6 +139,19 @@ namespace ParatiePlus.Tests.Analysis
                 Assert.Equal(e * (65 * (c + s) + 26 * s), moment[i].Value, 1e-6);
                 Assert.Equal(e * (26 * (c - s) - 130 * s), shear[i].Value, 1e-6);
             }
+        }
+
+        [Fact]
+        public void SettlementDiagramPlacesAnExtremeLyingOnTheLastPointAtItsX()
+        {
+            // The min/max markers of a settlement diagram are placed, and labelled, at the X that
+            // GetXByValue returns for the extreme; here the maximum is at the far end, x = 10.
+            var grid = RuntimeHelpers.GetUninitializedObject(typeof(HorizontalResultMultipleGrid));
+            var settlement = new List<CoordinateValuePair> { new(0, -0.012), new(5, -0.004), new(10, 0.001) };
+            var x = typeof(HorizontalResultMultipleGrid).GetMethod("GetXByValue", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .Invoke(grid, new object[] { new List<List<CoordinateValuePair>> { settlement }, 0.001 });
+
+            Assert.Equal(10.0, x);
         }
 
         private static Postpara Read(string xml)
