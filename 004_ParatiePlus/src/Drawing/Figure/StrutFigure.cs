@@ -167,16 +167,24 @@ namespace ParatiePlus.Drawing.Figure
             }
 
             // Each bearing beam is drawn only when its flag is set and its data exists; otherwise
-            // the shape keeps whatever points it had before.
+            // its shape is emptied.
             if (strut.HasLeftWaler && strut.Waler != null)
             {
                 (ShapeList[1] as Polyline).Points = WalerPoints.getWalerShape(strut.Waler, new PointXZ(strut.X, strut.Z), this);
                 ShapeList[1].Fill = new SolidColorBrush(Colors.Gray);
             }
+            else
+            {
+                (ShapeList[1] as Polyline).Points = new PointCollection();
+            }
             if (strut.HasRightWaler && strut.SecondWaler != null)
             {
                 (ShapeList[2] as Polyline).Points = WalerPoints.getWalerShape(strut.SecondWaler, new PointXZ(strut.SecondWall.X, strut.Z), this);
                 ShapeList[2].Fill = new SolidColorBrush(Colors.Gray);
+            }
+            else
+            {
+                (ShapeList[2] as Polyline).Points = new PointCollection();
             }
 
             Stage stage = ServiceLocator.ApplicationService.CurrentStage;
