@@ -358,11 +358,11 @@ public partial class CloneService : ICloneService
         {
             newData.Multiplier = new PhysicalPure(1);
             // Same rule as for surface surcharges: a missing multiplier becomes 1 on both copy and
-            // source. An existing one is shared by reference.
+            // source. An existing one is copied into a new instance.
             data.Multiplier = new PhysicalPure(1);
         }
         else
-            newData.Multiplier = data.Multiplier;
+            newData.Multiplier = data.Multiplier.Value != null ? new PhysicalPure(data.Multiplier.Value.Value) : new PhysicalPure();
 
         return newData;
     }
@@ -376,11 +376,11 @@ public partial class CloneService : ICloneService
         {
             newData.Multiplier = new PhysicalPure(1);
             // Same rule again: the source gets a default multiplier of 1 when it has none, and an
-            // existing multiplier is shared, not copied.
+            // existing multiplier is copied, not shared.
             data.Multiplier = new PhysicalPure(1);
         }
         else
-            newData.Multiplier = data.Multiplier;
+            newData.Multiplier = data.Multiplier.Value != null ? new PhysicalPure(data.Multiplier.Value.Value) : new PhysicalPure();
 
         return newData;
     }
