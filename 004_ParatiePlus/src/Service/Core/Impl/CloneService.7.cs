@@ -90,6 +90,18 @@ namespace ParatiePlus.Service.Core.Impl
             result.HorizontalSpacing = raker.HorizontalSpacing != null ? new PhysicalLength(raker.HorizontalSpacing.Value) : new PhysicalLength(UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             result.PreStress = raker.PreStress != null ? new PhysicalForce(raker.PreStress.Value) : new PhysicalForce(0);
 
+            // The source raker is recorded as the key so CloneRakerDependentData can find its
+            // copy; cloning the same raker twice replaces the earlier copy, and only the last one
+            // receives stage data.
+            if (!rakerMapping.ContainsKey(raker))
+            {
+                rakerMapping.Add(raker, result);
+            }
+            else
+            {
+                rakerMapping[raker] = result;
+            }
+
             if (raker.Waler == null)
             {
                 result.Waler = null;
@@ -112,19 +124,6 @@ namespace ParatiePlus.Service.Core.Impl
             if (wallMapping.ContainsKey(raker.Wall))
             {
                 result.Wall = wallMapping[raker.Wall];
-            }
-
-
-            // The source raker is recorded as the key so CloneRakerDependentData can find its
-            // copy; cloning the same raker twice replaces the earlier copy, and only the last one
-            // receives stage data.
-            if (!rakerMapping.ContainsKey(raker))
-            {
-                rakerMapping.Add(raker, result);
-            }
-            else
-            {
-                rakerMapping[raker] = result;
             }
 
 

@@ -199,6 +199,16 @@ namespace ParatiePlus.Service.Core.Impl
             springCloned.BaseKinit = spring.BaseKinit != null ? new PhysicalTranslationalStiffness(spring.BaseKinit.Value) : new PhysicalTranslationalStiffness(UomSystem.Convert(new PhysicalTranslationalStiffness(0.0), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
             springCloned.BasePlimit = spring.BasePlimit != null ? new PhysicalForce(spring.BasePlimit.Value) : new PhysicalForce(UomSystem.Convert(new PhysicalForce(0.0), UomSystemEnum.M_KN_S_K, ParatiePlus.Util.ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
 
+            // Re-cloning the same source spring replaces the earlier entry, so the dependent-data
+            // pass maps to the most recent clone.
+            if (springMapping.ContainsKey(spring) == false)
+            {
+                springMapping.Add(spring, springCloned);
+            } else
+            {
+                springMapping[spring] = springCloned;
+            }
+
             if (spring.Waler == null)
             {
                 springCloned.Waler = null;
@@ -223,15 +233,6 @@ namespace ParatiePlus.Service.Core.Impl
                 springCloned.Wall = wallMapping[spring.Wall];
             }
 
-            // Re-cloning the same source spring replaces the earlier entry, so the dependent-data
-            // pass maps to the most recent clone.
-            if (springMapping.ContainsKey(spring) == false)
-            {
-                springMapping.Add(spring, springCloned);
-            } else
-            {
-                springMapping[spring] = springCloned;
-            }
             return springCloned;
         }
 
