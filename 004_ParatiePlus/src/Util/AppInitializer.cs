@@ -73,7 +73,7 @@ namespace ParatiePlus.Util
             RegistryKey rk;
 
             rk = Registry.CurrentUser;
-            rk = rk.OpenSubKey(ServiceLocator.ApplicationService.RegKey);
+            rk = rk.OpenSubKey(ServiceLocator.ApplicationService.RegKey, true);
 
             // A missing key is treated as a first run. Every history slot and DB path is seeded
             // with an empty string so later reads find a value.
