@@ -516,7 +516,7 @@ namespace ParatiePlus.UI.ViewModel
                 string caption = GlobalRes.NewProjectNotSaved_Caption;
 
                 if (MessageBox.Show(GlobalRes.NewProjectNotSaved_Message, caption, 
-                    MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+                    MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                 {
                     return;
                 }
@@ -579,7 +579,7 @@ namespace ParatiePlus.UI.ViewModel
                 string caption = GlobalRes.NewProjectNotSaved_Caption;
 
                 if (MessageBox.Show(GlobalRes.NewProjectNotSaved_Message, caption,
-                    MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+                    MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                 {
                     return;
                 }
@@ -624,7 +624,7 @@ namespace ParatiePlus.UI.ViewModel
                 string caption = GlobalRes.NewProjectNotSaved_Caption;
 
                 if (MessageBox.Show(GlobalRes.NewProjectNotSaved_Message, caption,
-                    MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+                    MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                 {
                     return;
                 }
@@ -699,7 +699,7 @@ namespace ParatiePlus.UI.ViewModel
                 string caption = GlobalRes.NewProjectNotSaved_Caption;
 
                 if (MessageBox.Show(GlobalRes.NewProjectNotSaved_Message, caption,
-                    MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+                    MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                 {
                     return;
                 }
@@ -773,7 +773,7 @@ namespace ParatiePlus.UI.ViewModel
                 string caption = GlobalRes.OpenProjectNotSaved_Caption;
 
                 if (MessageBox.Show(GlobalRes.OpenProjectNotSaved_Message, caption,
-                    MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+                    MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                     return;
             }
 

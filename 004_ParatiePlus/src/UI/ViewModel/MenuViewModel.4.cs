@@ -31,7 +31,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 string caption = ParatiePlusLocalization.GlobalRes.CloseProjectNotSaved_Caption;
                 if (MessageBox.Show(ParatiePlusLocalization.GlobalRes.CloseProjectNotSaved_Message, caption,
-                 MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+                 MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                 {
                     return;
                 }

@@ -419,7 +419,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 string caption = GlobalRes.OpenProjectNotSaved_Caption;
                 MessageBoxResult res = MessageBox.Show(GlobalRes.OpenProjectNotSaved_Message, caption, MessageBoxButton.YesNo, MessageBoxImage.Question);
-                if (res == MessageBoxResult.No)
+                if (res != MessageBoxResult.No)
                     return;
             }
 
