@@ -73,11 +73,11 @@ namespace ParatiePlus.Service.Core.Impl
             Building3D newBuilding3D = new Building3D(GuidGenerator.GenerateNewGuid());
             Stage currentStage = ServiceLocator.ApplicationService.CurrentStage;
             double x = 0.0;
-            // With an enabled left wall, X is half the distance from the wall to the section's
-            // XMin. Example: XMin -10 and wall X 0 give X = -5. Otherwise X stays 0.
+            // With an enabled left wall, X is halfway between the wall and the section's XMin.
+            // Example: XMin -10 and wall X 0 give X = -5. Otherwise X stays 0.
             if (currentStage != null && currentStage.Parent.WallLeft != null && currentStage.Parent.WallLeft.IsEnabled)
             {
-                x = (currentStage.Parent.XMin.Value.Value - currentStage.Parent.WallLeft.X.Value.Value) / 2;
+                x = (currentStage.Parent.XMin.Value.Value + currentStage.Parent.WallLeft.X.Value.Value) / 2;
             }
             newBuilding3D.Angle = new PhysicalAngle(0.0);
             newBuilding3D.GradeElevation = new PhysicalLength(0.0);
