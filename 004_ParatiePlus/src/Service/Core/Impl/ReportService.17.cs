@@ -511,6 +511,11 @@ namespace ParatiePlus.Service.Core.Impl
                 }
             }
 
+            if (ImmagineBytes == null)
+            {
+                return retTables;
+            }
+
             //Salvo l'immagine sul Disco
             using (streamWriter = new FileStream(Path.Combine(tempFolder, imageFileName), System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite))
             {
