@@ -513,7 +513,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 writer = XmlWriter.Create(fileName, xmlWriterSettings);
 
-                DataContractSerializer dcSerializer = new DataContractSerializer(typeof(List<object>));
+                DataContractSerializer dcSerializer = new DataContractSerializer(typeof(List<object>), new Type[] { typeof(UomSystemEnum), typeof(Soil) });
                 dcSerializer.WriteObject(writer, soilListWithUom);
 
                 // Runs only after WriteObject succeeds. If serialisation throws, the exception is
