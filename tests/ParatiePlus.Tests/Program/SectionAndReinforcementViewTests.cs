@@ -1,5 +1,13 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Xml.Linq;
+using ParatiePlus.Service.Core.Impl;
+using ParatiePlus.TransferObject;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -71,6 +79,34 @@ namespace ParatiePlus.Tests.Program
 
             Assert.Equal(new[] { "Dvalue", "Ec", "Tvalue" }, xaml.Named("Cordolo").BindingPaths().OrderBy(p => p));
             Assert.Equal(new[] { "Bvalue", "Kcrimpvalue" }, xaml.Named("Palancola").BindingPaths().OrderBy(p => p));
+        }
+
+        [Fact]
+        public void ASecondLayerSitsOneBarInsideTheFirstHoweverManyBarsTheFirstHas()
+        {
+            // The constructor reaches the other services through the locator; creating a layer uses only the project
+            // and the rebar catalogue.
+            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
+            RebarDiameter Dia(double d) => new RebarDiameter { Name = "D", Diameter = new PhysicalLength(d) };
+            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, new Project { ProjectUom = UomSystemEnum.M_KN_S_K });
+            typeof(MainModelService).GetField("_rebarDiameterCatalogForEU", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(service, new RebarDiameterCatalogTO { RebarDiameters = new List<RebarDiameter> { Dia(0.012), Dia(0.02), Dia(0.026) } });
+            var first = new LongitudinalReinforcement();
+            for (int i = 0; i < 24; i++)
+                first.GenericRebars.Add(new Rebar { Diameter = Dia(0.02) });
+            var wallElement = new WallElement
+            {
+                Section = new GeneralSection { ConcreteSectionType = ConcreteSectionTypeEnum.Tshape },
+                Z = new PhysicalLength(0.0),
+                ZMin = new PhysicalLength(-10.0),
+                ReinforcementCage = new ReinforcementCage(),
+            };
+            wallElement.ReinforcementCage.LongitudinalReinforcements.Add(first);
+
+            var second = service.CreateDefaultLongitudinalReinforcement(wallElement);
+
+            // Cover 0.05, stirrup 0.012, half a 0.02 bar, and one 0.02 bar of the first layer.
+            Assert.Equal(0.092, second.GenericRebars[0].Ycoo.Value!.Value, 9);
         }
     }
 }

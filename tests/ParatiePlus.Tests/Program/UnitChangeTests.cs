@@ -1,6 +1,14 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
+using System.Xml;
 using ParatieAnalysis.Result;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -26,6 +34,42 @@ namespace ParatiePlus.Tests.Program
             // Winkler moduli are a stress per length.
             foreach (var type in new[] { ResultType.SOIL_KVC, ResultType.SOIL_KUR, ResultType.SOIL_KU })
                 Assert.Equal(stress, Ratio(type) * length, 9);
+        }
+
+        // The constructor reaches the other services through the locator; the catalogue step uses only the project.
+        private static MainModelService ServiceWith(Project project)
+        {
+            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
+            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
+            return service;
+        }
+
+        [Fact]
+        public void SoilsAddedFromACatalogueInOtherUnitsLeaveTheProjectsOwnSoilsAsTheyWere()
+        {
+            var before = Environment.CurrentUomSystem;
+            string path = Path.GetTempFileName();
+            try
+            {
+                // A catalogue saved in metres, added to a project already in feet.
+                using (var writer = XmlWriter.Create(path))
+                    new DataContractSerializer(typeof(List<object>), new[] { typeof(UomSystemEnum), typeof(Soil) }).WriteObject(writer, new List<object> { UomSystemEnum.M_KN_S_K, new Soil { Name = "Sand", UnitWeightGammaDry = new PhysicalUnitWeight(20.0) } });
+                Environment.CurrentUomSystem = UomSystemEnum.FT_KIPS_S_F;
+                var clay = new Soil { Name = "Clay", UnitWeightGammaDry = new PhysicalUnitWeight(0.12) };
+                var project = new Project();
+                project.SoilList.Add(clay);
+
+                ServiceWith(project).AddSoilsCatalogueFile(path);
+
+                Assert.Equal(2, project.SoilList.Count);
+                Assert.Equal(0.12, clay.UnitWeightGammaDry.Value);
+                Assert.Equal(UomSystem.Convert(new PhysicalUnitWeight(20.0), UomSystemEnum.M_KN_S_K, UomSystemEnum.FT_KIPS_S_F), project.SoilList[1].UnitWeightGammaDry.Value);
+            }
+            finally
+            {
+                Environment.CurrentUomSystem = before;
+                File.Delete(path);
+            }
         }
     }
 }
