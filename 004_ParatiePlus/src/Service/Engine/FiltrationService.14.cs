@@ -90,7 +90,7 @@ namespace ParatiePlus.Service.Engine
             localStage.Add($"; Generating the retaining wall Wall_{currentWall.Wall.WallPlacement.ToString().ToLower()}");
             // This separates the zone faces of the wall's geometry group and tags the new side as
             // Monte_n. The liner on the next line is then created only on that Monte_n range.
-            localStage.Add($"zone separate by-face new-side origin ({ initPoint.X.Value.Value},{initPoint.Z.Value.Value}) group \"Wall_{wallIndex}=Monte_{wallIndex}\" range group  \"Geometria = Wall_{currentWall.Wall.WallPlacement.ToString().ToLower()}\"");
+            localStage.Add($"zone separate by-face new-side origin ({DoubleToStringInvariant(initPoint.X.Value.Value)},{DoubleToStringInvariant(initPoint.Z.Value.Value)}) group \"Wall_{wallIndex}=Monte_{wallIndex}\" range group  \"Geometria = Wall_{currentWall.Wall.WallPlacement.ToString().ToLower()}\"");
             localStage.Add($"structure liner create by-zone-face embedded group 'Wall_{wallIndex}=Liner_{wallIndex}' id 1 segments 1 range group 'Monte_{wallIndex}'");
             localStage.Add(string.Empty);
             // The extra node system and fix commands are emitted only when the older solver option

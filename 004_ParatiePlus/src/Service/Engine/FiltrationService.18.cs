@@ -106,7 +106,7 @@ public partial class FiltrationService : IFiltrationService
             localStage.Add(@$"structure cable create by-line ({DoubleToStringInvariant(currentTieback.X.Value.Value)},{DoubleToStringInvariant(currentTieback.Z.Value.Value)}) " +
                                 $"({DoubleToStringInvariant(startX)},{DoubleToStringInvariant(startY)}) id 1 segments 1 group \"Free{currentTieback.Id}\" slot \"{tiebackSlotName}\"");
 
-            localStage.Add(@$"structure cable property young {currentTieback.Section.StrandRebarMaterial.Elastic.Value.Value} " +
+            localStage.Add(@$"structure cable property young {DoubleToStringInvariant(currentTieback.Section.StrandRebarMaterial.Elastic.Value.Value)} " +
                                 $"cross-sectional-area {DoubleToStringInvariant(areaStrands)} yield-compression 0 grout-perimeter 1 " +
                                 $"grout-stiffness 0 grout-cohesion 0 grout-friction 0 spacing {DoubleToStringInvariant(currentTieback.HorizontalSpacing.Value.Value)} " +
                                 $"range group \"{tiebackSlotName}=Free{currentTieback.Id}\"");
@@ -128,7 +128,7 @@ public partial class FiltrationService : IFiltrationService
                                 $"segments {(DoubleToStringInvariant(Math.Round(currentTieback.BondLength.Value.Value / flac2DInterfacePropertiesTO.ZoneLengthDefault.Value.Value,0)))} "+
                                 $"group \"Grout{currentTieback.Id}\" slot \"{tiebackSlotName}\"");
 
-            localStage.Add(@$"structure cable property young {currentTieback.Section.GroutConcreteMaterial.Elastic.Value.Value} " +
+            localStage.Add(@$"structure cable property young {DoubleToStringInvariant(currentTieback.Section.GroutConcreteMaterial.Elastic.Value.Value)} " +
                                 $"cross-sectional-area {DoubleToStringInvariant(areaGrout)} " +
                                 $"grout-perimeter {DoubleToStringInvariant(groutPerimeter)} grout-stiffness {DoubleToStringInvariant(groutStiffness)} " +
                                 $"grout-cohesion {DoubleToStringInvariant(groutCohesion)} " +

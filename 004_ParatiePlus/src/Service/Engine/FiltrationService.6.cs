@@ -365,7 +365,7 @@ namespace ParatiePlus.Service.Engine
 
             // The "e5" format writes the ratio in exponent form. For example, 1e-5 becomes
             // "1.00000e-005".
-            tmpScriptComputations.Add("model solve ratio " + ratio.ToString("e5"));
+            tmpScriptComputations.Add("model solve ratio " + ratio.ToString("e5", CultureInfo.InvariantCulture));
             tmpScriptComputations.Add(string.Empty);
 
             return tmpScriptComputations;
@@ -387,7 +387,7 @@ namespace ParatiePlus.Service.Engine
             else
             {
                 string newline = System.Environment.NewLine;
-                ratioFlowCond = "model solve fluid ratio-flow " + flac2DInterfacePropertiesTO.ModelSolveRatioFlow.Value.Value.ToString("e5") + newline +
+                ratioFlowCond = "model solve fluid ratio-flow " + flac2DInterfacePropertiesTO.ModelSolveRatioFlow.Value.Value.ToString("e5", CultureInfo.InvariantCulture) + newline +
                                 "model cycle 10000";
             }
 
