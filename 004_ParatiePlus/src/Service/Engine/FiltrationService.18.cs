@@ -186,13 +186,13 @@ public partial class FiltrationService : IFiltrationService
         linkCounter++;
         var activeStagesCount = 0;
 
-        // Every pass reads the same tiebackStageDepend[currentTieback][currentstage] entry, so the
-        // result is either 0 or stageIndex - 1. The history is generated when stageIndex <= 2 or
-        // when the tieback is inactive in the current stage. Missing keys in either dictionary
+        // Every pass reads the entry for the stage at position i, so the result is the number of
+        // earlier stages where the tieback is active, and the history is generated only when it
+        // first appears. Missing keys in either dictionary
         // throw KeyNotFoundException.
         for (int i = 0; i < stageIndex - 1; i++)
         {
-            if (tiebackStageDepend[currentTieback][currentstage].Active) activeStagesCount++;
+            if (tiebackStageDepend[currentTieback][currentstage.Parent.StageList[i]].Active) activeStagesCount++;
         }
         if (activeStagesCount <= 0)
         {
