@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using ParatiePlus.Service.Engine;
+using ParatiePlus.TranferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -38,6 +41,26 @@ namespace ParatiePlus.Tests.Program
                 "",
                 "zone group \"Stratigraphy=Clay_POLYLINE\" range group \"Geometria=Surface1\"",
             }, script);
+        }
+
+        [Fact]
+        public void TheGeostaticSolveRatioIsWrittenWithAPointOnACommaDecimalMachine()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var script = new List<string>();
+            var properties = new Flac2DInterfacePropertiesTO { ModelSolveRatio = new PhysicalPure(2.5e-5), DataFilePathName = @"C:\job\model.dat" };
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+            try
+            {
+                Run(service, "AssignPlasticHardToSoils", script, new List<SoilLayer>(), "model", properties);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Contains("model solve ratio 2.50000e-005", script);
         }
     }
 }
