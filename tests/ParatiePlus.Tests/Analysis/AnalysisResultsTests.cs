@@ -1,11 +1,16 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using ParatieAnalysis.Output;
 using ParatieAnalysis.Result;
 using ParatieAnalysis.Service;
+using ParatiePlus.Drawing.Figure;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -66,6 +71,38 @@ namespace ParatiePlus.Tests.Analysis
             Assert.Equal("kN*m/m", beams.GetMomentUom());
         }
 
+        // Wall element WE1_5 of stage 1 written as two result sets, the upper and the lower half.
+        private const string SplitSetsXml = @"<postpara><output_data>
+  <result_set><info><keyword>12</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>WE1_5</group>
+    <result_record_content><entry><item>moment</item><unit>kN*m/m</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>0</z><moment>0</moment><shear>0</shear></entry>
+      <entry><step>1</step><z>-5</z><moment>100</moment><shear>-40</shear></entry>
+    </result_body></result_set>
+  <result_set><info><keyword>12</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>WE1_5</group>
+    <result_record_content><entry><item>moment</item><unit>kN*m/m</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>-7</z><moment>60</moment><shear>10</shear></entry>
+      <entry><step>1</step><z>-10</z><moment>20</moment><shear>10</shear></entry>
+    </result_body></result_set>
+</output_data></postpara>";
+
+        [Fact]
+        public void ResultSetsOfOneWallElementAndStageAreMergedByDepth()
+        {
+            var section = new DesignSection();
+            section.StageList.Add(new Stage("Excavation") { Id = 7 });
+            var assumption = new DesignAssumption(3) { PropertyList = new List<DesignAssumptionProperty>() };
+
+            var beams = new ParatieBeamResultService();
+            beams.PopulateParatieBeamResult(Read(SplitSetsXml), section, assumption, true);
+
+            // Each point once, both halves kept, from the top down.
+            var moment = beams.GetMomentResult(5, 7, 3);
+            Assert.Equal(new[] { (0.0, 0.0), (-5.0, 100.0), (-7.0, 60.0), (-10.0, 20.0) }, moment.Select(p => (p.Z, p.Value)));
+            Assert.Equal(new[] { 0.0, -40.0, 10.0, 10.0 }, beams.GetShearResult(5, 7, 3).Select(p => p.Value));
+        }
+
         // The end forces of slab SL1_8 (keyword 18, all steps in one set): moment 50 and shear 20 at end A, none at B.
         private const string SlabXml = @"<postpara><output_data>
   <result_set><info><keyword>18</keyword><stage>ALL STEPS INCLUDED</stage><wall>LeftWall_1</wall><group>SL1_8</group>
@@ -102,6 +139,19 @@ namespace ParatiePlus.Tests.Analysis
                 Assert.Equal(e * (65 * (c + s) + 26 * s), moment[i].Value, 1e-6);
                 Assert.Equal(e * (26 * (c - s) - 130 * s), shear[i].Value, 1e-6);
             }
+        }
+
+        [Fact]
+        public void SettlementDiagramPlacesAnExtremeLyingOnTheLastPointAtItsX()
+        {
+            // The min/max markers of a settlement diagram are placed, and labelled, at the X that
+            // GetXByValue returns for the extreme; here the maximum is at the far end, x = 10.
+            var grid = RuntimeHelpers.GetUninitializedObject(typeof(HorizontalResultMultipleGrid));
+            var settlement = new List<CoordinateValuePair> { new(0, -0.012), new(5, -0.004), new(10, 0.001) };
+            var x = typeof(HorizontalResultMultipleGrid).GetMethod("GetXByValue", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .Invoke(grid, new object[] { new List<List<CoordinateValuePair>> { settlement }, 0.001 });
+
+            Assert.Equal(10.0, x);
         }
 
         private static Postpara Read(string xml)

@@ -74,6 +74,7 @@ namespace ParatiePlus.Drawing.Figure {
             ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseMove += ToolTipLeft_MouseMove;
             ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseDown += ToolTipLeft_MouseDown;
             ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseUp += ToolTipLeft_MouseUp;
+            ((ResultSlabSummaryToolTip) (object) ToolTipLeft).MouseLeave += ToolTipLeft_MouseLeave;
             // The per-slab view state lives in the application service, not in this figure. A
             // figure built again for the same slab id therefore finds the position and Moved flag
             // left by the earlier one.
@@ -153,7 +154,7 @@ namespace ParatiePlus.Drawing.Figure {
         /// marked as moved, so it overrides the automatic placement from then on.
         /// </summary>
         private void ToolTipLeft_MouseMove(object sender, MouseEventArgs e) {
-            if (e.LeftButton == MouseButtonState.Pressed) {
+            if (e.LeftButton == MouseButtonState.Pressed && mouseStartXZ != null) {
                 slabResultViewInfo.Moved = true;
                 // The position is taken relative to the badge itself, as is mouseStartXZ. Their
                 // difference is therefore how far the cursor has slid from the grab point since
@@ -206,7 +207,12 @@ namespace ParatiePlus.Drawing.Figure {
             // layering.
             if (e.LeftButton == MouseButtonState.Released) {
                 Panel.SetZIndex(ToolTipLeft, oldZIndex);
+                mouseStartXZ = null;
             }
+        }
+
+        private void ToolTipLeft_MouseLeave(object sender, MouseEventArgs e) {
+            mouseStartXZ = null;
         }
     }
 }

@@ -513,7 +513,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 writer = XmlWriter.Create(fileName, xmlWriterSettings);
 
-                DataContractSerializer dcSerializer = new DataContractSerializer(typeof(List<object>));
+                DataContractSerializer dcSerializer = new DataContractSerializer(typeof(List<object>), new Type[] { typeof(UomSystemEnum), typeof(Soil) });
                 dcSerializer.WriteObject(writer, soilListWithUom);
 
                 // Runs only after WriteObject succeeds. If serialisation throws, the exception is
@@ -653,7 +653,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                         // The unit system read from the file is the source of the conversion, and
                         // the current environment unit system is the target.
-                        AlignSoilListToCurrentUom(soilUom);
+                        UomChangeManager.ChangeSoilListUom(soilList, soilUom, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                     }
                 }
             }
