@@ -102,115 +102,108 @@ namespace ParatiePlusModelAnalyzer
             {
                 return false;
             }
-            do
+            // The project-level section lists are checked once, whether or not the project
+            // has design sections.
+            if (project.GeneralSectionList != null)
             {
-                // The project-level section lists are checked once, whether or not the project
-                // has design sections.
-                if (project.GeneralSectionList != null)
+                foreach (GeneralSection section in project.GeneralSectionList)
                 {
-                    foreach (GeneralSection section in project.GeneralSectionList)
+                    // A material is in use if it fills any material slot of a general section.
+                    // Slots that are null are skipped.
+                    if (
+                        (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
+                        (section.LaggingConcreteMaterial != null && section.LaggingConcreteMaterial.Id == material.Id) ||
+                        (section.SteelRebarMaterial != null && section.SteelRebarMaterial.Id == material.Id) ||
+                        (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
+                        )
                     {
-                        // A material is in use if it fills any material slot of a general section.
-                        // Slots that are null are skipped.
-                        if (
-                            (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
-                            (section.LaggingConcreteMaterial != null && section.LaggingConcreteMaterial.Id == material.Id) ||
-                            (section.SteelRebarMaterial != null && section.SteelRebarMaterial.Id == material.Id) ||
-                            (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
-                            )
-                        {
-                            found = true;
-                            break;
-                        }
-                    }
-
-                }
-                if (project.TieBackSectionList != null)
-                {
-                    foreach (TieBackSection section in project.TieBackSectionList)
-                    {
-                        if (
-                            (section.GroutConcreteMaterial != null && section.GroutConcreteMaterial.Id == material.Id) ||
-                            (section.StrandRebarMaterial != null && section.StrandRebarMaterial.Id == material.Id)
-                            )
-                        {
-                            found = true;
-                            break;
-                        }
-                    }
-                }
-                if (project.WalerSectionList != null)
-                {
-                    foreach (WalerSection section in project.WalerSectionList)
-                    {
-                        if (
-                            (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
-                            (section.SteelRebarMaterial != null && section.SteelRebarMaterial.Id == material.Id) ||
-                            (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
-                            )
-                        {
-                            found = true;
-                            break;
-                        }
-                    }
-                }
-                if (project.AnnularRingSectionList != null)
-                {
-                    foreach (AnnularRingSection section in project.AnnularRingSectionList)
-                    {
-                        if (
-                            (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
-                            (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
-                            )
-                        {
-                            found = true;
-                            break;
-                        }
-                    }
-                }
-                if (project.CombinedWallSectionList != null)
-                {
-                    foreach (CombinedWallSection section in project.CombinedWallSectionList)
-                    {
-                        if (
-                            (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
-                            (section.SteelRebarMaterial != null && section.SteelRebarMaterial.Id == material.Id) ||
-                            (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
-                            )
-                        {
-                            found = true;
-                            break;
-                        }
+                        found = true;
+                        break;
                     }
                 }
 
-                // Check in WallElement reinforcementCage
-                foreach (var currentDesignSection in project.DesignSectionList)
+            }
+            if (project.TieBackSectionList != null)
+            {
+                foreach (TieBackSection section in project.TieBackSectionList)
                 {
-                    if (currentDesignSection.StructuralElementList != null)
+                    if (
+                        (section.GroutConcreteMaterial != null && section.GroutConcreteMaterial.Id == material.Id) ||
+                        (section.StrandRebarMaterial != null && section.StrandRebarMaterial.Id == material.Id)
+                        )
                     {
-                        foreach (var structuralElement in currentDesignSection.StructuralElementList)
+                        found = true;
+                        break;
+                    }
+                }
+            }
+            if (project.WalerSectionList != null)
+            {
+                foreach (WalerSection section in project.WalerSectionList)
+                {
+                    if (
+                        (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
+                        (section.SteelRebarMaterial != null && section.SteelRebarMaterial.Id == material.Id) ||
+                        (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
+                        )
+                    {
+                        found = true;
+                        break;
+                    }
+                }
+            }
+            if (project.AnnularRingSectionList != null)
+            {
+                foreach (AnnularRingSection section in project.AnnularRingSectionList)
+                {
+                    if (
+                        (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
+                        (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
+                        )
+                    {
+                        found = true;
+                        break;
+                    }
+                }
+            }
+            if (project.CombinedWallSectionList != null)
+            {
+                foreach (CombinedWallSection section in project.CombinedWallSectionList)
+                {
+                    if (
+                        (section.ConcreteMaterial != null && section.ConcreteMaterial.Id == material.Id) ||
+                        (section.SteelRebarMaterial != null && section.SteelRebarMaterial.Id == material.Id) ||
+                        (section.SteelMaterial != null && section.SteelMaterial.Id == material.Id)
+                        )
+                    {
+                        found = true;
+                        break;
+                    }
+                }
+            }
+
+            // Check in WallElement reinforcementCage
+            foreach (var currentDesignSection in project.DesignSectionList)
+            {
+                if (currentDesignSection.StructuralElementList != null)
+                {
+                    foreach (var structuralElement in currentDesignSection.StructuralElementList)
+                    {
+                        if (structuralElement is WallElement wallElement)
                         {
-                            if (structuralElement is WallElement wallElement)
+                            if (wallElement.ReinforcementCage != null && wallElement.ReinforcementCage.LongitudinalReinforcements.Count > 0) 
                             {
-                                if (wallElement.ReinforcementCage != null && wallElement.ReinforcementCage.LongitudinalReinforcements.Count > 0) 
+                                if  (wallElement.Section.SteelRebarMaterial != null && wallElement.Section.SteelRebarMaterial.Id == material.Id) 
                                 {
-                                    if  (wallElement.Section.SteelRebarMaterial != null && wallElement.Section.SteelRebarMaterial.Id == material.Id) 
-                                    {
-                                        found = true;
-                                        break;
-                                    }
+                                    found = true;
+                                    break;
                                 }
-                                    
                             }
+                                
                         }
                     }
                 }
-                // Each break above leaves only its own inner loop. This check leaves the
-                // single pass once a match is found.
-                if (found)
-                    break;
-            } while (false);
+            }
             return found;
         }
 

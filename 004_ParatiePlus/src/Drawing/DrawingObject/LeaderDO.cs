@@ -220,24 +220,29 @@ namespace ParatiePlus.Drawing.DrawingObject
                 EditNewX = EditMinX;
             }
 
+            MoveDraggedPoint(EditNewX, EditNewZ);
+
+            Recalculate();
+            return true;
+        }
+
+        private void MoveDraggedPoint(double x, double z)
+        {
             // Index 0 moves the leading point and any other index moves the tail, matching the
             // order the handles were created in.
             if (LeaderPointSourceObject.PointIndex == 0)
             {
-                LeaderPointSourceObject.LeaderTO.LeadingPoint.X.Value = EditNewX;
-                LeaderPointSourceObject.LeaderTO.LeadingPoint.Z.Value = EditNewZ;
+                LeaderPointSourceObject.LeaderTO.LeadingPoint.X.Value = x;
+                LeaderPointSourceObject.LeaderTO.LeadingPoint.Z.Value = z;
             }
             else
             {
-                LeaderPointSourceObject.LeaderTO.TailPoint.X.Value = EditNewX;
-                LeaderPointSourceObject.LeaderTO.TailPoint.Z.Value = EditNewZ;
+                LeaderPointSourceObject.LeaderTO.TailPoint.X.Value = x;
+                LeaderPointSourceObject.LeaderTO.TailPoint.Z.Value = z;
             }
             // The handle centre is moved too, so the handle follows the mouse in the redraw.
-            LeaderPointSourceObject.Handle.CenterP.X.Value = EditNewX;
-            LeaderPointSourceObject.Handle.CenterP.Z.Value = EditNewZ;
-
-            Recalculate();
-            return true;
+            LeaderPointSourceObject.Handle.CenterP.X.Value = x;
+            LeaderPointSourceObject.Handle.CenterP.Z.Value = z;
         }
 
         public bool PointHandle_Drop(object sender, DragEventArgs e)
@@ -256,18 +261,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             LeaderPointSourceObject.Handle.SetNormalBrush();
             if (!DragDropped)
             {
-                if (LeaderPointSourceObject.PointIndex == 0)
-                {
-                    LeaderPointSourceObject.LeaderTO.LeadingPoint.X.Value = DragStartX;
-                    LeaderPointSourceObject.LeaderTO.LeadingPoint.Z.Value = DragStartZ;
-                }
-                else
-                {
-                    LeaderPointSourceObject.LeaderTO.TailPoint.X.Value = DragStartX;
-                    LeaderPointSourceObject.LeaderTO.TailPoint.Z.Value = DragStartZ;
-                }
-                LeaderPointSourceObject.Handle.CenterP.X.Value = DragStartX;
-                LeaderPointSourceObject.Handle.CenterP.Z.Value = DragStartZ;
+                MoveDraggedPoint(DragStartX, DragStartZ);
             }
             Recalculate();
             return true;
