@@ -181,12 +181,14 @@ namespace ParatiePlus.Service.Engine
                 else
                 {
                     Tuple<PhysicalLength, PhysicalLength> tuple = ModelAnalyzer.GetExcavationElevationAroundWall(wall, stage);
-                    double ZMaxExcavationLeft = tuple.Item1.Value.Value;
-                    double ZMaxExcavationRight = tuple.Item2.Value.Value;
+                    // The tuple is (downhill, uphill); with an exit cosine of 1 the right side is
+                    // downhill.
+                    double ZMaxExcavationLeft = wall.ExitCosine.Value.Value == 1 ? tuple.Item2.Value.Value : tuple.Item1.Value.Value;
+                    double ZMaxExcavationRight = wall.ExitCosine.Value.Value == 1 ? tuple.Item1.Value.Value : tuple.Item2.Value.Value;
 
-                    // The right excavation elevation is used only for the left side when the exit
-                    // cosine is above 1. In every other case the left value is used.
-                    double excavationElevation = (isLeftSide && wall.ExitCosine.Value.Value > 1) ? ZMaxExcavationRight : ZMaxExcavationLeft;
+                    // The left excavation elevation is used for the left side and the right one
+                    // for the right side.
+                    double excavationElevation = isLeftSide ? ZMaxExcavationLeft : ZMaxExcavationRight;
                     if (excavationElevation < specificTempWaterHead)
                     {
                         // The sign of CalculateExcessPressure is flipped so this point matches the
@@ -496,7 +498,7 @@ namespace ParatiePlus.Service.Engine
                     else
                     {
                         greaterPath = new PathD(selectedPolygon);
-                        polygonToRemove = new PathD(resultPolygon);
+                        polygonToRemove = resultPolygon;
                     }   
 
                     if (ComparePolygons(polygonToRemove, greaterPath)){
