@@ -130,7 +130,7 @@ namespace ParatiePlus.Service.Engine
                         List<PointXZ> points = topLinePart.Points;
                         foreach (PointXZ pointOfIntersection in GetIntersectionOnZ(points, (wellPoint.WaterElevation).Value.Value, stage))
                         {
-                            if (pointOfIntersection.X > wellPoint.X && pointOfIntersection.X < designSection.WallLeft.X)
+                            if (pointOfIntersection.X < wellPoint.X && pointOfIntersection.X > designSection.WallLeft.X)
                                 pointsToAdd.Add(pointOfIntersection);
                         }
                     }
@@ -159,7 +159,7 @@ namespace ParatiePlus.Service.Engine
                         List<PointXZ> points = topLinePart.Points;
                         foreach (PointXZ pointOfIntersection in GetIntersectionOnZ(points, (wellPoint.WaterElevation).Value.Value, stage))
                         {
-                            if (pointOfIntersection.X > wellPoint.X && pointOfIntersection.X < designSection.WallRight.X)
+                            if (pointOfIntersection.X < wellPoint.X && pointOfIntersection.X > designSection.WallRight.X)
                                 pointsToAdd.Add(pointOfIntersection);
                         }
                     }
