@@ -175,9 +175,8 @@ namespace ParatiePlus.Service.Engine
             {
                 return polygons;
             }
-            // All slabs clip the same original list, and removals and additions are applied once
-            // after the loop. If two slabs cross one polygon, that polygon is removed twice and
-            // its pieces from both clips are added, so overlapping slab pieces can appear.
+            // Each slab clips the list already split by the previous slabs, so removals and
+            // additions are applied after every clip and the working lists are then cleared.
             foreach (var slab in slabs)
             {
                 if (slab.Flac_IsAttachedToWall)
@@ -195,13 +194,15 @@ namespace ParatiePlus.Service.Engine
                         };
                     pathsDTemp.Add(polygon);
                     DividePolygonsByClipPolygon(polygons, ref pathsDAdd, ref pathsDRemove, pathsDTemp, fillRule);
+                    foreach (var removed in pathsDRemove)
+                    {
+                        polygons.Remove(removed);
+                    }
+                    polygons.AddRange(pathsDAdd);
+                    pathsDRemove.Clear();
+                    pathsDAdd.Clear();
                 }
             }
-            foreach (var polygon in pathsDRemove)
-            {
-                polygons.Remove(polygon);
-            }
-            polygons.AddRange(pathsDAdd);
             return polygons;
         }
 
