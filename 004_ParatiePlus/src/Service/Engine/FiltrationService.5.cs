@@ -465,7 +465,7 @@ namespace ParatiePlus.Service.Engine
                     // Example: for the path A,B,C,A,D,E the range is (0,3). The split-off polygon
                     // is A,B,C and the remaining one is A,D,E. The end index itself is excluded,
                     // so the shared point stays in the remaining polygon.
-                    PathD sPolygon = new PathD(polygon.GetRange(item.Item1, item.Item2 - item.Item1));
+                    PathD sPolygon = new PathD(remainingPolygon.GetRange(item.Item1, item.Item2 - item.Item1));
                     simplePolygons.Add(sPolygon);
                     // Ranges are removed in the order they were found. This relies on the shifts
                     // made in GetIndexesOfSimplePolygons.
@@ -524,7 +524,7 @@ namespace ParatiePlus.Service.Engine
             {
                 for (int j = 0; j < i; j++)
                 {
-                    int cut = indexes[j].Item2 - indexes[j].Item1 + 1;
+                    int cut = indexes[j].Item2 - indexes[j].Item1;
                     // When an earlier range lies wholly before this one, both ends shift left by
                     // that range's span.
                     if (indexes[i].Item1 > indexes[j].Item1 && indexes[i].Item1 > indexes[j].Item2)
