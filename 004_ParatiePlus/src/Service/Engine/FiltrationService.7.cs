@@ -108,13 +108,13 @@ namespace ParatiePlus.Service.Engine
             if (negativeWall.Count > 1)
             {
                 // The first stage in which the first left-wall part is active is the reference;
-                // the call throws if that part is never active, and the indexer below throws if
+                // if that part is never active the warning is added, and the indexer below throws if
                 // another part has no entry for that stage.
-                Stage initialStage = negativeWall.First().Value.First(active => active.Value.Active).Key;
+                Stage initialStage = negativeWall.First().Value.FirstOrDefault(active => active.Value.Active).Key;
                 // Any left-wall part inactive at the reference stage means the parts come into
                 // play in different stages, so one warning is enough and the right wall is not
                 // checked.
-                if (negativeWall.Any(x => !x.Value[initialStage].Active))
+                if (initialStage == null || negativeWall.Any(x => !x.Value[initialStage].Active))
                 {
                     warningsScriptForFlac.Add("-> " + Flac2DRes.WarningWallParts);
                     return;
