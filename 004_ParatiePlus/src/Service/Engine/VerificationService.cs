@@ -996,19 +996,23 @@ namespace ParatiePlus.Service.Engine
 
             resultWalerSafetyByDesignSectionAndDesignAssumption.Clear();
             resultTrussSafetyByDesignSectionAndDesignAssumption.Clear();
+            resultWalerCaverSafetyByDesignSectionAndDesignAssumption.Clear();
 
             resultCaverDomain = null;
             resultWalerCaverDomain = null;
 
 
-            // The Caver, Steelworld and tieback flags are replaced with new maps. The waler, truss
-            // and waler-Caver flags and the waler-Caver results are kept.
+            // The Caver, Steelworld, tieback, waler, truss and waler-Caver flags are replaced with
+            // new maps.
             validCaverResultsPresentByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
             validSteelworldResultsPresentByDesignSectionAndDesignAssumption =
                 new Dictionary<int, Dictionary<int, bool>>();
 
             validTiebackSafetyResultByDesignSectionAndDesignAssumption =
                 new Dictionary<int, Dictionary<int, bool>>();
+            validWalerSafetyResultByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
+            validTrussSafetyResultByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
+            validWalerCaverResultsPresentByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
         }
 
         /// <summary>
@@ -1811,9 +1815,9 @@ namespace ParatiePlus.Service.Engine
             {
                 validTiebackSafetyResultByDesignSectionAndDesignAssumption[designSection.Id][
                     designAssumption.Id] = present;
-                // This indexes the results by section and assumption once any section has results.
-                // It throws if this section has no results map.
-                if (!present && resultTiebackSafetyByDesignSectionAndDesignAssumption.Count > 0)
+                // This indexes the results by section and assumption when this section has a
+                // results map.
+                if (!present && resultTiebackSafetyByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id))
                 {
                     resultTiebackSafetyByDesignSectionAndDesignAssumption[designSection.Id][
                         designAssumption.Id] = new TiebackSafetyResults();
@@ -1843,7 +1847,7 @@ namespace ParatiePlus.Service.Engine
                     designAssumption.Id] = present;
                 if (!present)
                 {
-                    if (resultWalerSafetyByDesignSectionAndDesignAssumption.Count > 0)
+                    if (resultWalerSafetyByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id))
                     {
                         resultWalerSafetyByDesignSectionAndDesignAssumption[designSection.Id][
                             designAssumption.Id] = new steelworld();
@@ -2283,6 +2287,13 @@ namespace ParatiePlus.Service.Engine
                 Logger.Debug("EVENT SND - VerificationEvent - FINISH");
                 WeakReferenceMessenger.Default.Send(
                     new VerificationEvent<VerificationMessageTO>(VerificationEventType.FINISH, ev));
+            }
+            else
+            {
+                Logger.Error(e.Error);
+                Logger.Debug("EVENT SND - VerificationEvent - FINISH_WITH_ERRORS");
+                WeakReferenceMessenger.Default.Send(
+                    new VerificationEvent<VerificationMessageTO>(VerificationEventType.FINISH_WITH_ERRORS, ev));
             }
         }
 
@@ -2814,7 +2825,7 @@ namespace ParatiePlus.Service.Engine
                 else
                 {
                     caverEngine.DomainFileName = Path.Combine(subDirectories[0].FullName,
-                        caverEngine.OutputFileName);
+                        caverEngine.DomainFileName);
                 }
 
                 caverEngine.CurrentDesignSection = analysedDesignSection;
