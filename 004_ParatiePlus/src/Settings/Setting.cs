@@ -227,8 +227,8 @@ namespace ParatiePlus.Settings
             FileInfo[] Files = d.GetFiles();
             foreach (FileInfo file in Files)
             {
-                // Takes the first file whose name contains "company"; if none is found the image
-                // has no source when EndInit runs.
+                // Takes the first file whose name contains "company"; if none is found no image
+                // is attached to the settings.
                 if (file.Name.IndexOf("company") != -1)
                 {
                     CompanyBitmap.UriSource = new Uri(file.FullName);
@@ -236,10 +236,13 @@ namespace ParatiePlus.Settings
                 }
             }
 
-            CompanyBitmap.EndInit();
+            if (CompanyBitmap.UriSource != null)
+            {
+                CompanyBitmap.EndInit();
 
-            // SocietySetting is not checked for null, so a file without it makes this throw.
-            setting.SocietySetting.SocietyImage = CompanyBitmap;
+                // SocietySetting is not checked for null, so a file without it makes this throw.
+                setting.SocietySetting.SocietyImage = CompanyBitmap;
+            }
             return setting;
         }
 
