@@ -106,7 +106,7 @@ namespace System
                         // Non-empty Dictionary and List instances are rebuilt through Add into a
                         // fresh instance instead of being patched field by field. The flag stops
                         // CopyFields from walking their internal fields afterwards. An empty
-                        // collection keeps the memberwise clone from above.
+                        // collection is replaced by a new empty instance.
                         isArrayList = true;
                         var srcType = originalObject.GetType();
                         int count = 0;
@@ -126,19 +126,24 @@ namespace System
                                 bool isFirstLoop = true;
                                 bool isPrimitiveKey = false;
                                 bool isPrimitiveValue = false;
+                                bool isValueChecked = false;
                                 foreach (object item in ((System.Collections.IEnumerable) src))
                                 {
                                     if (isFirstLoop)
                                     {
                                         isFirstLoop = false;
-                                        // Only the first pair is inspected, and that decides for
-                                        // every entry. Primitive, string and enum keys or values
-                                        // are reused as they are, while everything else is
-                                        // deep-copied through the visited map.
+                                        // The first pair decides for every key, and the first
+                                        // non-null value for every value. Primitive, string and
+                                        // enum keys or values are reused as they are, while
+                                        // everything else is deep-copied through the visited map.
                                         if (IsPrimitive(item.GetType().GetProperty("Key").GetValue(item).GetType()) || item.GetType().GetProperty("Key").GetValue(item).GetType().BaseType.Name == "Enum")
                                         {
                                             isPrimitiveKey = true;
                                         }
+                                    }
+                                    if (!isValueChecked && item.GetType().GetProperty("Value").GetValue(item) != null)
+                                    {
+                                        isValueChecked = true;
                                         if (IsPrimitive(item.GetType().GetProperty("Value").GetValue(item).GetType()) || item.GetType().GetProperty("Value").GetValue(item).GetType().BaseType.Name == "Enum")
                                         {
                                             isPrimitiveValue = true;
@@ -172,13 +177,13 @@ namespace System
                                     else
                                     {
                                         var val_original = item.GetType().GetProperty("Value").GetValue(item);
-                                        if (!visited.ContainsKey(val_original))
+                                        if (val_original != null && !visited.ContainsKey(val_original))
                                         {
                                             Console.WriteLine(prefix()+"pair.Value HashCode = " + val_original.GetHashCode());
                                             InternalCopy(val_original, visited, setNewId);
                                             deep--;
                                         }
-                                        val = visited[val_original];
+                                        val = val_original == null ? null : visited[val_original];
                                     }
                                     copy.Add(key, val);
                                 }
@@ -189,10 +194,10 @@ namespace System
                                 bool isPrimitiveValue = false;
                                 foreach (var item in ((System.Collections.IEnumerable)src))
                                 {
-                                    if (isFirstLoop)
+                                    if (isFirstLoop && item != null)
                                     {
                                         isFirstLoop = false;
-                                        // The first element decides for the whole list whether
+                                        // The first non-null element decides for the whole list whether
                                         // items are added as they are or deep-copied.
                                         if (IsPrimitive(item.GetType()) || item.GetType().BaseType.Name == "Enum")
                                         {
@@ -205,18 +210,22 @@ namespace System
                                     }
                                     else
                                     {
-                                        if (!visited.ContainsKey(item))
+                                        if (item != null && !visited.ContainsKey(item))
                                         {
                                             Console.WriteLine(prefix()+"item HashCode = " + item.GetHashCode());
                                             InternalCopy(item, visited, setNewId);
                                             deep--;
                                         }
-                                        copy.Add(visited[item]);
+                                        copy.Add(item == null ? null : visited[item]);
                                     }
                                 }
                             }
 
                             cloneObject = copy;
+                        }
+                        else
+                        {
+                            cloneObject = Activator.CreateInstance(srcType);
                         }
                     }
                 // A new Id is set only when the Id property is declared on BaseModelObject. A
@@ -269,8 +278,8 @@ namespace System
                 if (originalFieldValue != null)
                 {
                     // The check uses the declared field type name, but the new instance is created
-                    // from the value's runtime type. An empty collection field keeps the reference
-                    // set by MemberwiseClone.
+                    // from the value's runtime type. An empty collection field gets a new empty
+                    // instance.
                     if (fieldInfo.FieldType.Name == "Dictionary`2" || fieldInfo.FieldType.Name == "List`1")
                     {
                         int count = 0;
@@ -290,6 +299,7 @@ namespace System
                                 bool isFirstLoop = true;
                                 bool isPrimitiveKey = false;
                                 bool isPrimitiveValue = false;
+                                bool isValueChecked = false;
                                 foreach (object item in ((System.Collections.IEnumerable)src))
                                 {
                                     if (isFirstLoop)
@@ -299,6 +309,10 @@ namespace System
                                         {
                                             isPrimitiveKey = true;
                                         }
+                                    }
+                                    if (!isValueChecked && item.GetType().GetProperty("Value").GetValue(item) != null)
+                                    {
+                                        isValueChecked = true;
                                         if (IsPrimitive(item.GetType().GetProperty("Value").GetValue(item).GetType()) || item.GetType().GetProperty("Value").GetValue(item).GetType().BaseType.Name == "Enum")
                                         {
                                             isPrimitiveValue = true;
@@ -329,13 +343,13 @@ namespace System
                                     else
                                     {
                                         var val_original = item.GetType().GetProperty("Value").GetValue(item);
-                                        if (!visited.ContainsKey(val_original))
+                                        if (val_original != null && !visited.ContainsKey(val_original))
                                         {
                                             Console.WriteLine(prefix()+"pair.Value HashCode = " + val_original.GetHashCode());
                                             InternalCopy(val_original, visited, setNewId);
                                             deep--;
                                         }
-                                        val = visited[val_original];
+                                        val = val_original == null ? null : visited[val_original];
                                     }
                                     copy.Add(key, val);
                                 }
@@ -346,7 +360,7 @@ namespace System
                                 bool isPrimitiveValue = false;
                                 foreach (var item in ((System.Collections.IEnumerable)src))
                                 {
-                                    if (isFirstLoop)
+                                    if (isFirstLoop && item != null)
                                     {
                                         isFirstLoop = false;
                                         if (IsPrimitive(item.GetType()) || item.GetType().BaseType.Name == "Enum")
@@ -360,13 +374,13 @@ namespace System
                                     }
                                     else
                                     {
-                                        if (!visited.ContainsKey(item))
+                                        if (item != null && !visited.ContainsKey(item))
                                         {
                                             Console.WriteLine(prefix()+"item HashCode = " + item.GetHashCode());
                                             InternalCopy(item, visited, setNewId);
                                             deep--;
                                         }
-                                        copy.Add(visited[item]);
+                                        copy.Add(item == null ? null : visited[item]);
                                     }
                                 }
                             }
@@ -374,6 +388,10 @@ namespace System
                             // Field values go through the same visited map, so an object reached
                             // through several paths gets one shared clone.
                             fieldInfo.SetValue(cloneObject, copy);
+                        }
+                        else
+                        {
+                            fieldInfo.SetValue(cloneObject, Activator.CreateInstance(originalFieldValue.GetType()));
                         }
                     }
                     else
