@@ -1,12 +1,13 @@
 namespace System
 {
     using System.Collections.Generic;
+    using System.Runtime.CompilerServices;
 
     public class ReferenceEqualityComparer : EqualityComparer<object>
     {
         public override bool Equals(object x, object y)
         {
-            if (x == y || (x.GetHashCode() != 0 && x.GetHashCode() == y.GetHashCode()))
+            if (ReferenceEquals(x, y))
             {
                 return true;
             }
@@ -19,7 +20,7 @@ namespace System
             {
                 return 0;
             }
-            return obj.GetHashCode();
+            return RuntimeHelpers.GetHashCode(obj);
         }
     }
 }
