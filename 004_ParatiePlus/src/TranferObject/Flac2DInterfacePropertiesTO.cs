@@ -106,9 +106,8 @@ namespace ParatiePlus.TranferObject
             if (!base.ZoneLengthDefault.EqualsByContent(otherObject.ZoneLengthDefault, false)) return false;
             if (base.UseFlacBefore2024 != otherObject.UseFlacBefore2024) return false;
             if (!base.Gravity.EqualsByContent(otherObject.Gravity, false)) return false;
-            // Throws if this object's path is null; an equal path on the other side is not enough
-            // to avoid it.
-            if (!base.DataFilePathName.Equals(otherObject.DataFilePathName)) return false;
+            // A null path is equal only to another null path.
+            if (!object.Equals(base.DataFilePathName, otherObject.DataFilePathName)) return false;
             if (!base.GranuralSoilModel.Equals(otherObject.GranuralSoilModel)) return false;
             if (!base.TypicalGroutMovement.EqualsByContent(otherObject.TypicalGroutMovement, false)) return false;
             if (!base.DefaultDeltaForConcrete.EqualsByContent(otherObject.DefaultDeltaForConcrete, false)) return false;
