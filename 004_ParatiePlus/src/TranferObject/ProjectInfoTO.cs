@@ -29,6 +29,7 @@ namespace ParatiePlus.TranferObject
             cloned.Location = this.Location;
             cloned.Name = this.Name;
             cloned.PreparedBy = this.PreparedBy;
+            cloned.JustSlopeStabilityProject = this.JustSlopeStabilityProject;
             // Location is first copied by reference. If it is not null, the block below replaces
             // it with a new point.
             cloned.Structure = this.Structure;
@@ -138,11 +139,6 @@ namespace ParatiePlus.TranferObject
                 return false;
 
             if (this.Description != otherObject.Description)
-                return false;
-
-            // Both sides are cast to object, so this compares references: the two Location values
-            // must be the same instance, or both null.
-            if ((object)this.Location != (object)otherObject.Location)
                 return false;
 
             if (this.Name != otherObject.Name)
