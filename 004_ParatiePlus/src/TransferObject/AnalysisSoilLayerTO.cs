@@ -146,8 +146,8 @@ namespace ParatiePlus.TransferObject
         #endregion //Equal by content
 
         /// <summary>
-        /// Compares the soil layer by Id only and Elevation by content. A null SoilLayerTO on
-        /// either side, or a null Elevation on the other object, throws instead of returning false.
+        /// Compares the soil layer by Id only and Elevation by content. Two null SoilLayerTOs match,
+        /// while a null Elevation on the other object throws instead of returning false.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -155,7 +155,7 @@ namespace ParatiePlus.TransferObject
                 return false;
 
             if (obj is AnalysisSoilLayerTO &&
-                ((obj as AnalysisSoilLayerTO).SoilLayerTO).Id == (this.SoilLayerTO).Id &&
+                ((obj as AnalysisSoilLayerTO).SoilLayerTO)?.Id == (this.SoilLayerTO)?.Id &&
                 (obj as AnalysisSoilLayerTO).Modified == this.Modified &&
                 (obj as AnalysisSoilLayerTO).Used == this.Used &&
                 (obj as AnalysisSoilLayerTO).Elevation.EqualsByContent(this.Elevation))
@@ -165,8 +165,8 @@ namespace ParatiePlus.TransferObject
         }
 
         /// <summary>
-        /// Reads SoilLayerTO.Id and Elevation without null checks, so it throws when either is
-        /// null; GetHashCode depends on this text as well.
+        /// Reads Elevation without a null check, so it throws when Elevation is null; a null
+        /// SoilLayerTO is written as "null". GetHashCode depends on this text as well.
         /// </summary>
         public override string ToString()
         {
@@ -174,7 +174,7 @@ namespace ParatiePlus.TransferObject
             strTO = "[AnalysisSoilLayerTO -" +
                     " Modified:" + Modified.ToString() +
                     " Used:" + Used.ToString() +
-                    " SoilLayerTO Id:" + SoilLayerTO.Id.ToString() +
+                    " SoilLayerTO Id:" + (SoilLayerTO != null ? SoilLayerTO.Id.ToString() : "null") +
                     " Elevation:" + Elevation.Value.Value.ToString() +
                     "]";
 
