@@ -130,7 +130,9 @@ namespace ParatiePlus.TransferObject
                 return false;
 
             // The profiles are compared only when both are set. When one is null and the other is
-            // not, this check gives no difference.
+            // not, the sections differ.
+            if ((this.SteelProfile == null) != (otherObject.SteelProfile == null))
+                return false;
             if (this.SteelProfile != null && otherObject.SteelProfile != null)
                 if (!this.SteelProfile.Equals ( otherObject.SteelProfile))                
                     return false;
