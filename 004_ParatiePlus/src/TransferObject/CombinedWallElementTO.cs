@@ -83,12 +83,12 @@ namespace ParatiePlus.TransferObject
             if (otherObject == null) { return false; }
             if (Id != otherObject.Id) { return false; }
             if (Name != otherObject.Name) { return false; }
-            // Angle, HorizontalSpacing, PreStress, X, Z and ZMin are compared only when set on
-            // this instance; when this side is null, the other side's value is not looked at.
-            if (Angle != null && !Angle.EqualsByContent(otherObject.Angle, false)) { return false; }
-            if (HorizontalSpacing != null && !HorizontalSpacing.EqualsByContent(otherObject.HorizontalSpacing, false)) { return false; }
+            // Angle, HorizontalSpacing, PreStress, X, Z and ZMin count as equal when both are null
+            // or when their contents match.
+            if (Angle == null ? otherObject.Angle != null : !Angle.EqualsByContent(otherObject.Angle, false)) { return false; }
+            if (HorizontalSpacing == null ? otherObject.HorizontalSpacing != null : !HorizontalSpacing.EqualsByContent(otherObject.HorizontalSpacing, false)) { return false; }
             if (IsConnectedToSlaveNode != otherObject.IsConnectedToSlaveNode) { return false; }
-            if (PreStress != null && !PreStress.EqualsByContent(otherObject.PreStress, false)) { return false; }
+            if (PreStress == null ? otherObject.PreStress != null : !PreStress.EqualsByContent(otherObject.PreStress, false)) { return false; }
             // Cage, section and wall count as equal when both are null or when their Ids match;
             // their contents are not compared.
             if (ReinforcementCage != null && otherObject.ReinforcementCage == null) { return false; }
@@ -100,9 +100,9 @@ namespace ParatiePlus.TransferObject
             if (Wall != null && otherObject.Wall == null) { return false; }
             if (Wall == null && otherObject.Wall != null) { return false; }
             if (Wall != null && otherObject.Wall != null && Wall.Id != otherObject.Wall.Id) { return false; }
-            if (X != null && !X.EqualsByContent(otherObject.X, false)) { return false; }
-            if (Z != null && !Z.EqualsByContent(otherObject.Z, false)) { return false; }
-            if (ZMin != null && !ZMin.EqualsByContent(otherObject.ZMin, false)) { return false; }
+            if (X == null ? otherObject.X != null : !X.EqualsByContent(otherObject.X, false)) { return false; }
+            if (Z == null ? otherObject.Z != null : !Z.EqualsByContent(otherObject.Z, false)) { return false; }
+            if (ZMin == null ? otherObject.ZMin != null : !ZMin.EqualsByContent(otherObject.ZMin, false)) { return false; }
             return true;
         }
     }
