@@ -187,13 +187,14 @@ namespace ParatiePlus.TransferObject
             if (this.IsActive != otherObject.IsActive)
                 return false;
 
-            // IsNominal is not compared, so assumptions that differ only in that flag count as
-            // equal.
+            if (this.IsNominal != otherObject.IsNominal)
+                return false;
+
             if (this.LimitState != otherObject.LimitState)
                 return false;
 
-            // Inside this block the string and model fields are compared with Equals, which throws
-            // if this side's value is null.
+            // Inside this block the model fields are compared with Equals, which throws
+            // if this side's value is null; the data file path is compared null-safely.
             if (this.Flac2DInterfaceProperties != null && otherObject.Flac2DInterfaceProperties != null)
             {
                 // ZoneLengthDefault
@@ -207,7 +208,7 @@ namespace ParatiePlus.TransferObject
                     return false;
 
                 // DataFilePathName
-                if (!this.Flac2DInterfaceProperties.DataFilePathName.Equals(
+                if (!object.Equals(this.Flac2DInterfaceProperties.DataFilePathName,
                         otherObject.Flac2DInterfaceProperties.DataFilePathName))
                     return false;
 
