@@ -174,6 +174,7 @@ namespace ParatiePlus.TransferObject
                 ConcreteDesignDominium = designProperty.ConcreteDesignDominium,
                 SteelDesignDominium = designProperty.SteelDesignDominium,
                 TiebackSafetyCode = designProperty.TiebackSafetyCode,
+                GeosyntheticsSafetyCode = designProperty.GeosyntheticsSafetyCode,
                 IsDivideUltimateWallCapacityActive = designProperty.IsDivideUltimateWallCapacityActive,
                 IsIncludeAxialLoadOnWallActive = designProperty.IsIncludeAxialLoadOnWallActive,
                 WallSafetyFactor = designProperty.WallSafetyFactor,
@@ -228,6 +229,7 @@ namespace ParatiePlus.TransferObject
                 ConcreteDesignDominium = designPropertyTO.ConcreteDesignDominium,
                 SteelDesignDominium = designPropertyTO.SteelDesignDominium,
                 TiebackSafetyCode = designPropertyTO.TiebackSafetyCode,
+                GeosyntheticsSafetyCode = designPropertyTO.GeosyntheticsSafetyCode,
                 IsDivideUltimateWallCapacityActive = designPropertyTO.IsDivideUltimateWallCapacityActive,
                 IsIncludeAxialLoadOnWallActive = designPropertyTO.IsIncludeAxialLoadOnWallActive,
                 WallSafetyFactor = designPropertyTO.WallSafetyFactor,
@@ -287,6 +289,9 @@ namespace ParatiePlus.TransferObject
                 return false;
 
             if (this.TiebackSafetyCode != otherObject.TiebackSafetyCode)
+                return false;
+
+            if (this.GeosyntheticsSafetyCode != otherObject.GeosyntheticsSafetyCode)
                 return false;
 
             if (this.IsDivideUltimateWallCapacityActive != otherObject.IsDivideUltimateWallCapacityActive)
