@@ -19,13 +19,14 @@ namespace ParatiePlus.TransferObject
     }
 
     /// <summary>
-    /// Angle is not copied here, so it keeps the constructor's value, while CreateMO and Clone do
+    /// Angle is copied here, as CreateMO and Clone also
     /// carry it across.
     /// </summary>
     public static SlipRestraintTO CreateTO(SlipRestraint modelObject)
     {
       SlipRestraintTO toObject = new SlipRestraintTO(modelObject.Id)
       {
+        Angle = modelObject.Angle != null ? new PhysicalAngle((double)modelObject.Angle.Value) : new PhysicalAngle(0.0),
         Name = modelObject.Name,
         Stiffness = modelObject.Stiffness != null ? new PhysicalPressure((double)modelObject.Stiffness.Value) : new PhysicalPressure(0.0),
         Z = modelObject.Z != null ? new PhysicalLength(modelObject.Z.Value) : new PhysicalLength(0.0),
