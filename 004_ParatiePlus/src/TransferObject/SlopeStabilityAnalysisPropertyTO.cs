@@ -89,6 +89,7 @@ namespace ParatiePlus.TransferObject
             // therefore looks like a freshly converted one.
             clone.GridDensity = this.GridDensity != null ? new PhysicalPure(this.GridDensity.Value) : new PhysicalPure(10);
             clone.RadiusNumberGrid = this.RadiusNumberGrid != null ? new PhysicalPure(this.RadiusNumberGrid.Value) : new PhysicalPure(10);
+            clone.MaxNumberOfPolylineSurfaces = this.MaxNumberOfPolylineSurfaces != null ? new PhysicalPure(this.MaxNumberOfPolylineSurfaces.Value) : new PhysicalPure(100);
             clone.WallContributions = this.WallContributions;
             clone.BaseAccelerationCoefficient = this.BaseAccelerationCoefficient != null ? new PhysicalPure(this.BaseAccelerationCoefficient.Value) : new PhysicalPure();
             clone.Beta = this.Beta != null ? new PhysicalPure(this.Beta.Value) : new PhysicalPure(0);
