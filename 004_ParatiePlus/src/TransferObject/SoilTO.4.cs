@@ -82,10 +82,10 @@ namespace ParatiePlus.TransferObject
                 TZ_UseLimitDeformation = transferObject.TZ_UseLimitDeformation,
                 TZ_LimitDeformation = new PhysicalLength((double?)transferObject.TZ_LimitDeformation),
                 TZ_UseHorizontalReactionConstant = transferObject.TZ_UseHorizontalReactionConstant,
-                TZ_HorizontalReactionConstant = new PhysicalUnitWeight(transferObject.TZ_HorizontalReactionConstant.Value?? null),
-                TZ_Delta = new PhysicalAngle(transferObject.TZ_Delta.Value ?? null),
-                TZ_CohesionAlpha = new PhysicalPure(transferObject.TZ_CohesionAlpha.Value ?? null),
-                TZ_Qslimit = new PhysicalPressure(transferObject.TZ_Qslimit.Value ?? null), //fine 0.0.2.5
+                TZ_HorizontalReactionConstant = new PhysicalUnitWeight(transferObject.TZ_HorizontalReactionConstant?.Value),
+                TZ_Delta = new PhysicalAngle(transferObject.TZ_Delta?.Value),
+                TZ_CohesionAlpha = new PhysicalPure(transferObject.TZ_CohesionAlpha?.Value),
+                TZ_Qslimit = new PhysicalPressure(transferObject.TZ_Qslimit?.Value), //fine 0.0.2.5
                 
                 BondTiebackQskinuGravity = new PhysicalPressure(transferObject.BondTiebackQskinuGravity?.Value),
                 BondTiebackQskinuIRS = new PhysicalPressure(transferObject.BondTiebackQskinuIRS?.Value),
