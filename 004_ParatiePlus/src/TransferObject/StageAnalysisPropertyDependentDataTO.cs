@@ -46,11 +46,11 @@ namespace ParatiePlus.TransferObject
 
         public static StageAnalysisPropertyDependentDataTO Clone(StageAnalysisPropertyDependentDataTO original)
         {
-            // Both objects share one Data dictionary, so a stage added or removed through the copy
-            // also shows up in the original.
+            // Each object holds its own Data dictionary, so a stage added or removed through the copy
+            // does not show up in the original; the per-stage data objects themselves are shared.
             return new StageAnalysisPropertyDependentDataTO()
             {
-                Data = original.Data,
+                Data = new Dictionary<Stage, AnalysisPropertyStageDependentData>(original.Data),
             };
         }
 
