@@ -506,6 +506,22 @@ ITransferObject
                 modelObject.FluxViewPorts.Add(ViewPortTO.CreateTO(p));
             }
         }
+        modelObject.PressureInspectors = new();
+        if (transferObject.PressureInspectors != null)
+        {
+            foreach (ViewPortTO p in transferObject.PressureInspectors)
+            {
+                modelObject.PressureInspectors.Add(ViewPortTO.CreateMO(p));
+            }
+        }
+        modelObject.PipingInspectors = new();
+        if (transferObject.PipingInspectors != null)
+        {
+            foreach (ViewPortTO p in transferObject.PipingInspectors)
+            {
+                modelObject.PipingInspectors.Add(ViewPortTO.CreateMO(p));
+            }
+        }
 
         modelObject.Flac_LeftBoundaryCondition = transferObject.Flac_LeftBoundaryCondition;
         modelObject.Flac_RightBoundaryCondition = transferObject.Flac_RightBoundaryCondition;
@@ -559,6 +575,9 @@ ITransferObject
         waterTO.WaterLoweringFlag = original.WaterLoweringFlag;
         waterTO.WaterLoweringValue = original.WaterLoweringValue != null ? original.WaterLoweringValue : null;
 
+        waterTO.WaterSurchargeLeftWallValue = original.WaterSurchargeLeftWallValue;
+        waterTO.WaterSurchargeRightWallValue = original.WaterSurchargeRightWallValue;
+
         if (original.WaterTablePressureWallLeft_SideLeftOC != null)
         {
             waterTO.WaterTablePressureWallLeft_SideLeftOC = new();
@@ -607,6 +626,30 @@ ITransferObject
             foreach (WellPoint p in original.WellPointList)
             {
                 waterTO.WellPointList.Add(p);
+            }
+        }
+        waterTO.FluxViewPorts = new();
+        if (original.FluxViewPorts != null)
+        {
+            foreach (ViewPort p in original.FluxViewPorts)
+            {
+                waterTO.FluxViewPorts.Add(ViewPortTO.CreateTO(p));
+            }
+        }
+        waterTO.PressureInspectors = new();
+        if (original.PressureInspectors != null)
+        {
+            foreach (ViewPort p in original.PressureInspectors)
+            {
+                waterTO.PressureInspectors.Add(ViewPortTO.CreateTO(p));
+            }
+        }
+        waterTO.PipingInspectors = new();
+        if (original.PipingInspectors != null)
+        {
+            foreach (ViewPort p in original.PipingInspectors)
+            {
+                waterTO.PipingInspectors.Add(ViewPortTO.CreateTO(p));
             }
         }
 
