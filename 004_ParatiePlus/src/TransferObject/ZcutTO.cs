@@ -20,7 +20,7 @@ namespace ParatiePlus.TransferObject
             {
                 //Zcut
                 Active = modelObject.Active,
-                Quota = (modelObject.Quota != null) ? new PhysicalLength(modelObject.Quota.Value.Value) : (new PhysicalLength()),
+                Quota = (modelObject.Quota != null && modelObject.Quota.Value.HasValue) ? new PhysicalLength(modelObject.Quota.Value.Value) : (new PhysicalLength()),
             };
         }
         /// <summary>
@@ -52,7 +52,7 @@ namespace ParatiePlus.TransferObject
             return new ZcutTO()
             {
                 Active = zcutTO.Active,
-                Quota = (zcutTO.Quota != null) ? new PhysicalLength(zcutTO.Quota.Value.Value) : (new PhysicalLength()),
+                Quota = (zcutTO.Quota != null && zcutTO.Quota.Value.HasValue) ? new PhysicalLength(zcutTO.Quota.Value.Value) : (new PhysicalLength()),
             };
         }
 
