@@ -50,12 +50,12 @@ namespace ParatiePlus.UI.Component.Converter
             if (value != null && !string.IsNullOrEmpty(value.ToString()))
             {
                 var convertvalue = value.ToString();
-                // '.' is swapped to ',' before parsing, so the result depends on a culture that
-                // uses ',' as its decimal separator. For example, "1.5" becomes "1,5".
-                convertvalue = convertvalue.Replace(" ", "").Replace(".", ",");
+                // ',' is swapped to '.' before parsing with the invariant culture, so both are
+                // accepted as decimal separator. For example, "1,5" becomes "1.5".
+                convertvalue = convertvalue.Replace(" ", "").Replace(",", ".");
                 double myValue;
-                if (Double.TryParse(convertvalue, out myValue))
-                    retValue = System.Convert.ToDouble(convertvalue);
+                if (Double.TryParse(convertvalue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out myValue))
+                    retValue = myValue;
             }
 
             return retValue;
