@@ -33,7 +33,7 @@ internal class LensNotOnWallAxisValidationRule : ValidationRule
         bool enabledLeft = designSection.WallLeft != null && designSection.WallLeft.IsEnabled;
         bool enabledRight = designSection.WallRight != null && designSection.WallRight.IsEnabled;
         // The result is not checked because the regex above already admitted only numeric text.
-        double.TryParse(value.ToString(), out double item);
+        double.TryParse(value.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out double item);
 
         if (enabledLeft)
         {
