@@ -22,7 +22,7 @@ internal class PhysicalBaseValidationRule : ValidationRule
     public override ValidationResult Validate(object value, CultureInfo ultureInfo)
     {
         // Check if the value conforms the regex
-        var checkMatch = _regex.Match(value.ToString()).Success;
+        var checkMatch = value != null && _regex.Match(value.ToString()).Success;
         if (value == null || !checkMatch)
         {
             return new ValidationResult(false, SlabPropertyRes.OnlyNumbersAllowed);
