@@ -72,9 +72,9 @@ public class QuotaValidationRule : ValidationRule
                 return new ValidationResult(false, message);
             }
 
-            // With only one neighbour, at the first or last position, the value is always
-            // rejected, without a message.
-            return new ValidationResult(false, null);
+            // With only one neighbour, at the first or last position, there is no range to
+            // check, so the value is accepted.
+            return ValidationResult.ValidResult;
         }
         catch (Exception)
         {
