@@ -27,7 +27,7 @@ namespace ParatiePlus.UI.Component.View
 
             SolidColorBrush color1 = new SolidColorBrush(Colors.Beige);
             ImageBrush brush = new ImageBrush();
-            brush.ImageSource = new BitmapImage(new System.Uri("C:/elriza/ParatiePlus/ParatiePlus2017/ParatiePlus/UI/Skin/Icon/MiscellImages/marchetti_and_crapps_81.png", System.UriKind.RelativeOrAbsolute));
+            brush.ImageSource = new BitmapImage(new System.Uri("pack://application:,,,/UI/Skin/Icon/MiscellImages/marchetti_and_crapps_81.png", System.UriKind.RelativeOrAbsolute));
             Graph.Background = brush;
 
             int i = 0;
