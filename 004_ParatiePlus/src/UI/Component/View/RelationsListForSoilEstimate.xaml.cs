@@ -164,6 +164,7 @@ namespace ParatiePlus.UI.Component.View
                         desiredGridWidth = c.DesiredSize.Width;
                     }
                     desiredGridHeight = desiredGridHeight + c.DesiredSize.Height;
+                    c.Content = null;
                 }
                 if (row.TitleRelation != String.Empty)
                 {
