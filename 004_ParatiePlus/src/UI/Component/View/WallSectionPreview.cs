@@ -1624,21 +1624,22 @@ namespace ParatiePlus.UI.Component.View
                 {
                     SheetPileShape.Points.Add(new Point(left2, height2));
 
-                    left2 += 0; height2 = height2 + width / 2;
+                    left2 += 0; height2 = height2 + (width - height) / 2;
                     SheetPileShape.Points.Add(new Point(left2, height2));
 
                     left2 = left2 + sheetPileSection.H.Value.Value * visualFactor * _scale; height2 = height2 + height;
                     SheetPileShape.Points.Add(new Point(left2, height2));
 
-                    // Each unit advances by B in total: B/2, then the slope, the flat part B minus
-                    // the slope, the slope again and the last B/2.
+                    // Each unit, a pair of piles, advances by 2B in total: half of B minus the
+                    // slope, then the slope, the flat part B minus the slope, the slope again and
+                    // the last half of B minus the slope.
                     left2 = left2 + 0; height2 = height2 + width - height;
                     SheetPileShape.Points.Add(new Point(left2, height2));
 
                     left2 = left2 - sheetPileSection.H.Value.Value * visualFactor * _scale; height2 = height2 + height;
                     SheetPileShape.Points.Add(new Point(left2, height2));
 
-                    left2 = left2 - 0; height2 = height2 + width / 2;
+                    left2 = left2 - 0; height2 = height2 + (width - height) / 2;
                     SheetPileShape.Points.Add(new Point(left2, height2));
 
                 }
