@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 
 namespace ParatiePlus.UI.Converter
@@ -26,9 +27,9 @@ namespace ParatiePlus.UI.Converter
 				}
 				else
 				{
-					// Any non-bool input throws, including DependencyProperty.UnsetValue while a
-					// binding is still unresolved.
-					throw new Exception("Wrong Value Type: not bool");
+					// Any non-bool input, including DependencyProperty.UnsetValue while a
+					// binding is still unresolved, lets the binding use its fallback value.
+					return DependencyProperty.UnsetValue;
 				}
 			}
 			return true;
