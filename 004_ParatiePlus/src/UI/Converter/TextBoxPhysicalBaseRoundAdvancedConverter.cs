@@ -67,9 +67,9 @@ namespace ParatiePlus.UI.Converter
             if (value != null && !string.IsNullOrEmpty(value.ToString()) && rememberType != null)
             {
                 double tmpDouble;
-                // Dots become commas before parsing, so with a culture using comma decimals, both
-                // 1.5 and 1,5 read as 1.5.
-                if (double.TryParse(value.ToString().Replace(" ", string.Empty).Replace(".", ","), out tmpDouble))
+                // Dots become the current culture's decimal separator before parsing, so with a
+                // culture using comma decimals, both 1.5 and 1,5 read as 1.5.
+                if (double.TryParse(value.ToString().Replace(" ", string.Empty).Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), out tmpDouble))
                 {
                     // The type needs a constructor taking a double.
                     returnValue = Activator.CreateInstance(rememberType, tmpDouble);
