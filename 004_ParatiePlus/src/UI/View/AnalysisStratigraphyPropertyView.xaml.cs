@@ -80,7 +80,7 @@ namespace ParatiePlus.UI.View
       /// </summary>
       private void Left_Grid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
       {
-         if (e.Column.Header.ToString() == ParatiePlusLocalization.AnalysisStratigraphyPropertyRes.Elevation)
+         if (e.EditAction == DataGridEditAction.Commit && e.Column.Header.ToString() == ParatiePlusLocalization.AnalysisStratigraphyPropertyRes.Elevation)
          {
             double d = 0;
             // If parsing fails, d stays 0 and 0 is passed on as the elevation. Parsing uses the
@@ -120,14 +120,14 @@ namespace ParatiePlus.UI.View
       private void LeftUsed_Click(object sender, RoutedEventArgs e)
       {
          Left_Grid.CommitEdit();
-         // Unchecking is refused when it would leave no layer used on this side; the box and the
-         // selected row are forced back to used.
+         // Unchecking is refused when it would leave no layer used on this side; the box and its
+         // row are forced back to used.
          if ((sender as CheckBox).IsChecked.HasValue)
          {
             if (!(sender as CheckBox).IsChecked.Value && !(DataContext as AnalysisStratigraphyPropertyViewModel).CheckOneUsedLeft())
             {
                (sender as CheckBox).IsChecked = true;
-               (Left_Grid.SelectedItem as AnalysisSoilLayerTO).Used = true;
+               ((sender as CheckBox).DataContext as AnalysisSoilLayerTO).Used = true;
                return;
             }
          }
