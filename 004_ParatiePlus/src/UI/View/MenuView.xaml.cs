@@ -106,7 +106,7 @@ namespace ParatiePlus.UI.View
             // Rejects a clay behaviour the view model refuses by putting back the previous item,
             // which raises this handler again for the restored value. The first selection has no
             // removed item, so only a later change can be reverted.
-            if (parsedsender.SelectedItem != null && !(this.DataContext as MenuViewModel)!.ClayBehaviorComboSelectionChangeValid((SoilClayBehaviourEnum)e.AddedItems[0]!))
+            if (parsedsender.SelectedItem != null && !(this.DataContext as MenuViewModel)!.ClayBehaviorComboSelectionChangeValid((SoilClayBehaviourEnum)e.AddedItems[0]!) && e.RemovedItems.Count > 0)
                 parsedsender.SelectedItem = e.RemovedItems[0];
 
         }
