@@ -51,8 +51,10 @@ namespace ParatiePlus.UI.View
 
         private void DS_cmbBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Layers of the chosen section are appended to SoilLayerTOList; the list is not
-            // cleared here, so picking another section adds to earlier entries.
+            // SoilLayerTOList is cleared, then filled with the layers of the chosen section. A
+            // locked layer combo keeps the layer the dialog was opened for, so it is not cleared.
+            if (SoilLayerComboBox.IsEnabled)
+                ((ModifySoilLayerPropertyViewModel)this.DataContext).SoilLayerTOList.Clear();
             foreach (SoilLayer soilLayer in (DS_cmbBox.SelectedItem as DesignSection).Stratigraphy.SoilLayers)
             {
                 ((ModifySoilLayerPropertyViewModel)this.DataContext).SoilLayerTOList.Add(SoilLayerTO.CreateTO(soilLayer));
@@ -65,6 +67,7 @@ namespace ParatiePlus.UI.View
             {
                 ((ModifySoilLayerPropertyViewModel)this.DataContext).Left = false;
                 ((ModifySoilLayerPropertyViewModel)this.DataContext).Right = false;
+                WallRight.IsEnabled = WallLeft.IsEnabled = true;
             }
             else
             {
