@@ -101,6 +101,10 @@ namespace ParatiePlus.UI.View
             if (e.Key != Key.Delete)
                 return;
 
+            // Delete inside a cell being edited belongs to the text, not the rows.
+            if (e.OriginalSource is TextBox)
+                return;
+
             if (DataContext is not MpListEditorViewModel vm)
                 return;
 
