@@ -90,7 +90,7 @@ namespace ParatiePlus.UI.View
             // positive value.
             double ParseDouble(string bmh)
             {
-                return double.TryParse(bmh, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : 0;
+                return double.TryParse(bmh, NumberStyles.Float, CultureInfo.CurrentCulture, out var v) ? v : 0;
             }
 
             // Unit items are written "sigma-v"; removing '-' and upper-casing the first letter
@@ -208,7 +208,7 @@ namespace ParatiePlus.UI.View
 
                 foreach (var entry in rs.EntryList)
                 {
-                    var dict = new Dictionary<string, string>(StringComparer.Ordinal);
+                    var dict = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                     foreach (var p in props)
                     {
                         var key = p.Name;
@@ -244,7 +244,7 @@ namespace ParatiePlus.UI.View
                         var props2 = typeof(SimEntry).GetProperties();
                         foreach (var oldEntry in oldRs.EntryList)
                         {
-                            var dict2 = new Dictionary<string, string>(StringComparer.Ordinal);
+                            var dict2 = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                             foreach (var p2 in props2)
                             {
                                 var k2 = p2.Name;
