@@ -31,9 +31,11 @@ namespace ParatiePlus.UI.View
         private void ExecuteRemoveSoilLayerStageDependentData(object sender, RoutedEventArgs e)
         {
             ViewModel.TBRowSoilLayer selectedItem = dataGrid_ReadOnlyMode.SelectedItem as ViewModel.TBRowSoilLayer;
+            if (selectedItem == null)
+                return;
                 
-            // This assumes a row is selected in the read-only grid. With none selected,
-            // selectedItem is null.
+            // This needs a row selected in the read-only grid. With none selected,
+            // selectedItem is null and nothing is removed.
             CommandManager.RegisterActionRequest(new RemoveSoilLayerStageDependentDataAction(selectedItem.SoilLayerTO, selectedItem.ModifiedSoilTO,
                 selectedItem.Stage,selectedItem.Left, selectedItem.Drive));
 
@@ -221,13 +223,13 @@ namespace ParatiePlus.UI.View
                 // unchanged.
                 if (e.AddedItems[0] as string == SoilPropertyRes.SoilType_ClayDrained)
                 {
-                    // This assumes a design section has already been picked for the row. Choosing
-                    // clay behaviour first would leave DS null.
+                    // The warning needs a design section already picked for the row. Choosing
+                    // clay behaviour first leaves DS null and the warning is skipped.
                     var DS = (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.DS;
                     (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit.ModifiedSoilTO.ClayBehaviour = SoilClayBehaviourEnum.DRAINED;
                     // Drained behaviour is still stored when the section is total-stress-path
                     // only. The user only gets a warning and is not blocked.
-                    if (DS.AnalysisProperty.TotalStressPathOnly == true)
+                    if (DS != null && DS.AnalysisProperty.TotalStressPathOnly == true)
                     {
                         string caption = SoilPropertyRes.ClayBehavior_TSPWarningCaption;
                         MessageBox.Show(SoilPropertyRes.ClayBehavior_TSPWarningMessageSelectedDS, caption, MessageBoxButton.OK, MessageBoxImage.Warning);
