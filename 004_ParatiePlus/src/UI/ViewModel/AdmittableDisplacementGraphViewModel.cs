@@ -800,7 +800,7 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// The zone captions are placed at fixed physical coordinates inside each region between
-        /// the boundary lines, as drawn with a conversion factor of 1.
+        /// the boundary lines, with y scaled by the conversion factor like the lines themselves.
         /// </summary>
         public void DrawLabelOnRegion()
         {
@@ -812,11 +812,11 @@ namespace ParatiePlus.UI.ViewModel
             zoneB2.Content = "R = 1.5";
             zoneB3.Content = "R = 2.0";
             Canvas.SetLeft(zoneB1, GetXScreenFromPhysical(0.35));
-            Canvas.SetTop(zoneB1, GetYScreenFromPhysical(0.05));
+            Canvas.SetTop(zoneB1, GetYScreenFromPhysical(0.05 * conversionFactor));
             Canvas.SetLeft(zoneB2, GetXScreenFromPhysical(0.4));
-            Canvas.SetTop(zoneB2, GetYScreenFromPhysical(0.11));
+            Canvas.SetTop(zoneB2, GetYScreenFromPhysical(0.11 * conversionFactor));
             Canvas.SetLeft(zoneB3, GetXScreenFromPhysical(0.2));
-            Canvas.SetTop(zoneB3, GetYScreenFromPhysical(0.12));
+            Canvas.SetTop(zoneB3, GetYScreenFromPhysical(0.12 * conversionFactor));
             _view.functionContainer.Children.Add(zoneB1);
             _view.functionContainer.Children.Add(zoneB2);
             _view.functionContainer.Children.Add(zoneB3);
