@@ -48,15 +48,15 @@ namespace ParatiePlus.UI.ViewModel
             // throws at the first line.
             AnnularRingTO = AnnularRingTO.CreateTO(AnnularRing);
             Wall = AnnularRing.Wall;
-            // DesignSection must not be null here, because the loop below enumerates its stage
-            // list without a check.
+            // DesignSection is null when no stage is current; the rows then follow the stages
+            // stored for this ring.
             DesignSection = ServiceLocator.ApplicationService.CurrentStage == null ? null : ServiceLocator.ApplicationService.CurrentStage.Parent;
             // construisco la tabella per la attivazione in fase
             StageActivation = new TBRowsAnnularRing();
             StageAnnularRingDependentDataTO sAnnularRingData = StageAnnularRingDependentDataTO.CreateTO(AnnularRing);
             // Rows follow the design section's stage order and include only stages that have data
             // for this ring; stages without an entry get no row.
-            foreach (Stage s in DesignSection.StageList)
+            foreach (Stage s in (IEnumerable<Stage>)DesignSection?.StageList ?? sAnnularRingData.Data.Keys)
             {
                 if (sAnnularRingData.Data.ContainsKey(s))
                 {
