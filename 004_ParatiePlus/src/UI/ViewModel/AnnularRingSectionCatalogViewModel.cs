@@ -256,9 +256,13 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (AnnularRingSectionTO != null)
                 {
-                    // After removal the selection still refers to the removed item, because the
-                    // setter refuses null and nothing else replaces it.
+                    // After removal the first remaining section is selected, because the
+                    // setter refuses null.
                     AnnularRingSectionTOList.Remove(AnnularRingSectionTO);
+                    if (AnnularRingSectionTOList.Count > 0)
+                    {
+                        AnnularRingSectionTO = AnnularRingSectionTOList[0];
+                    }
                 }
             }
         }
