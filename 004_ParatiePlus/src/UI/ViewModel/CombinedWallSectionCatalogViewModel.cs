@@ -871,9 +871,10 @@ namespace ParatiePlus.UI.ViewModel
             }
             if (CombinedWallSectionTO != null)
             {
-                // After removal, CombinedWallSectionTO still points to the removed item. The
-                // setter ignores null and no other item is selected here.
+                // After removal, the first remaining section becomes the current one. The setter
+                // ignores null, so an empty list keeps the previous reference.
                 CombinedWallSectionTOList.Remove(CombinedWallSectionTO);
+                CombinedWallSectionTO = CombinedWallSectionTOList.FirstOrDefault();
             }
         }
         private RelayCommand _okCommand;
