@@ -205,7 +205,7 @@ namespace ParatiePlus.UI.ViewModel
                 if (dom == null || dom == string.Empty) //default is the first non null non empty
                     SelectedSection = AvailableSection[0];
             }
-            if (dom != null)
+            if (dom != null && dom != string.Empty)
                 SelectedSection = dom;
 
             BeamElems = GetPossibleResultSources();
@@ -342,6 +342,8 @@ namespace ParatiePlus.UI.ViewModel
             set
             {
                 Set(Wall_WallPropertyName, ref _wall_Wall, value, true);
+                if (DS != null && SelectedSection != null)
+                    BeamElems = GetPossibleResultSources();
                 RaisePropertyChanged(BeamElemsPropertyName);
             }
         }
@@ -353,7 +355,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 Set(BeamElemsPropertyName, ref _beamElems, value, false);
                 RaisePropertyChanged(BeamElemPropertyName);
-                if (BeamElems.Count > 0)
+                if (BeamElems != null && BeamElems.Count > 0)
                 {
                     BeamElem = BeamElems[0];
                 }
@@ -491,13 +493,13 @@ namespace ParatiePlus.UI.ViewModel
                     // Each axis range is widened by 20% of the data span on both sides. Example:
                     // axial from -500 to 1500 gives an offset of 400, so the axis runs from -900
                     // to 1900. GetMinMax reads raw bending, while the plot shows it negated, so
-                    // the y range is the mirror of the drawn values.
+                    // the y range is mirrored to match the drawn values.
                     double offset = (minmax[1] - minmax[0]) * 0.2;
                     _xAxisDomain.Minimum = minmax[0] - offset;
                     _xAxisDomain.Maximum = minmax[1] + offset;
                     offset = (minmax[3] - minmax[2]) * 0.2;
-                    _yAxisDomain.Minimum = minmax[2] - offset;
-                    _yAxisDomain.Maximum = minmax[3] + offset;
+                    _yAxisDomain.Minimum = -minmax[3] - offset;
+                    _yAxisDomain.Maximum = -minmax[2] + offset;
 
                     PlotModelDomain.Series.Clear();
                     LineSeries series = new LineSeries();
@@ -685,16 +687,15 @@ namespace ParatiePlus.UI.ViewModel
             ris[1] = ris[3] = double.MinValue;
             for (int i = 0; i < dp.Count; i++)
             {
-                // The "else if" means a point only updates the maximum when it did not lower the
-                // minimum. The first point therefore sets only the minimum, and a single-point
-                // list keeps double.MinValue as its maximum.
+                // Each point is compared with both the minimum and the maximum, so the first
+                // point sets both.
                 if (dp[i].axial.Value.Value < ris[0])
                     ris[0] = dp[i].axial.Value.Value;
-                else if (dp[i].axial.Value.Value > ris[1])
+                if (dp[i].axial.Value.Value > ris[1])
                     ris[1] = dp[i].axial.Value.Value;
                 if (dp[i].bending.Value.Value < ris[2])
                     ris[2] = dp[i].bending.Value.Value;
-                else if (dp[i].bending.Value.Value > ris[3])
+                if (dp[i].bending.Value.Value > ris[3])
                     ris[3] = dp[i].bending.Value.Value;
             }
             return ris;
@@ -709,11 +710,11 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (dp[i].x.Value.Value < ris[0])
                     ris[0] = dp[i].x.Value.Value;
-                else if (dp[i].x.Value.Value > ris[1])
+                if (dp[i].x.Value.Value > ris[1])
                     ris[1] = dp[i].x.Value.Value;
                 if (dp[i].y.Value.Value < ris[2])
                     ris[2] = dp[i].y.Value.Value;
-                else if (dp[i].y.Value.Value > ris[3])
+                if (dp[i].y.Value.Value > ris[3])
                     ris[3] = dp[i].y.Value.Value;
             }
             return ris;
@@ -790,9 +791,9 @@ namespace ParatiePlus.UI.ViewModel
                     }
                 }
             }
-            // Throws when no element matched, because the list is then empty. The first element is
+            // With no element matched, -1 is stored so DrawMoment draws nothing. The first element is
             // also what BeamElems' setter then selects.
-            _beamElemId = _beamElemsId[0];
+            _beamElemId = _beamElemsId.Count > 0 ? _beamElemsId[0] : -1;
             return ris;
         }
 
