@@ -487,7 +487,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                     // This is the loop around the full web depth (front plus web
                                     // length), plus the term over the front flange.
                                     len_ring = 2 * (webl - 2 * cover + (webw - 2 * cover));
-                                    len_ring += 2 * ((spacingw - 2 * cover) * (frontw - 2 * cover));
+                                    len_ring += 2 * ((spacingw - 2 * cover) + (frontw - 2 * cover));
                                     len_ring += 4 * diarebs;
                                     if (ring.StirrupsNumber > 2)
                                     {
