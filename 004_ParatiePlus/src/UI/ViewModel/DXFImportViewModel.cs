@@ -227,9 +227,9 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public const string JustVSPPropertyName = "JustVSP";
         /// <summary>
-        /// The flag starts as the inverse of the application's JustVSP setting.
+        /// The flag starts as the application's JustVSP setting.
         /// </summary>
-        private bool _justVSP = !ServiceLocator.ApplicationService.JustVSP;
+        private bool _justVSP = ServiceLocator.ApplicationService.JustVSP;
 
         /// <summary>
         /// Sets and gets the CurrentUomSystem property.
