@@ -255,9 +255,10 @@ namespace ParatiePlus.UI.ViewModel
                 // Only the rows selected at this moment are saved, each turned back into a model
                 // object. DacName is passed as the collection name and also used as the default
                 // file name.
-                foreach (DesignAssumptionTO DAC in _view.DataGrid.SelectedItems)
+                foreach (object DAC in _view.DataGrid.SelectedItems)
                 {
-                    DesignAssumptionList.Add(DesignAssumptionTO.CreateMO(DAC));
+                    if (DAC is DesignAssumptionTO)
+                        DesignAssumptionList.Add(DesignAssumptionTO.CreateMO((DesignAssumptionTO)DAC));
                 }
 
                 try
@@ -376,6 +377,8 @@ namespace ParatiePlus.UI.ViewModel
             {
                 foreach (object DAC in _view.DataGrid.SelectedItems)
                 {
+                    // Non-TO entries, such as the grid's new-item placeholder, are skipped.
+                    if (!(DAC is DesignAssumptionTO)) continue;
                     DesignAssumptionTO newItem = DesignAssumptionTO.Clone((DesignAssumptionTO)DAC);
                     newItem.Id = GuidGenerator.GenerateNewGuid();
                     DesignAssumptionTOList.Add(newItem);
