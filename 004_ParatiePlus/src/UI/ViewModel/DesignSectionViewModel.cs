@@ -198,6 +198,9 @@ namespace ParatiePlus.UI.ViewModel
 
                 StageTabList.Add(stageTab);
             }
+
+            // Announce the new collection so that bindings pick up the rebuilt tabs.
+            RaisePropertyChanged(nameof(StageTabList));
         }
 
         public RelayCommand StageAddCommand
