@@ -375,6 +375,7 @@ namespace ParatiePlus.UI.ViewModel
                 if (!File.Exists(file))
                 {
                     MessageBox.Show("Il file specificato non esiste.");
+                    semaforoInizialize();
                     return; // Esci dal metodo per evitare tentativi di lettura
                 }
              
@@ -410,6 +411,7 @@ namespace ParatiePlus.UI.ViewModel
                     }
                 
             }
+            semaforoInizialize();
         }
 
 
@@ -633,8 +635,8 @@ namespace ParatiePlus.UI.ViewModel
 
             if (e.RightButton == System.Windows.Input.MouseButtonState.Pressed)
             {
-                // The delta is measured from the point where the button was pressed, not from the
-                // previous move event.
+                // The delta is measured from the last handled position, which starts at the press
+                // point and follows each move event.
                 Vector delta = Point.Subtract(punto, mouseDownPoint);
 
                 // The grid labels start from MyXStart/MyYStart, so panning shifts the printed
@@ -648,6 +650,7 @@ namespace ParatiePlus.UI.ViewModel
                 // Only Polygon shapes are moved by the pan. Struts and polygon Line shapes stay
                 // where they are.
                 recalculatePan();
+                mouseDownPoint = punto;
 
 
 
@@ -757,14 +760,27 @@ namespace ParatiePlus.UI.ViewModel
                 // The result is used only to recolour edges. The edit is kept even when edges
                 // cross.
                 CalcoloIntersezione();
+                myCanvasTO.listPointPoligono = null;
+                foreach (Point pt in myPolygonListPoint)
+                {
+                    canvasTOaddPointPoligono(new System.Drawing.Point((int)pt.X, (int)pt.Y));
+                }
+                myCanvasTO.listLineePoligono = null;
+                foreach (Line edge in myPolygonListLine)
+                {
+                    canvasTOaddLineaPoligono(edge);
+                }
                 semaforoInizialize();
 
             }
             if (ApplicationService.StateSpring == StateEnumSpring.INSERT_STRUT)
             {
-                // Any mouse-up in strut mode stores linePuntone, so a strut must have been started
+                // A mouse-up in strut mode stores linePuntone only when a strut has been started
                 // by a press in this mode.
-                canvasTOaddPuntone(linePuntone);
+                if (linePuntone != null)
+                {
+                    canvasTOaddPuntone(linePuntone);
+                }
                 isDrawingPuntone = false;
                 semaforoInizialize();
             }
@@ -1071,6 +1087,7 @@ namespace ParatiePlus.UI.ViewModel
         public void ssAbortCreationLens()
         {
             this.ssResetCreationLens();
+            semaforoInizialize();
         }
 
         public void ssResetCreationLens()
@@ -1526,6 +1543,10 @@ namespace ParatiePlus.UI.ViewModel
 
                 View.ChKPoligono.IsChecked = false;
                 PoligonExist = false;
+                foreach (Polygon poly in myCanvas.Children.OfType<Polygon>().ToList())
+                {
+                    myCanvas.Children.Remove(poly);
+                }
 
             }
 
@@ -2018,11 +2039,11 @@ namespace ParatiePlus.UI.ViewModel
              if (myCanvasTO.listLineePuntoni != null)
             {
                 int i = 0;
-                int number = 0;
+                int number = -1;
                 foreach (Simple2DLineTO line1 in myCanvasTO.listLineePuntoni)
                 {
 
-                    if (line1.Start.X == line.X1) 
+                    if (line1.Start.X == (int)line.X1) 
                     {
                         number = i;
                     }
@@ -2030,8 +2051,11 @@ namespace ParatiePlus.UI.ViewModel
                 }
 
                 // The strut is matched only on the truncated start X. The last entry with that X
-                // wins. With no match, number stays 0 and the first strut is removed.
-                myCanvasTO.listLineePuntoni.Remove(myCanvasTO.listLineePuntoni[number]);
+                // wins. With no match, number stays -1 and nothing is removed.
+                if (number >= 0)
+                {
+                    myCanvasTO.listLineePuntoni.Remove(myCanvasTO.listLineePuntoni[number]);
+                }
 
             }
         }
@@ -2047,6 +2071,7 @@ namespace ParatiePlus.UI.ViewModel
                 myCanvasTO.listLineePoligono.RemoveRange(0, myCanvasTO.listLineePoligono.Count);
                 myCanvasTO.listLineePoligono = null;
             }
+            myCanvasTO.listPointPoligono = null;
 
         }
 
@@ -2978,10 +3003,10 @@ namespace ParatiePlus.UI.ViewModel
                         for (int jj = 0; jj < polygon.Points.Count; jj++)
                         {
                             // Runs after the zoom-out step has already raised the scale, so the
-                            // old scale is s-1 and this divides by the new s. Example: scale 10 ->
-                            // 11, a vertex at 100 becomes 100 / 11 * 11 = 100.
-                            myPointPolygonRecalculate.X = polygon.Points[jj].X / MyScaleDeltaX * (MyScaleDeltaX + 1);
-                            myPointPolygonRecalculate.Y = polygon.Points[jj].Y / MyScaleDeltaY * (MyScaleDeltaY + 1); 
+                            // old scale is s-1. Example: scale 10 -> 11, a vertex at 100 becomes
+                            // 100 / 10 * 11 = 110.
+                            myPointPolygonRecalculate.X = polygon.Points[jj].X / (MyScaleDeltaX - 1) * MyScaleDeltaX;
+                            myPointPolygonRecalculate.Y = polygon.Points[jj].Y / (MyScaleDeltaY - 1) * MyScaleDeltaY; 
                             polygon.Points[jj] = myPointPolygonRecalculate; 
 
 
