@@ -45,16 +45,17 @@ namespace ParatiePlus.UI.ViewModel
         {
             FixedSupportTO = FixedSupportTO.CreateTO(fixedSupport);
             Wall = fixedSupport.Wall;
-            // DesignSection is null when there is no current stage, and the loop below would then
-            // throw.
+            // DesignSection is null when there is no current stage; the loop below then uses the
+            // stages stored for this support.
             DesignSection = ServiceLocator.ApplicationService.CurrentStage?.Parent;
             StageActivation = new TBRowsFixedSupport();
 
             StageFixedSupportDependentDataTO stageFDDTO = StageFixedSupportDependentDataTO.CreateTO(fixedSupport);
 
-            // Rows follow the design section's stage order; stages with no stored data for this
-            // support get no row, so they cannot be edited here.
-            foreach (Stage stage in DesignSection.StageList)
+            // Rows follow the design section's stage order when there is one; stages with no stored
+            // data for this support get no row, so they cannot be edited here.
+            IEnumerable<Stage> stages = (IEnumerable<Stage>)DesignSection?.StageList ?? stageFDDTO.Data.Keys;
+            foreach (Stage stage in stages)
             {
                 if (stageFDDTO.Data.ContainsKey(stage))
                 {
