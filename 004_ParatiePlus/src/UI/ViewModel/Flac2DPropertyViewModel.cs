@@ -145,6 +145,10 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteCreateCommand()
         {
             logger.Debug("ExecuteCreateCommand");
+            if (Flac2DInterfacePropertiesTO == null)
+            {
+                return;
+            }
             LogFlac = ServiceLocator.FiltrationService.GeometryForFlac(Flac2DInterfacePropertiesTO);
             ApplyModification();
 
@@ -185,7 +189,7 @@ namespace ParatiePlus.UI.ViewModel
         #region Methods
         /// <summary>
         /// With no current design assumption nothing is initialised and Flac2DInterfacePropertiesTO
-        /// stays null, so Create, OK and Open would then fail.
+        /// stays null, so Create and Open then do nothing and OK only closes the dialog.
         /// </summary>
         public void Init()
         {
@@ -257,7 +261,7 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteOpenDatCommand()
         {
             logger.Debug("ExecuteCreateCommand");
-            string pathName = Flac2DInterfacePropertiesTO.DataFilePathName;
+            string pathName = Flac2DInterfacePropertiesTO?.DataFilePathName;
             // A null or empty path is skipped without any message.
             if (pathName?.Length > 0)
             {
@@ -277,6 +281,10 @@ namespace ParatiePlus.UI.ViewModel
         private void ApplyModification()
         {
             // Registers the TO as it is right now; later edits need another Apply, Create or OK.
+            if (Flac2DInterfacePropertiesTO == null)
+            {
+                return;
+            }
             CommandManager.RegisterActionRequest(new ModifyFlac2DInterfacePropertiesTOAction(Flac2DInterfacePropertiesTO));
         }
         #endregion
