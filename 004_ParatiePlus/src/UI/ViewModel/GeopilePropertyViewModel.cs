@@ -437,10 +437,10 @@ namespace ParatiePlus.UI.ViewModel
                 bool modification = false;
                 foreach (var element in tmp.Data.Keys)
                 {
-                    // Indexes the tieback's stage data with every pile stage key without a
-                    // ContainsKey check, so a stage present on the pile but absent on the tieback
-                    // throws KeyNotFoundException here.
-                    if (tmp.Data[element].Active != tmpTieBackStage.Data[element].Active)
+                    // Only stages present on both the pile and the tieback are compared; a stage
+                    // absent on the tieback is skipped.
+                    if (tmpTieBackStage.Data.ContainsKey(element) &&
+                        tmp.Data[element].Active != tmpTieBackStage.Data[element].Active)
                     {
                         modification = true;
                         break;
@@ -494,7 +494,7 @@ namespace ParatiePlus.UI.ViewModel
                     GlobalRes.MessageBox_Warning, MessageBoxButton.OK);
             }
 
-            if (_selectedDia.Value.Value <= 0.0)
+            if (_selectedDia == null || _selectedDia.Value.Value <= 0.0)
             {
                 canCommit = false;
                 MessageBox.Show(
