@@ -91,8 +91,9 @@ namespace ParatiePlus.UI.ViewModel
                 // runs.
                 _view = value;
                 Init();
-                // Setting View again registers again; the messenger allows one registration per
-                // message type per recipient.
+                // Any earlier registration is dropped first; the messenger allows one registration
+                // per message type per recipient.
+                EventsUnregistration();
                 EventsRegistration();
             }
         }
