@@ -49,11 +49,12 @@ namespace ParatiePlus.UI.ViewModel
         private static Thread newWindowThreadSlopeStability;
         /// <summary>
         /// Created on the waiting-dialog thread, so it may only be touched through its own
-        /// Dispatcher. It stays null until that thread has run ThreadStartingPoint, which can be
-        /// later than the START event returns.
+        /// Dispatcher. The START handling waits until that thread has created it.
         /// </summary>
         private static ModalMessageView modalMessageView;
         private static SlopeStabilityProgressBarView slopeStabilityProgressBarView;
+        private static readonly ManualResetEventSlim modalMessageViewCreated = new ManualResetEventSlim(false);
+        private static readonly ManualResetEventSlim slopeStabilityProgressBarViewCreated = new ManualResetEventSlim(false);
 
         
         private DockSite _dockSite;
@@ -484,9 +485,7 @@ namespace ParatiePlus.UI.ViewModel
                 case AnalysisEventType.FINISH_WITH_ERRORS:
                     if (newWindowThread != null && newWindowThread.IsAlive)
                     {
-                        // modalMessageView can still be null if the dialog thread has not yet
-                        // created it, and the null-conditional skips Close then. That dialog would
-                        // then stay open.
+                        // The null-conditional skips Close if modalMessageView is null.
                         modalMessageView?.Dispatcher.Invoke(DispatcherPriority.Send, new ThreadStart(modalMessageView.Close));
                     }
                     _view.menuView.IsEnabled = true;
@@ -1148,13 +1147,22 @@ namespace ParatiePlus.UI.ViewModel
             newWindowThread = new Thread(ThreadStartingPoint);
             newWindowThread.SetApartmentState(ApartmentState.STA);
             newWindowThread.IsBackground = true;
+            modalMessageViewCreated.Reset();
             newWindowThread.Start();
+            modalMessageViewCreated.Wait();
         }
 
         private static void ThreadStartingPoint()
         {
-            modalMessageView = new ModalMessageView();
-            modalMessageView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            try
+            {
+                modalMessageView = new ModalMessageView();
+                modalMessageView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            }
+            finally
+            {
+                modalMessageViewCreated.Set();
+            }
             // ShowDialog runs the message loop on this thread until the dialog closes.
             // Dispatcher.Run then keeps this thread's dispatcher running after that.
             modalMessageView.ShowDialog();
@@ -1171,15 +1179,24 @@ namespace ParatiePlus.UI.ViewModel
             Thread.CurrentThread.CurrentUICulture = LanguageHandler.GetCurrentCulture();
             newWindowThreadSlopeStability.SetApartmentState(ApartmentState.STA);
             newWindowThreadSlopeStability.IsBackground = true;
+            slopeStabilityProgressBarViewCreated.Reset();
             newWindowThreadSlopeStability.Start();
+            slopeStabilityProgressBarViewCreated.Wait();
         }
 
         private static void ThreadStartingPointSlopeStability()
         {
             // The progress window shows the application's current stage when this thread starts,
             // which can differ from the stage that the analysis reports later.
-            slopeStabilityProgressBarView = new SlopeStabilityProgressBarView(ServiceLocator.ApplicationService.CurrentStage);
-            slopeStabilityProgressBarView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            try
+            {
+                slopeStabilityProgressBarView = new SlopeStabilityProgressBarView(ServiceLocator.ApplicationService.CurrentStage);
+                slopeStabilityProgressBarView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            }
+            finally
+            {
+                slopeStabilityProgressBarViewCreated.Set();
+            }
             slopeStabilityProgressBarView.ShowDialog();
             Dispatcher.Run();
         }
