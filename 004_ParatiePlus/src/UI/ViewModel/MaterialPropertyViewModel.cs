@@ -156,16 +156,16 @@ namespace ParatiePlus.UI.ViewModel
             }
             if (steel != null)
             {
-                // A fresh copy is made and is selected only if its Id exists in the list. This
-                // selection is a different instance from the list entry, so edits to it are not
-                // reflected in the list item. When no id matches, nothing is selected.
+                // A fresh copy is made only to read its Id. The list entry with the same Id is
+                // selected, so edits to it are reflected in the list item. When no id matches,
+                // nothing is selected.
                 SteelMaterialTO steelMaterial = SteelMaterialTO.CreateTO(steel);
                 _view.Tab.SelectedIndex = 0;
                 foreach (var item in SteelMaterialTOList)
                 {
                     if (steelMaterial.Id == item.Id)
                     {
-                        SteelMaterialTO = steelMaterial;
+                        SteelMaterialTO = item;
                         break;
                     }
                 }
@@ -192,7 +192,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     if (concreteMaterial.Id == item.Id)
                     {
-                        ConcreteMaterialTO = concreteMaterial;
+                        ConcreteMaterialTO = item;
                         break;
                     }
                 }
@@ -217,7 +217,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     if (steelRebarMaterial.Id == item.Id)
                     {
-                        SteelRebarMaterialTO = steelRebarMaterial;
+                        SteelRebarMaterialTO = item;
                         break;
                     }
                 }
@@ -241,7 +241,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     if (woodMaterial.Id == item.Id)
                     {
-                        WoodMaterialTO = woodMaterial;
+                        WoodMaterialTO = item;
                         break;
                     }
                 }
@@ -266,7 +266,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     if (userMaterial.Id == item.Id)
                     {
-                        UserMaterialTO = userMaterial;
+                        UserMaterialTO = item;
                         break;
                     }
                 }
