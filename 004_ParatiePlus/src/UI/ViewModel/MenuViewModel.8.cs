@@ -237,6 +237,8 @@ namespace ParatiePlus.UI.ViewModel
 
                 // Patch to match View-ViewModel binding to mirror view status
                 View.SlopeStabilityShowGeoElementResults.IsChecked = !(View.SlopeStabilityShowGeoElementResults.IsChecked);
+
+                ServiceLocator.ApplicationService.ShowResultSlopeStabilityGeoElementResults = (bool)View.SlopeStabilityShowGeoElementResults.IsChecked;
             }
         }
 
