@@ -146,7 +146,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             Id = leader.Id,
                             Type = ModelExplorerItemTypeEnum.DIMS,
-                            Name = leader.Text.Length > 8 ? leader.Text.Substring(0, 8) + "..." : leader.Text ?? "",
+                            Name = leader.Text?.Length > 8 ? leader.Text.Substring(0, 8) + "..." : leader.Text ?? "",
                             SourceIcon = _leaderElementSourceIcon,
                             ShowVisible = leader.ShowVisible,
                             IsVisible = leader.IsVisible
@@ -406,10 +406,11 @@ namespace ParatiePlus.UI.ViewModel
                             foreach (Stage stage in designSectionParent.StageList)
                             {
                                 // Stops at the first stage whose Water matches the selected Water;
-                                // stage.Water is dereferenced here for every visited stage.
+                                // stages without Water are passed over.
                                 if (ServiceLocator.ApplicationService.CurrentSelection != null &&
                                 ServiceLocator.ApplicationService.CurrentSelection.ModelObject != null &&
                                 ServiceLocator.ApplicationService.CurrentSelection.ModelObject is Water &&
+                                stage.Water != null &&
                                 stage.Water.Id == ((Water)ServiceLocator.ApplicationService.CurrentSelection.ModelObject).Id)
                                 {
                                     waterElementSubTree.IsSelected = true;
@@ -431,6 +432,7 @@ namespace ParatiePlus.UI.ViewModel
                             {
                                 // Every stage's water line parts are scanned with no early exit;
                                 // the result is the same since the flag is only ever set to true.
+                                if (stage.Water == null) continue;
                                 foreach (WaterLinePart waterLinePart in stage.Water.WaterLineParts)
                                 {
                                     if (ServiceLocator.ApplicationService.CurrentSelection != null &&
@@ -463,8 +465,8 @@ namespace ParatiePlus.UI.ViewModel
             var tempWPRootItem = new ModelExplorerItem();
             foreach (var stage in designSection.StageList)
             {
-                // stage.Water is dereferenced here for every stage, unlike the null check made for
-                // seepage above.
+                // Stages without Water are skipped, like the null check made for seepage above.
+                if (stage.Water == null) continue;
                 foreach (WellPoint wellpoint in stage.Water.WellPointList)
                 {
                     if (stage.Name != measureOnStageName)
