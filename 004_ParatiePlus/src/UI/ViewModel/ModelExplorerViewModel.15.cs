@@ -133,13 +133,13 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// Both the node and its parent must be found before anything is removed, because removal
-        /// goes through the parent's Children. The search for the parent starts from Root, so Root
-        /// must be set.
+        /// goes through the parent's Children. The parent is searched for only once the node is
+        /// found, so with no tree built (Root null) nothing happens.
         /// </summary>
         private void StageDeleted(Stage stage)
         {
             ModelExplorerItem modelExplorerItem = GetTreeItemById(stage.Id, Root);
-            ModelExplorerItem previousModelExplorerItem = GetParentTreeItemByChildId(stage.Id, Root);
+            ModelExplorerItem previousModelExplorerItem = modelExplorerItem is not null ? GetParentTreeItemByChildId(stage.Id, Root) : null;
             if (modelExplorerItem is not null && previousModelExplorerItem is not null)
             {
                 previousModelExplorerItem.Children.Remove(modelExplorerItem);
