@@ -539,7 +539,7 @@ namespace ParatiePlus.UI.ViewModel
             // One referencing design section is enough; the loop stops at the first match.
             foreach (var design in ServiceLocator.MainModelService.GetDesignSections())
             {
-                if (design.Stratigraphy.Id == stratigraphy.Id)
+                if (design.Stratigraphy != null && design.Stratigraphy.Id == stratigraphy.Id)
                 {
                     stratigraphyIsUsed = true;
                     break;
