@@ -1194,7 +1194,12 @@ namespace ParatiePlus.UI.ViewModel
             string esito = "";
             //inizializzo con il default
 
-            Pgadata  = ServiceLocator.SeismicDataService.CalculateData(Posto, Longitudine, Latitudine, Vn * Cu, Slu, Soiltype, TopoCate, ref esito);
+            double vitaRef = Vn * Cu;
+            if ((_ntc_versione == NTC_VersioneEnum.NTC2018) || (_ntc_versione == NTC_VersioneEnum.CIRC2019))
+            {
+                vitaRef = Math.Max(vitaRef, 35);
+            }
+            Pgadata  = ServiceLocator.SeismicDataService.CalculateData(Posto, Longitudine, Latitudine, vitaRef, Slu, Soiltype, TopoCate, ref esito);
 
             RaisePropertyChanged(PgadataTOPropertyName);
 
