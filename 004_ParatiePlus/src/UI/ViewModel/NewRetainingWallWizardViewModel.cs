@@ -745,7 +745,7 @@ namespace ParatiePlus.UI.ViewModel
 
                 csvReader = XmlReader.Create(sr);
 
-                DataContractSerializer dcs = new DataContractSerializer(typeof(List<object>));
+                DataContractSerializer dcs = new DataContractSerializer(typeof(RetainingWallWizardData));
 
                 try
                 {
