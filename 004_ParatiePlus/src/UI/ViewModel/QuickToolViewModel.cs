@@ -912,6 +912,7 @@ namespace ParatiePlus.UI.ViewModel
                 // must be set and nonzero.
                 if ((soilLayer.Soil.ElasticProperty != SoilElasticPropertyEnum.UNDEFINED)
                     && (soilLayer.Soil.Behaviour == SoilBehaviourEnum.CLAY)
+                    && (currentDesignSection.AnalysisProperty is not null)
                     && (currentDesignSection.AnalysisProperty.TotalStressPathOnly))
                 {
                     if (soilLayer.Soil.ElasticConstantEu.Value is null || soilLayer.Soil.ElasticConstantEu.Value == 0)
@@ -1119,9 +1120,9 @@ namespace ParatiePlus.UI.ViewModel
                 dr["Design Assumption"] = row[0];
                 drFake["Design Assumption"] = row[0];
 
-                // Starts at 1 because row[0] is the name. A row longer than the journal's first
-                // entry list would name a column the table does not have.
-                for (int i = 1; i < row.Count(); i++)
+                // Starts at 1 because row[0] is the name. Entries beyond the journal's first
+                // entry list have no column in the table and are skipped.
+                for (int i = 1; i < row.Count() && i < this.JournalResult.Columns.Count; i++)
                 {
                     string colname = "Stage " + i.ToString();
                     dr[colname] = row[i];
