@@ -62,11 +62,12 @@ namespace ParatiePlus.UI.ViewModel
             RakerTO = RakerTO.CreateTO(raker);
             Wall = raker.Wall;
             // The design section comes from the current stage, not from the raker; with no current
-            // stage it is null and the loop below throws.
+            // stage it is null and no stage rows are built.
             DesignSection = ServiceLocator.ApplicationService.CurrentStage?.Parent;
 
             StageActivation = new TBRowsRaker();
             var rakerStageDependentData = StageRakerDependentDataTO.CreateTO(raker);
+            if (DesignSection != null)
             foreach (Stage stage in DesignSection.StageList)
             {
                 // Only stages for which the raker has stage data get a row, so stages without data
