@@ -1374,7 +1374,7 @@ namespace ParatiePlus.UI.ViewModel
 
                         // Stages with no entry are left out, so the slab table can have fewer rows
                         // than there are stages.
-                        ParatieAnalysis.Output.Entry entry = paratieSlabResultService.GetAxialResult(stage.Id, currentDesignAssumption.Id, baseStructuralElement.Id);
+                        ParatieAnalysis.Output.Entry entry = paratieSlabResultService?.GetAxialResult(stage.Id, currentDesignAssumption.Id, baseStructuralElement.Id);
                         if (entry != null)
                         {
                             slabList.Add(new Tuple<Stage, double, double, double, double, double>(stage,
@@ -1570,9 +1570,9 @@ namespace ParatiePlus.UI.ViewModel
         /// <summary>
         /// Merges two PointZP lists onto one set of elevations. Left elevations come first, in
         /// their own order. Each right elevation that has no match on the left is inserted into a
-        /// sorted key list, and its left value is interpolated from its neighbours. Then each gap
-        /// on the right side is interpolated between the nearest right values on either side. The
-        /// fourth item is always null here.
+        /// sorted key list, and its left value is interpolated from its neighbours (none when it is
+        /// the first or last key). Then each gap on the right side is interpolated between the
+        /// nearest right values on either side. The fourth item is always null here.
         /// </summary>
         private List<Tuple<double, double?, double?, string>> MergeResults(List<PointZP> leftResults, List<PointZP> rightResults)
         {
@@ -1612,11 +1612,15 @@ namespace ParatiePlus.UI.ViewModel
                     // order stay unsorted until that happens.
                     keys.Sort();
                     int index = keys.IndexOf(pair.Z.Value.Value);
-                    var tempTuple1 = dict[keys[index - 1]];
-                    var tempTuple2 = dict[keys[index + 1]];
-                    // Linear interpolation of the left value. For example, neighbours at Z 0 and Z
-                    // 2 with left values 10 and 20 give 15 for a right point at Z 1.
-                    double newInterpolated = (double)tempTuple1.Item1 + ((double)tempTuple2.Item1 - (double)tempTuple1.Item1) * (pair.Z.Value.Value - keys[index - 1]) / (keys[index + 1] - keys[index - 1]);
+                    double? newInterpolated = null;
+                    if (index > 0 && index < keys.Count - 1)
+                    {
+                        var tempTuple1 = dict[keys[index - 1]];
+                        var tempTuple2 = dict[keys[index + 1]];
+                        // Linear interpolation of the left value. For example, neighbours at Z 0 and Z
+                        // 2 with left values 10 and 20 give 15 for a right point at Z 1.
+                        newInterpolated = tempTuple1.Item1 + (tempTuple2.Item1 - tempTuple1.Item1) * (pair.Z.Value.Value - keys[index - 1]) / (keys[index + 1] - keys[index - 1]);
+                    }
                     dict.Add(pair.Z.Value.Value, (newInterpolated, pair.P.Value.Value, null));
 
                 }
@@ -1646,10 +1650,11 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             // The value is interpolated between the previous row and the next
                             // known row. For example, right values 4 at Z 0 and 10 at Z 3 give 6
-                            // at Z 1. The result is written to the local copy only, but that copy
-                            // is the one added to the output row.
+                            // at Z 1. The result is written back to the dictionary so the next
+                            // row can use it as its previous value.
                             double interpolatedValue = (double)previousTuple.Item2 + ((double)nextTuple.Item2 - (double)previousTuple.Item2) * (keys[i] - keys[i - 1]) / (keys[nextIndex] - keys[i - 1]);
                             tempTuple.Item2 = interpolatedValue;
+                            dict[keys[i]] = tempTuple;
                         }
                     }
                 }
