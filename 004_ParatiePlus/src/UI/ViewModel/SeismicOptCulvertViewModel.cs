@@ -1079,7 +1079,7 @@ namespace ParatiePlus.UI.ViewModel
             item.Ss = -1;
             NTCSeismicdataView seismicWin = new NTCSeismicdataView(item);
             seismicWin.ShowDialog();
-            if (item != null)
+            if (item != null && item.Ss != -1)
             {
                 _seismicOptionsTO.BaseAccelerationCoefficient = new PhysicalPure(item.Pga);
                 _seismicOptionsTO.SiteSoilResponseFactor = new PhysicalPure(item.Ss);
@@ -1377,7 +1377,7 @@ namespace ParatiePlus.UI.ViewModel
                     _khmaxLeft = 0;
                     // _khmaxLeft is the largest kh reached by the pushover. CheckKhBeforeFinalize
                     // warns if the kh to be committed exceeds it.
-                    _khmaxLeft = Math.Round(Math.Max(_khmaxLeft, LeftPushoverResults.Max(d => d.X)), 3); ;
+                    _khmaxLeft = Math.Round(Math.Max(_khmaxLeft, LeftPushoverResults.Select(d => d.X).DefaultIfEmpty(0).Max()), 3); ;
 
                     foreach (var k in LeftPushoverResults)
                     {
@@ -1466,7 +1466,7 @@ namespace ParatiePlus.UI.ViewModel
                     _khmaxRight = 0;
                     // _khmaxRight has the same role as _khmaxLeft, for the kh check before
                     // committing.
-                    _khmaxRight = Math.Round(Math.Max(_khmaxRight, RightPushoverResults.Max(d => d.X)), 3); ;
+                    _khmaxRight = Math.Round(Math.Max(_khmaxRight, RightPushoverResults.Select(d => d.X).DefaultIfEmpty(0).Max()), 3); ;
 
                     foreach (var k in RightPushoverResults)
                     {
@@ -2189,6 +2189,7 @@ namespace ParatiePlus.UI.ViewModel
 
             Process process = new Process() { StartInfo = { FileName = command, Arguments = arguments, WindowStyle = ProcessWindowStyle.Hidden, CreateNoWindow = true, RedirectStandardOutput = true, UseShellExecute = false } };
             process.Start();
+            process.StandardOutput.ReadToEnd();
             process.WaitForExit();
 
         }
@@ -2454,13 +2455,13 @@ namespace ParatiePlus.UI.ViewModel
             // reading measures displacements from it.
             MilestoneIndex = stages.Count - 1;
             bool IncludeSeismicLoads = false;
+            bool priorIncludeSeismicLoads = designSection.SeismicOptions.IncludeSeismicLoads;
             if (stages.Count == 0)
             {
                 throw new InvalidOperationException("There are no stages defined in the design section.");
             }
             // The section's IncludeSeismicLoads flag is set to false while the step blocks are
-            // built. Afterwards it holds whether the milestone stage can take seismic loads, not
-            // the value it had before.
+            // built. Afterwards it is restored to the value it had before.
             if (StepElementBuilder.CanConsiderSeismic(stages[MilestoneIndex], designAssumption))
             {
                 designSection.SeismicOptions.IncludeSeismicLoads = false;
@@ -2472,7 +2473,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 elements.Add(block);
             }
-            (designSection.SeismicOptions.IncludeSeismicLoads) = IncludeSeismicLoads;
+            (designSection.SeismicOptions.IncludeSeismicLoads) = priorIncludeSeismicLoads;
             return elements;
         }
 
