@@ -718,11 +718,13 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// listCallBack[0] is the response factor R and listCallBack[1] is the ag/g value the graph
-        /// actually used. R is always taken. ag is replaced only if the user answers Yes when the
-        /// two ag values differ.
+        /// actually used. R is always taken while the dialog is open. ag is replaced only if the
+        /// user answers Yes when the two ag values differ.
         /// </summary>
         public void RAndBaseAccelerationCalculatedFromGraph(List<PhysicalBase> listCallBack)
         {
+            if (_view == null)
+                return;
             SeismicOptionsTO.ResponseFactor = (new PhysicalPure((listCallBack[0] as PhysicalPure).Value.Value));
             _view.Txt_ResponseFactor.GetBindingExpression(BrilavioTextBox.PhysicalBaseProperty).UpdateTarget();
 
@@ -1008,22 +1010,22 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// Fills ag, Ss, St, Tc and the hazard site data from the national lookup dialog. data is
-        /// created just above, so the null check always passes, and the fields are copied whatever
-        /// way the dialog was closed.
+        /// created just above, so the null check always passes. The fields are copied only when the
+        /// dialog has set Ss.
         /// </summary>
         void ExecuteCalculateItalianPGACommand()
         {
             logger.Debug("ExecuteCalculateItalianPGACommand");
 
             var data = new PgaDataTO();
-            // -1 is written into Ss before the dialog opens. Ss is copied back unchanged if the
+            // -1 is written into Ss before the dialog opens. Nothing is copied back if the
             // dialog leaves it alone.
             data.Ss = -1;
             var window = new NTCSeismicdataView(data);
 
             window.ShowDialog();
 
-            if (data != null)
+            if (data != null && data.Ss != -1)
             {
                 _seismicOptionsTO.BaseAccelerationCoefficient = new PhysicalPure(data.Pga);
                 _seismicOptionsTO.SiteSoilResponseFactor = new PhysicalPure(data.Ss);
@@ -1092,9 +1094,10 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (SeismicOptionsTO.BaseAccelerationCoefficient.Value != null)
                 {
-                    // This uses a fixed 9.80665 with no unit conversion, whereas
-                    // VmaxCalculation_SelectionChanged converts 9.81 to the current unit system.
-                    SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity(SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value.Value * SeismicOptionsTO.BaseAccelerationCoefficient.Value.Value * 9.80665);
+                    // This converts 9.80665 to the current unit system, whereas
+                    // VmaxCalculation_SelectionChanged converts 9.81.
+                    double g = new PhysicalAcceleration(UomSystem.Convert(new PhysicalAcceleration(9.80665), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
+                    SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity(SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value.Value * SeismicOptionsTO.BaseAccelerationCoefficient.Value.Value * g);
                     _view.Txt_Vmax.GetBindingExpression(BrilavioTextBox.PhysicalBaseProperty).UpdateTarget();
                     // Copies the Tc box's border brush onto the vmax/amax box.
                     _view.Txt_VmaxOnAmax.contentTxtBox.BorderBrush = _view.Txt_Tc.contentTxtBox.BorderBrush;
