@@ -237,7 +237,7 @@ namespace ParatiePlus.UI.ViewModel;
             }
         }
 
-        private const  string HeaderForWgtPropertyName = "HeaderForAWgt";
+        private const  string HeaderForWgtPropertyName = "HeaderForWgt";
 
         private string? _headerForWgt;
 
@@ -840,7 +840,7 @@ namespace ParatiePlus.UI.ViewModel;
         /// <summary>
         /// Imports the sections from a chosen catalogue file and appends them to the user list
         /// without replacing it. The file uses the same layout as ReadfromDB, and its values are
-        /// added without unit conversion.
+        /// converted to the current unit system.
         /// </summary>
         private void ExecuteReadCommand()
         {
@@ -884,6 +884,10 @@ namespace ParatiePlus.UI.ViewModel;
                             }
                             foreach (SheetPileSection ps in preList)
                             {
+                                if (uomEnum != ParatiePlusModel.Model.Environment.CurrentUomSystem)
+                                {
+                                    UomChangeManager.ChangeProjectUomRecursive(ps, uomEnum, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                                }
                                 _userSheetPileProfileList.Add(ps);
                             }
                         }
