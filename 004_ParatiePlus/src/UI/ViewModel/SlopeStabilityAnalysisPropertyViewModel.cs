@@ -199,11 +199,12 @@ namespace ParatiePlus.UI.ViewModel
                             {
 
                                 SlopeStabilityAnalysisProperty saptmd = stage.SlopeStabilityAnalysisProperty;
-                                // The TO is assigned to the field directly, bypassing the setter,
-                                // so CreatePointList is not called and PointList keeps showing the
-                                // previous stage's points.
+                                // The TO is assigned through the setter, so CreatePointList
+                                // rebuilds PointList from the copied stage's points, and Kh is
+                                // recomputed from the copied Beta.
                                 _slopeStabilityAnalysisPropertyTO = new SlopeStabilityAnalysisPropertyTO();
-                                _slopeStabilityAnalysisPropertyTO = SlopeStabilityAnalysisPropertyTO.CreateTO(saptmd);
+                                SlopeStabilityAnalysisPropertyTO = SlopeStabilityAnalysisPropertyTO.CreateTO(saptmd);
+                                UpdateKhforSlopeStability();
                                 RaisePropertyChanged("SlopeStabilityAnalysisPropertyTO");
 
                                 // The field is cleared so that picking the same stage again still
@@ -1624,10 +1625,13 @@ namespace ParatiePlus.UI.ViewModel
             // Sign test on the cross products of consecutive corner pairs (D-A-B, A-B-C, B-C-D,
             // C-D-A): any negative value rejects the quadrilateral, so A, B, C, D must be given in
             // an order that keeps every cross product at zero or above. Example: A(0,0), B(0,1),
-            // C(1,1), D(1,0) gives 1 for the first term and passes. This block reads X.Value.Value
-            // unguarded, so it runs even when the per-point checks above have already reported
-            // missing coordinates.
+            // C(1,1), D(1,0) gives 1 for the first term and passes. This block runs only when
+            // every corner has both coordinates given.
             if (local.PointA != null && local.PointB != null && local.PointC != null && local.PointD != null
+                && local.PointA.X != null && local.PointA.X.Value.HasValue && local.PointA.Z != null && local.PointA.Z.Value.HasValue
+                && local.PointB.X != null && local.PointB.X.Value.HasValue && local.PointB.Z != null && local.PointB.Z.Value.HasValue
+                && local.PointC.X != null && local.PointC.X.Value.HasValue && local.PointC.Z != null && local.PointC.Z.Value.HasValue
+                && local.PointD.X != null && local.PointD.X.Value.HasValue && local.PointD.Z != null && local.PointD.Z.Value.HasValue
                 &&
                 ((
                 (local.PointA.X.Value.Value - local.PointD.X.Value.Value) * (local.PointB.Z.Value.Value - local.PointD.Z.Value.Value) -
@@ -1684,6 +1688,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     ret += "\n POLYLINE POINT COORD IS NULL";
                     check = false;
+                    continue;
                 }
                 // Compares against the previous point only, so equal X values are accepted and
                 // only a strict decrease is reported.
