@@ -46,6 +46,9 @@ namespace ParatiePlus.UI.ViewModel
             _rangeFsRequired = _filters.rangeFsRequired;
             OnPropertyChanged("rangeFsRequired");
 
+            _rangeAreaRequired = _filters.rangeAreaRequired;
+            OnPropertyChanged("rangeAreaRequired");
+
             _minFsRequired = _filters.minFsRequired;
             OnPropertyChanged("minFsRequired");
           
@@ -71,8 +74,8 @@ namespace ParatiePlus.UI.ViewModel
 
 
         /// <summary>
-        /// The area range flag is never loaded in Init, so its getter returns false and its setter
-        /// throws until it is assigned.
+        /// A range flag's getter returns false and its setter throws until Init assigns its
+        /// backing field.
         /// </summary>
         private MyBool _rangeFsRequired { set; get; }
         public Boolean rangeFsRequired
