@@ -169,7 +169,7 @@ namespace ParatiePlus.UI.ViewModel {
             if (index_selected == 0) { //E(ur) Calculated from Evc
                 // Eur is always 1.6 · Evc, the only relation offered in the list. Example: Evc
                 // 30000 gives Eur 48000.
-                if (SoilTO.Est_YoungModulusEvc != null && SoilTO.Est_YoungModulusEvc != null)
+                if (SoilTO.Est_YoungModulusEvc != null && SoilTO.Est_YoungModulusEvc.Value.HasValue)
                 {
                     {
                         SoilTO.Est_YoungModulusEur = new PhysicalPressure(1.6 * SoilTO.Est_YoungModulusEvc.Value.Value);
