@@ -492,10 +492,10 @@ namespace ParatiePlus.UI.ViewModel
                     k0Val = 0.5;
                     break;
                 case 1:
-                    // Each DMT and K0NC input must be present and positive, otherwise the
-                    // logarithm or the division is undefined; every failure shows a warning and
-                    // leaves k0Val at -1.
-                    if (_dMT_OCR != null && _dMT_OCR.Value != null && _dMT_OCR.Value.Value > 0)
+                    // Each DMT and K0NC input must be present and positive, and OCR must not be 1,
+                    // otherwise the logarithm or the division is undefined; every failure shows a
+                    // warning and leaves k0Val at -1.
+                    if (_dMT_OCR != null && _dMT_OCR.Value != null && _dMT_OCR.Value.Value > 0 && _dMT_OCR.Value.Value != 1)
                         {
                             if (_dMT_K0 != null && _dMT_K0.Value != null && _dMT_K0.Value.Value > 0)
                                 {
