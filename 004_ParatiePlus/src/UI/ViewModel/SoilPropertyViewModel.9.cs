@@ -51,11 +51,16 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// Overwrites p0, p1 and p2 from the A, B, C, dA and dB readings, then recomputes every
-        /// derived DMT value. Any of the five readings being null makes .Value.Value throw before
-        /// anything is stored.
+        /// derived DMT value. If any of the five readings is null, nothing is computed or
+        /// stored.
         /// </summary>
         public void DMT_calcp0p1p2()
         {
+            if (!_soilTO.Est_DMT_A.Value.HasValue || !_soilTO.Est_DMT_B.Value.HasValue || !_soilTO.Est_DMT_C.Value.HasValue
+                || !_soilTO.Est_DMT_DA.Value.HasValue || !_soilTO.Est_DMT_DB.Value.HasValue)
+            {
+                return;
+            }
             double  A = _soilTO.Est_DMT_A.Value.Value;
             double  B = _soilTO.Est_DMT_B.Value.Value;
             double  C = _soilTO.Est_DMT_C.Value.Value;
