@@ -229,8 +229,15 @@ namespace ParatiePlus.UI.ViewModel
                             // for example an input of 13 becomes 13 * 0.6 / 0.78 = 10.
                             var N60 = (double)SoilTO.Est_NFirst60.Value * 0.6 / 0.78;
                             // Dr(%) = 100 * [min{1, [((Ey Ex^1.7) / 9) * N(kg/cm2)]^0.5)}]
-                            SoilTO.Est_Dr = new PhysicalPure(Math.Round(100.0 * Math.Min(1, Math.Pow(Math.Pow((double)SoilTO.Est_EmaxEmin.Value, 1.7) * N60 / 9.0, 0.5))));
-                            _view.DrText.GetBindingExpression(BrilavioTextBox.PhysicalBaseProperty).UpdateTarget();
+                            if (SoilTO.Est_EmaxEmin != null && SoilTO.Est_EmaxEmin.Value != null)
+                            {
+                                SoilTO.Est_Dr = new PhysicalPure(Math.Round(100.0 * Math.Min(1, Math.Pow(Math.Pow((double)SoilTO.Est_EmaxEmin.Value, 1.7) * N60 / 9.0, 0.5))));
+                                _view.DrText.GetBindingExpression(BrilavioTextBox.PhysicalBaseProperty).UpdateTarget();
+                            }
+                            else
+                            {
+                                System.Windows.MessageBox.Show("emax-emin is not specified.", "Warning", System.Windows.MessageBoxButton.OK);
+                            }
                         }
                         else
                         {
