@@ -100,11 +100,11 @@ namespace ParatiePlus.UI.ViewModel {
         }
 
         /// <summary>
-        /// Publishes this instance's options object itself, not a copy. Edits made after Apply
-        /// therefore also reach the application-wide options.
+        /// Publishes a copy of this instance's options object. Edits made after Apply
+        /// therefore stay local until the next Apply or OK.
         /// </summary>
         private void ApplyModification() {
-            ParatiePlus.Util.ServiceLocator.ApplicationService.SoilSummaryOptions = this.SoilSummaryOptionsTO;
+            ParatiePlus.Util.ServiceLocator.ApplicationService.SoilSummaryOptions = TransferObject.SoilSummaryOptionsTO.Clone(this.SoilSummaryOptionsTO);
         }
     }
 }
