@@ -319,9 +319,10 @@ namespace ParatiePlus.UI.ViewModel
             var getLastProjectList = new ObservableCollection<StartUpProjectRow>();
             RegistryKey regKey = Registry.CurrentUser;
 
-            // Returns null when the key is absent, and the loop below would then throw on the
-            // first read.
+            // Returns null when the key is absent, in which case the history list is empty.
             regKey = regKey.OpenSubKey(ServiceLocator.ApplicationService.RegKey);
+            if (regKey == null)
+                return getLastProjectList;
 
             // Stops at the first empty history slot, so slots after a gap are never shown; a
             // missing value (null) throws rather than stopping.
@@ -357,7 +358,7 @@ namespace ParatiePlus.UI.ViewModel
                     // OnLoad reads the whole file during EndInit, which is needed because the
                     // folder holding the thumbnail is deleted right after.
                     image.CacheOption = BitmapCacheOption.OnLoad;
-                    image.CreateOptions = BitmapCreateOptions.DelayCreation;
+                    image.CreateOptions = BitmapCreateOptions.None;
 
                     if (File.Exists(thumbName))
                     {
