@@ -43,16 +43,16 @@ namespace ParatiePlus.UI.ViewModel
 
             // A row index beyond Table, including -1 when the row is not found, falls through to
             // the unknown template.
-            if (Table.Rows.Count > iRow)
+            if (iRow >= 0 && Table.Rows.Count > iRow)
             {
                 System.Data.DataRow dr = Table.Rows[iRow];
                 // Index picks the stage column, e.g. Index 2 reads column "Stage 2".
                 string colName = "Stage " + Index.ToString();
                 if (Table.Columns.Contains(colName))
                 {
-                    // Cast assumes a string cell; a DBNull or other value type throws instead of
-                    // falling back.
-                    string status = (string)dr[colName];
+                    // A DBNull or other non-string value is read as empty text and falls back to
+                    // the unknown template.
+                    string status = (dr[colName] as string) ?? string.Empty;
                     // Match is exact and case-sensitive after trimming; any other text, such as
                     // "yes", gives the unknown template.
                     if (status.Trim() == "YES")
