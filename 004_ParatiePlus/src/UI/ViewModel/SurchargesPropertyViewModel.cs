@@ -139,14 +139,14 @@ namespace ParatiePlus.UI.ViewModel
         {
             WaterPropertyView waterPropertyView = new WaterPropertyView(Stage.Water);
             waterPropertyView.ShowDialog();
-            // After the water dialog, surcharges are reloaded from the current stage, which may
-            // differ from Stage, and any unsaved edits in the dialog are discarded.
+            // After the water dialog, surcharges are reloaded from Stage, and any unsaved edits in
+            // the dialog are discarded.
             UpdateWaterSettings();
         }
 
         public void UpdateWaterSettings()
         {
-            var st = ServiceLocator.ApplicationService.CurrentStage;
+            var st = this.Stage;
             if (st != null)
             {
                 RaisePropertyChanged(_stagePropertyName);
@@ -237,8 +237,8 @@ namespace ParatiePlus.UI.ViewModel
             if (this.Stage.Parent.WallRight != null && this.Stage.Parent.WallRight.IsEnabled)
             {
                 Surcharges waterSurchargesRight = ModelAnalyzer.GetPreviewWaterSurcharge(Stage, this.Stage.Parent.WallRight, project);
-                // The right-wall check is gated by LiningLeftWall as it stands.
-                if (Stage.Water.LiningLeftWall)
+                // The right-wall check is gated by LiningRightWall.
+                if (Stage.Water.LiningRightWall)
                 {
                     if (SurchargesTO.DownhillSurchargeRight.Value.Value < waterSurchargesRight.DownhillSurchargeRight.Value.Value)
                     {
