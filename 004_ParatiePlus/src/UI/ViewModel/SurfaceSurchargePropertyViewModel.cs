@@ -228,7 +228,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 if (value == true) // ---> I punti iniziali e finali devono essere a monte della parete di valle
                 {
-                    if (CheckIfSurchargeIsPlacedOnDownhill() == true)
+                    if (IsPlacedBetweenWalls() == false)
                     {
                         MessageBox.Show(SurchargesPropertyRes.WhenLoadDownstreamMessage, SurchargesPropertyRes.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                         return;
