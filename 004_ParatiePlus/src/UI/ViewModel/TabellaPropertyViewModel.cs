@@ -1701,7 +1701,7 @@ namespace ParatiePlus.UI.ViewModel
                         // Numeric-looking text is stored as a decimal, and everything else is
                         // stored as the raw cell value. The importer later reads every field back
                         // with ToString, so the decimal is printed in the current culture.
-                        if (decimal.TryParse(cellValue.ToString(), NumberStyles.Any, CultureInfo.CurrentUICulture, out decimal decimalValue))
+                        if (decimal.TryParse(cellValue.ToString(), NumberStyles.Any, CultureInfo.CurrentCulture, out decimal decimalValue))
                         {
                             dataRow[i] = decimalValue;
                         }
