@@ -325,8 +325,9 @@ namespace ParatiePlus.UI.ViewModel
             get { return _delta; }
             set
             {
-                _delta = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalAngle(new Nullable<double>(Math.Min(_delta.Value.Value, _phi.Value.Value)));
                 Set(DeltaPropertyName, ref _delta, value, true);
+                _delta = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalAngle(new Nullable<double>(Math.Min(_delta.Value.Value, _phi.Value.Value)));
+                RaisePropertyChanged(DeltaPropertyName);
                 update();
             }
         }
