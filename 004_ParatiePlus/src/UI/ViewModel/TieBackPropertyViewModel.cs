@@ -877,8 +877,8 @@ namespace ParatiePlus.UI.ViewModel
 
         public bool CheckGroutMaterial()
         {
-            // Assumes a section is set; a null Section would throw here.
-            if (_tieBackTO.Section.GroutConcreteMaterial == null)
+            // A missing section counts as a missing grout material.
+            if (_tieBackTO.Section?.GroutConcreteMaterial == null)
             {
                 MessageBox.Show(InputDataTableTiebackPropertyRes.MessageGroutMaterial, GlobalRes.MessageBox_Warning, MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
