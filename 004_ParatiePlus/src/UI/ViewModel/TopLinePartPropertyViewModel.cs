@@ -598,6 +598,11 @@ namespace ParatiePlus.UI.ViewModel
         }
         private bool CheckIfCanCommit()
         {
+            if (TopLinePartTO.PointTOs.Count == 0)
+            {
+                return false;
+            }
+
             // Exact double comparison: an end point must keep the very X read in Init; any move,
             // even a tiny one, refuses the commit.
             if (TopLinePartTO.PointTOs[0].X.Value.Value != leftEdge
