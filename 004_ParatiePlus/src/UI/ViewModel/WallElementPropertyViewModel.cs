@@ -69,7 +69,8 @@ public class WallElementPropertyViewModel : MvvmlightCompatViewModel
 
         StageActivation = new WERows();
         StageWallElementDependentDataTO stageDependentData = StageWallElementDependentDataTO.CreateTO(wallElement);
-        // DesignSection is null when there is no current stage, and this loop needs one.
+        // DesignSection is null when there is no current stage, and then no rows are built.
+        if (DesignSection != null)
         foreach (Stage stage in DesignSection.StageList)
         {
             // Only stages that have data for this element get a row; the rows follow the order of
@@ -735,7 +736,7 @@ public class WallElementPropertyViewModel : MvvmlightCompatViewModel
                 // tStar is received from the call but not used afterwards.
                 mpList = ServiceLocator.WallElementService.GetConcreteMpList(WallElementTO, reinforcementExtension, ref tStar);
             }
-            else if (wallElement.Section.SteelMaterial != null)
+            else if (WallElementTO.Section.SteelMaterial != null)
             {
                 GeneralSection section = WallElementTO.Section;
                 double I = 0;
