@@ -46,8 +46,9 @@ namespace ParatiePlus.UI.ViewModel
             StageActivation = new WRows();
 
             StageWallDependentDataTO stageWallDependentTO = StageWallDependentDataTO.CreateTO(wall);
-            // DesignSection is null when there is no current stage; this loop then throws even
-            // though the null check further down expects that case.
+            // DesignSection is null when there is no current stage; no rows are built in that
+            // case.
+            if (DesignSection != null)
             foreach (ParatiePlusModel.Model.ModelObject.Stage stage in DesignSection.StageList)
             {
                 if (stageWallDependentTO.Data.ContainsKey(stage))
