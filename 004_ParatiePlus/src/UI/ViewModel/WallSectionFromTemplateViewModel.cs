@@ -176,6 +176,7 @@ namespace ParatiePlus.UI.ViewModel
             generalSectionTO.SteelODiameter = new PhysicalLength(_lf * 0.5);//500mm
             // 0.01 m is 10 mm in any unit: with millimetres, _lf * 0.01 = 10.
             generalSectionTO.SteelOThickness = new PhysicalLength(_lf * 0.01);//10mm
+            generalSectionTO.SteelMaterial = ServiceLocator.MainModelService.GetDefaultSteelMaterial();
             
             _sectionChoosenCallBack(generalSectionTO);
         }
