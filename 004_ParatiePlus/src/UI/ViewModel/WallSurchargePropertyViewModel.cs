@@ -83,6 +83,8 @@ public class WallSurchargePropertyViewModel : MvvmlightCompatViewModel
         StageWallSurchargeDependentDataTO stageDependentData = StageWallSurchargeDependentDataTO.CreateTO(surfaceSurcharge);
         // Only stages that already hold data for this surcharge get a row, in the order of the
         // design section's stage list.
+        if (DesignSection == null)
+            return;
         foreach (var stage in DesignSection.StageList)
         {
             if (stageDependentData.Data.ContainsKey(stage))
