@@ -800,8 +800,8 @@ namespace ParatiePlus.UI.ViewModel
                             }
                             else
                             {
-                                _view.InsertDownButton.GetBindingExpression(UIElement.IsEnabledProperty).UpdateTarget();
-                                _view.InsertUpButton.GetBindingExpression(UIElement.IsEnabledProperty).UpdateTarget();
+                                _view.InsertDownButton.GetBindingExpression(UIElement.IsEnabledProperty)?.UpdateTarget();
+                                _view.InsertUpButton.GetBindingExpression(UIElement.IsEnabledProperty)?.UpdateTarget();
                             }
                         }
                     }));
