@@ -399,19 +399,19 @@ namespace ParatiePlus.Util
                     // with the same Equals result are never tried.
                     if (item.Equals(jtem))
                     {
-                        var exist1 = true;
+                        var exist1 = item.PointTOs.Count == jtem.PointTOs.Count;
                         var ind = 0;
                         foreach (var itemp in item.PointTOs)
                         {
-                            if (!itemp.Equals(jtem.PointTOs[ind]))
+                            if (!exist1 || !itemp.Equals(jtem.PointTOs[ind]))
                             {
                                 exist1 = false;
                             }
                             ind++;
                         }
-                        // exist becomes true only when every point in item.PointTOs equals the
-                        // point at the same index in jtem.PointTOs. Point order therefore matters
-                        // here, while part order does not.
+                        // exist becomes true only when both point lists have the same length and
+                        // every point equals the point at the same index. Point order therefore
+                        // matters here, while part order does not.
                         exist = exist1 ? true : false;
                         break;
                     }
