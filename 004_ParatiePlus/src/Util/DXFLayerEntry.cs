@@ -105,6 +105,6 @@ namespace ParatiePlus.Util
         /// gets the hash code of the object
         /// </summary>
         /// <returns>hash code</returns>
-        public override int GetHashCode() => base.GetHashCode();
+        public override int GetHashCode() => unchecked((this.LayerMappingType.GetHashCode() * 397) ^ (((object)this.Soil?.Id)?.GetHashCode() ?? 0));
     }
 }
