@@ -46,20 +46,20 @@ namespace ParatiePlus.Util
         /// </summary>
         public static List<PolygonXZ> Intersect(List<PolygonXZ> polygonsA, List<PolygonXZ> polygonsB)
         {
-            PathsD polygonsCPDa = new PathsD(1);
-            polygonsCPDa.Add(new PathD(polygonsA.Count));
+            PathsD polygonsCPDa = new PathsD(polygonsA.Count);
             for (int i = 0; i < polygonsA.Count; i++)
             {
+                polygonsCPDa.Add(new PathD(polygonsA[i].Points.Count));
                 for (int j = 0; j < polygonsA[i].Points.Count; j++)
                 {
                     polygonsCPDa[i].Add(new PointD((double)polygonsA[i].Points[j].X, (double)polygonsA[i].Points[j].Z));
                 }
             }
 
-            PathsD polygonsCPDb = new PathsD(1);
-            polygonsCPDb.Add(new PathD(polygonsB.Count));
+            PathsD polygonsCPDb = new PathsD(polygonsB.Count);
             for (int i = 0; i < polygonsB.Count; i++)
             {
+                polygonsCPDb.Add(new PathD(polygonsB[i].Points.Count));
                 for (int j = 0; j < polygonsB[i].Points.Count; j++)
                 {
                     polygonsCPDb[i].Add(new PointD((double)polygonsB[i].Points[j].X, (double)polygonsB[i].Points[j].Z));
@@ -129,6 +129,16 @@ namespace ParatiePlus.Util
             // null.
             xIntersection = ((qSS - qFS) / (mFS - mSS));
             zIntersection = mFS * xIntersection + qFS;
+            if (Vertical(startPfirstSegment, endPfirstSegment))
+            {
+                xIntersection = startPfirstSegment.X.Value.Value;
+                zIntersection = mSS * xIntersection + qSS;
+            }
+            else if (Vertical(startPsecondSegment, endPsecondSegment))
+            {
+                xIntersection = startPsecondSegment.X.Value.Value;
+                zIntersection = mFS * xIntersection + qFS;
+            }
 
             //range di x e z del primo segmento
             if (startPfirstSegment.X.Value.Value < endPfirstSegment.X.Value.Value)
@@ -153,7 +163,7 @@ namespace ParatiePlus.Util
             }
 
             //verifica che interseca all'interno del primo segmento
-            if ((((mFS * xIntersection) + qFS) > zIntersection - 0.01) && (((mFS * xIntersection) + qFS) < zIntersection + 0.01))
+            if (Vertical(startPfirstSegment, endPfirstSegment) || ((((mFS * xIntersection) + qFS) > zIntersection - 0.01) && (((mFS * xIntersection) + qFS) < zIntersection + 0.01)))
             {
                 if (xIntersection >= minX && xIntersection <= maxX && zIntersection >= minZ && zIntersection <= maxZ)
                 {
@@ -192,7 +202,7 @@ namespace ParatiePlus.Util
             }
 
             //verifica che interseca all'interno del secondo segmento
-            if ((((mSS * xIntersection) + qSS) > zIntersection - 0.01) && (((mSS * xIntersection) + qSS) < zIntersection + 0.01))
+            if (Vertical(startPsecondSegment, endPsecondSegment) || ((((mSS * xIntersection) + qSS) > zIntersection - 0.01) && (((mSS * xIntersection) + qSS) < zIntersection + 0.01)))
             {
                 if (xIntersection >= minX && xIntersection <= maxX && zIntersection >= minZ && zIntersection <= maxZ)
                 {
@@ -421,15 +431,15 @@ namespace ParatiePlus.Util
                     second.X.Value = temp.X.Value.Value;
                     inverted = true;
                 }
-                if (pointXZ.Z.Value.Value > second.Z.Value.Value)
+                if (pointXZ.Z.Value.Value >= second.Z.Value.Value)
                 {
-                    if (pointXZ.Z.Value.Value < first.Z.Value.Value)
+                    if (pointXZ.Z.Value.Value <= first.Z.Value.Value)
                     {
                         dist = Math.Abs((pointXZ.X.Value.Value) - first.X.Value.Value);
                     }
                 }
                 // Above the top endpoint the nearest point is first, below the bottom one it is
-                // second. A point level with an endpoint matches no branch and leaves dist at 0.
+                // second. A point level with an endpoint takes the horizontal offset.
                 if (pointXZ.Z.Value.Value > first.Z.Value.Value)
                 {
                     if (pointXZ.Z.Value.Value > second.Z.Value.Value)
@@ -458,6 +468,8 @@ namespace ParatiePlus.Util
             //Caso 2
              else if (Horizontal(first, second))
             {
+                if (first.X.Value.Value > second.X.Value.Value)
+                    return distPSeg(second, first, pointXZ);
                 // These branches assume first lies left of second, with first.X < second.X.
                 if (pointXZ.X.Value.Value > first.X.Value.Value)
                 {
@@ -551,8 +563,9 @@ namespace ParatiePlus.Util
 
         /// <summary>
         /// Lines are compared by the X span from their first to their last point, so points must
-        /// run in increasing X. Only the end points of the earlier line are tested against the
-        /// later line's span. Each line needs at least one point.
+        /// run in increasing X. The end points of the earlier line are tested against the
+        /// later line's span, and the start of the later line against the earlier line's span.
+        /// Each line needs at least one point.
         /// </summary>
         public static bool AreLinesOverlapping(List<List<PointXZ>> lines)
         {
@@ -568,6 +581,10 @@ namespace ParatiePlus.Util
                         intersect = true;
                     }
                     if (linea[linea.Count - 1].X >= seconda[0].X && linea[linea.Count-1].X <= seconda[seconda.Count - 1].X)
+                    {
+                        intersect = true;
+                    }
+                    if (seconda[0].X >= linea[0].X && seconda[0].X <= linea[linea.Count - 1].X)
                     {
                         intersect = true;
                     }
@@ -591,11 +608,11 @@ namespace ParatiePlus.Util
         #endregion
         public static double GetSinTheta(PointXZ p1, PointXZ p2)
         {
-            return (p2.Z - p1.Z) / (Math.Pow(p2.X - p1.X, 2) + Math.Pow(p2.Z - p1.Z, 2));
+            return (p2.Z - p1.Z) / Math.Sqrt(Math.Pow(p2.X - p1.X, 2) + Math.Pow(p2.Z - p1.Z, 2));
         }
         public static double GetCosTheta(PointXZ p1, PointXZ p2)
         {
-            return (p2.X - p1.X) / (Math.Pow(p2.X - p1.X, 2) + Math.Pow(p2.Z - p1.Z, 2));
+            return (p2.X - p1.X) / Math.Sqrt(Math.Pow(p2.X - p1.X, 2) + Math.Pow(p2.Z - p1.Z, 2));
         }
         /// <summary>
         /// Removes only consecutive duplicates, editing the given list in place and returning the
