@@ -105,6 +105,7 @@ namespace ParatiePlus.Util
                     BitmapSource bm = export.ExportToBitmap(plotmodel);
                     MemoryStream ms = new MemoryStream();
                     export.Export(plotmodel, ms);
+                    ms.Position = 0;
                     // Uses the Windows Forms clipboard with a GDI image decoded from the PNG
                     // stream.
                     System.Windows.Forms.Clipboard.SetImage(System.Drawing.Image.FromStream(ms));
