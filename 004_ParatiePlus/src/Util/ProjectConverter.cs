@@ -40,11 +40,11 @@ namespace ParatiePlus.Util
             // does not parse gives 0, which makes every upgrade block run.
             int majorVersion = GetMajorVersion(versionName);
             int majorAppVersion = GetMajorVersion(appVersion);
-            // The minor part is everything after the first dot, read as a double: "23.0.5" gives
-            // 0.5, "22.0.8" gives 0.8 and "23.1" gives 1. The checks below compare against these
-            // decimal values.
-            double minorVersion = GetMinorVersion(versionName);
-            double minorAppVersion = GetMinorVersion(appVersion);
+            // The minor part is everything after the first dot, read part by part: "23.0.5" gives
+            // 0.5.0.0, "22.0.8" gives 0.8.0.0 and "23.1" gives 1.0.0.0. The checks below compare
+            // against these values.
+            Version minorVersion = GetMinorParts(versionName);
+            Version minorAppVersion = GetMinorParts(appVersion);
 
             // From release 25 on, stage names may not contain '.', so dots become commas and any
             // double space this leaves is collapsed.
@@ -100,7 +100,7 @@ namespace ParatiePlus.Util
             // For 23.0.x files up to 0.5, a waler attached to a tieback may have no owning element
             // and may be missing from the element list. This block links the waler back to its
             // tieback and then adds it to the list.
-            if (majorVersion == 23 && minorVersion <= 0.5)
+            if (majorVersion == 23 && minorVersion <= new Version(0, 5, 0, 0))
             {
                 foreach (DesignSection ds in project.DesignSectionList)
                 {
@@ -195,7 +195,7 @@ namespace ParatiePlus.Util
 
             // Before 23.1 one cross-section could serve both wall or slab elements and raker or
             // strut elements. This block gives each group its own section.
-            if (majorVersion < 23 || (majorVersion == 23 && minorVersion < 1))
+            if (majorVersion < 23 || (majorVersion == 23 && minorVersion < new Version(1, 0, 0, 0)))
             {
                 // Combined-wall and general sections are handled through dynamic, so the same flag
                 // properties can be reached on both types.
@@ -320,7 +320,7 @@ namespace ParatiePlus.Util
             // Before 22.0.8, drained clay behaviour becomes undrained; the soil class is kept. The
             // Mohr-Coulomb mode has no clay behaviour member, so it changes nothing.
             // Files at exactly 0.8 are excluded by the strict less-than.
-            if ((majorVersion <= 22 && minorVersion < 0.8) || majorVersion < 22)
+            if ((majorVersion <= 22 && minorVersion < new Version(0, 8, 0, 0)) || majorVersion < 22)
             {
                 foreach (Soil soil in project.SoilList)
                 {
@@ -334,7 +334,7 @@ namespace ParatiePlus.Util
 
             // Up to and including 22.0.8, tiebacks whose LfixPercentage is missing get it built
             // from the numeric LfixPercent.
-            if ((majorVersion <= 22 && minorVersion <= 0.8) || majorVersion < 22)
+            if ((majorVersion <= 22 && minorVersion <= new Version(0, 8, 0, 0)) || majorVersion < 22)
             {
                 foreach (DesignSection ds in project.DesignSectionList)
                 {
@@ -356,7 +356,7 @@ namespace ParatiePlus.Util
             // Before 22.1, surface surcharges are placed again using the current stage. The wall
             // is chosen again, and the surcharge elevation is lowered to the lowest top line
             // between StartX and EndX when that top line sits below it.
-            if ((majorVersion <= 22 && minorVersion < 1) || majorVersion < 22)
+            if ((majorVersion <= 22 && minorVersion < new Version(1, 0, 0, 0)) || majorVersion < 22)
             {
                 foreach (DesignSection ds in project.DesignSectionList) {
                     PointXZ intersectionPoint = null;
@@ -492,6 +492,18 @@ namespace ParatiePlus.Util
             double.TryParse(minorString, NumberStyles.Any, CultureInfo.InvariantCulture, out minor);
 
             return minor;
+        }
+
+        private static Version GetMinorParts(string version)
+        {
+            // Parts after the first dot, up to four; missing or non-numeric parts count as 0.
+            string[] parts = version.Split('.');
+            int[] values = new int[4];
+            for (int i = 1; i < parts.Length && i <= values.Length; i++)
+            {
+                int.TryParse(parts[i], NumberStyles.None, CultureInfo.InvariantCulture, out values[i - 1]);
+            }
+            return new Version(values[0], values[1], values[2], values[3]);
         }
     }
 }
