@@ -58,15 +58,16 @@ namespace ParatiePlus.Util
         }
 
         /// <summary>
-        /// Visits each BaseModelObject id at most once so back-references between model objects do
-        /// not recurse forever; other objects are visited every time they are reached.
+        /// Visits each positive BaseModelObject id at most once so back-references between model
+        /// objects do not recurse forever; objects with id zero or below, and other objects, are
+        /// visited every time they are reached.
         /// </summary>
         public static void ChangeProjectUomRecursive(object currentObject, ParatiePlusModel.Model.UomSystemEnum oldSystem, ParatiePlusModel.Model.UomSystemEnum newSystem)
         {
             int currentObjectId;
             if (currentObject is BaseModelObject)
             {
-                if (idProcessed.Contains(((currentObject as BaseModelObject)).Id))
+                if ((currentObject as BaseModelObject).Id > 0 && idProcessed.Contains(((currentObject as BaseModelObject)).Id))
                     return;
 
                 currentObjectId = (currentObject as BaseModelObject).Id;
