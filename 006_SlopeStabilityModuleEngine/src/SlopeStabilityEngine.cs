@@ -316,6 +316,8 @@ namespace SlopeStabilityModule.Engine
                     }
                 }
 
+                if (intersectionPoints.Count < 2)
+                    return false;
                 // The first two crossings set the horizontal interval that is checked for points
                 // below the arc.
                 left = Math.Min(intersectionPoints[0].X.Value.Value, intersectionPoints[1].X.Value.Value);
