@@ -96,7 +96,14 @@ namespace ParatiePlusModel.Model
                 // section. That keeps its dictionary entry under the key with the new Id. Once
                 // handled, it is removed from the queue so the final pass does not renumber it a
                 // second time.
-                foreach (var designSection in project.DesignSectionList)
+                // A queued material gets its new Id once here, before any design section re-files
+                // its entries for it.
+                foreach (var material in modelObjectToAlign.OfType<BaseMaterial>())
+                {
+                    material.Id = GenerateNewGuid();
+                }
+
+                foreach (var designSection in project.DesignSectionList ?? Enumerable.Empty<DesignSection>())
                 {
                     foreach (var areaLoad in designSection.AreaLoad3DList)
                     {
@@ -184,13 +191,24 @@ namespace ParatiePlusModel.Model
                                 AlignCombinedWallElementAndDependentData(designSection, (CombinedWallElement)structuralElement);
                                 modelObjectToAlign.Remove(structuralElement);
                             }
+                            else if (structuralElement is Geogrid)
+                            {
+                                AlignGeogridAndDependentData(designSection, (Geogrid)structuralElement);
+                                modelObjectToAlign.Remove(structuralElement);
+                            }
+                            else if (structuralElement is Geopile)
+                            {
+                                AlignGeopileAndDependentData(designSection, (Geopile)structuralElement);
+                                modelObjectToAlign.Remove(structuralElement);
+                            }
                         }
                     }
 
-                    // Materials belong to the project, not to a design section. They are left in
-                    // the queue after each call so every design section can move its own entry for
-                    // them. The final pass skips materials by type.
-                    foreach (var material in project.ConcreteMaterialList)
+                    // Materials belong to the project, not to a design section, and already carry
+                    // their new Id. They are left in the queue after each call so every design
+                    // section can move its own entry for them. The final pass skips materials by
+                    // type.
+                    foreach (var material in project.ConcreteMaterialList ?? Enumerable.Empty<BaseMaterial>())
                     {
                         if (modelObjectToAlign.Contains(material))
                         {
@@ -198,7 +216,7 @@ namespace ParatiePlusModel.Model
                         }
                     }
 
-                    foreach (var material in project.SteelMaterialList)
+                    foreach (var material in project.SteelMaterialList ?? Enumerable.Empty<BaseMaterial>())
                     {
                         if (modelObjectToAlign.Contains(material))
                         {
@@ -206,7 +224,7 @@ namespace ParatiePlusModel.Model
                         }
                     }
 
-                    foreach (var material in project.SteelRebarMaterialList)
+                    foreach (var material in project.SteelRebarMaterialList ?? Enumerable.Empty<BaseMaterial>())
                     {
                         if (modelObjectToAlign.Contains(material))
                         {
@@ -214,7 +232,7 @@ namespace ParatiePlusModel.Model
                         }
                     }
 
-                    foreach (var material in project.WoodMaterialList)
+                    foreach (var material in project.WoodMaterialList ?? Enumerable.Empty<BaseMaterial>())
                     {
                         if (modelObjectToAlign.Contains(material))
                         {
@@ -222,7 +240,7 @@ namespace ParatiePlusModel.Model
                         }
                     }
 
-                    foreach (var material in project.UserMaterialList)
+                    foreach (var material in project.UserMaterialList ?? Enumerable.Empty<BaseMaterial>())
                     {
                         if (modelObjectToAlign.Contains(material))
                         {
@@ -510,25 +528,19 @@ namespace ParatiePlusModel.Model
         }
 
         /// <summary>
-        /// Called once per design section for each queued material. Each call moves only that
-        /// section's entry.
+        /// Called once per design section for each queued material, after the material's Id has
+        /// been renewed. Each call re-files only that section's entries.
         /// </summary>
         private static void AlignMaterialAndDependentData(DesignSection designSection, BaseMaterial material)
         {
             if (designSection.StageMaterialDependentDataDictionary == null) { return; }
             var id = material.Id;
-            var stageDependentInfo = new System.Collections.Generic.Dictionary<Stage, MaterialStageDependentData>();
-            if (designSection.StageMaterialDependentDataDictionary.ContainsKey(material))
+            // Every entry is re-added so that each key is filed under its current Id.
+            var stageDependentInfo = designSection.StageMaterialDependentDataDictionary.ToList();
+            designSection.StageMaterialDependentDataDictionary.Clear();
+            foreach (var item in stageDependentInfo)
             {
-                stageDependentInfo = designSection.StageMaterialDependentDataDictionary[material];
-                designSection.StageMaterialDependentDataDictionary.Remove(material);
-            }
-
-            material.Id = GenerateNewGuid();
-
-            if (stageDependentInfo.Count > 0)
-            {
-                designSection.StageMaterialDependentDataDictionary.Add(material, stageDependentInfo);
+                designSection.StageMaterialDependentDataDictionary.Add(item.Key, item.Value);
             }
         }
 
