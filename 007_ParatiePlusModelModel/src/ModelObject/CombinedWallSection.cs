@@ -59,6 +59,7 @@ namespace ParatiePlusModel.Model.ModelObject
             // "CW1_New".
             this.Name = section.Name + "_New";
             this.SectionType = section.SectionType;
+            this.ConcreteSectionType = section.ConcreteSectionType;
             this.ConcreteMaterial = section.ConcreteMaterial;
             this.SteelRebarMaterial = section.SteelRebarMaterial;
             this.SteelMaterial = section.SteelMaterial;
@@ -68,6 +69,7 @@ namespace ParatiePlusModel.Model.ModelObject
             this.ConcreteDiameter = section.ConcreteDiameter != null ? new PhysicalLength(section.ConcreteDiameter.Value) : new PhysicalLength(null);
             this.ConcreteSpacing = section.ConcreteSpacing != null ? new PhysicalLength(section.ConcreteSpacing.Value) : new PhysicalLength(null);
             this.ConcreteDistance = section.ConcreteDistance != null ? new PhysicalLength(section.ConcreteDistance.Value) : new PhysicalLength(null);
+            this.EquivalentThickness = section.EquivalentThickness != null ? new PhysicalLength(section.EquivalentThickness.Value) : new PhysicalLength(null);
             // These two mortar values stay null when this() runs and are set only here.
             this.ShearModulusOfMortar = section.ShearModulusOfMortar != null ? new PhysicalPressure(section.ShearModulusOfMortar.Value) : new PhysicalPressure(null);
             this.LimitShearStrengthOfMortar = section.LimitShearStrengthOfMortar != null ? new PhysicalPressure(section.LimitShearStrengthOfMortar.Value) : new PhysicalPressure(null);
