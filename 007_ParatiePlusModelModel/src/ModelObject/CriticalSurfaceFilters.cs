@@ -103,10 +103,10 @@ namespace ParatiePlusModel.Model.ModelObject
             {
                 CriticalSurfaceFilters casted = (CriticalSurfaceFilters)obj;
 
-                // Flags are compared by reference. Bounds use PhysicalBase ==, which checks value
+                // Flags are compared by value. Bounds use PhysicalBase ==, which checks value
                 // and stored unit system exactly but not Type.
-                if (object.ReferenceEquals(this.rangeFsRequired, casted.rangeFsRequired)
-                    && object.ReferenceEquals(this.rangeAreaRequired, casted.rangeAreaRequired)
+                if (SameFlag(this.rangeFsRequired, casted.rangeFsRequired)
+                    && SameFlag(this.rangeAreaRequired, casted.rangeAreaRequired)
                     && this.minFsRequired == casted.minFsRequired
                     && this.maxFsRequired == casted.maxFsRequired
                     && this.minAreaRequired == casted.minAreaRequired
@@ -121,6 +121,15 @@ namespace ParatiePlusModel.Model.ModelObject
         public override int GetHashCode()
         {
             return base.GetHashCode();
+        }
+
+        private static bool SameFlag(MyBool a, MyBool b)
+        {
+            if (object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null))
+            {
+                return object.ReferenceEquals(a, b);
+            }
+            return (bool?)a == (bool?)b;
         }
     }
 }
