@@ -58,10 +58,7 @@ namespace ParatiePlusModel.Model.ModelObject
 
         public GeneralSection(int id, GeneralSection section) : this()
         {
-            // The given id is overwritten at once by the source id, so the copy ends up with the
-            // same Id as the original.
             Id = id;
-            Id = section.Id;
             // Each copy gets "_New" added to the name, so copying a copy gives "Name_New_New".
             Name = section.Name + "_New";
             SectionType = section.SectionType;
@@ -142,8 +139,9 @@ namespace ParatiePlusModel.Model.ModelObject
             if (uom == UomSystemEnum.M_KN_S_K)
                 return;
 
-            // Only lengths and the steel inertia are converted; DeadLoad, custom inertia and area,
+            // Only lengths, the steel inertia and DeadLoad are converted; custom inertia and area,
             // lagging thickness and the pure factors keep their M_KN_S_K values.
+            DeadLoad = new PhysicalLoad(UomSystem.Convert(DeadLoad, UomSystemEnum.M_KN_S_K, uom));
             ConcreteDiameter = new PhysicalLength(UomSystem.Convert(ConcreteDiameter, UomSystemEnum.M_KN_S_K, uom));
             ConcreteSpacing = new PhysicalLength(UomSystem.Convert(ConcreteSpacing, UomSystemEnum.M_KN_S_K, uom));
             ConcreteThickness = new PhysicalLength(UomSystem.Convert(ConcreteThickness, UomSystemEnum.M_KN_S_K, uom));
