@@ -39,8 +39,8 @@ namespace ParatiePlusModel.Model.ModelObject
         }
 
         /// <summary>
-        /// The == operator ignores Id and Name and is true only when both Diameter references are
-        /// the same object. Two nulls count as equal.
+        /// The == operator ignores Id and Name and compares Diameter using whatever ==
+        /// PhysicalLength defines. Two nulls count as equal.
         /// </summary>
         public static Boolean operator ==(StirrupDiameter a, StirrupDiameter b)
         {
@@ -59,7 +59,7 @@ namespace ParatiePlusModel.Model.ModelObject
                 return true;
             }
 
-            if (!ReferenceEquals(a.Diameter, b.Diameter))
+            if (!(a.Diameter == b.Diameter))
             {
                 return false;
             }
@@ -87,7 +87,7 @@ namespace ParatiePlusModel.Model.ModelObject
             {
                 return false;
             }
-            if (ReferenceEquals(a.Diameter, b.Diameter))
+            if (a.Diameter == b.Diameter)
             {
                 return false;
             }
