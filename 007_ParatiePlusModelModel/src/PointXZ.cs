@@ -57,7 +57,8 @@ namespace ParatiePlusModel.Model
         {
             // Any missing coordinate on either side gives a point with null X and Z instead of a
             // partial sum.
-            if (p1.X != null && p2.X != null && p1.Z != null && p2.Z != null)
+            if (p1.X != null && p2.X != null && p1.Z != null && p2.Z != null
+                && p1.X.Value != null && p2.X.Value != null && p1.Z.Value != null && p2.Z.Value != null)
             {
                 // For example, (1, 2) + (3, 5) gives (4, 7).
                 return new PointXZ(p1.X.Value.Value + p2.X.Value.Value, p1.Z.Value.Value + p2.Z.Value.Value);
@@ -78,7 +79,8 @@ namespace ParatiePlusModel.Model
         {
             // As with addition, a missing coordinate on either side gives a point with null X and
             // Z.
-            if (p1.X != null && p2.X != null && p1.Z != null && p2.Z != null)
+            if (p1.X != null && p2.X != null && p1.Z != null && p2.Z != null
+                && p1.X.Value != null && p2.X.Value != null && p1.Z.Value != null && p2.Z.Value != null)
             {
                 return new PointXZ(p1.X.Value.Value - p2.X.Value.Value, p1.Z.Value.Value - p2.Z.Value.Value);
             }
@@ -98,7 +100,7 @@ namespace ParatiePlusModel.Model
         {
             // Only the dividend's coordinates are checked; d is applied as given, so d = 0 follows
             // double rules and gives infinities or NaN.
-            if (p1.X != null && p1.Z != null)
+            if (p1.X != null && p1.Z != null && p1.X.Value != null && p1.Z.Value != null)
             {
                 return new PointXZ(p1.X.Value.Value / d, p1.Z.Value.Value / d);
             }
@@ -116,7 +118,7 @@ namespace ParatiePlusModel.Model
         /// <returns>PointXZ</returns>
         public static PointXZ operator *(PointXZ p1, double d)
         {
-            if (p1.X != null && p1.Z != null)
+            if (p1.X != null && p1.Z != null && p1.X.Value != null && p1.Z.Value != null)
             {
                 // For example, (2, -3) * 1.5 gives (3, -4.5).
                 return new PointXZ(p1.X.Value.Value * d, p1.Z.Value.Value * d);
@@ -184,7 +186,7 @@ namespace ParatiePlusModel.Model
         public double getR()
         {
             // A point with a missing coordinate reports a distance of 0, the same as the origin.
-            if (X != null && Z != null)
+            if (X != null && Z != null && X.Value != null && Z.Value != null)
             {
                 // For example, (3, 4) gives 5.
                 return Math.Sqrt(Math.Pow(X.Value.Value, 2) + Math.Pow(Z.Value.Value, 2));
