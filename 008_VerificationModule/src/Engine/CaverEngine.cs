@@ -680,6 +680,7 @@ namespace VerificationModule.Engine
             // section resolve there.
             externalProcess.StartInfo.WorkingDirectory = directoryPath;
             externalProcess.Start();
+            externalProcess.StandardOutput.ReadToEnd();
                 
             // This call blocks until the engine ends. Abort can end it from another thread by
             // killing the process.
@@ -928,7 +929,7 @@ namespace VerificationModule.Engine
                 }
                 var reqAswStr = VerificationUtils.FormatDoubleNumber(reqAsw, -1);
 
-                if (section.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid)
+                if (section.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid && section.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Tshape)
                 {
                     avgCoatD = avgCoatD / section.ShearReinforcement.Stirrups.Count;
                     var avgCoatDStr = VerificationUtils.FormatDoubleNumber(avgCoatD, -1);
@@ -947,7 +948,7 @@ namespace VerificationModule.Engine
                     fileContents.Add(rowPstaff);
                     fileContents.Add(string.Empty);
                 }
-                else // rectangular concrete
+                else // rectangular or T-shaped concrete
                 {
                     var rowPstaff = "pstaff " + reqAswStr;
                     fileContents.Add(string.Empty);
@@ -1140,7 +1141,7 @@ namespace VerificationModule.Engine
             
             // Height minus web depth equals the front (flange) thickness, so the row reads flange
             // width, flange thickness, web thickness, web depth.
-            fileContents.Add("rettangoli " + width.ToString() + " " + (height - webDepth).ToString() + " " + thickness.ToString() + " " + webDepth.ToString());
+            fileContents.Add("rettangoli " + VerificationUtils.FormatDoubleNumber(width, -1) + " " + VerificationUtils.FormatDoubleNumber(height - webDepth, -1) + " " + VerificationUtils.FormatDoubleNumber(thickness, -1) + " " + VerificationUtils.FormatDoubleNumber(webDepth, -1));
 
             //rebars are modelled by generic entities: BARRE entities are positioned using absolute coordinates
             foreach (var r in horizontalSection.GenericRebars)
