@@ -557,6 +557,7 @@ namespace VerificationModule.Engine
             externalProcess.StartInfo.WorkingDirectory = directoryPath;
 
             externalProcess.Start();
+            externalProcess.BeginOutputReadLine();
             // The call blocks until the solver ends. Abort, called from another thread, kills the
             // process and unblocks the wait.
             externalProcess.WaitForExit();
@@ -2179,9 +2180,9 @@ namespace VerificationModule.Engine
             results.Add("      NUMBER = " + position + ",");
             results.Add("   DIRECTION = " + direction + ",");
             results.Add("    POSITION = " + FormatDoubleNumber(quota) + ",");
-            // ABSOLUTE is written as PERCENTAGE = Y and every other mode as N. The X supports
+            // ABSOLUTE is written as PERCENTAGE = N and every other mode as Y. The X supports
             // above use ABSOLUTE, and the Y and T supports use PERCENTAGE.
-            results.Add("  PERCENTAGE = " + (percentage == PercentageMode.ABSOLUTE ? "Y" : "N") + ",");
+            results.Add("  PERCENTAGE = " + (percentage == PercentageMode.ABSOLUTE ? "N" : "Y") + ",");
             // Only SupportType.FREE writes FREE. Every other type writes SUPP.
             results.Add("       BCODE = " + (free == SupportType.FREE ? "FREE" : "SUPP") + ",");
             results.Add("        BETA = " + FormatDoubleNumber(beta));
