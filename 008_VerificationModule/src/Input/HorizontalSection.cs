@@ -44,11 +44,11 @@ namespace VerificationModule.Input {
 
     }
     /// <summary>
-    /// The hash uses Name, which Equals does not compare, so equal sections with different names
-    /// hash differently, and a null Name throws here.
+    /// The hash uses only the section id, which Equals compares, so equal sections hash alike;
+    /// an unset Section hashes to zero.
     /// </summary>
     public override int GetHashCode() {
-      return Name.GetHashCode();
+      return Section == null ? 0 : Section.Id;
     }
 
     public string Name { get; set; }
