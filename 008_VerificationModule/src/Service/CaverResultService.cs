@@ -270,12 +270,6 @@ namespace VerificationModule.Service
                                                                             My = (capacity.My * cvtStressForceLengthSquared),
                                                                             Mz = (capacity.Mz * cvtStressForceLengthSquared)
                                                                         };
-                                                                        // The moment capacity maximum is updated before My
-                                                                        // is divided by spacing, so it stores the value not
-                                                                        // scaled per unit width. In the combined path, the
-                                                                        // update comes after the division.
-                                                                        _caverResultMomentCapacityMax.GetByWall(wallElementId).GetByDesignAssumption(designAssumptionId).Update(caverResultElement.Capacity.My);
-
                                                                         if (capacity.section_type == "concrete only")
                                                                         {
                                                                             capacityDir3TmpConcreteOnly = capacity.dir_3 * cvtStressLengthSquared;
@@ -311,6 +305,10 @@ namespace VerificationModule.Service
                                                                         {
                                                                             caverResultElement.Capacity.My = caverResultElement.Capacity.My / (float)spacing;
                                                                         }
+
+                                                                        // The moment capacity maximum is updated after My
+                                                                        // is divided by spacing, as in the combined path.
+                                                                        _caverResultMomentCapacityMax.GetByWall(wallElementId).GetByDesignAssumption(designAssumptionId).Update(caverResultElement.Capacity.My);
                                                                     }
                                                                     else
                                                                     {
@@ -571,7 +569,7 @@ namespace VerificationModule.Service
                                                                 {
                                                                     if (capacityDir3TmpConcreteOnly.HasValue)
                                                                     {
-                                                                        // Unlike the ordinary path, moment capacity here is
+                                                                        // As in the ordinary path, moment capacity here is
                                                                         // divided by spacing before the maximum is updated.
                                                                         caverResultElement.Capacity.ShearCapacity = (float)capacityDir3TmpConcreteOnly;
                                                                     }
@@ -709,9 +707,9 @@ namespace VerificationModule.Service
                                                                 My = (capacity.My * cvtStressForceLengthSquared),
                                                                 Mz = (capacity.Mz * cvtStressForceLengthSquared)
                                                             };
-                                                            // The waler maximum stores the unconverted My,
-                                                            // unlike the wall paths.
-                                                            _caverResultMomentCapacityMax.GetByWall(wallElementId).GetByDesignAssumption(designAssumptionId).Update(capacity.My);
+                                                            // The waler maximum stores the converted My,
+                                                            // as in the wall paths.
+                                                            _caverResultMomentCapacityMax.GetByWall(wallElementId).GetByDesignAssumption(designAssumptionId).Update(caverResultElement.Capacity.My);
 
                                                             if (capacity.section_type == "concrete only")
                                                             {
@@ -781,16 +779,15 @@ namespace VerificationModule.Service
                                                     {
                                                         if (capacityDir3TmpConcreteOnly.HasValue)
                                                         {
-                                                            // The waler shear capacity is multiplied by the
-                                                            // stress factor a second time, because the temporary
-                                                            // values are already converted.
-                                                            caverResultElement.Capacity.ShearCapacity = capacityDir3TmpConcreteOnly.Value * cvtStressLengthSquared;
+                                                            // The temporary values are already converted, so
+                                                            // they are used as they are.
+                                                            caverResultElement.Capacity.ShearCapacity = capacityDir3TmpConcreteOnly.Value;
                                                         }
                                                     }
 
                                                     if (capacityDir3TmpConcrete.HasValue && capacityDir3TmpStirrup.HasValue)
                                                     {
-                                                        caverResultElement.Capacity.ShearCapacity = Math.Min(capacityDir3TmpConcrete.Value, capacityDir3TmpStirrup.Value) * cvtStressLengthSquared;
+                                                        caverResultElement.Capacity.ShearCapacity = Math.Min(capacityDir3TmpConcrete.Value, capacityDir3TmpStirrup.Value);
                                                     }
 
                                                     // Aggiorna risultati
@@ -834,13 +831,14 @@ namespace VerificationModule.Service
             for (int i = 0; i < caverCheckArray.Length; i++)
             {
                 combinedWallResult.Add(i, new Dictionary<int, caverCheckElement>());
+                shootingIndex = 0;
                 for (int j = 0; j < caverCheckArray[i].element.Length; j++)
                 {
                     caverCheckElement element = caverCheckArray[i].element[j];
                     // A shooting copy refers to the element named name minus CombinedWallOffset.
                     // The search starts at shootingIndex, so base elements are expected to appear
-                    // in increasing order after earlier matches. Note that shootingIndex is not
-                    // reset between checks.
+                    // in increasing order after earlier matches. Note that shootingIndex is
+                    // reset at the start of each check.
                     if (element.name > HorizontalElement.CombinedWallOffset)
                     {
                         int toCheckElementId = element.name - HorizontalElement.CombinedWallOffset;
@@ -2133,9 +2131,8 @@ namespace VerificationModule.Service
             // RatioShearList may be null.
             CaverResultByWallElementDesignAssumptionStageElement maxValueElement = new CaverResultByWallElementDesignAssumptionStageElement();
 
-            // When the first element has no shear entries, the search only adopts an element with
-            // at least two entries. This leaves an element with a single entry unchosen as the
-            // start.
+            // When the first element has no shear entries, the search adopts the first element with
+            // at least one entry as the start.
             if (list[0].RatioShearList.Count > 0)
             {
                 maxValueElement = list[0];
@@ -2144,7 +2141,7 @@ namespace VerificationModule.Service
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    if (list[i].RatioShearList.Count > 1)
+                    if (list[i].RatioShearList.Count > 0)
                     {
                         maxValueElement = list[i];
                         break;
@@ -2202,9 +2199,6 @@ namespace VerificationModule.Service
                     {
                         if (invertSign)
                         {
-                            // This reads index 0 of the current maximum. It throws if the maximum
-                            // is still the empty element, but the surrounding try blocks do not
-                            // cover this path.
                             if (list[i].RatioShearList[0].ShearDir3 <= maxValueElement.RatioShearList[0].ShearDir3)
                             {
                                 maxValueElement = list[i];
@@ -2368,9 +2362,11 @@ namespace VerificationModule.Service
         /// </summary>
         private void ClearResults()
         {
-            // The capacity maxima are not reset here, so they carry over between calls to
+            // The capacity maxima are reset here too, so they do not carry over between calls to
             // Populate.
             _caverResult = new CaverResult();
+            _caverResultMomentCapacityMax = new CaverMomentCapacityMax();
+            _caverResultShearCapacityMax = new CaverShearCapacityMax();
             _caverResultStirrupsAreaMax = new CaverStirrupsAreaMax();
         }
 
