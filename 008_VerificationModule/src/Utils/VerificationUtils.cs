@@ -189,9 +189,9 @@ namespace VerificationModule.Utils
                 {
                     decimalPartLength--;
                 }
-                // A negative decimal count, when the integer part alone is too long, makes
-                // Math.Round throw.
-                result = Math.Round(value, decimalPartLength).ToString("G", CultureInfo.InvariantCulture.NumberFormat);
+                // A negative decimal count, when the integer part alone is too long, is taken as
+                // zero.
+                result = Math.Round(value, Math.Max(0, decimalPartLength)).ToString("G", CultureInfo.InvariantCulture.NumberFormat);
             }
 
             return result;
