@@ -159,8 +159,8 @@ namespace CAPver.Geometry
                 Vrd += Math.Abs(MsdRight) / 0.9 / (RightBeamSection.H - cover);
             }
             // Effective joint width is bounded below by the widest member and above by member
-            // width plus half the upper column depth; every upper bound reads UpperColumnSection
-            // as RSection.
+            // width plus half the upper column depth (the lower column when no upper column); every
+            // upper bound reads that column as RSection.
             double LowerLimit = 0;
             if (this.UpperColumnSection is RSection)
                 LowerLimit = Math.Max((this.UpperColumnSection as RSection).W, LowerLimit);
@@ -172,9 +172,9 @@ namespace CAPver.Geometry
             if (this.UpperColumnSection is RSection)
                 UpperLimit = Math.Min((this.UpperColumnSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
             if (this.LeftBeamSection is RSection)
-                UpperLimit = Math.Min((this.LeftBeamSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
+                UpperLimit = Math.Min((this.LeftBeamSection as RSection).W + ((this.UpperColumnSection ?? this.LowerColumnSection) as RSection).H / 2, UpperLimit);
             if (this.RightBeamSection is RSection)
-                UpperLimit = Math.Min((this.RightBeamSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
+                UpperLimit = Math.Min((this.RightBeamSection as RSection).W + ((this.UpperColumnSection ?? this.LowerColumnSection) as RSection).H / 2, UpperLimit);
             // If no member is an RSection, LowerLimit stays 0, the area becomes 0 and the stresses
             // divide by zero.
             double MaxColumnWidth = Math.Min(LowerLimit, UpperLimit);
@@ -236,9 +236,9 @@ namespace CAPver.Geometry
             if (this.UpperColumnSection is RSection)
                 UpperLimit = Math.Min((this.UpperColumnSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
             if (this.LeftBeamSection is RSection)
-                UpperLimit = Math.Min((this.LeftBeamSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
+                UpperLimit = Math.Min((this.LeftBeamSection as RSection).W + ((this.UpperColumnSection ?? this.LowerColumnSection) as RSection).H / 2, UpperLimit);
             if (this.RightBeamSection is RSection)
-                UpperLimit = Math.Min((this.RightBeamSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
+                UpperLimit = Math.Min((this.RightBeamSection as RSection).W + ((this.UpperColumnSection ?? this.LowerColumnSection) as RSection).H / 2, UpperLimit);
             double MaxColumnWidth = Math.Min(LowerLimit, UpperLimit);
             (d2, d4) = this.StressLimits();
             double A = 0;
@@ -357,9 +357,9 @@ namespace CAPver.Geometry
             if (this.UpperColumnSection is RSection)
                 UpperLimit = Math.Min((this.UpperColumnSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
             if (this.LeftBeamSection is RSection)
-                UpperLimit = Math.Min((this.LeftBeamSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
+                UpperLimit = Math.Min((this.LeftBeamSection as RSection).W + ((this.UpperColumnSection ?? this.LowerColumnSection) as RSection).H / 2, UpperLimit);
             if (this.RightBeamSection is RSection)
-                UpperLimit = Math.Min((this.RightBeamSection as RSection).W + (this.UpperColumnSection as RSection).H / 2, UpperLimit);
+                UpperLimit = Math.Min((this.RightBeamSection as RSection).W + ((this.UpperColumnSection ?? this.LowerColumnSection) as RSection).H / 2, UpperLimit);
             double MaxColumnWidth = Math.Min(LowerLimit, UpperLimit);
             (d2, d4) = this.StressLimits();
             double A = 0;
