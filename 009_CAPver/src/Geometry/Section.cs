@@ -698,7 +698,8 @@ namespace CAPver.Geometry
     /// </summary>
     public NMy GetMaxCompression(double z)
     {
-      NMy nmy = GetMaxCompression();
+      NMy cached = GetMaxCompression();
+      NMy nmy = new NMy(cached.N, cached.My, cached.MinStrain, cached.MaxStrain, cached.U);
       double myPrior = nmy.My;
       nmy.My += (this.zgc - z)*nmy.N;
       double ratio = myPrior != 0 ? Math.Abs(nmy.My / myPrior) : Math.Abs(nmy.My);
@@ -710,7 +711,8 @@ namespace CAPver.Geometry
     }
     public NMy GetMaxTension(double z)
     {
-      NMy nmy = GetMaxTension();
+      NMy cached = GetMaxTension();
+      NMy nmy = new NMy(cached.N, cached.My, cached.MinStrain, cached.MaxStrain, cached.U);
       double myPrior = nmy.My;
       nmy.My += (this.zgc - z)*nmy.N;
       double ratio = myPrior != 0 ? Math.Abs(nmy.My / myPrior) : Math.Abs(nmy.My);
@@ -1883,7 +1885,7 @@ namespace CAPver.Geometry
                 pMin.Y = fiber.Y;
                 pMin.Z = fiber.Z;
               }
-              else if (min > maxSec)
+              if (min > maxSec)
               {
                 maxSec = min;
                 pMax.Y = fiber.Y;
@@ -2108,7 +2110,7 @@ namespace CAPver.Geometry
     }
     public Vector<Double> GetPreStress(U u)
     {
-      Vector<double> load = Vector<double>.Build.Dense(3);
+      Vector<double> load = Vector<double>.Build.Dense(2);
       double epsCompression=0;
       Vector<double> temp;
       double sigma;
@@ -2502,6 +2504,7 @@ namespace CAPver.Geometry
           this.MaxTension = maxTAll;// check with sheets already calculated
           this._sheets = oldSheets;
           if (zero) { return (0, 0, 0,this.MaxTension.N); }
+          this._sheets = new List<Sheet>();
         }
         (double My, double epsTop, double epsBottom, double axial) max = GetMyForAxial(axial, zgc, ref stressStrainResults, positive);
         this._sheets = oldSheets;
@@ -2554,6 +2557,7 @@ namespace CAPver.Geometry
           this.MaxTension = maxTAll;// check with sheets already calculated
           this._sheets = oldSheets;
           if (zero) { return (0, 0, 0, this.MaxTension.N, false); }
+          this._sheets = new List<Sheet>();
         }
         (double My, double epsTop, double epsBottom, double axial) max = GetMyForAxial(axial, zgc, ref stressStrainResults, positive);
         this._sheets = oldSheets;
