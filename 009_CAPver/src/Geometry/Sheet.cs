@@ -344,7 +344,7 @@ namespace CAPver.Geometry
                 // A bonded length shorter than Ldeb scales the debonding stress by ka(2 - ka).
                 // Example: ka = 0.5 gives 0.75. ka is capped at 1, so a longer length gives no
                 // increase.
-                var ka = Math.Min(lengthB.Value / Ldeb, 1);
+                var ka = Math.Min(lengthB.Value * 1000 / Ldeb, 1);
                 SigmaDebond = SigmaDebond * ka * (2 - ka);
             }
 
@@ -520,8 +520,8 @@ namespace CAPver.Geometry
         /// <returns></returns>
         public double GetArea(double Hc, double Hb, int Ns)
         {
-            // alpha is in radians from atan2(Hb, Hc), while Beta is compared and added to it as a
-            // raw number. Both must be in the same unit for the branches below to be consistent.
+            // alpha is in radians from atan2(Hb, Hc), and Beta is converted from degrees to radians
+            // before it is compared and added to it.
             var alpha = Math.Atan2(Hb, Hc);
             switch (FrpType)
             {
@@ -540,13 +540,14 @@ namespace CAPver.Geometry
                 case FrpType.FREEORIENTATION:
                     // Below alpha the sheet's extent is set by Hb; at or above alpha it is set by
                     // Hc.
-                    if (Beta < alpha)
+                    var betaRad = Beta * Math.PI / 180;
+                    if (betaRad < alpha)
                     {
-                        return Ns * Nf * Tf * Hb * Math.Sin(alpha + Beta) / Math.Cos(Beta);
+                        return Ns * Nf * Tf * Hb * Math.Sin(alpha + betaRad) / Math.Cos(betaRad);
                     }
                     else
                     {
-                        return Ns * Nf * Tf * Hc * Math.Sin(alpha + Beta) / Math.Sin(Beta);
+                        return Ns * Nf * Tf * Hc * Math.Sin(alpha + betaRad) / Math.Sin(betaRad);
                     }
                 default:
                     throw new Exception("Unknown FRP orientation");
