@@ -52,10 +52,10 @@ namespace CAPver.Materials
         public double fck { get { if (_fck == 0) { if (Rck != 0) _fck = 0.83 * Rck; else if (_fcd != 0) _fck = _fcd / alfaCC * gammaC; else if (_fcm != 0) _fck = _fcm / FC; else throw new Exception("CONCRETE fck=0 => Rck, fcd or fcm must be assigned"); } return _fck; } set { _fck = value; } }   // 4.1.2.1.1.1 dipende dagli usi
 
         /// <summary>
-        /// Without an assigned fcm, returns fck + 8 uncached, reading the field, so a lazily
-        /// derived fck is used only after fck has been read once.
+        /// Without an assigned fcm, returns fck + 8 uncached, reading the fck property, so a lazily
+        /// derived fck is used.
         /// </summary>
-        public double fcm { get { if (_fcm == 0) { return _fck + 8; } return _fcm; } set { _fcm = value; } }                // 4.1.2.1.1.1 dipende dagli usi
+        public double fcm { get { if (_fcm == 0) { return fck + 8; } return _fcm; } set { _fcm = value; } }                // 4.1.2.1.1.1 dipende dagli usi
 
         public double FC { get; set; }    // confidence factor,   the mean value of the concrete compressive strength, fcm, for linear elastic analysis and non-linear analysis is
                                           // fcm = (1/FC)*mean{fm,i}
@@ -241,7 +241,7 @@ namespace CAPver.Materials
                     }
                     else if (eta < 1)
                     {
-                        return fccd == 0 ? fcd * 2 * (1 - eta) / (epsC2) : fcd * 2 * (a - eta) / (epsC2);
+                        return fccd == 0 ? fcd * 2 * (1 - eta) / (epsC2) : fcd * (a - 2 * eta) / (epsC2);
                     }
                     else if (eta * strainTolerance <= epsCu / (epsC2))
                     {
