@@ -123,8 +123,8 @@ namespace ParatiePlus.Service.Engine
             List<KeyValuePair<WallElement, Dictionary<Stage, WallElementStageDependentData>>> positiveWall = designSection.StageWallElementDependentDataDictionary.Where(x => x.Key.Wall.WallPlacement.Equals(WallPlacementEnum.RIGHT)).ToList();
             if (positiveWall.Count > 1)
             {
-                Stage initialStage = positiveWall.First().Value.First(active => active.Value.Active).Key;
-                if (positiveWall.Any(x => !x.Value[initialStage].Active))
+                Stage initialStage = positiveWall.First().Value.FirstOrDefault(active => active.Value.Active).Key;
+                if (initialStage == null || positiveWall.Any(x => !x.Value[initialStage].Active))
                 {
                     warningsScriptForFlac.Add("-> " + Flac2DRes.WarningWallParts);
                     return;
