@@ -1885,7 +1885,7 @@ namespace ParatiePlus.Service.Engine
                     designAssumption.Id] = present;
                 if (!present)
                 {
-                    if (resultTrussSafetyByDesignSectionAndDesignAssumption.Count > 0)
+                    if (resultTrussSafetyByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id))
                     {
                         resultTrussSafetyByDesignSectionAndDesignAssumption[designSection.Id][
                             designAssumption.Id] = new steelworld();
