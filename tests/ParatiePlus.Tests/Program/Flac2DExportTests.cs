@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Clipper2Lib;
 using ParatiePlus.Service.Engine;
 using ParatiePlus.TranferObject;
 using ParatiePlusModel.Model;
@@ -61,6 +62,17 @@ namespace ParatiePlus.Tests.Program
             }
 
             Assert.Contains("model solve ratio 2.50000e-005", script);
+        }
+
+        [Fact]
+        public void AContourThroughTwoRepeatedVerticesSplitsIntoItsThreeLoops()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            PointD a = new(0, 0), b = new(1, 0), c = new(1, 1), d = new(0, -1), e = new(1, -1), g = new(1, -2), f = new(-1, 0);
+            // A,B,C,A closes the first loop, D,E,G,D the second; A,D,F is what remains.
+            var loops = (PathsD)Run(service, "GetSimplePolygons", new PathsD { new PathD { a, b, c, a, d, e, g, d, f } });
+
+            Assert.Equal(new PathsD { new PathD { a, b, c }, new PathD { d, e, g }, new PathD { a, d, f } }, loops);
         }
     }
 }
