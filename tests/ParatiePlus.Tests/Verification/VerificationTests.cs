@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -13,6 +14,7 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using VerificationModule.Engine;
 using VerificationModule.Input;
 using VerificationModule.Output;
+using VerificationModule.Result;
 using VerificationModule.Service;
 using VerificationModule.Settings;
 using Xunit;
@@ -139,6 +141,19 @@ namespace ParatiePlus.Tests.Verification
             Assert.Equal(0.2f, pair.Value.RatioShear);
             Assert.Equal(500f, pair.Value.MomentCapacity);
             Assert.Equal(0.65, service.GetSteelWorldRatioMomentMax(4, da.Id), 3);
+        }
+
+        [Fact]
+        public void CaverShearEnvelope_FirstElementWithoutShear_TakesTheLargestSingleShear()
+        {
+            var none = new CaverResultByWallElementDesignAssumptionStageElement { RatioShearList = new List<CaverRatioShear>() };
+            var low = new CaverResultByWallElementDesignAssumptionStageElement { RatioShearList = new List<CaverRatioShear> { new CaverRatioShear { ShearDir3 = 0.2f } } };
+            var high = new CaverResultByWallElementDesignAssumptionStageElement { RatioShearList = new List<CaverRatioShear> { new CaverRatioShear { ShearDir3 = 0.3f } } };
+
+            object max = typeof(CaverResultService).GetMethod("GetMaxValueTSFShear", BindingFlags.NonPublic | BindingFlags.Static)!
+                .Invoke(null, new object[] { new List<CaverResultByWallElementDesignAssumptionStageElement> { none, low, high }, false });
+
+            Assert.Same(high, max);
         }
     }
 }
