@@ -17,6 +17,7 @@ using VerificationModule.Output;
 using VerificationModule.Result;
 using VerificationModule.Service;
 using VerificationModule.Settings;
+using VerificationModule.Utils;
 using Xunit;
 
 namespace ParatiePlus.Tests.Verification
@@ -154,6 +155,13 @@ namespace ParatiePlus.Tests.Verification
                 .Invoke(null, new object[] { new List<CaverResultByWallElementDesignAssumptionStageElement> { none, low, high }, false });
 
             Assert.Same(high, max);
+        }
+
+        [Fact]
+        public void CaverInputNumber_IntegerPartFillingTheField_IsRoundedToAWholeNumber()
+        {
+            // Ten integer digits in a ten-character field leave no room for decimals.
+            Assert.Equal("1234567890", VerificationUtils.FormatDoubleNumber(1234567890.25, 10));
         }
     }
 }
