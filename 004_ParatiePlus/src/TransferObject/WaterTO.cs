@@ -501,9 +501,9 @@ ITransferObject
         modelObject.FluxViewPorts = new();
         if (transferObject.FluxViewPorts != null)
         {
-            foreach (ViewPort p in transferObject.FluxViewPorts)
+            foreach (ViewPortTO p in transferObject.FluxViewPorts)
             {
-                modelObject.FluxViewPorts.Add(ViewPortTO.CreateTO(p));
+                modelObject.FluxViewPorts.Add(ViewPortTO.CreateMO(p));
             }
         }
         modelObject.PressureInspectors = new();
