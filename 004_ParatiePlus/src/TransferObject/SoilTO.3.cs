@@ -76,19 +76,19 @@ namespace ParatiePlus.TransferObject
                 TZ_UseLimitDeformation = modelObject.TZ_UseLimitDeformation,
 
                 TZ_LimitDeformation =
-                    new PhysicalLength((modelObject.TZ_LimitDeformation.Value == null) ?
+                    new PhysicalLength((modelObject.TZ_LimitDeformation?.Value == null) ?
                         UomSystem.Convert(new PhysicalLength(0.005), UomSystemEnum.M_KN_S_K,
                             ServiceLocator.MainModelService.GetProject().ProjectUom).Value : modelObject.TZ_LimitDeformation.Value),
                 TZ_UseHorizontalReactionConstant = modelObject.TZ_UseHorizontalReactionConstant,
                 TZ_HorizontalReactionConstant =
                     new PhysicalUnitWeight(
-                        (modelObject.TZ_HorizontalReactionConstant.Value == null) ?
+                        (modelObject.TZ_HorizontalReactionConstant?.Value == null) ?
                         null : modelObject.TZ_HorizontalReactionConstant.Value),
-                TZ_Delta = new PhysicalAngle((modelObject.TZ_Delta.Value == null) ?
+                TZ_Delta = new PhysicalAngle((modelObject.TZ_Delta?.Value == null) ?
                     null : modelObject.TZ_Delta.Value),
-                TZ_CohesionAlpha = new PhysicalPure((modelObject.TZ_CohesionAlpha.Value == null) ?
+                TZ_CohesionAlpha = new PhysicalPure((modelObject.TZ_CohesionAlpha?.Value == null) ?
                     null : modelObject.TZ_CohesionAlpha.Value),
-                TZ_Qslimit = new PhysicalPressure((modelObject.TZ_Qslimit.Value == null) ?
+                TZ_Qslimit = new PhysicalPressure((modelObject.TZ_Qslimit?.Value == null) ?
                     null : modelObject.TZ_Qslimit.Value),
                 BondTiebackQskinuGravity = new PhysicalPressure(modelObject.BondTiebackQskinuGravity?.Value),
                 BondTiebackQskinuIRS = new PhysicalPressure(modelObject.BondTiebackQskinuIRS?.Value),
