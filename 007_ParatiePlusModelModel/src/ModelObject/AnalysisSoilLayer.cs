@@ -42,7 +42,7 @@ public class AnalysisSoilLayer
 
 			// Two layers count as equal when they share the SoilLayer Id, Modified, Used and an
 			// elevation that is equal by content.
-			if(     (obj is AnalysisSoilLayer && (obj as AnalysisSoilLayer).SoilLayer.Id == this.SoilLayer.Id) && 
+			if(     (obj is AnalysisSoilLayer && (obj as AnalysisSoilLayer).SoilLayer?.Id == this.SoilLayer?.Id) && 
                     ((obj as AnalysisSoilLayer).Modified == Modified) && 
                     ((obj as AnalysisSoilLayer).Used == Used) && 
                     ((obj as AnalysisSoilLayer).Elevation.EqualsByContent(Elevation, false))
@@ -59,7 +59,7 @@ public class AnalysisSoilLayer
 		"[AnalysisSoilLayer -" +
 		" Modified:" + Modified.ToString() +
 		" Used:" + Used.ToString() +
-		" SoilLayer Id:" + this.SoilLayer.Id.ToString()+
+		" SoilLayer Id:" + (this.SoilLayer != null ? this.SoilLayer.Id.ToString() : "null")+
 		" Elevation:" + this.Elevation.Value.Value.ToString()
         + "]";
 	}
