@@ -166,14 +166,14 @@ namespace ParatiePlus.TransferObject
                 return false;
             }
 
-            // A null on this side skips the check, whatever the other side holds. The same
-            // one-sided rule applies to HorizontalSpacing, PreStress, X, Z, ZMin and Mp.
-            if (Angle != null && !Angle.EqualsByContent(otherObject.Angle))
+            // Angle, HorizontalSpacing, PreStress, X, Z, ZMin and Mp count as equal when both are
+            // null or when their contents match.
+            if (Angle == null ? otherObject.Angle != null : !Angle.EqualsByContent(otherObject.Angle))
             {
                 return false;
             }
 
-            if (HorizontalSpacing != null && !HorizontalSpacing.EqualsByContent(otherObject.HorizontalSpacing))
+            if (HorizontalSpacing == null ? otherObject.HorizontalSpacing != null : !HorizontalSpacing.EqualsByContent(otherObject.HorizontalSpacing))
             {
                 return false;
             }
@@ -210,7 +210,7 @@ namespace ParatiePlus.TransferObject
                 return false;
             }
 
-            if (PreStress != null && !PreStress.EqualsByContent(otherObject.PreStress))
+            if (PreStress == null ? otherObject.PreStress != null : !PreStress.EqualsByContent(otherObject.PreStress))
             {
                 return false;
             }
@@ -262,17 +262,17 @@ namespace ParatiePlus.TransferObject
                 return false;
             }
 
-            if (X != null && !X.EqualsByContent(otherObject.X))
+            if (X == null ? otherObject.X != null : !X.EqualsByContent(otherObject.X))
             {
                 return false;
             }
 
-            if (Z != null && !Z.EqualsByContent(otherObject.Z))
+            if (Z == null ? otherObject.Z != null : !Z.EqualsByContent(otherObject.Z))
             {
                 return false;
             }
 
-            if (ZMin != null && !ZMin.EqualsByContent(otherObject.ZMin))
+            if (ZMin == null ? otherObject.ZMin != null : !ZMin.EqualsByContent(otherObject.ZMin))
             {
                 return false;
             }
@@ -282,7 +282,7 @@ namespace ParatiePlus.TransferObject
                 return false;
             }
 
-            if (Mp != null && !Mp.EqualsByContent(otherObject.Mp))
+            if (Mp == null ? otherObject.Mp != null : !Mp.EqualsByContent(otherObject.Mp))
             {
                 return false;
             }
