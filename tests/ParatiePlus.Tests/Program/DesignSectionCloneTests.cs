@@ -1,5 +1,7 @@
+using System;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
@@ -27,6 +29,16 @@ namespace ParatiePlus.Tests.Program
             wallCopy.Multiplier.Value = 2.0;
             lineCopy.Multiplier.Value = 2.0;
             Assert.Equal(new double?[] { 1.5, 1.3, 0.8 }, new[] { surface.Multiplier.Value, wall.Multiplier.Value, line.Multiplier.Value });
+        }
+
+        [Fact]
+        public void AListThatIsEmptyWhenCopiedIsTheCopysOwn()
+        {
+            // ObjectExtensions.Copy, the deep copy behind DeepCloneDesignSection and the catalogue copies.
+            var water = new Water();
+            var copy = water.Copy();
+            copy.PressureInspectors.Add(new ViewPort(1));
+            Assert.Empty(water.PressureInspectors);
         }
     }
 }
