@@ -1,5 +1,7 @@
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Converter;
 using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -15,6 +17,20 @@ namespace ParatiePlus.Tests.Program
             Assert.Equal(true, converter.Convert(SoilBehaviourEnum.ROCK, typeof(bool?), "ROCK", null));
             Assert.Equal(false, converter.Convert(SoilBehaviourEnum.SAND_GRAVEL, typeof(bool?), "ROCK", null));
             Assert.Equal(SoilBehaviourEnum.ROCK, converter.ConvertBack(true, typeof(SoilBehaviourEnum), "ROCK", null));
+        }
+
+        [Fact]
+        public void TheWaterDialogSavesTheInspectorsOfTheStage()
+        {
+            // As ModifyWaterTOAction stores the dialog's copy: the stage gets WaterTO.CreateMO of it.
+            var water = new Water { FiltrationProperty = new FiltrationProperty() };
+            water.PressureInspectors.Add(new ViewPort(1) { MinPoint = new PointXZ(1, -2), MaxPoint = new PointXZ(2, -1) });
+            water.PipingInspectors.Add(new ViewPort(2) { MinPoint = new PointXZ(1, -2), MaxPoint = new PointXZ(2, -1) });
+
+            var saved = WaterTO.CreateMO(WaterTO.CreateTO(water));
+            // A model ViewPort, which the project file can hold.
+            Assert.IsType<ViewPort>(Assert.Single(saved.PressureInspectors));
+            Assert.IsType<ViewPort>(Assert.Single(saved.PipingInspectors));
         }
     }
 }
