@@ -101,7 +101,7 @@ namespace ParatiePlus.UI.View
 
       private void Right_Grid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
       {
-         if (e.Column.Header.ToString() == ParatiePlusLocalization.AnalysisStratigraphyPropertyRes.Elevation)
+         if (e.EditAction == DataGridEditAction.Commit && e.Column.Header.ToString() == ParatiePlusLocalization.AnalysisStratigraphyPropertyRes.Elevation)
          {
             double d = 0;
             Double.TryParse((e.EditingElement as System.Windows.Controls.TextBox).Text, NumberStyles.Any, CultureInfo.CurrentCulture, out d);
