@@ -103,7 +103,7 @@ namespace ParatiePlus.UI.View
         /// </summary>
         private void dataHor_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-            if (e.Column is DataGridBoundColumn && ((System.Windows.Data.Binding)((DataGridBoundColumn)e.Column).Binding).Path.Path.Contains("HorizontalElevation"))
+            if (e.EditAction == DataGridEditAction.Commit && e.Column is DataGridBoundColumn && ((System.Windows.Data.Binding)((DataGridBoundColumn)e.Column).Binding).Path.Path.Contains("HorizontalElevation"))
             {
                 if ((sender as DataGrid).Items.IndexOf(e.Row.Item) != -1 && (sender as DataGrid).Items[(sender as DataGrid).Items.IndexOf(e.Row.Item)] is SoilLayerTO)
                 {
