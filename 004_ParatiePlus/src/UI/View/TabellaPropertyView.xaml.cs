@@ -101,7 +101,7 @@ namespace ParatiePlus.UI.View
                         tieselected.Angle.Value = new PhysicalAngle(180) - tieselected.Angle.Value.Value;
                 }
             }
-            if (e.Column.Header.ToString() == TieBackPropertyRes.Z)
+            if (e.EditAction == DataGridEditAction.Commit && e.Column.Header.ToString() == TieBackPropertyRes.Z)
             {
                double value = 0;
                // A failed parse leaves value at 0.
