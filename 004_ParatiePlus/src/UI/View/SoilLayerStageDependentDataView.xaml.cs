@@ -44,6 +44,8 @@ namespace ParatiePlus.UI.View
 
         private void ExecuteModifySoilLayerStageDependentData(object sender, RoutedEventArgs e)
         {
+            if (dataGrid_ReadOnlyMode.SelectedItem is not ViewModel.TBRowSoilLayer)
+                return;
             // The property editor is modal. This dialog stays blocked until the editor is closed.
             ModifySoilLayerPropertyView window = new ModifySoilLayerPropertyView(dataGrid_ReadOnlyMode.SelectedItem as ViewModel.TBRowSoilLayer);
             window.ShowDialog();
