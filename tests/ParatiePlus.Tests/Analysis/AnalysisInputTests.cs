@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using ParatieAnalysis.Input;
 using ParatieAnalysis.Utils;
+using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -47,6 +49,20 @@ namespace ParatiePlus.Tests.Analysis
             Assert.Contains("GEOM 0 0\nSURCHARGE 0 0 0 0\nWATER -8 0 -12 0 0\nADD WE1_5\nENDSTEP", d);
             // Excavation to -4 right of the wall, and the raker goes in.
             Assert.EndsWith("STEP Excavation_42\nSETWALL LeftWall_1\nGEOM 0 -4\nSURCHARGE 0 0 0 0\nWATER -8 0 -12 0 0\nADD R1_6\nENDSTEP\n", d);
+        }
+
+        [Fact]
+        public void PushoverInputLeavesTheSectionsSeismicLoadsOn()
+        {
+            // Seismic loads are on for the first stage, so the last stage, where the pushover starts, takes none.
+            var (project, section, assumption) = Cantilever();
+            section.SeismicOptions.IncludeSeismicLoads = true;
+            section.SeismicOptions.StageId = 41;
+            var viewModel = new SeismicOptCulvertViewModel { CurrentDesignSection = section, SeismicOptionsTO = new() { KhMin = new PhysicalPure(0), KhMax = new PhysicalPure(0.1), KhStep = new PhysicalPure(0.05) } };
+            typeof(SeismicOptCulvertViewModel).GetMethod("CreateElementFromProject", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .Invoke(viewModel, new object?[] { "1", project, section, assumption, null });
+
+            Assert.True(section.SeismicOptions.IncludeSeismicLoads);
         }
 
         [Fact]
