@@ -251,8 +251,8 @@ public partial class SeismicOptionsView : Window
 
     /// <summary>
     /// Recomputes the maximum velocity as ratio × base acceleration coefficient × 9.80665 (standard
-    /// gravity). For example, a ratio of 0.5 and a coefficient of 0.2 give 0.5 × 0.2 × 9.80665 ≈
-    /// 0.981.
+    /// gravity, in the current unit system). For example, in SI a ratio of 0.5 and a coefficient
+    /// of 0.2 give 0.5 × 0.2 × 9.80665 ≈ 0.981.
     /// </summary>
     private void Txt_VmaxOnAmax_TextChanged(object sender, RoutedEventArgs e)
     {
@@ -280,7 +280,7 @@ public partial class SeismicOptionsView : Window
                             {
                                 if ((DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value != null)
                                 {
-                                    (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * 9.80665);
+                                    (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * UomSystem.Convert(new PhysicalAcceleration(9.80665), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
                                     Txt_Vmax.GetBindingExpression(ParatiePlus.UI.Component.View.EfgTextBox.PhysicalBaseProperty).UpdateTarget();
                                     (sender as Component.View.EfgTextBox).contentTxtBox.BorderBrush = Txt_Tc.contentTxtBox.BorderBrush;
                                 }
@@ -294,8 +294,8 @@ public partial class SeismicOptionsView : Window
 
     /// <summary>
     /// This does not recompute anything. It marks the ratio field in blue when the shown maximum
-    /// velocity differs from ratio × coefficient × 9.80665, meaning the velocity was set some other
-    /// way.
+    /// velocity differs from ratio × coefficient × 9.80665 (in the current unit system), meaning
+    /// the velocity was set some other way.
     /// </summary>
     private void Txt_Vmax_TextChanged(object sender, RoutedEventArgs e)
     {
@@ -317,7 +317,7 @@ public partial class SeismicOptionsView : Window
                                     // This is an exact double comparison, so a value that
                                     // round-trips with tiny rounding differences also counts as a
                                     // mismatch.
-                                    if ((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * 9.80665
+                                    if ((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * UomSystem.Convert(new PhysicalAcceleration(9.80665), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value
                                         != (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocity.Value)
                                     {
                                         Txt_VmaxOnAmax.contentTxtBox.BorderBrush = new SolidColorBrush(Colors.Blue);
