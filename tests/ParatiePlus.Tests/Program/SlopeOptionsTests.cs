@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model;
@@ -37,6 +38,25 @@ namespace ParatiePlus.Tests.Program
             viewModel.CreatePointList();
             Assert.Same(shown, viewModel.PointList);
             Assert.Equal(new double?[] { 5.0, 15.0 }, new[] { shown[0].Point.X.Value, shown[1].Point.X.Value });
+        }
+
+        [Fact]
+        public void ACornerOrPolylinePointLeftEmptyIsReportedInsteadOfThrowing()
+        {
+            // A stored setting with no corner A reads back as a point whose coordinates are empty.
+            var options = new SlopeStabilityAnalysisPropertyTO
+            {
+                CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID,
+                PointA = new PointXZ(new PhysicalLength(), new PhysicalLength()), PointB = new PointXZ(0.0, 1.0), PointC = new PointXZ(1.0, 1.0), PointD = new PointXZ(1.0, 0.0),
+            };
+            var viewModel = new SlopeStabilityAnalysisPropertyViewModel { SlopeStabilityAnalysisPropertyTO = options };
+            var check = typeof(SlopeStabilityAnalysisPropertyViewModel).GetMethod("CheckIfCanCommit", BindingFlags.Instance | BindingFlags.NonPublic)!;
+            Assert.Contains("BAD CENTER POINT A", (string)check.Invoke(viewModel, null)!);
+
+            // A polyline row added without its X.
+            options.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.POLYLINE;
+            options.PolylinePointGrids = new List<PointGrid> { new PointGrid { Point = new PointXZ(1.0, -1.0) }, new PointGrid { Point = new PointXZ((double?)null, -1.0) }, new PointGrid { Point = new PointXZ(3.0, -1.0) } };
+            Assert.Contains("POLYLINE POINT COORD IS NULL", (string)check.Invoke(viewModel, null)!);
         }
     }
 }
