@@ -323,8 +323,9 @@ namespace ParatiePlus.UI.ViewModel
             get { return _delta; }
             set
             {
-                _delta = new PhysicalAngle(Math.Min(_delta.Value.Value, _phi.Value.Value));
                 Set(DeltaPropertyName, ref _delta, value);
+                _delta = new PhysicalAngle(Math.Min(_delta.Value.Value, _phi.Value.Value));
+                RaisePropertyChanged(DeltaPropertyName);
                 update();
             }
         }
