@@ -86,8 +86,9 @@ namespace ParatiePlus.UI.ViewModel
             TBRowsTieBack stageActivation = new TBRowsTieBack();
 
             StageTieBackDependentDataTO tieBackTO = StageTieBackDependentDataTO.CreateTO(tieBack);
-            // Only stages that have data for this tieback get a row; DesignSection is used here
-            // without the null check made above, so a missing current stage throws.
+            // Only stages that have data for this tieback get a row; with no current stage,
+            // DesignSection is null and no rows are built.
+            if (DesignSection != null)
             foreach (Stage stage in DesignSection.StageList)
             {
                 if (tieBackTO.Data.ContainsKey(stage))
