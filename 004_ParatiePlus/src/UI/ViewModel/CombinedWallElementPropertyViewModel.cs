@@ -80,12 +80,12 @@ namespace ParatiePlus.UI.ViewModel
         {
             CombinedWallElementTO = CombinedWallElementTO.CreateTO(combinedWallElement);
             Wall = combinedWallElement.Wall;
-            // DesignSection is null when there is no current stage, and the loop below then
-            // throws. A current stage is required.
+            // DesignSection is null when there is no current stage, and then no rows are built.
             DesignSection = (ServiceLocator.ApplicationService.CurrentStage == null) ? null : ServiceLocator.ApplicationService.CurrentStage.Parent;
 
             StageActivation = new CWERows();
             StageCombinedWallElementDependentDataTO combinedWallElementStageProperties = StageCombinedWallElementDependentDataTO.CreateTO(combinedWallElement);
+            if (DesignSection != null)
             foreach (Stage baseStage in DesignSection.StageList)
             {
                 if (combinedWallElementStageProperties.Data.ContainsKey(baseStage))
