@@ -58,8 +58,8 @@ namespace ParatiePlus.UI.ViewModel
                 }
             }
 
-            // CurrentStage may be null here, leaving DesignSection null. In that case the
-            // StageList loop below throws.
+            // CurrentStage may be null here, leaving DesignSection null. In that case no rows
+            // are built.
             DesignSection = ServiceLocator.ApplicationService.CurrentStage?.Parent;
 
             StageActivation = new GeoRows();
@@ -67,6 +67,7 @@ namespace ParatiePlus.UI.ViewModel
             var stageDependentDataTO = StageGeogridDependentDataTO.CreateTO(geogrid);
             // Rows follow the order of DesignSection.StageList. Stages that have no
             // stage-dependent data for this geogrid get no row.
+            if (DesignSection != null)
             foreach (var stage in DesignSection.StageList)
             {
                 if (stageDependentDataTO.Data.ContainsKey(stage))
