@@ -105,7 +105,9 @@ namespace ParatiePlus.UI.ViewModel
             StageActivation = new TBRowsWaler();
             StageWalerDependentDataTO sStageData = StageWalerDependentDataTO.CreateTO(waler);
             // Rows follow the section's stage order. Only stages that have waler data get a row,
-            // so a stage without data is not shown and is not committed.
+            // so a stage without data is not shown and is not committed. With no current stage,
+            // DesignSection is null and no rows are built.
+            if (DesignSection != null)
             foreach (Stage s in DesignSection.StageList)
                 if (sStageData.Data.ContainsKey(s))
                 {
