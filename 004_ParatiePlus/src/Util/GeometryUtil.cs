@@ -471,9 +471,9 @@ namespace ParatiePlus.Util
                 if (first.X.Value.Value > second.X.Value.Value)
                     return distPSeg(second, first, pointXZ);
                 // These branches assume first lies left of second, with first.X < second.X.
-                if (pointXZ.X.Value.Value > first.X.Value.Value)
+                if (pointXZ.X.Value.Value >= first.X.Value.Value)
                 {
-                    if (pointXZ.X.Value.Value < second.X.Value.Value)
+                    if (pointXZ.X.Value.Value <= second.X.Value.Value)
                     {
                         dist = Math.Abs((pointXZ.Z.Value.Value) - first.Z.Value.Value);
                     }
