@@ -45,6 +45,19 @@ namespace ParatiePlus.Tests.Program
         }
 
         [Fact]
+        public void AWellPointLevelMeetsTheVerticalStepOfATopLine()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var stage = new Stage { Parent = new DesignSection { XMin = new PhysicalLength(-10.0), XMax = new PhysicalLength(10.0) } };
+            // A top line with a 2 m vertical excavation face at x = 0, and a water level 1 m below its crest.
+            var topLine = new List<PointXZ> { new(-10.0, 0.0), new(0.0, 0.0), new(0.0, -2.0), new(10.0, -2.0) };
+
+            var crossing = Assert.Single((List<PointXZ>)Run(service, "GetIntersectionOnZ", topLine, -1.0, stage));
+            Assert.Equal(0.0, crossing.X.Value);
+            Assert.Equal(-1.0, crossing.Z.Value);
+        }
+
+        [Fact]
         public void TheGeostaticSolveRatioIsWrittenWithAPointOnACommaDecimalMachine()
         {
             var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
