@@ -113,8 +113,9 @@ namespace ParatiePlusModel.Model.ModelObject
             ReducingFactorForStiffness = section.ReducingFactorForStiffness != null ? new PhysicalPure(section.ReducingFactorForStiffness.Value) : new PhysicalPure();
             ReducingFactorForStrength = section.ReducingFactorForStrength != null ? new PhysicalPure(section.ReducingFactorForStrength.Value) : new PhysicalPure();
 
-            // EquivalentThickness, WeightPerUnit, Permeable and IsCombinedSheetPile are not
-            // copied; the copy keeps the constructor defaults for them.
+            // WeightPerUnit, Permeable and IsCombinedSheetPile are not copied; the copy keeps the
+            // constructor defaults for them.
+            EquivalentThickness = section.EquivalentThickness != null ? new PhysicalLength(section.EquivalentThickness.Value) : new PhysicalLength();
             DeadLoad = section.DeadLoad != null ? new PhysicalLoad(section.DeadLoad.Value) : new PhysicalLoad();
             
         }
