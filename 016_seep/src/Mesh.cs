@@ -1436,6 +1436,7 @@ namespace seep
                 try
                 {
                     myprog.Start();
+                    myprog.BeginOutputReadLine();
                     // Waits at most 70 s. If the run has not finished, the check below falls
                     // through to postprocessing.
                     myprog.WaitForExit(70000);
