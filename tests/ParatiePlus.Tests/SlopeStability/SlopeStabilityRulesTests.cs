@@ -125,5 +125,19 @@ namespace ParatiePlus.Tests.SlopeStability
                 Assert.Equal(expected[i].Rt, s.EndPoint.X.Value.Value, 6);
             }
         }
+
+        [Fact]
+        public void CirclesLeavingThroughTheModelSideAreDroppedFromTheSearch()
+        {
+            // Centre on the left side (0, 14), radii 6 and 7: each circle crosses the ground once, on the crest at
+            // x = sqrt(r^2 - 16) = 4.47 and 5.74, and misses the face (10,10)-(20,0); it leaves the model through its side.
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                X = new PhysicalLength(0), Z = new PhysicalLength(14), MinR = new PhysicalLength(6), MaxR = new PhysicalLength(7), RadiusNumber = new PhysicalPure(2)
+            };
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), property);
+
+            Assert.Empty(SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(property, stage));
+        }
     }
 }
