@@ -71,5 +71,13 @@ namespace ParatiePlus.Tests.Program
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void ASectionMadeForAFootProjectHasItsDefaultDeadLoadInKipsPerFoot()
+        {
+            // The default 5 kN/m: 5 x 0.2248089 kips / 3.28084 ft = 0.3426 kips/ft, as its lengths are in feet.
+            var section = new GeneralSection(1, UomSystemEnum.FT_KIPS_S_F);
+            Assert.Equal(0.3426, section.DeadLoad.Value.Value, 4);
+        }
     }
 }
