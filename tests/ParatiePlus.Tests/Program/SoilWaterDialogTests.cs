@@ -1,7 +1,10 @@
+using System.Reflection;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Converter;
+using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -31,6 +34,18 @@ namespace ParatiePlus.Tests.Program
             // A model ViewPort, which the project file can hold.
             Assert.IsType<ViewPort>(Assert.Single(saved.PressureInspectors));
             Assert.IsType<ViewPort>(Assert.Single(saved.PipingInspectors));
+        }
+
+        [Fact]
+        public void DmtPressuresAreLeftAsTheyWereWhileAReadingIsEmpty()
+        {
+            // The soil the dialog edits, with the B reading cleared.
+            var soil = new SoilTO(1) { Est_DMT_B = new PhysicalPressure() };
+            var viewModel = new SoilPropertyViewModel();
+            typeof(SoilPropertyViewModel).GetField("_soilTO", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, soil);
+
+            viewModel.DMT_calcp0p1p2();
+            Assert.Equal(0, soil.Est_DMT_p0.Value);
         }
     }
 }
