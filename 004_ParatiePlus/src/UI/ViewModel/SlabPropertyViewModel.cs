@@ -48,7 +48,7 @@ namespace ParatiePlus.UI.ViewModel
       /// <summary>
       /// Builds the editing copies from the slab and one grid row per stage. Rows follow the order
       /// of DesignSection.StageList, and a stage without data for this slab gets no row. When there
-      /// is no current stage, DesignSection is null and the loop throws.
+      /// is no current stage, DesignSection is null and no rows are built.
       /// </summary>
       public void Init(Slab slab)
       {
@@ -57,6 +57,7 @@ namespace ParatiePlus.UI.ViewModel
          this.DesignSection = ServiceLocator.ApplicationService.CurrentStage?.Parent;
          this.StageActivation = new TBRowsSlab();
          StageSlabDependentDataTO stageDependentDataTO = StageSlabDependentDataTO.CreateTO(slab);
+         if (this.DesignSection != null)
          foreach (Stage stage in this.DesignSection.StageList)
          {
             if (stageDependentDataTO.Data.ContainsKey(stage))

@@ -54,6 +54,7 @@ namespace ParatiePlus.UI.ViewModel
          this.DesignSection = ServiceLocator.ApplicationService.CurrentStage?.Parent;
          this.StageActivation = new TBRowsSlipRestraint();
          StageSlipRestraintDependentDataTO stageDependentDataTO = StageSlipRestraintDependentDataTO.CreateTO(slipRestraint);
+         if (this.DesignSection != null)
          foreach (Stage stage in this.DesignSection.StageList)
          {
             if (stageDependentDataTO.Data.ContainsKey(stage))

@@ -48,8 +48,8 @@ namespace ParatiePlus.UI.ViewModel {
     }
 
     /// <summary>
-    /// Requires a current stage: DesignSection comes from it and is dereferenced below, so a null
-    /// stage throws here.
+    /// DesignSection comes from the current stage; with no current stage it is null and no rows
+    /// are built.
     /// </summary>
     public void Init(Strut strut) {
         this.StrutTO = StrutTO.CreateTO(strut);
@@ -60,6 +60,7 @@ namespace ParatiePlus.UI.ViewModel {
         // row.
         this.StageActivation = new TBRowsStrut();
         var sw = StageStrutDependentDataTO.CreateTO(strut);
+        if (this.DesignSection != null)
         foreach (Stage stage in this.DesignSection.StageList) {
             if (sw.Data.ContainsKey(stage)) {
                 TBRowStrut row = new TBRowStrut(stage, sw.Data[stage]);

@@ -38,8 +38,7 @@ namespace ParatiePlus.UI.ViewModel
         public void Init(WallLineLoad wallLineLoad)
         {
             WallLineLoadTO = WallLineLoadTO.CreateTO(wallLineLoad);
-            // DesignSection is null when there is no current stage, and the loop below then
-            // throws, so the dialog needs a current stage.
+            // DesignSection is null when there is no current stage, and then no rows are built.
             DesignSection = ServiceLocator.ApplicationService.CurrentStage == null ? null : ServiceLocator.ApplicationService.CurrentStage.Parent;
 
             StageActivation = new TBRowsWallLineLoad();
@@ -47,6 +46,7 @@ namespace ParatiePlus.UI.ViewModel
             // Rows edit the entries of this transfer object directly, so edits stay off the model
             // until ApplyModification copies them.
             StageWallLineLoadDependentDataTO stageWallLineLoadDependentTO = StageWallLineLoadDependentDataTO.CreateTO(wallLineLoad);
+            if (DesignSection != null)
             foreach (ParatiePlusModel.Model.ModelObject.Stage stage in DesignSection.StageList)
             {
                 if (stageWallLineLoadDependentTO.Data.ContainsKey(stage))
