@@ -131,8 +131,8 @@ namespace ParatiePlus.TransferObject
             if (!Angle.EqualsByContent(otherObject.Angle))
                 return false;
 
-            // This is a reference comparison, not EqualsByContent, so two separate PhysicalLength
-            // objects holding the same value count as different here.
+            // PhysicalBase's != compares value and unit system, so two separate PhysicalLength
+            // objects holding the same value count as equal here.
             if (HorizontalSpacing != otherObject.HorizontalSpacing)
                 return false;
 
