@@ -174,8 +174,7 @@ namespace ParatiePlus.UI.ViewModel
                 return this._WalerSectionTO;
             }
 
-            // Setting null is ignored, so the selection stays on the last section, including after
-            // it is removed from the list.
+            // Setting null is ignored, so the selection stays on the last section.
             set
             {
                 if (value != null)
@@ -307,11 +306,12 @@ namespace ParatiePlus.UI.ViewModel
                 return;
             }
 
-            // Removal is skipped when nothing is selected; the removed section stays the selected
-            // one, since the setter ignores null.
+            // Removal is skipped when nothing is selected; after removal the first remaining
+            // section is selected, since the setter ignores null.
             if (this.WalerSectionTO != null)
             {
                 this.WalerSectionTOList.Remove(this.WalerSectionTO);
+                this.WalerSectionTO = this.WalerSectionTOList.FirstOrDefault();
             }
         }
 
