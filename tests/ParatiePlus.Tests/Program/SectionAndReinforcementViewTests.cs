@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
+using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -107,6 +108,23 @@ namespace ParatiePlus.Tests.Program
 
             // Cover 0.05, stirrup 0.012, half a 0.02 bar, and one 0.02 bar of the first layer.
             Assert.Equal(0.092, second.GenericRebars[0].Ycoo.Value!.Value, 9);
+        }
+
+        [Fact]
+        public void DeletingTheSelectedAnnularRingSectionSelectsOneStillInTheCatalogue()
+        {
+            var viewModel = new AnnularRingSectionCatalogViewModel();
+            var first = new AnnularRingSectionTO(1) { Name = "A" };
+            var second = new AnnularRingSectionTO(2) { Name = "B" };
+            viewModel.AnnularRingSectionTOList.Add(first);
+            viewModel.AnnularRingSectionTOList.Add(second);
+            viewModel.AnnularRingSectionTO = first;
+
+            // The list box drops its selection with the item and the setter ignores that null; later edits must reach a
+            // section that OK still saves.
+            viewModel.DeleteAnnularRingSectionCommand.Execute(null);
+            Assert.Equal(new[] { second }, viewModel.AnnularRingSectionTOList);
+            Assert.Same(second, viewModel.AnnularRingSectionTO);
         }
     }
 }
