@@ -400,14 +400,19 @@ namespace ParatiePlus.UI.ViewModel
             newWindowThread.SetApartmentState(ApartmentState.STA);
             // As a background thread, it does not keep the process alive on exit.
             newWindowThread.IsBackground = true;
+            modalMessageViewCreated.Reset();
             newWindowThread.Start();
+            modalMessageViewCreated.Wait();
         }
+
+        private static readonly ManualResetEventSlim modalMessageViewCreated = new ManualResetEventSlim(false);
 
         private static void ThreadStartingPoint()
         {
             logger.Debug("NewWaitingWindow");
             modalMessageView = new ParatiePlus.UI.View.ModalMessageView();
             modalMessageView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            modalMessageViewCreated.Set();
             // ShowDialog blocks this thread until the window closes. Dispatcher.Run then keeps the
             // thread's message loop going.
             modalMessageView.ShowDialog();
