@@ -5,7 +5,9 @@ using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
+using ParatiePlus.Settings;
 using ParatiePlus.UI.ViewModel;
+using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -125,6 +127,43 @@ namespace ParatiePlus.Tests.Program
             viewModel.DeleteAnnularRingSectionCommand.Execute(null);
             Assert.Equal(new[] { second }, viewModel.AnnularRingSectionTOList);
             Assert.Same(second, viewModel.AnnularRingSectionTO);
+        }
+
+        [Fact]
+        public void TheFlangeLinksOfATShapedElementAreWeighedRoundTheFlange()
+        {
+            // The constructor needs a current stage; the bill of quantities reads the element and the digits setting.
+            var viewModel = (CurrentWallSectionViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CurrentWallSectionViewModel));
+            var cage = new LongitudinalReinforcement { Length = new PhysicalLength(1) };
+            cage.ShearReinforcementsList.Add(new ShearReinforcement
+            {
+                Length = new PhysicalLength(1), Step = new PhysicalLength(0.25), Diameter = new RebarDiameter { Name = "D", Diameter = new PhysicalLength(0.01) },
+            });
+            var wallElement = new WallElement
+            {
+                Section = new GeneralSection { ConcreteSectionType = ConcreteSectionTypeEnum.Tshape },
+                Z = new PhysicalLength(0.0),
+                ZMin = new PhysicalLength(-1.0),
+                ReinforcementCage = new ReinforcementCage(),
+            };
+            wallElement.ReinforcementCage.LongitudinalReinforcements.Add(cage);
+            // The setting is stored without its setter, which would start the auto-save service.
+            System.Environment.SetEnvironmentVariable("PARATIEPLUSMAPSERVICE", "DISABLED");
+            var setting = typeof(ApplicationService).GetField("_setting", BindingFlags.Static | BindingFlags.NonPublic)!;
+            var before = setting.GetValue(null);
+            setting.SetValue(null, new Setting { ViewSetting = new ViewSetting() });
+            try
+            {
+                viewModel.Init(wallElement);
+            }
+            finally
+            {
+                setting.SetValue(null, before);
+            }
+
+            // Five links of 0.01 with their axis 0.055 inside: round the web 2 (2.39 + 0.69), round the 2.5 x 0.8 flange
+            // 2 (2.39 + 0.69) and four hooks of 0.1 make 12.72 m each, 39.2 kg of steel.
+            Assert.Contains($"{ReinfLongitRectPropertyRes.BoqLinkWeight} {39.2} kg", viewModel.Boq);
         }
     }
 }
