@@ -100,6 +100,7 @@ namespace ParatiePlus.UI.ViewModel
             DesignSection = ServiceLocator.ApplicationService.CurrentStage == null ? null : ServiceLocator.ApplicationService.CurrentStage.Parent;
             StageActivation = new GeopileRows();
             StageGeopileDependentDataTO tmpStageAccoord = StageGeopileDependentDataTO.CreateTO(geopile);
+            if (DesignSection != null)
             foreach (Stage stage in DesignSection.StageList)
             {
                 // Only stages for which the pile has stage data get a row; other stages in the

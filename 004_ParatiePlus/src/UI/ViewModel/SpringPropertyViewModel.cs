@@ -67,14 +67,14 @@ namespace ParatiePlus.UI.ViewModel
         {
             SpringTO = SpringTO.CreateTO(spring);
             Wall = spring.Wall;
-            // DesignSection is null when there is no current stage, and the loop below then
-            // dereferences it. Init therefore needs a current stage to exist.
+            // DesignSection is null when there is no current stage, and then no rows are built.
             DesignSection = ServiceLocator.ApplicationService.CurrentStage == null ? null : ServiceLocator.ApplicationService.CurrentStage.Parent;
             StageActivation = new TBRowsSpring();
             StageSpringDependentDataTO data = StageSpringDependentDataTO.CreateTO(spring);
             // Rows follow the order of DesignSection.StageList, and only stages that already hold
             // data for this spring get a row. Stages where the spring has no data do not appear in
             // the table.
+            if (DesignSection != null)
             foreach (Stage item in DesignSection.StageList)
             {
                 if (data.Data.ContainsKey(item))
