@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Clipper2Lib;
 using ParatiePlus.Service.Engine;
 using ParatiePlus.TranferObject;
 using ParatiePlusModel.Model;
@@ -44,6 +45,19 @@ namespace ParatiePlus.Tests.Program
         }
 
         [Fact]
+        public void AWellPointLevelMeetsTheVerticalStepOfATopLine()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var stage = new Stage { Parent = new DesignSection { XMin = new PhysicalLength(-10.0), XMax = new PhysicalLength(10.0) } };
+            // A top line with a 2 m vertical excavation face at x = 0, and a water level 1 m below its crest.
+            var topLine = new List<PointXZ> { new(-10.0, 0.0), new(0.0, 0.0), new(0.0, -2.0), new(10.0, -2.0) };
+
+            var crossing = Assert.Single((List<PointXZ>)Run(service, "GetIntersectionOnZ", topLine, -1.0, stage));
+            Assert.Equal(0.0, crossing.X.Value);
+            Assert.Equal(-1.0, crossing.Z.Value);
+        }
+
+        [Fact]
         public void TheGeostaticSolveRatioIsWrittenWithAPointOnACommaDecimalMachine()
         {
             var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
@@ -61,6 +75,17 @@ namespace ParatiePlus.Tests.Program
             }
 
             Assert.Contains("model solve ratio 2.50000e-005", script);
+        }
+
+        [Fact]
+        public void AContourThroughTwoRepeatedVerticesSplitsIntoItsThreeLoops()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            PointD a = new(0, 0), b = new(1, 0), c = new(1, 1), d = new(0, -1), e = new(1, -1), g = new(1, -2), f = new(-1, 0);
+            // A,B,C,A closes the first loop, D,E,G,D the second; A,D,F is what remains.
+            var loops = (PathsD)Run(service, "GetSimplePolygons", new PathsD { new PathD { a, b, c, a, d, e, g, d, f } });
+
+            Assert.Equal(new PathsD { new PathD { a, b, c }, new PathD { d, e, g }, new PathD { a, d, f } }, loops);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -13,8 +14,10 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using VerificationModule.Engine;
 using VerificationModule.Input;
 using VerificationModule.Output;
+using VerificationModule.Result;
 using VerificationModule.Service;
 using VerificationModule.Settings;
+using VerificationModule.Utils;
 using Xunit;
 
 namespace ParatiePlus.Tests.Verification
@@ -139,6 +142,26 @@ namespace ParatiePlus.Tests.Verification
             Assert.Equal(0.2f, pair.Value.RatioShear);
             Assert.Equal(500f, pair.Value.MomentCapacity);
             Assert.Equal(0.65, service.GetSteelWorldRatioMomentMax(4, da.Id), 3);
+        }
+
+        [Fact]
+        public void CaverShearEnvelope_FirstElementWithoutShear_TakesTheLargestSingleShear()
+        {
+            var none = new CaverResultByWallElementDesignAssumptionStageElement { RatioShearList = new List<CaverRatioShear>() };
+            var low = new CaverResultByWallElementDesignAssumptionStageElement { RatioShearList = new List<CaverRatioShear> { new CaverRatioShear { ShearDir3 = 0.2f } } };
+            var high = new CaverResultByWallElementDesignAssumptionStageElement { RatioShearList = new List<CaverRatioShear> { new CaverRatioShear { ShearDir3 = 0.3f } } };
+
+            object max = typeof(CaverResultService).GetMethod("GetMaxValueTSFShear", BindingFlags.NonPublic | BindingFlags.Static)!
+                .Invoke(null, new object[] { new List<CaverResultByWallElementDesignAssumptionStageElement> { none, low, high }, false });
+
+            Assert.Same(high, max);
+        }
+
+        [Fact]
+        public void CaverInputNumber_IntegerPartFillingTheField_IsRoundedToAWholeNumber()
+        {
+            // Ten integer digits in a ten-character field leave no room for decimals.
+            Assert.Equal("1234567890", VerificationUtils.FormatDoubleNumber(1234567890.25, 10));
         }
     }
 }

@@ -86,8 +86,9 @@ namespace ParatiePlus.UI.ViewModel
             TBRowsTieBack stageActivation = new TBRowsTieBack();
 
             StageTieBackDependentDataTO tieBackTO = StageTieBackDependentDataTO.CreateTO(tieBack);
-            // Only stages that have data for this tieback get a row; DesignSection is used here
-            // without the null check made above, so a missing current stage throws.
+            // Only stages that have data for this tieback get a row; with no current stage,
+            // DesignSection is null and no rows are built.
+            if (DesignSection != null)
             foreach (Stage stage in DesignSection.StageList)
             {
                 if (tieBackTO.Data.ContainsKey(stage))
@@ -877,8 +878,8 @@ namespace ParatiePlus.UI.ViewModel
 
         public bool CheckGroutMaterial()
         {
-            // Assumes a section is set; a null Section would throw here.
-            if (_tieBackTO.Section.GroutConcreteMaterial == null)
+            // A missing section counts as a missing grout material.
+            if (_tieBackTO.Section?.GroutConcreteMaterial == null)
             {
                 MessageBox.Show(InputDataTableTiebackPropertyRes.MessageGroutMaterial, GlobalRes.MessageBox_Warning, MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
