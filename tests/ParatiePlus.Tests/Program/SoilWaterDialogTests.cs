@@ -15,7 +15,7 @@ namespace ParatiePlus.Tests.Program
         public void SoilClassRadioShowsAndWritesTheBehaviourItNames()
         {
             // As the Rock radio of the soil dialog binds SoilTO.Behaviour: the parameter is the member's name.
-            var converter = new SoilBehaviourBooleanConverter();
+            var converter = new EnumBooleanConverter();
 
             Assert.Equal(true, converter.Convert(SoilBehaviourEnum.ROCK, typeof(bool?), "ROCK", null));
             Assert.Equal(false, converter.Convert(SoilBehaviourEnum.SAND_GRAVEL, typeof(bool?), "ROCK", null));
