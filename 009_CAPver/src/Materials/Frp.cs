@@ -233,10 +233,8 @@ namespace CAPver.Materials
                 default:
 
                     Console.WriteLine(Environment.NewLine + Environment.NewLine + "LawType for Frp material not assigned" + Environment.NewLine + Environment.NewLine);
-                    // An unassigned law ends the whole process with exit code 0 rather than
-                    // throwing.
-                    Environment.Exit(0);
-                    return 0;
+                    // An unassigned law raises an exception that callers can handle.
+                    throw new Exception("LawType for Frp material not assigned");
             }
         }
 
@@ -272,8 +270,7 @@ namespace CAPver.Materials
                 default:
 
                     Console.WriteLine(Environment.NewLine + Environment.NewLine + "LawType for Frp material not assigned" + Environment.NewLine + Environment.NewLine);
-                    Environment.Exit(0);
-                    return 0;
+                    throw new Exception("LawType for Frp material not assigned");
             }
         }
 
