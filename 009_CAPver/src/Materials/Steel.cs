@@ -118,9 +118,10 @@ namespace CAPver.Materials
             get {
                 if (_k == 0)
                 {
-                    // The hardening ratio is taken from ftk / fyk when no k is given. This value
-                    // is recomputed on each read and not stored.
-                    return ftk / fyk;
+                    // The hardening ratio is taken from ftk / fyk when no k is given, and is 1
+                    // (no hardening) when ftk is not given either. This value is recomputed on
+                    // each read and not stored.
+                    return ftk == 0 ? 1 : ftk / fyk;
                 }
                 return _k; 
             }
@@ -260,9 +261,9 @@ namespace CAPver.Materials
                     // Past the ultimate strain, allowing for the tolerance, the bar is taken as
                     // broken and gives zero stress.
                     if (eps * strainTolerance <= epsUd) {
-                        // Here k is applied directly to the strain beyond yield, so it acts as the
-                        // hardening slope in stress per unit strain.
-                        return Math.Sign(eps0) * (fyd + k * (eps - epsYd));
+                        // Here k is the hardening ratio, so the stress rises linearly from fyd at
+                        // yield to k * fyd at the ultimate strain.
+                        return Math.Sign(eps0) * (fyd + (k - 1) * fyd * (eps - epsYd) / (epsUd - epsYd));
                     }
                     return 0;
 
@@ -290,7 +291,7 @@ namespace CAPver.Materials
                 case StressStrainLawType.HARDENING_BILINEAR:
                     if (eps < epsYd) return Es;
                     if (eps * strainTolerance <= epsUd) {
-                        return k;
+                        return (k - 1) * fyd / (epsUd - epsYd);
                     }
                     return 0;
                 case StressStrainLawType.BILINEAR:
@@ -369,8 +370,8 @@ namespace CAPver.Materials
 
         public override double DeltaStressOverDeltaStrain(double epsilon)
         {
-            // The tangent checks the strain without the prestrain, so it can be zero where Stress
-            // still gives tension.
+            // The strain given here already holds the prestrain, which Stress added through its
+            // ref argument, so it is not added again.
             if (epsilon <= 0) { return 0; }
             return base.DeltaStressOverDeltaStrain(epsilon);
         }
