@@ -23,7 +23,7 @@ namespace CAPver.Utils
 
         /// <summary>
         /// Strain at z = 0 of the line through (zMin, epsMin) and (zMax, epsMax); example epsMin =
-        /// -0.002 at zMin = -100, epsMax = 0.010 at zMax = 100 gives (-0.2 - 1.0) / 200 = -0.006.
+        /// -0.002 at zMin = -100, epsMax = 0.010 at zMax = 100 gives (-0.2 + 1.0) / 200 = 0.004.
         /// </summary>
         public static double eps0(double epsMax, double epsMin, double zMax, double zMin)
         {
@@ -34,7 +34,7 @@ namespace CAPver.Utils
                 return epsMin == epsMax ? epsMin : 0.0;
             }
 
-            return (epsMin * zMax + epsMax * zMin) / (zMax - zMin);
+            return (epsMin * zMax - epsMax * zMin) / (zMax - zMin);
         }
 
         /// <summary>
