@@ -99,9 +99,9 @@ namespace SeepageAnalysis.Utils
             }
             else if (c1 < 0)
             {
-                // Here the slope is negative, which puts first at the upper left. This range check
-                // assumes x1 <= x2.
-                if ((x < x1 && z > z1) || (x > x2 && z < z2))
+                // Here the slope is negative, which puts the left endpoint at the upper end. This
+                // range check works whichever endpoint has the smaller X.
+                if ((x < Min(x1, x2) && z > Max(z1, z2)) || (x > Max(x1, x2) && z < Min(z1, z2)))
                 {
                     ret = false;
                 }
@@ -112,7 +112,7 @@ namespace SeepageAnalysis.Utils
             }
             else if (c1 > 0)
             {
-                if ((x < x1 && z < z1) || (x > x2 && z > z2))
+                if ((x < Min(x1, x2) && z < Min(z1, z2)) || (x > Max(x1, x2) && z > Max(z1, z2)))
                 {
                     ret = false;
                 }
@@ -123,7 +123,7 @@ namespace SeepageAnalysis.Utils
             }
             else
             {
-                if (x < x1 || x > x2 || z != z1)
+                if (x < Min(x1, x2) || x > Max(x1, x2) || z != z1)
                 {
                     ret = false;
                 }
