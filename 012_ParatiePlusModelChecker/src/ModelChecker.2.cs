@@ -75,7 +75,7 @@ namespace ParatiePlusModelChecker
             }
 
             // For a project that only covers slope stability, the left wall and its element check
-            // are skipped. The right wall below has no such guard.
+            // are skipped. The right wall below has the same guard.
             if (designSection.WallLeft != null && designSection.WallLeft.IsEnabled && !project.ProjectInfo.JustSlopeStabilityProject)
             {
                 issues.AddRange(CheckForWallProperties(designSection.WallLeft, project));
@@ -111,7 +111,7 @@ namespace ParatiePlusModelChecker
                     issues.Add(issue);
                 }
             }
-            if (designSection.WallRight != null && designSection.WallRight.IsEnabled)
+            if (designSection.WallRight != null && designSection.WallRight.IsEnabled && !project.ProjectInfo.JustSlopeStabilityProject)
             {
                 issues.AddRange(CheckForWallProperties(designSection.WallRight, project));
                 bool hasWallElement = false;
