@@ -26,7 +26,7 @@ namespace ParatiePlusModelChecker
                     ModelCheckerRes.Soil_UnitWeightGammaDry, ModelCheckerRes.UndefinedValue, soil);
                 issuesResult.Add(modelCheckIssue);
             }
-            if (soil.UnitWeightGammaDry.Value != null)
+            if (soil.UnitWeightGammaDry != null && soil.UnitWeightGammaDry.Value != null)
             {
                 // Zero counts as invalid here: a dry unit weight must be strictly positive. The
                 // issue still uses the UndefinedValue text.
@@ -44,7 +44,7 @@ namespace ParatiePlusModelChecker
                     ModelCheckerRes.Soil_UnitWeightGammaSat, ModelCheckerRes.UndefinedValue, soil);
                 issuesResult.Add(modelCheckIssue);
             }
-            if (soil.UnitWeightGammaSat.Value != null)
+            if (soil.UnitWeightGammaSat != null && soil.UnitWeightGammaSat.Value != null)
             {
                 if (soil.UnitWeightGammaSat.Value <= 0)
                 {
@@ -54,9 +54,9 @@ namespace ParatiePlusModelChecker
                 }
             }
 
-            if (soil.UnitWeightGammaSat.Value != null)
+            if (soil.UnitWeightGammaSat != null && soil.UnitWeightGammaSat.Value != null)
             {
-                if (soil.UnitWeightGammaDry.Value != null)
+                if (soil.UnitWeightGammaDry != null && soil.UnitWeightGammaDry.Value != null)
                 {
                     // The saturated unit weight must be at least the dry unit weight. Example: dry
                     // 19 and saturated 18 gives a Warning, while dry 18 and saturated 20 passes. A
@@ -86,7 +86,7 @@ namespace ParatiePlusModelChecker
 
             // Permeability may be exactly zero, which passes. Only a negative value is a
             // CriticalError, the same severity as a missing value.
-            if (soil.PermeabilityKx.Value != null)
+            if (soil.PermeabilityKx != null && soil.PermeabilityKx.Value != null)
             {
                 if (soil.PermeabilityKx.Value < 0)
                 {
@@ -96,7 +96,7 @@ namespace ParatiePlusModelChecker
                 }
             }
 
-            if (soil.PermeabilityKz.Value != null)
+            if (soil.PermeabilityKz != null && soil.PermeabilityKz.Value != null)
             {
                 if (soil.PermeabilityKz.Value < 0)
                 {
@@ -113,7 +113,7 @@ namespace ParatiePlusModelChecker
                     ModelCheckerRes.Soil_InitialStressK0nc, ModelCheckerRes.UndefinedValue, soil);
                 issuesResult.Add(modelCheckIssue);
             }
-            if (soil.InitialStressK0nc.Value != null)
+            if (soil.InitialStressK0nc != null && soil.InitialStressK0nc.Value != null)
             {
                 // A K0 of exactly zero passes. Only a negative value is reported.
                 if (soil.InitialStressK0nc.Value < 0)
@@ -131,7 +131,7 @@ namespace ParatiePlusModelChecker
                 issuesResult.Add(modelCheckIssue);
             }
 
-            if (soil.BondTiebackAlfaGravity.Value != null)
+            if (soil.BondTiebackAlfaGravity != null && soil.BondTiebackAlfaGravity.Value != null)
             {
                 // For the bond parameters, only an exact zero is reported. A negative value passes
                 // this check.
@@ -150,7 +150,7 @@ namespace ParatiePlusModelChecker
                 issuesResult.Add(modelCheckIssue);
             }
 
-            if (soil.BondTiebackAlfaIGU.Value != null)
+            if (soil.BondTiebackAlfaIGU != null && soil.BondTiebackAlfaIGU.Value != null)
             {
                 if (soil.BondTiebackAlfaIGU.Value == 0)
                 {
@@ -167,7 +167,7 @@ namespace ParatiePlusModelChecker
                 issuesResult.Add(modelCheckIssue);
             }
 
-            if (soil.BondTiebackAlfaIRS.Value != null)
+            if (soil.BondTiebackAlfaIRS != null && soil.BondTiebackAlfaIRS.Value != null)
             {
                 if (soil.BondTiebackAlfaIRS.Value == 0)
                 {
@@ -184,7 +184,7 @@ namespace ParatiePlusModelChecker
                 issuesResult.Add(modelCheckIssue);
             }
 
-            if (soil.BondTiebackQskinuGravity.Value != null)
+            if (soil.BondTiebackQskinuGravity != null && soil.BondTiebackQskinuGravity.Value != null)
             {
                 if (soil.BondTiebackQskinuGravity.Value == 0)
                 {
@@ -201,7 +201,7 @@ namespace ParatiePlusModelChecker
                 issuesResult.Add(modelCheckIssue);
             }
 
-            if (soil.BondTiebackQskinuIGU.Value != null)
+            if (soil.BondTiebackQskinuIGU != null && soil.BondTiebackQskinuIGU.Value != null)
             {
                 if (soil.BondTiebackQskinuIGU.Value == 0)
                 {
@@ -218,7 +218,7 @@ namespace ParatiePlusModelChecker
                 issuesResult.Add(modelCheckIssue);
             }
 
-            if (soil.BondTiebackQskinuIRS.Value != null)
+            if (soil.BondTiebackQskinuIRS != null && soil.BondTiebackQskinuIRS.Value != null)
             {
                 if (soil.BondTiebackQskinuIRS.Value == 0)
                 {
@@ -241,7 +241,7 @@ namespace ParatiePlusModelChecker
                         ModelCheckerRes.Soil_ResistanceMohrCoulombC, ModelCheckerRes.InvalidValue, soil);
                     issuesResult.Add(modelCheckIssue);
                 }
-                if (soil.ResistanceMohrCoulombC.Value != null)
+                if (soil.ResistanceMohrCoulombC != null && soil.ResistanceMohrCoulombC.Value != null)
                 {
                     if (soil.ResistanceMohrCoulombC.Value < 0)
                     {
@@ -262,7 +262,7 @@ namespace ParatiePlusModelChecker
                 // branch.
                 if (designSection.AnalysisProperty.UseKaKp)
                 {
-                    if (soil.ResistanceMohrCoulombKa.Value != null)
+                    if (soil.ResistanceMohrCoulombKa != null && soil.ResistanceMohrCoulombKa.Value != null)
                     {
                         // A Ka above 1 or a Kp below 1 is allowed, but it is unusual enough to
                         // report as a Tip asking the user to review it. These two checks run
@@ -275,7 +275,7 @@ namespace ParatiePlusModelChecker
                             issuesResult.Add(modelCheckIssue);
                         }
                     }
-                    if (soil.ResistanceMohrCoulombKp.Value != null)
+                    if (soil.ResistanceMohrCoulombKp != null && soil.ResistanceMohrCoulombKp.Value != null)
                     {
                         if (soil.ResistanceMohrCoulombKp.Value < 1)
                         {
@@ -290,7 +290,7 @@ namespace ParatiePlusModelChecker
                             ModelCheckerRes.Soil_ResistanceMohrCoulombKa, ModelCheckerRes.UndefinedValue, soil);
                         issuesResult.Add(modelCheckIssue);
                     }
-                    if (soil.ResistanceMohrCoulombKa.Value != null)
+                    if (soil.ResistanceMohrCoulombKa != null && soil.ResistanceMohrCoulombKa.Value != null)
                     {
                         // A zero or negative coefficient is reported only as a Tip. This is a
                         // lower severity than the CriticalError used when the value is missing.
@@ -307,7 +307,7 @@ namespace ParatiePlusModelChecker
                             ModelCheckerRes.Soil_ResistanceMohrCoulombKp, ModelCheckerRes.UndefinedValue, soil);
                         issuesResult.Add(modelCheckIssue);
                     }
-                    if (soil.ResistanceMohrCoulombKp.Value != null)
+                    if (soil.ResistanceMohrCoulombKp != null && soil.ResistanceMohrCoulombKp.Value != null)
                     {
                         if (soil.ResistanceMohrCoulombKp.Value <= 0)
                         {
@@ -321,7 +321,7 @@ namespace ParatiePlusModelChecker
                         // Both sides are nullable, so the lifted comparison is false when either
                         // value is null. A missing friction angle therefore adds nothing here.
                         // Example: FiCV 28 and FiP 32 gives 28 < 32, which reports one Error.
-                        if (soil.ResistanceClayFiCV.Value < soil.ResistanceClayFiP.Value)
+                        if (soil.ResistanceClayFiCV?.Value < soil.ResistanceClayFiP?.Value)
                         {
                             ModelCheckIssue modelCheckIssue = new ModelCheckIssue(IssueCategoryEnum.InvalidValue, IssueLevelEnum.Error,
                                 "Check Fi peak, Fi CV", ModelCheckerRes.InvalidValue, soil);
@@ -351,13 +351,13 @@ namespace ParatiePlusModelChecker
                                 ModelCheckerRes.Soil_ResistanceClayThrustKpp, ModelCheckerRes.UndefinedValue, soil);
                             issuesResult.Add(modelCheckIssue);
                         }
-                        if (soil.ResistanceClayThrustKacv.Value != null)
+                        if (soil.ResistanceClayThrustKacv != null && soil.ResistanceClayThrustKacv.Value != null)
                         {
-                            if (soil.ResistanceClayThrustKpcv.Value != null)
+                            if (soil.ResistanceClayThrustKpcv != null && soil.ResistanceClayThrustKpcv.Value != null)
                             {
-                                if (soil.ResistanceClayThrustKap.Value != null)
+                                if (soil.ResistanceClayThrustKap != null && soil.ResistanceClayThrustKap.Value != null)
                                 {
-                                    if (soil.ResistanceClayThrustKpp.Value != null)
+                                    if (soil.ResistanceClayThrustKpp != null && soil.ResistanceClayThrustKpp.Value != null)
                                     {
                                         // This runs only when all four clay thrust coefficients
                                         // are present. It reports an issue when the active
@@ -399,7 +399,7 @@ namespace ParatiePlusModelChecker
                                         ModelCheckerRes.Soil_ResistanceDeltaConcrete, ModelCheckerRes.UndefinedValue, soil);
                                     issuesResult.Add(modelCheckIssue);
                                 }
-                                if (soil.ResistanceDeltaConcrete.Value != null)
+                                if (soil.ResistanceDeltaConcrete != null && soil.ResistanceDeltaConcrete.Value != null)
                                 {
                                     if (soil.ResistanceDeltaConcrete.Value <= 0)
                                     {
@@ -418,7 +418,7 @@ namespace ParatiePlusModelChecker
                                         ModelCheckerRes.Soil_ResistanceDeltaSteel, ModelCheckerRes.UndefinedValue, soil);
                                     issuesResult.Add(modelCheckIssue);
                                 }
-                                if (soil.ResistanceDeltaSteel.Value != null)
+                                if (soil.ResistanceDeltaSteel != null && soil.ResistanceDeltaSteel.Value != null)
                                 {
                                     if (soil.ResistanceDeltaSteel.Value <= 0)
                                     {
@@ -439,7 +439,7 @@ namespace ParatiePlusModelChecker
                                         ModelCheckerRes.Soil_ResistanceDeltaUser, ModelCheckerRes.UndefinedValue, soil);
                                     issuesResult.Add(modelCheckIssue);
                                 }
-                                if (soil.ResistanceDeltaUser.Value != null)
+                                if (soil.ResistanceDeltaUser != null && soil.ResistanceDeltaUser.Value != null)
                                 {
                                     if (soil.ResistanceDeltaUser.Value <= 0)
                                     {
@@ -472,9 +472,9 @@ namespace ParatiePlusModelChecker
                         ModelCheckerRes.Soil_ElasticConstantEvc, ModelCheckerRes.UndefinedValue, soil);
                     issuesResult.Add(modelCheckIssue);
                 }
-                if (soil.ElasticConstantEur.Value != null)
+                if (soil.ElasticConstantEur != null && soil.ElasticConstantEur.Value != null)
                 {
-                    if (soil.ElasticConstantEvc.Value != null)
+                    if (soil.ElasticConstantEvc != null && soil.ElasticConstantEvc.Value != null)
                     {
                         // A negative modulus already produces a CriticalError, so the Evc against
                         // Eur comparison runs only when both values are non-negative. This avoids
@@ -511,7 +511,7 @@ namespace ParatiePlusModelChecker
                                 ModelCheckerRes.Soil_ElasticConstantEu, ModelCheckerRes.UndefinedValue, soil);
                             issuesResult.Add(modelCheckIssue);
                         }
-                        if (soil.ElasticConstantEu.Value != null)
+                        if (soil.ElasticConstantEu != null && soil.ElasticConstantEu.Value != null)
                         {
                             if (soil.ElasticConstantEu.Value < 0)
                             {
@@ -529,7 +529,7 @@ namespace ParatiePlusModelChecker
             // its entry comes first.
             if (soil.ElasticProperty == SoilElasticPropertyEnum.VARIABLE_MODULI)
             {
-                if (soil.ElasticVariableRurRvc.Value != null)
+                if (soil.ElasticVariableRurRvc != null && soil.ElasticVariableRurRvc.Value != null)
                 {
                     if (soil.ElasticVariableRurRvc.Value < 1)
                     {
@@ -589,7 +589,7 @@ namespace ParatiePlusModelChecker
                                 ModelCheckerRes.Soil_ElasticWinklerKu, ModelCheckerRes.UndefinedValue, soil);
                             issuesResult.Add(modelCheckIssue);
                         }
-                        if (soil.ElasticWinklerKu.Value != null)
+                        if (soil.ElasticWinklerKu != null && soil.ElasticWinklerKu.Value != null)
                         {
                             if (soil.ElasticWinklerKu.Value < 0)
                             {
@@ -606,7 +606,7 @@ namespace ParatiePlusModelChecker
                         ModelCheckerRes.Soil_ElasticWinklerKur, ModelCheckerRes.UndefinedValue, soil);
                     issuesResult.Add(modelCheckIssue);
                 }
-                if (soil.ElasticWinklerKur.Value != null)
+                if (soil.ElasticWinklerKur != null && soil.ElasticWinklerKur.Value != null)
                 {
                     // A negative spring stiffness is only a Tip, while a missing one is a
                     // CriticalError. A stiffness of zero passes.
@@ -623,7 +623,7 @@ namespace ParatiePlusModelChecker
                         ModelCheckerRes.Soil_ElasticWinklerKvc, ModelCheckerRes.UndefinedValue, soil);
                     issuesResult.Add(modelCheckIssue);
                 }
-                if (soil.ElasticWinklerKvc.Value != null)
+                if (soil.ElasticWinklerKvc != null && soil.ElasticWinklerKvc.Value != null)
                 {
                     if (soil.ElasticWinklerKvc.Value < 0)
                     {
