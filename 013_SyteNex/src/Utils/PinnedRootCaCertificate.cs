@@ -16,11 +16,22 @@ namespace SyteNex.Utils
         }
 
         /// <summary>
-        /// Accepts the certificate only when the platform found no policy error at all.
+        /// Accepts the certificate only when the platform found no policy error at all and the chain's root public key is one of the pinned keys.
         /// </summary>
         public bool Valid(object sender, X509Certificate? certificate, X509Chain? chain, SslPolicyErrors sslpolicyerrors)
         {
-            return sslpolicyerrors == SslPolicyErrors.None;
+            if (sslpolicyerrors != SslPolicyErrors.None || chain == null)
+                return false;
+            try
+            {
+                // The pinned keys are Base64, as RemoteConstants.PinnedCaKeys holds them.
+                var rootKey = Convert.ToBase64String(SelfSignedCertificate(chain).PublicKey.EncodedKeyValue.RawData);
+                return _rootCaPublicKeys.Contains(rootKey);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         //Prendo il self signed certificate se presente nel chain. Se non c'è lancio un'eccezione, la gestione potrà avvenire successivamente
