@@ -10,6 +10,7 @@ namespace SolreNix
     {
         private List<LogTO> LogBuffer;
         private List<ILogView> ViewList;
+        private readonly object _logLock = new object();
         private LogService()
         {
             ViewList = new List<ILogView>();
@@ -42,10 +43,16 @@ namespace SolreNix
         
         public void RegisterView(ILogView view)
         {
-            ViewList.Add(view);
+            List<LogTO> earlier;
+            lock (_logLock)
+            {
+                ViewList.Add(view);
+                earlier = new List<LogTO>(LogBuffer);
+            }
             // Replays every earlier entry to the new view only, in logging order, so late views
-            // start complete.
-            FlushBuffertoView(view);
+            // start complete. Views are called outside the lock, as a view may wait for a thread
+            // that logs in turn.
+            FlushBuffertoView(view, earlier);
         }
 
         public void Log(LogType logType, string message)
@@ -65,17 +72,22 @@ namespace SolreNix
         private void Log(LogTO logTO)
         {
            
-            // Buffered before dispatch so views registered later also receive this entry.
-            LogBuffer.Add(logTO);
-            LogToAllView(logTO);
+            List<ILogView> views;
+            lock (_logLock)
+            {
+                // Buffered before dispatch so views registered later also receive this entry.
+                LogBuffer.Add(logTO);
+                views = new List<ILogView>(ViewList);
+            }
+            LogToAllView(views, logTO);
 
         }
 
-        private void LogToAllView(LogTO logTO)
+        private void LogToAllView(List<ILogView> views, LogTO logTO)
         {
-            if (ViewList != null)
+            if (views != null)
             {
-                foreach (var element in ViewList)
+                foreach (var element in views)
                 {
                     LogToView(element, logTO);
                 }
@@ -91,12 +103,12 @@ namespace SolreNix
             }
         }
 
-        private void FlushBuffertoView(ILogView view)
+        private void FlushBuffertoView(ILogView view, List<LogTO> entries)
         {
 
-            if (LogBuffer != null && view != null)
+            if (entries != null && view != null)
             {
-                foreach (var element in LogBuffer)
+                foreach (var element in entries)
                 {
                     LogToView(view, element);
                 }
