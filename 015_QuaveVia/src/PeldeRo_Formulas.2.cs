@@ -18,8 +18,9 @@ namespace QuaveVia
     {
         /// <summary>
         /// Builds the slices for one critical surface in one stage. It returns an empty list when
-        /// the surface is rejected: a flat entry/exit pair, a generic surface passing below a
-        /// wall's excavation level, or two slices sharing a reinforcement Id. It returns null when
+        /// the surface is rejected: fewer than two top-line crossings or a flat entry/exit pair, a
+        /// generic surface passing below a wall's excavation level, an error while filling in the
+        /// slice properties, or two slices sharing a reinforcement Id. It returns null when
         /// DefineSlopeStabilitySurface yields null. geogrid_enabled is only ever set to true here,
         /// never reset, so callers can accumulate it across surfaces. nTieback is passed by ref to
         /// the reinforcement routine.
@@ -193,11 +194,11 @@ namespace QuaveVia
             {
                 tempList2 = listIntersectionOfTheCriticalSurfaceAndTopLine;
             }
-            // By default a pair at equal elevations is rejected with an empty list. This indexes
-            // [1], so tempList2 must already hold at least two points here.
+            // By default a pair at equal elevations, or fewer than two points, is rejected with
+            // an empty list.
             if (!dontCheckTopLineEndPoints)
             {
-                if (tempList2[0].Z.Value == tempList2[1].Z.Value)
+                if (tempList2.Count < 2 || tempList2[0].Z.Value == tempList2[1].Z.Value)
                     return sliceList;
             }
             else
@@ -422,8 +423,8 @@ namespace QuaveVia
                 }
             } while (toRepeat);
 
-            // Any exception while filling in slice properties is swallowed. In that case the
-            // slices from that point on keep only their geometry.
+            // Any exception while filling in slice properties rejects the surface with an empty
+            // list.
             try
             {
                 List<ParatiePlusModel.Model.ModelObject.Geopile> tempGeoPileList = PeldeRo_Utility.PeldeRo_Utility.GetAllActiveGeopileInCurrentStage(stage);
@@ -489,10 +490,11 @@ namespace QuaveVia
                         }
 
                         // Water thrust at an internal wall face is computed as a hydrostatic
-                        // triangle. Item3 is the water pressure at the base, L = γw·h, so Fx =
-                        // L²/(2γw) = γw·h²/2. The lever arm is measured from the top line, so it
-                        // acts at h/3 from there. γw is 10 in the default unit system, converted
-                        // to the project units.
+                        // triangle. Item3 is the water pressure where the face meets the top line,
+                        // the base of the free water above it, L = γw·h, so Fx = L²/(2γw) =
+                        // γw·h²/2. The lever arm is measured from the top line, so it acts at h/3
+                        // above it. γw is 10 in the default unit system, converted to the project
+                        // units.
                         foreach (Wall wall in activeWallList)
                         {
                             double direction = 0;
@@ -667,8 +669,7 @@ namespace QuaveVia
                                                         // the centroid measured from the bottom, {q_b·H²/2 +
                                                         // (q_t−q_b)·(H/2)·(2H/3)}/P. For example, q_b = 0,
                                                         // q_t = 10, H = 3 gives P = 15 and a height of 2.
-                                                        // The offset is then added to LowerElevation rather
-                                                        // than to the cut bottom.
+                                                        // The offset is then added to the cut bottom.
                                                         Px = (foundBot + foundTopS) * foundH / 2;
                                                         double delta2 = Math.Max(Math.Abs(foundBot), Math.Abs(foundTopS)) * PelderoConstants.Tolerance;
                                                         // Resultants that are negligible compared with the
@@ -684,7 +685,7 @@ namespace QuaveVia
                                                             {
                                                                 elevation = foundH / 2;
                                                             }
-                                                            elevation += WSR.LowerElevation.Value.Value;
+                                                            elevation += bottom;
                                                             slice.addFx(Px, elevation, WSR.IsLiveLoad);
                                                         }
                                                     }
@@ -918,10 +919,11 @@ namespace QuaveVia
 
                         bool isLive = true;
                         // The point loads on the right were accumulated from wall line loads
-                        // above. The live one is reset here to zero and the dead one is kept.
+                        // above. Both are kept, and set to zero when missing.
                         slice.ExternalLiveSurcharge = PeldeRo_Utility.PeldeRo_Utility.CalculateExternalStripLoads(stage, slice, false, isLive);
                         slice.LivePointLoadLeft = PeldeRo_Utility.PeldeRo_Utility.CalculateExternalStripLoads(stage, slice, true, isLive);
-                        slice.LivePointLoadRight = new PhysicalLoad(0);
+                        if (slice.LivePointLoadRight == null || !slice.LivePointLoadRight.Value.HasValue)
+                            slice.LivePointLoadRight = new PhysicalLoad(0);
                         isLive = false;
                         slice.ExternalDeadSurcharge = PeldeRo_Utility.PeldeRo_Utility.CalculateExternalStripLoads(stage, slice, false, isLive);
                         slice.DeadPointLoadLeft = PeldeRo_Utility.PeldeRo_Utility.CalculateExternalStripLoads(stage, slice, true, isLive);
@@ -983,17 +985,17 @@ namespace QuaveVia
             }
             catch (Exception ex)
             {
+                return new List<SliceProperties>();
 
             }
 
             // If the same reinforcement Id appears in two slices, the surface crosses it twice and
-            // is rejected. The inner loop stops before the last slice, so the last slice never
-            // takes part in the comparison.
+            // is rejected. The inner loop runs up to the last slice, so every pair is compared.
             for (int i = 0; i < sliceList.Count - 1; i++)
             {
                 if (sliceList[i].HasReinforcement)
                 {
-                    for (int j = i + 1; j < sliceList.Count-1; j++)
+                    for (int j = i + 1; j < sliceList.Count; j++)
                     {
                         if (sliceList[j].HasReinforcement)
                         {
