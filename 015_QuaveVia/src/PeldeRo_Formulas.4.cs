@@ -593,7 +593,7 @@ namespace QuaveVia
                     }
                 }
             }
-            oidPointTopLinePoints.OrderByDescending(p => (double)p.X.Value);
+            oidPointTopLinePoints = oidPointTopLinePoints.OrderByDescending(p => (double)p.X.Value).ToList();
             oidPointTopLinePoints.Reverse();
             return oidPointTopLinePoints;
         }
