@@ -25,7 +25,7 @@ namespace QuaveVia
 
             List<PointXZ> sliceListBottom = new List<PointXZ>();
 
-            if (QuaveVia.PeldeRo_Utility.PeldeRo_Utility.IsCriticalSurfaceCircular(criticalSurface))
+            if (!QuaveVia.PeldeRo_Utility.PeldeRo_Utility.IsCriticalSurfaceCircular(criticalSurface))
             {
                 for (int i = 0; i < xPointList.Count; i++)
                 {
