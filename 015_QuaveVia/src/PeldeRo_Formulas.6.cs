@@ -107,10 +107,11 @@ namespace QuaveVia
                           ? 1 : -1;
 
                 // The geopilecase range picks which equilibrium passes run: 0 is moment and 1 is
-                // force. Morgenstern-Price runs only pass 0 in each inner loop, and no lambda/FS
-                // cross-check is done (verify_stress stays false).
+                // force. Morgenstern-Price runs both passes in each inner loop, and verify_stress
+                // makes the lambda loop go on until FS_m and FS_s agree within tolerance.
                 firstEquilibrium = 0;
-                endEquilibrium = 1;
+                endEquilibrium = 2;
+                verify_stress = true;
             }
             else
             {
