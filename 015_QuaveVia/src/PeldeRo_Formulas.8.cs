@@ -174,10 +174,10 @@ namespace QuaveVia
                         fakepz = new double[nfp];
                         for (int ipmp = 0; ipmp < nfp; ipmp++)
                         {
-                            // Elevation and plastic moment are both divided by ds. The moment is
+                            // The plastic moment is divided by ds. The moment is
                             // the smaller of the positive value and the negated negative value;
                             // for example, MpPositive = 200 and MpNegative = -150 give 150 / ds.
-                            fakepz[ipmp] = geopile.MpList[ipmp].Z.Value.Value / ds;
+                            fakepz[ipmp] = geopile.MpList[ipmp].Z.Value.Value;
                             fakemp[ipmp] = Math.Min(geopile.MpList[ipmp].MpPositive.Value.Value, -geopile.MpList[ipmp].MpNegative.Value.Value) / ds;
                         }
                     }
