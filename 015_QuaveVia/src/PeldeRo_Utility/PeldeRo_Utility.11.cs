@@ -107,10 +107,9 @@ namespace QuaveVia.PeldeRo_Utility
                                 return soilLayer1;
                             }
 
-                            // This reads index iLayer-2, so the branch expects a layer before the
-                            // boundary. When iLayer is 1 the index is -1, and the list indexer
-                            // throws.
-                            soilLayer1 = stratigraphy.SoilLayers[iLayer - 2];
+                            // This reads index iLayer-2, the layer before the boundary. The first
+                            // entry has none before it, so it takes itself.
+                            soilLayer1 = stratigraphy.SoilLayers[Math.Max(iLayer - 2, 0)];
 
                             return soilLayer1;
                         }
@@ -194,14 +193,15 @@ namespace QuaveVia.PeldeRo_Utility
 
                     else if (stratigraphy.SoilLayers[iLayer - 1].SoilLayerType == SoilLayerTypeEnum.LENS)
                     {
-                        // Segments are taken from consecutive points, and the loop stops before
-                        // the last pair.
+                        // Segments are taken from consecutive points, with the last point joined
+                        // back to the first.
                         for (int iPoint = 0;
-                             iPoint < stratigraphy.SoilLayers[iLayer - 1].Points.Count - 2;
+                             iPoint < stratigraphy.SoilLayers[iLayer - 1].Points.Count;
                              iPoint++)
                         {
                             PointXZ PointXZ1 = stratigraphy.SoilLayers[iLayer - 1].Points[iPoint];
-                            PointXZ PointXZ2 = stratigraphy.SoilLayers[iLayer - 1].Points[iPoint + 1];
+                            PointXZ PointXZ2 = stratigraphy.SoilLayers[iLayer - 1].Points[
+                                (iPoint + 1) % stratigraphy.SoilLayers[iLayer - 1].Points.Count];
                             // Only a segment whose X range spans X_Final can cross the vertical
                             // line through the slice's final point.
                             if (PointXZ2.X.Value.Value >= slice.X_Final_CS.Value.Value)
@@ -541,11 +541,12 @@ namespace QuaveVia.PeldeRo_Utility
             PointXZ maxZPoint = new PointXZ();
             PointXZ res;
             PointXZ outPoint = new PointXZ();
+            bool hasReference = false;
             for (int iPoint = 0; iPoint < layer.Points.Count; iPoint++)
             {
-                // Near the end of the point list, the pair falls back to the closing edge from the
+                // At the end of the point list, the pair falls back to the closing edge from the
                 // last point to the first.
-                if (iPoint < layer.Points.Count - 2)
+                if (iPoint < layer.Points.Count - 1)
                 {
                     Point1 = layer.Points[iPoint];
                     Point2 = layer.Points[iPoint + 1];
@@ -556,18 +557,22 @@ namespace QuaveVia.PeldeRo_Utility
                     Point2 = layer.Points[0];
                 }
 
-                // The first pass keeps the last on-segment crossing as the reference that the
+                // The first pass keeps the highest on-segment crossing as the reference that the
                 // second pass compares against.
                 if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2,
-                        FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00)))
+                        FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00)) &&
+                    (!hasReference ||
+                     FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00).Z.Value.Value >
+                     maxZPoint.Z.Value.Value))
                 {
                     maxZPoint = FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00);
+                    hasReference = true;
                 }
             }
 
             for (int iPoint = 0; iPoint < layer.Points.Count; iPoint++)
             {
-                if (iPoint < layer.Points.Count - 2)
+                if (iPoint < layer.Points.Count - 1)
                 {
                     Point1 = layer.Points[iPoint];
                     Point2 = layer.Points[iPoint + 1];
@@ -583,9 +588,9 @@ namespace QuaveVia.PeldeRo_Utility
                 if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2,
                         res))
                 {
-                    // The second pass overwrites outPoint on every on-segment crossing, so the
-                    // result depends on the last crossing visited. With no crossing it stays a
-                    // default PointXZ.
+                    // The second pass sets outPoint to the reference, or to a crossing within
+                    // Vertical_Tolerance of it, so the highest crossing is returned. With no
+                    // crossing it stays a default PointXZ.
                     if (Math.Abs(res.Z.Value.Value - maxZPoint.Z.Value.Value) <
                         PelderoConstants.Vertical_Tolerance)
                     {
@@ -653,9 +658,10 @@ namespace QuaveVia.PeldeRo_Utility
             PointXZ maxZPoint = new PointXZ();
             PointXZ res;
             PointXZ outPoint = new PointXZ();
+            bool hasReference = false;
             for (int iPoint = 0; iPoint < layer.Points.Count; iPoint++)
             {
-                if (iPoint < layer.Points.Count - 2)
+                if (iPoint < layer.Points.Count - 1)
                 {
                     Point1 = layer.Points[iPoint];
                     Point2 = layer.Points[iPoint + 1];
@@ -667,15 +673,19 @@ namespace QuaveVia.PeldeRo_Utility
                 }
 
                 if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2,
-                        FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00)))
+                        FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00)) &&
+                    (!hasReference ||
+                     FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00).Z.Value.Value <
+                     maxZPoint.Z.Value.Value))
                 {
                     maxZPoint = FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00);
+                    hasReference = true;
                 }
             }
 
             for (int iPoint = 0; iPoint < layer.Points.Count; iPoint++)
             {
-                if (iPoint < layer.Points.Count - 2)
+                if (iPoint < layer.Points.Count - 1)
                 {
                     Point1 = layer.Points[iPoint];
                     Point2 = layer.Points[iPoint + 1];
