@@ -289,6 +289,8 @@ namespace QuaveVia.PeldeRo_Utility
                     if(CalculateBaseLenght(topLineOffsetPoints[index], topLineOffsetPoints[index + 1]) <= 0)
                     {
                         topLineOffsetPoints.RemoveAt(index+1);
+                        if (index + 1 >= topLineOffsetPoints.Count)
+                            break;
                     }
                     else
                     {
