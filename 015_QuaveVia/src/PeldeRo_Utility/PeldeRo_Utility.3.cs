@@ -226,7 +226,7 @@ namespace QuaveVia.PeldeRo_Utility
                                         if (result.Z.Value.Value != pWater1.Z.Value.Value)
                                         {
                                             result = new PointXZ();
-                                            break;
+                                            continue;
                                         }
                                     }
                                 }
@@ -474,12 +474,19 @@ namespace QuaveVia.PeldeRo_Utility
                 var waterInterSectionPoint = wlIntersectionPointToRemove[i];
                 var zFromBottomSlice = GetZOnBottomSliceByX(waterInterSectionPoint.X.Value.Value, uncheckedList);
 
+                bool isOnWall = false;
                 foreach (var wall in GetActiveWallByStage(stage))
                 {
                     // A top-line point whose base X falls on an active wall's X is not turned into
                     // a cut. The break ends the wall scan for that point.
                     if (zFromBottomSlice.X.Value.Value == wall.X.Value.Value)
+                    {
+                        isOnWall = true;
                         break;
+                    }
+                }
+                if (!isOnWall)
+                {
                     if (!uniqueIntersectionPoints.Contains(zFromBottomSlice, pointComparer))
                     {
                         uniqueIntersectionPoints.Add(zFromBottomSlice);
