@@ -72,25 +72,19 @@ namespace QuaveVia.PeldeRo_Utility
 
 
         /// <summary>
-        /// The loops intersect the top line with the soil layers, the same as
-        /// GetLayerVsTopLinesPoints. Water points are never used.
+        /// The loop intersects each top line part with the water line.
         /// </summary>
         private static void GetTopLineVsWaterPoints(Stage stage, ref List<PointXZ> puntiCalcolo)
         {
-            var section = stage.Parent;
-            var sc = section.Stratigraphy;
+            List<PointXZ> pUp = GetWaterPoints(stage);
             foreach (TopLinePart tlp in stage.TopLine.TopLineParts)
             {
                 List<PointXZ> pDown = tlp.Points;
-                for (int i = 0; i < sc.SoilLayers.Count; i++)
+                foreach (PointXZ pInter in GetIntersections(pDown, pUp))
                 {
-                    List<PointXZ> pUp = GetLayerPoints(section, sc.SoilLayers[i]);
-                    foreach (PointXZ pInter in GetIntersections(pDown, pUp))
+                    if (!puntiCalcolo.Contains(pInter))
                     {
-                        if (!puntiCalcolo.Contains(pInter))
-                        {
-                            puntiCalcolo.Add(pInter);
-                        }
+                        puntiCalcolo.Add(pInter);
                     }
                 }
             }
@@ -503,7 +497,8 @@ namespace QuaveVia.PeldeRo_Utility
         {
             double result = 0;
             // If circle
-            if (criticalSurface.Radius.Value.Value > 0)
+            if (criticalSurface.Radius != null && criticalSurface.Radius.Value.HasValue &&
+                criticalSurface.Radius.Value.Value > 0)
                 result = GetZMinOnCircleByX(criticalSurface.X.Value.Value, // Get the Z point ond critical surface circle
                     criticalSurface.Z.Value.Value,
                     criticalSurface.Radius.Value.Value, x);
