@@ -38,12 +38,11 @@ namespace QuaveVia.PeldeRo_Utility
                     {
                         if (stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Active)
                         {
-                            // The Zcut check uses break rather than continue. The first element at
-                            // or below the cut elevation therefore ends the scan, and later
-                            // elements in the list are not examined.
+                            // An element at or below the cut elevation is skipped, and later
+                            // elements in the list are still examined.
                             if (singleTieBack.Z.Value.Value <= stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Quota.Value.Value)
                             {
-                                break;
+                                continue;
                             }
                         }
                     }
@@ -112,8 +111,8 @@ namespace QuaveVia.PeldeRo_Utility
                         {
                             if (stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Active)
                             {
-                                // The Zcut test uses the nail start elevation. As with tiebacks,
-                                // break stops all remaining segments of this geogrid.
+                                // The Zcut test uses the nail start elevation. Here break
+                                // stops all remaining segments of this geogrid.
                                 if (nail.Item1.Z.Value.Value <= stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Quota.Value.Value)
                                 {
                                     break;
@@ -338,7 +337,9 @@ namespace QuaveVia.PeldeRo_Utility
                             sp.Type = SliceReinforcementTypeEnum.GEOGRID;
                         }
 
-                        totalForceTieBack = ApplyGeogridCoefficient(maxSoilPullOutResistance, singleGeogrid, stage, designAssumption);
+                        totalForceTieBack = singleGeogrid.GeogridType == GeogridTypeEnum.SOIL_NAIL
+                            ? new PhysicalLoad(Math.Min(geotechnicalLoad.Value.Value, structuralLoad.Value.Value))
+                            : ApplyGeogridCoefficient(maxSoilPullOutResistance, singleGeogrid, stage, designAssumption);
                         // Geogrid angles are mirrored to 180 minus the input angle. Tieback angles
                         // are used as given.
                         tiebackGeogridAngle = new PhysicalAngle(180 - singleGeogrid.Angle.Value.Value);
