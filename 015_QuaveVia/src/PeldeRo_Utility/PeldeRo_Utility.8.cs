@@ -181,7 +181,7 @@ namespace QuaveVia.PeldeRo_Utility
                         }
                         else if (slice.X_Final_CS.Value.Value < rightRetainingWallX2)
                         {
-                            var uphill = stage.Surcharges.UphillSurchargeLeft;
+                            var uphill = stage.Surcharges.UphillSurchargeRight;
                             var xFinal = new PhysicalLength(slice.X_Final_CS.Value.Value - slice.X_Initial_CS.Value.Value);
                             external = new PhysicalLoad(uphill.Value.Value * xFinal.Value.Value);
                         }
