@@ -77,7 +77,7 @@ public class SlopeStabilityResults
         get
         {
             // 999 is passed through unchanged rather than divided by GammaR.
-            if (FS.Value.Value != 999)
+            if (FS.Value.HasValue && FS.Value.Value != 999)
             {
                 return new PhysicalPure(FS.Value.Value / GammaR);
             }
