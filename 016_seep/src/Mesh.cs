@@ -1433,17 +1433,34 @@ namespace seep
                 formfin.Label1.Text = "Seepage analysis phase (XFINEST)";
                 formfin.Update();
 
+                bool finished = false;
                 try
                 {
                     myprog.Start();
                     myprog.BeginOutputReadLine();
-                    // Waits at most 70 s. If the run has not finished, the check below falls
-                    // through to postprocessing.
-                    myprog.WaitForExit(70000);
+                    // Waits at most 70 s. If the run has not finished, the process is stopped
+                    // and the analysis is reported as not completed.
+                    finished = myprog.WaitForExit(70000);
+                    if (finished)
+                    {
+                        myprog.WaitForExit();
+                    }
+                    else
+                    {
+                        myprog.Kill();
+                    }
                 }
                 catch (Exception ex)
                 {
                     throw new ApplicationException("Could not start process" + ex.ToString());
+                }
+                finally
+                {
+                    myprog.Dispose();
+                }
+                if (!finished)
+                {
+                    throw new ApplicationException("Seepage analysis (XFINEST) did not finish within 70 seconds");
                 }
 
                 formfin.Label1.Text = "Seepage postprocessing phase";
