@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -13,6 +14,19 @@ namespace seep
         public Form1()
         {
             InitializeComponent();
+        }
+
+        // Where Windows Forms can't load USER32 (as on Linux), the form is left half built and its finalizer must not end
+        // the process.
+        protected override void Dispose(bool disposing)
+        {
+            try
+            {
+                base.Dispose(disposing);
+            }
+            catch (TypeInitializationException) when (!disposing)
+            {
+            }
         }
 
         private void InitializeComponent()
