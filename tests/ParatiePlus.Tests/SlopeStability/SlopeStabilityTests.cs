@@ -123,5 +123,21 @@ namespace ParatiePlus.Tests.SlopeStability
                 Assert.True(depth.Max() > 0 && depth.Min() < 0, $"circle ({xc}, {zc}) R {r} does not cut the ground line");
             }
         }
+
+        [Fact]
+        public void OffsetGroundLineCollapsesTrailingPointsOntoItsEnd()
+        {
+            // Mound (0,0)-(3,3)-(4,6)-(5,5): its end lies on the line of the first slope, so the 3 m offset of that slope
+            // meets the end's offset point and every point after the start collapses onto it.
+            var mound = new TopLinePart(1) { Points = new List<PointXZ> { P(0, 0), P(3, 3), P(4, 6), P(5, 5) } };
+
+            List<PointXZ> offset = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CalculateTopLineOffsetPoints(new List<PointXZ>(), new List<TopLinePart> { mound }, 3);
+
+            double d = 3 * Math.Sqrt(2);
+            Assert.Equal(2, offset.Count);
+            Assert.Equal(-d, offset[0].Z.Value.Value, 6);
+            Assert.Equal(5, offset[1].X.Value.Value, 6);
+            Assert.Equal(5 - d, offset[1].Z.Value.Value, 6);
+        }
     }
 }
