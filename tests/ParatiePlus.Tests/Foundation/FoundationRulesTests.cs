@@ -122,6 +122,16 @@ namespace ParatiePlus.Tests.Foundation
         }
 
         [Fact]
+        public void HardeningBarReachesTheDesignTensileStrengthAtItsUltimateStrain()
+        {
+            // fyk 450, ftk 540: k = 1.2, fyd = 450 / 1.15 = 391.304, epsUd = 0.075 / 1.15 = 0.065217;
+            // at epsUd the stress is k fyd = 469.5652 (against 391.38 with k as a slope).
+            var steel = new Steel(450, 540, 200000, 0.075);
+            double eps = steel.epsUd;
+            Assert.Equal(469.5652, steel.Stress(ref eps), 3);
+        }
+
+        [Fact]
         public void PassiveCoefficientWithConcreteWallFrictionFollowsLancellotta()
         {
             // Left wall on a sand, phi 30°, flat ground; wall friction taken from the soil's concrete value, delta = 15°.
