@@ -63,5 +63,34 @@ namespace ParatiePlus.Tests.Foundation
             Assert.Contains((LogType.ANALYSIS, "before the view", LogLevel.ERROR), view.Entries);
             Assert.Equal((LogType.SYSTEM, "after the view", LogLevel.INFO), view.Entries[view.Entries.Count - 1]);
         }
+
+        private class HandingOnView : ILogView
+        {
+            public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+            public bool OtherThreadDone;
+
+            // As the program's log view waits for the UI thread, this one waits for a thread that logs meanwhile.
+            public void WriteLog(LogType logType, string message, LogLevel logLevel)
+            {
+                Messages.Add(message);
+                if (Messages.Count == 1)
+                {
+                    var other = new System.Threading.Thread(() => LogService.Instance.Log(LogType.SYSTEM, "logged meanwhile"));
+                    other.Start();
+                    OtherThreadDone = other.Join(TimeSpan.FromSeconds(5));
+                }
+            }
+        }
+
+        [Fact]
+        public void AnEntryLoggedByAnotherThreadWhileAViewRegistersReachesItOnce()
+        {
+            LogService.Instance.Log(LogType.SYSTEM, "logged before");
+            var view = new HandingOnView();
+            LogService.Instance.RegisterView(view);
+
+            Assert.True(view.OtherThreadDone);
+            Assert.Single(view.Messages, m => m == "logged meanwhile");
+        }
     }
 }
