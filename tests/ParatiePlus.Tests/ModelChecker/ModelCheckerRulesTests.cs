@@ -47,6 +47,18 @@ namespace ParatiePlus.Tests.ModelChecker
         }
 
         [Fact]
+        public void ASlopeStabilityProjectChecksNoWallElementOnTheRightAsOnTheLeft()
+        {
+            var (project, section) = ProjectWithSection();
+            project.ProjectInfo.JustSlopeStabilityProject = true;
+            section.WallLeft = new Wall(1) { WallPlacement = WallPlacementEnum.LEFT };
+            section.WallRight = new Wall(2) { WallPlacement = WallPlacementEnum.RIGHT };
+
+            Assert.Empty(Issues(project, ModelCheckerRes.WallElementLeftWall));
+            Assert.Empty(Issues(project, ModelCheckerRes.WallElementRightWall));
+        }
+
+        [Fact]
         public void SoilWithoutVerticalPermeabilityAndLightSaturatedWeightIsReported()
         {
             var (project, section) = ProjectWithSection();
