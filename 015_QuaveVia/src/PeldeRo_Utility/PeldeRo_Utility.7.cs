@@ -111,11 +111,11 @@ namespace QuaveVia.PeldeRo_Utility
                         {
                             if (stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Active)
                             {
-                                // The Zcut test uses the nail start elevation. Here break
-                                // stops all remaining segments of this geogrid.
+                                // The Zcut test uses the nail start elevation. A nail at or
+                                // below the cut is skipped, and later nails are still examined.
                                 if (nail.Item1.Z.Value.Value <= stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Quota.Value.Value)
                                 {
-                                    break;
+                                    continue;
                                 }
                             }
                         }
