@@ -127,6 +127,27 @@ namespace ParatiePlus.Tests.SlopeStability
         }
 
         [Fact]
+        public void APolylineSurfaceIsCutAtEachWaterCrossingAlsoPastAFlatStretch()
+        {
+            // Water at 6; surface (2,10)-(4,2)-(6,2)-(8,10) on the crest: the water crosses it at x = 3 and,
+            // past the flat stretch at z 2, at x = 7. Both slices holding a crossing are split there.
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), new SlopeStabilityAnalysisProperty(1, null));
+            stage.Water.WaterLineParts[0].Elevation = new PhysicalLength(6);
+            var surface = new CriticalSurface { GenericCriticalSurface = new List<PointXZ> { P(2, 10), P(4, 2), P(6, 2), P(8, 10) } };
+            var slices = new List<SliceProperties>
+            {
+                new SliceProperties(2, 4, 10, 2, 10, 10, 0, 0, null),
+                new SliceProperties(4, 6, 2, 2, 10, 10, 0, 0, null),
+                new SliceProperties(6, 8, 2, 10, 10, 10, 0, 0, null),
+            };
+
+            var result = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CreateUltimateSlicesList(stage, surface, slices, stage.Parent.Stratigraphy, stage.TopLine, new List<PointXZ>());
+
+            Assert.Equal(new[] { 2.0, 3, 4, 6, 7 }, result.Select(s => s.X_Initial_CS.Value.Value));
+            Assert.Equal(6, result[4].Z_Initial_CS.Value.Value, 9);
+        }
+
+        [Fact]
         public void CirclesLeavingThroughTheModelSideAreDroppedFromTheSearch()
         {
             // Centre on the left side (0, 14), radii 6 and 7: each circle crosses the ground once, on the crest at
