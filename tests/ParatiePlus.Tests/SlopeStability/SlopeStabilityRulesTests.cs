@@ -148,6 +148,37 @@ namespace ParatiePlus.Tests.SlopeStability
         }
 
         [Fact]
+        public void ATiebackBelowTheZcutListedFirstLeavesTheTiebacksAboveTheCutActing()
+        {
+            // Horizontal tiebacks from the slope face: T1 at z 2, under the cut at 4, listed first; T2 at z 6 above it.
+            // The slice base (10,8)-(11,0) crosses both; only T2 reinforces it.
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), new SlopeStabilityAnalysisProperty(1, null));
+            var section = stage.Parent;
+            section.DesignProperty = new DesignProperty { Xsi_a3 = 1, TiebackSafetyFactor = 1, gammaS = 1 };
+            section.AnalysisProperty = new AnalysisProperty();
+            section.AnalysisProperty.StageAnalysisPropertyDependentData[stage] = new AnalysisPropertyStageDependentData { Zcut = new Zcut { Active = true, Quota = new PhysicalLength(4) } };
+            foreach (var (name, x, z) in new[] { ("T1", 18.0, 2.0), ("T2", 14.0, 6.0) })
+            {
+                var tieback = new TieBack(section.StructuralElementList.Count + 1)
+                {
+                    Name = name, X = new PhysicalLength(x), Z = new PhysicalLength(z), Angle = new PhysicalAngle(0), HorizontalSpacing = new PhysicalLength(2),
+                    FreeLength = new PhysicalLength(5), BondLength = new PhysicalLength(8), CustomVerificationParameters = true,
+                    DrillingDiameter = new PhysicalLength(0.15), AlfaCoefficient = new PhysicalPure(1.2), Qskin = new PhysicalPressure(150),
+                    Section = new TieBackSection { StrandArea = new PhysicalArea(0.0014), StrandRebarMaterial = new SteelRebarMaterial { Strength = new PhysicalPressure(1.86e6) } }
+                };
+                section.StructuralElementList.Add(tieback);
+                section.StageTieBackDependentDataDictionary[tieback] = new Dictionary<Stage, TieBackStageDependentData> { [stage] = new TieBackStageDependentData { Active = true } };
+            }
+            var nominal = new DesignAssumption(1) { Name = "Nominal", IsNominal = true, PropertyList = new List<DesignAssumptionProperty>() };
+            int nTieback = 0;
+
+            var reinforcements = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CalculateReinforcementFromTiebackOrGeoElements(stage,
+                new SliceProperties(10, 11, 8, 0, 10, 9, 0, 0, null), nominal, null, null, new List<PointXZ>(), new CriticalSurface(), ref nTieback);
+
+            Assert.Equal(new[] { "T2" }, reinforcements.Select(r => r.AncestorName));
+        }
+
+        [Fact]
         public void CirclesLeavingThroughTheModelSideAreDroppedFromTheSearch()
         {
             // Centre on the left side (0, 14), radii 6 and 7: each circle crosses the ground once, on the crest at
