@@ -100,6 +100,30 @@ namespace ParatiePlus.Tests.SlopeStability
         }
 
         [Fact]
+        public void MorgensternPriceFindsTheLambdaThatBalancesMomentAndForce()
+        {
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE, ShapeFunctionType = ShapeFunctionsTypeEnum.CONSTANT,
+                Constant = new PhysicalPure(1), DeltaSlice = new PhysicalLength(0.5), MaxIterationsNumber = new PhysicalPure(100),
+                X = new PhysicalLength(12), Z = new PhysicalLength(18), MinR = new PhysicalLength(14), MaxR = new PhysicalLength(14), RadiusNumber = new PhysicalPure(1)
+            };
+            var stage = HomogeneousSlope(property);
+            var project = new Project(new ProjectInfo("Slope", "", "")) { ProjectUom = UomSystemEnum.M_KN_S_K };
+            project.DesignSectionList.Add(stage.Parent);
+            var nominal = new DesignAssumption(1) { Name = "Nominal", IsNominal = true, PropertyList = new List<DesignAssumptionProperty>() };
+            CriticalSurface surface = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(property, stage).Single();
+
+            var result = PeldeRo_Formulas.MorgensternPriceAnalysis(26, project, "slope.ppx", stage, surface, null, new List<PointXZ>(), nominal);
+
+            // With a constant interslice function the force balance needs a positive lambda; at lambda 0 only the
+            // moment balance (simplified Bishop) holds. The moment and force FS then agree within the tolerance.
+            Assert.Equal(SlopeStabilityCriticalSurfaceClassification.VALID, result.Classification);
+            Assert.True(result.Lambda.Value.Value > 0, $"lambda {result.Lambda.Value}");
+            Assert.InRange(Math.Abs(result.Achieved_tolerance.Value.Value), 0, property.FsTolerance.Value.Value);
+        }
+
+        [Fact]
         public void GridOfCentersGivesCirclesInsideTheModelThatCutTheGroundLine()
         {
             var property = new SlopeStabilityAnalysisProperty(1, null)
