@@ -86,6 +86,39 @@ namespace ParatiePlus.Tests.SlopeStability
         }
 
         [Fact]
+        public void AVerticalLiveWallLineLoadActsOnTheSliceEndingAtTheWall()
+        {
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                DeltaSlice = new PhysicalLength(0.5),
+                X = new PhysicalLength(12), Z = new PhysicalLength(18), MinR = new PhysicalLength(14), MaxR = new PhysicalLength(14), RadiusNumber = new PhysicalPure(1)
+            };
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), property);
+            // A wall at the crest edge, x = 10, with the ground at 10 on both sides, carrying a live line load of 50 down.
+            stage.TopLine.TopLineParts = new List<TopLinePart>
+            {
+                new TopLinePart(1) { TopLinePartType = TopLinePartTypeEnum.LEFT, Points = new List<PointXZ> { P(0, 10), P(10, 10) } },
+                new TopLinePart(2) { TopLinePartType = TopLinePartTypeEnum.RIGHT, Points = new List<PointXZ> { P(10, 10), P(20, 0), P(40, 0) } },
+            };
+            var wall = new Wall(1) { X = new PhysicalLength(10), WallPlacement = WallPlacementEnum.LEFT };
+            stage.Parent.WallLeft = wall;
+            var load = new WallLineLoad(1) { Wall = wall, Elevation = new PhysicalLength(10), Px = new PhysicalLoad(0), Pz = new PhysicalLoad(50), IsLiveLoad = true };
+            stage.Parent.WallLineLoadList.Add(load);
+            stage.Parent.StageWallLineLoadDependentDataDictionary[load] = new Dictionary<Stage, WallLineLoadStageDependentData> { [stage] = new WallLineLoadStageDependentData { Active = true, Multiplier = new PhysicalPure(1) } };
+            var project = new Project(new ProjectInfo("Clay slope", "", "")) { ProjectUom = UomSystemEnum.M_KN_S_K };
+            project.DesignSectionList.Add(stage.Parent);
+            var nominal = new DesignAssumption(1) { Name = "Nominal", IsNominal = true, PropertyList = new List<DesignAssumptionProperty>() };
+            CriticalSurface surface = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(property, stage).Single();
+            bool geoElements = false;
+            int tiebacks = 0;
+
+            var slices = PeldeRo_Formulas.CreateSlicesDiscretization(project, stage, surface, null, new List<PointXZ>(), nominal, ref geoElements, ref tiebacks);
+
+            var atWall = slices.Single(x => x.X_Final_CS.Value.Value == 10);
+            Assert.Equal(50, atWall.LivePointLoadRight.Value.Value, 6);
+        }
+
+        [Fact]
         public void IntervalSearchDrawsCirclesThroughBothGroundPointsAndDropsThoseAboveTheGround()
         {
             // Left ground points 4 and 6 (crest, z 10), right ground points 22 and 26 (toe, z 0); radii from the
