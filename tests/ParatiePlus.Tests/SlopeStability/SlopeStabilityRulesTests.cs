@@ -86,6 +86,39 @@ namespace ParatiePlus.Tests.SlopeStability
         }
 
         [Fact]
+        public void AVerticalLiveWallLineLoadActsOnTheSliceEndingAtTheWall()
+        {
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                DeltaSlice = new PhysicalLength(0.5),
+                X = new PhysicalLength(12), Z = new PhysicalLength(18), MinR = new PhysicalLength(14), MaxR = new PhysicalLength(14), RadiusNumber = new PhysicalPure(1)
+            };
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), property);
+            // A wall at the crest edge, x = 10, with the ground at 10 on both sides, carrying a live line load of 50 down.
+            stage.TopLine.TopLineParts = new List<TopLinePart>
+            {
+                new TopLinePart(1) { TopLinePartType = TopLinePartTypeEnum.LEFT, Points = new List<PointXZ> { P(0, 10), P(10, 10) } },
+                new TopLinePart(2) { TopLinePartType = TopLinePartTypeEnum.RIGHT, Points = new List<PointXZ> { P(10, 10), P(20, 0), P(40, 0) } },
+            };
+            var wall = new Wall(1) { X = new PhysicalLength(10), WallPlacement = WallPlacementEnum.LEFT };
+            stage.Parent.WallLeft = wall;
+            var load = new WallLineLoad(1) { Wall = wall, Elevation = new PhysicalLength(10), Px = new PhysicalLoad(0), Pz = new PhysicalLoad(50), IsLiveLoad = true };
+            stage.Parent.WallLineLoadList.Add(load);
+            stage.Parent.StageWallLineLoadDependentDataDictionary[load] = new Dictionary<Stage, WallLineLoadStageDependentData> { [stage] = new WallLineLoadStageDependentData { Active = true, Multiplier = new PhysicalPure(1) } };
+            var project = new Project(new ProjectInfo("Clay slope", "", "")) { ProjectUom = UomSystemEnum.M_KN_S_K };
+            project.DesignSectionList.Add(stage.Parent);
+            var nominal = new DesignAssumption(1) { Name = "Nominal", IsNominal = true, PropertyList = new List<DesignAssumptionProperty>() };
+            CriticalSurface surface = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(property, stage).Single();
+            bool geoElements = false;
+            int tiebacks = 0;
+
+            var slices = PeldeRo_Formulas.CreateSlicesDiscretization(project, stage, surface, null, new List<PointXZ>(), nominal, ref geoElements, ref tiebacks);
+
+            var atWall = slices.Single(x => x.X_Final_CS.Value.Value == 10);
+            Assert.Equal(50, atWall.LivePointLoadRight.Value.Value, 6);
+        }
+
+        [Fact]
         public void IntervalSearchDrawsCirclesThroughBothGroundPointsAndDropsThoseAboveTheGround()
         {
             // Left ground points 4 and 6 (crest, z 10), right ground points 22 and 26 (toe, z 0); radii from the
@@ -124,6 +157,58 @@ namespace ParatiePlus.Tests.SlopeStability
                 Assert.Equal(expected[i].L, s.StartPoint.X.Value.Value, 6);
                 Assert.Equal(expected[i].Rt, s.EndPoint.X.Value.Value, 6);
             }
+        }
+
+        [Fact]
+        public void APolylineSurfaceIsCutAtEachWaterCrossingAlsoPastAFlatStretch()
+        {
+            // Water at 6; surface (2,10)-(4,2)-(6,2)-(8,10) on the crest: the water crosses it at x = 3 and,
+            // past the flat stretch at z 2, at x = 7. Both slices holding a crossing are split there.
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), new SlopeStabilityAnalysisProperty(1, null));
+            stage.Water.WaterLineParts[0].Elevation = new PhysicalLength(6);
+            var surface = new CriticalSurface { GenericCriticalSurface = new List<PointXZ> { P(2, 10), P(4, 2), P(6, 2), P(8, 10) } };
+            var slices = new List<SliceProperties>
+            {
+                new SliceProperties(2, 4, 10, 2, 10, 10, 0, 0, null),
+                new SliceProperties(4, 6, 2, 2, 10, 10, 0, 0, null),
+                new SliceProperties(6, 8, 2, 10, 10, 10, 0, 0, null),
+            };
+
+            var result = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CreateUltimateSlicesList(stage, surface, slices, stage.Parent.Stratigraphy, stage.TopLine, new List<PointXZ>());
+
+            Assert.Equal(new[] { 2.0, 3, 4, 6, 7 }, result.Select(s => s.X_Initial_CS.Value.Value));
+            Assert.Equal(6, result[4].Z_Initial_CS.Value.Value, 9);
+        }
+
+        [Fact]
+        public void ATiebackBelowTheZcutListedFirstLeavesTheTiebacksAboveTheCutActing()
+        {
+            // Horizontal tiebacks from the slope face: T1 at z 2, under the cut at 4, listed first; T2 at z 6 above it.
+            // The slice base (10,8)-(11,0) crosses both; only T2 reinforces it.
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), new SlopeStabilityAnalysisProperty(1, null));
+            var section = stage.Parent;
+            section.DesignProperty = new DesignProperty { Xsi_a3 = 1, TiebackSafetyFactor = 1, gammaS = 1 };
+            section.AnalysisProperty = new AnalysisProperty();
+            section.AnalysisProperty.StageAnalysisPropertyDependentData[stage] = new AnalysisPropertyStageDependentData { Zcut = new Zcut { Active = true, Quota = new PhysicalLength(4) } };
+            foreach (var (name, x, z) in new[] { ("T1", 18.0, 2.0), ("T2", 14.0, 6.0) })
+            {
+                var tieback = new TieBack(section.StructuralElementList.Count + 1)
+                {
+                    Name = name, X = new PhysicalLength(x), Z = new PhysicalLength(z), Angle = new PhysicalAngle(0), HorizontalSpacing = new PhysicalLength(2),
+                    FreeLength = new PhysicalLength(5), BondLength = new PhysicalLength(8), CustomVerificationParameters = true,
+                    DrillingDiameter = new PhysicalLength(0.15), AlfaCoefficient = new PhysicalPure(1.2), Qskin = new PhysicalPressure(150),
+                    Section = new TieBackSection { StrandArea = new PhysicalArea(0.0014), StrandRebarMaterial = new SteelRebarMaterial { Strength = new PhysicalPressure(1.86e6) } }
+                };
+                section.StructuralElementList.Add(tieback);
+                section.StageTieBackDependentDataDictionary[tieback] = new Dictionary<Stage, TieBackStageDependentData> { [stage] = new TieBackStageDependentData { Active = true } };
+            }
+            var nominal = new DesignAssumption(1) { Name = "Nominal", IsNominal = true, PropertyList = new List<DesignAssumptionProperty>() };
+            int nTieback = 0;
+
+            var reinforcements = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CalculateReinforcementFromTiebackOrGeoElements(stage,
+                new SliceProperties(10, 11, 8, 0, 10, 9, 0, 0, null), nominal, null, null, new List<PointXZ>(), new CriticalSurface(), ref nTieback);
+
+            Assert.Equal(new[] { "T2" }, reinforcements.Select(r => r.AncestorName));
         }
 
         [Fact]

@@ -100,6 +100,30 @@ namespace ParatiePlus.Tests.SlopeStability
         }
 
         [Fact]
+        public void MorgensternPriceFindsTheLambdaThatBalancesMomentAndForce()
+        {
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                SlopeStabilityMethod = SlopeStabilityMethodTypeEnum.MORGENSTERN_PRICE, ShapeFunctionType = ShapeFunctionsTypeEnum.CONSTANT,
+                Constant = new PhysicalPure(1), DeltaSlice = new PhysicalLength(0.5), MaxIterationsNumber = new PhysicalPure(100),
+                X = new PhysicalLength(12), Z = new PhysicalLength(18), MinR = new PhysicalLength(14), MaxR = new PhysicalLength(14), RadiusNumber = new PhysicalPure(1)
+            };
+            var stage = HomogeneousSlope(property);
+            var project = new Project(new ProjectInfo("Slope", "", "")) { ProjectUom = UomSystemEnum.M_KN_S_K };
+            project.DesignSectionList.Add(stage.Parent);
+            var nominal = new DesignAssumption(1) { Name = "Nominal", IsNominal = true, PropertyList = new List<DesignAssumptionProperty>() };
+            CriticalSurface surface = SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(property, stage).Single();
+
+            var result = PeldeRo_Formulas.MorgensternPriceAnalysis(26, project, "slope.ppx", stage, surface, null, new List<PointXZ>(), nominal);
+
+            // With a constant interslice function the force balance needs a positive lambda; at lambda 0 only the
+            // moment balance (simplified Bishop) holds. The moment and force FS then agree within the tolerance.
+            Assert.Equal(SlopeStabilityCriticalSurfaceClassification.VALID, result.Classification);
+            Assert.True(result.Lambda.Value.Value > 0, $"lambda {result.Lambda.Value}");
+            Assert.InRange(Math.Abs(result.Achieved_tolerance.Value.Value), 0, property.FsTolerance.Value.Value);
+        }
+
+        [Fact]
         public void GridOfCentersGivesCirclesInsideTheModelThatCutTheGroundLine()
         {
             var property = new SlopeStabilityAnalysisProperty(1, null)
@@ -122,6 +146,22 @@ namespace ParatiePlus.Tests.SlopeStability
                     .Select(x => Ground(x) - (zc - Math.Sqrt(Math.Max(r * r - (x - xc) * (x - xc), 0)))).ToList();
                 Assert.True(depth.Max() > 0 && depth.Min() < 0, $"circle ({xc}, {zc}) R {r} does not cut the ground line");
             }
+        }
+
+        [Fact]
+        public void OffsetGroundLineCollapsesTrailingPointsOntoItsEnd()
+        {
+            // Mound (0,0)-(3,3)-(4,6)-(5,5): its end lies on the line of the first slope, so the 3 m offset of that slope
+            // meets the end's offset point and every point after the start collapses onto it.
+            var mound = new TopLinePart(1) { Points = new List<PointXZ> { P(0, 0), P(3, 3), P(4, 6), P(5, 5) } };
+
+            List<PointXZ> offset = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CalculateTopLineOffsetPoints(new List<PointXZ>(), new List<TopLinePart> { mound }, 3);
+
+            double d = 3 * Math.Sqrt(2);
+            Assert.Equal(2, offset.Count);
+            Assert.Equal(-d, offset[0].Z.Value.Value, 6);
+            Assert.Equal(5, offset[1].X.Value.Value, 6);
+            Assert.Equal(5 - d, offset[1].Z.Value.Value, 6);
         }
     }
 }
