@@ -559,13 +559,11 @@ namespace QuaveVia.PeldeRo_Utility
 
                 // The first pass keeps the highest on-segment crossing as the reference that the
                 // second pass compares against.
-                if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2,
-                        FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00)) &&
-                    (!hasReference ||
-                     FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00).Z.Value.Value >
-                     maxZPoint.Z.Value.Value))
+                res = FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00);
+                if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2, res) &&
+                    (!hasReference || res.Z.Value.Value > maxZPoint.Z.Value.Value))
                 {
-                    maxZPoint = FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00);
+                    maxZPoint = res;
                     hasReference = true;
                 }
             }
@@ -672,13 +670,11 @@ namespace QuaveVia.PeldeRo_Utility
                     Point2 = layer.Points[0];
                 }
 
-                if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2,
-                        FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00)) &&
-                    (!hasReference ||
-                     FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00).Z.Value.Value <
-                     maxZPoint.Z.Value.Value))
+                res = FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00);
+                if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2, res) &&
+                    (!hasReference || res.Z.Value.Value < maxZPoint.Z.Value.Value))
                 {
-                    maxZPoint = FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00);
+                    maxZPoint = res;
                     hasReference = true;
                 }
             }
