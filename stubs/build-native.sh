@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds the C stand-ins of the native DLLs: every stubs/<name>/<name>.c becomes the shared object
-# stubs/bin/native/<name>.dll, the exact name the DllImport gives (.NET on Linux loads that name). The build of 004
+# stubs/bin/native/<name>.dll, the exact name the DllImport gives (.NET on Linux loads that name). The build of ParatiePlus
 # copies them beside its output, and so beside the tests'. Installs Debian's gcc when it is missing.
 # On Windows (x64, MinGW-w64): gcc -shared -O2 -o stubs\bin\native\<name>.dll stubs\<name>\<name>.c
 set -euo pipefail

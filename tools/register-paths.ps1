@@ -1,12 +1,12 @@
 # Writes the machine registry values the program reads at its start (ApplicationService, and CaverEngine for
 # TemporaryBaseFolder) under HKLM\SOFTWARE\ParatiePlus\26: the install, data and default configuration folders
-# are the build output of part 004, the four engine paths the folder of the stand-ins of the external programs.
+# are the build output of ParatiePlus, the four engine paths the folder of the stand-ins of the external programs.
 # Run it once after the build, from an administrator PowerShell:
 #   powershell -ExecutionPolicy Bypass -File tools\register-paths.ps1 [-Configuration Release]
 param([string]$Configuration = "Debug")
 
 $root = Split-Path -Parent $PSScriptRoot
-$output = Join-Path $root "004_ParatiePlus\bin\$Configuration\net10.0-windows"
+$output = Join-Path $root "ParatiePlus\bin\$Configuration\net10.0-windows"
 $engines = Join-Path $root "stubs\bin\engines"
 $values = [ordered]@{
     InstallDir            = $output

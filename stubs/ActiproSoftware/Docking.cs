@@ -1,5 +1,5 @@
 // Stand-in for ActiproSoftware's WPF Docking: a dock site that hosts tool and document windows as tabs
-// and raises the opening/closing/activated events 004 handles; only the members 004 uses.
+// and raises the opening/closing/activated events ParatiePlus handles; only the members ParatiePlus uses.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,5 @@
 // Stand-in for ActiproSoftware's ScrollChrome: the chrome element drawn on the controls' scroll bars,
-// which 004 only recognizes in hit tests.
+// which ParatiePlus only recognizes in hit tests.
 using System.Windows;
 
 namespace ActiproSoftware.Windows.Controls.Primitives

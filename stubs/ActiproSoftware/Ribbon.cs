@@ -1,5 +1,5 @@
 // Stand-in for ActiproSoftware's WPF Ribbon: plain WPF controls that show the ribbon's tabs, groups and buttons
-// and raise their Click/Command; only the members 004 uses.
+// and raise their Click/Command; only the members ParatiePlus uses.
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;

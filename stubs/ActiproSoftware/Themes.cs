@@ -1,5 +1,5 @@
 // Stand-in for ActiproSoftware's WPF theme manager: theme catalogs of resource dictionaries, merged into the
-// application's resources for the current theme; only the members 004 uses.
+// application's resources for the current theme; only the members ParatiePlus uses.
 using System;
 using System.Collections.Generic;
 using System.Linq;

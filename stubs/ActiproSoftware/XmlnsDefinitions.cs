@@ -1,4 +1,4 @@
-// Stand-in for ActiproSoftware's WPF controls: maps the XAML namespaces that 004's XAML uses to the stand-in CLR namespaces.
+// Stand-in for ActiproSoftware's WPF controls: maps the XAML namespaces that ParatiePlus's XAML uses to the stand-in CLR namespaces.
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/ribbon", "ActiproSoftware.Windows.Controls.Ribbon")]

@@ -1,4 +1,4 @@
-/* Stand-in for FortranSubs.dll, the native routines of 003 ParatieSlabResultService and 004 ThrustCoeffViewModel.
+/* Stand-in for FortranSubs.dll, the native routines of ParatieSlabResultService and ThrustCoeffViewModel.
    EFWINK is the real work: the internal forces of a beam on a Winkler foundation loaded at its two ends, by the
    closed-form solution. WBUTEE, BSOUBRA and KPG_MIN stand in for the maker's Caquot-Kerisel tables and for the
    mechanism searches of Soubra and of Chen-Liu, which are not here: WBUTEE gives Coulomb's passive coefficient and

@@ -1,5 +1,5 @@
 // Stand-in for GuiLabs.Undo: an undo/redo stack of actions (record = execute and push; undo and redo move
-// an action between the two stacks); only the members 004 uses.
+// an action between the two stacks); only the members ParatiePlus uses.
 using System.Collections.Generic;
 
 namespace GuiLabs.Undo

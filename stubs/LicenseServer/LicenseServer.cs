@@ -1,4 +1,4 @@
-// Stand-in for the licence server that SyteNex (013) calls: a small local HTTP server on this machine
+// Stand-in for the licence server that SyteNex calls: a small local HTTP server on this machine
 // that answers every call of the client (login, password reset, token check, licence resolve/check/release)
 // and always refuses: it issues no token and grants no licence. It is not the product's server.
 using System;

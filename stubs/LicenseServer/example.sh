@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Example (issue 9): opens SyteNex's licence manager (013) under Mono against the licence server stand-in,
+# Example: opens SyteNex's licence manager under Mono against the licence server stand-in,
 # which refuses every login and licence: Login -> any mail and password -> "Credenziali errate".
 # With a DISPLAY the window opens there and the example ends when it is closed (Ok); without one it runs
 # on an Xvfb display for EXAMPLE_SECONDS (default 10) and, with SCREENSHOT=file.png, saves a picture of it.

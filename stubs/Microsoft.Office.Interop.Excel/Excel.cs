@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Office.Interop.Excel: the members 004 calls, handing on to ClosedXML (workbooks are
+// Stand-in for Microsoft.Office.Interop.Excel: the members ParatiePlus calls, handing on to ClosedXML (workbooks are
 // written as .xlsx content, whatever the file name); a visible application handed to the user opens its
 // workbooks in the program the system associates with .xlsx files.
 using System.Collections.Generic;
@@ -180,13 +180,13 @@ namespace Microsoft.Office.Interop.Excel
             set => range.Value = XLCellValue.FromObject(value);
         }
 
-        /// <summary>The text of the range's first cell (004 sets texts only).</summary>
+        /// <summary>The text of the range's first cell (ParatiePlus sets texts only).</summary>
         public object FormulaR1C1
         {
             set => range.FirstCell().Value = value?.ToString();
         }
 
-        /// <summary>Left and right as named; any other value (004 also sets 3) centres.</summary>
+        /// <summary>Left and right as named; any other value (ParatiePlus also sets 3) centres.</summary>
         public object HorizontalAlignment
         {
             set => XlStyle.Alignment.Horizontal = value is XlHAlign.xlHAlignLeft ? XLAlignmentHorizontalValues.Left

@@ -1,4 +1,4 @@
-// Stand-in for Pmain.exe, the solver of the wall analysis (003 ParatieAnalysisEngine, 004's seismic pushover), which is
+// Stand-in for Pmain.exe, the solver of the wall analysis (ParatieAnalysisEngine, ParatiePlus's seismic pushover), which is
 // not on these machines. A plain program that computes nothing of the analysis. Started in the job folder as
 // "Pmain ParatiePlus <password> > tempjb1" (no shell: ">" and the file name arrive as arguments, and its messages go to
 // that file; the password is not read), it reads the wgen stand-in's ParatiePlus.inp and writes ParatiePlus.dtb (the

@@ -1,4 +1,4 @@
-// Stand-in for Xceed.Wpf.Toolkit: ColorItem and MessageBox, the members 004 calls.
+// Stand-in for Xceed.Wpf.Toolkit: ColorItem and MessageBox, the members ParatiePlus calls.
 using System.Windows;
 using System.Windows.Media;
 

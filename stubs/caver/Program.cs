@@ -1,4 +1,4 @@
-// Stand-in for caver.exe, the verification program of reinforced concrete sections that 008's CaverEngine starts
+// Stand-in for caver.exe, the verification program of reinforced concrete sections that VerificationModule's CaverEngine starts
 // in the job folder as "caver cvr -b 128 <password>". It is a plain stand-in and computes nothing of the
 // verification: it reads the input file (cvr.cin) and the action file that it names, and writes tapxml, domxml and
 // the report file named by "este" (cvr.ces) with the checks, elements, sections, load cases and domains of that

@@ -1,4 +1,4 @@
-/* Stand-in for m016.dll (004 LicenseService): the program never runs in demo mode, whatever the setting, file or
+/* Stand-in for m016.dll (ParatiePlus's LicenseService): the program never runs in demo mode, whatever the setting, file or
    date. */
 #include "StandIn.h"
 

@@ -1,4 +1,4 @@
-/* Stand-in for mlpolimipiles.dll (015 QuaveVia): the pile-mechanism solver's runtime, which the stand-in of
+/* Stand-in for mlpolimipiles.dll (QuaveVia): the pile-mechanism solver's runtime, which the stand-in of
    polimipiles.dll does not need; its release does nothing. Declared, never called. */
 #include "StandIn.h"
 

@@ -1,5 +1,5 @@
 // Stand-in for netDxf: reads an ASCII DXF file's layers, blocks, lines and lightweight polylines (the
-// entities 004's DXF imports read); only the types and members 004 uses.
+// entities ParatiePlus's DXF imports read); only the types and members ParatiePlus uses.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

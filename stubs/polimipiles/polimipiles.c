@@ -1,4 +1,4 @@
-/* Stand-in for polimipiles.dll (015 QuaveVia, cdecl), the solver of the failure mechanisms of a pile crossing a
+/* Stand-in for polimipiles.dll (QuaveVia, cdecl), the solver of the failure mechanisms of a pile crossing a
    slip surface, which is not here. It computes no mechanism: no warning code, zero resistance (acting at the
    slip surface's elevation), no anchor force, no plastic hinge, zero shear, moment and soil reaction along the
    pile, an empty mechanism text. */

@@ -1,7 +1,7 @@
-// Stand-in for ppara.exe, the post-processor of the wall analysis (003 ParatieAnalysisEngine), which is not on these
+// Stand-in for ppara.exe, the post-processor of the wall analysis (ParatieAnalysisEngine), which is not on these
 // machines. A plain program that computes nothing of the analysis. Started in the job folder as "ppara ParatiePlus
 // export", it reads the Pmain stand-in's ParatiePlus.dtb and writes ParatiePlus.results.xml and ParatiePlus.jou.xml in the
-// layout that 003's Postpara and Journal classes read: for each step the nodes of each wall (keyword 1), of each soil
+// layout that ParatieAnalysis's Postpara and Journal classes read: for each step the nodes of each wall (keyword 1), of each soil
 // side (15) and of each beam and combined wall active in it (12, 19); over all steps the thrusts of each soil side (501)
 // and the forces of each support in the steps where it is active (wire 16, cela 17, elpl 13, trus 11, slab 18, cslip 20);
 // one journal entry per step with Pmain's outcome. Every value only the solver computes is zero.

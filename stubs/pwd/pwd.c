@@ -1,5 +1,5 @@
-/* Stand-in for pwd.dll, the licence key and solver password of the program (004 LicenseService; GETPW for 003,
-   004, 008 and 016). The key is not here, so it always refuses: every module check ends in a refusal text that
+/* Stand-in for pwd.dll, the licence key and solver password of the program (ParatiePlus's LicenseService; GETPW for ParatieAnalysis,
+   ParatiePlus, VerificationModule and seep). The key is not here, so it always refuses: every module check ends in a refusal text that
    LicenseService reads as "not licensed", there is no network key and no VSP module, and the solver password is
    empty. No argument, setting, file or date changes that. The setters keep what they are given; nothing reads it. */
 #include <stdio.h>

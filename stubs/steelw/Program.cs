@@ -1,4 +1,4 @@
-// Stand-in for steelw.exe, the verification program of steel elements that 008's SteelworldEngine starts in the
+// Stand-in for steelw.exe, the verification program of steel elements that VerificationModule's SteelworldEngine starts in the
 // job folder as "steelw stwdl <password>". It is a plain stand-in and computes nothing of the verification: it
 // reads the input file (stwdl.stw) and the action file that it names, and writes the XML and report files named by
 // its CHECK command (stwdl.xml, stwdl.ext) with the elements, load cases and stations of that input. Every ratio

@@ -1,4 +1,4 @@
-/* Stand-in for the mesher tmesh.dll, which is not here. 016's Mesh.seepage hands it the boundary of one zone (its
+/* Stand-in for the mesher tmesh.dll, which is not here. seep's Mesh.seepage hands it the boundary of one zone (its
    outline and holes as one chain of vertex indexes, each loop closed by repeating its first index) and reads back the
    nodes and elements. It is a plain triangulation that covers the zone: each hole is joined to the outline by a
    bridge to the nearest vertex it sees, and the polygon so made is cut by ear clipping into triangles on its own

@@ -1,4 +1,4 @@
-// Stand-in for wgen.exe, the pre-processor of the wall analysis (003 ParatieAnalysisEngine, 004's seismic pushover),
+// Stand-in for wgen.exe, the pre-processor of the wall analysis (ParatieAnalysisEngine, ParatiePlus's seismic pushover),
 // which is not on these machines. A plain program that computes nothing of the analysis. Started in the job folder as
 // "wgen ParatiePlus kbd < ParatiePlus.d" (no shell: "<" and the deck's name arrive as arguments), it reads the walls,
 // nodes, elements and steps of the deck and writes the solution-phase input ParatiePlus.inp that the Pmain stand-in

@@ -1,8 +1,8 @@
-// Stand-in for the seepage solver xfinest.exe, which is not here. 016's Mesh.seepage starts it beside seep.dll as
+// Stand-in for the seepage solver xfinest.exe, which is not here. seep's Mesh.seepage starts it beside seep.dll as
 // "xfinest seepage PWD=<password>" in the job folder. It computes nothing of the seepage: it reads the nodes and the
 // elements of <job>.inp and writes them to <job>.fls, the file the stand-in xgraph.dll reads, with every solved value
 // (total pressure, excess pressure, nodal flow) zero and no isocurves or flow arrows. When it can't read the input it
-// writes the reason to <job>.jou instead, which 016 shows. The password is not read.
+// writes the reason to <job>.jou instead, which seep shows. The password is not read.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

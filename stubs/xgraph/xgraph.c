@@ -4,7 +4,7 @@
    stand-in solver solves nothing, so those values are zero and there are no isocurves or arrows. The element
    searches (a well point's element, a pressure at a point or along a line) are done for real on the mesh they are
    given: linear shape functions, quadratic on a triangle with midside nodes. An error is written to
-   xgraph_dll_error.txt in the current folder, where 016 looks for it. */
+   xgraph_dll_error.txt in the current folder, where seep looks for it. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>

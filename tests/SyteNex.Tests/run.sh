@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Tests of the licence manager SyteNex (013), issue 9: builds them for net48 and runs them under Mono
+# Tests of the licence manager SyteNex: builds them for net48 and runs them under Mono
 # (WinForms through libgdiplus, on an Xvfb display; Mono emulates the registry in ~/.mono/registry),
 # against the refusing licence server stand-in (stubs/LicenseServer). Installs what is missing first.
 # Exits non-zero when the build or a test fails.

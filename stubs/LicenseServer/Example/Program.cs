@@ -1,4 +1,4 @@
-// Example (issue 9): opens the licence manager of SyteNex (013) the way the COM server (011) does with
+// Example: opens the licence manager of SyteNex the way the COM server (Contract) does with
 // modules == -1, under Mono, against the licence server stand-in (../LicenseServer.cs), which refuses
 // every login and licence. Run it with ../example.sh.
 using System;

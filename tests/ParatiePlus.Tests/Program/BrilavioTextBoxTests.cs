@@ -23,7 +23,7 @@ namespace ParatiePlus.Tests.Program
         public void TheInnerTextShowsThePhysicalBaseAndATypedTextComesBackAsANewQuantity()
         {
             XNamespace wpf = "http://schemas.microsoft.com/winfx/2006/xaml/presentation", x = "http://schemas.microsoft.com/winfx/2006/xaml";
-            var xaml = XDocument.Load(Path.Combine(Path.GetDirectoryName(Here())!, "../../../004_ParatiePlus/src/UI/Component/View/BrilavioTextBox.xaml"));
+            var xaml = XDocument.Load(Path.Combine(Path.GetDirectoryName(Here())!, "../../../ParatiePlus/src/UI/Component/View/BrilavioTextBox.xaml"));
             var text = (string)xaml.Descendants(wpf + "TextBox").Single(e => (string?)e.Attribute(x + "Name") == "contentTxtBox").Attribute("Text")!;
             Assert.StartsWith("{Binding PhysicalBase, ElementName=root,", text);
             var key = Regex.Match(text, @"StaticResource (\w+)").Groups[1].Value;

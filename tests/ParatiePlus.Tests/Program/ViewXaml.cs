@@ -8,7 +8,7 @@ using System.Xml.Linq;
 namespace ParatiePlus.Tests.Program
 {
     /// <summary>
-    /// WPF windows cannot be created here, so the view tests read a view's XAML (under 004_ParatiePlus/src) instead.
+    /// WPF windows cannot be created here, so the view tests read a view's XAML (under ParatiePlus/src) instead.
     /// </summary>
     internal static class ViewXaml
     {
@@ -16,7 +16,7 @@ namespace ParatiePlus.Tests.Program
         public static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
 
         public static XDocument Load(string pathUnderSrc, [CallerFilePath] string here = "")
-            => XDocument.Load(Path.Combine(Path.GetDirectoryName(here)!, "../../../004_ParatiePlus/src", pathUnderSrc));
+            => XDocument.Load(Path.Combine(Path.GetDirectoryName(here)!, "../../../ParatiePlus/src", pathUnderSrc));
 
         /// <summary>The element whose x:Name is <paramref name="name"/>.</summary>
         public static XElement Named(this XContainer xaml, string name)

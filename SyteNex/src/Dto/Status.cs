@@ -1,7 +1,7 @@
 namespace SyteNex.Dto;
 
 /// <summary>
-/// Error follows the authorization outcomes at value 4. DllServer (011) returns the value to its
+/// Error follows the authorization outcomes at value 4. DllServer (Contract) returns the value to its
 /// native caller, so the members added after Error keep every declared value.
 /// </summary>
 public enum Status
