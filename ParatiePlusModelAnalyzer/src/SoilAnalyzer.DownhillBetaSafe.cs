@@ -189,7 +189,7 @@ namespace ParatiePlusModelAnalyzer
         /// This is the intercept q of z = m x + q through the point. Example: point (2, 5) and m =
         /// 1.5 give q = 2.
         /// </summary>
-        public static double TermNoto(PointXZ point, double coeff) => ((double)point.Z.Value) - ((double)coeff) * ((double)point.X.Value);
+        public static double TermNoto(PointXZ point, double coeff) => ((double)point.Z.Value) - coeff * ((double)point.X.Value);
         /// <summary>
         /// This interpolates along the line through both points and also extrapolates outside them.
         /// Points with equal X make the slope non-finite, so the result is not a usable height.
