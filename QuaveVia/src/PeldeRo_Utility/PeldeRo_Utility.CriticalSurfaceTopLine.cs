@@ -650,8 +650,7 @@ namespace QuaveVia.PeldeRo_Utility
                 throw new NotSupportedException("GetZMinOnCircleByX called with invalid X value");
             }
 
-            double z = zc - Sqrt(r * r - xDiff * xDiff);
-            return z;
+            return zc - Sqrt(r * r - xDiff * xDiff);
         }
 
         public static double GetZOnGenericSurfaceByX(List<PointXZ> genericSurface, double x)

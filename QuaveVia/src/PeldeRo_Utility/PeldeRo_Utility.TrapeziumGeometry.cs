@@ -180,8 +180,7 @@ namespace QuaveVia.PeldeRo_Utility
             var left_height =  (Math.Abs(z_left_min - z_left_max));
             var right_height = (Math.Abs(z_right_min - z_right_max));
             var base_ = (Math.Abs(x_right - x_left));
-            double area = ((left_height + right_height) * base_) / 2;
-            return area;
+            return ((left_height + right_height) * base_) / 2;
         }
 
         /// <summary>
