@@ -363,8 +363,7 @@ public static partial class SoilAnalyzer {
             resultEffectiveAdhesion = DesignAssumptionUtils.ApplyDesignAssumptionToEffectiveCohesion(resultEffectiveAdhesion, designAssumption);
         }
 
-        Tuple<double, double> result = new Tuple<double, double>(resultEffectiveCohesion, resultEffectiveAdhesion);
-        return result;
+        return new Tuple<double, double>(resultEffectiveCohesion, resultEffectiveAdhesion);
     }
 
     /// <summary>
