@@ -16,8 +16,7 @@ namespace ParatiePlusModelChecker
 		/// </summary>
 		private static List<ModelCheckIssue> CheckForWallProperties(Wall wall, Project project)
 		{
-			List<ModelCheckIssue> issues = new List<ModelCheckIssue>();
-			return issues;
+			return new List<ModelCheckIssue>();
 		}
 
 		/// <summary>
