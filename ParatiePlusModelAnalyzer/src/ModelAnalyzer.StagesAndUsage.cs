@@ -548,7 +548,7 @@ namespace ParatiePlusModelAnalyzer
         public static readonly double ToleranceForClipper2inMeter = Math.Pow(10, -PrecisionForClipper2inMeter);
 
         // the global value of preccion in UOM setted 
-        public static int PrecisionForClipper2 = 8;
+        public static int PrecisionForClipper2 = PrecisionForClipper2inMeter;
         /// <summary>
         /// Starts at the metre value and is overwritten only by SetPrecisionForClipper2. Code that
         /// reads it before that call sees 1e-8.
