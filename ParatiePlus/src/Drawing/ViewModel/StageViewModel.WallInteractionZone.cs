@@ -580,12 +580,12 @@ namespace ParatiePlus.Drawing.ViewModel {
             design.StructuralElementList.ToList().ForEach(e => {
                 if (e is WallElement element) {
                     if (element.Wall.WallPlacement == WallPlacementEnum.LEFT) {
-                        leftMinZ = (double)element.ZMin.Value.Value;
+                        leftMinZ = element.ZMin.Value.Value;
                         return;
                     }
 
                     if (element.Wall.WallPlacement == WallPlacementEnum.RIGHT) {
-                        rightMinZ = (double)element.ZMin.Value.Value;
+                        rightMinZ = element.ZMin.Value.Value;
                     }
                 }
             });
