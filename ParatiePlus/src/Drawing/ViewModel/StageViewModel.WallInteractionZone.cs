@@ -360,7 +360,7 @@ namespace ParatiePlus.Drawing.ViewModel {
             }
         }
         
-        private void DrawWallInteractionZone_REAL() {
+        private void DrawWallInteractionZone() {
             DesignSection designSection = Stage?.Parent;
 
             if (WallInteractionCanvas == null) {
@@ -716,7 +716,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                     _wallInteractionRedrawRunning = true;
 
                     try {
-                        DrawWallInteractionZone_REAL();
+                        DrawWallInteractionZone();
                     }
                     finally {
                         _wallInteractionRedrawRunning = false;
@@ -728,7 +728,7 @@ namespace ParatiePlus.Drawing.ViewModel {
         /// <summary>
         /// During a drag this redraws synchronously, skipping the dispatcher queue, so the zone
         /// follows the pointer. When interaction is disabled the stale drawing is cleared
-        /// explicitly, because DrawWallInteractionZone_REAL returns before any drawing in that
+        /// explicitly, because DrawWallInteractionZone returns before any drawing in that
         /// case.
         /// </summary>
         private void RefreshWallInteractionDuringDrag() {
@@ -751,7 +751,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                 return;
             }
 
-            DrawWallInteractionZone_REAL();
+            DrawWallInteractionZone();
         }
     }
 }
