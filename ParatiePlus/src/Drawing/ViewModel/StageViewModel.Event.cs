@@ -101,7 +101,7 @@ namespace ParatiePlus.Drawing.ViewModel
         {
             // thisStage is read but never used; the check is made against _stage, not against the
             // stage carried by the event.
-            Stage thisStage = (Stage)e.Target;
+            Stage thisStage = e.Target;
             // All of these handlers only act when this view model's stage is the application's
             // current stage, so the view models of the other stages ignore the same broadcast and
             // do not redraw in the background.

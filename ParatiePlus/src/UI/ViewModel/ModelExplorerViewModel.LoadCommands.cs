@@ -155,7 +155,7 @@ namespace ParatiePlus.UI.ViewModel
                 // The parent node decides whether the structural element belongs to a plain wall
                 // or a combined wall. The ids passed below are the selected item's own id, not the
                 // parent's.
-                ModelExplorerItemViewModel _parentItem = (ModelExplorerItemViewModel)_currItem.Parent;
+                ModelExplorerItemViewModel _parentItem = _currItem.Parent;
                 if (_parentItem != null)
                 {
                     BaseWallElement _selectedWall = null;
