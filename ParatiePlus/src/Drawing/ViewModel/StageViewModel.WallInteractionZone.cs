@@ -360,7 +360,7 @@ namespace ParatiePlus.Drawing.ViewModel {
             }
         }
         
-        private void DrawWallInteractionZone_REAL() {
+        private void DrawWallInteractionZone() {
             DesignSection designSection = Stage?.Parent;
 
             if (WallInteractionCanvas == null) {
@@ -580,12 +580,12 @@ namespace ParatiePlus.Drawing.ViewModel {
             design.StructuralElementList.ToList().ForEach(e => {
                 if (e is WallElement element) {
                     if (element.Wall.WallPlacement == WallPlacementEnum.LEFT) {
-                        leftMinZ = (double)element.ZMin.Value.Value;
+                        leftMinZ = element.ZMin.Value.Value;
                         return;
                     }
 
                     if (element.Wall.WallPlacement == WallPlacementEnum.RIGHT) {
-                        rightMinZ = (double)element.ZMin.Value.Value;
+                        rightMinZ = element.ZMin.Value.Value;
                     }
                 }
             });
@@ -716,7 +716,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                     _wallInteractionRedrawRunning = true;
 
                     try {
-                        DrawWallInteractionZone_REAL();
+                        DrawWallInteractionZone();
                     }
                     finally {
                         _wallInteractionRedrawRunning = false;
@@ -728,7 +728,7 @@ namespace ParatiePlus.Drawing.ViewModel {
         /// <summary>
         /// During a drag this redraws synchronously, skipping the dispatcher queue, so the zone
         /// follows the pointer. When interaction is disabled the stale drawing is cleared
-        /// explicitly, because DrawWallInteractionZone_REAL returns before any drawing in that
+        /// explicitly, because DrawWallInteractionZone returns before any drawing in that
         /// case.
         /// </summary>
         private void RefreshWallInteractionDuringDrag() {
@@ -751,7 +751,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                 return;
             }
 
-            DrawWallInteractionZone_REAL();
+            DrawWallInteractionZone();
         }
     }
 }
