@@ -417,7 +417,7 @@ namespace ParatiePlus.Service.Engine
             {
                 // Exact coordinate equality is used, so points that are merely close do not count
                 // as repeated.
-                if (polygon.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => new n<PointD, int>(y.Key, y.Count())).ToList().Count > 0)
+                if (polygon.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => new CountedElement<PointD, int>(y.Key, y.Count())).ToList().Count > 0)
                 {
                     return true;
                 }
@@ -436,7 +436,7 @@ namespace ParatiePlus.Service.Engine
             
             foreach (var polygon in polygons)
             {
-                List<n<PointD, int>> duplicates = polygon.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => new n<PointD, int>(y.Key, y.Count())).ToList();
+                List<CountedElement<PointD, int>> duplicates = polygon.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => new CountedElement<PointD, int>(y.Key, y.Count())).ToList();
                
                 // if no duplicates no complex polygon, but single
                 if (duplicates.Count == 0)
@@ -716,9 +716,9 @@ namespace ParatiePlus.Service.Engine
         /// <summary>
         /// A polygon vertex and the number of times it occurs in the polygon.
         /// </summary>
-        private class n<TElement, TCounter>
+        private class CountedElement<TElement, TCounter>
         {
-            public n(TElement element, TCounter counter)
+            public CountedElement(TElement element, TCounter counter)
             {
                 Element = element;
                 Counter = counter;
