@@ -182,8 +182,7 @@ namespace ParatiePlus.Service.Engine
         {
             // String.Replace swaps every occurrence of the last path segment. If a folder name
             // contains the same text, that folder is renamed in the result too.
-            var newFileName = dataFilePathName.Replace(dataFilePathName.Split('\\').Last(), fileName);
-            return newFileName;
+            return dataFilePathName.Replace(dataFilePathName.Split('\\').Last(), fileName);
         }
 
         private string GetFishFilePath(Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO, bool fullpathname = false)
