@@ -224,8 +224,8 @@ namespace ParatiePlus.UI.ViewModel
                 // default tab instead.
                 foreach (System.Windows.Controls.TabItem t in view.TabControl_SlopeResults.Items)
                 {
-                    var tntent = t.Header.ToString();
-                    if (tntent.ToLower().Contains("geogri"))
+                    var header = t.Header.ToString();
+                    if (header.ToLower().Contains("geogri"))
                     {
                         view.TabControl_SlopeResults.SelectedItem = t;
                         break;
