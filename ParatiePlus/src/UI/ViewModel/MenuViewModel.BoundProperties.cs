@@ -436,8 +436,7 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         // A surcharge with no wall yet gets one here, so calling this check also
                         // mutates the surcharges it inspects.
-                        Wall ramura = ServiceLocator.SurfaceSurchargeService.SelectCorrectWallforSurcharge(stage, ss);
-                        ss.Wall = ramura;
+                        ss.Wall = ServiceLocator.SurfaceSurchargeService.SelectCorrectWallforSurcharge(stage, ss);
                         // A surcharge that starts past the wall's X is flagged PlaceAnyWay at
                         // assignment time, which exempts it from the side tests below on every
                         // later check.
