@@ -290,7 +290,7 @@ namespace ParatiePlus.Service.Core.Impl
 				DesignSection currentDesignSection = ServiceLocator.ApplicationService.CurrentStage.Parent;
 				DesignAssumption currentDesignAssumption = ServiceLocator.ApplicationService.CurrentDesignAssumption;
 
-				// Issue 923 - Se sono presenti risultati di analisi validi, invalido quei risultati. Per ora viene invalidata la sola sezione corrente.				
+				// Se sono presenti risultati di analisi validi, invalido quei risultati. Per ora viene invalidata la sola sezione corrente.				
 				if (ServiceLocator.AnalysisService.AreValidAnalysisResultsPresent(currentDesignSection, currentDesignAssumption))
 				{
 					ServiceLocator.AnalysisService.InvalidateAnalysisResults(currentDesignSection, true);
@@ -311,10 +311,9 @@ namespace ParatiePlus.Service.Core.Impl
 			// A stage id of -1 is written when no stage is current.
 			ProjectData projectData = new ProjectData(_project.ProjectInfo.Name, _project.ProjectInfo.PreparedBy, _project.ProjectInfo.Description, ServiceLocator.ApplicationService.CurrentStage == null ? -1 : ServiceLocator.ApplicationService.CurrentStage.Id, _project.ProjectInfo.Structure);
 
-			// Issue 874 - I report sono salvati su quest'altro file
+			// I report sono salvati su quest'altro file
 			ReportOptions reportOptions = ServiceLocator.ApplicationService.ReportOptions;
 
-			// Issue 1003
 			List<Tuple<int, int>> indEnvSelection = ServiceLocator.ApplicationService.DesignAssumptionIdAndStageIdForEnvelope;
 
 			XmlViewInfo viewinfo = new XmlViewInfo();
@@ -368,7 +367,6 @@ namespace ParatiePlus.Service.Core.Impl
 					repOptionsSerializer.WriteObject(repOptionsWriter, reportOptions);
 				}
 
-				// Issue 1003
 				if (indEnvSelection != null)
 				{
 					DataContractSerializer envSelectionSerializer = new DataContractSerializer(typeof(List<Tuple<int, int>>));
@@ -400,7 +398,6 @@ namespace ParatiePlus.Service.Core.Impl
 						saveVspMessageBox.Hide();
 
 					}
-					// Issue 1067
 					if (ServiceLocator.FiltrationService.ArePresentResultsInProject())
 					{
 						saveSeepageMessageBox.Show();
@@ -446,7 +443,6 @@ namespace ParatiePlus.Service.Core.Impl
 
 			// Message for zip phase only if slope stability OR
 			// FIltration is present
-			// Issue 1067
 			if (ServiceLocator.SlopeStabilityService.AreResultsPresentInProject() || ServiceLocator.FiltrationService.ArePresentResultsInProject())
 			{
 				assemblingMessageBox.Show();
@@ -484,7 +480,6 @@ namespace ParatiePlus.Service.Core.Impl
 
 			// Hide dialog if slope stability OR
 			// FIltration is present
-			// Issue 1067
 			if (ServiceLocator.SlopeStabilityService.AreResultsPresentInProject() || ServiceLocator.FiltrationService.ArePresentResultsInProject())
 			{
 				assemblingMessageBox.Hide();
