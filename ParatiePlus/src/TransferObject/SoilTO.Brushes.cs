@@ -88,9 +88,7 @@ namespace ParatiePlus.TransferObject
         {
             if (soilLayer != null)
             {
-                var soilBrush = CreateBrush(soilLayer.Soil, graphicOptions, geometryInfo);
-
-                return soilBrush;
+                return CreateBrush(soilLayer.Soil, graphicOptions, geometryInfo);
             }
             return null;
         }
