@@ -464,7 +464,7 @@ namespace ParatiePlus.Service.Core.Impl
 					if (baseStructuralElement is BaseWallElement
 						&& baseStructuralElement.Id == id)
 					{
-						return (DesignSection)designSection;
+						return designSection;
 					}
 				}
 			}
