@@ -163,7 +163,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 // Bounds are inclusive, so an x on a shared vertex matches two segments. The later
                 // segment wins, and both give that vertex's Z.
-                if ((PhysicalLength)x >= (PhysicalLength)pointCurrent.X && (PhysicalLength)x <= (PhysicalLength)pointNext.X)
+                if (x >= pointCurrent.X && x <= pointNext.X)
                 {
                     quota = new PhysicalLength(GeometryUtil.ZOnLine(pointCurrent, pointNext, (double)x));
                 }
