@@ -27,7 +27,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
     /// <summary>
     /// Soil of the current DB record
     /// </summary>
-    private ParatiePlusModel.Model.ModelObject.Soil _lret;
+    private ParatiePlusModel.Model.ModelObject.Soil _dbRecordSoil;
 
     /// <summary>
     /// Current Project
@@ -659,7 +659,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                 // drop-down stays empty.
                 SoilTO = SoilTO.CreateTO(soil);
                 resetBehaviour(SoilTO);
-                _lret = soil;
+                _dbRecordSoil = soil;
                 // The title joins the record's birthdate and source job text as they stand.
                 _view.Title = "DB Record for soil written at :" + soil.Birthdate + " " + soil.SourceJob;
             }
