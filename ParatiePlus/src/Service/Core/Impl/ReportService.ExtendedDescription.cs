@@ -657,7 +657,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             // by reference. Tiebacks are the only kind checked for
                                             // a null wall. For the other kinds a null Wall throws
                                             // in the cast, once the type test has passed.
-                                            if (structural is TieBack ground && ground.Wall is not null && ((BaseModelObject)ground.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is TieBack tieBack && tieBack.Wall is not null && ((BaseModelObject)tieBack.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
                                             {
                                                 if (!tabWallDone)
                                                 {
@@ -666,7 +666,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                 // Each tieback is appended on its own with its own
                                                 // page break. It is written even when the table
                                                 // comes back empty, unlike the grouped kinds below.
-                                                contentText.Append(CreateWireTab(designSection, design, ground as TieBack, ref countTab));
+                                                contentText.Append(CreateWireTab(designSection, design, tieBack as TieBack, ref countTab));
                                                 contentText.Append(CreateBreakPage());
                                             }
                                         }
@@ -689,12 +689,12 @@ namespace ParatiePlus.Service.Core.Impl
                                         // Collection Fixed.
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is FixedSupport sensor && ((BaseModelObject)sensor.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is FixedSupport fixedSupport && ((BaseModelObject)fixedSupport.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
                                             {
                                                 // Fixed supports go through the same table builder
                                                 // as tiebacks, the overload being chosen by the
                                                 // element type.
-                                                string htmlAux2 = CreateWireTab(designSection, design, sensor, ref countTab);
+                                                string htmlAux2 = CreateWireTab(designSection, design, fixedSupport, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -716,9 +716,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Raker strut && ((BaseModelObject)strut.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is Raker raker && ((BaseModelObject)raker.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
                                             {
-                                                string htmlAux2 = CreateELPLTab(designSection, design, strut, ref countTab);
+                                                string htmlAux2 = CreateELPLTab(designSection, design, raker, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -740,9 +740,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Strut truss && ((BaseModelObject)truss.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is Strut strut && ((BaseModelObject)strut.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
                                             {
-                                                string htmlAux2 = CreateTrussTab(designSection, design, truss, ref countTab);
+                                                string htmlAux2 = CreateTrussTab(designSection, design, strut, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -764,9 +764,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Spring sprin && ((BaseModelObject)sprin.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is Spring spring && ((BaseModelObject)spring.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
                                             {
-                                                string htmlAux2 = CreateCelaTab(designSection, design, sprin, ref countTab);
+                                                string htmlAux2 = CreateCelaTab(designSection, design, spring, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -789,9 +789,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is AnnularRing circle && ((BaseModelObject)circle.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is AnnularRing annularRing && ((BaseModelObject)annularRing.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
                                             {
-                                                string htmlAux2 = CreateAnnularRingTab(designSection, design, circle, ref countTab);
+                                                string htmlAux2 = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -836,14 +836,14 @@ namespace ParatiePlus.Service.Core.Impl
                                             // This follows the left-wall block, keyed on
                                             // WallRight. An element tied to neither wall is never
                                             // reported in these sections.
-                                            if (structural is TieBack ground && ground.Wall is not null && ((BaseModelObject)ground.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is TieBack tieBack && tieBack.Wall is not null && ((BaseModelObject)tieBack.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
                                             {
                                                 if (!tabStructuralDone)
                                                 {
                                                     tabStructuralDone = true;
                                                 }
                                                 // structural as TieBack is the same object as
-                                                // ground, already type-checked. The cast cannot
+                                                // tieBack, already type-checked. The cast cannot
                                                 // yield null here.
                                                 contentText.Append(CreateWireTab(designSection, design, structural as TieBack, ref countTab));
                                                 contentText.Append(CreateBreakPage());
@@ -864,9 +864,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         // Collection Fixed.
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is FixedSupport sensor && ((BaseModelObject)sensor.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is FixedSupport fixedSupport && ((BaseModelObject)fixedSupport.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
                                             {
-                                                string htmlAux2 = CreateWireTab(designSection, design, sensor, ref countTab);
+                                                string htmlAux2 = CreateWireTab(designSection, design, fixedSupport, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -888,9 +888,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Raker strut && ((BaseModelObject)strut.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is Raker raker && ((BaseModelObject)raker.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
                                             {
-                                                string htmlAux2 = CreateELPLTab(designSection, design, strut, ref countTab);
+                                                string htmlAux2 = CreateELPLTab(designSection, design, raker, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -912,9 +912,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Strut truss && ((BaseModelObject)truss.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is Strut strut && ((BaseModelObject)strut.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
                                             {
-                                                string htmlAux2 = CreateTrussTab(designSection, design, truss, ref countTab);
+                                                string htmlAux2 = CreateTrussTab(designSection, design, strut, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -936,9 +936,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Spring sprin && ((BaseModelObject)sprin.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is Spring spring && ((BaseModelObject)spring.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
                                             {
-                                                string htmlAux2 = CreateCelaTab(designSection, design, sprin, ref countTab);
+                                                string htmlAux2 = CreateCelaTab(designSection, design, spring, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
@@ -961,9 +961,9 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is AnnularRing circle && ((BaseModelObject)circle.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is AnnularRing annularRing && ((BaseModelObject)annularRing.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
                                             {
-                                                string htmlAux2 = CreateAnnularRingTab(designSection, design, circle, ref countTab);
+                                                string htmlAux2 = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
                                                 if (htmlAux2 != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
