@@ -656,8 +656,8 @@ namespace ParatiePlus.Service.Core.Impl
                                             // Supports are matched to the wall by Id rather than
                                             // by reference. Tiebacks are the only kind checked for
                                             // a null wall. For the other kinds a null Wall throws
-                                            // in the cast, once the type test has passed.
-                                            if (structural is TieBack tieBack && tieBack.Wall is not null && ((BaseModelObject)tieBack.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            // on reading its Id, once the type test has passed.
+                                            if (structural is TieBack tieBack && tieBack.Wall is not null && tieBack.Wall.Id == designSection.WallLeft.Id)
                                             {
                                                 if (!tabWallDone)
                                                 {
@@ -666,7 +666,7 @@ namespace ParatiePlus.Service.Core.Impl
                                                 // Each tieback is appended on its own with its own
                                                 // page break. It is written even when the table
                                                 // comes back empty, unlike the grouped kinds below.
-                                                contentText.Append(CreateWireTab(designSection, design, tieBack as TieBack, ref countTab));
+                                                contentText.Append(CreateWireTab(designSection, design, tieBack, ref countTab));
                                                 contentText.Append(CreateBreakPage());
                                             }
                                         }
@@ -689,7 +689,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         // Collection Fixed.
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is FixedSupport fixedSupport && ((BaseModelObject)fixedSupport.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is FixedSupport fixedSupport && fixedSupport.Wall.Id == designSection.WallLeft.Id)
                                             {
                                                 // Fixed supports go through the same table builder
                                                 // as tiebacks, the overload being chosen by the
@@ -716,7 +716,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Raker raker && ((BaseModelObject)raker.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is Raker raker && raker.Wall.Id == designSection.WallLeft.Id)
                                             {
                                                 string htmlAux2 = CreateELPLTab(designSection, design, raker, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -740,7 +740,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Strut strut && ((BaseModelObject)strut.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is Strut strut && strut.Wall.Id == designSection.WallLeft.Id)
                                             {
                                                 string htmlAux2 = CreateTrussTab(designSection, design, strut, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -764,7 +764,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Spring spring && ((BaseModelObject)spring.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is Spring spring && spring.Wall.Id == designSection.WallLeft.Id)
                                             {
                                                 string htmlAux2 = CreateCelaTab(designSection, design, spring, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -789,7 +789,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is AnnularRing annularRing && ((BaseModelObject)annularRing.Wall).Id == ((BaseModelObject)designSection.WallLeft).Id)
+                                            if (structural is AnnularRing annularRing && annularRing.Wall.Id == designSection.WallLeft.Id)
                                             {
                                                 string htmlAux2 = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -836,7 +836,7 @@ namespace ParatiePlus.Service.Core.Impl
                                             // This follows the left-wall block, keyed on
                                             // WallRight. An element tied to neither wall is never
                                             // reported in these sections.
-                                            if (structural is TieBack tieBack && tieBack.Wall is not null && ((BaseModelObject)tieBack.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is TieBack tieBack && tieBack.Wall is not null && tieBack.Wall.Id == designSection.WallRight.Id)
                                             {
                                                 if (!tabStructuralDone)
                                                 {
@@ -864,7 +864,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         // Collection Fixed.
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is FixedSupport fixedSupport && ((BaseModelObject)fixedSupport.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is FixedSupport fixedSupport && fixedSupport.Wall.Id == designSection.WallRight.Id)
                                             {
                                                 string htmlAux2 = CreateWireTab(designSection, design, fixedSupport, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -888,7 +888,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Raker raker && ((BaseModelObject)raker.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is Raker raker && raker.Wall.Id == designSection.WallRight.Id)
                                             {
                                                 string htmlAux2 = CreateELPLTab(designSection, design, raker, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -912,7 +912,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Strut strut && ((BaseModelObject)strut.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is Strut strut && strut.Wall.Id == designSection.WallRight.Id)
                                             {
                                                 string htmlAux2 = CreateTrussTab(designSection, design, strut, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -936,7 +936,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is Spring spring && ((BaseModelObject)spring.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is Spring spring && spring.Wall.Id == designSection.WallRight.Id)
                                             {
                                                 string htmlAux2 = CreateCelaTab(designSection, design, spring, ref countTab);
                                                 if (htmlAux2 != string.Empty)
@@ -961,7 +961,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         htmlAuxDone = false;
                                         foreach (BaseStructuralElement structural in designSection.StructuralElementList)
                                         {
-                                            if (structural is AnnularRing annularRing && ((BaseModelObject)annularRing.Wall).Id == ((BaseModelObject)designSection.WallRight).Id)
+                                            if (structural is AnnularRing annularRing && annularRing.Wall.Id == designSection.WallRight.Id)
                                             {
                                                 string htmlAux2 = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
                                                 if (htmlAux2 != string.Empty)

@@ -658,7 +658,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             // Multiplier.Value.Value is read without a HasValue
                                             // check whenever the surcharge is active.
-                                            double multiplier = (double)surfaceSurchargeStageDependentData.Multiplier.Value.Value;
+                                            double multiplier = surfaceSurchargeStageDependentData.Multiplier.Value.Value;
 
                                             if (!stageTitle)
                                             {
