@@ -729,8 +729,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             if (force.Value.Value != 0)
             {
-                double remp = ratio * (force.Value.Value / length.Value.Value);
-                return remp;
+                return ratio * (force.Value.Value / length.Value.Value);
             }
             else
                 return ratio;
