@@ -42,29 +42,29 @@ namespace ParatiePlus.Service.Core.Impl
 			// With no design section, only the chapter heading is returned.
 			if (designSection != null)
 			{
-				// num4 counts only active assumptions, and it is the row index into VspTable. The
+				// assumptionRow counts only active assumptions, and it is the row index into VspTable. The
 				// table rows must therefore list the active assumptions in the same order as
 				// DesignAssumptionList, with inactive ones left out.
-				int num4 = -1;
+				int assumptionRow = -1;
 				foreach (ParatiePlusModel.Model.ModelObject.DesignAssumption designAssumption in designSection.DesignAssumptionList)
 				{
 					if (designAssumption.IsActive)
 					{
-						num4++;
-						// An assumption whose section has no stage list adds nothing. num4 has
+						assumptionRow++;
+						// An assumption whose section has no stage list adds nothing. assumptionRow has
 						// already advanced, so the row mapping of later assumptions is kept.
 						if (designSection.StageList != null)
 						{
-							// num5 is the stage position in StageList. It advances for every
+							// stageIndex is the stage position in StageList. It advances for every
 							// stage, ticked or not, so it stays aligned with the table columns.
-							int num5 = -1;
+							int stageIndex = -1;
 							foreach (ParatiePlusModel.Model.ModelObject.Stage stage in designSection.StageList)
 							{
-								num5++;
+								stageIndex++;
 								// Stage columns start at index 1, so column 0 of each row is never
 								// read as a stage flag. The cell must hold a boxed bool, or the
 								// cast throws.
-								if ((bool)reportOptions.VspTable.Rows[num4][num5 + 1])
+								if ((bool)reportOptions.VspTable.Rows[assumptionRow][stageIndex + 1])
 								{
 									// Section 1 draws the slope-stability input conditions of the
 									// stage and then lists its analysis settings as text.
