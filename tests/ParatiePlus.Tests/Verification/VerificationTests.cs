@@ -36,7 +36,7 @@ namespace ParatiePlus.Tests.Verification
             return (ds, stage, da);
         }
 
-        // Read the way 004 reads the engines' XML (VerificationService.ReadCaverResultFile / ReadSteelWorldResultFile).
+        // Read the way ParatiePlus reads the engines' XML (VerificationService.ReadCaverResultFile / ReadSteelWorldResultFile).
         private static T Read<T>(string xml)
         {
             using var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(xml)), new XmlDictionaryReaderQuotas());
