@@ -1,6 +1,6 @@
 using log4net;
 using ParatiePlus.Properties;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 

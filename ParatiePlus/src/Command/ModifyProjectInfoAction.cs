@@ -1,5 +1,5 @@
 using log4net;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel;
 using ParatiePlusModel.Model;

@@ -1,4 +1,4 @@
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 

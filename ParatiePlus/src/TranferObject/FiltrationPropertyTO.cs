@@ -1,6 +1,6 @@
 using ParatiePlusModel.Model.ModelObject;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Represents a filtration property of the model.

@@ -3,7 +3,7 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using System;
 using System.Linq;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Transfer copy of the solver interface settings, used to edit and compare them apart from the

@@ -1,7 +1,7 @@
 using ParatiePlusModel.Model.ModelObject;
 using System.Linq;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Flat transfer copy of a site address plus coordinates; every field is a plain value, so a

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Catalogue of type, maker, model and strength; the Get methods depend on a type being

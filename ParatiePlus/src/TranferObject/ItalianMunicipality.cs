@@ -1,4 +1,4 @@
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     public class ItalianMunicipality
     {

@@ -1,4 +1,4 @@
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Topographic categories T1 to T4, numbered 0 to 3.

@@ -1,4 +1,4 @@
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Custom is the only member that is not a standard use class.

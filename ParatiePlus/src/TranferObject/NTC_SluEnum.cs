@@ -1,4 +1,4 @@
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Seismic limit states, numbered 0 to 3 in the order SLO, SLD, SLV, SLC.

@@ -1,4 +1,4 @@
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Versions of the Italian technical construction code, from oldest to newest.

@@ -1,6 +1,6 @@
 using System.Data.Common;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Seismic parameters picked for one location and limit state; every number defaults to zero

@@ -1,7 +1,7 @@
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Contenitore dafo della tipologia [Progetto].

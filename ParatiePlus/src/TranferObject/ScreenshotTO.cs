@@ -1,7 +1,7 @@
 using ParatiePlusModel.Model;
 using System.Collections.Generic;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// Contenitore dafo della tipologia [Screenshot].

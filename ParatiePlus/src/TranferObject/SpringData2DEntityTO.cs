@@ -4,7 +4,7 @@ using Color = System.Drawing.Color;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
     /// struttura da far corrispondere esattamente a [SpringData2DEntity] e creare una separazione fra oggetti che risiedono nella libreria utente e quelli che risiedono in quella dell'applicazione

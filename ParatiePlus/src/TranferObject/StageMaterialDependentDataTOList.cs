@@ -5,7 +5,7 @@ using ParatiePlusModelAnalyzer;
 using System;
 using System.Collections.Generic;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
 	/// Container di trasporto dati per la lista di [StageMaterialDependentData].

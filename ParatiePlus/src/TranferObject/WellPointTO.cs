@@ -1,7 +1,7 @@
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 
-namespace ParatiePlus.TranferObject
+namespace ParatiePlus.TransferObject
 {
     /// <summary>
 	/// Container tranfer object.

@@ -1,5 +1,4 @@
 using log4net;
-using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

@@ -1,5 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.UI.ViewModel;
 using System;

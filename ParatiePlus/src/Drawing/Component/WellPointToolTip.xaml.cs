@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 
 using ParatiePlusModel.Model;

@@ -1,6 +1,6 @@
 using ParatiePlus.Drawing.DrawingObject;
 using ParatiePlus.Drawing.Util;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -28,7 +28,7 @@ namespace ParatiePlus.Drawing.Figure
         public WellPointPointHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, bool isFreePoint, PointXZ centerP, WellPointTO wellPointTO) : base(geometryInfo, canvas, overlayedInfoCanvas, isFreePoint, centerP)
         {
             WellPointTO = wellPointTO;
-            OriginalWellPointTO = TranferObject.WellPointTO.Clone(wellPointTO);
+            OriginalWellPointTO = TransferObject.WellPointTO.Clone(wellPointTO);
         }
 
         protected override void CreateToolTipBox()
@@ -64,7 +64,7 @@ namespace ParatiePlus.Drawing.Figure
         public WellPointSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PointXZ centerP, double? widthS, double? heightS, WellPointTO wellPointTO) : base(geometryInfo, canvas, overlayedInfoCanvas, centerP, widthS, heightS)
         {
             this.WellPointTO = wellPointTO;
-            OriginalWellPointTO = TranferObject.WellPointTO.Clone(wellPointTO);
+            OriginalWellPointTO = TransferObject.WellPointTO.Clone(wellPointTO);
         }
         /// <summary>
         /// Built from a physical rectangle with optional screen offsets and fixed screen sizes.
@@ -72,7 +72,7 @@ namespace ParatiePlus.Drawing.Figure
         public WellPointSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PhysicalRect rect, double? deltaXScreen, double? deltaYScreen, double? fixedWidthScreen, double? fixedHeightScreen, WellPointTO wellPointTO) : base(geometryInfo, canvas, overlayedInfoCanvas, rect, deltaXScreen, deltaYScreen, fixedWidthScreen, fixedHeightScreen)
         {
             this.WellPointTO = wellPointTO;
-            OriginalWellPointTO = TranferObject.WellPointTO.Clone(wellPointTO);
+            OriginalWellPointTO = TransferObject.WellPointTO.Clone(wellPointTO);
         }
 
         protected override void CreateToolTipBox()

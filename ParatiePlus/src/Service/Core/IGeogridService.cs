@@ -1,4 +1,4 @@
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -1,4 +1,4 @@
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 
 namespace ParatiePlus.Service.Core
 {

@@ -1,4 +1,4 @@
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using System.Collections.Generic;
 
 namespace ParatiePlus.Service.Core;

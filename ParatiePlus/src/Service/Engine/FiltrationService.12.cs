@@ -1,4 +1,3 @@
-using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

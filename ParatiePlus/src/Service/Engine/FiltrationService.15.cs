@@ -5,7 +5,7 @@ using ParatiePlusLocalization;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;

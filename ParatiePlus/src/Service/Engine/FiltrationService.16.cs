@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using FormulasLibrary;
 using log4net;
 using ParatieAnalysis;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OxyPlot.Annotations;
 using CustomExtensions;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
 using ParatiePlusModel.Model;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 
 using ParatiePlusModel;

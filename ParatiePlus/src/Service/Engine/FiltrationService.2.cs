@@ -5,7 +5,7 @@ using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModelAnalyzer;
 using ParatiePlus.Service;
 using ParatiePlus.Service.Engine;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using System;
 using System.Collections.Generic;

@@ -582,7 +582,7 @@ namespace ParatiePlus.Service.Engine
         /// Generate SVG from Clipper
         /// </summary>
         /// <param name="closedPolygons"><see cref="PathsD"/> closedPolygons</param>
-        private void GenerateClipperSVG(PathsD closedPolygons, string fileName, ParatiePlus.TranferObject.Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO)
+        private void GenerateClipperSVG(PathsD closedPolygons, string fileName, ParatiePlus.TransferObject.Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO)
         {
             SvgWriter svg = new SvgWriter(FillRule.EvenOdd, "Verdana", 9, 0xFF000000);
            

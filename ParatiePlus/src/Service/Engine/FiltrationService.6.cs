@@ -7,7 +7,7 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusLocalization;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlusModel;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Globalization;

@@ -1,4 +1,4 @@
-using ParatiePlus.TranferObject.Result;
+using ParatiePlus.TransferObject.Result;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using log4net;
-using ParatiePlus.TranferObject.Result;
+using ParatiePlus.TransferObject.Result;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;

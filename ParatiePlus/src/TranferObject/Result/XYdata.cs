@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using Xceed.Wpf.Toolkit;
 
-namespace ParatiePlus.TranferObject.Result
+namespace ParatiePlus.TransferObject.Result
 {
     public class XYdata
     {

@@ -1,4 +1,4 @@
-namespace ParatiePlus.TranferObject.Result
+namespace ParatiePlus.TransferObject.Result
 {
     /// <summary>
     /// One x/y value pair; both coordinates default to zero.

@@ -8,7 +8,7 @@ using System.Text.Json;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.IO.Compression;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 
 namespace ParatiePlus.UI.View
 {

@@ -1,4 +1,3 @@
-using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using System;

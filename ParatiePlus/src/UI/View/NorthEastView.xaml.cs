@@ -1,4 +1,4 @@
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using Microsoft.Web.WebView2.Core;
 using System;

@@ -5,7 +5,6 @@ using netDxf;
 using ParatiePlus.Drawing.Figure;
 using ParatiePlus.Service.Core;
 using StateEnumSpring = ParatiePlus.Service.Core.Impl.StateEnumSpring;
-using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;

@@ -8,7 +8,7 @@ using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using ParatiePlusModel.Model.ModelObject;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 
 namespace ParatiePlus.UI.ViewModel
 {

@@ -24,7 +24,7 @@ namespace ParatiePlus.UI.ViewModel
     {
         private static readonly ILog logger = LogManager.GetLogger(typeof(GeosyntheticsTadmViewModel));
         // Private Fields
-        private TranferObject.GeosyntheticsData _catalog;
+        private TransferObject.GeosyntheticsData _catalog;
         private View.GeosyntheticsTadmView _view;
 
         public const string _FSbioPropertyName = "FSbio";

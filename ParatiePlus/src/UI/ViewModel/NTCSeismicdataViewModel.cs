@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using CommunityToolkit.Mvvm.Input;
 
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlus.UI.View;
 using System.Windows.Shapes;

@@ -1,6 +1,6 @@
 using System;
 using CommunityToolkit.Mvvm.Input;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using System.Windows;
 using ParatiePlus.UI.View;
 using System.Runtime.CompilerServices;

@@ -4,7 +4,7 @@ using CommunityToolkit.Mvvm.Messaging.Messages;
 using ParatiePlus.UI.TokboAPIkeyVMhelpers;
 using ParatiePlus.Command;
 using ParatiePlus.Event;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;

@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using log4net;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;

@@ -25,7 +25,6 @@ using ParatieAnalysis.Input;
 using ParatieAnalysis.Utils;
 using WallElement = ParatiePlusModel.Model.ModelObject.WallElement;
 using ParatiePlus.Command;
-using ParatiePlus.TranferObject;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.Validation;
 using ParatiePlus.UI.View;

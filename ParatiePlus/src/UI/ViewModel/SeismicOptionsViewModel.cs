@@ -11,7 +11,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using ParatiePlus.Command;
-using ParatiePlus.TranferObject;
 using ParatiePlus.Util;
 using ParatiePlus.UI.Component.Formula;
 using ParatiePlus.UI.Component.View;

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using log4net;
 using ParatiePlus.Command;
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.View;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;

@@ -9,8 +9,7 @@ using OxyPlot.Series;
 using OxyPlot.Wpf;
 using ParatiePlus.Event;
 using ParatiePlus.Service.Engine;
-using ParatiePlus.TranferObject;
-using ParatiePlus.TranferObject.Result;
+using ParatiePlus.TransferObject.Result;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.View;
@@ -28,8 +27,8 @@ using System.Windows;
 using System.Windows.Controls;
 using GlobalItemsEnum = ParatiePlus.Service.Engine.GlobalItemsEnum;
 using NodaldisplacementsEnum = ParatiePlus.Service.Engine.NodaldisplacementsEnum;
-using XYdata = ParatiePlus.TranferObject.Result.XYdata;
-using XYpairs = ParatiePlus.TranferObject.Result.XYpairs;
+using XYdata = ParatiePlus.TransferObject.Result.XYdata;
+using XYpairs = ParatiePlus.TransferObject.Result.XYpairs;
 using Environment = ParatiePlusModel.Model.Environment;
 
 namespace ParatiePlus.UI.ViewModel

@@ -3,7 +3,7 @@ namespace ParatiePlus.Service.Core.Impl
     using System;
     using System.IO;
     using ParatiePlus.Util;
-    using ParatiePlus.TranferObject;
+    using ParatiePlus.TransferObject;
 
     public class GeosyntheticsDataService : IGeosyntheticsDataService
     {

@@ -1,4 +1,4 @@
-using ParatiePlus.TranferObject;
+using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 
 namespace ParatiePlus.Service.Core.Impl
