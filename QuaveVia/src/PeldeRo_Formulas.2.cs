@@ -208,9 +208,9 @@ namespace QuaveVia
                 // in place, so the caller sees the shortened list.
                 if (criticalSurface.GenericCriticalSurface[0].X.Value == criticalSurface.GenericCriticalSurface[1].X.Value)
                     criticalSurface.GenericCriticalSurface.RemoveAt(0);
-                int ciao = criticalSurface.GenericCriticalSurface.Count - 1;
-                if (criticalSurface.GenericCriticalSurface[ciao- 1].X.Value == criticalSurface.GenericCriticalSurface[ciao].X.Value)
-                    criticalSurface.GenericCriticalSurface.RemoveAt(ciao);
+                int lastIndex = criticalSurface.GenericCriticalSurface.Count - 1;
+                if (criticalSurface.GenericCriticalSurface[lastIndex- 1].X.Value == criticalSurface.GenericCriticalSurface[lastIndex].X.Value)
+                    criticalSurface.GenericCriticalSurface.RemoveAt(lastIndex);
             }
 
             if (tempList2.Count >= 2)

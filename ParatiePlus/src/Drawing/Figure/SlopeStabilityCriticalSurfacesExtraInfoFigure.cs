@@ -444,9 +444,9 @@ namespace ParatiePlus.Drawing.Figure
                         // above it.
                         double lblwf = GeogridForces[k].ActualWidth / 2;
                         double lblhf = GeogridForces[k].ActualHeight;
-                        Point hhggp = GeometryInfo.PointXZPtoPointS(Result.GeogridForces[k].Item2);
-                        Canvas.SetLeft(GeogridForces[k], hhggp.X - lblwf);
-                        Canvas.SetTop(GeogridForces[k], hhggp.Y - lblhf);
+                        Point elementPoint = GeometryInfo.PointXZPtoPointS(Result.GeogridForces[k].Item2);
+                        Canvas.SetLeft(GeogridForces[k], elementPoint.X - lblwf);
+                        Canvas.SetTop(GeogridForces[k], elementPoint.Y - lblhf);
                     }
                 }
                 if (TiebackForces != null)
@@ -462,9 +462,9 @@ namespace ParatiePlus.Drawing.Figure
                         TiebackForces[k].UpdateLayout();
                         double lblwf = TiebackForces[k].ActualWidth / 2;
                         double lblhf = TiebackForces[k].ActualHeight;
-                        Point hhggp = GeometryInfo.PointXZPtoPointS(Result.TiebackForces[k].Item1);
-                        Canvas.SetLeft(TiebackForces[k], hhggp.X - lblwf);
-                        Canvas.SetTop(TiebackForces[k], hhggp.Y - lblhf);
+                        Point elementPoint = GeometryInfo.PointXZPtoPointS(Result.TiebackForces[k].Item1);
+                        Canvas.SetLeft(TiebackForces[k], elementPoint.X - lblwf);
+                        Canvas.SetTop(TiebackForces[k], elementPoint.Y - lblhf);
                     }
                 }
                 if (Result.GeopileForces != null)

@@ -110,8 +110,8 @@ namespace ParatiePlus.UI.Component.View
         {
             set
             {
-                Binding abc = BindingOperations.GetBinding(contentTxtBox, TextBox.TextProperty);
-                abc.ValidationRules.Add(value);
+                Binding textBinding = BindingOperations.GetBinding(contentTxtBox, TextBox.TextProperty);
+                textBinding.ValidationRules.Add(value);
             }
         }
 
