@@ -38,7 +38,7 @@ namespace VerificationModule.Service
 
         #endregion
 
-        #region CONTRUCTOR
+        #region CONSTRUCTOR
 
         public SteelWorldResultService()
         {

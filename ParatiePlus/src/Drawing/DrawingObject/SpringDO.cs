@@ -25,7 +25,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 	{
 		private static readonly ILog logger = LogManager.GetLogger(typeof(SpringDO));
 
-		#region fileds
+		#region fields
 
 		private GeometryInfo GeometryInfo;
 		private Canvas Canvas;

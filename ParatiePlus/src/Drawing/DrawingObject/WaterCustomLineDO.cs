@@ -57,7 +57,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         private WaterLinePointSourceObject WaterLinePointSourceObject;
         #endregion
 
-        #region POINTS MANIPOLATION & EDIT
+        #region POINTS MANIPULATION & EDIT
 
         public List<PointXZ> PointListForEditFigure { get; set; }
 

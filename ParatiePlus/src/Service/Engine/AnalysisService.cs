@@ -1708,7 +1708,7 @@ namespace ParatiePlus.Service.Engine
             }
         }   
         #endregion
-        #region local anciallary methods
+        #region local ancillary methods
         /// <summary>
         /// The background worker is released on both paths. Messenger registrations are not removed
         /// here.

@@ -15,7 +15,7 @@ namespace ParatiePlus.Service.Engine
     public partial class FiltrationService : IFiltrationService
     {
         
-        #region Granural Soil Functions 
+        #region Granular Soil Functions 
 
         private void AddGranuralSoilAttributesToScript(ref List<string> generateScripForFlac, 
                                                        FLACSoilModelEnum granuralSoilModel, 

@@ -46,7 +46,7 @@ namespace ParatiePlus.UI.View {
 
         #endregion
 
-        #region COmbophase Bisop etal // per correguire flags della parte non default
+        #region COmbophase Bishop etal // per correguire flags della parte non default
         /// <summary>
         /// Bishop simplified is not combined with the XC/ZC/R grid here, so choosing it, or
         /// clearing the selection, switches the search to the X1/X2/ZC grid.

@@ -129,7 +129,7 @@ namespace ParatiePlus.UI.ViewModel
         #endregion
 
 
-        #region View propertie.
+        #region View properties.
         public GeosyntheticsTadmView View
         {
             set { this._view = value; }

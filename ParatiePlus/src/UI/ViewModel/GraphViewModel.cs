@@ -204,7 +204,7 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
 
-        #region Target Rectngle
+        #region Target Rectangle
         // Target point X coordinate
         public const string TargetXPropertyName = "TargetX";
         private double _targetX;

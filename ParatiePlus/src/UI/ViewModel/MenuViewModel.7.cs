@@ -286,7 +286,7 @@ namespace ParatiePlus.UI.ViewModel
 
         #endregion
 
-        #region Fitration
+        #region Filtration
         public RelayCommand AddWellPointCommand
         {
             get

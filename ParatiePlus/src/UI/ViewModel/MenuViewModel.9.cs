@@ -158,7 +158,7 @@ namespace ParatiePlus.UI.ViewModel
 
         #endregion
 
-        #region ADNOTATION COMMAND
+        #region ANNOTATION COMMAND
 
         public RelayCommand CreateLeaderCommand => _createLeaderCommand ??= new RelayCommand(ExecuteCreateLeaderCommand);
 

@@ -117,7 +117,7 @@ namespace ParatiePlus.UI.ViewModel
 
         #endregion
 
-        #region Structural Element propertyes
+        #region Structural Element properties
 
         public RelayCommand StructuralElementPropertyCommand
         {

@@ -19,7 +19,7 @@ namespace ParatiePlus.UI.ViewModel
     /// </summary>
     public class TopLinePointPropertyViewModel : MvvmlightCompatViewModel
     {
-        #region Private Fileds
+        #region Private Fields
         private static readonly ILog logger = LogManager.GetLogger(typeof(TopLinePointPropertyViewModel));
 
         private TopLinePointPropertyView _view;

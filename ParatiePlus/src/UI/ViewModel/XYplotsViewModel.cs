@@ -71,7 +71,7 @@ namespace ParatiePlus.UI.ViewModel
 
         #endregion 'wall' result GROUPBOX
 
-        #region 	'Var vs varibale' result GROUPBOX
+        #region 	'Var vs variable' result GROUPBOX
 
         #region Selection properties
         // ------- Selection properties
@@ -107,7 +107,7 @@ namespace ParatiePlus.UI.ViewModel
         public const string Command_Result_XYPropertyName = "Command_Result_XY";
         private string _command_Result_XY = "";
 
-        #endregion 'Var vs varibale' result GROUPBOX
+        #endregion 'Var vs variable' result GROUPBOX
 
         #region 	'Stress path' result GROUPBOX
 
@@ -1306,7 +1306,7 @@ namespace ParatiePlus.UI.ViewModel
         #endregion
         #endregion 'wall' result GROUPBOX
 
-        #region 'Var vs varibale' result GROUPBOX
+        #region 'Var vs variable' result GROUPBOX
         #region Selection properties
         // ---------- Definizione ed accesso alle proprietà
         // RadioButton: X Variabili risultato disponibili
@@ -1511,7 +1511,7 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
         #endregion
-        #endregion 'Var vs varibale' result GROUPBOX
+        #endregion 'Var vs variable' result GROUPBOX
 
         #region 'Stress path' result GROUPBOX
         #region Selection properties
