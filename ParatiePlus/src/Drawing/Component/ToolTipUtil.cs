@@ -11,12 +11,12 @@ namespace ParatiePlus.Drawing.Component
   /// </summary>
   public abstract class ToolTipUtil
   {
-    public static void SetValue(Label label, PhysicalBase actualPhysical, PhysicalBase originaPhysical)
+    public static void SetValue(Label label, PhysicalBase actualPhysical, PhysicalBase originalPhysical)
     {
       // Text is set first and styling second; both read only the arguments, so the order has no
       // effect on the result.
       label.Content = FromPhysicalToString(actualPhysical);
-      ModificationColors(originaPhysical, actualPhysical, label);
+      ModificationColors(originalPhysical, actualPhysical, label);
     }
     public static string FromPhysicalToString(PhysicalBase physical)
     {
@@ -30,11 +30,11 @@ namespace ParatiePlus.Drawing.Component
       }
       return "";
     }
-    public static void ModificationColors(PhysicalBase originaPhysical, PhysicalBase actualPhysical, Label label)
+    public static void ModificationColors(PhysicalBase originalPhysical, PhysicalBase actualPhysical, Label label)
     {
       // Grey when either side is missing or the values are exactly equal; any difference in the
       // double, however small, gives bold black.
-      if (originaPhysical == null || originaPhysical.Value == null || actualPhysical == null || actualPhysical.Value == null || originaPhysical.Value.Value == actualPhysical.Value.Value)
+      if (originalPhysical == null || originalPhysical.Value == null || actualPhysical == null || actualPhysical.Value == null || originalPhysical.Value.Value == actualPhysical.Value.Value)
       {
         label.Foreground = Brushes.Gray;
         label.FontWeight = FontWeights.Normal;

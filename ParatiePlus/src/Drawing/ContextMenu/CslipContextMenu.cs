@@ -213,7 +213,7 @@ namespace ParatiePlus.Drawing.ContextMenu
             {
                 return;
             }
-            var currnetStage = ApplicationService.CurrentStage;
+            var currentStage = ApplicationService.CurrentStage;
             DesignSection ds = MainModelService.GetCurrentDesignSection();
 
             // The edits go to stage data built from the transfer object and are applied by the
@@ -223,7 +223,7 @@ namespace ParatiePlus.Drawing.ContextMenu
             // With stages [S0, S1, S2, S3] and current stage S1, the loop visits S1, S2 and S3. If
             // the current stage is not in the list, IndexOf returns -1 and reading StageList[-1]
             // throws.
-            for (int i = ds.StageList.IndexOf(currnetStage); i < ds.StageList.Count; i++)
+            for (int i = ds.StageList.IndexOf(currentStage); i < ds.StageList.Count; i++)
             {
                 // Stages that have no entry for this element are skipped.
                 if (stageDependentData.Data.TryGetValue(ds.StageList[i], out stageData))

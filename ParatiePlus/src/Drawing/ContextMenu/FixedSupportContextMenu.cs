@@ -229,14 +229,14 @@ namespace ParatiePlus.Drawing.ContextMenu
             {
                 return;
             }
-            var currnetStage = ApplicationService.CurrentStage;
+            var currentStage = ApplicationService.CurrentStage;
             DesignSection ds = MainModelService.GetCurrentDesignSection();
 
             var stageDependentData = StageFixedSupportDependentDataTO.CreateTO(to);
             FixedSupportStageDependentData stageData = null;
             // With stages [S0, S1, S2] and current stage S2, only S2 is visited. If the current
             // stage is missing from the list, IndexOf returns -1 and indexing throws.
-            for (int i = ds.StageList.IndexOf(currnetStage); i < ds.StageList.Count; i++)
+            for (int i = ds.StageList.IndexOf(currentStage); i < ds.StageList.Count; i++)
             {
                 // Stages that have no entry for this support are skipped.
                 if (stageDependentData.Data.TryGetValue(ds.StageList[i], out stageData))

@@ -203,13 +203,13 @@ namespace ParatiePlus.Drawing.ContextMenu
             {
                 to = TransferObject.GeogridTO.CreateTO(Figure.ModelObject as Geogrid);
             }
-            var currnetStage = ApplicationService.CurrentStage;
+            var currentStage = ApplicationService.CurrentStage;
             DesignSection ds = MainModelService.GetCurrentDesignSection();
 
             var stageDependentData = StageGeogridDependentDataTO.CreateTO(to);
             // With stages [S0, S1, S2] and current stage S0, all three stages are visited. If the
             // current stage is missing from the list, IndexOf returns -1 and indexing throws.
-            for (int i = ds.StageList.IndexOf(currnetStage); i < ds.StageList.Count; i++)
+            for (int i = ds.StageList.IndexOf(currentStage); i < ds.StageList.Count; i++)
             {
                 if (stageDependentData.Data.TryGetValue(ds.StageList[i], out GeogridStageDependentData stageData))
                 {

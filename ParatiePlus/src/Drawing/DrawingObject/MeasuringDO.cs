@@ -149,13 +149,13 @@ namespace ParatiePlus.Drawing.DrawingObject
 
                 // The segment handle sits at the midpoint of the offset line. For a free measure,
                 // the midpoint is projected back onto the line.
-                PointXZ ppSegmenHandle = (this.MeasureReference.MeasureType == MeasuringEnum.Vertical)
+                PointXZ ppSegmentHandle = (this.MeasureReference.MeasureType == MeasuringEnum.Vertical)
                     ? new PointXZ(psl.X, psl.Z + psm_gap.Z)
                     : (this.MeasureReference.MeasureType == MeasuringEnum.Horizontal)
                     ? new PointXZ(psl.X + psm_gap.X, psl.Z)
                     : GeometryUtil.calcProjection(psl, psr, psm);
 
-                SegmentHandle = new MeasureSegmentHandle(geometryInfo, canvas, overlayedInfoCanvas, ppSegmenHandle,
+                SegmentHandle = new MeasureSegmentHandle(geometryInfo, canvas, overlayedInfoCanvas, ppSegmentHandle,
                     10, 8, MeasureTO, Stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData, Stage);
 
                 DragAndDrop dragAndDrop1 = new DragAndDrop();

@@ -282,11 +282,11 @@ namespace ParatiePlus.Drawing.DrawingObject
 				}
 
 				//angolo interpretato in radianti
-				double angleInRadinsFromX = sign * Math.Acos((p0.X.Value.Value - EditNewX) / distance);
+				double angleInRadiansFromX = sign * Math.Acos((p0.X.Value.Value - EditNewX) / distance);
 				// The radian angle is turned into the current unit system before it is stored on
 				// the spring.
-				double angle = UomSystem.ConvertAngleFromRadian(angleInRadinsFromX, Environment.CurrentUomSystem);// angolo espresso nel sistema corrente
-				if (!double.IsNaN(angleInRadinsFromX))
+				double angle = UomSystem.ConvertAngleFromRadian(angleInRadiansFromX, Environment.CurrentUomSystem);// angolo espresso nel sistema corrente
+				if (!double.IsNaN(angleInRadiansFromX))
 					SpringPointSourceObject.SpringTO.Angle = new PhysicalAngle(angle);
 
 				SpringPointSourceObject.Handle.CenterP = GetEndPoint(SpringPointSourceObject.SpringTO);

@@ -641,10 +641,10 @@ namespace ParatiePlus.Drawing.Figure
             var conversion = invertResults ? -1 : 1;
             double maxValueTOP = DrawingObject.GetZPOnView(conversion * DrawingObject.MinMaxValues.Min);
             double minValueBOTTOM = DrawingObject.GetZPOnView(conversion * DrawingObject.MinMaxValues.Max);
-            double CaclulatedMinvalue;
+            double CalculatedMinvalue;
             // With inverted results the top edge uses the absolute value of the mapped minimum.
             // Otherwise it uses the mapped maximum.
-            CaclulatedMinvalue = invertResults ? Math.Abs(maxValueTOP) : minValueBOTTOM;
+            CalculatedMinvalue = invertResults ? Math.Abs(maxValueTOP) : minValueBOTTOM;
 
             //1. il gruppo di risultati deve avere le stesse proporzioni dell'area di disegno
             ShowResultValues.Width =  GeometryInfo.XPtoXS(MaxX) - GeometryInfo.XPtoXS(MinX);
@@ -652,7 +652,7 @@ namespace ParatiePlus.Drawing.Figure
 
             //2. le posizioni dovranno essere le stesse dell'area di disegno            
             Canvas.SetLeft(ShowResultValues, GeometryInfo.XPtoXS(MinX));
-            Canvas.SetTop(ShowResultValues, GeometryInfo.ZPtoYS((CaclulatedMinvalue + ViewInfo.DeltaZ)));            
+            Canvas.SetTop(ShowResultValues, GeometryInfo.ZPtoYS((CalculatedMinvalue + ViewInfo.DeltaZ)));            
         }
         /// <summary>
         /// Disegna il grid

@@ -165,16 +165,16 @@ namespace ParatiePlus.Drawing.Figure
                                 // Each value is right-padded to its column header width, so the
                                 // numbers line up under the labels. For example, a header of 24
                                 // characters turns "0.125" into 19 spaces followed by "0.125".
-                                int maxValueXLengh = uomDistanceLbl.Length;
-                                int maxValueYLengh = uomResultLbl.Length;
+                                int maxValueXLength = uomDistanceLbl.Length;
+                                int maxValueYLength = uomResultLbl.Length;
                                 foreach (CoordinateValuePair result in settlementResults)
                                 {
                                     string X = Math.Round(result.X, 3).ToString();
                                     string value = Math.Round(result.Value, 3).ToString();
 
-                                    X = X.PadLeft(maxValueXLengh);
+                                    X = X.PadLeft(maxValueXLength);
 
-                                    value = value.PadLeft(maxValueYLengh);
+                                    value = value.PadLeft(maxValueYLength);
 
                                     toBeShown += "\n" + X + value;
                                 }

@@ -21,12 +21,12 @@ namespace ParatiePlus.Drawing.Figure
         public MeasureTO MeasureTO;
         public MeasureTO OriginalMeasureTO;
         public Stage Stage;
-        public MeasureSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PointXZ centerP, double? widthS, double? heightS, MeasureTO meaureTO, Dictionary<Stage, AnalysisPropertyStageDependentData> analysisDependentData, Stage stage) : base(geometryInfo, canvas, overlayedInfoCanvas, centerP, widthS, heightS)
+        public MeasureSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PointXZ centerP, double? widthS, double? heightS, MeasureTO measureTO, Dictionary<Stage, AnalysisPropertyStageDependentData> analysisDependentData, Stage stage) : base(geometryInfo, canvas, overlayedInfoCanvas, centerP, widthS, heightS)
         {
-            MeasureTO = meaureTO;
+            MeasureTO = measureTO;
             // Clone is called through the type name, since the field of the same name is still
             // being assigned.
-            OriginalMeasureTO = MeasureTO.Clone(meaureTO);
+            OriginalMeasureTO = MeasureTO.Clone(measureTO);
             Stage = stage;
         }
 

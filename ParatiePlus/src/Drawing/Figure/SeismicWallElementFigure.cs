@@ -202,13 +202,13 @@ namespace ParatiePlus.Drawing.Figure
                     if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
                         // The default of 1 is used when no Wood pressure percentage is set.
-                        double pressionPercntage = 1;
+                        double pressionPercentage = 1;
                         if (designSection.SeismicOptions.WoodPressurePercentage != null && designSection.SeismicOptions.WoodPressurePercentage.Value != null)
                         {
-                            pressionPercntage = designSection.SeismicOptions.WoodPressurePercentage.Value.Value;
+                            pressionPercentage = designSection.SeismicOptions.WoodPressurePercentage.Value.Value;
 
                         }
-                        StepWoodElement stepSeismicElement = StepElementBuilder.BuildStepWoodElementForWall(_stage, _wall, pressionPercntage);
+                        StepWoodElement stepSeismicElement = StepElementBuilder.BuildStepWoodElementForWall(_stage, _wall, pressionPercentage);
                         if (stepSeismicElement != null)
                         {
                             topPressure = new PhysicalPressure(stepSeismicElement.TopThrust);

@@ -146,8 +146,8 @@ namespace ParatiePlus.Drawing.ViewModel
                 DesignAssumption designAssumption = _currentDesignAssumption ?? ServiceLocator.ApplicationService.CurrentDesignAssumption;
                 if (ServiceLocator.SlopeStabilityService.AreValidResultsPresent(Stage, designAssumption))
                 {
-                    SlopeStabilityCriticalSurfaceSlicesDO slopeStbilityCriticalSurfaceSlicesDO = new SlopeStabilityCriticalSurfaceSlicesDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, ExtraInfoCanvas, Stage, designAssumption);
-                    ResultSlopeStabilityCriticalSurfaceSlicesDO = slopeStbilityCriticalSurfaceSlicesDO;
+                    SlopeStabilityCriticalSurfaceSlicesDO slopeStabilityCriticalSurfaceSlicesDO = new SlopeStabilityCriticalSurfaceSlicesDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, ExtraInfoCanvas, Stage, designAssumption);
+                    ResultSlopeStabilityCriticalSurfaceSlicesDO = slopeStabilityCriticalSurfaceSlicesDO;
                 }
             }
         }

@@ -209,17 +209,17 @@ namespace ParatiePlus.Drawing.ViewModel {
                                 w.Wall);
 
                         if (steelWorldService != null && _graphicOptions.Draw(ResultType.ENVELOPE_MOMENT_CAPACITY_STEELWORLD)) {
-                            List<SteelWorldErrorByWallDesignAssumptionStageElement> swErros =
+                            List<SteelWorldErrorByWallDesignAssumptionStageElement> swErrors =
                                 steelWorldService.GetErrors(w.Id, _stage.Id, currentDesignAssumption.Id);
 
                             // If SteelWorld reports errors for this wall, stage and assumption,
                             // the errors are joined into one message and the SteelWorld capacity
                             // view is turned off instead of drawing the envelope.
-                            if (swErros != null && swErros.Count > 0) {
+                            if (swErrors != null && swErrors.Count > 0) {
                                 // Ci sono errori
                                 string messageError = string.Empty;
 
-                                foreach (SteelWorldErrorByWallDesignAssumptionStageElement element in swErros) {
+                                foreach (SteelWorldErrorByWallDesignAssumptionStageElement element in swErrors) {
                                     messageError += element.ErrorDescription + Environment.NewLine;
                                 }
 

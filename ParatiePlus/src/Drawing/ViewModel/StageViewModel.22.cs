@@ -338,7 +338,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
                                     double porePressureThrustLeft = paratieThrustResultService.GetPorePressureThrust(wall.Id, _stage.Id, Side.LEFT, designAssumption.Id);
                                     double porePressureThrustRight = paratieThrustResultService.GetPorePressureThrust(wall.Id, _stage.Id, Side.RIGHT, designAssumption.Id);
-                                    string porePressureThrusUom = paratieThrustResultService.GetPorePressureThrustUom();
+                                    string porePressureThrustUom = paratieThrustResultService.GetPorePressureThrustUom();
 
                                     double totalThrustLeft = paratieThrustResultService.GetTrueTotalThrust(wall.Id, _stage.Id, Side.LEFT, designAssumption.Id);
                                     double totalThrustRight = paratieThrustResultService.GetTrueTotalThrust(wall.Id, _stage.Id, Side.RIGHT, designAssumption.Id);
@@ -358,7 +358,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
                                     //left:
                                     leftThrustValues.Add(Tuple.Create<double, string>(trueEffectiveThrustLeft, trueEffectiveThrustUom));
-                                    leftThrustValues.Add(Tuple.Create<double, string>(porePressureThrustLeft, porePressureThrusUom));
+                                    leftThrustValues.Add(Tuple.Create<double, string>(porePressureThrustLeft, porePressureThrustUom));
                                     leftThrustValues.Add(Tuple.Create<double, string>(totalThrustLeft, totalThrustUom));
                                     double percentageValue = 0;
                                     // The allowable range and the usage percentage are shown only
@@ -377,7 +377,7 @@ namespace ParatiePlus.Drawing.ViewModel
 
                                     //right:
                                     rightThrustValues.Add(Tuple.Create<double, string>(trueEffectiveThrustRight, trueEffectiveThrustUom));
-                                    rightThrustValues.Add(Tuple.Create<double, string>(porePressureThrustRight, porePressureThrusUom));
+                                    rightThrustValues.Add(Tuple.Create<double, string>(porePressureThrustRight, porePressureThrustUom));
                                     rightThrustValues.Add(Tuple.Create<double, string>(totalThrustRight, totalThrustUom));
                                     percentageValue = 0;
                                     if (Math.Abs(maximumAllowableThrustRight) > 0.0)
