@@ -1387,8 +1387,8 @@ namespace ParatiePlus.Service.Core
         /// <summary>
         /// Load results
         /// </summary>
-        /// <param name="fodler">the parent folder</param>
-        void LoadResults(String fodler);
+        /// <param name="folder">the parent folder</param>
+        void LoadResults(String folder);
         /// <summary>
         /// Takes only the results flag, unlike SaveProject, which also takes a file name. The
         /// target file must therefore come from state the service already holds, such as the loaded

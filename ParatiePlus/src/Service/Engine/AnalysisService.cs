@@ -765,7 +765,7 @@ namespace ParatiePlus.Service.Engine
         /// <summary>
         /// The assumption is looked up directly. When no result is stored, Populate receives null.
         /// </summary>
-        public ParatieDisplacementResultService GetParatieDisplacementResultService(DesignSection designSection, DesignAssumption designAssumtpion, ResultType type = ResultType.DISPLACEMENT, bool ignoreIncremental = false)
+        public ParatieDisplacementResultService GetParatieDisplacementResultService(DesignSection designSection, DesignAssumption designAssumption, ResultType type = ResultType.DISPLACEMENT, bool ignoreIncremental = false)
         {      
 
             if (_paratieDisplacementResultServiceDict == null)
@@ -783,9 +783,9 @@ namespace ParatiePlus.Service.Engine
 
             Postpara result = null;
             if (this._resultListByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id)
-                && this._resultListByDesignSectionAndDesignAssumption[designSection.Id].ContainsKey(designAssumtpion.Id))
+                && this._resultListByDesignSectionAndDesignAssumption[designSection.Id].ContainsKey(designAssumption.Id))
             {
-                result = this._resultListByDesignSectionAndDesignAssumption[designSection.Id][designAssumtpion.Id];
+                result = this._resultListByDesignSectionAndDesignAssumption[designSection.Id][designAssumption.Id];
             }
       
             if (!_paratieDisplacementResultServiceDict[resultIndex].ContainsKey(designSection.Id))
@@ -794,7 +794,7 @@ namespace ParatiePlus.Service.Engine
 
             }
           
-            _paratieDisplacementResultServiceDict[resultIndex][designSection.Id].Populate(type, result, designSection, designAssumtpion, ignoreIncremental);
+            _paratieDisplacementResultServiceDict[resultIndex][designSection.Id].Populate(type, result, designSection, designAssumption, ignoreIncremental);
           
             return _paratieDisplacementResultServiceDict[resultIndex][designSection.Id];            
         }

@@ -18,12 +18,12 @@ namespace ParatiePlus.Service.Engine
             int wallsWithRInterfaceNull = 0;
             foreach (WallElement wall in standardWalls)
             {
-                double wallSoilFrictionDowhill = wall.Flac_wallSoilFrictionDownhill.Value.Value;
+                double wallSoilFrictionDownhill = wall.Flac_wallSoilFrictionDownhill.Value.Value;
                 double wallSoilFrictionUphill = wall.Flac_wallSoilFrictionUphill.Value.Value;
                 // The product is zero or negative when either side's friction is zero or when the
                 // two sides have opposite signs, so one zero side is enough to count the wall.
                 // Example: downhill 20 and uphill 0 give 0, so the wall is counted.
-                if (wallSoilFrictionDowhill * wallSoilFrictionUphill <= 0)
+                if (wallSoilFrictionDownhill * wallSoilFrictionUphill <= 0)
                     wallsWithRInterfaceNull++;
             }
             // Only one generic warning is added however many walls match; the count only decides

@@ -1169,15 +1169,15 @@ namespace ParatiePlus.Service.Engine
                 // service ends up holding the combined data of all of them.
                 for (int i = 0; i < listDesignAssumptionId.Count; i++)
                 {
-                    int designAssumptioId = listDesignAssumptionId[i];
+                    int designAssumptionId = listDesignAssumptionId[i];
                     caver caver = null;
                     if (_resultListByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id))
                     {
                         if (_resultListByDesignSectionAndDesignAssumption[designSection.Id]
-                            .ContainsKey(designAssumptioId))
+                            .ContainsKey(designAssumptionId))
                         {
                             caver = _resultListByDesignSectionAndDesignAssumption[designSection.Id][
-                                designAssumptioId];
+                                designAssumptionId];
                         }
                     }
 
@@ -1311,15 +1311,15 @@ namespace ParatiePlus.Service.Engine
             {
                 for (int i = 0; i < listDesignAssumptionId.Count; i++)
                 {
-                    int designAssumptioId = listDesignAssumptionId[i];
+                    int designAssumptionId = listDesignAssumptionId[i];
                     steelworld steelworld = null;
                     if (_resultSteelWorldListByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id))
                     {
                         if (_resultSteelWorldListByDesignSectionAndDesignAssumption[designSection.Id]
-                            .ContainsKey(designAssumptioId))
+                            .ContainsKey(designAssumptionId))
                         {
                             steelworld = _resultSteelWorldListByDesignSectionAndDesignAssumption[designSection.Id][
-                                designAssumptioId];
+                                designAssumptionId];
                         }
                     }
 

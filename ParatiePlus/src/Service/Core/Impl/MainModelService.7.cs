@@ -138,7 +138,7 @@ namespace ParatiePlus.Service.Core.Impl
             // Each entry holds the stage name, the excavation elevation, the downstream water
             // elevation, and the anchor or strut to install in that stage. A null anchor means dig
             // only.
-            List<Tuple<string, double, double, RetainingWallWizardTiebackData>> desing_stages = new List<Tuple<string, double, double, RetainingWallWizardTiebackData>>();
+            List<Tuple<string, double, double, RetainingWallWizardTiebackData>> design_stages = new List<Tuple<string, double, double, RetainingWallWizardTiebackData>>();
 
 
             double extraExcavation_temp = wdata.ExtraExcavation.Value.Value;
@@ -151,7 +151,7 @@ namespace ParatiePlus.Service.Core.Impl
             string stageName = WizardsRes.StageNoHeader + ' ' + stageNumber.ToString() + ' ' + WizardsRes.InitialConditions;
             // The initial stage has the ground at the wall top and the water at the initial table
             // Zwt.
-            desing_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName, endOfWallPanelElevation, initWallElevation, null));
+            design_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName, endOfWallPanelElevation, initWallElevation, null));
 
             double elevation_temp = 0.0;
             double waterElevation_temp = 0.0;
@@ -178,12 +178,12 @@ namespace ParatiePlus.Service.Core.Impl
                     // after the soil has been removed below it.
                     if (i <= 1)
                     {
-                        desing_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName,
+                        design_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName,
                         elevation_temp, waterElevation_temp, null));
                     }
                     else
                     {
-                        desing_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName,
+                        design_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName,
                         elevation_temp, waterElevation_temp, retainingWallWizardTiebackData));
                     }
                 }
@@ -198,7 +198,7 @@ namespace ParatiePlus.Service.Core.Impl
             waterElevation_temp = Math.Min(elevation_temp - dw_temp, zwt_temp);
             stageName = WizardsRes.StageNoHeader + ' ' + stageNumber.ToString() + ' '
                 + WizardsRes.FinalStage;
-            desing_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName,
+            design_stages.Add(new Tuple<string, double, double, RetainingWallWizardTiebackData>(stageName,
             elevation_temp, waterElevation_temp, null));
 
 
@@ -215,7 +215,7 @@ namespace ParatiePlus.Service.Core.Impl
             // only if it was set.
             parentInitialStage = null;
             ServiceLocator.WalerService.GetWalerSections();
-            foreach (var design_stage in desing_stages)
+            foreach (var design_stage in design_stages)
             {
                 elevation_temp = design_stage.Item2;
                 waterElevation_temp = design_stage.Item3;
@@ -279,25 +279,25 @@ namespace ParatiePlus.Service.Core.Impl
 
                     designStageTopLine.TopLineParts.Add(retainingWallTopLinePart);
 
-                    TopLinePart rightRetainigWallTopLinePart = new TopLinePart(GuidGenerator.GenerateNewGuid());
-                    rightRetainigWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.RIGHT;
-                    rightRetainigWallTopLinePart.Points = new List<PointXZ>();
-                    rightRetainigWallTopLinePart.Points.Add(new PointXZ(xd[1], endOfWallPanelElevation));
+                    TopLinePart rightRetainingWallTopLinePart = new TopLinePart(GuidGenerator.GenerateNewGuid());
+                    rightRetainingWallTopLinePart.TopLinePartType = TopLinePartTypeEnum.RIGHT;
+                    rightRetainingWallTopLinePart.Points = new List<PointXZ>();
+                    rightRetainingWallTopLinePart.Points.Add(new PointXZ(xd[1], endOfWallPanelElevation));
 
                     // This mirrors the left replacement layer about the right wall: flat for B1,
                     // then rising over B2 to top + H1 up to XMax.
                     if (replaceLayerTotalWidth > 0.0 && replaceLayerheight > 0.0)
                     {
-                        rightRetainigWallTopLinePart.Points.Add(new PointXZ(xd[1] + replaceLayerSlopeWidth, endOfWallPanelElevation));
-                        rightRetainigWallTopLinePart.Points.Add(new PointXZ(xd[1] + replaceLayerTotalWidth, endOfWallPanelElevation + replaceLayerheight));
-                        rightRetainigWallTopLinePart.Points.Add(new PointXZ(modelSection.XMax.Value.Value, endOfWallPanelElevation + replaceLayerheight));
+                        rightRetainingWallTopLinePart.Points.Add(new PointXZ(xd[1] + replaceLayerSlopeWidth, endOfWallPanelElevation));
+                        rightRetainingWallTopLinePart.Points.Add(new PointXZ(xd[1] + replaceLayerTotalWidth, endOfWallPanelElevation + replaceLayerheight));
+                        rightRetainingWallTopLinePart.Points.Add(new PointXZ(modelSection.XMax.Value.Value, endOfWallPanelElevation + replaceLayerheight));
                     }
                     else
                     {
-                        rightRetainigWallTopLinePart.Points.Add(new PointXZ(modelSection.XMax.Value.Value, endOfWallPanelElevation));
+                        rightRetainingWallTopLinePart.Points.Add(new PointXZ(modelSection.XMax.Value.Value, endOfWallPanelElevation));
                     }
 
-                    designStageTopLine.TopLineParts.Add(rightRetainigWallTopLinePart);
+                    designStageTopLine.TopLineParts.Add(rightRetainingWallTopLinePart);
                 }
 
                 //Water

@@ -503,7 +503,7 @@ namespace ParatiePlus.Service.Core.Impl
 			bool resultCaver = false;
 			bool resultSteelworld = false;
 			bool resultTruss = false;
-			bool resultTiebakc = false;
+			bool resultTieback = false;
 			bool resultImage = false;
 
 			Directory.CreateDirectory(_parentFolder);
@@ -512,12 +512,12 @@ namespace ParatiePlus.Service.Core.Impl
 			ServiceLocator.VerificationService.SaveWalerCaverResult(_parentFolder);
 			resultSteelworld = ServiceLocator.VerificationService.SaveSteelworldResult(_parentFolder);
 			resultTruss = ServiceLocator.VerificationService.SaveWalerTrussResult(_parentFolder);
-			resultTiebakc = ServiceLocator.VerificationService.SaveTiebackResult(_parentFolder);
+			resultTieback = ServiceLocator.VerificationService.SaveTiebackResult(_parentFolder);
 			resultImage = ServiceLocator.ImageService.Save(_parentFolder);
 
 			// The results folder is deleted only when every saver reported nothing written; the
 			// Caver waler result is not part of this check.
-			if (!result && !resultCaver && !resultSteelworld && !resultTruss && !resultTiebakc && !resultTruss && !resultImage)
+			if (!result && !resultCaver && !resultSteelworld && !resultTruss && !resultTieback && !resultTruss && !resultImage)
 			{
 				Directory.Delete(_parentFolder, true);
 			}

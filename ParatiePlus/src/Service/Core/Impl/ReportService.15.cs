@@ -243,11 +243,11 @@ namespace ParatiePlus.Service.Core.Impl
                                     string line = string.Empty;
                                     while ((line = sr.ReadLine()) != null)
                                     {
-                                        // The escaping must happen before convertFortranOuput,
+                                        // The escaping must happen before convertFortranOutput,
                                         // because that method inserts XML elements that must not
                                         // be escaped again.
                                         line = line.Replace(@"&", E_COMM_CHARACTER).Replace(@"<", MINOR_CHARACTER).Replace(@">", MAJOR_CHARACTER);
-                                        line = convertFortranOuput(line);
+                                        line = convertFortranOutput(line);
                                         txtIn.Append(line);
                                         txtIn.Append(NEW_LINE_CHARACTER);
                                     }
@@ -287,7 +287,7 @@ namespace ParatiePlus.Service.Core.Impl
                                         while ((line = sr.ReadLine()) != null)
                                         {
                                             line = line.Replace(@"&", E_COMM_CHARACTER).Replace(@"<", MINOR_CHARACTER).Replace(@">", MAJOR_CHARACTER);
-                                            line = convertFortranOuput(line);
+                                            line = convertFortranOutput(line);
                                             txtIn.Append(line);
                                             txtIn.Append(NEW_LINE_CHARACTER);
                                         }
@@ -363,7 +363,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 while ((line = sr.ReadLine()) != null)
                                 {
                                     line = line.Replace(@"&", E_COMM_CHARACTER).Replace(@"<", MINOR_CHARACTER).Replace(@">", MAJOR_CHARACTER);
-                                    line = convertFortranOuput(line);
+                                    line = convertFortranOutput(line);
                                     txtIn.Append(line);
                                     txtIn.Append(NEW_LINE_CHARACTER);
                                 }
@@ -397,7 +397,7 @@ namespace ParatiePlus.Service.Core.Impl
                                 while ((line = sr.ReadLine()) != null)
                                 {
                                     line = line.Replace(@"&", E_COMM_CHARACTER).Replace(@"<", MINOR_CHARACTER).Replace(@">", MAJOR_CHARACTER);
-                                    line = convertFortranOuput(line);
+                                    line = convertFortranOutput(line);
                                     txtIn.Append(line);
                                     txtIn.Append(NEW_LINE_CHARACTER);
                                 }
@@ -418,7 +418,7 @@ namespace ParatiePlus.Service.Core.Impl
         /// Escaping of &amp;, &lt; and &gt; must happen before this call, because the space element
         /// inserted here contains angle brackets that must survive.
         /// </summary>
-        public string convertFortranOuput(string line)
+        public string convertFortranOutput(string line)
         {
             if (line.Length == 0) return line;
             if (line.IndexOf('\0') >= 0) line = line.Replace((Char)0, ' ');

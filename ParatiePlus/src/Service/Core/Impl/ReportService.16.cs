@@ -369,7 +369,7 @@ public partial class ReportService : IReportService
 
             foreach (var baseStructuralElement in structuralElementList)
             {
-                bool skipCicleExecution = false;
+                bool skipCycleExecution = false;
 
                 // The counter is advanced before the element is processed. The branches that
                 // produce no image step it back.
@@ -440,7 +440,7 @@ public partial class ReportService : IReportService
                     else
                     {
                         imageCount--;
-                        skipCicleExecution = true;
+                        skipCycleExecution = true;
                     }
                 }
                 else if (baseStructuralElement is Slab slab)
@@ -520,7 +520,7 @@ public partial class ReportService : IReportService
                             // back when no image is produced keeps the numbered file names
                             // contiguous, so the next element reuses this number.
                             imageCount--;
-                            skipCicleExecution = true;
+                            skipCycleExecution = true;
                         }
                     }
                     else
@@ -528,11 +528,11 @@ public partial class ReportService : IReportService
                         // Same rollback as above, for a slab whose result service is unavailable.
                         // No file or table is emitted for it.
                         imageCount--;
-                        skipCicleExecution = true;
+                        skipCycleExecution = true;
                     }
                 }
 
-                if (!skipCicleExecution)
+                if (!skipCycleExecution)
                 {
                     // The name is built from the counter after any rollback, so it matches the
                     // numbering used in pathImageList below.

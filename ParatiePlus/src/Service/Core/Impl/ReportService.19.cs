@@ -404,7 +404,7 @@ namespace ParatiePlus.Service.Core.Impl
                     bool newTableRequired = false;
                     List<VerificationModule.Result.ZValueCaverPair> caverEnvelopeList = caverResultServiceForEnvelope.GetEnvelope((int)type, listAssumStageCombinationForEnvelopeSelectedListActive, designSection, _modOnParatiaElementId);
 
-                    List<ZValuePair> caverEvelope = new List<ZValuePair>();
+                    List<ZValuePair> caverEnvelope = new List<ZValuePair>();
                     if (caverEnvelopeList != null && caverEnvelopeList.Count > 0)
                     {
                         foreach (var zValue in caverEnvelopeList)
@@ -473,13 +473,13 @@ namespace ParatiePlus.Service.Core.Impl
                             // A point is added only if an equal ZValuePair is not already present,
                             // so duplicate depth/value pairs appear once. This depends on how
                             // ZValuePair defines equality.
-                            if (!caverEvelope.Contains(zvp)) caverEvelope.Add(zvp);
+                            if (!caverEnvelope.Contains(zvp)) caverEnvelope.Add(zvp);
                         }
                     }
 
                     // A table is written only for elements that have envelope points and did not
                     // hit the missing-shear case.
-                    if (!newTableRequired && caverEvelope.Count > 0)
+                    if (!newTableRequired && caverEnvelope.Count > 0)
                     {
 
                         ArrayList messageHeader = new ArrayList() { ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(type), LanguageHandler.GetCurrentCulture()), wall.WallPlacement.ToString() };
@@ -504,7 +504,7 @@ namespace ParatiePlus.Service.Core.Impl
                         message.Add(row);
 
 
-                        foreach (var singleRow in caverEvelope)
+                        foreach (var singleRow in caverEnvelope)
                         {
 
                             // Depth is rounded to 2 decimals and the result value to 3. For
