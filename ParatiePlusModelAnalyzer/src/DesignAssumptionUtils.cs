@@ -69,7 +69,7 @@ namespace ParatiePlusModelAnalyzer
 
         public static double ApplyDesignAssumptionToLiveLoads(double originalIntensity, DesignAssumption designAssumption)
         {
-            double multplierFactor = 1.0;
+            double multiplierFactor = 1.0;
             DesignAssumptionProperty liveDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionLiveLoadUnfavourPropertyName);
             DesignAssumptionProperty staticDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionDeadLoadUnfavourPropertyName);
             if (liveDAProperty != null && staticDAProperty != null)
@@ -78,18 +78,18 @@ namespace ParatiePlusModelAnalyzer
                 // by it leaves the live factor alone. Example: live 1.5, dead 1.3 gives 1.5/1.3 ≈
                 // 1.154. If either property is missing the intensity is returned unchanged. A dead
                 // factor of 0 divides by zero.
-                multplierFactor = liveDAProperty.Value / staticDAProperty.Value;
+                multiplierFactor = liveDAProperty.Value / staticDAProperty.Value;
             }
-            return originalIntensity * multplierFactor;
+            return originalIntensity * multiplierFactor;
         }
 
         public static double ApplyDesignAssumptionToInelasticStrain(double originalIntensity, DesignAssumption designAssumption)
         {
-            double multplierFactor;
+            double multiplierFactor;
             DesignAssumptionProperty inelasticStrainDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionInelasticStrainPropertyName);
             if (inelasticStrainDAProperty != null)
             {
-                multplierFactor = inelasticStrainDAProperty.Value;
+                multiplierFactor = inelasticStrainDAProperty.Value;
             }
             else
             {
@@ -98,7 +98,7 @@ namespace ParatiePlusModelAnalyzer
                 MessageBox.Show(DesignAssumptionRes.DesignAssumptionInelasticStrainError_Message, DesignAssumptionRes.DesignAssumptionError_Caption, MessageBoxButtons.OK);
                 throw new System.Exception();
             }
-            return originalIntensity * multplierFactor;
+            return originalIntensity * multiplierFactor;
         }
 
         public static double ApplyDesignAssumptionToDeadLoadsForSlopeStability(double originalIntensity, DesignAssumption designAssumption)
@@ -120,15 +120,15 @@ namespace ParatiePlusModelAnalyzer
 
         public static double ApplyDesignAssumptionToActionResults(double originalIntensity, DesignAssumption designAssumption)
         {
-            double multplierFactor = 1.0;
+            double multiplierFactor = 1.0;
             DesignAssumptionProperty deadDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionDeadLoadUnfavourPropertyName);
             // Only a positive dead factor is applied, so a missing, zero or negative value leaves
             // the result as it is.
             if (deadDAProperty != null && deadDAProperty.Value > 0)
             {
-                multplierFactor = deadDAProperty.Value;
+                multiplierFactor = deadDAProperty.Value;
             }
-            return originalIntensity * multplierFactor;
+            return originalIntensity * multiplierFactor;
         }
 
         public static double ApplyDesignAssumptionToFrictionAngle(double originalFrictionAngle, DesignAssumption designAssumption, double FS = 1.0)

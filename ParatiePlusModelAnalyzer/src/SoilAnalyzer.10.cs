@@ -276,14 +276,14 @@ namespace ParatiePlusModelAnalyzer
         private static List<SoilLayer> GetNextSoils(SoilLayer soilLayer, Stratigraphy stratigraphy)
         {
             List<SoilLayer> nextSoils = new List<SoilLayer>();
-            var curentSoilFoundInTheCollection = false;
+            var currentSoilFoundInTheCollection = false;
             foreach (SoilLayer soil in stratigraphy.SoilLayers)
             {
                 if (soilLayer.Id == soil.Id)
                 {
-                    curentSoilFoundInTheCollection = true;
+                    currentSoilFoundInTheCollection = true;
                 }
-                else if (curentSoilFoundInTheCollection)
+                else if (currentSoilFoundInTheCollection)
                 {
                     nextSoils.Add(soil);
                 }

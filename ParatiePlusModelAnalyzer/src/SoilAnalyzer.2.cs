@@ -218,7 +218,7 @@ namespace ParatiePlusModelAnalyzer
 
             bool considerInternalPhreaticLevel = false;
             bool considerWaterLevel = false;
-            bool considerExavation = false;
+            bool considerExcavation = false;
 
             // With two enabled walls, each wall's inner side is bounded at the midpoint between
             // the walls and takes the lowest external water level; the left wall's left side uses
@@ -247,7 +247,7 @@ namespace ParatiePlusModelAnalyzer
                     }
                     else
                     {
-                        considerExavation = true;
+                        considerExcavation = true;
                     }
                 }
             }
@@ -259,7 +259,7 @@ namespace ParatiePlusModelAnalyzer
                 }
                 else
                 {
-                    considerExavation = true;
+                    considerExcavation = true;
                 }
             }
 
@@ -271,7 +271,7 @@ namespace ParatiePlusModelAnalyzer
                 {
                     quotaMin = waterLinePart.Elevation.Value.Value;
                 }
-                else if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT & considerExavation) == true)
+                else if ((waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT & considerExcavation) == true)
                 {
                     quotaMin = waterLinePart.Elevation.Value.Value;
                 }

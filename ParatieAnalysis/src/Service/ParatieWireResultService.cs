@@ -61,10 +61,10 @@ namespace ParatieAnalysis.Service
                 int stageId = stage.Id;
                 // -1 means no subtraction, and -2 means the stage has no reference stage. It stays
                 // -1 when incremental results are ignored.
-                int stageIdPreviouStage = -1;
+                int stageIdPreviousStage = -1;
                 if (!ignoreIncremental)
                 {
-                    stageIdPreviouStage = IncrementalResultsSettings.GetReferenceStageId(stageId);
+                    stageIdPreviousStage = IncrementalResultsSettings.GetReferenceStageId(stageId);
                 }
 
                 int stageIdFromResult = -1;
@@ -102,7 +102,7 @@ namespace ParatieAnalysis.Service
 
                                     // Get only required stage only
                                     if (stageIdFromResult == stageId
-                                        || (stageIdPreviouStage >= 0 && stageIdFromResult == stageIdPreviouStage))
+                                        || (stageIdPreviousStage >= 0 && stageIdFromResult == stageIdPreviousStage))
                                     {
                                         // Scaling is applied to both stages before any
                                         // subtraction, so increments are differences of scaled
@@ -172,14 +172,14 @@ namespace ParatieAnalysis.Service
 
                                         if (populateResultByWallDesignAssumptionStageElement.Result != null)
                                         {
-                                            if (stageIdPreviouStage >= 0)
+                                            if (stageIdPreviousStage >= 0)
                                             {
                                                 // Reads from the temporary store, so the reference
                                                 // value is scaled in the same way as the current
                                                 // value.
                                                 Entry result1 = populateResult.GetByWall(wallKey)
                                                     .GetByDesignAssumption(designAssumptionKey)
-                                                    .GetByStage(stageIdPreviouStage).GetByElement(wallElementKey).Result;
+                                                    .GetByStage(stageIdPreviousStage).GetByElement(wallElementKey).Result;
 
                                                 // If the reference stage has no entry, the full
                                                 // value is written for this stage.
@@ -204,7 +204,7 @@ namespace ParatieAnalysis.Service
                                                 }
 
                                             }
-                                            else if (stageIdPreviouStage == -2)
+                                            else if (stageIdPreviousStage == -2)
                                             {
                                                 // Set Empty result as this stage has no previous stage to subtract from
                                                 Entry incrementalResult = new Entry();

@@ -237,17 +237,17 @@ namespace ParatieAnalysis.Utils
                     }
                     if (designSection.SeismicOptions.SeismicMethod == SeismicMethodEnum.AUTOMATIC)
                     {
-                        var thurst = new List<IBaseStageElement>();
-                        CreateThrustCoefficientForEarthQuake(project, stage, designAssumption, validSoilPropertiesList, thurst);
-                        if (thurst.Count > 0)
+                        var thrust = new List<IBaseStageElement>();
+                        CreateThrustCoefficientForEarthQuake(project, stage, designAssumption, validSoilPropertiesList, thrust);
+                        if (thrust.Count > 0)
                         {
                             if (wall == null)
                             {
-                                stepBlock.StageElements.AddRange(thurst);
+                                stepBlock.StageElements.AddRange(thrust);
                             }
                             else
                             {
-                                foreach (var item in thurst)
+                                foreach (var item in thrust)
 
                                 {
                                     // Thrust elements are built for every wall; only those whose
@@ -514,12 +514,12 @@ namespace ParatieAnalysis.Utils
 
             if (seepagePressures != null)
             {
-                var leftPresures = seepagePressures.GetPressuresForWall(stage, wall, true);
-                var rightPresures = seepagePressures.GetPressuresForWall(stage, wall, false);
+                var leftPressures = seepagePressures.GetPressuresForWall(stage, wall, true);
+                var rightPressures = seepagePressures.GetPressuresForWall(stage, wall, false);
                 bool uphill = wall.ExitCosine.Value.Value > 0;
 
-                result.AddRange(BuildUtabElements(wall, stage, uphill, leftPresures));
-                result.AddRange(BuildUtabElements(wall, stage, !uphill, rightPresures));
+                result.AddRange(BuildUtabElements(wall, stage, uphill, leftPressures));
+                result.AddRange(BuildUtabElements(wall, stage, !uphill, rightPressures));
             }
             return result;
         }

@@ -257,20 +257,20 @@ namespace VerificationModule.Engine
         {
             double xsi;
             double eta = 1;
-            PhysicalForce geotecnicalResistance = new PhysicalForce();
+            PhysicalForce geotechnicalResistance = new PhysicalForce();
             xsi = designSection.DesignProperty.Xsi_a3;
             if (tieback.CustomVerificationParameters == true)
             {
                 // Custom parameters use the lateral surface of the bond: pi times the drilling
                 // diameter times the bond length, scaled by alfa and qskin.
-                geotecnicalResistance = new PhysicalForce(Math.PI * tieback.DrillingDiameter.Value.Value * tieback.AlfaCoefficient.Value.Value * tieback.Qskin.Value.Value * tieback.BondLength.Value.Value);
+                geotechnicalResistance = new PhysicalForce(Math.PI * tieback.DrillingDiameter.Value.Value * tieback.AlfaCoefficient.Value.Value * tieback.Qskin.Value.Value * tieback.BondLength.Value.Value);
             }
             else
             {
                 var geometry = FormulasLibrary.FormulasLibrary.GetStartAndEndTiebackBondPoints(tieback);
                 var listPoints = SoilAnalyzer.NewCreateListForBondLenght(tieback, stage, designSection.Stratigraphy, geometry.Item1, geometry.Item2);
 
-                geotecnicalResistance = FormulasLibrary.FormulasLibrary.CalculateGeotechnicalResistance(designSection, tieback, listPoints);
+                geotechnicalResistance = FormulasLibrary.FormulasLibrary.CalculateGeotechnicalResistance(designSection, tieback, listPoints);
             }
             if (tieback.PermanentAnchor == true)
             {
@@ -293,7 +293,7 @@ namespace VerificationModule.Engine
             }
             var gammaRd = designSection.DesignProperty.TiebackSafetyFactor;
 
-            return new PhysicalForce((geotecnicalResistance.Value.Value) / (xsi) / (eta) / (gammaRd));
+            return new PhysicalForce((geotechnicalResistance.Value.Value) / (xsi) / (eta) / (gammaRd));
         }
         /// <summary>
         /// Deletes the files and subfolders but keeps the folder itself. A failure in one pass is
