@@ -58,14 +58,14 @@ namespace ParatiePlus.Drawing.Component;
       {
           set
           {
-             this.TureTotalThrustValue.Content = value;
+             this.TrueTotalThrustValue.Content = value;
              // Value text set before FontSettings is assigned keeps its XAML font until
              // ApplyFontSettings runs.
              if ( FontSettings != null )
              {
-                 TureTotalThrustValue.FontSize = FontSettings.FontSize;
+                 TrueTotalThrustValue.FontSize = FontSettings.FontSize;
                  // A new FontFamily is built on every assignment from the settings' family name.
-                 TureTotalThrustValue.FontFamily = new FontFamily(FontSettings.FontFamily);
+                 TrueTotalThrustValue.FontFamily = new FontFamily(FontSettings.FontFamily);
              }
           }
       }
@@ -141,14 +141,14 @@ namespace ParatiePlus.Drawing.Component;
       /// </summary>
       private void ApplyFontSettings()
       {
-         ApplyFontSettings(TureTotalThrustLabel);
+         ApplyFontSettings(TrueTotalThrustLabel);
          ApplyFontSettings(PorePressureThrustLabel);
          ApplyFontSettings(TrueEffectiveThrustLabel);
          ApplyFontSettings(MinimumAllowableThrustLabel);
          ApplyFontSettings(MaximumAllowableThrustLabel);
          ApplyFontSettings(MaximumAllowableThrustPercentageLabel);
          ApplyFontSettings(TextTitle);
-         ApplyFontSettings(TureTotalThrustValue);
+         ApplyFontSettings(TrueTotalThrustValue);
          ApplyFontSettings(PorePressureThrustValue);
          ApplyFontSettings(TrueEffectiveThrustValue);
          ApplyFontSettings(MinimumAllowableThrustValue);
