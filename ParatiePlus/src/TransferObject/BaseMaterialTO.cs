@@ -103,23 +103,23 @@ set;
             // already unique.
             if (for_first_occurence)
                 newname += toadd;
-            bool surprise = false;
+            bool nameTaken = false;
             // After each append the scan restarts from the first material, because the longer name
             // may collide with one already passed.
             do
             {
-                surprise = false;
+                nameTaken = false;
 
                 foreach (var secondmat in existing)
                 {
                     if (newname == secondmat.Name)
                     {
                         newname += toadd;
-                        surprise = true;
+                        nameTaken = true;
                         break;
                     }
                 }
-            } while (surprise);
+            } while (nameTaken);
             return newname;
         }
 

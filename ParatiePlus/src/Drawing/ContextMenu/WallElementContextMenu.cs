@@ -136,20 +136,20 @@ namespace ParatiePlus.Drawing.ContextMenu
         private void ExecuteShowCageCommand()
         {
             WallElement wallElement = this.Figure.ModelObject as WallElement;
-            WallElement eramedWallElement = null;
+            WallElement modelWallElement = null;
             if (wallElement != null)
             {
                 // A transfer object is turned into a model object first, because the section view
                 // takes a WallElement.
                 if (wallElement is WallElementTO)
                 {
-                    eramedWallElement = WallElementTO.CreateMO(wallElement as WallElementTO);
+                    modelWallElement = WallElementTO.CreateMO(wallElement as WallElementTO);
                 }
                 else
                 {
-                    eramedWallElement = wallElement;
+                    modelWallElement = wallElement;
                 }
-                CurrentWallSectionView view_CurrentWallSectionView = new CurrentWallSectionView(eramedWallElement);
+                CurrentWallSectionView view_CurrentWallSectionView = new CurrentWallSectionView(modelWallElement);
                 view_CurrentWallSectionView.ShowDialog();
             }
         }

@@ -320,10 +320,10 @@ namespace ParatiePlus.Service.Engine
                 {
                     PathsD correctPolygon = new PathsD();
 
-                    PathsD emtyPolygon = new PathsD() { uniquePolygon };
+                    PathsD uniquePolygonPaths = new PathsD() { uniquePolygon };
                     // Any non-empty overlap counts, so a sliver left by rounding at the Clipper
                     // precision also marks the area as present in that stage.
-                    if (Clipper.Intersect(surfacesOneStage, emtyPolygon, fillRule, ModelAnalyzerConstants.PrecisionForClipper2).Count > 0)
+                    if (Clipper.Intersect(surfacesOneStage, uniquePolygonPaths, fillRule, ModelAnalyzerConstants.PrecisionForClipper2).Count > 0)
                     {
                          // IndexOf returns the first matching path, so each area should occur only
                          // once in allUniqueSurfaces.
@@ -693,7 +693,7 @@ namespace ParatiePlus.Service.Engine
         /// <returns></returns>
         private PathsD GetClosedPolygons(PathsD openPolygons)
         {
-            PathsD clousedPolygons = new PathsD();
+            PathsD closedPolygons = new PathsD();
             
             foreach (var polygon in openPolygons)
             {
@@ -707,10 +707,10 @@ namespace ParatiePlus.Service.Engine
                         fixPolygon.Add(polygon[0]);
                     }
                 }
-                clousedPolygons.Add(fixPolygon);
+                closedPolygons.Add(fixPolygon);
             }
             
-            return clousedPolygons;
+            return closedPolygons;
         }
 
         /// <summary>

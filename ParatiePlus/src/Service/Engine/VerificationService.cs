@@ -3430,23 +3430,23 @@ namespace ParatiePlus.Service.Engine
         /// <returns></returns>
         public string StirrupsMessage(int designSectionId, int designAssumptionId)
         {
-            int designSIdection;
+            int resolvedDesignSectionId;
             // A section id of 0 means the current design section.
             if (designSectionId == 0)
             {
-                designSIdection = ServiceLocator.MainModelService.GetCurrentDesignSection().Id;
+                resolvedDesignSectionId = ServiceLocator.MainModelService.GetCurrentDesignSection().Id;
             }
             else
             {
-                designSIdection = designSectionId;
+                resolvedDesignSectionId = designSectionId;
             }
 
             string message = string.Empty;
             if (_caverResultServiceDict != null)
             {
-                if (_caverResultServiceDict.ContainsKey(designSIdection))
+                if (_caverResultServiceDict.ContainsKey(resolvedDesignSectionId))
                 {
-                    message = _caverResultServiceDict[designSIdection].GetMinimumStirrupsArea(designAssumptionId);
+                    message = _caverResultServiceDict[resolvedDesignSectionId].GetMinimumStirrupsArea(designAssumptionId);
                 }
             }
 

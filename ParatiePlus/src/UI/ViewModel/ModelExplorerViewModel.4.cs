@@ -347,20 +347,20 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void WallElementEventHandler(object recipient, Event<WallElement> e)
         {
-            var wowallElementall = e.Target as WallElement;
+            var wallElement = e.Target as WallElement;
             switch (e.Type)
             {
                 case EventType.ADD:
                     logger.Debug("EVENT RCV - WallElementEvent - ADD");
-                    WallElementAdded(wowallElementall!);
+                    WallElementAdded(wallElement!);
                     break;
                 case EventType.MODIFY:
                     logger.Debug("EVENT RCV - WallElementEvent - MODIFY");
-                    WallElementModified(wowallElementall!);
+                    WallElementModified(wallElement!);
                     break;
                 case EventType.DELETE:
                     logger.Debug("EVENT RCV - WallElementEvent - DELETE");
-                    WallElementDeleted(wowallElementall!);
+                    WallElementDeleted(wallElement!);
                     break;
             }
         }

@@ -1847,7 +1847,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // This is a fixed soil unit weight of 19 in SI units. Its only use is overwritten when
             // lateralstress replaces tieforcep.
-            double Weilungsgewicht = UomSystem.Convert(new PhysicalUnitWeight(19), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
+            double soilUnitWeight = UomSystem.Convert(new PhysicalUnitWeight(19), UomSystemEnum.M_KN_S_K, Environment.CurrentUomSystem).Value;
 
             double maxFT = this._wz.TiebackMaxForce.Value.Value;
 
@@ -1934,7 +1934,7 @@ namespace ParatiePlus.UI.ViewModel
                 // calculate ult
 
 
-                double tieforcep = Ktyp * Weilungsgewicht * loadHeight;
+                double tieforcep = Ktyp * soilUnitWeight * loadHeight;
                 tieforcep = this.lateralstress(this._wz.Ztop_Rwall.Value.Value-loadHeight);
 
 

@@ -49,14 +49,14 @@ namespace ParatiePlus.Service.Core.Impl
 
             // Only the file name of the project path is shown. Only '&' is replaced here, while
             // the names typed by the user below also have '<' and '>' replaced.
-            var ajostername = Path.GetFileName(ServiceLocator.ApplicationService.PathFileProject.Replace("&", E_COMM_CHARACTER));
+            var jobName = Path.GetFileName(ServiceLocator.ApplicationService.PathFileProject.Replace("&", E_COMM_CHARACTER));
             // '&', '<' and '>' in user text are replaced by the class constants before the text
             // goes into the report markup.
             var projectNameLabel = ReportWizardRes.ResourceManager.GetString("ProjectName", LanguageHandler.GetCurrentCulture()) + ": " +
                                    project.ProjectInfo.Name.Replace("&", E_COMM_CHARACTER).Replace("<", MINOR_CHARACTER).Replace(">", MAJOR_CHARACTER);
             var preparedByLabel = ReportWizardRes.ResourceManager.GetString("PreparedBy", LanguageHandler.GetCurrentCulture()) + ": " +
                                   project.ProjectInfo.PreparedBy.Replace("&", E_COMM_CHARACTER).Replace("<", MINOR_CHARACTER).Replace(">", MAJOR_CHARACTER);
-            var jobNameLabel = ReportWizardRes.ResourceManager.GetString("Jobname", LanguageHandler.GetCurrentCulture()) + ": " + ajostername;
+            var jobNameLabel = ReportWizardRes.ResourceManager.GetString("Jobname", LanguageHandler.GetCurrentCulture()) + ": " + jobName;
             var dateLabel = ReportWizardRes.ResourceManager.GetString("Date", LanguageHandler.GetCurrentCulture()) + ": " + dateTime;
             var designSectionLabel = ReportWizardRes.ResourceManager.GetString("DesignSection", LanguageHandler.GetCurrentCulture()) + ": " +
                                      designSection.Name.Replace("&", E_COMM_CHARACTER).Replace("<", MINOR_CHARACTER).Replace(">", MAJOR_CHARACTER);
