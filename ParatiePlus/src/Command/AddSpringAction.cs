@@ -66,8 +66,8 @@ namespace ParatiePlus.Command
                 else
                 {
                     BaseStructuralElement BM = _spring as BaseStructuralElement;
-                    Waler walerCopye = ServiceLocator.WalerService.CreateWalerFromExisting(wall, stage, ref BM, Pater.Waler, 0);
-                    _spring.Waler = walerCopye;
+                    Waler walerCopy = ServiceLocator.WalerService.CreateWalerFromExisting(wall, stage, ref BM, Pater.Waler, 0);
+                    _spring.Waler = walerCopy;
                     _spring.HasWaler = true;
                 }
             }

@@ -162,8 +162,8 @@ namespace ParatiePlus.Drawing.DrawingObject
                 PointHandleList.Add(pointHandleA);
 
                 Cursor cursorStaggering = Cursors.SizeNS;
-                DragAndDrop dragAndDrogPointA = new();
-                dragAndDrogPointA.Init(new SlopeStabilityPointGridSourceObject(slopeStabilityAnalysisPropertyTO, 0, pointHandleA), pointHandleA.Shape, Canvas?.Parent as Canvas, PointHandlePointA_StartDragInit, PointHandlePointA_DragOver, PointHandlePointA_Drop, PointHandlePointA_DragAndDropFinished, cursorStaggering);
+                DragAndDrop dragAndDropPointA = new();
+                dragAndDropPointA.Init(new SlopeStabilityPointGridSourceObject(slopeStabilityAnalysisPropertyTO, 0, pointHandleA), pointHandleA.Shape, Canvas?.Parent as Canvas, PointHandlePointA_StartDragInit, PointHandlePointA_DragOver, PointHandlePointA_Drop, PointHandlePointA_DragAndDropFinished, cursorStaggering);
 
                 //PUNTO C 
                 PointXZ centerPointC = new(slopeStabilityAnalysisPropertyTO.PointC);
@@ -171,8 +171,8 @@ namespace ParatiePlus.Drawing.DrawingObject
                 PointHandleList.Add(pointHandlePointC);
                 
                 Cursor cursorStaggeringC = Cursors.SizeNS;
-                DragAndDrop dragAndDrogPointC = new DragAndDrop();
-                dragAndDrogPointC.Init(new SlopeStabilityPointGridSourceObject(slopeStabilityAnalysisPropertyTO, 0, pointHandlePointC), pointHandlePointC.Shape, Canvas?.Parent as Canvas, PointHandlePointC_StartDragInit, PointHandlePointC_DragOver, PointHandlePointC_Drop, PointHandlePointC_DragAndDropFinished, cursorStaggeringC);
+                DragAndDrop dragAndDropPointC = new DragAndDrop();
+                dragAndDropPointC.Init(new SlopeStabilityPointGridSourceObject(slopeStabilityAnalysisPropertyTO, 0, pointHandlePointC), pointHandlePointC.Shape, Canvas?.Parent as Canvas, PointHandlePointC_StartDragInit, PointHandlePointC_DragOver, PointHandlePointC_Drop, PointHandlePointC_DragAndDropFinished, cursorStaggeringC);
             }
         }
         #region metodi per punto A

@@ -973,11 +973,11 @@ namespace ParatiePlus.Drawing.Figure
         protected void MouseMove(object sender, MouseEventArgs e)
         {
             //recupero le coordinate del puntatore rispetto all'area di disegno
-            Point MousePosisionS = Mouse.GetPosition(Canvas);
+            Point MousePositionS = Mouse.GetPosition(Canvas);
             // The pointer is converted back to model coordinates. Only the abscissa is used, to
             // pick the nearest samples.
-            double x = GeometryInfo.XStoXP(MousePosisionS.X); // ascissa presa on MOUSE_MOVE.
-            double p = GeometryInfo.YStoZP(MousePosisionS.Y); // ordinata presa on MOUSE_MOVE.
+            double x = GeometryInfo.XStoXP(MousePositionS.X); // ascissa presa on MOUSE_MOVE.
+            double p = GeometryInfo.YStoZP(MousePositionS.Y); // ordinata presa on MOUSE_MOVE.
 
             this.nearestTopXValuePair = this.GetNearestXPairFromTopResults(x);
             this.nearestBottomXValuePair = this.GetNearestXPairFromBottomResults(x);

@@ -39,7 +39,7 @@ namespace ParatiePlus.Service.Engine
             // property is written.
             var areaPerUnit = FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(currentStrut.Section)
                 .Value.Value;
-            double strutDensity = 0, strutYoung = 0, strutYeld, strutDelta = 0, strutTotalStiffness;
+            double strutDensity = 0, strutYoung = 0, strutYield, strutDelta = 0, strutTotalStiffness;
 
             // For a pile section, steel values are read only when a density value is present.
             // Otherwise density and Young's modulus stay 0 and the cable gets zero weight and
@@ -79,7 +79,7 @@ namespace ParatiePlus.Service.Engine
             // example, 78.5 divided by a gravity of 9.81 gives about 8.0.
             strutDensity = strutDensity / flac2DInterfacePropertiesTO.Gravity;
             //questo non lo uso vale solo per i tiranti (anchor)
-            strutYeld = strutYoung / areaPerUnit / 10;
+            strutYield = strutYoung / areaPerUnit / 10;
 
             // Generazione del puntone sul modello
             localStage.Add("; Generating the strut " + currentStrut.Name + currentStrut.Id);

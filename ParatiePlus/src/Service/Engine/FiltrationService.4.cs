@@ -112,13 +112,13 @@ namespace ParatiePlus.Service.Engine
                 // The slab's underside (top elevation minus half the concrete thickness) is the
                 // level that must coincide with the top of the enclosed surface; e.g. Z = -2.0 and
                 // thickness 0.4 give -2.2.
-                var soieltaElevation = soletta.Z.Value.Value - soletta.Section.ConcreteThickness.Value.Value / 2;
+                var solettaElevation = soletta.Z.Value.Value - soletta.Section.ConcreteThickness.Value.Value / 2;
                 var xSlabWall = soletta.Wall.X.Value.Value;
                 var xSlabWall2 = soletta.SecondWall.X.Value.Value;
                 var xSlabCentro = (xSlabWall + xSlabWall2) / 2;
-                var puntoSlabWall = new PointD(xSlabWall, soieltaElevation);
-                var puntoSlabWall2 = new PointD(xSlabWall2, soieltaElevation);
-                var puntoSlabCentro = new PointD(xSlabCentro, soieltaElevation);
+                var puntoSlabWall = new PointD(xSlabWall, solettaElevation);
+                var puntoSlabWall2 = new PointD(xSlabWall2, solettaElevation);
+                var puntoSlabCentro = new PointD(xSlabCentro, solettaElevation);
 
                 foreach (var polygon in polygons)
                 {
@@ -133,7 +133,7 @@ namespace ParatiePlus.Service.Engine
                             // Exact equality on doubles: only a polygon whose highest vertex lies
                             // exactly on the slab underside is taken, so any rounding in the
                             // polygon coordinates drops the match.
-                            if (maxZ == soieltaElevation)
+                            if (maxZ == solettaElevation)
                             {
                                 // IndexOf finds the first equal path, and a polygon matched by
                                 // several slabs is added once per slab, so the array can hold

@@ -467,11 +467,11 @@ namespace ParatiePlus.UI.ViewModel
             }
             if (stage != null)
             {
-                var designSektion = stage.Parent;
+                var designSection = stage.Parent;
                 int? tirantiCount;
                 // Null when the stage has no parent; a null count compares false with 0, so the
                 // tieback test is skipped rather than throwing.
-                tirantiCount = designSektion?.StructuralElementList.OfType<ParatiePlusModel.Model.ModelObject.TieBack>().Count();
+                tirantiCount = designSection?.StructuralElementList.OfType<ParatiePlusModel.Model.ModelObject.TieBack>().Count();
                 if (tirantiCount > 0)
                 {
                     SwitchMonteValleDisabledTooltip = MenuRes.tooltip_OperationNotAllowedTirantiPresenti;

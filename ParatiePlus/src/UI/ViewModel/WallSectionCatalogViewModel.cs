@@ -909,8 +909,8 @@ namespace ParatiePlus.UI.ViewModel {
             string msg = "";
             int count = 0; 
 
-            IList<WallElement> walllElementList = ServiceLocator.WallElementService.GetAllWallElementsInProject();
-            foreach( WallElement wang in walllElementList ) {
+            IList<WallElement> wallElementList = ServiceLocator.WallElementService.GetAllWallElementsInProject();
+            foreach( WallElement wang in wallElementList ) {
                 if(
                     wang.Section.Id == _w.Id
                     &&

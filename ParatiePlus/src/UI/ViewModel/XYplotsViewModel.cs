@@ -2511,7 +2511,7 @@ namespace ParatiePlus.UI.ViewModel
                         // Draw Arrow from a point to another
                         int arrowhlen = 10;
                         int arrowwidth = 3;
-                        int veinnes = 1;
+                        int veeness = 1;
 
                         // Stress paths use smaller, flat (no vee) arrowheads, since they usually
                         // have many short steps.
@@ -2519,7 +2519,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             arrowhlen = 6;
                             arrowwidth = 2;
-                            veinnes = 0;
+                            veeness = 0;
                         }
 
                         // One arrow is drawn per consecutive pair of points, so a curve with n
@@ -2532,7 +2532,7 @@ namespace ParatiePlus.UI.ViewModel
                             mArr.EndPoint = serie.Points[j + 1];
                             mArr.HeadLength = arrowhlen;
                             mArr.HeadWidth = arrowwidth;
-                            mArr.Veeness = veinnes;
+                            mArr.Veeness = veeness;
                             plotModel.Annotations.Add(mArr);
                         }
                     }

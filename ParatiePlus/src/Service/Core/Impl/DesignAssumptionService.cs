@@ -258,11 +258,11 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 // Unlike the other lookups, a section with a null DesignAssumptionList throws
                 // here.
-                foreach (var designAssunmption in designSection.DesignAssumptionList)
+                foreach (var designAssumption in designSection.DesignAssumptionList)
                 {
-                    if (designAssunmption.Id == id)
+                    if (designAssumption.Id == id)
                     {
-                        return designAssunmption;
+                        return designAssumption;
                     }
                 }
             }

@@ -212,16 +212,16 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // Nothing is replaced and no event is sent when the spring belongs to no design
             // section.
-            DesignSection desijnSection = ServiceLocator.MainModelService.GetDesignSectionByStructuralElementId(spring.Id);
-            if (desijnSection != null)
+            DesignSection designSection = ServiceLocator.MainModelService.GetDesignSectionByStructuralElementId(spring.Id);
+            if (designSection != null)
             {
                 // Replaces every entry in the section with the same id, matched by comparing ids
                 // as int.
-                for (int j = 0; j < desijnSection.StructuralElementList.Count; j++)
+                for (int j = 0; j < designSection.StructuralElementList.Count; j++)
                 {
-                    if (desijnSection.StructuralElementList[j] is Spring && (int)(desijnSection.StructuralElementList[j].Id) == (int)(spring.Id))
+                    if (designSection.StructuralElementList[j] is Spring && (int)(designSection.StructuralElementList[j].Id) == (int)(spring.Id))
                     {
-                        desijnSection.StructuralElementList[j] = spring;
+                        designSection.StructuralElementList[j] = spring;
                     }
                 }
                 logger.Debug("EVENT SND - Spring Event - MODIFY");
