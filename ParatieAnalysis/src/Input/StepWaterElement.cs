@@ -25,12 +25,12 @@ namespace ParatieAnalysis.Input
         }
 
         /// <summary>
-        /// The second argument is stored as the lowering value despite its name.
+        /// The second argument is stored as the lowering value.
         /// </summary>
-        public StepWaterElement(double uphillElevation, double downhillElevation)
+        public StepWaterElement(double uphillElevation, double downhillLowering)
         {
             UphillElevation = uphillElevation;
-            DownhillLowering = downhillElevation;
+            DownhillLowering = downhillLowering;
             WallLiningEffectElevation = null;
             LiningOption=null;
             UpdateOption=null;

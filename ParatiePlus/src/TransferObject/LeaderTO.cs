@@ -80,22 +80,22 @@ namespace ParatiePlus.TransferObject
         /// <summary>
         /// Create a copy of the transfer object of type Leader
         /// </summary>
-        /// <param name="measureTO">Transfer object to clone</param>
+        /// <param name="leaderTO">Transfer object to clone</param>
         /// <returns>Leader's Transfer object cloned</returns>
-        public static LeaderTO Clone(LeaderTO measureTO)
+        public static LeaderTO Clone(LeaderTO leaderTO)
         {
 
             // Like CreateTO, this gives the clone its own points but keeps the same Father
             // reference as the source.
             var clonedTO =
-                new LeaderTO(measureTO.Id)
+                new LeaderTO(leaderTO.Id)
                 {
-                    LeadingPoint = new PointXZ(measureTO.LeadingPoint),
-                    TailPoint = new PointXZ(measureTO.TailPoint),
-                    Text = measureTO.Text,
-                    Aspect = measureTO.Aspect,
-                    Father = measureTO.Father,
-                    AttachmentPointNature = measureTO.AttachmentPointNature
+                    LeadingPoint = new PointXZ(leaderTO.LeadingPoint),
+                    TailPoint = new PointXZ(leaderTO.TailPoint),
+                    Text = leaderTO.Text,
+                    Aspect = leaderTO.Aspect,
+                    Father = leaderTO.Father,
+                    AttachmentPointNature = leaderTO.AttachmentPointNature
 
                 };
             return clonedTO;

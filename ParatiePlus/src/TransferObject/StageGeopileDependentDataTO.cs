@@ -18,21 +18,21 @@ namespace ParatiePlus.TransferObject
         public Dictionary<Stage, GeopileStageDependentData> Data { get; set; }
 
         #region Overridden Methods
-        public static StageGeopileDependentDataTO CreateTO(Geopile geogrid)
+        public static StageGeopileDependentDataTO CreateTO(Geopile geopile)
         {
             // The parameter is a geopile, and its design section is found through its structural
             // element Id.
-            DesignSection designSection = ServiceLocator.MainModelService.GetDesignSectionByStructuralElementId(geogrid.Id);
+            DesignSection designSection = ServiceLocator.MainModelService.GetDesignSectionByStructuralElementId(geopile.Id);
             StageGeopileDependentDataTO result = new StageGeopileDependentDataTO();
-            result.Geopile = geogrid;
+            result.Geopile = geopile;
 
             #region Capisaldi 
             Dictionary<Geopile, Dictionary<Stage, GeopileStageDependentData>> dictionaryClone = ServiceLocator.CloneService.CloneGeopileDependentDataTO(designSection.StageGeopileDependentDataDictionary);
             // If the geopile has no entry, Data stays as the empty dictionary made by the
             // constructor.
-            if (dictionaryClone.ContainsKey(geogrid))
+            if (dictionaryClone.ContainsKey(geopile))
             {
-                result.Data = dictionaryClone[geogrid];
+                result.Data = dictionaryClone[geopile];
             }
             #endregion
 

@@ -9,9 +9,9 @@ namespace ParatiePlus.Drawing.DrawingObject
     /// </summary>
     public class LeaderPointSourceObject
     {
-        public LeaderPointSourceObject(LeaderTO measureTO, int pointIndex, LeaderPointHandle handle)
+        public LeaderPointSourceObject(LeaderTO leaderTO, int pointIndex, LeaderPointHandle handle)
         {
-            LeaderTO = measureTO;
+            LeaderTO = leaderTO;
             PointIndex = pointIndex;
             Handle = handle;
         }

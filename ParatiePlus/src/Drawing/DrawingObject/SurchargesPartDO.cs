@@ -485,9 +485,9 @@ namespace ParatiePlus.Drawing.DrawingObject
     /// </summary>
     public class SurchargesPartSegmentSourceObject
     {
-        public SurchargesPartSegmentSourceObject(SurchargesTO waterLinePartTO, SurchargesPartSegmentHandle handle)
+        public SurchargesPartSegmentSourceObject(SurchargesTO surchargesTO, SurchargesPartSegmentHandle handle)
         {
-            SurchargesTO = waterLinePartTO;
+            SurchargesTO = surchargesTO;
             Handle = handle;
         }
 

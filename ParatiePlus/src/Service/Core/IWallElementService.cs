@@ -39,10 +39,7 @@ namespace ParatiePlus.Service.Core
         /// The stage is optional and defaults to null.
         /// </summary>
         WallElement CreateDefaultWallElement(Wall wall, Stage? stage = default);
-        /// <summary>
-        /// Despite its name, the tieBack parameter is a WallElement.
-        /// </summary>
-        void ResetLeader(WallElement tieBack, Leader l);
+        void ResetLeader(WallElement wallElement, Leader l);
         List<Leader> AddDetails(WallElement wallElement, bool register_action = true);
         void ModifyWallElement(WallElement wallElement);
 

@@ -70,9 +70,9 @@ public class WallSurchargePropertyViewModel : MvvmlightCompatViewModel
         WallSurchargeTO = null;
     }
 
-    public void Init(WallSurcharge surfaceSurcharge)
+    public void Init(WallSurcharge wallSurcharge)
     {
-        WallSurchargeTO = WallSurchargeTO.CreateTO(surfaceSurcharge);
+        WallSurchargeTO = WallSurchargeTO.CreateTO(wallSurcharge);
         // The design section is taken from the current stage's parent and may be null when no
         // stage is current.
         DesignSection = ServiceLocator.ApplicationService.CurrentStage?.Parent;
@@ -80,7 +80,7 @@ public class WallSurchargePropertyViewModel : MvvmlightCompatViewModel
         //initialization of the activation of loads in the stages
         StageActivation = [];
         
-        StageWallSurchargeDependentDataTO stageDependentData = StageWallSurchargeDependentDataTO.CreateTO(surfaceSurcharge);
+        StageWallSurchargeDependentDataTO stageDependentData = StageWallSurchargeDependentDataTO.CreateTO(wallSurcharge);
         // Only stages that already hold data for this surcharge get a row, in the order of the
         // design section's stage list.
         if (DesignSection == null)

@@ -159,51 +159,51 @@ public partial class CloneService : ICloneService
     /// these types derives from another; the first match wins. Any other type, or a null input,
     /// returns null, so callers must handle a null result.
     /// </summary>
-    private BaseStructuralElement CloneStructuralElement(BaseStructuralElement soil)
+    private BaseStructuralElement CloneStructuralElement(BaseStructuralElement structuralElement)
     {
-        if (soil is WallElement)
+        if (structuralElement is WallElement)
         {
-            return CloneWallElement(soil as WallElement);
+            return CloneWallElement(structuralElement as WallElement);
         }
-        if (soil is CombinedWallElement)
+        if (structuralElement is CombinedWallElement)
         {
-            return CloneCombinedWallElement(soil as CombinedWallElement);
+            return CloneCombinedWallElement(structuralElement as CombinedWallElement);
         }
-        if (soil is TieBack)
+        if (structuralElement is TieBack)
         {
-            return CloneTieBack(soil as TieBack);
+            return CloneTieBack(structuralElement as TieBack);
         }
-        if (soil is Strut)
+        if (structuralElement is Strut)
         {
-            return CloneStrut(soil as Strut);
+            return CloneStrut(structuralElement as Strut);
         }
-        if (soil is Slab)
+        if (structuralElement is Slab)
         {
-            return CloneSlab(soil as Slab);
+            return CloneSlab(structuralElement as Slab);
         }
-        if (soil is Raker)
+        if (structuralElement is Raker)
         {
-            return CloneRaker(soil as Raker);
+            return CloneRaker(structuralElement as Raker);
         }
-        if (soil is FixedSupport)
+        if (structuralElement is FixedSupport)
         {
-            return CloneFixedSupport(soil as FixedSupport);
+            return CloneFixedSupport(structuralElement as FixedSupport);
         }
-        if (soil is SlipRestraint)
+        if (structuralElement is SlipRestraint)
         {
-            return CloneSlipRestraint(soil as SlipRestraint);
+            return CloneSlipRestraint(structuralElement as SlipRestraint);
         }
-        if (soil is Spring)
+        if (structuralElement is Spring)
         {
-            return CloneSpring(soil as Spring);
+            return CloneSpring(structuralElement as Spring);
         }
-        if (soil is AnnularRing)
+        if (structuralElement is AnnularRing)
         {
-            return CloneAnnularRing(soil as AnnularRing);
+            return CloneAnnularRing(structuralElement as AnnularRing);
         }
-        if (soil is Waler)
+        if (structuralElement is Waler)
         {
-            return CloneWaler(soil as Waler);
+            return CloneWaler(structuralElement as Waler);
         }
         return null;
     }
@@ -212,41 +212,41 @@ public partial class CloneService : ICloneService
     /// Every design factor and switch is copied as it stands. Unlike the other parts, no new Guid
     /// is given here.
     /// </summary>
-    private DesignProperty CloneDesignProperty(DesignProperty soil)
+    private DesignProperty CloneDesignProperty(DesignProperty designProperty)
     {
         return new DesignProperty()
         {
-            ConcreteDesignDominium = soil.ConcreteDesignDominium,
-            CustomStrFactor = soil.CustomStrFactor,
-            gammaS = soil.gammaS,
-            IsCustomGeoFsActive = soil.IsCustomGeoFsActive,
-            IsCustomStrActive = soil.IsCustomStrActive,
-            IsDivideUltimateWallCapacityActive = soil.IsDivideUltimateWallCapacityActive,
-            IsIncludeAxialLoadOnWallActive = soil.IsIncludeAxialLoadOnWallActive,
-            IsTiebackSafetyActive = soil.IsTiebackSafetyActive,
-            SteelDesignDominium = soil.SteelDesignDominium,
-            TiebackSafetyCode = soil.TiebackSafetyCode,
-            TiebackSafetyFactor = soil.TiebackSafetyFactor,
-            WallSafetyFactor = soil.WallSafetyFactor,
-            Xsi_a3 = soil.Xsi_a3,
-            CrackWidthKt = soil.CrackWidthKt,
-            CrackWidthK1 = soil.CrackWidthK1,
-            CrackWidthK3 = soil.CrackWidthK3,
-            CrackWidthK4 = soil.CrackWidthK4,
-            SteelwDetailLevel = soil.SteelwDetailLevel,
-            CaverQuickLogic = soil.CaverQuickLogic,
-            NoTieBackHierarchy = soil.NoTieBackHierarchy,
-            Theta = soil.Theta,
-            gammaC = soil.gammaC,
-            ca_gammaS = soil.ca_gammaS,
-            gammaM0 = soil.gammaM0,
-            gammaM1 = soil.gammaM1,
-            gammaM2 = soil.gammaM2,
-            epscc = soil.epscc,
-            epscu = soil.epscu,
-            epssu = soil.epssu,
-            beta = soil.beta,
-            alfacc = soil.alfacc
+            ConcreteDesignDominium = designProperty.ConcreteDesignDominium,
+            CustomStrFactor = designProperty.CustomStrFactor,
+            gammaS = designProperty.gammaS,
+            IsCustomGeoFsActive = designProperty.IsCustomGeoFsActive,
+            IsCustomStrActive = designProperty.IsCustomStrActive,
+            IsDivideUltimateWallCapacityActive = designProperty.IsDivideUltimateWallCapacityActive,
+            IsIncludeAxialLoadOnWallActive = designProperty.IsIncludeAxialLoadOnWallActive,
+            IsTiebackSafetyActive = designProperty.IsTiebackSafetyActive,
+            SteelDesignDominium = designProperty.SteelDesignDominium,
+            TiebackSafetyCode = designProperty.TiebackSafetyCode,
+            TiebackSafetyFactor = designProperty.TiebackSafetyFactor,
+            WallSafetyFactor = designProperty.WallSafetyFactor,
+            Xsi_a3 = designProperty.Xsi_a3,
+            CrackWidthKt = designProperty.CrackWidthKt,
+            CrackWidthK1 = designProperty.CrackWidthK1,
+            CrackWidthK3 = designProperty.CrackWidthK3,
+            CrackWidthK4 = designProperty.CrackWidthK4,
+            SteelwDetailLevel = designProperty.SteelwDetailLevel,
+            CaverQuickLogic = designProperty.CaverQuickLogic,
+            NoTieBackHierarchy = designProperty.NoTieBackHierarchy,
+            Theta = designProperty.Theta,
+            gammaC = designProperty.gammaC,
+            ca_gammaS = designProperty.ca_gammaS,
+            gammaM0 = designProperty.gammaM0,
+            gammaM1 = designProperty.gammaM1,
+            gammaM2 = designProperty.gammaM2,
+            epscc = designProperty.epscc,
+            epscu = designProperty.epscu,
+            epssu = designProperty.epssu,
+            beta = designProperty.beta,
+            alfacc = designProperty.alfacc
         };
     }
 
