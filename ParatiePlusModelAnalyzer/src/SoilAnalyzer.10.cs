@@ -116,20 +116,20 @@ namespace ParatiePlusModelAnalyzer
             // the polygon flips the sign of the result. A zero area makes the division yield
             // infinity, and Atan then returns ±pi/2.
             double area = Clipper2Lib.Clipper.Area(solutionPolygon);
-            // Despite the name, this value is pi/4, which is 45 degrees. That is the angle the 45°
+            // This value is pi/4, which is 45 degrees. That is the angle the 45°
             // ± phi/2 term needs.
-            double ninetyDegrInRad = Math.PI / 4;
+            double fortyFiveDegrInRad = Math.PI / 4;
             if (forKa == true)
             {
                 // For Ka the term is tan(45° + phi/2). With phi = 30° that is tan(60°), about
                 // 1.732.
-                return -Math.Atan(Math.Pow(soilHeightFromTopLine, 2) / (2 * area) - Math.Tan(ninetyDegrInRad + fiAngle / 2));
+                return -Math.Atan(Math.Pow(soilHeightFromTopLine, 2) / (2 * area) - Math.Tan(fortyFiveDegrInRad + fiAngle / 2));
             }
             else
             {
                 // For Kp the term is tan(45° − phi/2). With phi = 30° that is tan(30°), about
                 // 0.577.
-                return -Math.Atan(Math.Pow(soilHeightFromTopLine, 2) / (2 * area) - Math.Tan(ninetyDegrInRad - fiAngle / 2));
+                return -Math.Atan(Math.Pow(soilHeightFromTopLine, 2) / (2 * area) - Math.Tan(fortyFiveDegrInRad - fiAngle / 2));
             }
         }
 

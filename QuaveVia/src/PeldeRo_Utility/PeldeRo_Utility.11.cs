@@ -645,7 +645,7 @@ namespace QuaveVia.PeldeRo_Utility
 
         /// <summary>
         /// Mirrors FindMaxVerticalIntersectionOnLensByX but prefers the lower crossing. The
-        /// reference is held in maxZPoint despite its name.
+        /// reference is held in minZPoint.
         /// </summary>
         public static PointXZ FindMinVerticalIntersectionOnLensByX(
             SoilLayer layer, PointXZ point)
@@ -653,7 +653,7 @@ namespace QuaveVia.PeldeRo_Utility
             double X00 = point.X.Value.Value;
             PointXZ Point1;
             PointXZ Point2;
-            PointXZ maxZPoint = new PointXZ();
+            PointXZ minZPoint = new PointXZ();
             PointXZ res;
             PointXZ outPoint = new PointXZ();
             bool hasReference = false;
@@ -672,9 +672,9 @@ namespace QuaveVia.PeldeRo_Utility
 
                 res = FormulasLibrary.FormulasLibrary.Intersect(Point1, Point2, X00);
                 if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2, res) &&
-                    (!hasReference || res.Z.Value.Value < maxZPoint.Z.Value.Value))
+                    (!hasReference || res.Z.Value.Value < minZPoint.Z.Value.Value))
                 {
-                    maxZPoint = res;
+                    minZPoint = res;
                     hasReference = true;
                 }
             }
@@ -697,18 +697,18 @@ namespace QuaveVia.PeldeRo_Utility
                 if (FormulasLibrary.FormulasLibrary.OnSegment(Point1, Point2,
                         res))
                 {
-                    if (Math.Abs(res.Z.Value.Value - maxZPoint.Z.Value.Value) <
+                    if (Math.Abs(res.Z.Value.Value - minZPoint.Z.Value.Value) <
                         PelderoConstants.Vertical_Tolerance)
                     {
                         outPoint = res;
                     }
-                    else if (res.Z.Value.Value < maxZPoint.Z.Value.Value)
+                    else if (res.Z.Value.Value < minZPoint.Z.Value.Value)
                     {
                         outPoint = res;
                     }
                     else
                     {
-                        outPoint = maxZPoint;
+                        outPoint = minZPoint;
                     }
                 }
             }

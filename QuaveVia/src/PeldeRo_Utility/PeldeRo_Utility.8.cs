@@ -271,9 +271,9 @@ namespace QuaveVia.PeldeRo_Utility
             // the uniform surcharge for dead distributed calls.
             PhysicalLoad tempResult = new PhysicalLoad(0);
             PhysicalLength width = new PhysicalLength(Math.Abs(slice.X_Final_CS.Value.Value - slice.X_Initial_CS.Value.Value));
-            // Despite its name, this holds the higher Z of the slice's two top points, used as the
+            // This holds the higher Z of the slice's two top points, used as the
             // level a strip must reach.
-            PhysicalLength halfHeight = new PhysicalLength(Math.Max(slice.Z_Initial_CS.Value.Value, slice.Z_Final_CS.Value.Value));
+            PhysicalLength highestTopZ = new PhysicalLength(Math.Max(slice.Z_Initial_CS.Value.Value, slice.Z_Final_CS.Value.Value));
             foreach (SurfaceSurcharge surface in stage.Parent.SurfaceSurchargeList)
             {
                 // A strip counts only if it has data for this stage, is active there and has the
@@ -327,7 +327,7 @@ namespace QuaveVia.PeldeRo_Utility
                                 PhysicalLoad avgApplified = new PhysicalLoad((pressureInSliceLeft.Value.Value + pressureInSliceRight.Value.Value) * width.Value.Value / 2);
                                 // The strip is added only when its level is at or above the higher
                                 // slice top.
-                                if (surface.Quota.Value.Value >= halfHeight.Value.Value)
+                                if (surface.Quota.Value.Value >= highestTopZ.Value.Value)
                                 {
                                     tempResult = new PhysicalLoad(tempResult.Value.Value + avgApplified.Value.Value * mult);
                                 }

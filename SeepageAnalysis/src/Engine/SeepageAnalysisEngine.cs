@@ -620,9 +620,7 @@ namespace SeepageAnalysis.Engine
 
         private static double GetKzToUse(Wall wall, Stage stage, SoilLayer soilLayer, bool leftSide)
         {
-            // The local is named kxToSet but holds the vertical permeability Kz; the logic mirrors
-            // GetKxToUse.
-            double kxToSet = (double)soilLayer.Soil.PermeabilityKz.Value;
+            double kzToSet = (double)soilLayer.Soil.PermeabilityKz.Value;
 
             // Stage: getting modified permeability (if any)
             DesignSection designSection = stage.Parent;
@@ -649,14 +647,14 @@ namespace SeepageAnalysis.Engine
                     modifiedSoil = drive ? sData.ModifiedSoilRightDrive : sData.ModifiedSoilRightResistant;
                 }
                 if (modifiedSoil != null && modifiedSoil.PermeabilityKz != null && modifiedSoil.PermeabilityKz.Value.HasValue)
-                    kxToSet = (double)modifiedSoil.PermeabilityKz.Value;
+                    kzToSet = (double)modifiedSoil.PermeabilityKz.Value;
 
 
                 if (s.Id == stage.Id)
                     break;
             }
 
-            return kxToSet;
+            return kzToSet;
         }
 
         private static double GetZwtLeft(Water water)

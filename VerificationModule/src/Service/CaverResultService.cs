@@ -415,11 +415,8 @@ namespace VerificationModule.Service
                                                 var caverSectionWallTopShear = combinedWallResult[i][j == 0 ? idTopShear : idBottomShear];
 
                                                 // recupero moltiplicatori
-                                                double topFactor = j == 0 ? tmf : bmf;
-                                                // Despite its name, bottomFactor holds the shear
-                                                // factor (top or bottom shear). topFactor holds the
-                                                // moment factor.
-                                                double bottomFactor = j == 0 ? tsf : bsf;
+                                                double momentFactor = j == 0 ? tmf : bmf;
+                                                double shearFactor = j == 0 ? tsf : bsf;
 
                                                 // Recupera risultato per questo joint iterato
                                                 caverCheckElementSection caverSection = caverSectionWallTop.section[j == 0 ? toEdgeId : boEdgeId];
@@ -521,14 +518,14 @@ namespace VerificationModule.Service
                                                                             caverResultElement.RatioMoment = new CaverRatioMoment
                                                                             {
                                                                                 AreaForTorsion = (((moment.rebar_area_required_for_torsion * crAreaCoeff))),
-                                                                                Safety = (moment.saf * (float)topFactor),
-                                                                                SafetyConcrete = (moment.saf_concrete * (float)topFactor),
-                                                                                SafetyRebar = (moment.saf_rebar * (float)topFactor),
+                                                                                Safety = (moment.saf * (float)momentFactor),
+                                                                                SafetyConcrete = (moment.saf_concrete * (float)momentFactor),
+                                                                                SafetyRebar = (moment.saf_rebar * (float)momentFactor),
                                                                                 StirrAreaDir2 = (((moment.stirrups_area_dir_2_for_shear_and_torsion * crAreaCoeff))),
                                                                                 StirrAreaDir3 = (((moment.stirrups_area_dir_3_for_shear_and_torsion * crAreaCoeff))),
-                                                                                CrackWidth = ((moment.crack_width * crWidthCoeff) * (float)topFactor),
-                                                                                Bending2 = (((moment.bending2 * (float)topFactor) * (float)cvtStressForceLengthSquared)),
-                                                                                Axial = (((moment.axial * (float)topFactor) * cvtStressLengthSquared))
+                                                                                CrackWidth = ((moment.crack_width * crWidthCoeff) * (float)momentFactor),
+                                                                                Bending2 = (((moment.bending2 * (float)momentFactor) * (float)cvtStressForceLengthSquared)),
+                                                                                Axial = (((moment.axial * (float)momentFactor) * cvtStressLengthSquared))
                                                                             };
 
                                                                             if (report != null)
@@ -547,9 +544,9 @@ namespace VerificationModule.Service
                                                                             {
                                                                                 CaverRatioShear item = new CaverRatioShear
                                                                                 {
-                                                                                    ShearDir2 = ((float)bottomFactor * shear.shear_dir_2),
-                                                                                    ShearDir3 = ((float)bottomFactor * shear.shear_dir_3),
-                                                                                    Torsion = ((float)bottomFactor * shear.torsion)
+                                                                                    ShearDir2 = ((float)shearFactor * shear.shear_dir_2),
+                                                                                    ShearDir3 = ((float)shearFactor * shear.shear_dir_3),
+                                                                                    Torsion = ((float)shearFactor * shear.torsion)
                                                                                 };
                                                                                 caverResultElement.RatioShearList.Add(item);
 

@@ -167,18 +167,18 @@ public class WaterLineContextMenu
                     if (ParatiePlusModelAnalyzer.ModelAnalyzer.GetWaterLinePartForWallOnDownhillSide(stage, wall).Id == waterLinePart.Id)
                     {
                         TopLinePart topLinePart = ParatiePlusModelAnalyzer.ModelAnalyzer.GetTopLinePartForWallOnDownhillSide(stage, wall);
-                        PointXZ pCutHigh = topLinePart.Points[0];
-                        // Despite its name, pCutHigh keeps the point with the smallest Z, which is
+                        PointXZ pCutLowest = topLinePart.Points[0];
+                        // pCutLowest keeps the point with the smallest Z, which is
                         // the deepest point of the cut.
                         for(int i=1; i < topLinePart.Points.Count; i++)
                         {
-                            if(pCutHigh.Z > topLinePart.Points[i].Z)
+                            if(pCutLowest.Z > topLinePart.Points[i].Z)
                             {
-                                pCutHigh = topLinePart.Points[i];
+                                pCutLowest = topLinePart.Points[i];
                             }
                         }
                         WaterLinePartTO waterLinePartTO = WaterLinePartTO.CreateTO(waterLinePart);
-                        waterLinePartTO.Elevation = new PhysicalLength(pCutHigh.Z - water.WaterLoweringValue);
+                        waterLinePartTO.Elevation = new PhysicalLength(pCutLowest.Z - water.WaterLoweringValue);
 
                         // Passing a null stage here, unlike the stage-copy path, leaves the choice
                         // of stage to the action.

@@ -240,26 +240,26 @@ namespace ParatiePlus.Drawing.DrawingObject
             SlopeStabilityVertexGridSourceObject = dragSourceObject as SlopeStabilityVertexGridSourceObject;
             int handleIndex = SlopeStabilityVertexGridSourceObject.HandleIndex;
 
-            // This is the grid's centre in model coordinates, despite the name, and is compared
+            // This is the grid's centre in model coordinates, and is compared
             // directly against section bounds.
-            PointXZ pointInPixel = SlopeStabilityAnalysisPropertyTO.PolylinePointGrids[PointIndex].Point;
+            PointXZ gridCentre = SlopeStabilityAnalysisPropertyTO.PolylinePointGrids[PointIndex].Point;
 
             // Handle 0 may move only left of and below the centre, down to the section minimum.
             // Handle 1 may move only right of and above the centre, up to the section maximum. A
             // handle therefore never crosses the centre, and the grid stays symmetric about it.
             if (handleIndex == 0)
             {
-                EditMaxZ = pointInPixel.Z.Value.Value;
+                EditMaxZ = gridCentre.Z.Value.Value;
                 EditMinX = DesignSection.XMin.Value.Value;
-                EditMaxX = pointInPixel.X.Value.Value;
+                EditMaxX = gridCentre.X.Value.Value;
                 EditMinZ = DesignSection.ZMin.Value.Value;
             }
             else
             {
                 EditMaxZ = DesignSection.ZMax.Value.Value;
-                EditMinX = pointInPixel.X.Value.Value;
+                EditMinX = gridCentre.X.Value.Value;
                 EditMaxX = DesignSection.XMax.Value.Value;
-                EditMinZ = pointInPixel.Z.Value.Value;
+                EditMinZ = gridCentre.Z.Value.Value;
             }
             SlopeStabilityVertexGridSourceObject.Handle.SetDragBrush();
             return true;

@@ -252,11 +252,9 @@ namespace ParatiePlus.Drawing.ViewModel
                                 if (z.Count > 0)
                                 {
                                     string uom = beamResultServer.GetShearUom();
-                                    // The variable name says caver, but it holds the steel
-                                    // capacity drawing object.
-                                    ResultSteelWorldShearCapacityDO resultCaverShearCapacity = new ResultSteelWorldShearCapacityDO(_geometryInfo,ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas,  z, z, wallElem, ResultsDiagramRes.TitleSteelworldShearCapacity, uom, maxShearValueForEnvelope, _graphicOptions);
-                                    this.ResultSteelWorldShearCapacityDOList.Add(resultCaverShearCapacity);
-                                    dictionaryWallSteel.Add(wallElem.Id, resultCaverShearCapacity);
+                                    ResultSteelWorldShearCapacityDO resultSteelWorldShearCapacity = new ResultSteelWorldShearCapacityDO(_geometryInfo,ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas,  z, z, wallElem, ResultsDiagramRes.TitleSteelworldShearCapacity, uom, maxShearValueForEnvelope, _graphicOptions);
+                                    this.ResultSteelWorldShearCapacityDOList.Add(resultSteelWorldShearCapacity);
+                                    dictionaryWallSteel.Add(wallElem.Id, resultSteelWorldShearCapacity);
                                 }
                             }
                         }
@@ -465,9 +463,9 @@ namespace ParatiePlus.Drawing.ViewModel
                                 if (z.Count > 0)
                                 {
                                     string uom = resultServer.GetShearUom();
-                                    ResultSteelWorldShearCapacityDO resultCaverShearCapacity = new ResultSteelWorldShearCapacityDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, z, z, wallElem, ResultsDiagramRes.TitleSteelworldShearCapacity, uom, maxShearValue, _graphicOptions);
-                                    this.ResultSteelWorldShearCapacityDOList.Add(resultCaverShearCapacity);
-                                    dictionaryWallSteel.Add(wallElem.Id, resultCaverShearCapacity);
+                                    ResultSteelWorldShearCapacityDO resultSteelWorldShearCapacity = new ResultSteelWorldShearCapacityDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, z, z, wallElem, ResultsDiagramRes.TitleSteelworldShearCapacity, uom, maxShearValue, _graphicOptions);
+                                    this.ResultSteelWorldShearCapacityDOList.Add(resultSteelWorldShearCapacity);
+                                    dictionaryWallSteel.Add(wallElem.Id, resultSteelWorldShearCapacity);
                                 }
                             }
                         }

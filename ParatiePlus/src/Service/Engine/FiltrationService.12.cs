@@ -383,7 +383,7 @@ namespace ParatiePlus.Service.Engine
             {
                 bool differentElevation = false;
                 List<string> tmpForEachWater = new List<string>();
-                bool IsHorizontalConditionDifferent = true;
+                bool IsHorizontalConditionUnchanged = true;
                 try
                 {
                     // A part type that is missing in the previous stage compares as null, which
@@ -393,18 +393,18 @@ namespace ParatiePlus.Service.Engine
                     if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.LEFT)
                     {
                         // This flag is true when the left setting is unchanged between the stages,
-                        // despite its name; together with the elevation check below, a part is
+                        // and together with the elevation check below, a part is
                         // skipped only when neither its elevation nor its horizontal-condition
                         // setting has changed.
-                        IsHorizontalConditionDifferent = currentStageWater.Flac_UseLeftHorizontalCondition == precedentStageWater.Flac_UseLeftHorizontalCondition;
+                        IsHorizontalConditionUnchanged = currentStageWater.Flac_UseLeftHorizontalCondition == precedentStageWater.Flac_UseLeftHorizontalCondition;
                     }
                     else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.RIGHT)
                     {
-                        IsHorizontalConditionDifferent = currentStageWater.Flac_UseRightHorizontalCondition == precedentStageWater.Flac_UseRightHorizontalCondition;
+                        IsHorizontalConditionUnchanged = currentStageWater.Flac_UseRightHorizontalCondition == precedentStageWater.Flac_UseRightHorizontalCondition;
                     }
                     else if (waterLinePart.WaterLinePartType == WaterLinePartTypeEnum.MIDDLE)
                     {
-                        IsHorizontalConditionDifferent = currentStageWater.Flac_UseMiddleHorizontalCondition == precedentStageWater.Flac_UseMiddleHorizontalCondition;
+                        IsHorizontalConditionUnchanged = currentStageWater.Flac_UseMiddleHorizontalCondition == precedentStageWater.Flac_UseMiddleHorizontalCondition;
                     }
                 }
                 catch { continue; }
@@ -412,7 +412,7 @@ namespace ParatiePlus.Service.Engine
                 // horizontal-condition setting is unchanged. Any exception while comparing also
                 // skips the part, so a part with no match in the previous stage can be dropped
                 // here rather than emitted.
-                if (!differentElevation && IsHorizontalConditionDifferent)
+                if (!differentElevation && IsHorizontalConditionUnchanged)
                     continue;
 
                 tmpForEachWater.AddRange(GetHorizontalWaterCondition(waterLinePart, flac2DInterfacePropertiesTO, stageIndex));

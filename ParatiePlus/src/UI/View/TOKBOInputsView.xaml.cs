@@ -15,10 +15,10 @@ namespace ParatiePlus.UI.View
 	public partial class TOKBOInputsView : Window
 	{
 		/// <summary>
-		/// Despite the name, this is the invariant culture, so the yyyy-MM-dd texts and day count
+		/// This is the invariant culture, so the yyyy-MM-dd texts and day count
 		/// never vary with the user's regional settings.
 		/// </summary>
-		private static readonly CultureInfo ItCulture = CultureInfo.InvariantCulture;
+		private static readonly CultureInfo FixedCulture = CultureInfo.InvariantCulture;
 
 		private Button _rightPrevButton;
 		private Button _rightNextButton;
@@ -689,12 +689,12 @@ namespace ParatiePlus.UI.View
 			if (end < start)
 				end = start;
 
-			fromText?.SetCurrentValue(TextBox.TextProperty, start.ToString("yyyy-MM-dd", ItCulture));
-			toText?.SetCurrentValue(TextBox.TextProperty, end.ToString("yyyy-MM-dd", ItCulture));
+			fromText?.SetCurrentValue(TextBox.TextProperty, start.ToString("yyyy-MM-dd", FixedCulture));
+			toText?.SetCurrentValue(TextBox.TextProperty, end.ToString("yyyy-MM-dd", FixedCulture));
 
 			// The count is the difference in days, not inclusive: the same start and end give 0.
 			int days = (end - start).Days;
-			daysText?.SetCurrentValue(TextBlock.TextProperty, days.ToString(ItCulture));
+			daysText?.SetCurrentValue(TextBlock.TextProperty, days.ToString(FixedCulture));
 		}
 
 		/// <summary>

@@ -186,13 +186,13 @@ namespace ParatiePlus.UI.ViewModel
             _dMT_explain_phi = strInote;
             if (Id > 1.8 && Kd > 0)
             {
-                double lnKD;
+                double log10KD;
                 double FI;
 
-                // This is a base-10 log despite the name. For Kd=10: FI = 28 + 14.6 - 2.1 = 40.5
+                // This is a base-10 log. For Kd=10: FI = 28 + 14.6 - 2.1 = 40.5
                 // degrees.
-                lnKD = System.Math.Log10(Kd);
-                FI = 28 + 14.6 * lnKD - 2.1 * lnKD * lnKD;
+                log10KD = System.Math.Log10(Kd);
+                FI = 28 + 14.6 * log10KD - 2.1 * log10KD * log10KD;
 
                 // FI is an angle in SI degrees. It is converted to the current unit system for
                 // display.
@@ -408,25 +408,25 @@ namespace ParatiePlus.UI.ViewModel
 
             if (Kd > 0)
             {
-                double lnKD = System.Math.Log10(Kd);
+                double log10KD = System.Math.Log10(Kd);
                 if (Id <= 0.6)
                 {
-                    result = 0.14 + 2.36 * lnKD;
+                    result = 0.14 + 2.36 * log10KD;
                 }
                 else if (Id > 0.6 && Id < 3.0)
                 {
                     double aa = 0.14 + 0.15 * (Id - 0.6);
 
-                    result = aa + (2.5 - aa) * lnKD;
+                    result = aa + (2.5 - aa) * log10KD;
                 }
                 else
                 {
-                    result = 0.5 + 2.0 * lnKD;
+                    result = 0.5 + 2.0 * log10KD;
                 }
                 // For Kd > 10, this overrides the Id-based value whatever Id is.
                 if (Kd > 10.0)
                 {
-                    result = 0.32 + 2.18 * lnKD;
+                    result = 0.32 + 2.18 * log10KD;
                 }
                 // Positive-Kd results are floored at 0.85.
                 if (result < 0.85)

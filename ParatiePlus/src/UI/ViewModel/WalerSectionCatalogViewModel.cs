@@ -565,9 +565,8 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         if (this.WalerSectionTO.RebarNumber.Value.HasValue)
                         {
-                            // Despite the name, this holds the squared radius, not the radius.
-                            double radiusOfRebar = Math.Pow(this.WalerSectionTO.RebarDiameter.Diameter.Value.Value / 2, 2);
-                            double areaOfRebar = Math.PI * radiusOfRebar;
+                            double squaredRadiusOfRebar = Math.Pow(this.WalerSectionTO.RebarDiameter.Diameter.Value.Value / 2, 2);
+                            double areaOfRebar = Math.PI * squaredRadiusOfRebar;
                             this.WalerSectionTO.RebarsArea = new PhysicalArea(areaOfRebar * this.WalerSectionTO.RebarNumber);
                             RaisePropertyChanged(WalerSectionTOPropertyName);
                         }
@@ -590,8 +589,8 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         if (this.WalerSectionTO.StirrupsNumber.Value.HasValue)
                         {
-                            double radiusOfRebar = Math.Pow(this.WalerSectionTO.StirrupsDiameter.Diameter.Value.Value / 2, 2);
-                            double areaOfRebar = Math.PI * radiusOfRebar;
+                            double squaredRadiusOfRebar = Math.Pow(this.WalerSectionTO.StirrupsDiameter.Diameter.Value.Value / 2, 2);
+                            double areaOfRebar = Math.PI * squaredRadiusOfRebar;
                             this.WalerSectionTO.StirrupsArea = new PhysicalArea(areaOfRebar * this.WalerSectionTO.StirrupsNumber);
                             RaisePropertyChanged(WalerSectionTOPropertyName);
                         }
