@@ -70,7 +70,7 @@ namespace ParatiePlus.UI.ViewModel
 
         #endregion 'wall' result GROUPBOX
 
-        #region 	'Var vs varibale' result GROUPBOX
+        #region 	'Var vs variable' result GROUPBOX
 
         #region Selection properties
         // ------- Selection properties
@@ -106,7 +106,7 @@ namespace ParatiePlus.UI.ViewModel
         public const string Command_Result_XYPropertyName = "Command_Result_XY";
         private string _command_Result_XY = "";
 
-        #endregion 'Var vs varibale' result GROUPBOX
+        #endregion 'Var vs variable' result GROUPBOX
 
         #region 	'Stress path' result GROUPBOX
 
@@ -1305,7 +1305,7 @@ namespace ParatiePlus.UI.ViewModel
         #endregion
         #endregion 'wall' result GROUPBOX
 
-        #region 'Var vs varibale' result GROUPBOX
+        #region 'Var vs variable' result GROUPBOX
         #region Selection properties
         // ---------- Definizione ed accesso alle proprietà
         // RadioButton: X Variabili risultato disponibili
@@ -1510,7 +1510,7 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
         #endregion
-        #endregion 'Var vs varibale' result GROUPBOX
+        #endregion 'Var vs variable' result GROUPBOX
 
         #region 'Stress path' result GROUPBOX
         #region Selection properties
@@ -2510,7 +2510,7 @@ namespace ParatiePlus.UI.ViewModel
                         // Draw Arrow from a point to another
                         int arrowhlen = 10;
                         int arrowwidth = 3;
-                        int veinnes = 1;
+                        int veeness = 1;
 
                         // Stress paths use smaller, flat (no vee) arrowheads, since they usually
                         // have many short steps.
@@ -2518,7 +2518,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             arrowhlen = 6;
                             arrowwidth = 2;
-                            veinnes = 0;
+                            veeness = 0;
                         }
 
                         // One arrow is drawn per consecutive pair of points, so a curve with n
@@ -2531,7 +2531,7 @@ namespace ParatiePlus.UI.ViewModel
                             mArr.EndPoint = serie.Points[j + 1];
                             mArr.HeadLength = arrowhlen;
                             mArr.HeadWidth = arrowwidth;
-                            mArr.Veeness = veinnes;
+                            mArr.Veeness = veeness;
                             plotModel.Annotations.Add(mArr);
                         }
                     }
