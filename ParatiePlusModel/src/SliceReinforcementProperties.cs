@@ -43,7 +43,7 @@ namespace ParatiePlusModel.Model
             {
                 // For geogrids, e.g. internal 60, FS 1.5, front 10 gives 60/1.5 + 10 = 50, then
                 // the smallest of the three limits is kept.
-                var load = (PhysicalBase)GeotechnicalInternalLoad / FS + (PhysicalBase)StructuralFrontLoad;
+                var load = GeotechnicalInternalLoad / FS + StructuralFrontLoad;
 
                 currentLoad = Math.Min(StructuralLoad.Value.Value, Math.Min(GeotechnicalLoad.Value.Value / FS, load));
             }

@@ -17,7 +17,7 @@ namespace ParatiePlusModelAnalyzer
         /// </summary>
         public static PhysicalPressure GetMaximumSurfaceSurchargeAndSlopeContribution(Stage stage)
         {
-            var designSection = (DesignSection)stage.Parent;
+            var designSection = stage.Parent;
 
             PhysicalPressure maxValue = GetMaximumSurfaceSurchargeIntensity(designSection);
 

@@ -412,7 +412,7 @@ namespace ParatiePlusModelAnalyzer
 
             // Uses reference equality, so only elements holding this exact Wall instance are taken
             // into account.
-            var wallList = stage.Parent.StructuralElementList.FindAll(element => element is WallElement && (object)((WallElement)element).Wall == (object)wall);
+            var wallList = stage.Parent.StructuralElementList.FindAll(element => element is WallElement && ((WallElement)element).Wall == wall);
             foreach (var element in wallList)
             {
                 if (((WallElement)element).Z.Value.Value >= capUpperLastWalls)

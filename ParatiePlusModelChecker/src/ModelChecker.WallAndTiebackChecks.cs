@@ -30,7 +30,7 @@ namespace ParatiePlusModelChecker
 			// In an axisymmetric model X is read as the radial coordinate, so an element at X = 0
 			// or on the negative side gets a warning rather than a critical error. The cast reads
 			// X through BaseStructuralElement.
-			if (Axisymm && ((BaseStructuralElement)wallElement).X <= 0)
+			if (Axisymm && wallElement.X <= 0)
 			{
 				ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.Unsuitable, IssueLevelEnum.Warning, "Wall element <" + wallElement.Name + ">", ModelCheckerRes.AxisymmCoordNotPos, wallElement);
 				issues.Add(issue);

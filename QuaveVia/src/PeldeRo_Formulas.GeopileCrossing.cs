@@ -13,7 +13,7 @@ namespace QuaveVia
         static bool Crossingbase(Geopile p, SliceProperties s)
         {
             bool crossed = false;
-            double pieceX = ((PhysicalBase)s.X_Final_CS).Value.Value - ((PhysicalBase)s.X_Initial_CS).Value.Value;
+            double pieceX = s.X_Final_CS.Value.Value - s.X_Initial_CS.Value.Value;
             // Segments whose final X is not greater than their initial X are never reported as
             // crossing, whether vertical or running the other way.
             if (pieceX > 0) // non-vertical segment
@@ -21,7 +21,7 @@ namespace QuaveVia
                 double Pointz = Crossingzeta(p, s);
                 // Both bounds are inclusive, so a crossing exactly at the pile's bottom or top
                 // elevation counts as crossed.
-                crossed = Pointz >= ((PhysicalBase)p.BottomElevation).Value.Value && Pointz <= (double)(PhysicalBase)p.TopElevation;
+                crossed = Pointz >= p.BottomElevation.Value.Value && Pointz <= (double)p.TopElevation;
             }
             return crossed;
         }
@@ -29,19 +29,19 @@ namespace QuaveVia
         static double Crossingzeta(Geopile p, SliceProperties s)
         {
             double Pointz;
-            double pieceZ = ((PhysicalBase)s.Z_Final_CS).Value.Value - ((PhysicalBase)s.Z_Initial_CS).Value.Value;
-            double pieceX = ((PhysicalBase)s.X_Final_CS).Value.Value - ((PhysicalBase)s.X_Initial_CS).Value.Value;
+            double pieceZ = s.Z_Final_CS.Value.Value - s.Z_Initial_CS.Value.Value;
+            double pieceX = s.X_Final_CS.Value.Value - s.X_Initial_CS.Value.Value;
             if (pieceX > 0) // non-vertical segment
             {
                 // Linear interpolation at the pile's X. For example, a segment from (0, 10) to (4,
                 // 2) with the pile at X=1 gives 10 + (-8)*1/4 = 8.
-                Pointz = ((PhysicalBase)s.Z_Initial_CS).Value.Value + pieceZ * (((PhysicalBase)p.X).Value.Value - ((PhysicalBase)s.X_Initial_CS).Value.Value) / pieceX;
+                Pointz = s.Z_Initial_CS.Value.Value + pieceZ * (p.X.Value.Value - s.X_Initial_CS.Value.Value) / pieceX;
             }
             else // vertical segment
             {
                 // A vertical segment has no single crossing height, so its midpoint elevation is
                 // used.
-                Pointz = (((PhysicalBase)s.Z_Final_CS).Value.Value + ((PhysicalBase)s.Z_Initial_CS).Value.Value) / 2;
+                Pointz = (s.Z_Final_CS.Value.Value + s.Z_Initial_CS.Value.Value) / 2;
             }
             return Pointz;
         }

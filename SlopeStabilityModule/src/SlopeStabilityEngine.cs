@@ -504,7 +504,7 @@ namespace SlopeStabilityModule.Engine
                     if (PeldeRo_Utility.IsCriticalSurfaceCircular(criticalSurface))
                     {
                         intersectionPointsList.AddRange(PeldeRo_Utility.GetIntersectionPoints_Circle_TL(topLinePart.Points[0],
-                            topLinePart.Points[1], ((PhysicalBase)criticalSurface.X).Value.Value, ((PhysicalBase)criticalSurface.Z).Value.Value, ((PhysicalBase)criticalSurface.Radius).Value.Value));
+                            topLinePart.Points[1], criticalSurface.X.Value.Value, criticalSurface.Z.Value.Value, criticalSurface.Radius.Value.Value));
                     }
                     else
                     {
@@ -519,7 +519,7 @@ namespace SlopeStabilityModule.Engine
                         if (PeldeRo_Utility.IsCriticalSurfaceCircular(criticalSurface))
                         {
                             intersectionPointsList.AddRange(PeldeRo_Utility.GetIntersectionPoints_Circle_TL(topLinePart.Points[i],
-                                topLinePart.Points[i + 1], ((PhysicalBase)criticalSurface.X).Value.Value, ((PhysicalBase)criticalSurface.Z).Value.Value, ((PhysicalBase)criticalSurface.Radius).Value.Value));
+                                topLinePart.Points[i + 1], criticalSurface.X.Value.Value, criticalSurface.Z.Value.Value, criticalSurface.Radius.Value.Value));
                         }
                         else
                         {

@@ -734,7 +734,7 @@ namespace seep
                                 if (elementi.Last().inc[j] < nn)
                                 {
                                     // era un punto del conotorno => devo rimettere l'indice originale
-                                    elementi.Last().inc[j] = (int)ptTemp[elementi.Last().inc[j]];
+                                    elementi.Last().inc[j] = ptTemp[elementi.Last().inc[j]];
                                 }
                                 else
                                 {

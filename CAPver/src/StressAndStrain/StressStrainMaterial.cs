@@ -36,7 +36,7 @@ namespace CAPver.StressAndStrain
         /// </summary>
         public static StressStrainMaterial operator +(StressStrainMaterial first, StressStrainMaterial second)
         {
-            if (first.y != second.y || first.z != second.z || (object)first.material != (object)second.material)
+            if (first.y != second.y || first.z != second.z || first.material != second.material)
             {
                 throw new Exception("Try to adding STRESS and STRAIN at different point");
                 

@@ -15,7 +15,7 @@ namespace ParatieAnalysis.Input
             // The milestone is fixed at construction from the shared builder state, so later
             // changes to that state do not affect this step.
             if (Utils.StepElementBuilder.LeftWall != null)
-                if (Utils.StepElementBuilder.khCurrent == (PhysicalBase)null)
+                if (Utils.StepElementBuilder.khCurrent == null)
                     Milestone = "MILESTONE";
             StageElements = new List<IBaseStageElement>();
         }

@@ -360,7 +360,7 @@ namespace ParatieAnalysis.Utils
 
             foreach (SurfaceSurcharge surfaceSurcharge in designSection.SurfaceSurchargeList)
             {
-                var surface = surfaceSurcharge as SurfaceSurcharge;
+                var surface = surfaceSurcharge;
                 if (surface != null && !ModelAnalyzer.IsNeverActive(surface, designSection))
                 {
                     var activeIntervals = ModelAnalyzer.GetSurfaceSurchargeActiveIntervals(surface, designSection);
@@ -426,7 +426,7 @@ namespace ParatieAnalysis.Utils
                             SurfaceSurcharge surfSurch = new SurfaceSurcharge();
                             // Slope contributions are written as uniform dead loads with a fixed
                             // 45-degree dispersion, at the reference point's elevation.
-                            surfSurch.DispersionAngle = new PhysicalAngle((double)45);
+                            surfSurch.DispersionAngle = new PhysicalAngle(45);
                             surfSurch.StartX = computedContribution.StartX;
                             surfSurch.EndX = computedContribution.EndX;
                             surfSurch.StartPressure = quota;

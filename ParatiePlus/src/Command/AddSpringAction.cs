@@ -65,7 +65,7 @@ namespace ParatiePlus.Command
                 }
                 else
                 {
-                    BaseStructuralElement BM = _spring as BaseStructuralElement;
+                    BaseStructuralElement BM = _spring;
                     Waler walerCopy = ServiceLocator.WalerService.CreateWalerFromExisting(wall, stage, ref BM, Pater.Waler, 0);
                     _spring.Waler = walerCopy;
                     _spring.HasWaler = true;

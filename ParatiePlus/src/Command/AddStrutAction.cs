@@ -40,14 +40,14 @@ namespace ParatiePlus.Command
                     _strut.IsConnectedToSlaveNode = Pater.IsConnectedToSlaveNode;
                     _strut.IsTensionAllowed = Pater.IsTensionAllowed;
                     _strut.HorizontalSpacing = Pater.HorizontalSpacing != null ? new PhysicalLength(Pater.HorizontalSpacing.Value) : new PhysicalLength(0);
-                    ((BaseStructuralElement)_strut).Z = (((BaseStructuralElement)Pater).Z != null) ? new PhysicalLength(((BaseStructuralElement)Pater).Z.Value) : new PhysicalLength(0);
-                    ((BaseStructuralElement)this._strut).Z = this.GetZCoordinate(stage, ((BaseStructuralElement)this._strut).Z);
+                    _strut.Z = (Pater.Z != null) ? new PhysicalLength(Pater.Z.Value) : new PhysicalLength(0);
+                    _strut.Z = this.GetZCoordinate(stage, _strut.Z);
                     _strut.HasLeftWaler = Pater.HasLeftWaler;
                     _strut.HasRightWaler = Pater.HasRightWaler;
                     _strut.PreStress = (Pater.PreStress != null) ? new PhysicalForce(Pater.PreStress.Value) : new PhysicalForce(0);
                     // Both walers are created against the same reference; index 0 is the left wall
                     // and index 1 the right wall.
-                    BaseStructuralElement BM = _strut as BaseStructuralElement;
+                    BaseStructuralElement BM = _strut;
 
                     if (Pater.Waler != null && Pater.HasLeftWaler)
                     {
@@ -161,7 +161,7 @@ namespace ParatiePlus.Command
                 var paterInelasticStrain = design.StageStrutDependentDataDictionary[_pater][stage].InelasticStrain;
 
                 // Copied stage by stage into a new object; a null source value stays null.
-                design.StageStrutDependentDataDictionary[_strut][stage].InelasticStrain = paterInelasticStrain?.Value == null ? (PhysicalPure)null : new PhysicalPure(paterInelasticStrain.Value.Value);   
+                design.StageStrutDependentDataDictionary[_strut][stage].InelasticStrain = paterInelasticStrain?.Value == null ? null : new PhysicalPure(paterInelasticStrain.Value.Value);   
             }
         }
 

@@ -25,7 +25,7 @@ namespace ParatiePlus.Command
             // change what redo applies.
             foreach (AnnularRingSectionTO annularRingSectionTO in AnnularRingSectionsTOList)
             {
-                newAnnularRingSectionsTOList.Add(AnnularRingSectionTO.Clone((AnnularRingSectionTO)annularRingSectionTO));
+                newAnnularRingSectionsTOList.Add(AnnularRingSectionTO.Clone(annularRingSectionTO));
             }
             Name = "ModifyAnnularRingSectionsListAction";
         }

@@ -26,9 +26,9 @@ namespace ParatiePlus.Command
             // The old state is read from the model at construction time, so it shows the ring as
             // it stood when the action was built.
             oldAnnularRingTO = AnnularRingTO.CreateTO(annularRing);
-            newAnnularRingTO = AnnularRingTO.Clone((AnnularRingTO)AnnularRingTO);
+            newAnnularRingTO = AnnularRingTO.Clone(AnnularRingTO);
             oldStageDependentData = StageAnnularRingDependentDataTO.CreateTO(annularRing);
-            newStageDependentData = StageAnnularRingDependentDataTO.Clone((StageAnnularRingDependentDataTO)stageDependentData);
+            newStageDependentData = StageAnnularRingDependentDataTO.Clone(stageDependentData);
             Name = "ModifyAnnularRingTOAction";
         }
 

@@ -24,9 +24,9 @@ namespace ParatiePlus.Command
         {
             StageId = ServiceLocator.ApplicationService.CurrentStage.Id;
             CombinedWallElement wallElement = ServiceLocator.CombinedWallElementService.GetCombinedWallElementById(combinedWallElementTO.Id);
-            newCombinedWallElementTO = CombinedWallElementTO.Clone((CombinedWallElementTO)combinedWallElementTO);
+            newCombinedWallElementTO = CombinedWallElementTO.Clone(combinedWallElementTO);
             oldCombinedWallElementTO = CombinedWallElementTO.CreateTO(ServiceLocator.CombinedWallElementService.GetCombinedWallElementById(combinedWallElementTO.Id));
-            newStageDependentData = (StageCombinedWallElementDependentDataTO)stageDependentData;
+            newStageDependentData = stageDependentData;
             DesignSection designSection = ServiceLocator.MainModelService.GetDesignSectionByStructuralElementId(combinedWallElementTO.Id);
             oldStageDependentData = StageCombinedWallElementDependentDataTO.CreateTO(wallElement);
             // Only the section Id is kept, and the section is looked up again on execute and undo.

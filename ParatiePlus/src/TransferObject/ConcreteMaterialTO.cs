@@ -136,7 +136,7 @@ namespace ParatiePlus.TransferObject
         {
             // Id and Name are compared by value; the other fields use their own EqualsByContent,
             // which throws if this object's field is null.
-            if ((ConcreteMaterialTO )otherObject == null)
+            if (otherObject == null)
             {
                 return false;
             }

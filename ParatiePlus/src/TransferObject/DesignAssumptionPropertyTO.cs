@@ -261,7 +261,7 @@ namespace ParatiePlus.TransferObject
         /// </summary>
         public bool EqualsByContent(DesignAssumptionPropertyTO otherObject)
         {            
-            if ((DesignAssumptionPropertyTO)otherObject == null)
+            if (otherObject == null)
             {
                 return false;
             }            

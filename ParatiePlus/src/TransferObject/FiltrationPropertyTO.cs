@@ -150,7 +150,7 @@ namespace ParatiePlus.TransferObject
         {
             // Casting to object makes this a reference null check, so any overloaded == on the
             // type is not used.
-            if ((object) otherObject == null)
+            if (otherObject == null)
             {
                 return false;
             }

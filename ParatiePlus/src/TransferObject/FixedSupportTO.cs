@@ -32,7 +32,7 @@ namespace ParatiePlus.TransferObject
                 Z = modelObject.Z != null ? new PhysicalLength(modelObject.Z.Value) : new PhysicalLength(0),
                 HorizontalSpacing = modelObject.HorizontalSpacing != null ? new PhysicalLength(modelObject.HorizontalSpacing.Value) : new PhysicalLength(0),
                 IsConnectedToSlaveNode = modelObject.IsConnectedToSlaveNode,
-                Wall = (Wall)WallTO.CreateTO(modelObject.Wall),
+                Wall = WallTO.CreateTO(modelObject.Wall),
             };
         }
 
@@ -93,7 +93,7 @@ namespace ParatiePlus.TransferObject
                 Z = fixedSupportTO.Z != null ? new PhysicalLength(fixedSupportTO.Z.Value) : new PhysicalLength(0),
                 HorizontalSpacing = fixedSupportTO.HorizontalSpacing != null ? new PhysicalLength(fixedSupportTO.HorizontalSpacing.Value) : new PhysicalLength(0),
                 IsConnectedToSlaveNode = fixedSupportTO.IsConnectedToSlaveNode,
-                Wall = (Wall)WallTO.Clone(fixedSupportTO.Wall),
+                Wall = WallTO.Clone(fixedSupportTO.Wall),
             };
         }
 

@@ -29,7 +29,7 @@ namespace ParatiePlus.TransferObject
             int i;
             for (i = 0; i < Types.Count; i++)
             {
-                if (type.CompareTo((string)Types[i].ToString()) == 0)
+                if (type.CompareTo(Types[i].ToString()) == 0)
                 {
                     CurrentType = Types[i];
                     CurrentManufacture = null;

@@ -261,7 +261,7 @@ namespace ParatiePlus.TransferObject
         {
             // The cast to Object makes the null test use reference equality, not any == overload
             // inherited from the base class.
-            if ((Object)otherObject == null) return false;
+            if (otherObject == null) return false;
             if (Id != otherObject.Id) return false;
             if (!Length.EqualsByContent(otherObject.Length)) return false;
             if (!StartingQuote.EqualsByContent(otherObject.StartingQuote)) return false;

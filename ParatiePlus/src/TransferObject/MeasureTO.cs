@@ -85,7 +85,7 @@ namespace ParatiePlus.TransferObject
         /// </summary>
         public bool EqualsByContent(MeasureTO otherObject)
         {
-            if ((Object)otherObject == null)
+            if (otherObject == null)
                 return false;
             // These use the == and != operators of PointXZ and PhysicalLength. Unless those types
             // overload them, this is a reference comparison, and a copy built by Clone would not

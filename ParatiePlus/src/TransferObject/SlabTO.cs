@@ -71,7 +71,7 @@ namespace ParatiePlus.TransferObject
       List<SlabTO> toList = new List<SlabTO>();
       foreach (Slab modelObect in modelObjects)
       {
-        SlabTO toObject = (SlabTO)SlabTO.CreateTO(modelObect);
+        SlabTO toObject = SlabTO.CreateTO(modelObect);
         toList.Add(toObject);
       }
       return toList;
@@ -116,19 +116,19 @@ namespace ParatiePlus.TransferObject
         return false;
       if (this.Name != otherObject.Name)
         return false;
-      if (!((PhysicalBase)this.Angle).EqualsByContent((PhysicalBase)otherObject.Angle, false)) return false;
-      if (!((PhysicalBase)this.EndMomentConnectionEffectivePercent).EqualsByContent((PhysicalBase)otherObject.EndMomentConnectionEffectivePercent, false)) return false;
-      if (!((PhysicalBase)this.WinklerConstant).EqualsByContent((PhysicalBase)otherObject.WinklerConstant, false)) return false;
-      if (!((PhysicalBase)this.HorizontalSpacing).EqualsByContent((PhysicalBase)otherObject.HorizontalSpacing, false)) return false;
+      if (!Angle.EqualsByContent(otherObject.Angle, false)) return false;
+      if (!EndMomentConnectionEffectivePercent.EqualsByContent(otherObject.EndMomentConnectionEffectivePercent, false)) return false;
+      if (!WinklerConstant.EqualsByContent(otherObject.WinklerConstant, false)) return false;
+      if (!HorizontalSpacing.EqualsByContent(otherObject.HorizontalSpacing, false)) return false;
       if (this.IsConnectedToSlaveNode != otherObject.IsConnectedToSlaveNode)
         return false;
 
       // Length and X are compared although CreateTO, CreateMO and Clone never set them, so they
       // keep whatever the Slab constructor gives.
-      if (!((PhysicalBase)this.Length).EqualsByContent((PhysicalBase)otherObject.Length, false))
+      if (!Length.EqualsByContent(otherObject.Length, false))
         return false;
 
-      if (!((PhysicalBase)this.PreStress).EqualsByContent((PhysicalBase)otherObject.PreStress, false)) return false;
+      if (!PreStress.EqualsByContent(otherObject.PreStress, false)) return false;
       // Null on exactly one side means not equal; null on both sides passes to the next check.
       if (this.SecondWall != null && otherObject.SecondWall == null)
         return false;
@@ -149,8 +149,8 @@ namespace ParatiePlus.TransferObject
       if (this.Wall != null && otherObject.Wall != null && this.Wall.Id != otherObject.Wall.Id)
         return false;
 
-      if (!((PhysicalBase)this.X).EqualsByContent((PhysicalBase)otherObject.X, false)) return false;
-      if (!((PhysicalBase)this.Z).EqualsByContent((PhysicalBase)otherObject.Z, false)) return false;
+      if (!X.EqualsByContent(otherObject.X, false)) return false;
+      if (!Z.EqualsByContent(otherObject.Z, false)) return false;
       if (this.Flac_IsAttachedToWall != otherObject.Flac_IsAttachedToWall)
         return false;
       return true;

@@ -58,7 +58,7 @@ namespace ParatiePlus.TransferObject
       List<SlipRestraintTO> toList = new List<SlipRestraintTO>();
       foreach (SlipRestraint modelObect in modelObjects)
       {
-        SlipRestraintTO toObject = (SlipRestraintTO)SlipRestraintTO.CreateTO(modelObect);
+        SlipRestraintTO toObject = SlipRestraintTO.CreateTO(modelObect);
         toList.Add(toObject);
       }
       return toList;
@@ -93,10 +93,10 @@ namespace ParatiePlus.TransferObject
         return false;
       if (this.Name != otherObject.Name)
         return false;
-      if (!((PhysicalBase)this.HorizontalSpacing).EqualsByContent((PhysicalBase)otherObject.HorizontalSpacing, false)) return false;
-      if (!((PhysicalBase)this.Stiffness).EqualsByContent((PhysicalBase)otherObject.Stiffness, false)) return false;
-      if (!((PhysicalBase)this.X).EqualsByContent((PhysicalBase)otherObject.X, false)) return false;
-      if (!((PhysicalBase)this.Z).EqualsByContent((PhysicalBase)otherObject.Z, false)) return false;
+      if (!HorizontalSpacing.EqualsByContent(otherObject.HorizontalSpacing, false)) return false;
+      if (!Stiffness.EqualsByContent(otherObject.Stiffness, false)) return false;
+      if (!X.EqualsByContent(otherObject.X, false)) return false;
+      if (!Z.EqualsByContent(otherObject.Z, false)) return false;
       return true;
     }
   }

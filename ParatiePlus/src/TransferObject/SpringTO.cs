@@ -364,18 +364,18 @@ namespace ParatiePlus.TransferObject
             }
             // The casts to object make these null tests plain reference checks, so any == operator
             // defined on Waler is not used.
-            if ((object?)this.Waler != null && (object?)otherObject.Waler == null)
+            if (Waler != null && otherObject.Waler == null)
             {
                 return false;
             }
-            if ((object?)this.Waler == null && (object?)otherObject.Waler != null)
+            if (Waler == null && otherObject.Waler != null)
             {
                 return false;
             }
             // Walers match only when both copies point at the same instance. Clone and CreateTO
             // pass the instance along, so their results match their source. Two Walers that hold
             // equal data but are separate objects compare as different.
-            if ((object?)this.Waler != null && (object?)otherObject.Waler != null && (object)this.Waler != (object)otherObject.Waler)
+            if (Waler != null && otherObject.Waler != null && Waler != otherObject.Waler)
             {
                 return false;
             }

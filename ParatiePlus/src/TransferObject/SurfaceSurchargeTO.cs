@@ -134,7 +134,7 @@ namespace ParatiePlus.TransferObject
         /// </summary>
         public bool EqualsByContent(SurfaceSurchargeTO otherObject)
         {
-            if ((object)otherObject == null)
+            if (otherObject == null)
             {
                 return false;
             }
@@ -218,7 +218,7 @@ namespace ParatiePlus.TransferObject
             }
             // Wall is compared by reference: two walls with equal content but different instances
             // count as different, matching the reference copy made in CreateTO and Clone.
-            if ((object)Wall != (object)otherObject.Wall)
+            if (Wall != otherObject.Wall)
             {
                 return false;
             }

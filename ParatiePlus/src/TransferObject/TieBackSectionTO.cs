@@ -128,7 +128,7 @@ namespace ParatiePlus.TransferObject
         /// </summary>
         public bool EqualsByContent(TieBackSectionTO otherObject)
         {
-            if ((object)otherObject == null)
+            if (otherObject == null)
             {
                 return false;
             }
@@ -205,16 +205,16 @@ namespace ParatiePlus.TransferObject
 
             // The casts to object force a reference null test, bypassing any == overload on the
             // diameter type.
-            if ((object)StrandBarDiameter != null && (object)otherObject.StrandBarDiameter == null)
+            if (StrandBarDiameter != null && otherObject.StrandBarDiameter == null)
             {
                 return false;
             }
-            if ((object)StrandBarDiameter == null && (object)otherObject.StrandBarDiameter != null)
+            if (StrandBarDiameter == null && otherObject.StrandBarDiameter != null)
             {
                 return false;
             }
 
-            if ((object)StrandBarDiameter != null && (object)otherObject.StrandBarDiameter != null &&
+            if (StrandBarDiameter != null && otherObject.StrandBarDiameter != null &&
                 StrandBarDiameter.Id != otherObject.StrandBarDiameter.Id)
             {
                 return false;

@@ -50,7 +50,7 @@ namespace ParatiePlus.TransferObject
 
             // Casting to object forces a plain reference test that skips any overloaded == on the
             // cage type.
-            if ((object)modelObject.ReinforcementCage != null)
+            if (modelObject.ReinforcementCage != null)
             {
                 result.ReinforcementCage = ReinforcementCageTO.CreateTO(modelObject.ReinforcementCage);
             }
@@ -90,7 +90,7 @@ namespace ParatiePlus.TransferObject
                 MpList = transferObject.MpList == null ? null : transferObject.MpList.Select(item => new MpData<PhysicalMomentPerUnit>(item.Z, item.MpPositive, item.MpNegative, item.Description)).ToList(),
             };
 
-            if ((object)transferObject.ReinforcementCage != null)
+            if (transferObject.ReinforcementCage != null)
             {
                 // The cage must be a ReinforcementCageTO. Any other type is passed on as null by
                 // the as cast.
@@ -129,7 +129,7 @@ namespace ParatiePlus.TransferObject
                 MpList = original.MpList == null ? null : original.MpList.Select(item => new MpData<PhysicalMomentPerUnit>(item.Z, item.MpPositive, item.MpNegative, item.Description)).ToList(),
             };
 
-            if ((object)original.ReinforcementCage != null)
+            if (original.ReinforcementCage != null)
             {
                 // The cloned cage is produced through CreateTO, not through a dedicated clone
                 // call.

@@ -278,7 +278,7 @@ namespace ParatiePlus.Util
                         else
                         {
                             newObject = new GeneralSection(GuidGenerator.GenerateNewGuid(), genericSection);
-                            project.GeneralSectionList.Add(newObject as GeneralSection);
+                            project.GeneralSectionList.Add(newObject);
 
                         }
 

@@ -32,7 +32,7 @@ namespace ParatiePlusModel.Model.ModelObject
         /// </summary>
         new public PhysicalLength ZMin
         {
-            get { return (PhysicalLength)base.ZMin; }
+            get { return base.ZMin; }
             set { base.ZMin = value; }
         }
 
@@ -48,7 +48,7 @@ namespace ParatiePlusModel.Model.ModelObject
         /// </summary>
         new public ReinforcementCage ReinforcementCage
         {
-            get { return (ReinforcementCage)base.ReinforcementCage; }
+            get { return base.ReinforcementCage; }
             set { base.ReinforcementCage = value; }
         }
 

@@ -187,61 +187,61 @@ namespace ParatiePlusModel.Model.PhysicalQuantities
         /// </summary>
         public static double operator *(PhysicalBase a, PhysicalBase b)
         {
-            return ((PhysicalBase)a).Value.Value * ((PhysicalBase)b).Value.Value;
+            return a.Value.Value * b.Value.Value;
         }
         public static double operator *(PhysicalBase a, double b)
         {
-            return ((PhysicalBase)a).Value.Value * b;
+            return a.Value.Value * b;
         }
         public static double operator *(double b, PhysicalBase a)
         {
-            return ((PhysicalBase)a).Value.Value * b;
+            return a.Value.Value * b;
         }
         public static double operator /(PhysicalBase a, PhysicalBase b)
         {
-            return ((PhysicalBase)a).Value.Value / ((PhysicalBase)b).Value.Value;
+            return a.Value.Value / b.Value.Value;
         }
         public static double operator /(PhysicalBase a, double b)
         {
-            return ((PhysicalBase)a).Value.Value / b;
+            return a.Value.Value / b;
         }
         public static double operator /(double b, PhysicalBase a)
         {
-            return b / ((PhysicalBase)a).Value.Value;
+            return b / a.Value.Value;
         }
 
         public static double operator +(PhysicalBase a, PhysicalBase b)
         {
-            return ((PhysicalBase)a).Value.Value + ((PhysicalBase)b).Value.Value;
+            return a.Value.Value + b.Value.Value;
         }
         public static double operator +(PhysicalBase a, double b)
         {
-            return ((PhysicalBase)a).Value.Value + b;
+            return a.Value.Value + b;
         }
         public static double operator +(double b, PhysicalBase a)
         {
-            return ((PhysicalBase)a).Value.Value + b;
+            return a.Value.Value + b;
         }
         public static double operator +(PhysicalBase a)
         {
-            return ((PhysicalBase)a).Value.Value;
+            return a.Value.Value;
         }
         public static double operator -(PhysicalBase a, PhysicalBase b)
         {
-            return ((PhysicalBase)a).Value.Value - ((PhysicalBase)b).Value.Value;
+            return a.Value.Value - b.Value.Value;
         }
         public static double operator -(PhysicalBase a, double b)
         {
-            return ((PhysicalBase)a).Value.Value - b;
+            return a.Value.Value - b;
         }
         public static double operator -(double b, PhysicalBase a)
         {
-            return b - ((PhysicalBase)a).Value.Value;
+            return b - a.Value.Value;
         }
 
         public static double operator -(PhysicalBase a)
         {
-            return -((PhysicalBase)a).Value.Value;
+            return -a.Value.Value;
         }
 
         /// <summary>

@@ -222,8 +222,8 @@ namespace QuaveVia.PeldeRo_Utility
                                 // them into an average normal stress on the base. A slice of zero
                                 // width gives infinity or NaN here.
                                 effectiveNormalStress = (weightComponent + surfaceWaterPressureComponent + externalDeadSurchargeComponent - baseWaterPressureComponent) / slice_width;
-                                tau = (double)(PhysicalBase)singleGeogrid.Geogrid_cohesion_coefficient * slicesRearEnd[slice_i].Cohesion.Value.Value 
-                                    + (double)(PhysicalBase)singleGeogrid.Geogrid_friction_coefficient * Math.Tan(slicesRearEnd[slice_i].Friction.ToRadiant()) * effectiveNormalStress;
+                                tau = (double)singleGeogrid.Geogrid_cohesion_coefficient * slicesRearEnd[slice_i].Cohesion.Value.Value 
+                                    + (double)singleGeogrid.Geogrid_friction_coefficient * Math.Tan(slicesRearEnd[slice_i].Friction.ToRadiant()) * effectiveNormalStress;
                                 tauResultant += tau * slice_width;
                                 Console.WriteLine("slice number=" + slice_i.ToString());
                                 Console.WriteLine("effectivestress=" + effectiveNormalStress.ToString());
@@ -238,7 +238,7 @@ namespace QuaveVia.PeldeRo_Utility
                             // The tensile capacity is reduced by the section's geosynthetics
                             // safety factor. It is used both as the cap on pull-out and as the
                             // front-end tensile contribution.
-                            double TensileCapacityStress = (double)(PhysicalBase)singleGeogrid.Geogrid_Tensile_Capacity / designSection.DesignProperty.GeosyntheticsSafetyFactor;
+                            double TensileCapacityStress = (double)singleGeogrid.Geogrid_Tensile_Capacity / designSection.DesignProperty.GeosyntheticsSafetyFactor;
                             double maxSoilPullOutFront = double.MaxValue;
                             if (!singleGeogrid.Geogrid_NeglectFrontEnd)
                             {
@@ -283,8 +283,8 @@ namespace QuaveVia.PeldeRo_Utility
                                         surfaceWaterPressureComponent = 0;
                                     }
                                     effectiveNormalStress = (weightComponent + surfaceWaterPressureComponent + externalDeadSurchargeComponent - baseWaterPressureComponent) / slice_width;
-                                    tau = (double)(PhysicalBase)singleGeogrid.Geogrid_cohesion_coefficient * slicesFrontEnd[slice_i].Cohesion.Value.Value 
-                                        + (double)(PhysicalBase)singleGeogrid.Geogrid_friction_coefficient * Math.Tan(slicesFrontEnd[slice_i].Friction.ToRadiant()) * effectiveNormalStress;
+                                    tau = (double)singleGeogrid.Geogrid_cohesion_coefficient * slicesFrontEnd[slice_i].Cohesion.Value.Value 
+                                        + (double)singleGeogrid.Geogrid_friction_coefficient * Math.Tan(slicesFrontEnd[slice_i].Friction.ToRadiant()) * effectiveNormalStress;
                                     maxSoilPullOutFront += tau * slice_width;
                                     Console.WriteLine("slice number=" + slice_i.ToString());
                                     Console.WriteLine("effectivestress=" + effectiveNormalStress.ToString());
@@ -296,13 +296,13 @@ namespace QuaveVia.PeldeRo_Utility
                                 // value, before any tensile capacity is added.
                                 maxSoilPullOutFront *= 2;
                                 maxSoilPullOutResistanceStructural = maxSoilPullOutFront;
-                                if ((PhysicalBase)singleGeogrid.Geogrid_Tensile_Capacity_Factor_FrontEnd != null)
+                                if (singleGeogrid.Geogrid_Tensile_Capacity_Factor_FrontEnd != null)
                                 {
                                     if (singleGeogrid.Geogrid_Tensile_Capacity_Factor_FrontEnd.Value is not null)
                                     {
                                         if (singleGeogrid.Geogrid_Tensile_Capacity_Factor_FrontEnd.Value.Value != 0)
                                         {
-                                            maxSoilPullOutFront += (double)(PhysicalBase)singleGeogrid.Geogrid_Tensile_Capacity_Factor_FrontEnd * TensileCapacityStress;
+                                            maxSoilPullOutFront += (double)singleGeogrid.Geogrid_Tensile_Capacity_Factor_FrontEnd * TensileCapacityStress;
                                         }
                                     }
                                 }
@@ -324,7 +324,7 @@ namespace QuaveVia.PeldeRo_Utility
                             // factored tensile capacity, times the alpha factor. For example, a
                             // scale factor of 0.8, tauResultant 50, tensile stress 30 and alpha 1
                             // gives min(40, 30) * 1 = 30.
-                            double maxResistance = Math.Min((double)(PhysicalBase)singleGeogrid.Geogrid_scale_effect_factor * tauResultant, TensileCapacityStress)* singleGeogrid.Geogrid_Alpha_Factor.Value.Value;
+                            double maxResistance = Math.Min((double)singleGeogrid.Geogrid_scale_effect_factor * tauResultant, TensileCapacityStress)* singleGeogrid.Geogrid_Alpha_Factor.Value.Value;
                             maxSoilPullOutResistance = new PhysicalLoad(maxResistance);
                             Console.WriteLine("resistance =" + maxResistance.ToString());
                             geotechnicalLoad = ApplyGeogridCoefficient(new PhysicalLoad(maxResistance / singleGeogrid.SoilNail_Horizontal_Spacing.Value.Value), singleGeogrid, stage, designAssumption);
@@ -332,8 +332,8 @@ namespace QuaveVia.PeldeRo_Utility
                             sp.StructuralLoad = new PhysicalLoad(TensileCapacityStress * singleGeogrid.Geogrid_Alpha_Factor.Value.Value);
                             sp.StructuralFrontLoad = new PhysicalLoad(singleGeogrid.Geogrid_Tensile_Capacity_Factor_FrontEnd * TensileCapacityStress * singleGeogrid.Geogrid_Alpha_Factor.Value.Value);
 
-                            sp.GeotechnicalLoad = ApplyGeogridCoefficient(new PhysicalLoad(maxSoilPullOutResistanceGeotechnical * (PhysicalBase)singleGeogrid.Geogrid_scale_effect_factor * singleGeogrid.Geogrid_Alpha_Factor.Value.Value), singleGeogrid, stage, designAssumption);
-                            sp.GeotechnicalInternalLoad = ApplyGeogridCoefficient(new PhysicalLoad(maxSoilPullOutResistanceStructural * (PhysicalBase)singleGeogrid.Geogrid_scale_effect_factor * singleGeogrid.Geogrid_Alpha_Factor.Value.Value), singleGeogrid, stage, designAssumption);
+                            sp.GeotechnicalLoad = ApplyGeogridCoefficient(new PhysicalLoad(maxSoilPullOutResistanceGeotechnical * singleGeogrid.Geogrid_scale_effect_factor * singleGeogrid.Geogrid_Alpha_Factor.Value.Value), singleGeogrid, stage, designAssumption);
+                            sp.GeotechnicalInternalLoad = ApplyGeogridCoefficient(new PhysicalLoad(maxSoilPullOutResistanceStructural * singleGeogrid.Geogrid_scale_effect_factor * singleGeogrid.Geogrid_Alpha_Factor.Value.Value), singleGeogrid, stage, designAssumption);
                             sp.Type = SliceReinforcementTypeEnum.GEOGRID;
                         }
 
@@ -375,7 +375,7 @@ namespace QuaveVia.PeldeRo_Utility
                         {
                             // With an active Zcut, the pile bottom is raised to the cut elevation
                             // when the cut lies above it.
-                            bottomElevationGeopile = (double)(PhysicalBase)(new PhysicalLength(Math.Max(stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Quota.Value.Value, bottomElevationGeopile)));
+                            bottomElevationGeopile = (double)new PhysicalLength(Math.Max(stage.Parent.AnalysisProperty.StageAnalysisPropertyDependentData[stage].Zcut.Quota.Value.Value, bottomElevationGeopile));
                         }
                     }
                     double geopileLength = topElevationGeopile - bottomElevationGeopile;

@@ -22,8 +22,8 @@ namespace QuaveVia.PeldeRo_Utility
             {
                 // The range runs from the start of the first slice to the end of the last one, so
                 // slices are expected in increasing X.
-                double x_min = ((PhysicalQuantities.PhysicalLength)listSlices[0].X_Initial_CS).Value.Value;
-                double x_max = ((PhysicalQuantities.PhysicalLength)listSlices[listSlices.Count - 1].X_Final_CS).Value.Value;
+                double x_min = listSlices[0].X_Initial_CS.Value.Value;
+                double x_max = listSlices[listSlices.Count - 1].X_Final_CS.Value.Value;
 
                 foreach (ModelObject.SurfaceSurcharge stripUC in stage.Parent.SurfaceSurchargeList)
                 {
@@ -36,23 +36,23 @@ namespace QuaveVia.PeldeRo_Utility
                                 // The start and end of a strip are tested separately, so a strip
                                 // that only partly overlaps the range adds just the end that falls
                                 // inside it.
-                                if (((PhysicalQuantities.PhysicalLength)(stripUC.StartX)).Value.Value >= x_min)
+                                if (stripUC.StartX.Value.Value >= x_min)
                                 {
-                                    if (((PhysicalQuantities.PhysicalLength)(stripUC.StartX)).Value.Value <= x_max)
+                                    if (stripUC.StartX.Value.Value <= x_max)
                                     {
                                         // Both points of a strip take the strip's Quota as Z.
-                                        strip.Add(new PointXZ(((PhysicalQuantities.PhysicalLength)(stripUC.StartX)).Value.Value, ((PhysicalQuantities.PhysicalLength)(stripUC.Quota)).Value.Value));
+                                        strip.Add(new PointXZ(stripUC.StartX.Value.Value, stripUC.Quota.Value.Value));
                                     }
                                 }
                                 // A concentrated surcharge contributes only its start point; a
                                 // distributed one also adds its end point.
                                 if (stripUC.Concentrated == false)
                                 {
-                                    if (((PhysicalQuantities.PhysicalLength)(stripUC.EndX)).Value.Value <= x_max)
+                                    if (stripUC.EndX.Value.Value <= x_max)
                                     {
-                                        if (((PhysicalQuantities.PhysicalLength)(stripUC.EndX)).Value.Value >= x_min)
+                                        if (stripUC.EndX.Value.Value >= x_min)
                                         {
-                                            strip.Add(new PointXZ(((PhysicalQuantities.PhysicalLength)(stripUC.EndX)).Value.Value, ((PhysicalQuantities.PhysicalLength)(stripUC.Quota)).Value.Value));
+                                            strip.Add(new PointXZ(stripUC.EndX.Value.Value, stripUC.Quota.Value.Value));
                                         }
                                     }
                                 }
@@ -72,8 +72,8 @@ namespace QuaveVia.PeldeRo_Utility
             // With fewer than two slices the range is not built and the result is always empty.
             if (listSlices.Count > 1)
             {
-                double x_min = ((PhysicalQuantities.PhysicalLength)listSlices[0].X_Initial_CS).Value.Value;
-                double x_max = ((PhysicalQuantities.PhysicalLength)listSlices[listSlices.Count - 1].X_Final_CS).Value.Value;
+                double x_min = listSlices[0].X_Initial_CS.Value.Value;
+                double x_max = listSlices[listSlices.Count - 1].X_Final_CS.Value.Value;
 
                 foreach (ModelObject.TopLinePart part in stage.TopLine.TopLineParts)
                 {
@@ -90,15 +90,15 @@ namespace QuaveVia.PeldeRo_Utility
                                 // Stops scanning the remaining walls for this point when it sits
                                 // exactly on a wall's X; points already added for earlier walls in
                                 // this loop stay in the list.
-                                if (((PhysicalQuantities.PhysicalLength)(point.X)).Value.Value == ((PhysicalQuantities.PhysicalLength)(wall.X)).Value.Value)
+                                if (point.X.Value.Value == wall.X.Value.Value)
                                 {
                                     break;
                                 }
                                 // The point is added once per wall it passes, so with several
                                 // active walls the same point can appear several times.
-                                if (((PhysicalQuantities.PhysicalLength)(point.X)).Value.Value <= x_max)
+                                if (point.X.Value.Value <= x_max)
                                 {
-                                    if (((PhysicalQuantities.PhysicalLength)(point.X)).Value.Value >= x_min)
+                                    if (point.X.Value.Value >= x_min)
                                     {
 
                                         if (lastzminsertindex >= 0)
@@ -107,7 +107,7 @@ namespace QuaveVia.PeldeRo_Utility
                                             // vertical step in the ground line; the first repeat
                                             // is kept so both ends of the step survive, a further
                                             // repeat replaces the previous entry.
-                                            if (((PhysicalQuantities.PhysicalLength)(point.X)).Value.Value == ((PhysicalQuantities.PhysicalLength)(topLinePointsInSlice[lastzminsertindex].X)).Value.Value)
+                                            if (point.X.Value.Value == topLinePointsInSlice[lastzminsertindex].X.Value.Value)
                                             {
                                                 //repeated point check
                                                 if (lastzminsertIstance)
@@ -162,10 +162,10 @@ namespace QuaveVia.PeldeRo_Utility
         /// </summary>
         public static void PropertyToPrint(String fileName, SliceProperties slice)
         {
-            System.IO.File.AppendAllText(fileName, PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.X_Initial_CS)).Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.Z_Initial_CS)).Value.Value) + "\n"
-                                                          + PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.X_Final_CS)).Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.Z_Final_CS)).Value.Value) + "\n"
-                                                          + PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.X_Initial_TL)).Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.Z_Initial_TL)).Value.Value) + "\n"
-                                                          + PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.X_Final_TL)).Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(((PhysicalQuantities.PhysicalLength)(slice.Z_Final_TL)).Value.Value) + "\n"
+            System.IO.File.AppendAllText(fileName, PeldeRo_Formulas.FormatDouble(slice.X_Initial_CS.Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(slice.Z_Initial_CS.Value.Value) + "\n"
+                                                          + PeldeRo_Formulas.FormatDouble(slice.X_Final_CS.Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(slice.Z_Final_CS.Value.Value) + "\n"
+                                                          + PeldeRo_Formulas.FormatDouble(slice.X_Initial_TL.Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(slice.Z_Initial_TL.Value.Value) + "\n"
+                                                          + PeldeRo_Formulas.FormatDouble(slice.X_Final_TL.Value.Value) + ";" + PeldeRo_Formulas.FormatDouble(slice.Z_Final_TL.Value.Value) + "\n"
                                                           + "\n");
         }
 
@@ -191,9 +191,9 @@ namespace QuaveVia.PeldeRo_Utility
         {
             var m = FormulasLibrary.FormulasLibrary.CoeffAng(point_left, point_right);
             var q = FormulasLibrary.FormulasLibrary.TermNoto(point_left, m);
-            var z_line = m * ((PhysicalQuantities.PhysicalLength)(point_object.X)).Value.Value + q;
+            var z_line = m * point_object.X.Value.Value + q;
             var result = false;
-            if (((PhysicalQuantities.PhysicalLength)(point_object.Z)).Value.Value >= z_line)
+            if (point_object.Z.Value.Value >= z_line)
             {
                 result = true;
             }
@@ -208,10 +208,10 @@ namespace QuaveVia.PeldeRo_Utility
         {
             // Coordinates are rounded to 13 decimals before comparing, so values differing only in
             // the last bits sort as equal; e.g. 1.00000000000001 and 1.0 compare as 0.
-            double p1_x = Math.Round(((PhysicalQuantities.PhysicalLength)(p1.X)).Value.Value, 13);
-            double p1_z = Math.Round(((PhysicalQuantities.PhysicalLength)(p1.Z)).Value.Value, 13);
-            double p2_x = Math.Round(((PhysicalQuantities.PhysicalLength)(p2.X)).Value.Value, 13);
-            double p2_z = Math.Round(((PhysicalQuantities.PhysicalLength)(p2.Z)).Value.Value, 13);
+            double p1_x = Math.Round(p1.X.Value.Value, 13);
+            double p1_z = Math.Round(p1.Z.Value.Value, 13);
+            double p2_x = Math.Round(p2.X.Value.Value, 13);
+            double p2_z = Math.Round(p2.Z.Value.Value, 13);
             
             if (p1_x < p2_x)
             {
@@ -244,9 +244,9 @@ namespace QuaveVia.PeldeRo_Utility
         /// </summary>
         public static bool PointEquals(PointXZ p1, PointXZ p2)
         {
-            if (((PhysicalQuantities.PhysicalLength)(p1.X)).Value.Value == ((PhysicalQuantities.PhysicalLength)(p2.X)).Value.Value)
+            if (p1.X.Value.Value == p2.X.Value.Value)
             {
-                if (((PhysicalQuantities.PhysicalLength)(p1.Z)).Value.Value == ((PhysicalQuantities.PhysicalLength)(p2.Z)).Value.Value)
+                if (p1.Z.Value.Value == p2.Z.Value.Value)
                 {
                     return true;
                 }
@@ -257,12 +257,12 @@ namespace QuaveVia.PeldeRo_Utility
         public static double CalculateArea3Points(PointXZ pointJ, PointXZ pointK, PointXZ pointI)
         {
             // Calculation of vector J->K
-            var vectorJK_x = ((PhysicalQuantities.PhysicalLength)(pointK.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJK_z = ((PhysicalQuantities.PhysicalLength)(pointK.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJK_x = pointK.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJK_z = pointK.Z.Value.Value - pointJ.Z.Value.Value;
 
             // Calculation of vector J->I
-            var vectorJI_x = ((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJI_z = ((PhysicalQuantities.PhysicalLength)(pointI.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJI_x = pointI.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJI_z = pointI.Z.Value.Value - pointJ.Z.Value.Value;
 
             // Calculation of area
             var areaTriangle = (vectorJK_x * vectorJI_z - vectorJK_z * vectorJI_x) / 2;
@@ -278,12 +278,12 @@ namespace QuaveVia.PeldeRo_Utility
             List<Tuple<double, double>> listResult = new List<Tuple<double, double>>();
 
             // Calculation of vector I->J
-            var vectorKJ_x = ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value;
-            var vectorKJ_z = ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointI.Z)).Value.Value;
+            var vectorKJ_x = pointJ.X.Value.Value - pointI.X.Value.Value;
+            var vectorKJ_z = pointJ.Z.Value.Value - pointI.Z.Value.Value;
 
             // Calculation of vector J->K
-            var vectorJK_x = ((PhysicalQuantities.PhysicalLength)(pointK.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJK_z = ((PhysicalQuantities.PhysicalLength)(pointK.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJK_x = pointK.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJK_z = pointK.Z.Value.Value - pointJ.Z.Value.Value;
 
 
 
@@ -299,8 +299,8 @@ namespace QuaveVia.PeldeRo_Utility
         public static Tuple<double, double> CalculateVectorComponents(PointXZ point1, PointXZ point2)
         {
             // Calculation of vector P1->P2
-            var vectorP1P2_x = ((PhysicalQuantities.PhysicalLength)(point2.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(point1.X)).Value.Value;
-            var vectorP1P2_z = ((PhysicalQuantities.PhysicalLength)(point2.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(point1.Z)).Value.Value;
+            var vectorP1P2_x = point2.X.Value.Value - point1.X.Value.Value;
+            var vectorP1P2_z = point2.Z.Value.Value - point1.Z.Value.Value;
 
             return new Tuple<double, double>(vectorP1P2_x, vectorP1P2_z);
         }
@@ -312,12 +312,12 @@ namespace QuaveVia.PeldeRo_Utility
         public static double CalculateDotProduct(PointXZ pointJ, PointXZ pointK, PointXZ pointI)
         {
             // Calculation of vector J->K
-            var vectorJK_x = ((PhysicalQuantities.PhysicalLength)(pointK.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJK_z = ((PhysicalQuantities.PhysicalLength)(pointK.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJK_x = pointK.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJK_z = pointK.Z.Value.Value - pointJ.Z.Value.Value;
 
             // Calculation of vector J->I
-            var vectorJI_x = ((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJI_z = ((PhysicalQuantities.PhysicalLength)(pointI.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJI_x = pointI.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJI_z = pointI.Z.Value.Value - pointJ.Z.Value.Value;
 
             // component to calculate tolerance
             var max_Coordinate_Value = Math.Max(MaxAbs(pointI), MaxAbs(pointJ));
@@ -339,18 +339,18 @@ namespace QuaveVia.PeldeRo_Utility
         //Return the max value between x and z point
         public static double MaxAbs(PointXZ p1)
         {
-            return Math.Max(Math.Abs(((PhysicalQuantities.PhysicalLength)(p1.X)).Value.Value), Math.Abs(((PhysicalQuantities.PhysicalLength)(p1.Z)).Value.Value));
+            return Math.Max(Math.Abs(p1.X.Value.Value), Math.Abs(p1.Z.Value.Value));
         }
 
         public static double CalculateVectorProduct(PointXZ pointJ, PointXZ pointK, PointXZ pointI)
         {
             // Calculation of vector J->K
-            var vectorJK_x = ((PhysicalQuantities.PhysicalLength)(pointK.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJK_z = ((PhysicalQuantities.PhysicalLength)(pointK.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJK_x = pointK.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJK_z = pointK.Z.Value.Value - pointJ.Z.Value.Value;
 
             // Calculation of vector J->I
-            var vectorJI_x = ((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJI_z = ((PhysicalQuantities.PhysicalLength)(pointI.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJI_x = pointI.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJI_z = pointI.Z.Value.Value - pointJ.Z.Value.Value;
 
 
             // Calculation of vector product
@@ -365,8 +365,8 @@ namespace QuaveVia.PeldeRo_Utility
         public static double CalculateVectorNorm(PointXZ pointJ, PointXZ pointK)
         {
             // Calculation of vector J->K
-            var vectorJK_x = ((PhysicalQuantities.PhysicalLength)(pointK.X)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.X)).Value.Value;
-            var vectorJK_z = ((PhysicalQuantities.PhysicalLength)(pointK.Z)).Value.Value - ((PhysicalQuantities.PhysicalLength)(pointJ.Z)).Value.Value;
+            var vectorJK_x = pointK.X.Value.Value - pointJ.X.Value.Value;
+            var vectorJK_z = pointK.Z.Value.Value - pointJ.Z.Value.Value;
 
 
             // Calculation of vector norm
@@ -399,8 +399,8 @@ namespace QuaveVia.PeldeRo_Utility
             }
             foreach (SliceProperties slice in CalculationSlices)
             {
-                var pointJ_bottomSlice = new PointXZ(((PhysicalQuantities.PhysicalLength)slice.X_Initial_CS).Value.Value, ((PhysicalQuantities.PhysicalLength)slice.Z_Initial_CS).Value.Value);
-                var pointJ_topSlice = new PointXZ(((PhysicalQuantities.PhysicalLength)slice.X_Final_CS).Value.Value, ((PhysicalQuantities.PhysicalLength)slice.Z_Final_CS).Value.Value);
+                var pointJ_bottomSlice = new PointXZ(slice.X_Initial_CS.Value.Value, slice.Z_Initial_CS.Value.Value);
+                var pointJ_topSlice = new PointXZ(slice.X_Final_CS.Value.Value, slice.Z_Final_CS.Value.Value);
                 var pointJTemp1_bottomSlice = new PointXZ(slice.X_Initial_CS, slice.Z_Initial_CS);
                 var pointJTemp1_topSlice = new PointXZ(slice.X_Final_CS, slice.Z_Final_CS);
 
@@ -427,27 +427,27 @@ namespace QuaveVia.PeldeRo_Utility
                 {
                     // Points exactly on the slice's left X are taken, those on its right X are
                     // left for the next slice, so a shared boundary is only tested once.
-                    if (((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value >= (((PhysicalQuantities.PhysicalLength)(pointJ_bottomSlice.X)).Value.Value))
+                    if (pointI.X.Value.Value >= (pointJ_bottomSlice.X.Value.Value))
                     {
-                        if (((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value < (((PhysicalQuantities.PhysicalLength)(pointJ_topSlice.X)).Value.Value))
+                        if (pointI.X.Value.Value < (pointJ_topSlice.X.Value.Value))
                         {
                             //char check on TopLine
-                            var pointTLZOnI = GetZOnTopLineByX(topLine, ((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value);
+                            var pointTLZOnI = GetZOnTopLineByX(topLine, pointI.X.Value.Value);
                             
                             
                             var m = FormulasLibrary.FormulasLibrary.CoeffAng(pointJ_bottomSlice, pointJ_topSlice);
                             var q = FormulasLibrary.FormulasLibrary.TermNoto(pointJ_bottomSlice, m);
 
-                            var z_line = m * ((PhysicalQuantities.PhysicalLength)(pointI.X)).Value.Value + q;
+                            var z_line = m * pointI.X.Value.Value + q;
                             // Both sides are rounded to the same number of decimals so points
                             // lying on the slice base or on the ground line are kept despite
                             // floating error.
-                            if (Math.Round((((PhysicalQuantities.PhysicalLength)(pointI.Z)).Value.Value),PelderoConstants.Round_Tolerance) >= Math.Round((z_line), PelderoConstants.Round_Tolerance))
+                            if (Math.Round((pointI.Z.Value.Value),PelderoConstants.Round_Tolerance) >= Math.Round((z_line), PelderoConstants.Round_Tolerance))
                             {
                                 
                                 // Only points between the slice base and the ground surface lie
                                 // inside the soil mass of the slice.
-                                if (Math.Round(((PhysicalQuantities.PhysicalLength)(pointI.Z)).Value.Value, PelderoConstants.Round_Tolerance) <= Math.Round(pointTLZOnI, PelderoConstants.Round_Tolerance))
+                                if (Math.Round(pointI.Z.Value.Value, PelderoConstants.Round_Tolerance) <= Math.Round(pointTLZOnI, PelderoConstants.Round_Tolerance))
                                 {
                                     if (!pointsK.Contains(pointI))
                                     {
@@ -477,10 +477,10 @@ namespace QuaveVia.PeldeRo_Utility
 
             foreach (PointXZ punto in pointsK)
             {
-                var xLeft = ((PhysicalQuantities.PhysicalLength)punto.X).Value.Value;
+                var xLeft = punto.X.Value.Value;
                 // Placeholder lower bound, replaced below by the slice base Z at this X before the
                 // water and layer tests use it.
-                var yDxMin = ((PhysicalQuantities.PhysicalLength)stage.Parent.ZMin).Value.Value;
+                var yDxMin = stage.Parent.ZMin.Value.Value;
                 var yBottom = GetZOnTopLineByX(topLine, xLeft);
 
                 for (int i = 0; i < topL.Count - 1; i ++)
@@ -491,14 +491,14 @@ namespace QuaveVia.PeldeRo_Utility
                     {
                         if (!newList.Contains(topL[i]))
                         {
-                            if (((PhysicalQuantities.PhysicalLength)topL[i].X).Value.Value < xLeft)
+                            if (topL[i].X.Value.Value < xLeft)
                             {
                                 newList.Add(topL[i]);
                             }
                         }
                         if (!newList.Contains(topL[i+1]))
                         {
-                            if (((PhysicalQuantities.PhysicalLength)topL[i].X).Value.Value < xLeft)
+                            if (topL[i].X.Value.Value < xLeft)
                             {
                                 newList.Add(topL[i+1]);
                             }
@@ -511,9 +511,9 @@ namespace QuaveVia.PeldeRo_Utility
                         {
                             if (!newList.Contains(intersect))
                             {
-                                if (((PhysicalQuantities.PhysicalLength)intersect.X).Value.Value >= ((PhysicalQuantities.PhysicalLength)topL[i].X).Value.Value)
+                                if (intersect.X.Value.Value >= topL[i].X.Value.Value)
                                 {
-                                    if (((PhysicalQuantities.PhysicalLength)intersect.X).Value.Value <= ((PhysicalQuantities.PhysicalLength)topL[i + 1].X).Value.Value)
+                                    if (intersect.X.Value.Value <= topL[i + 1].X.Value.Value)
                                     {
                                         newList.Add(intersect);
                                     }
@@ -527,7 +527,7 @@ namespace QuaveVia.PeldeRo_Utility
                 PointXZ bottom = GetZOnBottomSliceByX(xLeft, CalculationSlices);
                 // From here on, water and layer crossings are accepted only between the slice base
                 // and the ground line at this X.
-                yDxMin = ((PhysicalQuantities.PhysicalLength)bottom.Z).Value.Value;
+                yDxMin = bottom.Z.Value.Value;
                 if (!newList.Contains(bottom))
                 {
                     newList.Add(bottom);
@@ -554,15 +554,15 @@ namespace QuaveVia.PeldeRo_Utility
                         // The right end of the water segment is excluded, unlike the ground and
                         // layer cases, so a crossing at a shared vertex is taken from the next
                         // segment.
-                        if (intersect != null && ((PhysicalQuantities.PhysicalLength)intersect.X).Value.Value >= ((PhysicalQuantities.PhysicalLength)water[i].X).Value.Value)
+                        if (intersect != null && intersect.X.Value.Value >= water[i].X.Value.Value)
                         {
-                            if (((PhysicalQuantities.PhysicalLength)intersect.X).Value.Value < ((PhysicalQuantities.PhysicalLength)water[i + 1].X).Value.Value)
+                            if (intersect.X.Value.Value < water[i + 1].X.Value.Value)
                             {
                                 if (intersect != null)
                                 {
-                                    if (Math.Round(((PhysicalQuantities.PhysicalLength)intersect.Z).Value.Value, PelderoConstants.Round_Tolerance) >= Math.Round(yDxMin, PelderoConstants.Round_Tolerance))
+                                    if (Math.Round(intersect.Z.Value.Value, PelderoConstants.Round_Tolerance) >= Math.Round(yDxMin, PelderoConstants.Round_Tolerance))
                                     {
-                                        if (Math.Round(((PhysicalQuantities.PhysicalLength)intersect.Z).Value.Value, PelderoConstants.Round_Tolerance) <= Math.Round(yBottom, PelderoConstants.Round_Tolerance))
+                                        if (Math.Round(intersect.Z.Value.Value, PelderoConstants.Round_Tolerance) <= Math.Round(yBottom, PelderoConstants.Round_Tolerance))
                                         {
                                             if (!newList.Contains(intersect))
                                             {
@@ -599,13 +599,13 @@ namespace QuaveVia.PeldeRo_Utility
                             var intersectBottomSlice = FormulasLibrary.FormulasLibrary.Intersect(layerPoints[i], layerPoints[i + 1], xLeft);
                             if (intersectBottomSlice != null)
                             {
-                                if (((PhysicalQuantities.PhysicalLength)intersectBottomSlice.X).Value.Value >= ((PhysicalQuantities.PhysicalLength)layerPoints[i].X).Value.Value)
+                                if (intersectBottomSlice.X.Value.Value >= layerPoints[i].X.Value.Value)
                                 {
-                                    if (((PhysicalQuantities.PhysicalLength)intersectBottomSlice.X).Value.Value <= ((PhysicalQuantities.PhysicalLength)layerPoints[i+1].X).Value.Value)
+                                    if (intersectBottomSlice.X.Value.Value <= layerPoints[i + 1].X.Value.Value)
                                     {
-                                        if (Math.Round(((PhysicalQuantities.PhysicalLength)intersectBottomSlice.Z).Value.Value, PelderoConstants.Round_Tolerance) >= Math.Round(yDxMin, PelderoConstants.Round_Tolerance))
+                                        if (Math.Round(intersectBottomSlice.Z.Value.Value, PelderoConstants.Round_Tolerance) >= Math.Round(yDxMin, PelderoConstants.Round_Tolerance))
                                         {
-                                            if (Math.Round(((PhysicalQuantities.PhysicalLength)intersectBottomSlice.Z).Value.Value, PelderoConstants.Round_Tolerance) <= Math.Round(yBottom, PelderoConstants.Round_Tolerance))
+                                            if (Math.Round(intersectBottomSlice.Z.Value.Value, PelderoConstants.Round_Tolerance) <= Math.Round(yBottom, PelderoConstants.Round_Tolerance))
                                             {
                                                 if (!newList.Contains(intersectBottomSlice))
                                                 {

@@ -171,9 +171,9 @@ namespace SeepageAnalysis.Engine
                 foreach (seep.Arrow o in seepageOutput.arrow)
                 {
                     Arrow arrow = new Arrow();
-                    arrow.Origin = new PointXZ(new PhysicalLength((double)o.Y), new PhysicalLength((double)o.Z));
-                    arrow.QX = new PhysicalLength((double)o.QY);
-                    arrow.QZ = new PhysicalLength((double)o.QZ);
+                    arrow.Origin = new PointXZ(new PhysicalLength(o.Y), new PhysicalLength(o.Z));
+                    arrow.QX = new PhysicalLength(o.QY);
+                    arrow.QZ = new PhysicalLength(o.QZ);
                     arrows.Add(arrow);
                 }
             }
@@ -330,7 +330,7 @@ namespace SeepageAnalysis.Engine
             // below may override some of them.
             seep.Mesh mesh = new seep.Mesh(seepPoints, seepLines, seepSurfaces, seepWellpoints, 10, 0, 20e-2, 0, 0, 0, false, true, 40, 1e-3, false, "stress", 0);
             // Unit weight of water is 10 in SI, converted into the project's unit system.
-            mesh.gammaw = UomSystem.Convert(new PhysicalUnitWeight((double)10), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
+            mesh.gammaw = UomSystem.Convert(new PhysicalUnitWeight(10), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
 
             // A null, missing or zero mesh size keeps the default from the constructor; the
             // maximum-area check below follows the same rule.

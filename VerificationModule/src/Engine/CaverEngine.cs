@@ -1155,7 +1155,7 @@ namespace VerificationModule.Engine
         private void BuildGenericRebar(Rebar rebar,
             ref List<string> fileContents)
         {
-            var cycle = (int)rebar.BarNumber;
+            var cycle = rebar.BarNumber;
             // Each bar of a generic rebar is written at the same coordinates, once per bar.
             for (int i = 1; i <= cycle; i++)
             {

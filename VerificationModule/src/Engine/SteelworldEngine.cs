@@ -1540,7 +1540,7 @@ namespace VerificationModule.Engine
                 if (designSection.StageStrutDependentDataDictionary[truss.Strut][truss.Stage].Active)
                 {
                     // trovo valore conversione da struttura paratie a steelworld
-                    float scale = (float)UomSystem.Convert(new PhysicalLength((double)1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+                    float scale = (float)UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
                     Double spacing = truss.Spacing.Value.Value;
 

@@ -73,7 +73,7 @@ namespace VerificationModule.Engine
                     foreach (var tieBack in GetAllActiveTiebacksByStage(stage))
                     {
                         // Take the sheet pile for multi analysis
-                        Wall sheetPile = tieBack.Wall as Wall;
+                        Wall sheetPile = tieBack.Wall;
 
                         if (sheetPile == null)
                             continue;
@@ -106,7 +106,7 @@ namespace VerificationModule.Engine
                         tieBackResult.TiebackName = tieBack.Name;
                         tieBackResult.TiebackX = tieBack.X.Value.Value;
                         tieBackResult.TiebackZ = tieBack.Z.Value.Value;
-                        tieBackResult.GeotechnicalResistance = CalculateGeotechnicalResistance(stage, project, designAssumption, (DesignSection)stage.Parent, tieBack);
+                        tieBackResult.GeotechnicalResistance = CalculateGeotechnicalResistance(stage, project, designAssumption, stage.Parent, tieBack);
                         tieBackResult.StructuralResistance = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CalculateStructuralResistance(designSection, tieBack);
                         tieBackResult.Reaction = new PhysicalForce(reaction);
                         tieBackResult.DesignAssumption = designAssumption;
@@ -231,7 +231,7 @@ namespace VerificationModule.Engine
         private List<TieBack> GetAllActiveTiebacksByStage(Stage stage)
         {
             var tieBacks = new List<TieBack>();
-            var designSection = stage.Parent as DesignSection;
+            var designSection = stage.Parent;
 
             foreach (var e in stage.Parent.StructuralElementList)
             {

@@ -1206,7 +1206,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             return GetSafetyFactorResultSafetyMaxForEnvelope(wallElementId, designAssumptionStageIdsMap);
@@ -1282,7 +1282,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             return GetTSFConcreteResultMaxForEnvelope(wallElementId, designAssumptionStageIdsMap);
@@ -1357,7 +1357,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             return GetTSFRebarResultMaxForEnvelope(wallElementId, designAssumptionStageIdsMap);
@@ -1444,7 +1444,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             return GetSafetyFactorResultShearDir3MaxForEnvelope(wallElementId, designAssumptionStageIdsMap);
@@ -1464,7 +1464,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             foreach (KeyValuePair<int, List<int>> designAssumptionStageIds in designAssumptionStageIdsMap)
@@ -1544,7 +1544,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             foreach (KeyValuePair<int, List<int>> designAssumptionStageIds in designAssumptionStageIdsMap)
@@ -1757,7 +1757,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             foreach (KeyValuePair<int, List<int>> designAssumptionStageIds in designAssumptionStageIdsMap)
@@ -2283,7 +2283,7 @@ namespace VerificationModule.Service
                 {
                     designAssumptionStageIdsMap.Add(designAssumptionAndStageId.Item1, new List<int>());
                 }
-                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add((int)designAssumptionAndStageId.Item2);
+                designAssumptionStageIdsMap[designAssumptionAndStageId.Item1].Add(designAssumptionAndStageId.Item2);
             }
 
             return GetCrackWidthResultMaxForEnvelope(wallElementId, designAssumptionStageIdsMap);

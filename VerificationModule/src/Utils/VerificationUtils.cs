@@ -745,7 +745,7 @@ namespace VerificationModule.Utils
         /// <returns></returns>
         public static double GetSteelworldQuotaFromModelQuota(BaseWallElement wallElement, double modelQuota)
         {
-            double steelWorldQuota = (double)((PhysicalLength)wallElement.Z).Value;
+            double steelWorldQuota = (double)wallElement.Z.Value;
             return (modelQuota - steelWorldQuota) * -1;
         }
 
@@ -757,7 +757,7 @@ namespace VerificationModule.Utils
         /// <returns></returns>
         public static double GetModelQuotaFromSteelworldQuota(BaseWallElement wallElement, double steelworldQuota)
         {
-            double modelQuota = ((double)((PhysicalLength)wallElement.Z).Value * 1000 - steelworldQuota) / 1000;
+            double modelQuota = ((double)wallElement.Z.Value * 1000 - steelworldQuota) / 1000;
             return modelQuota;
         }
 
@@ -988,11 +988,11 @@ namespace VerificationModule.Utils
                 ZMomentShear momentShear = momentShearList[i];
 
                 //left and right borders shpuld be collect
-                if (!(momentShear.Z <= ((PhysicalLength)wallElement.Z).Value.Value && momentShear.Z >= ((PhysicalLength)wallElement.ZMin).Value.Value))
+                if (!(momentShear.Z <= wallElement.Z.Value.Value && momentShear.Z >= wallElement.ZMin.Value.Value))
                 {
-                    if (!(momentShear.Z - ((PhysicalLength)wallElement.Z).Value.Value < PelderoConstants.Vertical_Tolerance))
+                    if (!(momentShear.Z - wallElement.Z.Value.Value < PelderoConstants.Vertical_Tolerance))
                     {
-                        if (!(((PhysicalLength)wallElement.ZMin).Value.Value - momentShear.Z < PelderoConstants.Vertical_Tolerance))
+                        if (!(wallElement.ZMin.Value.Value - momentShear.Z < PelderoConstants.Vertical_Tolerance))
                         {
                             continue;
                         }
@@ -1153,8 +1153,8 @@ namespace VerificationModule.Utils
                 foreach (LongitudinalReinforcement l in wallElement.ReinforcementCage.LongitudinalReinforcements)
                 {
                     j++;
-                    zTop = Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)((PhysicalLength)l.StartingQuote).Value), CultureInfo.InvariantCulture);
-                    zBottom = zTop - Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)((PhysicalLength)l.Length).Value), CultureInfo.InvariantCulture);
+                    zTop = Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)l.StartingQuote.Value), CultureInfo.InvariantCulture);
+                    zBottom = zTop - Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)l.Length.Value), CultureInfo.InvariantCulture);
 
                     // Left bars are stored as the bottom rebars of the horizontal section.
                     foreach (Rebar rebar in l.LeftRebars)
@@ -1194,8 +1194,8 @@ namespace VerificationModule.Utils
 
                         if (stirrup.StirrupsNumber > 0)
                         {
-                            zTop = Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)((PhysicalLength)stirrup.StartingQuote).Value), CultureInfo.InvariantCulture);
-                            zBottom = zTop - Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)((PhysicalLength)stirrup.Length).Value), CultureInfo.InvariantCulture);
+                            zTop = Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)stirrup.StartingQuote.Value), CultureInfo.InvariantCulture);
+                            zBottom = zTop - Double.Parse(DoubleNumberRenderer.RenderDoubleNumber((double)stirrup.Length.Value), CultureInfo.InvariantCulture);
                             if (AddRebar(zTop, zBottom, zz, 0, stirrup.Diameter.Diameter))
                             {
                                 if (result.ShearReinforcement.Stirrups == null)
@@ -1223,7 +1223,7 @@ namespace VerificationModule.Utils
         /// </summary>
         private static bool AddRebar(double zTop, double zBottom, double zz, int bondLengthRatio, PhysicalLength diameter)
         {
-            double extraLength = bondLengthRatio * ((PhysicalLength)diameter).Value.Value;
+            double extraLength = bondLengthRatio * diameter.Value.Value;
 
 
             zTop -= extraLength;

@@ -55,7 +55,7 @@ namespace ParatiePlus.Tests.Program
 
             // A polyline row added without its X.
             options.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.POLYLINE;
-            options.PolylinePointGrids = new List<PointGrid> { new PointGrid { Point = new PointXZ(1.0, -1.0) }, new PointGrid { Point = new PointXZ((double?)null, -1.0) }, new PointGrid { Point = new PointXZ(3.0, -1.0) } };
+            options.PolylinePointGrids = new List<PointGrid> { new PointGrid { Point = new PointXZ(1.0, -1.0) }, new PointGrid { Point = new PointXZ(null, -1.0) }, new PointGrid { Point = new PointXZ(3.0, -1.0) } };
             Assert.Contains("POLYLINE POINT COORD IS NULL", (string)check.Invoke(viewModel, null)!);
         }
     }

@@ -56,12 +56,12 @@ namespace ParatiePlus.Drawing.Component;
             ToolTipUtil.SetValue(StartPointXValue, value.X, _originalTieBackTO.X);
             // Z and Angle are read through BaseStructuralElement on both objects so the two sides
             // of each comparison come from the same member.
-            ToolTipUtil.SetValue(StartPointZValue, ((BaseStructuralElement)value).Z, ((BaseStructuralElement)_originalTieBackTO).Z);
+            ToolTipUtil.SetValue(StartPointZValue, value.Z, _originalTieBackTO.Z);
             // The end point is derived from the tie-back by TieBackDO, so it changes whenever
             // start, angle or lengths change.
             ToolTipUtil.SetValue(EndPointXValue, TieBackDO.GetEndPoint(value).X, TieBackDO.GetEndPoint(_originalTieBackTO).X);
             ToolTipUtil.SetValue(EndPointZValue, TieBackDO.GetEndPoint(value).Z, TieBackDO.GetEndPoint(_originalTieBackTO).Z);
-            ToolTipUtil.SetValue(AngleText, ((BaseStructuralElement)value).Angle, ((BaseStructuralElement)_originalTieBackTO).Angle);
+            ToolTipUtil.SetValue(AngleText, value.Angle, _originalTieBackTO.Angle);
             ToolTipUtil.SetValue(FreeLengthText, value.FreeLength, _originalTieBackTO.FreeLength);
             ToolTipUtil.SetValue(BondLengthText, value.BondLength, _originalTieBackTO.BondLength);
          }

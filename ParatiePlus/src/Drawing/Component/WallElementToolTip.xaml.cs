@@ -52,7 +52,7 @@ namespace ParatiePlus.Drawing.Component;
       {
          set
          {
-            ToolTipUtil.SetValue(ZMaxValue, ((BaseStructuralElement)value).Z, ((BaseStructuralElement)_originalWallElementTO).Z);
+            ToolTipUtil.SetValue(ZMaxValue, value.Z, _originalWallElementTO.Z);
             ToolTipUtil.SetValue(ZMinValue, value.ZMin, _originalWallElementTO.ZMin);
          }
       }

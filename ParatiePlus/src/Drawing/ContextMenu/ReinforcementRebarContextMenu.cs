@@ -37,12 +37,12 @@ namespace ParatiePlus.Drawing.ContextMenu
             // does not duplicate items.
             if (shape == null)
             {
-                ((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu = new System.Windows.Controls.ContextMenu();
+                Figure.ShapeList[0].ContextMenu = new System.Windows.Controls.ContextMenu();
                 // The details item is only offered when version 19 is enabled. Otherwise the menu
                 // starts with the rebar items.
                 if (ServiceLocator.ApplicationService.EnableForVersion(19))
                 {
-                    ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(addDetailsMenuItem);
+                    Figure.ShapeList[0].ContextMenu.Items.Add(addDetailsMenuItem);
                 }
             }
             else
@@ -50,7 +50,7 @@ namespace ParatiePlus.Drawing.ContextMenu
                 shape.ContextMenu = new System.Windows.Controls.ContextMenu();
                 if (ServiceLocator.ApplicationService.EnableForVersion(19))
                 {
-                    ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(addDetailsMenuItem);
+                    shape.ContextMenu.Items.Add(addDetailsMenuItem);
                 }
             }
             if (isCrossSection)
@@ -61,18 +61,18 @@ namespace ParatiePlus.Drawing.ContextMenu
                     Header = ReinforcementRebarFigureRes.AddLeftRebarCommand
                 };
                 if (shape == null)
-                    ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(addLeftRebarMenuItem);
+                    Figure.ShapeList[0].ContextMenu.Items.Add(addLeftRebarMenuItem);
                 else
-                    ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(addLeftRebarMenuItem);
+                    shape.ContextMenu.Items.Add(addLeftRebarMenuItem);
                 var addRightRebarMenuItem = new MenuItem
                 {
                     Command = AddRightRebarCommand,
                     Header = ReinforcementRebarFigureRes.AddRightRebarCommand
                 };
                 if (shape == null)
-                    ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(addRightRebarMenuItem);
+                    Figure.ShapeList[0].ContextMenu.Items.Add(addRightRebarMenuItem);
                 else
-                    ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(addRightRebarMenuItem);
+                    shape.ContextMenu.Items.Add(addRightRebarMenuItem);
             }
             else
             {
@@ -86,9 +86,9 @@ namespace ParatiePlus.Drawing.ContextMenu
                         Header = ReinforcementRebarFigureRes.AddRebarCommand
                     };
                     if (shape == null)
-                        ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(addLeftRebarMenuItem);
+                        Figure.ShapeList[0].ContextMenu.Items.Add(addLeftRebarMenuItem);
                     else
-                        ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(addLeftRebarMenuItem);
+                        shape.ContextMenu.Items.Add(addLeftRebarMenuItem);
                 }
             }
 
@@ -99,9 +99,9 @@ namespace ParatiePlus.Drawing.ContextMenu
             };
 
             if (shape == null)
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(addShearMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(addShearMenuItem);
             else
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(addShearMenuItem);
+                shape.ContextMenu.Items.Add(addShearMenuItem);
         }
 
         #region Fields

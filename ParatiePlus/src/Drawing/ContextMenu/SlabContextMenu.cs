@@ -61,23 +61,23 @@ namespace ParatiePlus.Drawing.ContextMenu
 
             if (shape == null)
             {
-                ((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu = new System.Windows.Controls.ContextMenu();
+                Figure.ShapeList[0].ContextMenu = new System.Windows.Controls.ContextMenu();
 
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(addDetailsMenuItem);
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(removeMenuItem);
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(cloneMenuItem);
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(disableMenuItem);
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(enableMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(addDetailsMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(removeMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(cloneMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(disableMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(enableMenuItem);
             }
             else
             {
                 shape.ContextMenu = new System.Windows.Controls.ContextMenu();
 
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(addDetailsMenuItem);
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(removeMenuItem);
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(cloneMenuItem);
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(disableMenuItem);
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(enableMenuItem);
+                shape.ContextMenu.Items.Add(addDetailsMenuItem);
+                shape.ContextMenu.Items.Add(removeMenuItem);
+                shape.ContextMenu.Items.Add(cloneMenuItem);
+                shape.ContextMenu.Items.Add(disableMenuItem);
+                shape.ContextMenu.Items.Add(enableMenuItem);
             }
         }
 

@@ -45,14 +45,14 @@ namespace ParatiePlus.Drawing.ContextMenu
 
             if (shape == null)
             {
-                ((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu = new System.Windows.Controls.ContextMenu();
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu).Items.Add(addPointMenuItem);
-                ((System.Windows.FrameworkElement)Figure.ShapeList[0]).ContextMenu.Opened += OpenHandler;
+                Figure.ShapeList[0].ContextMenu = new System.Windows.Controls.ContextMenu();
+                Figure.ShapeList[0].ContextMenu.Items.Add(addPointMenuItem);
+                Figure.ShapeList[0].ContextMenu.Opened += OpenHandler;
             }
             else
             {
                 shape.ContextMenu = new System.Windows.Controls.ContextMenu();
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(addPointMenuItem);
+                shape.ContextMenu.Items.Add(addPointMenuItem);
                 // The Opened handler relies on the add-point item being at index 0.
                 shape.ContextMenu.Opened += OpenHandler;
             }

@@ -43,15 +43,15 @@ namespace ParatiePlus.Drawing.ContextMenu
 
             if (shape == null)
             {
-                ((System.Windows.FrameworkElement)Figure.Shape).ContextMenu = new System.Windows.Controls.ContextMenu();
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.Shape).ContextMenu).Items.Add(modifyPointMenuItem);
-                ((System.Windows.Controls.ItemsControl)((System.Windows.FrameworkElement)Figure.Shape).ContextMenu).Items.Add(deletePointMenuItem);
+                Figure.Shape.ContextMenu = new System.Windows.Controls.ContextMenu();
+                Figure.Shape.ContextMenu.Items.Add(modifyPointMenuItem);
+                Figure.Shape.ContextMenu.Items.Add(deletePointMenuItem);
             }
             else
             {
                 shape.ContextMenu = new System.Windows.Controls.ContextMenu();
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(modifyPointMenuItem);
-                ((System.Windows.Controls.ItemsControl)shape.ContextMenu).Items.Add(deletePointMenuItem);
+                shape.ContextMenu.Items.Add(modifyPointMenuItem);
+                shape.ContextMenu.Items.Add(deletePointMenuItem);
             }
 
             // If the layer is not found, delete stays enabled.

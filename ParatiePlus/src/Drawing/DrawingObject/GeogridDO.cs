@@ -115,7 +115,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 GeogridPointHandle controlHandle1 = new GeogridPointHandle(geometryInfo, canvas, overlayedInfoCanvas, false, p1, geogridTO);
                 PointHandleList.Add(controlHandle1);
                 DragAndDrop controlHandleDragAndDrop1 = new DragAndDrop();
-                controlHandleDragAndDrop1.Init(new GeogridPointSourceObject(geogridTO, 0, controlHandle1), controlHandle1.Shape, ((FrameworkElement)Canvas).Parent as Canvas,
+                controlHandleDragAndDrop1.Init(new GeogridPointSourceObject(geogridTO, 0, controlHandle1), controlHandle1.Shape, Canvas.Parent as Canvas,
                     new Func<object, MouseEventArgs, bool>(PointHandle_StartDragInit),
                     new Func<object, DragEventArgs, bool>(PointHandle_DragOver),
                     new Func<object, DragEventArgs, bool>(PointHandle_Drop),
@@ -131,7 +131,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 DragAndDrop controlHandleDragAndDrop2 = new DragAndDrop();
                 // The far-point handle is given index 2 in its drag source, but it sits at
                 // position 1 in PointHandleList. DragOver relies on that list position.
-                controlHandleDragAndDrop2.Init(new GeogridPointSourceObject(geogridTO, 2, controlHandle2), controlHandle2.Shape, ((FrameworkElement)Canvas).Parent as Canvas,
+                controlHandleDragAndDrop2.Init(new GeogridPointSourceObject(geogridTO, 2, controlHandle2), controlHandle2.Shape, Canvas.Parent as Canvas,
                     new Func<object, MouseEventArgs, bool>(PointHandle_StartDragInit),
                     new Func<object, DragEventArgs, bool>(PointHandle_DragOver),
                     new Func<object, DragEventArgs, bool>(PointHandle_Drop),
@@ -146,7 +146,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                     GeogridPointHandle controlHandle3 = new GeogridPointHandle(geometryInfo, canvas, overlayedInfoCanvas, false, p2, geogridTO);
                     PointHandleList.Add(controlHandle3);
                     DragAndDrop controlHandleDragAndDrop3 = new DragAndDrop();
-                    controlHandleDragAndDrop3.Init(new GeogridPointSourceObject(geogridTO, 1, controlHandle3), controlHandle3.Shape, ((FrameworkElement)Canvas).Parent as Canvas,
+                    controlHandleDragAndDrop3.Init(new GeogridPointSourceObject(geogridTO, 1, controlHandle3), controlHandle3.Shape, Canvas.Parent as Canvas,
                         new Func<object, MouseEventArgs, bool>(PointHandle_StartDragInit),
                         new Func<object, DragEventArgs, bool>(PointHandle_DragOver),
                         new Func<object, DragEventArgs, bool>(PointHandle_Drop),

@@ -59,7 +59,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             // Both figures and the handles share this one transfer object, so a drag edits what
             // both figures draw without touching the model Leader until the drop.
-            LeaderTO = (LeaderTO)LeaderTO.CreateTO(Leader);
+            LeaderTO = LeaderTO.CreateTO(Leader);
             ViewMeasureFigure = new LeaderFigure(GeometryInfo, ViewCanvas, SensitiveCanvas, this, LeaderTO, Stage, active);
             // The edit figure uses the edit canvas for both drawing and hit testing, so it has no
             // separate sensitive layer to hide.
@@ -250,7 +250,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // Only the drop registers an edit, so one drag produces a single undoable action
             // however many drag-over events occurred.
             DragDropped = true;
-            ParatiePlus.Command.CommandManager.RegisterActionRequest(new ModifyLeaderAction((LeaderTO)LeaderPointSourceObject.LeaderTO));
+            ParatiePlus.Command.CommandManager.RegisterActionRequest(new ModifyLeaderAction(LeaderPointSourceObject.LeaderTO));
             return true;
         }
 

@@ -78,19 +78,19 @@ namespace ParatiePlus.Drawing.DrawingObject
             // along the other axis.
             if (EditNewX < EditMinX)
             {
-                EditNewX = (double)EditMinX;
+                EditNewX = EditMinX;
             }
             else if (EditNewX > EditMaxX)
             {
-                EditNewX = (double)EditMaxX;
+                EditNewX = EditMaxX;
             }
             if (EditNewZ > EditMaxZ)
             {
-                EditNewZ = (double)EditMaxZ;
+                EditNewZ = EditMaxZ;
             }
             else if (EditNewZ < EditMinZ)
             {
-                EditNewZ = (double)EditMinZ;
+                EditNewZ = EditMinZ;
             }
             // Both the transfer object and the handle's own centre are updated, since they are
             // kept as separate copies of the point.
@@ -169,19 +169,19 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             if (EditNewX < EditMinX)
             {
-                EditNewX = (double)EditMinX;
+                EditNewX = EditMinX;
             }
             else if (EditNewX > EditMaxX)
             {
-                EditNewX = (double)EditMaxX;
+                EditNewX = EditMaxX;
             }
             if (EditNewZ > EditMaxZ)
             {
-                EditNewZ = (double)EditMaxZ;
+                EditNewZ = EditMaxZ;
             }
             else if (EditNewZ < EditMinZ)
             {
-                EditNewZ = (double)EditMinZ;
+                EditNewZ = EditMinZ;
             }
 
             // Width and height are read from the transfer object before it is overwritten below,

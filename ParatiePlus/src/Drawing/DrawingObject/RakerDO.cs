@@ -140,7 +140,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 // canvas.
                 pointDragAndDrop.Init(rakerPointSourceObject,
                     pointHandle.Shape,
-                    ((FrameworkElement)Canvas).Parent as Canvas,
+                    Canvas.Parent as Canvas,
                     PointHandle_StartDragInit,
                     PointHandle_DragOver,
                     PointHandle_Drop,
@@ -157,7 +157,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 rakerPointSourceObject = new RakerPointSourceObject(rakerTO, 1, pointHandle);
                 endPointDragAndDrop.Init(rakerPointSourceObject,
                     pointHandle.Shape,
-                    ((FrameworkElement)Canvas).Parent as Canvas,
+                    Canvas.Parent as Canvas,
                     PointHandle_StartDragInit,
                     PointHandle_DragOver,
                     PointHandle_Drop,
@@ -174,7 +174,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 RakerSegmentSourceObject rakerSegmentSourceObject = new RakerSegmentSourceObject(rakerTO, SegmentHandle);
                 middlePointDragAndDrop.Init(rakerSegmentSourceObject,
                     SegmentHandle.Shape,
-                    ((FrameworkElement)Canvas).Parent as Canvas,
+                    Canvas.Parent as Canvas,
                     SegmentHandle_StartDragInit,
                     SegmentHandle_DragOver,
                     SegmentHandle_Drop,

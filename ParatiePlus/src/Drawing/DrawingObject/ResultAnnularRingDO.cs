@@ -49,7 +49,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         public ResultAnnularRingDO(GeometryInfo geometryInfo, Canvas externalViewCanvas, Canvas externalSensitiveCanvas, Canvas externalEditCanvas, Canvas externalOverlayedInfoCanvas, Entry result, BaseStructuralElement structuralElement, string celaUomForce)
         {
             GeometryInfo = geometryInfo;
-            ExternalParentCanvas = ((FrameworkElement)externalViewCanvas).Parent as Canvas;
+            ExternalParentCanvas = externalViewCanvas.Parent as Canvas;
             Result = result;
             ViewCanvas = new Canvas();
             StructuralElement = structuralElement;

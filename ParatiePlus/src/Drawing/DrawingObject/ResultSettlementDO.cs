@@ -85,7 +85,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // With graph colour off, the curve is drawn in black and the fill below gets alpha 0,
             // which makes the area invisible rather than grey.
             ViewResultBaseFigure.StrokeBrush = graphicOptions.DrawGraphColor ? new SolidColorBrush(strokeColor) : new SolidColorBrush(Colors.Black);
-            ViewResultBaseFigure.Brush = graphicOptions.DrawGraphColor ? new SolidColorBrush(brushColor) : new SolidColorBrush(System.Windows.Media.Color.FromArgb((byte)0, (byte)(strokeColor.R), (byte)(strokeColor.G), (byte)(strokeColor.B)));
+            ViewResultBaseFigure.Brush = graphicOptions.DrawGraphColor ? new SolidColorBrush(brushColor) : new SolidColorBrush(System.Windows.Media.Color.FromArgb(0, strokeColor.R, strokeColor.G, strokeColor.B));
 
             // The three stroke brushes are in the same order as the three legend brushes, so each
             // curve matches its legend entry by index.

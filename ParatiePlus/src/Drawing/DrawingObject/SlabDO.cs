@@ -103,7 +103,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                     PointXZ centerP = new(slabTO.X.Value.Value + slabTO.Length.Value.Value / 2, slabTO.Z.Value.Value);
                     SegmentHandle = new SlabSegmentHandle(geometryInfo, canvas, overlayedInfoCanvas, centerP, 10, 8, slabTO);
                     DragAndDrop segmentDragDrop = new();
-                    segmentDragDrop.Init(new SlabSegmentSourceObject(slabTO, SegmentHandle), SegmentHandle.Shape as FrameworkElement,
+                    segmentDragDrop.Init(new SlabSegmentSourceObject(slabTO, SegmentHandle), SegmentHandle.Shape,
                         (Canvas.Parent as Canvas), SegmentHandle_StartDragInit, SegmentHandle_DragOver, SegmentHandle_Drop,
                         SegmentHandle_DragAndDropFinished, cursor);
                 }

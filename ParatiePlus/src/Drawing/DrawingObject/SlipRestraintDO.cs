@@ -107,7 +107,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 PointHandle = new SlipRestraintPointHandle(geometryInfo, canvas, overlayedInfoCanvas,
                     false, centerP, slipRestraintTO);
                 DragAndDrop segmentDragDrop = new();
-                segmentDragDrop.Init(new SlipRestraintPointSourceObject(slipRestraintTO, PointHandle), PointHandle.Shape as FrameworkElement,
+                segmentDragDrop.Init(new SlipRestraintPointSourceObject(slipRestraintTO, PointHandle), PointHandle.Shape,
                     (Canvas.Parent as Canvas), PointHandle_StartDragInit, PointHandle_DragOver, PointHandle_Drop,
                     PointHandle_DragAndDropFinished, cursor);
             }

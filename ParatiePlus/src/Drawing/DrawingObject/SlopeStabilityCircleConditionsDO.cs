@@ -90,7 +90,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                                                               EditCanvas,
                                                               OverlayedInfoCanvas,
                                                               this,
-                                                              (SlopeStabilityAnalysisProperty)SlopeStabilityAnalysisPropertyTO);
+                                                              SlopeStabilityAnalysisPropertyTO);
 
             // Handles are created after both figures so they sit above the edit figure on the
             // shared edit canvas.

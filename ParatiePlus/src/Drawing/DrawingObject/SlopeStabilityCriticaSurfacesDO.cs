@@ -155,7 +155,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                 }
                 // The current result is asked for with a null list, so the choice of list is left
                 // to the service.
-                this.Result = slopeService.GetCurrentFS((List<SlopeStabilityResults>)null);
+                this.Result = slopeService.GetCurrentFS(null);
 
                 // The span is capped at 5 above the minimum so that one very large factor does not
                 // squeeze every other surface into the red end. Example: with min 1.2 and max 9.0,

@@ -216,16 +216,16 @@ namespace ParatiePlus.Drawing.DrawingObject
             EditNewZ = NewZ;
 
             PointXZ oldPointA = SlopeStabilityAnalysisPropertyTO.PointA;
-            SlopeStabilityAnalysisPropertyTO.PointA = new PointXZ((double?)EditNewX, (double?)EditNewZ);
+            SlopeStabilityAnalysisPropertyTO.PointA = new PointXZ(EditNewX, EditNewZ);
             bool accettableA = IsPointAccettable(SlopeStabilityAnalysisPropertyTO.PointA, SlopeStabilityAnalysisPropertyTO);
             SlopeStabilityAnalysisPropertyTO.PointA = oldPointA;
             if (accettableA)
             {
-                SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointA = new PointXZ((double?)EditNewX, (double?)EditNewZ);
+                SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointA = new PointXZ(EditNewX, EditNewZ);
                 // Moving A changes only A's row and column. B keeps its X and takes A's new Z, and
                 // D keeps its Z and takes A's new X. This keeps the shape axis-aligned.
-                SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointB = new PointXZ((double?)SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointB.X.Value.Value, (double?)EditNewZ); 
-                SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointD = new PointXZ((double?)EditNewX, (double?)SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointD.Z.Value.Value); 
+                SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointB = new PointXZ(SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointB.X.Value.Value, EditNewZ); 
+                SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointD = new PointXZ(EditNewX, SlopeStabilityPointSourceObjectPointA.SlopeStabilityAnalysisPropertyTO.PointD.Z.Value.Value); 
 
                 // Moves the handle's centre to the stored corner so the dot follows the grid when
                 // Recalculate runs.
@@ -308,16 +308,16 @@ namespace ParatiePlus.Drawing.DrawingObject
             EditNewZ = NewZ;
 
             PointXZ oldPointC = SlopeStabilityAnalysisPropertyTO.PointC;
-            SlopeStabilityAnalysisPropertyTO.PointC = new PointXZ((double?)EditNewX, (double?)EditNewZ);
+            SlopeStabilityAnalysisPropertyTO.PointC = new PointXZ(EditNewX, EditNewZ);
             bool accettableC = IsPointAccettable(SlopeStabilityAnalysisPropertyTO.PointC, SlopeStabilityAnalysisPropertyTO);
             SlopeStabilityAnalysisPropertyTO.PointC = oldPointC;
             if (accettableC)
             {
-                SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointC = new PointXZ((double?)EditNewX, (double?)EditNewZ);
+                SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointC = new PointXZ(EditNewX, EditNewZ);
                 // Moving C changes only C's row and column. D keeps its X and takes C's new Z, and
                 // B keeps its Z and takes C's new X.
-                SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointD = new PointXZ((double?)SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointD.X.Value.Value, (double?)EditNewZ);
-                SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointB = new PointXZ((double?)EditNewX, (double?)SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointB.Z.Value.Value);
+                SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointD = new PointXZ(SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointD.X.Value.Value, EditNewZ);
+                SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointB = new PointXZ(EditNewX, SlopeStabilityPointSourceObjectPointC.SlopeStabilityAnalysisPropertyTO.PointB.Z.Value.Value);
 
                 // Moves the handle's centre to the stored corner so the dot follows the grid when
                 // Recalculate runs.

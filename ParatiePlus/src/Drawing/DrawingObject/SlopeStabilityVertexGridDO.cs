@@ -340,10 +340,10 @@ namespace ParatiePlus.Drawing.DrawingObject
             bool result = true;
             // Point A must stay strictly right of B and C and strictly above C and D. Equal
             // coordinates also fail, so the shape cannot collapse.
-            if ((object)movingPoint == (object)property.PointA && (movingPoint.X.Value.Value <= property.PointB.X.Value.Value || movingPoint.X.Value.Value <= property.PointC.X.Value.Value || movingPoint.Z.Value.Value <= property.PointC.Z.Value.Value || movingPoint.Z.Value.Value <= property.PointD.Z.Value.Value))
+            if (movingPoint == property.PointA && (movingPoint.X.Value.Value <= property.PointB.X.Value.Value || movingPoint.X.Value.Value <= property.PointC.X.Value.Value || movingPoint.Z.Value.Value <= property.PointC.Z.Value.Value || movingPoint.Z.Value.Value <= property.PointD.Z.Value.Value))
                 result = false;
             // Point C must stay strictly left of A and D and strictly below A and B.
-            if ((object)movingPoint == (object)property.PointC && (movingPoint.X.Value.Value >= property.PointA.X.Value.Value || movingPoint.X.Value.Value >= property.PointD.X.Value.Value || movingPoint.Z.Value.Value >= property.PointA.Z.Value.Value || movingPoint.Z.Value.Value >= property.PointB.Z.Value.Value))
+            if (movingPoint == property.PointC && (movingPoint.X.Value.Value >= property.PointA.X.Value.Value || movingPoint.X.Value.Value >= property.PointD.X.Value.Value || movingPoint.Z.Value.Value >= property.PointA.Z.Value.Value || movingPoint.Z.Value.Value >= property.PointB.Z.Value.Value))
                 result = false;
             // Whichever point moves, a zero width or height between A and the others makes the
             // shape invalid.

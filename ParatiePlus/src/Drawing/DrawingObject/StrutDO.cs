@@ -103,7 +103,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
                     ParatiePlus.Drawing.Util.DragAndDrop dragAndDrop = new ParatiePlus.Drawing.Util.DragAndDrop();
                     dragAndDrop.Init(new StrutSegmentSourceObject(strutTO, SegmentHandle), SegmentHandle.Shape,
-                      (((System.Windows.FrameworkElement)Canvas).Parent as System.Windows.Controls.Canvas),
+                      (Canvas.Parent as System.Windows.Controls.Canvas),
                       SegmentHandle_StartDragInit, SegmentHandle_DragOver, SegmentHandle_Drop, SegmentHandle_DragAndDropFinished,
                       dragCursor);
                 }

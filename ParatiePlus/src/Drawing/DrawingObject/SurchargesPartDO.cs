@@ -453,7 +453,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         public bool SegmentHandle_Drop(object sender, DragEventArgs e)
         {
            
-            Stage stage = (Stage)ServiceLocator.SurchargesService.GetStageBySurchargesId(SurchargesTO.Id);
+            Stage stage = ServiceLocator.SurchargesService.GetStageBySurchargesId(SurchargesTO.Id);
 
            
             // The edit becomes a command on the manager, which makes it undoable and applies it to

@@ -205,11 +205,11 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             
             CreateEditHandler(this.GeometryInfo, EditCanvas, OverlayedInfoCanvas, SurfaceSurchargeTO);
-            ((Panel)externalViewCanvas).Children.Add(ViewCanvas);
-            ((Panel)externalSensitiveCanvas).Children.Add(SensitiveCanvas);
-            ((Panel)externalEditCanvas).Children.Add(EditCanvas);
-            ((Panel)externalOverlayedInfoCanvas).Children.Add(OverlayedInfoCanvas);
-            ((Panel)externalExtraInfoCanvas).Children.Add(ExtraInfoCanvas);
+            externalViewCanvas.Children.Add(ViewCanvas);
+            externalSensitiveCanvas.Children.Add(SensitiveCanvas);
+            externalEditCanvas.Children.Add(EditCanvas);
+            externalOverlayedInfoCanvas.Children.Add(OverlayedInfoCanvas);
+            externalExtraInfoCanvas.Children.Add(ExtraInfoCanvas);
 
             ViewSurfaceSurchargeFigure.CheckSelected();
             EditSurfaceSurchargeFigure.CheckSelected();
@@ -388,7 +388,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // canvases stay attached to their containers.
             if (ViewSurfaceSurchargeFigure != null)
             {
-                ((Panel)sensitiveCanvas).Children.Remove(SensitiveCanvas);
+                sensitiveCanvas.Children.Remove(SensitiveCanvas);
                 ViewSurfaceSurchargeFigure.Destroy();
             }
             if (EditSurfaceSurchargeFigure != null)
@@ -415,7 +415,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // The end point can be dragged no closer than 0.5 to StartX, and no further right than
             // the section XMax. This keeps the load's length positive.
             EditMinX = ((double)SurfaceSurchargePointSourceObject.SurfaceSurchargeTO.StartX.Value.Value) + 0.5;
-            EditMaxX = ((double)ServiceLocator.MainModelService.GetDesignSectionBySurfaceSurchargeId(SurfaceSurchargePointSourceObject.SurfaceSurchargeTO.Id).XMax.Value.Value);
+            EditMaxX = ServiceLocator.MainModelService.GetDesignSectionBySurfaceSurchargeId(SurfaceSurchargePointSourceObject.SurfaceSurchargeTO.Id).XMax.Value.Value;
             SurfaceSurchargePointSourceObject.Handle.SetDragBrush();
             return true;
         }

@@ -136,7 +136,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             DragAndDrop pointDragAndDrop = new DragAndDrop();
             pointDragAndDrop.Init(
                 new WallSurchargePointSourceObject(wallSurchargeTO, this.PointHandle),
-                PointHandle.Shape, ((FrameworkElement)Canvas).Parent as Canvas,
+                PointHandle.Shape, Canvas.Parent as Canvas,
                 PointHandle_StartDragInit,
                 PointHandle_DragOver,
                 PointHandle_Drop,
@@ -149,7 +149,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             DragAndDrop segmentDragAndDrop = new DragAndDrop();
             segmentDragAndDrop.Init(
                 new WallSurchargeSegmentSourceObject(wallSurchargeTO, this.SegmentHandle),
-                this.SegmentHandle.Shape, ((FrameworkElement)Canvas).Parent as Canvas,
+                this.SegmentHandle.Shape, Canvas.Parent as Canvas,
                 SegmentHandle_StartDragInit,
                 SegmentHandle_DragOver,
                 SegmentHandle_Drop,

@@ -244,7 +244,7 @@ namespace ParatiePlus.Drawing.Figure
                     // one match when they are themselves the selection's generic object.
                     if (ModelObject != null)
                     {
-                        if (ModelObject.Equals(((e.Target) as CurrentSelection).ModelObject))
+                        if (ModelObject.Equals(e.Target.ModelObject))
                         {
                             logger.Debug("EVENT RCV - CurrentSelection - SET_CURRENT (ModelObject " + ModelObject.GetType().Name + " Id:" + ModelObject.Id.ToString() + " <-- selected)");
                             Selected = true;
@@ -257,7 +257,7 @@ namespace ParatiePlus.Drawing.Figure
                     }
                     else // sto usando un generic object
                     {
-                        if (this.Equals(((e.Target) as CurrentSelection).GenericObject))
+                        if (this.Equals(e.Target.GenericObject))
                         {
                             logger.Debug("EVENT RCV - CurrentSelection - SET_CURRENT (GenericObject " + this.GetType().Name + " " + this.ToString() + " <-- selected)");
                             Selected = true;

@@ -186,7 +186,7 @@ namespace ParatiePlus.Drawing.Figure
                 {
                     if (ModelObject != null)
                     {
-                        if (ModelObject.Equals((e.Target as CurrentSelection).ModelObject))
+                        if (ModelObject.Equals(e.Target.ModelObject))
                         {
                             Selected = true;
                         }
@@ -197,7 +197,7 @@ namespace ParatiePlus.Drawing.Figure
                     }
                     else
                     {
-                        object genericObject = (e.Target as CurrentSelection).GenericObject;
+                        object genericObject = e.Target.GenericObject;
                         if (this.Equals(genericObject))
                         {
                             logger.Debug("EVENT RCV - CurrentSelection - SET_CURRENT (GenericObject " + this.GetType().Name + " " + this.ToString() + " <-- selected)");

@@ -36,7 +36,7 @@ namespace ParatiePlus.Drawing.Figure
             MouseEventShape = new Rectangle();
             // Fully transparent stroke, so the hit-test rectangle takes mouse events without being
             // seen.
-            MouseEventShape.Stroke = new SolidColorBrush(Color.FromArgb((byte)0, (byte)255, (byte)0, (byte)0));
+            MouseEventShape.Stroke = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
             MouseEventShape.StrokeThickness = ServiceLocator.ApplicationService.Setting.ViewSetting.MouseOverThickness;
             Shape frontArea = new Polyline();
             Shape frontSecant = new Polyline();

@@ -111,15 +111,15 @@ namespace ParatiePlus.Drawing.Figure
             var viewPort = ModelObject as ParatiePlusModel.Model.ModelObject.ViewPort;
             // Width and height are model lengths. They are turned into screen size by mapping them
             // as if measured from the origin and subtracting the screen origin.
-            var width = ((PhysicalBase)viewPort.MaxPoint.X).Value.Value - ((PhysicalBase)viewPort.MinPoint.X).Value.Value;
-            var height = ((PhysicalBase)viewPort.MaxPoint.Z).Value.Value - ((PhysicalBase)viewPort.MinPoint.Z).Value.Value;
-            PointXZ pointXZ = new(((PhysicalBase)viewPort.MinPoint.X).Value.Value, ((PhysicalBase)viewPort.MaxPoint.Z).Value.Value);
-            Canvas.SetLeft(ShapeList[0], GeometryInfo.XPtoXS(((PhysicalBase)pointXZ.X).Value.Value));
-            Canvas.SetTop(ShapeList[0], GeometryInfo.ZPtoYS(((PhysicalBase)pointXZ.Z).Value.Value));
+            var width = viewPort.MaxPoint.X.Value.Value - viewPort.MinPoint.X.Value.Value;
+            var height = viewPort.MaxPoint.Z.Value.Value - viewPort.MinPoint.Z.Value.Value;
+            PointXZ pointXZ = new(viewPort.MinPoint.X.Value.Value, viewPort.MaxPoint.Z.Value.Value);
+            Canvas.SetLeft(ShapeList[0], GeometryInfo.XPtoXS(pointXZ.X.Value.Value));
+            Canvas.SetTop(ShapeList[0], GeometryInfo.ZPtoYS(pointXZ.Z.Value.Value));
             (ShapeList[0] as Rectangle).Width = GeometryInfo.XPtoXS(width) - GeometryInfo.POXS;
             (ShapeList[0] as Rectangle).Height = Math.Abs(GeometryInfo.POZS - GeometryInfo.ZPtoYS(height));
-            Canvas.SetLeft(MouseEventShape, GeometryInfo.XPtoXS(((PhysicalBase)pointXZ.X).Value.Value));
-            Canvas.SetTop(MouseEventShape, GeometryInfo.ZPtoYS(((PhysicalBase)pointXZ.Z).Value.Value));
+            Canvas.SetLeft(MouseEventShape, GeometryInfo.XPtoXS(pointXZ.X.Value.Value));
+            Canvas.SetTop(MouseEventShape, GeometryInfo.ZPtoYS(pointXZ.Z.Value.Value));
             (MouseEventShape as Rectangle).Width = GeometryInfo.XPtoXS(width) - GeometryInfo.POXS;
             (MouseEventShape as Rectangle).Height = Math.Abs(GeometryInfo.POZS - GeometryInfo.ZPtoYS(height));
 
@@ -128,7 +128,7 @@ namespace ParatiePlus.Drawing.Figure
             if (out1 != null)
             {
                 // Total flow is integrated over the same X/Z bounds the rectangle is drawn with.
-                double flow = out1.getTotalFlow(((PhysicalBase)viewPort.MinPoint.X).Value.Value, ((PhysicalBase)viewPort.MaxPoint.X).Value.Value, ((PhysicalBase)viewPort.MinPoint.Z).Value.Value, ((PhysicalBase)viewPort.MaxPoint.Z).Value.Value);
+                double flow = out1.getTotalFlow(viewPort.MinPoint.X.Value.Value, viewPort.MaxPoint.X.Value.Value, viewPort.MinPoint.Z.Value.Value, viewPort.MaxPoint.Z.Value.Value);
                 String perUM = UomSystem.GetUomLabel(PhysicalTypeEnum.FLOW, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                 FluxText.Content = "Q = " + NumericUtils.PrintFormat(flow) + " " + perUM;
                 FluxText.MinWidth = 30;
@@ -146,10 +146,10 @@ namespace ParatiePlus.Drawing.Figure
                     FluxText.Arrange(desiredRect);
                 }
                 actualHeight = FluxText.ActualHeight;
-                Canvas.SetLeft(FluxText, GeometryInfo.XPtoXS(((PhysicalBase)pointXZ.X).Value.Value));
+                Canvas.SetLeft(FluxText, GeometryInfo.XPtoXS(pointXZ.X.Value.Value));
                 // Subtracting the label height puts the label's bottom edge on the rectangle's top
                 // edge.
-                Canvas.SetTop(FluxText, GeometryInfo.ZPtoYS(((PhysicalBase)pointXZ.Z).Value.Value)-actualHeight);
+                Canvas.SetTop(FluxText, GeometryInfo.ZPtoYS(pointXZ.Z.Value.Value)-actualHeight);
             }
         }
 

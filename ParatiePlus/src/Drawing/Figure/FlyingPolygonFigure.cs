@@ -41,8 +41,8 @@ namespace ParatiePlus.Drawing.Figure
             BottomLeftPoint = new PointXZ(XMin, ZMin);
             // Set last, because its setter also moves BottomRightPoint to the flying X.
             FlyingPoint = point;
-            (ShapeList[0] as Shape).MouseEnter -= MouseEnter;
-            (ShapeList[0] as Shape).MouseLeave -= MouseLeave;
+            ShapeList[0].MouseEnter -= MouseEnter;
+            ShapeList[0].MouseLeave -= MouseLeave;
         }
 
         /// <summary>

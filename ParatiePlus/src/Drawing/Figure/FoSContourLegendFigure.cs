@@ -119,8 +119,8 @@ public class FoSContourLegendFigure : BaseFigure
             {
                 // With no saved drag position, the legend is anchored at the midpoint of the
                 // design section's X and Z extents, converted to screen coordinates.
-                double xP = (((PhysicalBase)DesignSection.XMin).Value.Value + ((PhysicalBase)DesignSection.XMax).Value.Value) / 2.0;
-                double yP = (((PhysicalBase)DesignSection.ZMin).Value.Value + ((PhysicalBase)DesignSection.ZMax).Value.Value) / 2.0;
+                double xP = (DesignSection.XMin.Value.Value + DesignSection.XMax.Value.Value) / 2.0;
+                double yP = (DesignSection.ZMin.Value.Value + DesignSection.ZMax.Value.Value) / 2.0;
                 double xS = GeometryInfo.XPtoXS(xP);
                 double yS = GeometryInfo.ZPtoYS(yP);
 
@@ -146,8 +146,8 @@ public class FoSContourLegendFigure : BaseFigure
             // The drag offset is measured in model units from the point captured on mouse down.
             // Both points are taken relative to the legend itself, so they move with it as it is
             // dragged.
-            double dx = ((PhysicalBase)p2.X).Value.Value - ((PhysicalBase)mouseStartXZ.X).Value.Value;
-            double dz = ((PhysicalBase)p2.Z).Value.Value - ((PhysicalBase)mouseStartXZ.Z).Value.Value;
+            double dx = p2.X.Value.Value - mouseStartXZ.X.Value.Value;
+            double dz = p2.Z.Value.Value - mouseStartXZ.Z.Value.Value;
             double yP = GeometryInfo.YStoZP((double)ToolTipLegend.GetValue(Canvas.TopProperty)) + dz;
             double xP = GeometryInfo.XStoXP((double)ToolTipLegend.GetValue(Canvas.LeftProperty)) + dx;
 

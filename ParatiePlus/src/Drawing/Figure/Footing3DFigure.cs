@@ -82,9 +82,9 @@ namespace ParatiePlus.Drawing.Figure
             // either one can be drawn with the same code.
             Footing3D footing3D = (ModelObject is ITransferObject) ?
                                     ModelObject as Footing3DTO : (ModelObject as Footing3D);
-            double b = ((PhysicalBase)footing3D.WidthOnX_Bx).Value.Value;
-            double t = ((PhysicalBase)footing3D.Thickness_T).Value.Value;
-            double h = ((PhysicalBase)footing3D.Height_L).Value.Value;
+            double b = footing3D.WidthOnX_Bx.Value.Value;
+            double t = footing3D.Thickness_T.Value.Value;
+            double h = footing3D.Height_L.Value.Value;
             // The stem width is fixed at 20% of the base width. For example, b = 2 gives bw = 0.4,
             // so the stem spans X ± 0.2.
             double bw = 0.2 * b;
@@ -96,19 +96,19 @@ namespace ParatiePlus.Drawing.Figure
                 if (stage != null)
                     footing3D.Z = ServiceLocator.Footing3DService.GetZSurface(footing3D, stage);
             }
-            PointXZ point0 = new(((PhysicalBase)footing3D.X).Value.Value, ((PhysicalBase)footing3D.Z).Value.Value);
+            PointXZ point0 = new(footing3D.X.Value.Value, footing3D.Z.Value.Value);
             // Z is the underside of the slab and X is its centre. The outline goes up by t to the
             // slab top, then by h more to the stem top.
-            PointXZ bottomLeft = new(((PhysicalBase)point0.X).Value.Value - (b / 2), ((PhysicalBase)point0.Z).Value.Value);
+            PointXZ bottomLeft = new(point0.X.Value.Value - (b / 2), point0.Z.Value.Value);
             (ShapeList[0] as Polyline).Points = new PointCollection();
             (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(bottomLeft));
-            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new PointXZ(((PhysicalBase)bottomLeft.X).Value.Value, ((PhysicalBase)bottomLeft.Z).Value.Value + t)));
-            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(((PhysicalBase)point0.X).Value.Value - (bw / 2), ((PhysicalBase)bottomLeft.Z).Value.Value + t)));
-            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(((PhysicalBase)point0.X).Value.Value - (bw / 2), ((PhysicalBase)bottomLeft.Z).Value.Value + t + h)));
-            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(((PhysicalBase)point0.X).Value.Value + (bw / 2), ((PhysicalBase)bottomLeft.Z).Value.Value + t + h)));
-            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(((PhysicalBase)point0.X).Value.Value + (bw / 2), ((PhysicalBase)bottomLeft.Z).Value.Value + t)));
-            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(((PhysicalBase)bottomLeft.X).Value.Value + b, ((PhysicalBase)bottomLeft.Z).Value.Value + t)));
-            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(((PhysicalBase)bottomLeft.X).Value.Value + b, ((PhysicalBase)bottomLeft.Z).Value.Value)));
+            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new PointXZ(bottomLeft.X.Value.Value, bottomLeft.Z.Value.Value + t)));
+            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(point0.X.Value.Value - (bw / 2), bottomLeft.Z.Value.Value + t)));
+            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(point0.X.Value.Value - (bw / 2), bottomLeft.Z.Value.Value + t + h)));
+            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(point0.X.Value.Value + (bw / 2), bottomLeft.Z.Value.Value + t + h)));
+            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(point0.X.Value.Value + (bw / 2), bottomLeft.Z.Value.Value + t)));
+            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(bottomLeft.X.Value.Value + b, bottomLeft.Z.Value.Value + t)));
+            (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(new(bottomLeft.X.Value.Value + b, bottomLeft.Z.Value.Value)));
             (ShapeList[0] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(bottomLeft));
             (ShapeList[1] as Line).X1 = (ShapeList[0] as Polyline).Points[2].X;
             (ShapeList[1] as Line).Y1 = (ShapeList[0] as Polyline).Points[2].Y;

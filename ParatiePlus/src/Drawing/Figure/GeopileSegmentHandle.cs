@@ -68,7 +68,7 @@ namespace ParatiePlus.Drawing.Figure
         public static PhysicalLength CalculatePhysicalX(Geopile et)
         {
             if (et != null && et.Section != null)
-                return new PhysicalLength(((Geopile)et).X.Value.Value);
+                return new PhysicalLength(et.X.Value.Value);
             else
                 return new PhysicalLength(0);
         }

@@ -268,7 +268,7 @@ namespace ParatiePlus.Drawing.Figure
             this.invertResults = invertResults;
             // This is the factor that converts meters into the current display unit. It only
             // scales SegmentStepX.
-            this._conversionFactor = ((PhysicalBase)ServiceLocator.ApplicationService.MeterUnitToCurrentUom).Value.Value;
+            this._conversionFactor = ServiceLocator.ApplicationService.MeterUnitToCurrentUom.Value.Value;
             this.ResultAxisZ = new ResultAxisZ(geometryInfo, canvas, drawingObject, Name, Uom, extraTitle, isEnvelope, graphicOptions, invertResults);
 
             DistanceFromAxisS = 12.0;

@@ -133,9 +133,9 @@ namespace ParatiePlus.Drawing.Figure
                 // Horizontal: both ends move in Z by Height; the label is X2 minus X1 and may be
                 // negative.
                 offset = new PointXZ(point1);
-                ((PhysicalBase)offset.Z).Value = ((PhysicalBase)offset.Z).Value + ((PhysicalBase)Measure.Height).Value;
+                offset.Z.Value = offset.Z.Value + Measure.Height.Value;
                 point1N = new PointXZ(point2);
-                ((PhysicalBase)point1N.Z).Value = ((PhysicalBase)offset.Z).Value;
+                point1N.Z.Value = offset.Z.Value;
                 measureLabel = point2.X - point1.X;
             }
             else if (Measure.MeasureType == MeasuringEnum.Vertical)
@@ -143,9 +143,9 @@ namespace ParatiePlus.Drawing.Figure
                 // Vertical: both ends move in X by minus Height, and the label is rotated by minus
                 // 90 degrees.
                 offset = new PointXZ(point1);
-                ((PhysicalBase)offset.X).Value = ((PhysicalBase)offset.X).Value - ((PhysicalBase)Measure.Height).Value;
+                offset.X.Value = offset.X.Value - Measure.Height.Value;
                 point1N = new PointXZ(point2);
-                ((PhysicalBase)point1N.X).Value = ((PhysicalBase)offset.X).Value;
+                point1N.X.Value = offset.X.Value;
                 measureLabel = point2.Z - point1.Z;
                 angle = -90;
             }
@@ -162,11 +162,11 @@ namespace ParatiePlus.Drawing.Figure
 
                 angle = GeometryUtil.calcAlfa(point1, point2);
                 offset = new PointXZ(
-                    (point1.X - (signDifferent ? 1 : -1) * ((PhysicalBase)Measure.Height * (signDifferent ? Math.Cos(angle) : Math.Cos(angle)))),
-                    (point1.Z + (signDifferent ? 1 : -1) * ((PhysicalBase)Measure.Height * (signDifferent ? Math.Sin(angle) : -Math.Sin(angle)))));
+                    (point1.X - (signDifferent ? 1 : -1) * (Measure.Height * (signDifferent ? Math.Cos(angle) : Math.Cos(angle)))),
+                    (point1.Z + (signDifferent ? 1 : -1) * (Measure.Height * (signDifferent ? Math.Sin(angle) : -Math.Sin(angle)))));
                 point1N = new PointXZ(
-                    (point2.X - (signDifferent ? 1 : -1) * ((PhysicalBase)Measure.Height * (signDifferent ? Math.Cos(angle) : Math.Cos(angle)))),
-                    (point2.Z + (signDifferent ? 1 : -1) * ((PhysicalBase)Measure.Height * (signDifferent ? Math.Sin(angle) : -Math.Sin(angle)))));
+                    (point2.X - (signDifferent ? 1 : -1) * (Measure.Height * (signDifferent ? Math.Cos(angle) : Math.Cos(angle)))),
+                    (point2.Z + (signDifferent ? 1 : -1) * (Measure.Height * (signDifferent ? Math.Sin(angle) : -Math.Sin(angle)))));
                 
                 measureLabel = GeometryUtil.dist2Punti(point1, point2);
                 // From radians to degrees for the screen rotation, measured from the vertical;

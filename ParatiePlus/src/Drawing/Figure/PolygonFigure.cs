@@ -44,7 +44,7 @@ namespace ParatiePlus.Drawing.Figure
             // Vertex labels go on a separate canvas so Recalculate can clear them without touching
             // the polygon.
             PointCanvas = new Canvas();
-            (canvas as Panel).Children.Add(PointCanvas);
+            canvas.Children.Add(PointCanvas);
         }
 
         public Canvas PointCanvas { get; set; }

@@ -176,9 +176,9 @@ namespace ParatiePlus.Drawing.Figure
 
 				(ShapeList[3] as Rectangle).Width = 10;
 				(ShapeList[3] as Rectangle).Height = -GeometryInfo.PUZS * pressureHeight;
-				((ShapeList[3] as Rectangle) as Shape).Fill = new SolidColorBrush (Color.FromArgb (64, 0, 0, 175));
-				((ShapeList[3] as Rectangle) as Shape).Stroke = new SolidColorBrush (Color.FromArgb (128, 0, 0, 255));
-				((ShapeList[3] as Rectangle) as Shape).StrokeThickness = 1;
+				(ShapeList[3] as Rectangle).Fill = new SolidColorBrush (Color.FromArgb (64, 0, 0, 175));
+				(ShapeList[3] as Rectangle).Stroke = new SolidColorBrush (Color.FromArgb (128, 0, 0, 255));
+				(ShapeList[3] as Rectangle).StrokeThickness = 1;
 				Canvas.SetLeft (ShapeList[3], GeometryInfo.XPtoXS (mpInset0.X.Value.Value) - 5);
 				// The bar's top edge is placed at Z + head so it hangs down to the marker.
 				Canvas.SetTop (ShapeList[3], GeometryInfo.ZPtoYS (mpInset0.Z.Value.Value + pressureHeight));

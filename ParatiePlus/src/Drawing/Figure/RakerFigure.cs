@@ -143,7 +143,7 @@ namespace ParatiePlus.Drawing.Figure
             if (raker.HasWaler && raker.Waler != null)
             {
                 (ShapeList[1] as Polyline).Points = WalerPoints.getWalerShape(raker.Waler, new PointXZ(raker.X, raker.Z), this);
-                (ShapeList[1] as Shape).Fill = new SolidColorBrush(Colors.Gray);
+                ShapeList[1].Fill = new SolidColorBrush(Colors.Gray);
                 WalerPoints.addBarShapes(this, shapeCount);
             }
             else

@@ -102,7 +102,7 @@ namespace ParatiePlus.Drawing.Figure
 
             // This is the factor from meters to the current unit of length, used for the depth
             // grid step.
-            this._conversionFactor = ((PhysicalBase)ServiceLocator.ApplicationService.MeterUnitToCurrentUom).Value.Value;
+            this._conversionFactor = ServiceLocator.ApplicationService.MeterUnitToCurrentUom.Value.Value;
 
             this.ResultAxisX = new ResultAxisX(geometryInfo, canvas, drawingObject, Name, Uom, extraTitle, isEnvelope, graphicOptions, true);
 
@@ -967,8 +967,8 @@ namespace ParatiePlus.Drawing.Figure
                 // The "t" point is the top-left corner of the value range (value MinX at the top
                 // Z), which anchors the arrows and labels. The "n" point is the interpolated value
                 // at the mouse depth.
-                var modelPointXZt = new PointXZ(((PhysicalBase)(DrawingObject.Wall.X)).Value.Value + ViewInfo.DeltaX + flag * ViewInfo.ValueToXFactor * ResultAxisX.MinX, DrawingObject.MinMaxZ.Max);
-                var modelPointXZn = new PointXZ(((PhysicalBase)(DrawingObject.Wall.X)).Value.Value + ViewInfo.DeltaX + flag * ViewInfo.ValueToXFactor * nearestLeftZValuePair.Value, nearestLeftZValuePair.Z);
+                var modelPointXZt = new PointXZ(DrawingObject.Wall.X.Value.Value + ViewInfo.DeltaX + flag * ViewInfo.ValueToXFactor * ResultAxisX.MinX, DrawingObject.MinMaxZ.Max);
+                var modelPointXZn = new PointXZ(DrawingObject.Wall.X.Value.Value + ViewInfo.DeltaX + flag * ViewInfo.ValueToXFactor * nearestLeftZValuePair.Value, nearestLeftZValuePair.Z);
                 var screenPointXZt = GeometryInfo.PointXZPtoPointS(modelPointXZt);
                 var screenPointXZn = GeometryInfo.PointXZPtoPointS(modelPointXZn);
                 ReferenceAxisXLine.X1 = screenPointXZt.X - DistanceFromAxisS;
@@ -1005,8 +1005,8 @@ namespace ParatiePlus.Drawing.Figure
             }
             if (nearestRightZValuePair != null)
             {
-                var modelPointXZt = new PointXZ(((PhysicalBase)(DrawingObject.Wall.X)).Value.Value + ViewInfo.DeltaX + ViewInfo.ValueToXFactor * ResultAxisX.MinX, DrawingObject.MinMaxZ.Max);
-                var modelPointXZn = new PointXZ(((PhysicalBase)(DrawingObject.Wall.X)).Value.Value + ViewInfo.DeltaX + ViewInfo.ValueToXFactor * nearestRightZValuePair.Value, nearestRightZValuePair.Z);
+                var modelPointXZt = new PointXZ(DrawingObject.Wall.X.Value.Value + ViewInfo.DeltaX + ViewInfo.ValueToXFactor * ResultAxisX.MinX, DrawingObject.MinMaxZ.Max);
+                var modelPointXZn = new PointXZ(DrawingObject.Wall.X.Value.Value + ViewInfo.DeltaX + ViewInfo.ValueToXFactor * nearestRightZValuePair.Value, nearestRightZValuePair.Z);
                 var screenPointXZt = GeometryInfo.PointXZPtoPointS(modelPointXZt);
                 var screenPointXZn = GeometryInfo.PointXZPtoPointS(modelPointXZn);
                 ReferenceAxisXLine.X1 = screenPointXZt.X - DistanceFromAxisS;

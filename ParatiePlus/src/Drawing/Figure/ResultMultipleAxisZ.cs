@@ -89,11 +89,11 @@ public class ResultMultipleAxisZ
         {
             // Divides by the first non-zero digit of the value, e.g. MaxZ 350 gives 350 / 3 ≈
             // 116.7. If MaxZ is 0, CalculateStep returns 0 and the step becomes NaN.
-            SegmentStepZ = Math.Abs(MaxZ) / (double)CalculateStep(MaxZ);
+            SegmentStepZ = Math.Abs(MaxZ) / CalculateStep(MaxZ);
         }
         else
         {
-            SegmentStepZ = Math.Abs(MinZ) / (double)CalculateStep(MinZ);
+            SegmentStepZ = Math.Abs(MinZ) / CalculateStep(MinZ);
         }
         // Steps below 1 are shrunk tenfold, so small ranges get ten times as many ticks.
         if (SegmentStepZ < 1.0)
@@ -215,8 +215,8 @@ public class ResultMultipleAxisZ
         // axis.
         if (MaxZ > MinZ)
         {
-            num2 = DrawingObject.GetZPOnView(MinZ * (double)num);
-            num3 = DrawingObject.GetZPOnView(MaxZ * (double)num);
+            num2 = DrawingObject.GetZPOnView(MinZ * num);
+            num3 = DrawingObject.GetZPOnView(MaxZ * num);
         }
         AxisZ.Y1 = GeometryInfo.ZPtoYS(deltaZ + num2);
         AxisZ.Y2 = GeometryInfo.ZPtoYS(deltaZ + num3);
@@ -255,7 +255,7 @@ public class ResultMultipleAxisZ
         }
         AxisZSegmentList[i].X1 = GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS;
         AxisZSegmentList[i].X2 = GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS + num2;
-        AxisZSegmentList[i].Y1 = GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(z * (double)num));
+        AxisZSegmentList[i].Y1 = GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(z * num));
         AxisZSegmentList[i].Y2 = AxisZSegmentList[i].Y1;
         if (z == 0.0)
         {
@@ -307,8 +307,8 @@ public class ResultMultipleAxisZ
         double num4 = 0.0;
         if (MaxZ > MinZ)
         {
-            num3 = DrawingObject.GetZPOnView(MinZ * (double)num);
-            num4 = DrawingObject.GetZPOnView(MaxZ * (double)num);
+            num3 = DrawingObject.GetZPOnView(MinZ * num);
+            num4 = DrawingObject.GetZPOnView(MaxZ * num);
         }
         Canvas.SetTop(AxisZTextMin, GeometryInfo.ZPtoYS(deltaZ + num3));
         Canvas.SetTop(AxisZTextMax, GeometryInfo.ZPtoYS(deltaZ + num4));
@@ -316,7 +316,7 @@ public class ResultMultipleAxisZ
         if (ExtraTitle != null && ExtraTitle.Count > 0)
         {
             // The legend sits above the title, moved up 16 units per line.
-            Canvas.SetTop(AxisZExtraTitle, GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(num2)) - (double)(32 + 16 * ExtraTitle.Count));
+            Canvas.SetTop(AxisZExtraTitle, GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(num2)) - (32 + 16 * ExtraTitle.Count));
         }
     }
 
@@ -379,7 +379,7 @@ public class ResultMultipleAxisZ
                     int num5 = short.Parse(c.ToString());
                     if (num5 != 0)
                     {
-                        result = result * (double)num5 + result;
+                        result = result * num5 + result;
                         break;
                     }
                     num4--;
@@ -392,7 +392,7 @@ public class ResultMultipleAxisZ
             char[] charArray = text.ToCharArray(0, 1);
             if (charArray.Length >= 1 && short.Parse(charArray[0].ToString()) != 0)
             {
-                result = Math.Pow(10.0, text.Length - 1) * (double)short.Parse(charArray[0].ToString()) + Math.Pow(10.0, text.Length - 1);
+                result = Math.Pow(10.0, text.Length - 1) * short.Parse(charArray[0].ToString()) + Math.Pow(10.0, text.Length - 1);
             }
         }
         return result;

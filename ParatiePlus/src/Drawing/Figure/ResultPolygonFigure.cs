@@ -102,7 +102,7 @@ public class ResultPolygonFigure : BaseFigure
         {
             return;
         }
-        (shape as Polygon).Points.Add(new Point(GeometryInfo.XPtoXS(DrawingObject.ViewInfo.DeltaX + ((PhysicalBase)DrawingObject.Wall.X).Value.Value), GeometryInfo.ZPtoYS(resultList[0].Z)));
+        (shape as Polygon).Points.Add(new Point(GeometryInfo.XPtoXS(DrawingObject.ViewInfo.DeltaX + DrawingObject.Wall.X.Value.Value), GeometryInfo.ZPtoYS(resultList[0].Z)));
         foreach (ZValuePair result in resultList)
         {
             double num;
@@ -114,7 +114,7 @@ public class ResultPolygonFigure : BaseFigure
             {
                 // Mirrors the point about the wall X: a point d to the right of the wall is drawn
                 // at d to the left.
-                num = DrawingObject.ViewInfo.DeltaX + (((PhysicalBase)DrawingObject.Wall.X).Value.Value - (DrawingObject.GetXPOnView(result) - ((PhysicalBase)DrawingObject.Wall.X).Value.Value));
+                num = DrawingObject.ViewInfo.DeltaX + (DrawingObject.Wall.X.Value.Value - (DrawingObject.GetXPOnView(result) - DrawingObject.Wall.X.Value.Value));
             }
             double y = result.Z;
             double x = GeometryInfo.XPtoXS(num);
@@ -122,6 +122,6 @@ public class ResultPolygonFigure : BaseFigure
             Point item = new Point(x, y2);
             (shape as Polygon).Points.Add(item);
         }
-        (shape as Polygon).Points.Add(new Point(GeometryInfo.XPtoXS(DrawingObject.ViewInfo.DeltaX + ((PhysicalBase)DrawingObject.Wall.X).Value.Value), GeometryInfo.ZPtoYS(resultList[^1].Z)));
+        (shape as Polygon).Points.Add(new Point(GeometryInfo.XPtoXS(DrawingObject.ViewInfo.DeltaX + DrawingObject.Wall.X.Value.Value), GeometryInfo.ZPtoYS(resultList[^1].Z)));
     }
 }

@@ -110,10 +110,10 @@ namespace ParatiePlus.Drawing.Figure
                 ((ThrustSummaryToolTip)ToolTipLeft).MaximumAllowableThrustPercentageValue.Visibility = Visibility.Hidden;
             }
 
-            ((UIElement)ToolTipLeft).MouseMove += ToolTipLeft_MouseMove;
-            ((UIElement)ToolTipLeft).MouseDown += ToolTipLeft_MouseDown;
-            ((UIElement)ToolTipLeft).MouseUp += ToolTipLeft_MouseUp;
-            ((UIElement)ToolTipLeft).MouseLeave += ToolTip_MouseLeave;
+            ToolTipLeft.MouseMove += ToolTipLeft_MouseMove;
+            ToolTipLeft.MouseDown += ToolTipLeft_MouseDown;
+            ToolTipLeft.MouseUp += ToolTipLeft_MouseUp;
+            ToolTipLeft.MouseLeave += ToolTip_MouseLeave;
 
             
             // The right panel mirrors the left one but reads RightResultList and uses the
@@ -149,11 +149,11 @@ namespace ParatiePlus.Drawing.Figure
                 ((ThrustSummaryToolTip)ToolTipRight).MaximumAllowableThrustPercentageValue.Visibility = Visibility.Hidden;    
             }
 
-            
-            ((UIElement)ToolTipRight).MouseMove += ToolTipRight_MouseMove;
-            ((UIElement)ToolTipRight).MouseDown += ToolTipRight_MouseDown;
-            ((UIElement)ToolTipRight).MouseUp += ToolTipRight_MouseUp;
-            ((UIElement)ToolTipRight).MouseLeave += ToolTip_MouseLeave;
+
+            ToolTipRight.MouseMove += ToolTipRight_MouseMove;
+            ToolTipRight.MouseDown += ToolTipRight_MouseDown;
+            ToolTipRight.MouseUp += ToolTipRight_MouseUp;
+            ToolTipRight.MouseLeave += ToolTip_MouseLeave;
 
 
             // View info is looked up by the wall's placement and then by side, so two walls with
@@ -326,10 +326,10 @@ namespace ParatiePlus.Drawing.Figure
                 double deltaZ = currentPointXZ.Z.Value.Value - mouseStartXZ.Z.Value.Value;
 
 
-                double y = GeometryInfo.YStoZP((double)((DependencyObject)ToolTipLeft).GetValue(Canvas.TopProperty))
+                double y = GeometryInfo.YStoZP((double)ToolTipLeft.GetValue(Canvas.TopProperty))
                            + deltaZ;
 
-                double x = GeometryInfo.XStoXP((double)((DependencyObject)ToolTipLeft).GetValue(Canvas.LeftProperty)) +
+                double x = GeometryInfo.XStoXP((double)ToolTipLeft.GetValue(Canvas.LeftProperty)) +
                            deltaX;                
 
 
@@ -383,10 +383,10 @@ namespace ParatiePlus.Drawing.Figure
                 double deltaZ = currentPointXZ.Z.Value.Value - mouseStartXZ.Z.Value.Value;
 
 
-                double y = GeometryInfo.YStoZP((double)((DependencyObject)ToolTipRight).GetValue(Canvas.TopProperty))
+                double y = GeometryInfo.YStoZP((double)ToolTipRight.GetValue(Canvas.TopProperty))
                            + deltaZ;
 
-                double x = GeometryInfo.XStoXP((double)((DependencyObject)ToolTipRight).GetValue(Canvas.LeftProperty)) +
+                double x = GeometryInfo.XStoXP((double)ToolTipRight.GetValue(Canvas.LeftProperty)) +
                            deltaX;              
 
 

@@ -202,7 +202,7 @@ public class SlabFigure : BaseFigure
         }
         // Per-stage data is looked up first by slab and then by stage. If either key is missing,
         // the load stays null and the arrows are cleared.
-        PhysicalPressure liveLoad = null as PhysicalPressure;
+        PhysicalPressure liveLoad = null;
         if (secondStage.StageSlabDependentDataDictionary.ContainsKey(ModelObject as Slab) &&
             secondStage.StageSlabDependentDataDictionary[ModelObject as Slab].ContainsKey(stage))
         {
@@ -254,7 +254,7 @@ public class SlabFigure : BaseFigure
             else { (ShapeList[1] as Polyline)!.Points.Clear(); }
         }
         else { (ShapeList[1] as Polyline)!.Points.Clear(); }
-        PhysicalPure strain = null as PhysicalPure;
+        PhysicalPure strain = null;
         // Uses the same two-level lookup as the live load. A missing entry or a zero strain clears
         // slot 2.
         if (secondStage.StageSlabDependentDataDictionary.ContainsKey(ModelObject as Slab) &&
@@ -301,10 +301,10 @@ public class SlabFigure : BaseFigure
             else { (ShapeList[2] as Polyline)!.Points.Clear(); }
         }
         else { (ShapeList[2] as Polyline)!.Points.Clear(); }
-        PhysicalPressure maxx1 = null as PhysicalPressure;
-        PhysicalPressure maxx2 = null as PhysicalPressure;
-        PhysicalPure inf = null as PhysicalPure;
-        PhysicalPure sup = null as PhysicalPure;
+        PhysicalPressure maxx1 = null;
+        PhysicalPressure maxx2 = null;
+        PhysicalPure inf = null;
+        PhysicalPure sup = null;
         if (secondStage.StageSlabDependentDataDictionary.ContainsKey(ModelObject as Slab) &&
             secondStage.StageSlabDependentDataDictionary[ModelObject as Slab].ContainsKey(stage))
         { 

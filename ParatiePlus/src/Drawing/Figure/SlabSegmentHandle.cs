@@ -59,7 +59,7 @@ namespace ParatiePlus.Drawing.Figure
 
             base.CreateToolTipBox();
 
-            ((SlabToolTip)ToolTipBox).Title = "Slab <" + ((BaseStructuralElement)OriginalSlabTO).Name + ">";
+            ((SlabToolTip)ToolTipBox).Title = "Slab <" + OriginalSlabTO.Name + ">";
             ((SlabToolTip)ToolTipBox).OriginalSlabTO = this.OriginalSlabTO;
         }
 

@@ -146,7 +146,7 @@ namespace ParatiePlus.Drawing.Figure
 
             foreach (CombinedWallElement combineEl in combinedWallElements) 
             {
-                double area = (double)FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit((GeneralSection)combineEl.Section);
+                double area = (double)FormulasLibrary.FormulasLibrary.CalculateSectionEquivalentAreaPerUnit(combineEl.Section);
 
                 if (area > (double)d1) { d1 = new PhysicalLength(area); }
             }

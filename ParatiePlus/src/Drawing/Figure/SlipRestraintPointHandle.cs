@@ -40,7 +40,7 @@ namespace ParatiePlus.Drawing.Figure
             ToolTipBox = new SlipRestraintToolTip();
             base.CreateToolTipBox();
 
-            ((SlipRestraintToolTip)this.ToolTipBox).Title = "Slip Restraint <" + ((BaseStructuralElement)this.OriginalSlipRestraintTO).Name + ">";
+            ((SlipRestraintToolTip)this.ToolTipBox).Title = "Slip Restraint <" + OriginalSlipRestraintTO.Name + ">";
             ((SlipRestraintToolTip)this.ToolTipBox).OriginalSlipRestraintTO = this.OriginalSlipRestraintTO;
         }
 

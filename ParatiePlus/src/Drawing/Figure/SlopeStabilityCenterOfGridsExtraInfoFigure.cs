@@ -120,9 +120,9 @@ namespace ParatiePlus.Drawing.Figure
             // D min is a depth below the ground surface, so the label goes at the ground elevation
             // at XMin minus DminForMinRadiusGrid. For example, a top line at z = 10 with D min = 3
             // puts the label at z = 7. XMin and D min must both hold values here.
-            var z = PeldeRo_Utility.GetZOnTopLineByX(Stage.TopLine, ((ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase)Stage.Parent.XMin).Value.Value);
-            point = GeometryInfo.PointXZPtoPointS(new PointXZ((double?)((ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase)Stage.Parent.XMin).Value.Value,
-                (double?)(z - ((ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase)Stage.SlopeStabilityAnalysisProperty.DminForMinRadiusGrid).Value.Value)));
+            var z = PeldeRo_Utility.GetZOnTopLineByX(Stage.TopLine, Stage.Parent.XMin.Value.Value);
+            point = GeometryInfo.PointXZPtoPointS(new PointXZ(Stage.Parent.XMin.Value.Value,
+                z - Stage.SlopeStabilityAnalysisProperty.DminForMinRadiusGrid.Value.Value));
             Canvas.SetLeft(Text2, point.X);
             Canvas.SetTop(Text2, point.Y - 20);
 

@@ -73,7 +73,7 @@ namespace ParatiePlus.Drawing.Figure
             this.DesignAssumption = ServiceLocator.ApplicationService.CurrentDesignAssumption;
             // Null when the stage's parent is not a DesignSection. Recalculate reads DesignSection
             // for the walls after the colour block.
-            this.DesignSection = this.Stage.Parent as DesignSection;
+            this.DesignSection = Stage.Parent;
 
             // All eight labels are created once and reused. Recalculate only edits, adds or
             // removes these same instances.

@@ -198,7 +198,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 (ShapeList[1] as Polyline).Points = WalerPoints.
                     getWalerShape(spring.Waler, new PointXZ(spring.X, spring.Z), this);
-                (ShapeList[1] as Shape).Fill = new SolidColorBrush(Colors.Gray);
+                ShapeList[1].Fill = new SolidColorBrush(Colors.Gray);
                 WalerPoints.addBarShapes(this, shapeCount);
             }
             else
@@ -216,7 +216,7 @@ namespace ParatiePlus.Drawing.Figure
         /// </summary>
         public void CalculateOriginalStructure(Spring spring)
         {
-            ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase sizeUom = (ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase)ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
+            ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase sizeUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
             double lenght = sizeUom.Value.Value;
             double height = sizeUom.Value.Value;
 

@@ -166,7 +166,7 @@ public class WallElementFigure : BaseFigure
             webFieldMember = new PhysicalLength(0);
         }
 
-        var xRectMax = w.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES ? new PhysicalLength(width) : new PhysicalLength((PhysicalBase)width + (PhysicalBase)webFieldMember);
+        var xRectMax = w.Section.SectionType == WallSectionTypeEnum.SOLID_OR_PILES ? new PhysicalLength(width) : new PhysicalLength(width + webFieldMember);
         width = new PhysicalLength(width);
         var pointxzMin = new PointXZ(xMin, y1);
         var pointxzxMax = new PointXZ(xMin + xRectMax, y1);

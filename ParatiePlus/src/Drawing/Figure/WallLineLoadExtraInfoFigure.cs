@@ -100,12 +100,12 @@ namespace ParatiePlus.Drawing.Figure
             int num = ((value.GetValueOrDefault() >= 0.0) ? (-1) : 1);
             string str = "\n";
             double widthFigure = this.DrawingObject.WidthFigure;
-            value = ((PhysicalBase)x).Value;
+            value = x.Value;
             // Horizontal offset in model units, signed by the side factor. For example,
             // WidthFigure 0.5 with a length factor of 1 and Px = 10 gives x1 = -0.5, so the anchor
             // is half a unit left of the wall.
-            double x1 = widthFigure * value.Value * (double)num;
-            value = ((PhysicalBase)(this.ModelObject as WallLineLoad).Wall.X).Value;
+            double x1 = widthFigure * value.Value * num;
+            value = (ModelObject as WallLineLoad).Wall.X.Value;
             double value2 = value.Value;
             PhysicalLength physicalLength = (this.ModelObject as WallLineLoad).Elevation;
             PhysicalLoad px = (this.ModelObject as WallLineLoad).Px;
@@ -114,7 +114,7 @@ namespace ParatiePlus.Drawing.Figure
             Point point = base.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(value2 + x1), physicalLength));
             // The result of this conversion is discarded. Only the anchor point computed above is
             // used for placement.
-            this.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(value2 + x1 / 2.0), new PhysicalLength(((PhysicalBase)physicalLength).Value.Value + Math.Abs(x1 / 2.0))));
+            this.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(value2 + x1 / 2.0), new PhysicalLength(physicalLength.Value.Value + Math.Abs(x1 / 2.0))));
             string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string str2 = ((this.ModelObject as WallLineLoad).IsConnectedToSlaveNode ? " (slave)" : "");
@@ -127,10 +127,10 @@ namespace ParatiePlus.Drawing.Figure
             this.Text.Content = "";
             if (px != null)
             {
-                value = ((PhysicalBase)px).Value;
+                value = px.Value;
                 if (value.HasValue)
                 {
-                    value = ((PhysicalBase)px).Value;
+                    value = px.Value;
                     if (Math.Abs(value.Value) > 0.0)
                     {
                         Label text = this.Text;
@@ -142,10 +142,10 @@ namespace ParatiePlus.Drawing.Figure
             }
             if (pz != null)
             {
-                value = ((PhysicalBase)pz).Value;
+                value = pz.Value;
                 if (value.HasValue)
                 {
-                    value = ((PhysicalBase)pz).Value;
+                    value = pz.Value;
                     if (Math.Abs(value.Value) > 0.0)
                     {
                         // A newline goes in only when an earlier component is already present, so
@@ -162,10 +162,10 @@ namespace ParatiePlus.Drawing.Figure
             }
             if (m != null)
             {
-                value = ((PhysicalBase)m).Value;
+                value = m.Value;
                 if (value.HasValue)
                 {
-                    value = ((PhysicalBase)m).Value;
+                    value = m.Value;
                     if (Math.Abs(value.Value) > 0.0)
                     {
                         if (this.Text.Content.ToString() != "")
@@ -197,7 +197,7 @@ namespace ParatiePlus.Drawing.Figure
             // With num = -1 the label is shifted left by its full width so its right edge meets
             // the anchor. With num = +1 it starts at the anchor. For example, a width of 120 at
             // anchor X 300 gives a left edge of 180.
-            Canvas.SetLeft(this.Text, point.X + actualWidth * (double)((num > 0) ? 0 : num));
+            Canvas.SetLeft(this.Text, point.X + actualWidth * ((num > 0) ? 0 : num));
             // Centres the label vertically on the load elevation.
             Canvas.SetTop(this.Text, point.Y - actualHeight * 0.5);
         }

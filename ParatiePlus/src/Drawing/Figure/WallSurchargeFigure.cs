@@ -153,8 +153,8 @@ namespace ParatiePlus.Drawing.Figure
 
             // Full width is WidthFigure converted to current units, then signed and scaled by the
             // ratio.
-            double topWidth = (double)this.DrawingObject.WidthFigure * (double)meterToUom.Value.Value * sign * intensityTopRatio;
-            double bottomWidth = (double)this.DrawingObject.WidthFigure * (double)meterToUom.Value.Value * sign * intensityBottomRatio;
+            double topWidth = DrawingObject.WidthFigure * (double)meterToUom.Value.Value * sign * intensityTopRatio;
+            double bottomWidth = DrawingObject.WidthFigure * (double)meterToUom.Value.Value * sign * intensityBottomRatio;
             double leftX = (double)(this.ModelObject as WallSurcharge).Wall.X.Value.Value;
             // Arrow ticks are a fixed 0.03 m scaled to the current unit. Only the X part carries
             // the sign, so the ticks point the same way as the shape.

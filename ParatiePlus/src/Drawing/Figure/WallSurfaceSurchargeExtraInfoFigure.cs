@@ -115,11 +115,11 @@ namespace ParatiePlus.Drawing.Figure
             WallSurchargeStageDependentData stageData;
             if (Stage.Parent.StageWallSurchargeDependentDataDictionary.TryGetValue(ws, out stageDataDictionary) && stageDataDictionary.TryGetValue(Stage, out stageData))
             {
-                multiplierString = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)stageData.Multiplier);
+                multiplierString = ParatiePlus.Util.NumericUtils.PrintFormat(stageData.Multiplier);
             }
             string label = ParatiePlusModel.Model.UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string condition = ws.IsConnectedToSlaveNode ? " (slave)" : "";
-            this.TextTop.Content = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)topVal) + " * " + multiplierString + " " + label + condition;
+            this.TextTop.Content = ParatiePlus.Util.NumericUtils.PrintFormat(topVal) + " * " + multiplierString + " " + label + condition;
             this.TextTop.MinWidth = 30;
             this.TextTop.MaxWidth = 400;
             this.TextTop.MinHeight = 30;
@@ -141,7 +141,7 @@ namespace ParatiePlus.Drawing.Figure
             Canvas.SetLeft(this.TextTop, (pointHeadXUp.X + (widthTextTop * (sign > 0 ? 0 : sign))));
             Canvas.SetTop(this.TextTop, (pointHeadXUp.Y - heightTextTop * 0.5));
 
-            this.TextBottom.Content = ParatiePlus.Util.NumericUtils.PrintFormat((PhysicalBase)bottomVal) + " * " + multiplierString + " " + label + condition;
+            this.TextBottom.Content = ParatiePlus.Util.NumericUtils.PrintFormat(bottomVal) + " * " + multiplierString + " " + label + condition;
             this.TextBottom.MinWidth = 30;
             this.TextBottom.MaxWidth = 400;
             this.TextBottom.MinHeight = 30;

@@ -74,14 +74,14 @@ namespace ParatiePlus.Drawing.Figure
       ParatiePlusModel.Model.ModelObject.Water waterModel = this.ModelObject as ParatiePlusModel.Model.ModelObject.Water;
       // The stage and wallCoordinateX are looked up but not used below. The lookup still runs on
       // every recalculation.
-      Stage stage = ServiceLocator.WaterLineService.GetStageByWaterLineId(waterModel.Id) as Stage;
+      Stage stage = ServiceLocator.WaterLineService.GetStageByWaterLineId(waterModel.Id);
       PhysicalLength wallCoordinateX = wall.X;
       PhysicalPressure pressureMax = GetMaxPressure(waterModel);
       // A null maximum means no pressure points in any list. The polyline then keeps its previous
       // points rather than being cleared.
       if (pressureMax != null)
       {
-        UpdatePolygon(pressureMax, (ParatiePlusModel.Model.ModelObject.Water)waterModel, wall, isLeftSide);
+        UpdatePolygon(pressureMax, waterModel, wall, isLeftSide);
       }
 
       this.MouseEventShape.StrokeThickness = ServiceLocator.ApplicationService.Setting.ViewSetting.MouseOverThickness;

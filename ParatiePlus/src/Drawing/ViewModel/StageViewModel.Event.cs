@@ -255,7 +255,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 if (e.Type == EventType.ADD)
                 {
                     logger.Debug("EVENT RCV - KeyEventArgs - ADD");
-                    if ((e.Target as KeyEventArgs).Key == Key.Escape)
+                    if (e.Target.Key == Key.Escape)
                     {
                         // Escape sets the state to FREE and replaces the selection with an empty
                         // one for the current stage. Setting the state is expected to raise a
@@ -267,7 +267,7 @@ namespace ParatiePlus.Drawing.ViewModel
                     // Enter commits only the polyline tools: soil layer, lens, water line and
                     // slope surface. It is the keyboard equivalent of a double click, and in any
                     // other state it has no effect.
-                    if ((e.Target as KeyEventArgs).Key == Key.Enter)
+                    if (e.Target.Key == Key.Enter)
                     {
                         if (ServiceLocator.ApplicationService.State == StateEnum.DRAW_SOIL_LAYER) CommitWithEnterKeyOrDClickCustomLayer();
                         if (ServiceLocator.ApplicationService.State == StateEnum.DRAW_LENS) CommitWithEnterKeyOrDClickLens();
@@ -276,7 +276,7 @@ namespace ParatiePlus.Drawing.ViewModel
                     }
                     // Delete removes an element only while in SELECTION mode, so pressing Delete
                     // during drawing never deletes the selected element.
-                    if ((e.Target as KeyEventArgs).Key == Key.Delete)
+                    if (e.Target.Key == Key.Delete)
                     {
                         if (ServiceLocator.ApplicationService.State == StateEnum.SELECTION) DeleteElement();
                     }

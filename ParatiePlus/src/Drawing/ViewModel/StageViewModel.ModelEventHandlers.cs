@@ -112,7 +112,7 @@ namespace ParatiePlus.Drawing.ViewModel
                             // ZDofActive is forced off before the redraw, so the drawing reflects
                             // the changed option. This step only ever turns the option off; when
                             // the count drops to zero, the handler leaves the option as it is.
-                            DesignSection designSection = _stage.Parent as DesignSection;
+                            DesignSection designSection = _stage.Parent;
                             // The count is taken after the add, modify or delete has been applied.
                             // So deleting the last combined element gives 0, and the option is
                             // left untouched.

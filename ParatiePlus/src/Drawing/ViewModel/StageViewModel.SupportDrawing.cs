@@ -187,7 +187,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                     // The label is the step value times the line index, e.g. a step of 2 gives
                     // labels 0, 2, 4 to the right and -2, -4 to the left, followed by the length
                     // unit abbreviation.
-                    label_length.Content = ((((PhysicalBase)ParatiePlus.Util.ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaXP).Value.Value * gridIndex).ToString()) + abbreviation;
+                    label_length.Content = ((ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaXP.Value.Value * gridIndex).ToString()) + abbreviation;
                     // Measuring with infinite space fills DesiredSize before the label is added,
                     // so it can be centred on its line by half its width.
                     label_length.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
@@ -205,7 +205,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                     gridIndex--;
                     Label label_length = new Label();
                     FontManager.ApplyFontForResultsGrid(label_length);
-                    label_length.Content = ((((PhysicalBase)ParatiePlus.Util.ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaXP).Value.Value * gridIndex).ToString()) + abbreviation;
+                    label_length.Content = ((ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaXP.Value.Value * gridIndex).ToString()) + abbreviation;
                     label_length.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
                     Canvas.SetLeft(label_length, x - label_length.DesiredSize.Width * 0.5);
                     GridCanvas.Children.Add(label_length);
@@ -219,7 +219,7 @@ namespace ParatiePlus.Drawing.ViewModel {
 
                     Label label_length = new Label();
                     FontManager.ApplyFontForResultsGrid(label_length);
-                    label_length.Content = ((((PhysicalBase)ParatiePlus.Util.ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaZP).Value.Value * gridIndex).ToString()) + abbreviation;
+                    label_length.Content = ((ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaZP.Value.Value * gridIndex).ToString()) + abbreviation;
                     label_length.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
                     label_length.HorizontalAlignment = HorizontalAlignment.Right;
                     Canvas.SetTop(label_length, y - label_length.DesiredSize.Height * 0.5);
@@ -236,7 +236,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                     gridIndex++;
                     Label label_length = new Label();
                     FontManager.ApplyFontForResultsGrid(label_length);
-                    label_length.Content = ((((PhysicalBase)ParatiePlus.Util.ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaZP).Value.Value * gridIndex).ToString()) + abbreviation;
+                    label_length.Content = ((ServiceLocator.ApplicationService.Setting.ViewSetting.GridDeltaZP.Value.Value * gridIndex).ToString()) + abbreviation;
                     label_length.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
                     Canvas.SetTop(label_length, y - label_length.DesiredSize.Height * 0.5);
                     GridCanvas.Children.Add(label_length);

@@ -262,7 +262,7 @@ namespace ParatiePlus.Service.Engine
         {
             if (e.Type == EventType.DELETE)
             {
-                DesignSection designSectionDeleted = e.Target as DesignSection;
+                DesignSection designSectionDeleted = e.Target;
 
                 if (designSectionDeleted != null)
                 {

@@ -288,15 +288,15 @@ public partial class FiltrationService : IFiltrationService
                             // side level, within tolerance. Edge lines wholly above the water keep
                             // their condition.
                             if (FormulasLibrary.FormulasLibrary.AreNumberSimilar(
-                                    (double)((PointXZ)current_SeepageLine.P1).X,
-                                    (double)((PointXZ)current_SeepageLine.P2).X)
-                                && (double)((PointXZ)current_SeepageLine.P1).Z <= (double)zwtLeft + tolerance
-                                && (double)((PointXZ)current_SeepageLine.P2).Z <= (double)zwtLeft + tolerance)
+                                    (double)current_SeepageLine.P1.X,
+                                    (double)current_SeepageLine.P2.X)
+                                && (double)current_SeepageLine.P1.Z <= (double)zwtLeft + tolerance
+                                && (double)current_SeepageLine.P2.Z <= (double)zwtLeft + tolerance)
                             {
                                 // Testing only P1 is enough because the line is vertical, so P2
                                 // has the same X within tolerance.
                                 if (FormulasLibrary.FormulasLibrary.AreNumberSimilar(
-                                        (double)((PointXZ)current_SeepageLine.P1).X,
+                                        (double)current_SeepageLine.P1.X,
                                         (double)xMin))
                                 {
                                     current_SeepageLine.ExcessPressure =
@@ -311,13 +311,13 @@ public partial class FiltrationService : IFiltrationService
                         if (filtrationProperty.RightBoundaryCondition == EdgeBoundaryConditionEnum.HYDROSTATIC)
                         {
                             if (FormulasLibrary.FormulasLibrary.AreNumberSimilar(
-                                    (double)((PointXZ)current_SeepageLine.P1).X,
-                                    (double)((PointXZ)current_SeepageLine.P2).X)
-                                && (double)((PointXZ)current_SeepageLine.P1).Z <= (double)zwtRight + tolerance
-                                && (double)((PointXZ)current_SeepageLine.P2).Z <= (double)zwtRight + tolerance)
+                                    (double)current_SeepageLine.P1.X,
+                                    (double)current_SeepageLine.P2.X)
+                                && (double)current_SeepageLine.P1.Z <= (double)zwtRight + tolerance
+                                && (double)current_SeepageLine.P2.Z <= (double)zwtRight + tolerance)
                             {
                                 if (FormulasLibrary.FormulasLibrary.AreNumberSimilar(
-                                        (double)((PointXZ)current_SeepageLine.P1).X,
+                                        (double)current_SeepageLine.P1.X,
                                         (double)xMax))
                                 {
                                     current_SeepageLine.ExcessPressure =
@@ -441,15 +441,15 @@ public partial class FiltrationService : IFiltrationService
                         // The comparisons within tolerance are made against the reference level of
                         // the region, not against the level of the whole section.
                         bool isHorizontalLine = FormulasLibrary.FormulasLibrary.AreNumberSimilar(
-                            ((PointXZ)currentSeepageLine.P1).Z.Value!.Value,
+                            currentSeepageLine.P1.Z.Value!.Value,
                             regionZwtReference)
                                                 && FormulasLibrary.FormulasLibrary.AreNumberSimilar(
-                                                    ((PointXZ)currentSeepageLine.P2).Z.Value!.Value,
+                                                    currentSeepageLine.P2.Z.Value!.Value,
                                                     regionZwtReference);
                         bool isVerticalLine =
                             FormulasLibrary.FormulasLibrary.AreNumberSimilar(
-                                ((PointXZ)currentSeepageLine.P1).X.Value!.Value,
-                                ((PointXZ)currentSeepageLine.P2).X.Value!.Value);
+                                currentSeepageLine.P1.X.Value!.Value,
+                                currentSeepageLine.P2.X.Value!.Value);
 
                         // Only lines on the top line, or lines of a region that uses the support
                         // condition, are given a condition. A vertical line qualifies only when it
@@ -468,9 +468,9 @@ public partial class FiltrationService : IFiltrationService
                                         // get the hydrostatic excess pressure. Top-line lines
                                         // above the water get zero total pressure only when the
                                         // region option asks for it.
-                                        if (isLineInFittizia && (double)((PointXZ)currentSeepageLine.P1).Z <=
+                                        if (isLineInFittizia && (double)currentSeepageLine.P1.Z <=
                                             regionZwtReference &&
-                                            (double)((PointXZ)currentSeepageLine.P2).Z <= regionZwtReference)
+                                            (double)currentSeepageLine.P2.Z <= regionZwtReference)
                                         {
                                             currentSeepageLine.ExcessPressure =
                                                 CalculateExcessPressure((double)zwtHigh, regionZwtReference);
@@ -480,8 +480,8 @@ public partial class FiltrationService : IFiltrationService
                                             currentSeepageLine.ExcessPressure =
                                                 CalculateExcessPressure((double)zwtHigh, regionZwtReference);
                                         }
-                                        else if ((double)((PointXZ)currentSeepageLine.P1).Z >= regionZwtReference &&
-                                                 (double)((PointXZ)currentSeepageLine.P2).Z >= regionZwtReference)
+                                        else if ((double)currentSeepageLine.P1.Z >= regionZwtReference &&
+                                                 (double)currentSeepageLine.P2.Z >= regionZwtReference)
                                         {
                                             if (filtrationProperty.ZeroPressureOnTopLeft && leftRegion ||
                                                 filtrationProperty.ZeroPressureOnTopMiddle && middleRegion ||
@@ -500,25 +500,25 @@ public partial class FiltrationService : IFiltrationService
                                     {
                                         // Lines on the left up to the last abscissa flooded by the water table
                                         if (maximumXForLakeInVariableFreaticLeft.Value.HasValue &&
-                                            ((PointXZ)currentSeepageLine.P1).X <= maximumXForLakeInVariableFreaticLeft &&
-                                            ((PointXZ)currentSeepageLine.P2).X <= maximumXForLakeInVariableFreaticLeft)
+                                            currentSeepageLine.P1.X <= maximumXForLakeInVariableFreaticLeft &&
+                                            currentSeepageLine.P2.X <= maximumXForLakeInVariableFreaticLeft)
                                         {
-                                            if ((double)((PointXZ)currentSeepageLine.P1).Z <= regionZwtReference &&
-                                                (double)((PointXZ)currentSeepageLine.P2).Z <= regionZwtReference)
+                                            if ((double)currentSeepageLine.P1.Z <= regionZwtReference &&
+                                                (double)currentSeepageLine.P2.Z <= regionZwtReference)
                                             {
                                                 // A line lying exactly at the reference level along
                                                 // its whole length is left alone. Only submerged
                                                 // lines that are sloped or vertical get the excess
                                                 // pressure. The test is exact, not within tolerance.
-                                                if ((double)((PointXZ)currentSeepageLine.P1).Z != regionZwtReference ||
-                                                    (double)((PointXZ)currentSeepageLine.P2).Z != regionZwtReference)
+                                                if ((double)currentSeepageLine.P1.Z != regionZwtReference ||
+                                                    (double)currentSeepageLine.P2.Z != regionZwtReference)
                                                 {
                                                     currentSeepageLine.ExcessPressure =
                                                         CalculateExcessPressure((double)zwtHigh, regionZwtReference);
                                                 }
                                             }
-                                            else if ((double)((PointXZ)currentSeepageLine.P1).Z >= regionZwtReference &&
-                                                     (double)((PointXZ)currentSeepageLine.P2).Z >= regionZwtReference &&
+                                            else if ((double)currentSeepageLine.P1.Z >= regionZwtReference &&
+                                                     (double)currentSeepageLine.P2.Z >= regionZwtReference &&
                                                      (isVerticalLine ||
                                                       filtrationProperty.ZeroPressureOnTopLeft && leftRegion ||
                                                       filtrationProperty.ZeroPressureOnTopMiddle && middleRegion ||
@@ -538,21 +538,21 @@ public partial class FiltrationService : IFiltrationService
                                     {
                                         // Lines on the right from the first abscissa flooded by the water table
                                         if (minimumXForLakeInVariableFreaticRight.Value.HasValue &&
-                                            ((PointXZ)currentSeepageLine.P1).X >= minimumXForLakeInVariableFreaticRight &&
-                                            ((PointXZ)currentSeepageLine.P2).X >= minimumXForLakeInVariableFreaticRight)
+                                            currentSeepageLine.P1.X >= minimumXForLakeInVariableFreaticRight &&
+                                            currentSeepageLine.P2.X >= minimumXForLakeInVariableFreaticRight)
                                         {
-                                            if ((double)((PointXZ)currentSeepageLine.P1).Z <= regionZwtReference &&
-                                                (double)((PointXZ)currentSeepageLine.P2).Z <= regionZwtReference)
+                                            if ((double)currentSeepageLine.P1.Z <= regionZwtReference &&
+                                                (double)currentSeepageLine.P2.Z <= regionZwtReference)
                                             {
-                                                if ((double)((PointXZ)currentSeepageLine.P1).Z != regionZwtReference ||
-                                                    (double)((PointXZ)currentSeepageLine.P2).Z != regionZwtReference)
+                                                if ((double)currentSeepageLine.P1.Z != regionZwtReference ||
+                                                    (double)currentSeepageLine.P2.Z != regionZwtReference)
                                                 {
                                                     currentSeepageLine.ExcessPressure =
                                                         CalculateExcessPressure((double)zwtHigh, regionZwtReference);
                                                 }
                                             }
-                                            else if ((double)((PointXZ)currentSeepageLine.P1).Z >= regionZwtReference &&
-                                                     (double)((PointXZ)currentSeepageLine.P2).Z >= regionZwtReference &&
+                                            else if ((double)currentSeepageLine.P1.Z >= regionZwtReference &&
+                                                     (double)currentSeepageLine.P2.Z >= regionZwtReference &&
                                                      (isVerticalLine ||
                                                       filtrationProperty.ZeroPressureOnTopLeft && leftRegion ||
                                                       filtrationProperty.ZeroPressureOnTopMiddle && middleRegion ||

@@ -176,18 +176,18 @@ namespace ParatiePlus.Service.Engine
                                 // endpoints; splitting at an existing vertex would create a
                                 // zero-length line.
                                 if (GeometryUtil.onSegment(seepageLine.P1, seepageLine.P2, punto, true) &&
-                                    (((PointXZ)seepageLine.P1).X.Value.Value != punto.X.Value.Value ||
-                                    ((PointXZ)seepageLine.P1).Z.Value.Value != punto.Z.Value.Value) &&
-                                    (((PointXZ)seepageLine.P2).X.Value.Value != punto.X.Value.Value ||
-                                    ((PointXZ)seepageLine.P2).Z.Value.Value != punto.Z.Value.Value))
+                                    (seepageLine.P1.X.Value.Value != punto.X.Value.Value ||
+                                    seepageLine.P1.Z.Value.Value != punto.Z.Value.Value) &&
+                                    (seepageLine.P2.X.Value.Value != punto.X.Value.Value ||
+                                    seepageLine.P2.Z.Value.Value != punto.Z.Value.Value))
                                 {
                                     // A copy is kept because the original line's P2 is overwritten
                                     // below, and the new second segment still needs the old
                                     // endpoint.
                                     line = new SeepageLine()
                                     {
-                                        P1 = new SeepagePoint((PointXZ)seepageLine.P1),
-                                        P2 = new SeepagePoint((PointXZ)seepageLine.P2),
+                                        P1 = new SeepagePoint(seepageLine.P1),
+                                        P2 = new SeepagePoint(seepageLine.P2),
                                     };
                                     // When several lines contain the point, the last match in
                                     // contour order wins; the copy in line keeps the original P2
@@ -209,7 +209,7 @@ namespace ParatiePlus.Service.Engine
                                 var newLine = new SeepageLine()
                                 {
                                     P1 = new SeepagePoint(punto),
-                                    P2 = new SeepagePoint((PointXZ)line.P2),
+                                    P2 = new SeepagePoint(line.P2),
                                 };
 
                                 //Inserisco la linea
@@ -248,15 +248,15 @@ namespace ParatiePlus.Service.Engine
                             foreach (var seepageLine in surface.ExternalContour)
                             {
                                 if (GeometryUtil.onSegment(seepageLine.P1, seepageLine.P2, punto, true) &&
-                                    (((PointXZ)seepageLine.P1).X.Value.Value != punto.X.Value.Value ||
-                                    ((PointXZ)seepageLine.P1).Z.Value.Value != punto.Z.Value.Value) &&
-                                    (((PointXZ)seepageLine.P2).X.Value.Value != punto.X.Value.Value ||
-                                    ((PointXZ)seepageLine.P2).Z.Value.Value != punto.Z.Value.Value))
+                                    (seepageLine.P1.X.Value.Value != punto.X.Value.Value ||
+                                    seepageLine.P1.Z.Value.Value != punto.Z.Value.Value) &&
+                                    (seepageLine.P2.X.Value.Value != punto.X.Value.Value ||
+                                    seepageLine.P2.Z.Value.Value != punto.Z.Value.Value))
                                 {
                                     line = new SeepageLine()
                                     {
-                                        P1 = new SeepagePoint((PointXZ)seepageLine.P1),
-                                        P2 = new SeepagePoint((PointXZ)seepageLine.P2),
+                                        P1 = new SeepagePoint(seepageLine.P1),
+                                        P2 = new SeepagePoint(seepageLine.P2),
                                     };
                                     indexSeepageLine = surface.ExternalContour.IndexOf(seepageLine);
                                 }
@@ -271,7 +271,7 @@ namespace ParatiePlus.Service.Engine
                                 var newLine = new SeepageLine()
                                 {
                                     P1 = new SeepagePoint(punto),
-                                    P2 = new SeepagePoint((PointXZ)line.P2),
+                                    P2 = new SeepagePoint(line.P2),
                                 };
 
                                 //Inserisco la linea

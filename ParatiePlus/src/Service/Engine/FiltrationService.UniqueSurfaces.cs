@@ -230,7 +230,7 @@ namespace ParatiePlus.Service.Engine
             int unaddedSegmentIndex = addedEdges.ToList().IndexOf(addedEdges.First(x => !x));
             // The seed edge's two points are the chain's first two points. Matching against the
             // second-to-last point as well lets the next edge attach at either end of the seed.
-            List<PointXZ> polygonPoints = new List<PointXZ>() { (PointXZ)externalContour[unaddedSegmentIndex].P1, (PointXZ)externalContour[unaddedSegmentIndex].P2 };
+            List<PointXZ> polygonPoints = new List<PointXZ>() { externalContour[unaddedSegmentIndex].P1, externalContour[unaddedSegmentIndex].P2 };
             addedEdges[unaddedSegmentIndex] = true;
 
             // search next links
@@ -251,11 +251,11 @@ namespace ParatiePlus.Service.Engine
                         if (externalContour[i].P1 == polygonPoints[polygonPoints.Count - 1]
                             || externalContour[i].P1 == polygonPoints[polygonPoints.Count - 2])
                         {
-                            polygonPoints.Add((PointXZ)externalContour[i].P2);
+                            polygonPoints.Add(externalContour[i].P2);
                         }
                         else
                         {
-                            polygonPoints.Add((PointXZ)externalContour[i].P1);
+                            polygonPoints.Add(externalContour[i].P1);
                         }
                     }
                 }

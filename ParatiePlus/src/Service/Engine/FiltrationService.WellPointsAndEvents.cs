@@ -522,7 +522,7 @@ public partial class FiltrationService : IFiltrationService
 
     private void DesignSectionEventHandler(object recipient, Event<DesignSection> e)
     {
-        DesignSection target = (DesignSection)e.Target;
+        DesignSection target = e.Target;
 
         switch (e.Type)
         {

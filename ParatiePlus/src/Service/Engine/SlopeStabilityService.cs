@@ -143,7 +143,7 @@ namespace ParatiePlus.Service.Engine
         {
             if (e.Type == EventType.MODIFY)
             {
-                DesignSection ds = e.Target as DesignSection;
+                DesignSection ds = e.Target;
                 if (ds != null)
                 {
                     foreach (Stage s in ds.StageList)
@@ -200,7 +200,7 @@ namespace ParatiePlus.Service.Engine
 		}
 		private void UserEventHandler(Object recipient, Event<UserRequestTO> e)
 		{
-			UserRequestTO target = e.Target as UserRequestTO;
+			UserRequestTO target = e.Target;
 			// A change of units invalidates all results, because stored values are in the units
 			// used when they were computed.
 			if (e.Type == EventType.MODIFY && target != null && target.UserRequestType == UserRequestTypeEnum.UOM_CHANGE)
@@ -511,7 +511,7 @@ namespace ParatiePlus.Service.Engine
         /// </summary>
         public SlopeStabilityAnalysisPropertyTO CreateDefaultSlopeStabilityAnalysisProperty(Stage stage)
         {
-            DesignSection dS = stage.Parent as DesignSection;
+            DesignSection dS = stage.Parent;
             //This is the side length of the internal bouding box for the points search algorithm
 
             double boxSide = Math.Abs((dS.XMax.Value.Value - dS.XMin.Value.Value)/ 4);

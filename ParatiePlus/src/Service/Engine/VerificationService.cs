@@ -485,7 +485,7 @@ namespace ParatiePlus.Service.Engine
             {
                 // Only the validity flags are removed for a deleted section. The stored result
                 // objects stay.
-                var designSectionDeleted = e.Target as DesignSection;
+                var designSectionDeleted = e.Target;
                 if (designSectionDeleted != null)
                 {
                     // remove all the valid verification results for the deleted design section

@@ -144,7 +144,7 @@ namespace ParatiePlus.TransferObject.Result
             XYdataobj.xypts = new List<XYpairs>();
 
             if (!ds.StageList.Contains(stagereq)) {
-                return (XYdata)null;
+                return null;
             }
             XYdataobj.yheader = "Z [" + zUom + "]";
             XYdataobj.yshortheader = XYdataobj.yheader;

@@ -17,7 +17,7 @@ namespace ParatiePlus.UI.Converter {
             if (null != value) {
                 // Checked for any water type whose numeric value is not zero. It compares the
                 // number, not a named member.
-                isConverted = (int)((WaterTypeEnum)(value)) != 0;
+                isConverted = (WaterTypeEnum)(value) != 0;
             }
 
             Logger.Debug("WaterUserDefinedPressureBooleanConverter from:" + value?.ToString() + " to:" +

@@ -170,7 +170,7 @@ public partial class CombinedWallSectionCatalogView : Window
     /// </summary>
     private void View_MouseDown(object sender, MouseButtonEventArgs e)
     {
-        Canvas relationCanvas = (Canvas)((CombinedWallSectionCatalogViewModel)this.DataContext).RelationListCanvas;
+        Canvas relationCanvas = ((CombinedWallSectionCatalogViewModel)DataContext).RelationListCanvas;
         if (relationCanvas != null && relationCanvas.Children.Count > 0)
         {
             relationCanvas.Children.RemoveRange(0, relationCanvas.Children.Count);
@@ -193,7 +193,7 @@ public partial class CombinedWallSectionCatalogView : Window
             !(hitTestResult.VisualHit is ActiproSoftware.Windows.Controls.Primitives.ScrollChrome)
             )
         {
-            Canvas relationCanvas = (Canvas)((CombinedWallSectionCatalogViewModel)this.DataContext).RelationListCanvas;
+            Canvas relationCanvas = ((CombinedWallSectionCatalogViewModel)DataContext).RelationListCanvas;
             if (relationCanvas != null && relationCanvas.Children.Count > 0)
             {
                 relationCanvas.Children.RemoveRange(0, relationCanvas.Children.Count);
@@ -207,7 +207,7 @@ public partial class CombinedWallSectionCatalogView : Window
         // it.
         if (!(e.OriginalSource is ListBoxItem))
         {
-            Canvas relationCanvas = (Canvas)((CombinedWallSectionCatalogViewModel)this.DataContext).RelationListCanvas;
+            Canvas relationCanvas = ((CombinedWallSectionCatalogViewModel)DataContext).RelationListCanvas;
             if (relationCanvas != null && relationCanvas.Children.Count > 0)
             {
                 relationCanvas.Children.RemoveRange(0, relationCanvas.Children.Count);

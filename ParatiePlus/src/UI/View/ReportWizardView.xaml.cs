@@ -36,19 +36,19 @@ public partial class ReportWizardView : Window
     {
         // The handler can fire during InitializeComponent before the later check boxes exist,
         // hence the null checks. IsChecked.HasValue leaves an indeterminate state as it is.
-        if (DrawSoil_Chk != null && ((ToggleButton)DrawSoil_Chk).IsChecked.HasValue)
+        if (DrawSoil_Chk != null && DrawSoil_Chk.IsChecked.HasValue)
         {
-            ((ToggleButton)DrawSoil_Chk).IsChecked = false;
+            DrawSoil_Chk.IsChecked = false;
         }
-        if (DrawSoilColor_Chk != null && ((ToggleButton)DrawSoilColor_Chk).IsChecked.HasValue)
+        if (DrawSoilColor_Chk != null && DrawSoilColor_Chk.IsChecked.HasValue)
         {
-            ((ToggleButton)DrawSoilColor_Chk).IsChecked = false;
-            ((UIElement)DrawSoilColor_Chk).IsEnabled = false;
+            DrawSoilColor_Chk.IsChecked = false;
+            DrawSoilColor_Chk.IsEnabled = false;
         }
-        if (DrawSoilTexture_Chk != null && ((ToggleButton)DrawSoilTexture_Chk).IsChecked.HasValue)
+        if (DrawSoilTexture_Chk != null && DrawSoilTexture_Chk.IsChecked.HasValue)
         {
-            ((ToggleButton)DrawSoilTexture_Chk).IsChecked = false;
-            ((UIElement)DrawSoilTexture_Chk).IsEnabled = false;
+            DrawSoilTexture_Chk.IsChecked = false;
+            DrawSoilTexture_Chk.IsEnabled = false;
         }
     }
 
@@ -59,11 +59,11 @@ public partial class ReportWizardView : Window
     {
         if (DrawSoilColor_Chk != null)
         {
-            ((UIElement)DrawSoilColor_Chk).IsEnabled = true;
+            DrawSoilColor_Chk.IsEnabled = true;
         }
         if (DrawSoilTexture_Chk != null)
         {
-            ((UIElement)DrawSoilTexture_Chk).IsEnabled = true;
+            DrawSoilTexture_Chk.IsEnabled = true;
         }
     }
 
@@ -71,15 +71,15 @@ public partial class ReportWizardView : Window
     {
         // Colour and texture only make sense with soil drawn, so they are cleared and locked
         // together.
-        if (DrawSoilColor_Chk != null && ((ToggleButton)DrawSoilColor_Chk).IsChecked.HasValue)
+        if (DrawSoilColor_Chk != null && DrawSoilColor_Chk.IsChecked.HasValue)
         {
-            ((ToggleButton)DrawSoilColor_Chk).IsChecked = false;
-            ((UIElement)DrawSoilColor_Chk).IsEnabled = false;
+            DrawSoilColor_Chk.IsChecked = false;
+            DrawSoilColor_Chk.IsEnabled = false;
         }
-        if (DrawSoilTexture_Chk != null && ((ToggleButton)DrawSoilTexture_Chk).IsChecked.HasValue)
+        if (DrawSoilTexture_Chk != null && DrawSoilTexture_Chk.IsChecked.HasValue)
         {
-            ((ToggleButton)DrawSoilTexture_Chk).IsChecked = false;
-            ((UIElement)DrawSoilTexture_Chk).IsEnabled = false;
+            DrawSoilTexture_Chk.IsChecked = false;
+            DrawSoilTexture_Chk.IsEnabled = false;
         }
     }
 
@@ -98,7 +98,7 @@ public partial class ReportWizardView : Window
                     if (item.Content != null && item.IsEnabled && item.Visibility != Visibility.Collapsed)
                     {
                         anyChecked = true;
-                        ((ToggleButton)item).IsChecked = true;
+                        item.IsChecked = true;
                     }
                 }
             }
@@ -123,7 +123,7 @@ public partial class ReportWizardView : Window
                 // Deselect also clears disabled and hidden check boxes, unlike select all.
                 if (item.Content != null)
                 {
-                    ((ToggleButton)item).IsChecked = false;
+                    item.IsChecked = false;
                 }
             }
         }

@@ -122,7 +122,7 @@ namespace ParatiePlus.UI.View
                     // double constructor.
                     if (prop.PropertyType == typeof(double) || prop.PropertyType == typeof(double?))
                     {
-                        prop.SetValue(item.DataObject, (double)_value, null);
+                        prop.SetValue(item.DataObject, _value, null);
                         // AppliedCount counts the items that were updated, not the items that were
                         // checked.
                         AppliedCount++;
@@ -195,7 +195,7 @@ namespace ParatiePlus.UI.View
             {
                 if (valProp.PropertyType == typeof(double) || valProp.PropertyType == typeof(double?))
                 {
-                    valProp.SetValue(obj, (double)val, null);
+                    valProp.SetValue(obj, val, null);
                     return true;
                 }
                 else
@@ -207,7 +207,7 @@ namespace ParatiePlus.UI.View
                         var innerValProp = inner.GetType().GetProperty("Value", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
                         if (innerValProp != null && (innerValProp.PropertyType == typeof(double) || innerValProp.PropertyType == typeof(double?)))
                         {
-                            innerValProp.SetValue(inner, (double)val, null);
+                            innerValProp.SetValue(inner, val, null);
                             return true;
                         }
                     }
@@ -221,7 +221,7 @@ namespace ParatiePlus.UI.View
                 var p = t.GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
                 if (p != null && (p.PropertyType == typeof(double) || p.PropertyType == typeof(double?)))
                 {
-                    p.SetValue(obj, (double)val, null);
+                    p.SetValue(obj, val, null);
                     return true;
                 }
             }

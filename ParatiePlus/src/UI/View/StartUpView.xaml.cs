@@ -109,8 +109,8 @@ namespace ParatiePlus.UI.View
         /// </summary>
         private void Grid_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            ((CollectionView)RssList.Items).Refresh();
-            ((CollectionView)RssEngList.Items).Refresh();
+            RssList.Items.Refresh();
+            RssEngList.Items.Refresh();
         }
 
         /// <summary>

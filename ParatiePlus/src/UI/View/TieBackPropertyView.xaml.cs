@@ -112,7 +112,7 @@ namespace ParatiePlus.UI.View
         {
             // A null relative element gives a position relative to the window root, which is what
             // the hit test against this window expects.
-            Point pt = e.GetPosition((UIElement)null);
+            Point pt = e.GetPosition(null);
             HitTestResult result = VisualTreeHelper.HitTest(this, pt);
             if (result != null)
             {

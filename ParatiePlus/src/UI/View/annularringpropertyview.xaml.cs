@@ -49,7 +49,7 @@ namespace ParatiePlus.UI.View
         public void UpdateSections()
         {
             (((this.FindResource("sectionsSource") as System.Windows.Data.ObjectDataProvider).ObjectInstance) as ParatiePlus.Util.SectionsSource).RefreshData();
-            (Sections as System.Windows.Controls.ComboBox).SetBinding(System.Windows.Controls.ItemsControl.ItemsSourceProperty,
+            Sections.SetBinding(System.Windows.Controls.ItemsControl.ItemsSourceProperty,
             new System.Windows.Data.Binding()
             {
                 Source = new SectionsSource().AnnularRingSections

@@ -301,7 +301,7 @@ namespace ParatiePlus.UI.ViewModel
 			_view.Left_Grid.GetBindingExpression(ItemsControl.ItemsSourceProperty).UpdateTarget();
 			_view.Left_Grid.InvalidateVisual();
 			_view.Left_Grid.UpdateLayout();
-			(_view.Left_Grid.Items as CollectionView).Refresh();
+			_view.Left_Grid.Items.Refresh();
 			RaisePropertyChanged(LeftListPropertyName);
 		}
 
@@ -334,7 +334,7 @@ namespace ParatiePlus.UI.ViewModel
 			_view.Right_Grid.GetBindingExpression(ItemsControl.ItemsSourceProperty).UpdateTarget();
 			_view.Right_Grid.InvalidateVisual();
 			_view.Right_Grid.UpdateLayout();
-			(_view.Right_Grid.Items as CollectionView).Refresh();
+			_view.Right_Grid.Items.Refresh();
 			RaisePropertyChanged(RightListPropertyName);
 		}
 

@@ -341,7 +341,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // When the section is null, the result depends on how the formula library handles
                 // null input.
-                double equivalentInertiaPerUnit = (double)(PhysicalBase)FormulasLibrary.FormulasLibrary.CalculateEquivalentInertiaPerUnit(_combinedWallElementTO.Section);
+                double equivalentInertiaPerUnit = (double)FormulasLibrary.FormulasLibrary.CalculateEquivalentInertiaPerUnit(_combinedWallElementTO.Section);
                 double equivalentThicknessValue = Math.Pow(12 * equivalentInertiaPerUnit, 1.0 / 3.0);
                 EquivalentThickness = new PhysicalLength(equivalentThicknessValue);
             }

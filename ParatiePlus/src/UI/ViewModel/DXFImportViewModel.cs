@@ -303,7 +303,7 @@ namespace ParatiePlus.UI.ViewModel
                     RaisePropertyChanged(DXFImportTOPropertyName);
 
                     //Refresh grid
-                    ((CollectionView)_view.MapppingGrid.Items).Refresh();
+                    _view.MapppingGrid.Items.Refresh();
                     UpdateCanvas2();
                 }
             }
@@ -341,7 +341,7 @@ namespace ParatiePlus.UI.ViewModel
                     RaisePropertyChanged(DXFImportTOPropertyName);
 
                     //Refresh Grid
-                    ((CollectionView)_view.MapppingGrid.Items).Refresh();
+                    _view.MapppingGrid.Items.Refresh();
                     UpdateCanvas2();
                 }
             }

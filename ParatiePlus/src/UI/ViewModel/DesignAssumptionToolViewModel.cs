@@ -149,7 +149,7 @@ namespace ParatiePlus.UI.ViewModel
             if (e.Type == EventType.SET_CURRENT)
             {
                 logger.Debug($"EVENT RCV - StageEventHandler - {e.Type}");
-                Stage = (Stage)e.Target;
+                Stage = e.Target;
                 UpdateDesignAssumptionTOList();
             }
         }

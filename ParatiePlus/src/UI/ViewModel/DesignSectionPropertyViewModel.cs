@@ -369,7 +369,7 @@ namespace ParatiePlus.UI.ViewModel
                 logger.Debug("EVENT RCV - DesignSectionTO - MODIFY");
                 // The incoming target is cloned, so edits in this dialog do not change the
                 // sender's instance until it is applied.
-                DesignSectionTO = (e.Target as DesignSectionTO).Clone();
+                DesignSectionTO = e.Target.Clone();
             }
             else logger.Debug("EVENT RCV - DesignSectionTO - Unknown case");
         }

@@ -131,7 +131,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // Each tab's view is expected to have a StageViewModel as its DataContext; the
                     // cast throws if it does not.
-                    StageViewModel viewModel = (StageViewModel)((FrameworkElement)tab.StageView).DataContext;
+                    StageViewModel viewModel = (StageViewModel)tab.StageView.DataContext;
                     viewModel.Destroy();
 
                    
@@ -389,7 +389,7 @@ namespace ParatiePlus.UI.ViewModel
 
         private void StageEventHandler(Object recipient, Event<Stage> e)
         {
-            Stage eventStage = e.Target as Stage;
+            Stage eventStage = e.Target;
 
             bool isSameDesignSection = false;
 
@@ -484,7 +484,7 @@ namespace ParatiePlus.UI.ViewModel
                 case EventType.MODIFY:
                     {
                         //Check incoming message object
-                        UserRequestTO userRequestTO = e.Target as UserRequestTO;
+                        UserRequestTO userRequestTO = e.Target;
                         // The cast result is used unchecked, so a MODIFY event whose target is not
                         // a UserRequestTO throws here.
                         if (userRequestTO.UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE)
@@ -504,7 +504,7 @@ namespace ParatiePlus.UI.ViewModel
                 case EventType.MODIFY:
                     {
                         //Check incoming message object
-                        SystemMessageTO systemMessageTO = e.Target as SystemMessageTO;
+                        SystemMessageTO systemMessageTO = e.Target;
 
                         switch (systemMessageTO.SystemMessageType)
                         {

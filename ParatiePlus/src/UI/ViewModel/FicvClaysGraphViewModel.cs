@@ -1266,7 +1266,7 @@ namespace ParatiePlus.UI.ViewModel
 			for (int i = 0; i <= 100; i++)
 			{
 				double lshear_guia = phicv_minpercentile(i);
-				guia.Points.Add(new Point((double)i, lshear_guia));
+				guia.Points.Add(new Point(i, lshear_guia));
 			}
 
 			// Maximum percentile
@@ -1278,7 +1278,7 @@ namespace ParatiePlus.UI.ViewModel
 			for (int i = 0; i <= 100; i++)
 			{
 				double lshear_conova = phicv_maxpercentile(i);
-				conova.Points.Add(new Point((double)i, lshear_conova));
+				conova.Points.Add(new Point(i, lshear_conova));
 			}
 
 			// Average
@@ -1290,7 +1290,7 @@ namespace ParatiePlus.UI.ViewModel
 			for (int i = 0; i <= 100; i++)
 			{
 				double lshear_medio = (phicv_minpercentile(i) + phicv_maxpercentile(i)) / 2;
-				medio.Points.Add(new Point((double)i, lshear_medio));
+				medio.Points.Add(new Point(i, lshear_medio));
 			}
 
 			// The order of this list is fixed: index 0 is the lower bound, 1 the upper bound and 2

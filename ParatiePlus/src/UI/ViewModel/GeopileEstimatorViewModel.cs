@@ -861,7 +861,7 @@ namespace ParatiePlus.UI.ViewModel
                 TextAnnotation aptile = new TextAnnotation();
                 // The label shows the ultimate load F together with the case name returned by
                 // UltimateLoad.
-                aptile.Text = "F=" + String.Format("{0,10:###0.00}", (double)(sigmav0)) + uv + Case + casename;
+                aptile.Text = "F=" + String.Format("{0,10:###0.00}", sigmav0) + uv + Case + casename;
                 aptile.TextPosition = new DataPoint(0.6 * diaInMeter, _zc.Value.Value + 0.6 * diaInMeter * sintip + 3.0 * g);
                 aptile.TextRotation = -_beta.Value.Value;
                 aptile.StrokeThickness = 0;
@@ -1275,7 +1275,7 @@ namespace ParatiePlus.UI.ViewModel
                     xlApp = new Microsoft.Office.Interop.Excel.Application();
                     xlApp.Visible = false;
                     xlWorkBook = xlApp.Workbooks.Add(Type.Missing);
-                    xlWorkSheet = (Microsoft.Office.Interop.Excel.Worksheet)xlWorkBook.ActiveSheet;
+                    xlWorkSheet = xlWorkBook.ActiveSheet;
                     xlWorkSheet.Name = "geopile results";
 
                     xlWorkSheet.Cells[1, 1] = "Zc";

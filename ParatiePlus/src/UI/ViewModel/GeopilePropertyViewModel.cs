@@ -69,9 +69,9 @@ namespace ParatiePlus.UI.ViewModel
         {
             // onem holds the value of 1 m in the current unit system, for example 3.28 when the
             // system uses feet.
-            double? tmp_onem = UomSystem.Convert((PhysicalBase)new PhysicalLength(1.0), UomSystemEnum.M_KN_S_K,
+            double? tmp_onem = UomSystem.Convert(new PhysicalLength(1.0), UomSystemEnum.M_KN_S_K,
                 ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            tmp_onem = ((PhysicalBase)new PhysicalLength(tmp_onem)).Value;
+            tmp_onem = new PhysicalLength(tmp_onem).Value;
             onem = tmp_onem.Value;
 
             Console.WriteLine("******************* CONSTR GeopilePropertyViewModel()");
@@ -301,11 +301,11 @@ namespace ParatiePlus.UI.ViewModel
                 foreach (MpData<PhysicalMoment> mpDataElement in GeopileTO.MpList)
                 {
                     mpList.Add(new MpData<PhysicalMomentPerUnit>(mpDataElement.Z,
-                        new PhysicalMomentPerUnit(((PhysicalBase)mpDataElement.MpPositive).Value),
-                        new PhysicalMomentPerUnit(((PhysicalBase)mpDataElement.MpNegative).Value),
+                        new PhysicalMomentPerUnit(mpDataElement.MpPositive.Value),
+                        new PhysicalMomentPerUnit(mpDataElement.MpNegative.Value),
                         mpDataElement.Description));
                 }
-                MpListEditorView mpListEditorView = new MpListEditorView((WallElementTO)null, new ObservableCollection<MpData<PhysicalMomentPerUnit>>(mpList));
+                MpListEditorView mpListEditorView = new MpListEditorView(null, new ObservableCollection<MpData<PhysicalMomentPerUnit>>(mpList));
                 if (mpListEditorView.ShowDialog().GetValueOrDefault())
                 {
                     // update de GeopileTO
@@ -316,8 +316,8 @@ namespace ParatiePlus.UI.ViewModel
                     foreach (MpData<PhysicalMomentPerUnit> mpData in mpList)
                     {
                         GeopileTO.MpList.Add(new MpData<PhysicalMoment>(mpData.Z,
-                            new PhysicalMoment(((PhysicalBase)mpData.MpPositive).Value),
-                            new PhysicalMoment(((PhysicalBase)mpData.MpNegative).Value),
+                            new PhysicalMoment(mpData.MpPositive.Value),
+                            new PhysicalMoment(mpData.MpNegative.Value),
                             mpData.Description));
                     }
                 }
@@ -521,7 +521,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // A linked tieback must share the pile's X and lie between its bottom and top
                 // elevations; only the first failing one of these three is reported.
-                if (this.Attached_Tieback.Wall.X != (PhysicalLength)GeopileTO.X)
+                if (this.Attached_Tieback.Wall.X != GeopileTO.X)
                 {
                     canCommit = false;
                     MessageBox.Show(GeopilePropertyRes.WarningLinkedToWallX,

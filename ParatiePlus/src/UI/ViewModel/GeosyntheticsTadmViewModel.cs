@@ -324,7 +324,7 @@ namespace ParatiePlus.UI.ViewModel
         public void ExecuteSetLTDSCommand()
         {
             logger.Debug("ExecuteSetLTDSCommand");
-            MyClass _ml = ((ListView)this._view.ModelsListView).SelectedItem as MyClass;
+            MyClass _ml = _view.ModelsListView.SelectedItem as MyClass;
             if (_ml != null)
             {
                 double _d;
@@ -398,7 +398,7 @@ namespace ParatiePlus.UI.ViewModel
         public void ExecuteSetManufactureCommand()
         {
             logger.Debug("ExecuteSetManufactureCommand");
-            string _type = ((ComboBox)this._view.cbTypes).SelectedItem as string;
+            string _type = _view.cbTypes.SelectedItem as string;
 
             // An empty or missing type selection leaves the manufacturer list as it is.
             if ((_type != null) && (_type != string.Empty))
@@ -426,10 +426,10 @@ namespace ParatiePlus.UI.ViewModel
             logger.Debug("ExecuteSetModelListCommand");
             // Rows are added directly to the ListView items rather than through a binding, so the
             // old rows are cleared first.
-            ItemCollection _items = ((ItemsControl)_view.ModelsListView).Items;
+            ItemCollection _items = _view.ModelsListView.Items;
             _items.Clear();
 
-            string _manufacturer = ((ComboBox)this._view.cbManufactures).SelectedItem as string;
+            string _manufacturer = _view.cbManufactures.SelectedItem as string;
             if ((_manufacturer != null) && (_manufacturer != string.Empty))
             {
                 this.Products = this._catalog.GetModels(_manufacturer);

@@ -241,7 +241,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             if (e.Type == EventType.MODIFY)
             {
-                this.Value = this.GraphViewModel.GetYOnFunctionByMouse(this._function, ((GraphFunctionValue)e.Target).ScreenX, ((GraphFunctionValue)e.Target).ScreenY);
+                this.Value = this.GraphViewModel.GetYOnFunctionByMouse(this._function, e.Target.ScreenX, e.Target.ScreenY);
             }
         }
 

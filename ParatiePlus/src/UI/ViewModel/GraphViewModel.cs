@@ -721,7 +721,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 case EventType.SET_CURRENT:
                     logger.Debug("EVENT RCV - GraphFunction - SET_CURRENT");
-                    _currentFunction = e.Target as GraphFunction;
+                    _currentFunction = e.Target;
 
                     if (_currentFunction != null)
                     {

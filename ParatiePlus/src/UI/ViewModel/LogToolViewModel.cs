@@ -297,7 +297,7 @@ namespace ParatiePlus.UI.ViewModel
         private void UserRequestTOEventHandler(object recipient, Event<UserRequestTO> e)
         {
             //**REGIONREF: attachmodel_change_language
-            if ((e.Type == EventType.MODIFY) && ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE))
+            if ((e.Type == EventType.MODIFY) && (e.Target.UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE))
             {
                 // A new MenuRes raises the change so bound text reloads in the new language.
                 LocalizedResource = new MenuRes();

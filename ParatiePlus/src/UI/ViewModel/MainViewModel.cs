@@ -239,7 +239,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void DesignSectionEventHandler(object recipient, Event<DesignSection> e)
         {
-            DesignSection designSection = e.Target as DesignSection;
+            DesignSection designSection = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -272,7 +272,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void StageEventHandler(object recipient, Event<Stage> e)
         {
-            Stage stage = e.Target as Stage;
+            Stage stage = e.Target;
             if (e.Type == EventType.SET_CURRENT && stage != null)
             {
                 logger.Debug("EVENT RCV - Stage - SET_CURRENT");
@@ -353,7 +353,7 @@ namespace ParatiePlus.UI.ViewModel
 
                     // The type is checked again for each request kind. The target is cast without
                     // a null check, so a MODIFY event with no UserRequestTO target throws here.
-                    if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.ALWAYS_FIT_TO_VIEW)
+                    if (e.Target.UserRequestType == UserRequestTypeEnum.ALWAYS_FIT_TO_VIEW)
                     {
                         logger.Debug("EVENT RCV - UserRequestTO (ALWAYS_FIT_TO_VIEW) - MODIFY");
 
@@ -369,20 +369,20 @@ namespace ParatiePlus.UI.ViewModel
                             _view.SizeChanged -= SizeChangedHandler;
                         }
                     }
-                    else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE)
+                    else if (e.Target.UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE)
                     {
                         LocalizedResource = new MenuRes();
                     }
 
                     // Close start Up Tab
-                    if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.CLOSE_STARTUP_VIEW)
+                    if (e.Target.UserRequestType == UserRequestTypeEnum.CLOSE_STARTUP_VIEW)
                     {
                         logger.Debug("EVENT RCV - UserRequestTO (CLOSE_STARTUP_VIEW) - MODIFY");
                         InitView();
                     }
 
                     // Restore Default Window Layout
-                    if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.RESET_VIEW)
+                    if (e.Target.UserRequestType == UserRequestTypeEnum.RESET_VIEW)
                     {
                         ResetView();
 

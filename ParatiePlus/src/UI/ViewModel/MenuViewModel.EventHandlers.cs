@@ -32,7 +32,7 @@ namespace ParatiePlus.UI.ViewModel
     {
       // Only SET_CURRENT, ADD and MODIFY dereference tmpStage, so those event types expect the
       // target to be a Stage.
-      Stage tmpStage = e.Target as Stage;
+      Stage tmpStage = e.Target;
       DesignAssumption assumption = ServiceLocator.ApplicationService.CurrentDesignAssumption;
       switch (e.Type)
       {
@@ -296,7 +296,7 @@ namespace ParatiePlus.UI.ViewModel
     #region DesignSection Events and methods
     private void DesignSectionEventHandler(Event<DesignSection> e)
     {
-      DesignSection tmpDesignSection = e.Target as DesignSection;
+      DesignSection tmpDesignSection = e.Target;
 
       switch (e.Type)
       {
@@ -330,7 +330,7 @@ namespace ParatiePlus.UI.ViewModel
       // up for the current stage under the new assumption.
       Stage tmpStage = ServiceLocator.ApplicationService.CurrentStage;
 
-      DesignAssumption tmpAssumption = e.Target as DesignAssumption;
+      DesignAssumption tmpAssumption = e.Target;
 
       switch (e.Type)
       {
@@ -643,7 +643,7 @@ namespace ParatiePlus.UI.ViewModel
     private void WaterHandler(Event<Water> e)
     {
 
-      Water tmpWater = e.Target as Water;
+      Water tmpWater = e.Target;
 
       switch (e.Type)
       {
@@ -777,7 +777,7 @@ namespace ParatiePlus.UI.ViewModel
     #region AnalysisProperty Events and methods
     private void AnalysisPropertyEventHandler(Event<AnalysisProperty> e)
     {
-      AnalysisProperty analysisProperty = e.Target as AnalysisProperty;
+      AnalysisProperty analysisProperty = e.Target;
       
       switch (e.Type)
       {
@@ -835,7 +835,7 @@ namespace ParatiePlus.UI.ViewModel
       // here.
       List<Tuple<int, int>> idList = ServiceLocator.ApplicationService.DesignAssumptionIdAndStageIdForEnvelope;
 
-      DesignSection designSection = ServiceLocator.ApplicationService.CurrentStage.Parent as DesignSection;
+      DesignSection designSection = ServiceLocator.ApplicationService.CurrentStage.Parent;
 
       // -1 makes the first tuple always start a check. Each later tuple is checked only when its
       // assumption id differs from the previous one. For example, (3,1),(3,2),(5,1) checks

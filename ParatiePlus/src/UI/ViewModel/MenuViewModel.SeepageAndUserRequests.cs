@@ -330,17 +330,17 @@ namespace ParatiePlus.UI.ViewModel
         {
             if (e.Type == EventType.MODIFY)
             {
-                if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.ALWAYS_FIT_TO_VIEW)
+                if (e.Target.UserRequestType == UserRequestTypeEnum.ALWAYS_FIT_TO_VIEW)
                 {
                     logger.Debug("EVENT RCV - UserRequestTO (ALWAYS_FIT_TO_VIEW) - MODIFY");
                     View.AlwaysFitToView.IsChecked = ServiceLocator.ApplicationService.AlwaysFitToView;
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.PIN_GRAPHS_SCALE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.PIN_GRAPHS_SCALE)
                 {
                     logger.Debug("EVENT RCV - UserRequestTO (PIN_GRAPHS_SCALE) - MODIFY");
                     View.PinGraphsScale.IsChecked = ServiceLocator.ApplicationService.PinGraphsScale;
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE)
                 {
                     // A new MenuRes is assigned so bindings pick up strings in the new language.
                     // The tooltip message is then re-read from the resources so it appears in that
@@ -366,7 +366,7 @@ namespace ParatiePlus.UI.ViewModel
                         Languages = LanguageHandler.GetAllLanguages();
                     }
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.UOM_CHANGE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.UOM_CHANGE)
                 {
                     // Clearing through the property first, then writing the backing field from
                     // Environment and raising the notification explicitly, makes bindings refresh
@@ -381,7 +381,7 @@ namespace ParatiePlus.UI.ViewModel
                     UpdateBrilavioTextBoxTopLinePhysicalBase();
                     UpdateBrilavioTextBoxWaterPhysicalBase();
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_ENVELOPE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.SHOW_RESULT_ENVELOPE)
                 {
                     if (ServiceLocator.ApplicationService.ShowResultEnvelope)
                     {
@@ -406,7 +406,7 @@ namespace ParatiePlus.UI.ViewModel
                         View.IsActiveEnvelopes.IsEnabled = false;
                     }
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.RESET_INTERFACE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.RESET_INTERFACE)
                 {
                     logger.Debug("EVENT RCV - RESET_INTERFACE ");
                     // The interface reset rebuilds the wall, excavation, two-wall, top-line and
@@ -417,22 +417,22 @@ namespace ParatiePlus.UI.ViewModel
                     SetTopLineTO();
                     SetWaterLineTO();
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_SLOPE_STABILITY_SELECTED_CRITICAL_SURFACE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.SHOW_RESULT_SLOPE_STABILITY_SELECTED_CRITICAL_SURFACE)
                 {
                     logger.Debug("EVENT RCV - SHOW_RESULT_SLOPE_STABILITY_SELECTED_CRITICAL_SURFACE ");
                     SetToggleCriticalSurfaceButton();
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_SLOPE_STABILITY_NEXT_CRITICAL_SURFACE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.SHOW_RESULT_SLOPE_STABILITY_NEXT_CRITICAL_SURFACE)
                 {
                     logger.Debug("EVENT RCV - SHOW_RESULT_SLOPE_STABILITY_NEXT_CRITICAL_SURFACE ");
                     SetToggleCriticalSurfaceButton();
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_SLOPE_STABILITY_PREVIOUS_CRITICAL_SURFACE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.SHOW_RESULT_SLOPE_STABILITY_PREVIOUS_CRITICAL_SURFACE)
                 {
                     logger.Debug("EVENT RCV - SHOW_RESULT_SLOPE_STABILITY_PREVIOUS_CRITICAL_SURFACE ");
                     SetToggleCriticalSurfaceButton();
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_RATIO_MOMENT)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.SHOW_RESULT_RATIO_MOMENT)
                 {
                     logger.Debug("EVENT RCV - UserRequestTO (SHOW_RESULT_RATIO_MOMENT) - MODIFY");
 
@@ -447,7 +447,7 @@ namespace ParatiePlus.UI.ViewModel
                         }
                     }
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_RATIO_SHEAR)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.SHOW_RESULT_RATIO_SHEAR)
                 {
                     logger.Debug("EVENT RCV - UserRequestTO (SHOW_RESULT_RATIO_SHEAR) - MODIFY");
 
@@ -461,7 +461,7 @@ namespace ParatiePlus.UI.ViewModel
                         }
                     }
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.SHOW_RESULT_STLW_CAPACITY)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.SHOW_RESULT_STLW_CAPACITY)
                 {
                     logger.Debug("EVENT RCV - UserRequestTO (SHOW_RESULT_STLW_CAPACITY) - MODIFY");
 
@@ -474,7 +474,7 @@ namespace ParatiePlus.UI.ViewModel
                         }
                     }
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.LICENSE_MANAGER)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.LICENSE_MANAGER)
                 {
                     logger.Debug("EVENT RCV - UserRequestTO (LICENSE_MANAGER) - MODIFY");
 
@@ -485,7 +485,7 @@ namespace ParatiePlus.UI.ViewModel
                     VSPavailable = ServiceLocator.UsbKeyLicenseService.CheckModule(ParatiePlus.Service.Core.Impl.LicenseService.VSP_MODULE);
                     this.Init();
                 }
-                else if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.DEMO_MODE)
+                else if (e.Target.UserRequestType == UserRequestTypeEnum.DEMO_MODE)
                 {
                     logger.Debug("EVENT RCV - UserRequestTO (DEMO_MODE) - MODIFY");
 

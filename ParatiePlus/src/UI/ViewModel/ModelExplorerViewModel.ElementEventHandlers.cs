@@ -88,7 +88,7 @@ namespace ParatiePlus.UI.ViewModel
                 // The Project property is set before ProjectAdded runs, so code reached from
                 // ProjectAdded sees the new project through the property as well as through the
                 // argument. If the target is not a Project, both receive null.
-                Project = e.Target as Project;
+                Project = e.Target;
                 ProjectAdded(Project);
             }
         }
@@ -115,7 +115,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void DesignSectionEventHandler(object recipient, Event<DesignSection> e)
         {
-            var designSection = e.Target as DesignSection;
+            var designSection = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -148,7 +148,7 @@ namespace ParatiePlus.UI.ViewModel
         private void LeaderEventHandler(object recipient, Event<Leader> e)
         {
             // The leader instance is not used. Only the fact that an event arrived matters here.
-            var leader = e.Target as Leader;
+            var leader = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -175,7 +175,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void MeasureEventHandler(object recipient, Event<Measure> e)
         {
-            var measure = e.Target as Measure;
+            var measure = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -202,7 +202,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void SeismicOptionsEventHandler(object recipient, Event<SeismicOptions> e)
         {
-            var seismicOptions = e.Target as SeismicOptions;
+            var seismicOptions = e.Target;
             if (e.Type == EventType.MODIFY)
             {
                 logger.Debug("EVENT RCV - seism - MODIFY");
@@ -219,7 +219,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void SlopeStabilityOptionsEventHandler(object recipient, Event<SlopeStabilityAnalysisProperty> e)
         {
-            var slopeStabilityOptions = e.Target as SlopeStabilityAnalysisProperty;
+            var slopeStabilityOptions = e.Target;
             if (e.Type == EventType.MODIFY)
             {
                 logger.Debug("EVENT RCV - slope stability - MODIFY");
@@ -238,7 +238,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void SeepageOptionsEventHandler(object recipient, Event<FiltrationProperty> e)
         {
-            var seepageOptions = e.Target as FiltrationProperty;
+            var seepageOptions = e.Target;
             if (e.Type == EventType.MODIFY)
             {
                 logger.Debug("EVENT RCV - seepage - MODIFY");
@@ -257,7 +257,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void StageEventHandler(object recipient, Event<Stage> e)
         {
-            var stage = e.Target as Stage;
+            var stage = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -288,7 +288,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void WaterEventHandler(object recipient, Event<Water> e)
         {
-            var water = e.Target as Water;
+            var water = e.Target;
             // The owning stage is looked up before the switch, so this lookup runs for every event
             // type, including those that never use its result. It reads water.Id, which requires
             // the cast above to have succeeded.
@@ -322,7 +322,7 @@ namespace ParatiePlus.UI.ViewModel
         private void WallEventHandler(object recipient, Event<Wall> e)
         {
             
-            var wall = e.Target as Wall;
+            var wall = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -347,7 +347,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void WallElementEventHandler(object recipient, Event<WallElement> e)
         {
-            var wallElement = e.Target as WallElement;
+            var wallElement = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -371,7 +371,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void CombinedWallElementEventHandler(object recipient, Event<CombinedWallElement> e)
         {
-            var combinedWallElement = e.Target as CombinedWallElement;
+            var combinedWallElement = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -395,7 +395,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void LongitudinalReinforcementEventHandler(object recipient, Event<LongitudinalReinforcement> e)
         {
-            var longitudinalReinforcement = e.Target as LongitudinalReinforcement;
+            var longitudinalReinforcement = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -419,7 +419,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void TiebackEventHandler(object recipient, Event<TieBack> e)
         {
-            var tieback = e.Target as TieBack;
+            var tieback = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -443,7 +443,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void StrutEventHandler(object recipient, Event<Strut> e)
         {
-            var strut = e.Target as Strut;
+            var strut = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -466,7 +466,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void GeogridEventHandler(object recipient, Event<Geogrid> e)
         {
-            var geogrid = e.Target as Geogrid;
+            var geogrid = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -489,7 +489,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void GeopileEventHandler(object recipient, Event<Geopile> e)
         {
-            var geopile = e.Target as Geopile;
+            var geopile = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:
@@ -512,7 +512,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void RakerEventHandler(object recipient, Event<Raker> e)
         {
-            var raker = e.Target as Raker;
+            var raker = e.Target;
             switch (e.Type)
             {
                 case EventType.ADD:

@@ -34,7 +34,7 @@ namespace ParatiePlus.UI.ViewModel
 			// messenger registration where the recipient is passed back to the handler. The target
 			// is cast with "as", so a payload of another type arrives at the per-type method as
 			// null.
-			Slab slab = e.Target as Slab;
+			Slab slab = e.Target;
 
 			// Event types without a case in a handler are dropped silently, so a new event type
 			// needs its own case in every handler that must react to it.
@@ -57,7 +57,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void FixedSupportEventHandler(object recipient, Event.Event<FixedSupport> e)
 		{
-			FixedSupport support = e.Target as FixedSupport;
+			FixedSupport support = e.Target;
 
 			switch (e.Type)
 			{
@@ -78,7 +78,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void SpringEventHandler(object recipient, Event.Event<Spring> e)
 		{
-			Spring spring = e.Target as Spring;
+			Spring spring = e.Target;
 
 			switch (e.Type)
 			{
@@ -99,7 +99,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void CslipEventHandler(object recipient, Event.Event<SlipRestraint> e)
 		{
-			SlipRestraint spring = e.Target as SlipRestraint;
+			SlipRestraint spring = e.Target;
 
 			switch (e.Type)
 			{
@@ -120,7 +120,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void AnnularRingEventHandler(object recipient, Event.Event<AnnularRing> e)
 		{
-			AnnularRing ring = e.Target as AnnularRing;
+			AnnularRing ring = e.Target;
 
 			switch (e.Type)
 			{
@@ -141,7 +141,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void SurfaceSurchargeEventHandler(object recipient, Event.Event<SurfaceSurcharge> e)
 		{
-			SurfaceSurcharge surcharge = e.Target as SurfaceSurcharge;
+			SurfaceSurcharge surcharge = e.Target;
 
 			switch (e.Type)
 			{
@@ -162,7 +162,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void SurchargeEventHandler(object recipient, Event.Event<Surcharges> e)
 		{
-			Surcharges surcharge = e.Target as Surcharges;
+			Surcharges surcharge = e.Target;
 
 			switch (e.Type)
 			{
@@ -183,7 +183,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void WallSurchargeEventHandler(object recipient, Event.Event<WallSurcharge> e)
 		{
-			WallSurcharge wallsurcharge = e.Target as WallSurcharge;
+			WallSurcharge wallsurcharge = e.Target;
 
 			switch (e.Type)
 			{
@@ -204,7 +204,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void WellPointEventHandler(object recipient, Event.Event<WellPoint> e)
 		{
-			WellPoint wellPoint = e.Target as WellPoint;
+			WellPoint wellPoint = e.Target;
 
 			switch (e.Type)
 			{
@@ -225,7 +225,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void WallLineLoadEventHandler(object recipient, Event.Event<WallLineLoad> e)
 		{
-			WallLineLoad wallLineLoad = e.Target as WallLineLoad;
+			WallLineLoad wallLineLoad = e.Target;
 
 			switch (e.Type)
 			{
@@ -249,7 +249,7 @@ namespace ParatiePlus.UI.ViewModel
 		/// </summary>
 		private void TopLinePartEventHandler(object recipient, Event.Event<TopLinePart> e)
 		{
-			TopLinePart part = e.Target as TopLinePart;
+			TopLinePart part = e.Target;
 
 			switch (e.Type)
 			{
@@ -270,7 +270,7 @@ namespace ParatiePlus.UI.ViewModel
 		/// </summary>
 		private void DesignAssumptionEventHandler(object recipient, Event.Event<DesignAssumption> e)
 		{
-			DesignAssumption design_assumption = e.Target as DesignAssumption;
+			DesignAssumption design_assumption = e.Target;
 
 			switch (e.Type)
 			{
@@ -293,7 +293,7 @@ namespace ParatiePlus.UI.ViewModel
 		/// </summary>
 		private void DesignAssumptionListEventHandler(object recipient, Event.Event<List<DesignAssumption>> e)
 		{
-			List<DesignAssumption> list = e.Target as List<DesignAssumption>;
+			List<DesignAssumption> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -310,7 +310,7 @@ namespace ParatiePlus.UI.ViewModel
 		/// </summary>
 		private void SoilListEventHandler(object recipient, Event.Event<List<Soil>> e)
 		{
-			List<Soil> list = e.Target as List<Soil>;
+			List<Soil> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -323,7 +323,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void StratigraphyListEventHandler(object recipient, Event.Event<List<Stratigraphy>> e)
 		{
-			List<Stratigraphy> list = e.Target as List<Stratigraphy>;
+			List<Stratigraphy> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -340,7 +340,7 @@ namespace ParatiePlus.UI.ViewModel
 		/// </summary>
 		private void SoilLayerEventHandler(object recipient, Event.Event<SoilLayer> e)
 		{
-			SoilLayer layer = e.Target as SoilLayer;
+			SoilLayer layer = e.Target;
 		
 			switch (e.Type)
 			{
@@ -361,7 +361,7 @@ namespace ParatiePlus.UI.ViewModel
 		
 		private void SoilLayerStageDependentDataEventHandler(object recipient, Event.Event<SoilLayerStageDependentData> e)
 		{
-			SoilLayerStageDependentData layerstage = e.Target as SoilLayerStageDependentData;
+			SoilLayerStageDependentData layerstage = e.Target;
 		
 			switch (e.Type)
 			{
@@ -382,7 +382,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void SteelMaterialListEventHandler(object recipient, Event.Event<List<SteelMaterial>> e)
 		{
-			List<SteelMaterial> list = e.Target as List<SteelMaterial>;
+			List<SteelMaterial> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -395,7 +395,7 @@ namespace ParatiePlus.UI.ViewModel
 		
 		private void ConcreteMaterialListEventHandler(object recipient, Event.Event<List<ConcreteMaterial>> e)
 		{
-			List<ConcreteMaterial> list = e.Target as List<ConcreteMaterial>;
+			List<ConcreteMaterial> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -408,7 +408,7 @@ namespace ParatiePlus.UI.ViewModel
 		
 		private void SteelRebarMaterialListEventHandler(object recipient, Event.Event<List<SteelRebarMaterial>> e)
 		{
-			List<SteelRebarMaterial> list = e.Target as List<SteelRebarMaterial>;
+			List<SteelRebarMaterial> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -420,7 +420,7 @@ namespace ParatiePlus.UI.ViewModel
 		}
 		private void UserMaterialListEventHandler(object recipient, Event.Event<List<UserMaterial>> e)
 		{
-			List<UserMaterial> list = e.Target as List<UserMaterial>;
+			List<UserMaterial> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -432,7 +432,7 @@ namespace ParatiePlus.UI.ViewModel
 		}
 		private void WoodMaterialListEventHandler(object recipient, Event.Event<List<WoodMaterial>> e)
 		{
-			List<WoodMaterial> list = e.Target as List<WoodMaterial>;
+			List<WoodMaterial> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -445,7 +445,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void GeneralSectionListEventHandler(object recipient, Event.Event<List<GeneralSection>> e)
 		{
-			List<GeneralSection> list = e.Target as List<GeneralSection>;
+			List<GeneralSection> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -458,7 +458,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void CombinedWallSectionListEventHandler(object recipient, Event.Event<List<CombinedWallSection>> e)
 		{
-			List<CombinedWallSection> list = e.Target as List<CombinedWallSection>;
+			List<CombinedWallSection> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -471,7 +471,7 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void TieBackSectionListEventHandler(object recipient, Event.Event<List<TieBackSection>> e)
 		{
-			List<TieBackSection> list = e.Target as List<TieBackSection>;
+			List<TieBackSection> list = e.Target;
 
 			switch (e.Type)
 			{
@@ -484,21 +484,21 @@ namespace ParatiePlus.UI.ViewModel
 
 		private void UserRequestTOEventHandler(object recipient, Event.Event<TransferObject.UserRequestTO> e)
 		{
-			TransferObject.UserRequestTO target = e.Target as TransferObject.UserRequestTO;
+			TransferObject.UserRequestTO target = e.Target;
 
 			if (e.Type == Event.EventType.MODIFY)
 			{
 				// Only language-change requests reach this view; every other request type and
 				// event type is ignored. The cast is repeated here, so a target of another type
 				// throws instead of being skipped.
-				if ((e.Target as TransferObject.UserRequestTO).UserRequestType == TransferObject.UserRequestTypeEnum.LANGUAGE_CHANGE)
+				if (e.Target.UserRequestType == TransferObject.UserRequestTypeEnum.LANGUAGE_CHANGE)
 					UserRequestTOLanguageModified(target);
 			}
 		}
 
 		private void CurrentSelectionEventHandler(object recipient, Event.Event<TransferObject.CurrentSelection> e)
 		{
-			TransferObject.CurrentSelection target = e.Target as TransferObject.CurrentSelection;
+			TransferObject.CurrentSelection target = e.Target;
 
 			switch (e.Type)
 			{

@@ -493,7 +493,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             // The cast to GeneralSection throws if a combined element's section is
                             // of another type.
-                            type = ((GeneralSection)((CombinedWallElement)wallElement).Section).ConcreteSectionType;
+                            type = ((CombinedWallElement)wallElement).Section.ConcreteSectionType;
 
                         }
 

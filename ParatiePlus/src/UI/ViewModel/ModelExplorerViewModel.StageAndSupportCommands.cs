@@ -197,7 +197,7 @@ namespace ParatiePlus.UI.ViewModel
 				Stage stage = ServiceLocator.MainModelService.GetStageById(viewModelItem.Item.Id);
 				logger.Debug($"deleting stage {stage}");
 				// The stage's parent is cast to DesignSection to reach its seismic options.
-				SeismicOptions seismicOptions = (stage.Parent as DesignSection).SeismicOptions;
+				SeismicOptions seismicOptions = stage.Parent.SeismicOptions;
 				Boolean delSeism = true;
 
 				// When the deleted stage is the one the seismic options refer to, delSeism is

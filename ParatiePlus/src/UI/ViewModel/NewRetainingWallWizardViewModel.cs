@@ -1959,7 +1959,7 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         walersnum++;
 
-                        tieforce2 = tieforce / (double)walersnum;
+                        tieforce2 = tieforce / walersnum;
                     }
                 }
 
@@ -1969,7 +1969,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // The divided spacing is rounded down to a 1 cm step, which is 0.04 of the
                     // 0.25 m step.
-                    thor = Math.Round(adjustlb((thor / (double)walersnum), this.cm25*0.04), 3);
+                    thor = Math.Round(adjustlb((thor / walersnum), this.cm25*0.04), 3);
 
                 
                     

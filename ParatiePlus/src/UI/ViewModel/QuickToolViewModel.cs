@@ -660,7 +660,7 @@ namespace ParatiePlus.UI.ViewModel
             wallsurcharge.SurchargeAtLowerElevation = new PhysicalPressure(1);
             wallsurcharge.SurchargeAtTopElevation = new PhysicalPressure(1);
             wallsurcharge.TopElevation = new PhysicalLength(-2);
-            wallsurcharge.Wall = (Wall)ServiceLocator.MainModelService.GetAllWallsInProject()[0];
+            wallsurcharge.Wall = ServiceLocator.MainModelService.GetAllWallsInProject()[0];
             ServiceLocator.WallSurchargeService.AddWallSurcharge(wallsurcharge);
         }
 
@@ -684,7 +684,7 @@ namespace ParatiePlus.UI.ViewModel
             wallLineLoad.Px = new PhysicalLoad(1);
             wallLineLoad.Pz = new PhysicalLoad(1);
             wallLineLoad.M = new PhysicalMomentPerUnit(0);
-            wallLineLoad.Wall = (Wall)ServiceLocator.MainModelService.GetAllWallsInProject()[0];
+            wallLineLoad.Wall = ServiceLocator.MainModelService.GetAllWallsInProject()[0];
             ServiceLocator.WallLineLoadService.AddWallLineLoad(wallLineLoad);
         }
 
@@ -795,7 +795,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             if (e.Type == EventType.MODIFY)
             {
-                switch ((e.Target as UserRequestTO).UserRequestType)
+                switch (e.Target.UserRequestType)
                 {
                     case UserRequestTypeEnum.LANGUAGE_CHANGE:
                         this.LocalizedResource = new ToolTipRes();
@@ -819,14 +819,14 @@ namespace ParatiePlus.UI.ViewModel
                 // second time.
                 case EventType.MODIFY:
                     logger.Debug("EVENT RCV - StageEventHandler - MODIFY");
-                    this.Stage = (Stage)e.Target;
+                    this.Stage = e.Target;
                     this.RaisePropertyChanged(StagePropertyName);
                     this.UpdateAnalysisToolView();
                     break;
 
                 case EventType.SET_CURRENT:
                     logger.Debug("EVENT RCV - StageEventHandler - SET_CURRENT");
-                    this.Stage = (Stage)e.Target;
+                    this.Stage = e.Target;
                     this.UpdateAnalysisToolView();
                     break;
 

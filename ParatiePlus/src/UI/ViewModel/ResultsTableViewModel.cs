@@ -949,7 +949,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // RCsection is carried as the fourth tuple item so the grid can show the
                     // section name next to each elevation.
-                    ValuesList.Add(Tuple.Create(pair.Z, (double?)pair.Value, (double?)null, ((ZValuePair)pair).RCsection));
+                    ValuesList.Add(Tuple.Create(pair.Z, (double?)pair.Value, (double?)null, pair.RCsection));
                 }
 
                 OneSideResultPresent = true;
@@ -1659,7 +1659,7 @@ namespace ParatiePlus.UI.ViewModel
                     }
                 }
 
-                mergedResults.Add(Tuple.Create(keys[i], tempTuple.Item1, (double?)tempTuple.Item2, tempTuple.Item3));
+                mergedResults.Add(Tuple.Create(keys[i], tempTuple.Item1, tempTuple.Item2, tempTuple.Item3));
             }
 
             return mergedResults;

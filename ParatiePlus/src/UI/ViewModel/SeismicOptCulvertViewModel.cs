@@ -3605,7 +3605,7 @@ namespace ParatiePlus.UI.ViewModel
                     point.Title = string.Format("Rt={0}", Math.Round(rt, 2));
                     // The red and blue parts run over rT·2, so the byte conversion goes out of
                     // range beyond rT = 0.5.
-                    point.Color = OxyColor.FromRgb((byte)(255.0 * rt * 2.0), (byte)0, (byte)(255.0 * (1.0 - rt * 2.0)));
+                    point.Color = OxyColor.FromRgb((byte)(255.0 * rt * 2.0), 0, (byte)(255.0 * (1.0 - rt * 2.0)));
                     if ((rt <= 0.501) || ((rt > 0.501) && ((i % 2) == 0)))
                     {
                         PlotModelNeq.Annotations.Add(new OxyPlot.Annotations.TextAnnotation()

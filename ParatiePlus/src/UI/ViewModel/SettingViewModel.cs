@@ -167,7 +167,7 @@ namespace ParatiePlus.UI.ViewModel
             if (e.Type == EventType.MODIFY)
             {
                 logger.Debug("EVENT RCV - UserRequestTO - MODIFY");
-                if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE)
+                if (e.Target.UserRequestType == UserRequestTypeEnum.LANGUAGE_CHANGE)
                 {
                     // A fresh instance replaces the property so every binding to it re-reads its
                     // strings in the new language.

@@ -1139,43 +1139,43 @@ namespace ParatiePlus.UI.ViewModel;
                 if (_justread[i].HotRolled != UserSheetPileProfileList[i].HotRolled)
                 { return true; }
                 if (_justread[i].W != null && UserSheetPileProfileList[i].W != null &&
-                     !(_justread[i].W as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].W as PhysicalBase))
+                     !_justread[i].W.EqualsByContent(UserSheetPileProfileList[i].W))
                 { return true; }
                 if (_justread[i].A != null && UserSheetPileProfileList[i].A != null &&
-                    !(_justread[i].A as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].A as PhysicalBase) )
+                    !_justread[i].A.EqualsByContent(UserSheetPileProfileList[i].A) )
                 { return true; }
                 if (_justread[i].B != null && UserSheetPileProfileList[i].B != null &&
-                    !(_justread[i].B as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].B as PhysicalBase) )
+                    !_justread[i].B.EqualsByContent(UserSheetPileProfileList[i].B) )
                 { return true; }
                 if (_justread[i].H != null && UserSheetPileProfileList[i].H != null &&
-                    !(_justread[i].H as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].H as PhysicalBase) )
+                    !_justread[i].H.EqualsByContent(UserSheetPileProfileList[i].H) )
                 { return true; }
                 if (_justread[i].Tf != null && UserSheetPileProfileList[i].Tf != null &&
-                    !(_justread[i].Tf as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].Tf as PhysicalBase) )
+                    !_justread[i].Tf.EqualsByContent(UserSheetPileProfileList[i].Tf) )
                 { return true; }
                 if (_justread[i].S != null && UserSheetPileProfileList[i].S != null &&
-                    !(_justread[i].S as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].S as PhysicalBase) )
+                    !_justread[i].S.EqualsByContent(UserSheetPileProfileList[i].S) )
                 { return true; }
                 if (_justread[i].Ix != null && UserSheetPileProfileList[i].Ix != null &&
-                    !(_justread[i].Ix as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].Ix as PhysicalBase) )
+                    !_justread[i].Ix.EqualsByContent(UserSheetPileProfileList[i].Ix) )
                 { return true; }
                 if (_justread[i].Welx != null && UserSheetPileProfileList[i].Welx != null &&
-                    !(_justread[i].Welx as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].Welx as PhysicalBase) )
+                    !_justread[i].Welx.EqualsByContent(UserSheetPileProfileList[i].Welx) )
                 { return true; }
                 if (_justread[i].Wplx != null && UserSheetPileProfileList[i].Wplx != null &&
-                    !(_justread[i].Wplx as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].Wplx as PhysicalBase) )
+                    !_justread[i].Wplx.EqualsByContent(UserSheetPileProfileList[i].Wplx) )
                 { return true; }
                 if (_justread[i].Alpha != null && UserSheetPileProfileList[i].Alpha != null &&
-                    !(_justread[i].Alpha as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].Alpha as PhysicalBase) )
+                    !_justread[i].Alpha.EqualsByContent(UserSheetPileProfileList[i].Alpha) )
                 { return true; }
                 if (_justread[i].CombiWallInertia != null && UserSheetPileProfileList[i].CombiWallInertia != null && 
-                    !(_justread[i].CombiWallInertia as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].CombiWallInertia as PhysicalBase) )
+                    !_justread[i].CombiWallInertia.EqualsByContent(UserSheetPileProfileList[i].CombiWallInertia) )
                 { return true; }
                 if (_justread[i].CombiWallArea != null && UserSheetPileProfileList[i].CombiWallArea != null &&
-                    !(_justread[i].CombiWallArea as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].CombiWallArea as PhysicalBase) )
+                    !_justread[i].CombiWallArea.EqualsByContent(UserSheetPileProfileList[i].CombiWallArea) )
                 { return true; }
                 if (_justread[i].CombiWallDistance != null && UserSheetPileProfileList[i].CombiWallDistance != null &&
-                    !(_justread[i].CombiWallDistance as PhysicalBase).EqualsByContent(UserSheetPileProfileList[i].CombiWallDistance as PhysicalBase) )
+                    !_justread[i].CombiWallDistance.EqualsByContent(UserSheetPileProfileList[i].CombiWallDistance) )
                 { return true; }
 
                 // This second pass catches a quantity that is null on one side only, which the

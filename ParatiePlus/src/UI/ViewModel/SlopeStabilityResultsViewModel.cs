@@ -132,13 +132,13 @@ namespace ParatiePlus.UI.ViewModel
             // Defaults to the results table, so any tab other than the geogrid tab copies that
             // table.
             DataGrid copydata = _view.ResultsCurrentTable;
-            if (_view.TabControl_SlopeResults.SelectedItem == (object)_view.TbSlices)
+            if (_view.TabControl_SlopeResults.SelectedItem == _view.TbSlices)
             {
                 copydata = _view.ResultsCurrentTable;
             }                
-            else if (_view.TabControl_SlopeResults.SelectedItem == (object)_view.TbGeogrids)
+            else if (_view.TabControl_SlopeResults.SelectedItem == _view.TbGeogrids)
             {
-                copydata = (DataGrid)_view.TB_geogrid;
+                copydata = _view.TB_geogrid;
             }
             // Copy only takes the selected cells, so everything is selected first and unselected
             // afterwards to leave the user's selection empty.
@@ -230,7 +230,7 @@ namespace ParatiePlus.UI.ViewModel
                 dr[strfrontforceheader] =  NumericUtils.PrintFormat(geoforces.StructuralFrontLoad);
                 // A factor of 0 zeroes the mobilized force and marks the row as opposite to the
                 // sliding direction.
-                double realFactor = QuaveVia.PeldeRo_Formulas.Geoelementfactor((double)_currentResult.DIR, geoforces.Angle); 
+                double realFactor = QuaveVia.PeldeRo_Formulas.Geoelementfactor(_currentResult.DIR, geoforces.Angle); 
                 // Mobilized = current load x Alfa_geo_passive_elements x factor; for example 50 x
                 // 0.8 x 1 = 40 in the current load unit.
                 double mobilizedForce = geoforces.CurrentLoad(fs_value).Value.Value * _currentResult.Alfa_geo_passive_elements * realFactor;             

@@ -36,7 +36,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // create copy of current soil to restore it if undo
                     Soil aCopySoil = SoilTO.CreateMO(this.SoilTO);
-                    ((BaseModelObject)aCopySoil).Id = GuidGenerator.GenerateNewGuid();
+                    aCopySoil.Id = GuidGenerator.GenerateNewGuid();
                     SoilTO aCopySoilTO = SoilTO.CreateTO(aCopySoil);
 
                     // The edited soil is a separate TO built from the current one, so the copy

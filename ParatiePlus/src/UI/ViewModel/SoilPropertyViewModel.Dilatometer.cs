@@ -510,7 +510,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 RelationsListItemsSource = rlsRows.ToList()
             };
-            ((ListBox)panel.RelationsListBox).SelectionChanged += NkButton_SelectionChanged;
+            panel.RelationsListBox.SelectionChanged += NkButton_SelectionChanged;
         }
 
         private void NkButton_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -574,7 +574,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 RelationsListItemsSource = rlsRows.ToList()
             };
-            ((ListBox)panel.RelationsListBox).SelectionChanged += Qc_NButton_SelectionChanged;
+            panel.RelationsListBox.SelectionChanged += Qc_NButton_SelectionChanged;
         }
 
         private void Qc_NButton_SelectionChanged(object sender, SelectionChangedEventArgs e)

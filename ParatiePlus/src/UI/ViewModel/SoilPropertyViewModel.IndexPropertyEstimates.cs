@@ -44,7 +44,7 @@ namespace ParatiePlus.UI.ViewModel
             // then clears the canvas.
             RelationsListForSoilEstimate rlse = new RelationsListForSoilEstimate(_view.CUButton, RelationListCanvas, 235);
             rlse.RelationsListItemsSource = rowArray.ToList();
-            (rlse.RelationsListBox as Selector).SelectionChanged += CUCalculation_SelectionChanged;
+            rlse.RelationsListBox.SelectionChanged += CUCalculation_SelectionChanged;
         }
 
         private void CUCalculation_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -113,7 +113,7 @@ namespace ParatiePlus.UI.ViewModel
 
             RelationsListForSoilEstimate rlse = new RelationsListForSoilEstimate(_view.CCButton, RelationListCanvas, 235);
             rlse.RelationsListItemsSource = rowArray.ToList();
-            (rlse.RelationsListBox as Selector).SelectionChanged += CCCalculation_SelectionChanged;
+            rlse.RelationsListBox.SelectionChanged += CCCalculation_SelectionChanged;
 
         }
         private void CCCalculation_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -202,7 +202,7 @@ namespace ParatiePlus.UI.ViewModel
 
             RelationsListForSoilEstimate rlse = new RelationsListForSoilEstimate(_view.DrButton, RelationListCanvas, 235);
             rlse.RelationsListItemsSource = rowArray.ToList();
-            (rlse.RelationsListBox as Selector).SelectionChanged += DrCalculation_SelectionChanged;
+            rlse.RelationsListBox.SelectionChanged += DrCalculation_SelectionChanged;
 
         }
         public void DrCalculatedFromGraph(PhysicalPure dr)
@@ -378,7 +378,7 @@ namespace ParatiePlus.UI.ViewModel
 
             RelationsListForSoilEstimate rlse = new RelationsListForSoilEstimate(_view.PIButton, RelationListCanvas, 235);
             rlse.RelationsListItemsSource = rowArray.ToList();
-            (rlse.RelationsListBox as Selector).SelectionChanged += PICalculation_SelectionChanged;
+            rlse.RelationsListBox.SelectionChanged += PICalculation_SelectionChanged;
         }
         private void PICalculation_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -459,7 +459,7 @@ namespace ParatiePlus.UI.ViewModel
 
             RelationsListForSoilEstimate rlse = new RelationsListForSoilEstimate(_view.Wgts_e_Button, RelationListCanvas, 235);
             rlse.RelationsListItemsSource = rowArray.ToList();
-            (rlse.RelationsListBox as Selector).SelectionChanged += Wgts_e_Calculation_SelectionChanged;
+            rlse.RelationsListBox.SelectionChanged += Wgts_e_Calculation_SelectionChanged;
         }
     }
 }

@@ -237,21 +237,21 @@ namespace ParatiePlus.UI.ViewModel
                 txtnspt = "50 Nspt [kPa]";
                 txtqc = "0.125 qc [CPT]";
                 cNspt = 50;
-                cQc = (double)0.125;
+                cQc = 0.125;
             }
             else if ((SoilTO.Behaviour == SoilBehaviourEnum.SAND_GRAVEL) || (SoilTO.Behaviour == SoilBehaviourEnum.CLAY))
             {
                 txtnspt = "67 Nspt [kPa]";
                 txtqc = "0.33 qc [CPT]";
                 cNspt = 67;
-                cQc = (double)0.33;
+                cQc = 0.33;
             }
             else
             {
                 txtnspt = "50 Nspt [kPa]";
                 txtqc = "0.285 qc [CPT]";
                 cNspt = 50;
-                cQc = (double)0.285;
+                cQc = 0.285;
             }
             // The row order is fixed: Nspt at index 0 and qc at index 1. The switch in
             // PlCalcul_SelectionChanged depends on this order.
@@ -344,21 +344,21 @@ namespace ParatiePlus.UI.ViewModel
                 txtnspt = "50 Nspt [kPa]";
                 txtqc = "0.125 qc [CPT]";
                 cNspt = 50;
-                cQc = (double)0.125;
+                cQc = 0.125;
             }
             else if ((SoilTO.Behaviour == SoilBehaviourEnum.SAND_GRAVEL) || (SoilTO.Behaviour == SoilBehaviourEnum.CLAY))
             {
                 txtnspt = "67 Nspt [kPa]";
                 txtqc = "0.33 qc [CPT]";
                 cNspt = 67;
-                cQc = (double)0.33;
+                cQc = 0.33;
             }
             else
             {
                 txtnspt = "50 Nspt [kPa]";
                 txtqc = "0.285 qc [CPT]";
                 cNspt = 50;
-                cQc = (double)0.285;
+                cQc = 0.285;
             }
             ObservableCollection<SoilEstimateRelation2Row> lis = new ObservableCollection<SoilEstimateRelation2Row>();
             SoilEstimateRelation2Row litem = new SoilEstimateRelation2Row(txtnspt, null, "");

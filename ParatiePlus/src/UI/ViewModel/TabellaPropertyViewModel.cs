@@ -1780,7 +1780,7 @@ namespace ParatiePlus.UI.ViewModel
                 var xlApp  = new Microsoft.Office.Interop.Excel.Application();
                 var xlWB   = xlApp.Workbooks.Add();
 
-                var xlSPW = (Worksheet)xlWB.Worksheets[1];
+                var xlSPW = xlWB.Worksheets[1];
 
                 AddColumnNames(ref xlSPW);
                 AddTiebacksExcelFile(ref xlSPW);

@@ -1101,7 +1101,7 @@ namespace ParatiePlus.UI.ViewModel
             newlegend.LegendPosition = LegendPosition.TopLeft;
             newlegend.LegendPlacement = LegendPlacement.Inside;
             newlegend.LegendBorder = OxyColors.Black;
-            newlegend.LegendBackground = OxyColor.FromArgb((byte)200, 255, 255, 255);
+            newlegend.LegendBackground = OxyColor.FromArgb(200, 255, 255, 255);
             this.PlotModelKpGraphs.Legends.Add(newlegend);
             this.PlotModelKpGraphs.Series.Clear();
             this.PlotModelKpGraphs.Annotations.Clear();
@@ -1753,7 +1753,7 @@ namespace ParatiePlus.UI.ViewModel
             double delta_phi = -_d.Value.Value / _p.Value.Value;
             double beta_phi = _b.Value.Value / _p.Value.Value;
             double phi = _p.Value.Value;
-            int mode = (int)(3);
+            int mode = 3;
             int ierr = 0;
             WBUTEE(ref delta_phi, ref beta_phi, ref phi, ref mode, ref _kp_Caquot, ref ierr);
             // A non-zero error code from the native routine is turned into the -1 sentinel. After

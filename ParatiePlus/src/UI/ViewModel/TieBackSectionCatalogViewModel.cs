@@ -216,7 +216,7 @@ namespace ParatiePlus.UI.ViewModel
             string caption2;
             // A section referenced by the current project is refused before asking for
             // confirmation, so the list never loses an entry the model still points to.
-            bool result = ModelAnalyzer.IsCurrentlyUsed((TieBackSection)TieBackSectionTO, ServiceLocator.MainModelService.GetProject()); 
+            bool result = ModelAnalyzer.IsCurrentlyUsed(TieBackSectionTO, ServiceLocator.MainModelService.GetProject()); 
 
             if(result == true)
             {

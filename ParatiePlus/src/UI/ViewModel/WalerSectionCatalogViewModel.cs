@@ -97,7 +97,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 foreach(var iBeamSection in hSteelProfiles)
                 {
-                    this.SteelProfileHList.Add((BeamSection)iBeamSection);
+                    this.SteelProfileHList.Add(iBeamSection);
                 }
             }
             
@@ -107,7 +107,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 foreach (var cBeamSection in cSteelProfiles)
                 {
-                    this.SteelProfileCList.Add((BeamSection)cBeamSection);
+                    this.SteelProfileCList.Add(cBeamSection);
                 }
             }
 

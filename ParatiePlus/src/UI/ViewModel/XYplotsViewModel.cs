@@ -2281,7 +2281,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // Integer division by the palette size picks which marker set is in use. The result is
             // clamped to the last marker (Triangle), so very high indices all share it.
-            int n1 = (int)Math.Floor((double)index / (double)AllColors.Count);
+            int n1 = (int)Math.Floor(index / (double)AllColors.Count);
 
             n1 = Math.Min(n1, nmarkers - 1);
 

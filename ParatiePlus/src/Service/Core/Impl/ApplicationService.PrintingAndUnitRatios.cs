@@ -238,13 +238,13 @@ namespace ParatiePlus.Service.Core.Impl
                 // Whichever side is relatively longer fills the margin box, and the other side
                 // shrinks. For a 1200x600 image in 600x800 margins, 2 > 0.75, so the height
                 // becomes 600/1200*600 = 300.
-                if ((double)img.Width / (double)img.Height > (double)MarginBounds.Width / (double)MarginBounds.Height) // image is wider
+                if (img.Width / (double)img.Height > MarginBounds.Width / (double)MarginBounds.Height) // image is wider
                 {
-                    MarginBounds.Height = (int)((double)img.Height / (double)img.Width * (double)MarginBounds.Width);
+                    MarginBounds.Height = (int)(img.Height / (double)img.Width * MarginBounds.Width);
                 }
                 else
                 {
-                    MarginBounds.Width = (int)((double)img.Width / (double)img.Height * (double)MarginBounds.Height);
+                    MarginBounds.Width = (int)(img.Width / (double)img.Height * MarginBounds.Height);
                 }
                 // The image is drawn at the top-left of the margins, not centred.
                 e.Graphics.DrawImage(img, MarginBounds);

@@ -584,7 +584,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // Only UOM_CHANGE requests sent as MODIFY are handled; the cast assumes the target is
             // a UserRequestTO.
-            if (e.Type == Event.EventType.MODIFY && (e.Target as TransferObject.UserRequestTO).UserRequestType == TransferObject.UserRequestTypeEnum.UOM_CHANGE)
+            if (e.Type == Event.EventType.MODIFY && e.Target.UserRequestType == TransferObject.UserRequestTypeEnum.UOM_CHANGE)
             {
                 logger.Debug("EVENT RCV - UserRequestTO (UOM_CHANGE) - MODIFY");
                 //update Uom in Settings
@@ -608,7 +608,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             if (e.Type == Event.EventType.MODIFY)
             {
-                var pri = e.Target as ParatiePlusModel.Model.ModelObject.ProjectInfo;
+                var pri = e.Target;
 
                 // JustVSP is written only when the flag really changes, and a target that is not a
                 // ProjectInfo is ignored.

@@ -287,7 +287,7 @@ namespace ParatiePlus.Service.Core.Impl
             double rand = new Random().NextDouble() - 0.5;
             // X is the section midpoint plus up to half the section width either way, because rand
             // is in [-0.5, 0.5). For example, XMin 0 and XMax 20 give an x in [0, 20).
-            double x = (((PhysicalLength)dS.XMin).Value.Value + ((PhysicalLength)dS.XMax).Value.Value) / 2 + (((PhysicalLength)dS.XMax).Value.Value - ((PhysicalLength)dS.XMin).Value.Value) * rand;
+            double x = (dS.XMin.Value.Value + dS.XMax.Value.Value) / 2 + (dS.XMax.Value.Value - dS.XMin.Value.Value) * rand;
 
             // Get the top elevation at x
             PointXZ p = ModelAnalyzer.GetTopLineElevationOnX(x, stage);

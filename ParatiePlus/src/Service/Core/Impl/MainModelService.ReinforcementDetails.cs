@@ -132,7 +132,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // The 0.05 is taken in SI metres and converted to the project unit system, so every
             // cover below is in project units.
-            double distanceFromConcreteBorder = (double)(UomSystem.Convert(new PhysicalLength((double?)0.05), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);//all cover is 5cm
+            double distanceFromConcreteBorder = (double)(UomSystem.Convert(new PhysicalLength(0.05), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);//all cover is 5cm
             // Bar centre offset from the face: concrete cover, plus one stirrup diameter, plus
             // half the larger main bar, plus the largest bar diameter of each layer already in the
             // cage. Example with 0.05 cover, a 0.01 stirrup, 0.02 bars and no existing layers:
@@ -376,7 +376,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 // Length of one SI metre in project units; used as the horizontal length of the
                 // leader tail.
-                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+                double UomMultiplier = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
                 double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;
@@ -462,7 +462,7 @@ namespace ParatiePlus.Service.Core.Impl
                         break;
                 }
 
-                double UomMultiplier = UomSystem.Convert(new PhysicalLength((double?)1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
+                double UomMultiplier = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
                 double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;

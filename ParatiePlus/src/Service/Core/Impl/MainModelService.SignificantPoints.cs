@@ -255,7 +255,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 case ParatiePlus.Event.EventType.MODIFY:
                     logger.Debug("EVENT RCV - UserRequestEventHandler - MODIFY");
-                    if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.UOM_CHANGE)
+                    if (e.Target.UserRequestType == UserRequestTypeEnum.UOM_CHANGE)
                     {
                         logger.Debug("Updating catalog UOM system");
                         UpdateUom();

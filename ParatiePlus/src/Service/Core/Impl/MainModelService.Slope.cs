@@ -65,12 +65,12 @@ namespace ParatiePlus.Service.Core.Impl
 
             // PENDIO: slopeLh, slopeLm, slopeLv, slopeNumB1, slopeNumB2, slopeNumB3
             // punto a quota zero
-            double slopeLh = ((PhysicalBase)wdata.B1_Slope).Value.Value;
-            double slopeLm = ((PhysicalBase)wdata.B2_Slope).Value.Value;
-            double slopeLv = ((PhysicalBase)wdata.B3_Slope).Value.Value;
-            int slopeNumB1 = (int)((PhysicalBase)wdata.N1_Slope).Value.Value;
-            int slopeNumB2 = (int)((PhysicalBase)wdata.N2_Slope).Value.Value;
-            int slopeNumB3 = (int)((PhysicalBase)wdata.N3_Slope).Value.Value;
+            double slopeLh = wdata.B1_Slope.Value.Value;
+            double slopeLm = wdata.B2_Slope.Value.Value;
+            double slopeLv = wdata.B3_Slope.Value.Value;
+            int slopeNumB1 = (int)wdata.N1_Slope.Value.Value;
+            int slopeNumB2 = (int)wdata.N2_Slope.Value.Value;
+            int slopeNumB3 = (int)wdata.N3_Slope.Value.Value;
 
 
             // Estraggo i parametri necessari all'analisi
@@ -78,7 +78,7 @@ namespace ParatiePlus.Service.Core.Impl
 
             // PENDIO: slopeXwall
             // punto a quota zero
-            double slopeXwall = ((PhysicalBase)wdata.Xwall_Slope).Value.Value;
+            double slopeXwall = wdata.Xwall_Slope.Value.Value;
 
 
             // PENDIO: convertiti tutti gli input in coordinate assolute del modello, 
@@ -96,12 +96,12 @@ namespace ParatiePlus.Service.Core.Impl
 
 
 
-            double slopeZleft = ((PhysicalBase)wdata.Zleft_Slope).Value.Value;
-            double slopeZmid = ((PhysicalBase)wdata.Zmid_Slope).Value.Value;
-            double slopeZright = ((PhysicalBase)wdata.Zright_Slope).Value.Value;
-            double slopeZwt_left = ((PhysicalBase)wdata.Zwtleft_Slope).Value.Value;
-            double slopeZwt_right = ((PhysicalBase)wdata.Zwtright_Slope).Value.Value;
-            double slopeZbase = ((PhysicalBase)wdata.Zbase_Slope).Value.Value;
+            double slopeZleft = wdata.Zleft_Slope.Value.Value;
+            double slopeZmid = wdata.Zmid_Slope.Value.Value;
+            double slopeZright = wdata.Zright_Slope.Value.Value;
+            double slopeZwt_left = wdata.Zwtleft_Slope.Value.Value;
+            double slopeZwt_right = wdata.Zwtright_Slope.Value.Value;
+            double slopeZbase = wdata.Zbase_Slope.Value.Value;
 
             double zsup = Math.Max(slopeZleft, Math.Max(slopeZmid, slopeZright));
             // The section top sits 10 m above the highest of the three ground elevations. The 10 m
@@ -121,7 +121,7 @@ namespace ParatiePlus.Service.Core.Impl
             designSection.Stratigraphy = _project.StratigraphyList[0];
             // The first layer's top is lifted to ZMax so it covers everything above the ground
             // line. CutLayers later trims it to the topography.
-            designSection.Stratigraphy.SoilLayers[0].HorizontalElevation = new PhysicalLength(((PhysicalBase)designSection.ZMax).Value.Value);
+            designSection.Stratigraphy.SoilLayers[0].HorizontalElevation = new PhysicalLength(designSection.ZMax.Value.Value);
 
             // PENDIO: modifico il terreno
             if (wdata.NaturalSoil_Slope != null)
@@ -490,7 +490,7 @@ namespace ParatiePlus.Service.Core.Impl
                 m.MeasureType = measure.MeasureType;
                 // The height is rebuilt from its numeric value, so the new measure gets its own
                 // PhysicalLength.
-                m.Height = new PhysicalLength(((PhysicalBase)measure.Height).Value.Value);
+                m.Height = new PhysicalLength(measure.Height.Value.Value);
 
 
 

@@ -499,7 +499,7 @@ namespace ParatiePlus.Service.Core.Impl
                         // full page size.
                         GeometryInfo geometryInfo = ServiceLocator.GraphicService.FitToView(stage.Parent.XMin.Value.Value, stage.Parent.XMax.Value.Value, stage.Parent.ZMin.Value.Value, stage.Parent.ZMax.Value.Value, PAGE_WIDTH_PX, 722.47874, 0.5, 0.5, true);
                         Canvas groupPrintVersion = new Canvas();
-                        ResultBaseDO resultDO = CreateResultDO(type, geometryInfo, groupPrintVersion, (Canvas)null, (Canvas)null, (Canvas)null, dataLeftList, dataRightList, wallElement.Wall, (BaseWallElement)null, max, uom, string.Empty, graphicOptions.DrawEnvelopeResult, graphicOptions);
+                        ResultBaseDO resultDO = CreateResultDO(type, geometryInfo, groupPrintVersion, null, null, null, dataLeftList, dataRightList, wallElement.Wall, null, max, uom, string.Empty, graphicOptions.DrawEnvelopeResult, graphicOptions);
                         try
                         {
                             if (minX == maxX)

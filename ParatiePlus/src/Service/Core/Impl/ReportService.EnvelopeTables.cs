@@ -466,7 +466,7 @@ namespace ParatiePlus.Service.Core.Impl
                     matchingLeftValue = dictionary[right.Z];
                 }
 
-                mergedResults.Add(Tuple.Create(right.Z, (double?)matchingLeftValue, (double?)right.Value));
+                mergedResults.Add(Tuple.Create(right.Z, matchingLeftValue, (double?)right.Value));
             }
 
             return mergedResults;

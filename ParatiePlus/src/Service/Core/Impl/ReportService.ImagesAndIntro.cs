@@ -132,7 +132,7 @@ namespace ParatiePlus.Service.Core.Impl
             toReturn += CreateTextWithHeading1(text + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("SoftwareDescription", LanguageHandler.GetCurrentCulture()));
             if (reportOptions.InsertSinteticSoftwareDescription)
             {
-                toReturn += CreateTextParagraph(ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("SinteticSoftwareDescription", LanguageHandler.GetCurrentCulture()) as string);
+                toReturn += CreateTextParagraph(ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("SinteticSoftwareDescription", LanguageHandler.GetCurrentCulture()));
             }
             else
             {

@@ -405,7 +405,7 @@ public partial class ReportService : IReportService
                             viewHeight, 0.5, 0.5, true);
 
                         Canvas mainCanvas = new Canvas();
-                        ResultBaseDO resultDO = CreateResultDO(type, g, mainCanvas, (Canvas)null, (Canvas)null, (Canvas)null, (List<ZValuePair>)null, resultList, wallElement.Wall, (BaseWallElement)null, maxValue, uom, String.Empty, false, options);
+                        ResultBaseDO resultDO = CreateResultDO(type, g, mainCanvas, null, null, null, null, resultList, wallElement.Wall, null, maxValue, uom, String.Empty, false, options);
                         try
                         {
                             // Same degenerate-axis guard as for displacements. Equal rounded

@@ -222,7 +222,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 // UOM_CHANGE
 
-                if ((e.Target as UserRequestTO).UserRequestType == UserRequestTypeEnum.UOM_CHANGE)
+                if (e.Target.UserRequestType == UserRequestTypeEnum.UOM_CHANGE)
                 {
                     logger.Debug("Updating Section catalog UOM system");
                     UpdateUom();

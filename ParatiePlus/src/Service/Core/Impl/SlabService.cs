@@ -390,7 +390,7 @@ namespace ParatiePlus.Service.Core.Impl
                     if ((section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid) ||
                         (section.ConcreteSectionType == ConcreteSectionTypeEnum.Solid))
                     {
-                        slabSections.Add((GeneralSection)section);
+                        slabSections.Add(section);
                     }
                 }
             }

@@ -40,7 +40,7 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 foreach (BaseStructuralElement bse in designSection.StructuralElementList)
                 {
-                    if (bse is Spring && (int)(bse.Id) == id)
+                    if (bse is Spring && bse.Id == id)
                     {
                         return bse as Spring;
                     }
@@ -219,7 +219,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // as int.
                 for (int j = 0; j < designSection.StructuralElementList.Count; j++)
                 {
-                    if (designSection.StructuralElementList[j] is Spring && (int)(designSection.StructuralElementList[j].Id) == (int)(spring.Id))
+                    if (designSection.StructuralElementList[j] is Spring && designSection.StructuralElementList[j].Id == spring.Id)
                     {
                         designSection.StructuralElementList[j] = spring;
                     }

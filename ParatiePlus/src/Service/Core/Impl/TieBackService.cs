@@ -33,7 +33,7 @@ public class TieBackService : ITieBackService
         if (e.Type == EventType.MODIFY)
         {
             logger.Debug("EVENT RCV - GeopileEventHandler - MODIFY");
-            var geopile = e.Target as Geopile;
+            var geopile = e.Target;
             if (geopile != null)
             {
                 var tieback = ServiceLocator.GeopileService.GetAttachedTieBack(geopile);
@@ -81,7 +81,7 @@ public class TieBackService : ITieBackService
         }
         else
         {
-            Wall wall = (Wall)tieBack.Wall;
+            Wall wall = tieBack.Wall;
             ds = ServiceLocator.MainModelService.GetDesignSectionByWallId(wall.Id);
         }
 

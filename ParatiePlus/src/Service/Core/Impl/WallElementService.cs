@@ -148,7 +148,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // on an enabled wall.
                     if ((e is BaseWallElement || e is Slab) && e.Wall.IsEnabled)
                     {
-                        wallElements.Add(e as BaseStructuralElement);
+                        wallElements.Add(e);
                     }
                 }
             }

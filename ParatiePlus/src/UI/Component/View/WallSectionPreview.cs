@@ -975,12 +975,12 @@ namespace ParatiePlus.UI.Component.View
                             // The explicit PhysicalBase cast turns ConcreteDistance into a plain
                             // number; it is not multiplied by the unit factor, unlike the same
                             // offset in the I, C and CC beams.
-                            double valOffset = (PhysicalBase)combinedWallSectionTO.ConcreteDistance * _scale;
+                            double valOffset = combinedWallSectionTO.ConcreteDistance * _scale;
 
                             double offsetC = 0;
                             if (combinedWallSectionTO.Offsetted)
                             {
-                                offsetC = ((PhysicalBase)combinedWallSectionTO.ConcreteSpacing * _scale / 2);
+                                offsetC = (combinedWallSectionTO.ConcreteSpacing * _scale / 2);
                             }
 
                             double left1 = left + valOffset;
