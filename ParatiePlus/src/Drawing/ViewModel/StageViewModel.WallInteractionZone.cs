@@ -708,20 +708,17 @@ namespace ParatiePlus.Drawing.ViewModel {
             // the rectangle search reflect the current arrangement.
             _view.Dispatcher.BeginInvoke(
                 DispatcherPriority.Loaded,
-                () =>
-                {
+                () => {
                     // The queued flag is cleared before drawing starts, so a request made while
                     // drawing is refused by the running flag rather than lost behind a stale
                     // queued flag.
                     _wallInteractionRedrawQueued = false;
                     _wallInteractionRedrawRunning = true;
 
-                    try
-                    {
+                    try {
                         DrawWallInteractionZone();
                     }
-                    finally
-                    {
+                    finally {
                         _wallInteractionRedrawRunning = false;
                     }
                 }
