@@ -31,7 +31,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
         private Slab Slab;
 
-        public double HeigthFigure;
+        public double HeightFigure;
 
         private SlabTO SlabTO;
         private SlabFigure ViewSlabFigure;
@@ -58,7 +58,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             GeometryInfo = geometryInfo;
             Canvas = externalViewCanvas;
             Slab = slab;
-            HeigthFigure = 3.00;
+            HeightFigure = 3.00;
 
             ViewCanvas = new Canvas();
             SensitiveCanvas = new Canvas();

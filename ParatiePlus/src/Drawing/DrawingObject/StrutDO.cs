@@ -10,7 +10,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         private ParatiePlus.Drawing.Util.GeometryInfo GeometryInfo;
         private System.Windows.Controls.Canvas Canvas;
         private ParatiePlusModel.Model.ModelObject.Strut Strut;
-        public double HeigthFigure;
+        public double HeightFigure;
         private ParatiePlus.TransferObject.StrutTO StrutTO;
 
         private ParatiePlus.Drawing.Figure.StrutFigure ViewStrutFigure;
@@ -38,7 +38,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             this.GeometryInfo = geometryInfo;
             this.Canvas = externalViewCanvas;
             this.Strut = strut;
-            HeigthFigure = 3;
+            HeightFigure = 3;
 
 
             ViewCanvas = new System.Windows.Controls.Canvas();

@@ -35,7 +35,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         private Canvas ExtraInfoCanvas;
 
       
-        public double HeigthFigure;     
+        public double HeightFigure;     
         private SurchargesPartSegmentHandle SegmentHandle;
 
       
@@ -64,7 +64,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             Surcharges = surcharges;
             this.left = left;
             this.uphill = uphill;
-            HeigthFigure = 4;
+            HeightFigure = 4;
 
            
             SetStartEndX();

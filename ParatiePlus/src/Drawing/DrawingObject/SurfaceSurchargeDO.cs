@@ -53,8 +53,8 @@ namespace ParatiePlus.Drawing.DrawingObject
         /// <summary>
         /// Altezza figura
         /// </summary>
-        public readonly double HeigthFigure = 4.0;
-        public double HeigthCurrentFigure;
+        public readonly double HeightFigure = 4.0;
+        public double HeightCurrentFigure;
 
         /// <summary>
         /// Trasfer Object
@@ -181,7 +181,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             double averageReducingFactor = GetAverageReducingFactor();
             // The drawn height is fixed here from the loads as they are at construction. A later
             // change in load intensity is reflected only when the object is rebuilt.
-            HeigthCurrentFigure = HeigthFigure * averageReducingFactor;
+            HeightCurrentFigure = HeightFigure * averageReducingFactor;
 
             ViewCanvas = new Canvas();
             SensitiveCanvas = new Canvas();
@@ -258,7 +258,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             // the right of StartX. It is placed one figure height above the load level.
             double centerX = SurfaceSurcharge.StartX.Value.Value + length;
             double minY = SurfaceSurcharge.Quota.Value.Value;
-            double centerY = SurfaceSurcharge.Quota.Value.Value + (HeigthCurrentFigure * ((double)conversionFromMeterUnitToCurrentUom.Value));
+            double centerY = SurfaceSurcharge.Quota.Value.Value + (HeightCurrentFigure * ((double)conversionFromMeterUnitToCurrentUom.Value));
             ParatiePlusModel.Model.PointXZ punto = new ParatiePlusModel.Model.PointXZ(centerX, centerY);
 
             return punto;
@@ -281,14 +281,14 @@ namespace ParatiePlus.Drawing.DrawingObject
             // handle.
             double centerX = SurfaceSurcharge.StartX.Value.Value + length / 2;
             double minY = SurfaceSurcharge.Quota.Value.Value;
-            double centerY = SurfaceSurcharge.Quota.Value.Value + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom);
+            double centerY = SurfaceSurcharge.Quota.Value.Value + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom);
             ParatiePlusModel.Model.PointXZ segmentPoint = new ParatiePlusModel.Model.PointXZ(centerX, centerY);
 
             return segmentPoint;
         }
 
         /// <summary>
-        /// Returns the scale applied to HeigthFigure. It is computed against the current stage's
+        /// Returns the scale applied to HeightFigure. It is computed against the current stage's
         /// section, which is not necessarily the one stored in DesignSection.
         /// </summary>
         private double GetAverageReducingFactor()
@@ -453,13 +453,13 @@ namespace ParatiePlus.Drawing.DrawingObject
             // The load level is kept no higher than one figure height above the lowest top line
             // under the load, and no lower than one figure height above the section ZMin. With
             // PlaceAnyWay the plain top line is used, otherwise the drive top line.
-            if (percNewZ > intersectionPoint.Z.Value.Value + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom))
+            if (percNewZ > intersectionPoint.Z.Value.Value + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom))
             {
-                percNewZ = intersectionPoint.Z.Value.Value + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom);
+                percNewZ = intersectionPoint.Z.Value.Value + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom);
             }
-            if (percNewZ < ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom))
+            if (percNewZ < ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom))
             {
-                percNewZ = ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom);
+                percNewZ = ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom);
             }
 
             double distanzaG = (double)((surfaceSurchargeTO.EndX - surfaceSurchargeTO.StartX) / 2.0);
@@ -564,7 +564,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             EditMaxZ = (double)ServiceLocator.ApplicationService.CurrentStage.Parent.ZMax;
             // The top limit is raised by one figure height because the handle is drawn above the
             // load level.
-            EditMaxZ = EditMaxZ + HeigthCurrentFigure * currentMeterUnitToCurrentUom.Value.Value;
+            EditMaxZ = EditMaxZ + HeightCurrentFigure * currentMeterUnitToCurrentUom.Value.Value;
 
             SurfaceSurchargeSegmentSourceObject.Handle.SetDragBrush();
 
@@ -613,13 +613,13 @@ namespace ParatiePlus.Drawing.DrawingObject
                     intersectionPoint = ParatiePlusModelAnalyzer.ModelAnalyzer.GetLowestDriveTopLineElevation(surfaceSurchargeTO.StartX, surfaceSurchargeTO.EndX, currentStage);
                 }
 
-                if (percNewZ > intersectionPoint.Z.Value.Value + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom))
+                if (percNewZ > intersectionPoint.Z.Value.Value + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom))
                 {
-                    percNewZ = intersectionPoint.Z.Value.Value + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom);
+                    percNewZ = intersectionPoint.Z.Value.Value + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom);
                 }
-                if (percNewZ < ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom))
+                if (percNewZ < ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom))
                 {
-                    percNewZ = ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeigthCurrentFigure * conversionFromMeterUnitToCurrentUom);
+                    percNewZ = ServiceLocator.ApplicationService.CurrentStage.Parent.ZMin + (HeightCurrentFigure * conversionFromMeterUnitToCurrentUom);
                 }
 
                 double distanzaG = (double)((surfaceSurchargeTO.EndX - surfaceSurchargeTO.StartX) / 2.0);

@@ -129,11 +129,11 @@ namespace ParatiePlus.Drawing.Figure
 
                 /*Imposto il carico*/
                 PhysicalLength MeterUnitToModelUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-                // The offset above the slab scales with the current load: full HeigthFigure times
+                // The offset above the slab scales with the current load: full HeightFigure times
                 // the meter-to-current-unit factor for the largest load of any stage, and
-                // proportionally less for smaller ones. Example: HeigthFigure 2, factor 1 and
+                // proportionally less for smaller ones. Example: HeightFigure 2, factor 1 and
                 // ratio 0.25 give 0.5.
-                double deltaX = this.DrawingObject.HeigthFigure * MeterUnitToModelUom.Value.Value * ratiomaxLiveLoad;
+                double deltaX = this.DrawingObject.HeightFigure * MeterUnitToModelUom.Value.Value * ratiomaxLiveLoad;
                 PhysicalLength thickness = new PhysicalLength(slabModelObject.Section.ConcreteThickness.Value.Value);
                 // Zplus is the slab's top face, Z plus half the concrete thickness. Example: Z 10
                 // and thickness 0.4 give 10.2.
@@ -247,7 +247,7 @@ namespace ParatiePlus.Drawing.Figure
                                             // This division has no guard for a zero maximum. If it
                                             // is zero, deltaX becomes infinite or NaN, which the
                                             // catch below may absorb.
-                                            deltaX = this.DrawingObject.HeigthFigure * MeterUnitToModelUom.Value.Value *
+                                            deltaX = this.DrawingObject.HeightFigure * MeterUnitToModelUom.Value.Value *
                                                      Q1_1.Value.Value / maxLiveLoadAllStages.Value.Value;
                                             PhysicalLength levaT = new PhysicalLength(Zplus.Value.Value + deltaX);
                                             // The height is computed at the slab's start X, but
@@ -274,7 +274,7 @@ namespace ParatiePlus.Drawing.Figure
                                             // X2 point, mirroring Q1.
                                             Canvas.SetLeft(Q2, P1.X + (P2.X - P1.X) * X2_1.Value.Value + s.Width * 0.15);
 
-                                            deltaX = this.DrawingObject.HeigthFigure * MeterUnitToModelUom.Value.Value *
+                                            deltaX = this.DrawingObject.HeightFigure * MeterUnitToModelUom.Value.Value *
                                                      Q2_1.Value.Value / maxLiveLoadAllStages.Value.Value;
                                             PhysicalLength levaT = new PhysicalLength(Zplus.Value.Value + deltaX);
                                             Point P5 = GeometryInfo.PointXZPtoPointS(new PointXZ(posRisultanteAttivaX, levaT));

@@ -215,10 +215,10 @@ public class SlabFigure : BaseFigure
                 PhysicalPressure maxliveLoad = ModelAnalyzer.GetMaximumSlabLiveLoadIntensity(secondStage);
                 // Scales the arrow length against the largest live load in the section. For
                 // example, a load of 5 with a maximum of 10 gives 0.5, so the arrows are half of
-                // HeigthFigure. A maximum of zero or less falls back to 1.
+                // HeightFigure. A maximum of zero or less falls back to 1.
                 double coefficientVisualization = (maxliveLoad.Value.Value <= 0) ? 1 : liveLoad.Value.Value / maxliveLoad.Value.Value;
                 PhysicalLength meterUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-                double arrowSize = DrawingObject.HeigthFigure * meterUom.Value.Value * coefficientVisualization;
+                double arrowSize = DrawingObject.HeightFigure * meterUom.Value.Value * coefficientVisualization;
                 double arrowWith = 0.03 * meterUom.Value.Value;
                 double spazio = 0.1 * meterUom.Value.Value;
                 // The heads are offset by 0.1 m in the current unit, up or down depending on the
@@ -269,10 +269,10 @@ public class SlabFigure : BaseFigure
                 PhysicalPure maxstrain = ModelAnalyzer.GetMaximumInelasticStrainIntensity(secondStage);
                 double coefficientVisualization = (maxstrain.Value.Value <= 0) ? 1 : strain.Value.Value / maxstrain.Value.Value;
                 PhysicalLength meterUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-                // The bar width is a third of HeigthFigure, scaled by the ratio to the section
+                // The bar width is a third of HeightFigure, scaled by the ratio to the section
                 // maximum. Because the ratio keeps the strain's sign, a positive strain extends to
                 // the right of midspan and a negative one to the left.
-                double length = (DrawingObject.HeigthFigure/3) * meterUom.Value.Value * coefficientVisualization;
+                double length = (DrawingObject.HeightFigure/3) * meterUom.Value.Value * coefficientVisualization;
                 List<PointXZ> points = new List<PointXZ>();
                 points.Add(new PointXZ(xm, zt));
                 points.Add(new PointXZ(xm.Value + length, zt.Value));
@@ -320,7 +320,7 @@ public class SlabFigure : BaseFigure
             PhysicalPressure maxsoilpressure = ModelAnalyzer.GetMaximumSlabLiveLoadIntensity(secondStage);
             double coefficientVisualization = (maxsoilpressure.Value.Value <= 0) ? 1 : (Math.Max(maxx1.Value.Value, maxx2.Value.Value)) / maxsoilpressure.Value.Value;
             PhysicalLength meterUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-            double arrowSize = DrawingObject.HeigthFigure * meterUom.Value.Value * coefficientVisualization;
+            double arrowSize = DrawingObject.HeightFigure * meterUom.Value.Value * coefficientVisualization;
             double arrowWith = 0.03 * meterUom.Value.Value;
             double spazio = 0.1 * meterUom.Value.Value;
             // The coefficient is zero when the larger reaction is zero. In that case nothing is

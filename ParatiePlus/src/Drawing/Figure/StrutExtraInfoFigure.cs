@@ -109,9 +109,9 @@ namespace ParatiePlus.Drawing.Figure
 
             PhysicalLength physicalMeterUnitToCurrentUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
 
-            // HeigthFigure is scaled to the current unit of length, so the label offset keeps the
+            // HeightFigure is scaled to the current unit of length, so the label offset keeps the
             // same physical size whatever unit is chosen.
-            double heightStrutInfo = DrawingObject.HeigthFigure * physicalMeterUnitToCurrentUom.Value.Value;
+            double heightStrutInfo = DrawingObject.HeightFigure * physicalMeterUnitToCurrentUom.Value.Value;
 
             PhysicalLength x1 = strut.X;
             PhysicalLength x2 = new PhysicalLength(strut.X.Value.Value + strut.Length.Value.Value);

@@ -203,10 +203,10 @@ namespace ParatiePlus.Drawing.Figure
             {
                 PhysicalPure maxInelasticStrain = ModelAnalyzer.GetMaximumInelasticStrainIntensity(designSection);
                 // Bar length is strain relative to the section maximum, so the largest strain
-                // fills a third of HeigthFigure; with strain 0.002 and maximum 0.004, k = 0.5.
+                // fills a third of HeightFigure; with strain 0.002 and maximum 0.004, k = 0.5.
                 double k = maxInelasticStrain.Value.Value > 0 ? strain.Value.Value/ maxInelasticStrain.Value.Value : 1;
                 PhysicalLength physicalMeterUnitToCurrentUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-                double strainLength = DrawingObject.HeigthFigure / 3 * physicalMeterUnitToCurrentUom.Value.Value * k;
+                double strainLength = DrawingObject.HeightFigure / 3 * physicalMeterUnitToCurrentUom.Value.Value * k;
                 PhysicalLength wallSectionW = new PhysicalLength(ModelAnalyzer.CalculateWallSectionWidth(strut.Section).Value.Value);
                 PhysicalLength z1 = new PhysicalLength(strut.Z.Value.Value + wallSectionW.Value.Value * 0.5);
                 PhysicalLength z2 = new PhysicalLength(strut.Z.Value.Value - wallSectionW.Value.Value * 0.5);

@@ -96,10 +96,10 @@ namespace ParatiePlus.Drawing.Figure
         {
             var quotaStart = new PhysicalLength();
             PhysicalLength meterUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-            // heigthFigure is in current length units and is scaled by reducingFactor. For
-            // example, a HeigthFigure of 2 with a meter-to-uom value of 3.28 and a factor of 0.5
+            // heightFigure is in current length units and is scaled by reducingFactor. For
+            // example, a HeightFigure of 2 with a meter-to-uom value of 3.28 and a factor of 0.5
             // gives 3.28.
-            double heigthFigure = DrawingObject.HeigthFigure * meterUom.Value.Value * reducingFactor;
+            double heightFigure = DrawingObject.HeightFigure * meterUom.Value.Value * reducingFactor;
             if (DrawingObject.StartX != null && DrawingObject.EndX != null)
             {
                 // quotaStart is the midpoint of the part's start and end. For example, a StartX of
@@ -141,9 +141,9 @@ namespace ParatiePlus.Drawing.Figure
                 System.Windows.Controls.Canvas.SetTop(Text, leftBottom.Y - h);
 
                 var tQuota = quota.Value.Value;
-                // The pressure label sits heigthFigure above the ground elevation, at the
+                // The pressure label sits heightFigure above the ground elevation, at the
                 // horizontal centre of the surcharge part, so it appears above the drawn load.
-                var leftTop = GeometryInfo.PointXZPtoPointS(new PointXZ(quotaStart, new PhysicalLength(heigthFigure + tQuota)));
+                var leftTop = GeometryInfo.PointXZPtoPointS(new PointXZ(quotaStart, new PhysicalLength(heightFigure + tQuota)));
 
                 TextSurcharge.Content = NumericUtils.PrintFormat(surcharge)+ " " + pressureMuL;
                 TextSurcharge.MinWidth = 30;

@@ -351,10 +351,10 @@ namespace ParatiePlus.Drawing.Figure
 
             PhysicalLength unit = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
 
-            // Arrow length is HeigthFigure metres converted to the current unit and scaled by
+            // Arrow length is HeightFigure metres converted to the current unit and scaled by
             // ifact, so the largest load draws at full height and a load half as big draws at half
             // height.
-            double referencesHeight = DrawingObject.HeigthFigure * unit.Value.Value * ifact;
+            double referencesHeight = DrawingObject.HeightFigure * unit.Value.Value * ifact;
             double triangleBase = 0.06 * unit.Value.Value;
             double triangleHeight = 0.2 * unit.Value.Value;
 

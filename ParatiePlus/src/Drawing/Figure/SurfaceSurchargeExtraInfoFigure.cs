@@ -156,8 +156,8 @@ namespace ParatiePlus.Drawing.Figure
 
                 // The figure height is converted from meters to the current unit and then scaled
                 // by the ratio, giving the diagram height at each end above the load level.
-                double stress1 = DrawingObject.HeigthFigure * meterToCurrentUom.Value.Value * enhStart;
-                double stress2 = DrawingObject.HeigthFigure * meterToCurrentUom.Value.Value * enhEnd;
+                double stress1 = DrawingObject.HeightFigure * meterToCurrentUom.Value.Value * enhStart;
+                double stress2 = DrawingObject.HeightFigure * meterToCurrentUom.Value.Value * enhEnd;
 
 
                 PhysicalLength x1 = (ModelObject as SurfaceSurcharge).StartX;

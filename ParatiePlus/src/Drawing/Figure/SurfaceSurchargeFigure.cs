@@ -234,9 +234,9 @@ namespace ParatiePlus.Drawing.Figure
                 
                 // The multiplier is applied here a second time, on top of the ratio above, so the
                 // drawn height grows with the square of the multiplier. For example, a multiplier
-                // of 2 with a ratio of 0.5 gives 1.0 times HeigthFigure.
-                double V_start = DrawingObject.HeigthFigure * meterUnitToCurrentUom.Value.Value * startPressureValue* multiplier;
-                double V_end = DrawingObject.HeigthFigure * meterUnitToCurrentUom.Value.Value * endPressureValue* multiplier;
+                // of 2 with a ratio of 0.5 gives 1.0 times HeightFigure.
+                double V_start = DrawingObject.HeightFigure * meterUnitToCurrentUom.Value.Value * startPressureValue* multiplier;
+                double V_end = DrawingObject.HeightFigure * meterUnitToCurrentUom.Value.Value * endPressureValue* multiplier;
 
                 double alfa = 0.03;
                 double kappa = 0.1;
