@@ -45,15 +45,15 @@ namespace ParatiePlus.TransferObject
         /// Also selects the type and clears any selected maker, so GetModels and GetLtds must come
         /// after this call.
         /// </summary>
-        public List<string>? GetManufactures(string type)
+        public List<string>? GetManufacturers(string type)
         {
             SetCurrentType(type);
             if (CurrentType != null)
             {
                 List<string> ret = new List<string>();
-                for (int i = 0; i < CurrentType.Manufactures.Count; i++)
+                for (int i = 0; i < CurrentType.Manufacturers.Count; i++)
                 {
-                    ret.Add(CurrentType.Manufactures[i].Name);
+                    ret.Add(CurrentType.Manufacturers[i].Name);
                 }
                 return ret;
             }
@@ -65,16 +65,16 @@ namespace ParatiePlus.TransferObject
             if (CurrentType != null)
             {
                 int i;
-                for (i = 0; i < CurrentType.Manufactures.Count; i++)
+                for (i = 0; i < CurrentType.Manufacturers.Count; i++)
                 {
                     // Exact, case-sensitive match, while Add merges makers regardless of case.
-                    if (manufacture.CompareTo(CurrentType.Manufactures[i].Name) == 0)
+                    if (manufacture.CompareTo(CurrentType.Manufacturers[i].Name) == 0)
                     {
-                        CurrentManufacture = CurrentType.Manufactures[i];
+                        CurrentManufacture = CurrentType.Manufacturers[i];
                         break;
                     }
                 }
-                if (i == CurrentType.Manufactures.Count) CurrentManufacture = null;
+                if (i == CurrentType.Manufacturers.Count) CurrentManufacture = null;
             }
         }
         public List<string>? GetModels(string manufacture)
@@ -149,12 +149,12 @@ namespace ParatiePlus.TransferObject
     /// </summary>
     public class GeosyntheticsType
     {
-        public List<GeosyntheticsManufacture> Manufactures { get; set; }
+        public List<GeosyntheticsManufacture> Manufacturers { get; set; }
         public string[] TypeName;
 
         public GeosyntheticsType(string ita, string eng)
         {
-            Manufactures = new List<GeosyntheticsManufacture>();
+            Manufacturers = new List<GeosyntheticsManufacture>();
             TypeName = new string[2];
             TypeName[0] = ita;
             TypeName[1] = eng;
@@ -187,23 +187,23 @@ namespace ParatiePlus.TransferObject
 
         public int Add(string manufacture, string model, string ltds)
         {
-            string _manufcture = manufacture.ToLower();
-            for (int i = 0; i < Manufactures.Count; i++)
+            string _manufacture = manufacture.ToLower();
+            for (int i = 0; i < Manufacturers.Count; i++)
             {
-                if (_manufcture.CompareTo(Manufactures[i].Name.ToLower()) == 0)
+                if (_manufacture.CompareTo(Manufacturers[i].Name.ToLower()) == 0)
                 {
                     // Models and Ltds are parallel lists: index i of Ltds is the strength of model
                     // i, so both must always be appended together.
-                    Manufactures[i].Models.Add(model);
-                    Manufactures[i].Ltds.Add(ltds);
+                    Manufacturers[i].Models.Add(model);
+                    Manufacturers[i].Ltds.Add(ltds);
                     return i;
                 }
             }
             GeosyntheticsManufacture geoManu = new GeosyntheticsManufacture(manufacture);
             geoManu.Models.Add(model);
             geoManu.Ltds.Add(ltds);
-            Manufactures.Add(geoManu);
-            return Manufactures.Count - 1;
+            Manufacturers.Add(geoManu);
+            return Manufacturers.Count - 1;
         }
     }
 

@@ -403,7 +403,7 @@ namespace ParatiePlus.UI.ViewModel
             // An empty or missing type selection leaves the manufacturer list as it is.
             if ((_type != null) && (_type != string.Empty))
             {
-                this.Manufactures = this._catalog.GetManufactures(_type);
+                this.Manufactures = this._catalog.GetManufacturers(_type);
             }
         }
         #endregion setManufactureCommand
