@@ -15,21 +15,21 @@ namespace ParatiePlus.Drawing.Figure
   /// </summary>
   public class WaterLineSegmentHandle : BaseSegmentHandle
   {
-    public WaterTO SoilLayerTO;
-    public WaterTO OriginalSoilLayerTO;
+    public WaterTO WaterTO;
+    public WaterTO OriginalWaterTO;
 
-    public WaterLineSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PointXZ centerP, double? widthS, double? heightS, WaterTO soilLayerTO) : base(geometryInfo, canvas, overlayedInfoCanvas, centerP, widthS, heightS)
+    public WaterLineSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PointXZ centerP, double? widthS, double? heightS, WaterTO waterTO) : base(geometryInfo, canvas, overlayedInfoCanvas, centerP, widthS, heightS)
     {
-      SoilLayerTO = soilLayerTO;
-      // The clone is the snapshot taken at construction, so edits to SoilLayerTO can later be
+      WaterTO = waterTO;
+      // The clone is the snapshot taken at construction, so edits to WaterTO can later be
       // compared with it or reverted.
-      OriginalSoilLayerTO = WaterTO.Clone(soilLayerTO);
+      OriginalWaterTO = WaterTO.Clone(waterTO);
     }
 
-    public WaterLineSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PhysicalRect rect, double? deltaXScreen, double? deltaYScreen, double? fixedWidthScreen, double? fixedHeightScreen, WaterTO soilLayerTO) : base(geometryInfo, canvas, overlayedInfoCanvas, rect, deltaXScreen, deltaYScreen, fixedWidthScreen, fixedHeightScreen)
+    public WaterLineSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PhysicalRect rect, double? deltaXScreen, double? deltaYScreen, double? fixedWidthScreen, double? fixedHeightScreen, WaterTO waterTO) : base(geometryInfo, canvas, overlayedInfoCanvas, rect, deltaXScreen, deltaYScreen, fixedWidthScreen, fixedHeightScreen)
     {
-      SoilLayerTO = soilLayerTO;
-      OriginalSoilLayerTO = WaterTO.Clone(soilLayerTO);
+      WaterTO = waterTO;
+      OriginalWaterTO = WaterTO.Clone(waterTO);
     }
 
     /// <summary>
