@@ -664,10 +664,10 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
         /// <summary>
-        /// Despite the name, returns true when some ground-line part has points at differing
+        /// Returns true when some ground-line part has points at differing
         /// elevations, and false when every part is flat or there is no current stage.
         /// </summary>
-        public bool TopLineZconstant
+        public bool TopLineZNotConstant
         {
             get
             {

@@ -245,8 +245,8 @@ public partial class MenuViewModel : MvvmlightCompatViewModel
     /// Defaults to false, so a single wall is assumed until this is set.
     /// </summary>
     private bool _twoWalls;
-    public const string TopLineZconstantPropertyName = "TopLineZconstant";
-    private bool _topLineZconstant;
+    public const string TopLineZNotConstantPropertyName = "TopLineZNotConstant";
+    private bool _topLineZNotConstant;
     //Vecchio Qsurcharge
     public const string TopLineTOPropertyName = "TopLineTO";
     /// <summary>
