@@ -40,11 +40,11 @@ namespace ParatiePlus.Drawing.Figure
         {
             IsFreePoint = isFreePoint;
             // CenterP was already passed to the base constructor; it is assigned again here before
-            // InitEditHanldeFigure runs.
+            // InitEditHandleFigure runs.
             CenterP = centerP;
 
             // Runs before OverlayedInfoCanvas is set, so the init steps must not use that canvas.
-            InitEditHanldeFigure();
+            InitEditHandleFigure();
 
             OverlayedInfoCanvas = overlayedInfoCanvas;
 
@@ -61,7 +61,7 @@ namespace ParatiePlus.Drawing.Figure
             IsFreePoint = isFreePoint;
             CenterP = centerP;
 
-            InitEditHanldeFigure();
+            InitEditHandleFigure();
 
             OverlayedInfoCanvas = overlayedInfoCanvas;
 
@@ -80,7 +80,7 @@ namespace ParatiePlus.Drawing.Figure
          ***************/
 
 
-        public void InitEditHanldeFigure()
+        public void InitEditHandleFigure()
         {
             // Brushes must exist before InitShape applies them.
             InitBrush();

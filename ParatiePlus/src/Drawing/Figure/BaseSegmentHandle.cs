@@ -42,7 +42,7 @@ namespace ParatiePlus.Drawing.Figure
         {
             // Brushes must exist before InitShape reads them, so the init order is brushes, shape
             // colours, then mouse handlers.
-            InitEditHanldeFigure();
+            InitEditHandleFigure();
 
             OverlayedInfoCanvas = overlayedInfoCanvas;
 
@@ -55,7 +55,7 @@ namespace ParatiePlus.Drawing.Figure
         public BaseSegmentHandle(GeometryInfo geometryInfo, Canvas canvas, Canvas overlayedInfoCanvas, PhysicalRect rect, double? deltaXScreen, double? deltaYScreen, double? fixedWidthScreen, double? fixedHeightScreen)
             : base(geometryInfo, canvas, rect, deltaXScreen, deltaYScreen, fixedWidthScreen, fixedHeightScreen)
         {
-            InitEditHanldeFigure();
+            InitEditHandleFigure();
 
             OverlayedInfoCanvas = overlayedInfoCanvas;
 
@@ -67,7 +67,7 @@ namespace ParatiePlus.Drawing.Figure
         /// Runs InitBrush before InitShape; reversing them would leave the shape with null fill and
         /// stroke.
         /// </summary>
-        public void InitEditHanldeFigure()
+        public void InitEditHandleFigure()
         {
             InitBrush();
             InitShape();

@@ -24,13 +24,13 @@ namespace ParatiePlus.Drawing.Figure
         public EditHandleFigure(GeometryInfo geometryInfo, Canvas canvas, PhysicalRect physicalRect) : base(geometryInfo, canvas, physicalRect, null, null, null, null)
         {
             // The brushes must be created before InitShape assigns them.
-            this.InitEditHanldeFigure();
+            this.InitEditHandleFigure();
         }
         public EditHandleFigure(GeometryInfo geometryInfo, Canvas canvas, PhysicalRect physicalRect, double? deltaXScreen, double? deltaYScreen, double? fixedWidthScreen, double? fixedHeightScreen) : base(geometryInfo, canvas, physicalRect, deltaXScreen, deltaYScreen, fixedWidthScreen, fixedHeightScreen)
         {
-            this.InitEditHanldeFigure();
+            this.InitEditHandleFigure();
         }
-        public void InitEditHanldeFigure()
+        public void InitEditHandleFigure()
         {
             this.InitBrush();
             this.InitShape();

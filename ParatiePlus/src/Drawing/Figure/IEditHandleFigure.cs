@@ -11,7 +11,7 @@ namespace ParatiePlus.Drawing.Figure
         /// <summary>
         /// Expected to set up the shape, brush and mouse handlers declared below.
         /// </summary>
-        void InitEditHanldeFigure();
+        void InitEditHandleFigure();
         void InitShape();
         void InitBrush();
         void InitMouseEventHandler();
