@@ -157,7 +157,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 // The tilt and beta for the uphill side are read with the flag set to true. The
                 // downhill methods pass false for the tilt.
-                double wallTilt = GetWallTiltInDregrees(wall, true);
+                double wallTilt = GetWallTiltInDegrees(wall, true);
                 // The pressure angle stays 0, which makes Mononobe-Okabe act as a static active
                 // coefficient.
                 double pressureAngle = 0;
@@ -272,7 +272,7 @@ namespace ParatiePlusModelAnalyzer
 
             if (!isValueForStageSet)
             {
-                double wallTilt = GetWallTiltInDregrees(wall, true);
+                double wallTilt = GetWallTiltInDegrees(wall, true);
                 double pressureAngle = 0;
                 double betaWallAngle = GetUphillBetaAngleOnWallForStage(wall, stage, analysisSoilLayer, true);
                 // The peak angle is used instead of the critical-state angle, and delta below is
@@ -381,7 +381,7 @@ namespace ParatiePlusModelAnalyzer
             {
                 // The tilt is taken with false, which selects the downhill orientation. Beta is
                 // still requested with true.
-                double wallTilt = GetWallTiltInDregrees(wall, false);
+                double wallTilt = GetWallTiltInDegrees(wall, false);
                 double pressureAngle = 0;
                 double betaWallAngle = GetDownhillBetaAngleOnWallForStage(wall, stage, analysisSoilLayer, true);
                 double clayFrictionAngle = GetDownhillClayFrictionAngleAtCriticalStateOnWallForStage(stage, wall,
@@ -485,7 +485,7 @@ namespace ParatiePlusModelAnalyzer
 
             if (!isValueForStageSet)
             {
-                double wallTilt = GetWallTiltInDregrees(wall, false);
+                double wallTilt = GetWallTiltInDegrees(wall, false);
                 double pressureAngle = 0;
                 double betaWallAngle = GetDownhillBetaAngleOnWallForStage(wall, stage, analysisSoilLayer, true);
                 double clayFrictionAngle = GetDownhillClayPeakAngleOnWallForStage(stage, wall,
@@ -592,7 +592,7 @@ namespace ParatiePlusModelAnalyzer
 
             if (!isValueForStageSet)
             {
-                double wallTilt = GetWallTiltInDregrees(wall, true);
+                double wallTilt = GetWallTiltInDegrees(wall, true);
                 double pressureAngle = 0;
                 double betaWallAngle = GetUphillBetaAngleOnWallForStage(wall, stage, analysisSoilLayer, true);
                 // The friction angle comes from the uphill friction-angle helper, which applies

@@ -315,7 +315,7 @@ namespace ParatiePlusModelAnalyzer
         /// <summary>
         /// Every wall is treated as vertical, so the result is 90 degrees for either side.
         /// </summary>
-        public static double GetWallTiltInDregrees(Wall wall, bool isDriveSide)
+        public static double GetWallTiltInDegrees(Wall wall, bool isDriveSide)
         {
             return 90; //All wall slopes are vertical
         }

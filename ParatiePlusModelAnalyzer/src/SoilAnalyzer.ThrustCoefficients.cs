@@ -64,7 +64,7 @@ public static partial class SoilAnalyzer {
         if (!ka_found) {
             // The true flag picks the uphill values for tilt, beta, delta and theta. The downhill
             // methods pass false.
-            double tilt = GetWallTiltInDregrees(wall, true);
+            double tilt = GetWallTiltInDegrees(wall, true);
             double beta = SoilAnalyzer.GetUphillBetaAngleOnWallForStage(wall, stage, analysisSoilLayer, true);
             double phi = SoilAnalyzer.GetUphillFrictionAngleOnWallForStage(stage, wall, analysisSoilLayer.SoilLayer, designAssumption);
             double delta = SoilAnalyzer.GetDeltaOnWallForStageForActiveThrust(wall, stage, phi, true, analysisSoilLayer.SoilLayer.Soil, designAssumption);
@@ -151,7 +151,7 @@ public static partial class SoilAnalyzer {
         }
 
         if (!ka_found) {
-            double tilt = GetWallTiltInDregrees(wall, false);
+            double tilt = GetWallTiltInDegrees(wall, false);
             // Theta is 0 in static conditions, which reduces Mononobe-Okabe to the static
             // Coulomb-type Ka.
             double theta = 0;
@@ -220,7 +220,7 @@ public static partial class SoilAnalyzer {
         }
 
         if (!ka_found) {
-            double tilt = GetWallTiltInDregrees(wall, false);
+            double tilt = GetWallTiltInDegrees(wall, false);
             double beta = SoilAnalyzer.GetDownhillBetaAngleOnWallForStage(wall, stage, analysisSoilLayer, true);
             double phi = SoilAnalyzer.GetDownhillFrictionAngleOnWallForStage(stage, wall, analysisSoilLayer.SoilLayer, designAssumption);
             double delta = SoilAnalyzer.GetDeltaOnWallForStageForActiveThrust(wall, stage, phi, false, analysisSoilLayer.SoilLayer.Soil, designAssumption);
