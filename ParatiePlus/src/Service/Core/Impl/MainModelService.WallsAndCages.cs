@@ -23,7 +23,7 @@ public partial class MainModelService : IMainModelService
     {
         // CanDisableWall is evaluated first, so the reference check and its error dialog run only
         // when that first test passes.
-        if (CanDisableWall(wallToDisable) && !ChechExistSlabStrutWallElement(wallToDisable))
+        if (CanDisableWall(wallToDisable) && !CheckExistSlabStrutWallElement(wallToDisable))
         {
             // The flag is set before the top line and water line are recalculated and before the
             // MODIFY event, so both the recalculation and the listeners see the wall already
@@ -37,7 +37,7 @@ public partial class MainModelService : IMainModelService
         }
     }
 
-    public bool ChechExistSlabStrutWallElement(Wall wallToDisable)
+    public bool CheckExistSlabStrutWallElement(Wall wallToDisable)
     {
         bool check = false;
         string strMessage = string.Empty;
