@@ -207,7 +207,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             
             if (ExtraSurchargesPartFigure != null)
             {
-                ExtraSurchargesPartFigure.SetReductingFactor(reductionFactor);
+                ExtraSurchargesPartFigure.SetReducingFactor(reductionFactor);
                 ExtraSurchargesPartFigure.Recalculate();
             }
         }

@@ -87,7 +87,7 @@ namespace ParatiePlus.Drawing.Figure
         /// <summary>
         /// The factor only takes effect on the next Recalculate.
         /// </summary>
-        public void SetReductingFactor(double fac)
+        public void SetReducingFactor(double fac)
         {
             reducingFactor = fac;
         }
