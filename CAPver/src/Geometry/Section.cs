@@ -685,7 +685,7 @@ namespace CAPver.Geometry
           Console.WriteLine(Environment.NewLine + "Frp sigma max =" + sigp2.ToString("F2"));
         }
       }
-      stressStrainResults.SetAxesIntersept();
+      stressStrainResults.SetAxesIntercept();
       return stressStrainResults;
     }
     public virtual double GetArea()
@@ -2426,7 +2426,7 @@ namespace CAPver.Geometry
         {
           StressStrainResults results= new StressStrainResults();
           (double My, double epsTop, double epsBot, _) = this.GetMyForAxial(axial,ref results, true, earthquake);
-          results.SetAxesIntersept();
+          results.SetAxesIntercept();
           if (this.print == true)
           {
             Console.WriteLine(results.ToString());
@@ -2438,7 +2438,7 @@ namespace CAPver.Geometry
           }
           results= new StressStrainResults();
           (My, epsTop, epsBot, _) = this.GetMyForAxial(axial, ref results, false, earthquake);
-          results.SetAxesIntersept();
+          results.SetAxesIntercept();
           if (this.print == true)
           {
             Console.WriteLine(results.ToString());
@@ -3054,7 +3054,7 @@ namespace CAPver.Geometry
       // The stress report and the top and bottom strains come from the plane chosen at
       // convergence, not from the last trial.
       stressStrainResults = this.GetStressStrainMinMax(u0);
-      stressStrainResults.SetAxesIntersept();
+      stressStrainResults.SetAxesIntercept();
       this.GetTopBottomStrain(u0, out epsT, out epsS);
       result.epsTop = epsT;
       result.epsBottom = epsS;

@@ -108,7 +108,7 @@ namespace CAPver.StressAndStrain
         /// <summary>
         /// Stores the neutral axis position measured from z = 0.
         /// </summary>
-        public void SetAxesIntersept() { ZZ = Z(0); }
+        public void SetAxesIntercept() { ZZ = Z(0); }
 
         /// <summary>
         /// Returns where strain is zero, offset by z, from eps + chiy·z' = 0; eps = -0.001, chiy =
