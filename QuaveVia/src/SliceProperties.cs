@@ -165,7 +165,7 @@ public class SliceProperties
 
     public string Info { get; set; }
 
-    public void SwapLeftRigth()
+    public void SwapLeftRight()
     {
     }
 
