@@ -60,7 +60,7 @@ namespace ParatiePlus.Service.Core.Impl
                 ZDofActive=analysisProperty.ZDofActive,
                 UseKaKp=analysisProperty.UseKaKp,
                 Wgap=analysisProperty.Wgap,
-                StageAnalysisPropertyDependentData=CloneAnalysisPorpertyStageDependentData(analysisProperty.StageAnalysisPropertyDependentData, stagesMapping),
+                StageAnalysisPropertyDependentData=CloneAnalysisPropertyStageDependentData(analysisProperty.StageAnalysisPropertyDependentData, stagesMapping),
 
             };
 
@@ -72,7 +72,7 @@ namespace ParatiePlus.Service.Core.Impl
         /// each value. The result is a new dictionary, so changes to it never touch the source
         /// dictionary.
         /// </summary>
-        public Dictionary<Stage, AnalysisPropertyStageDependentData> CloneAnalysisPorpertyStageDependentData(Dictionary<Stage, AnalysisPropertyStageDependentData> data, IDictionary<Stage, Stage> stagesMapping)
+        public Dictionary<Stage, AnalysisPropertyStageDependentData> CloneAnalysisPropertyStageDependentData(Dictionary<Stage, AnalysisPropertyStageDependentData> data, IDictionary<Stage, Stage> stagesMapping)
         {
             var result = new Dictionary<Stage, AnalysisPropertyStageDependentData>();
             // Entries whose stage has no key in stagesMapping are dropped, not kept under the old
