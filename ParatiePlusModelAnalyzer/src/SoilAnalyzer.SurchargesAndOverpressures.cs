@@ -373,7 +373,7 @@ namespace ParatiePlusModelAnalyzer
         /// <param name="project"></param>
         /// <param name="stage"></param>
         /// <returns></returns>
-        public static double GetMaximumWestergardOverpressure(Project project, Stage stage)
+        public static double GetMaximumWestergaardOverpressure(Project project, Stage stage)
         {
             DesignSection ds = stage.Parent;
             // The check takes the largest absolute value at either end of any interval, over both

@@ -287,7 +287,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 (ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure), GeometryInfo.ZPtoYS(_wallSurchargeListForDriveSide[0].TopElevation.Value.Value)));
 
-                var _maxPressureValue = SoilAnalyzer.GetMaximumWestergardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
+                var _maxPressureValue = SoilAnalyzer.GetMaximumWestergaardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
 
                 foreach (var _wallSurcharge in _wallSurchargeListForDriveSide)
                 {
@@ -324,7 +324,7 @@ namespace ParatiePlus.Drawing.Figure
             var _lengthDistance = Math.Abs(_wallSurchargeListForDriveSide[_wallSurchargeListForDriveSide.Count - 1].LowerElevation.Value.Value - _wallSurchargeListForDriveSide[0].TopElevation.Value.Value) / 4.0;
             double _elevationPoint = _wallSurchargeListForDriveSide[0].TopElevation.Value.Value - _lengthDistance;
 
-            var _maxPressureValue = SoilAnalyzer.GetMaximumWestergardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
+            var _maxPressureValue = SoilAnalyzer.GetMaximumWestergaardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
 
             for (int _i = 0; _i < 4; _i++)
             {
@@ -365,7 +365,7 @@ namespace ParatiePlus.Drawing.Figure
             var _cosAlpha = _wall.ExitCosine.Value.Value;
             var _oneMeterConvFactor = ServiceLocator.ApplicationService.MeterUnitToCurrentUom.Value.Value;
 
-            var _maxPressureValue = SoilAnalyzer.GetMaximumWestergardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
+            var _maxPressureValue = SoilAnalyzer.GetMaximumWestergaardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
 
             (ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points = new PointCollection();
 
@@ -403,7 +403,7 @@ namespace ParatiePlus.Drawing.Figure
             var _lengthDistance = Math.Abs(_wallSurchargeListForResistSide[_wallSurchargeListForResistSide.Count - 1].LowerElevation.Value.Value - _wallSurchargeListForResistSide[0].TopElevation.Value.Value) / 4;
             double _elevationPoint = _wallSurchargeListForResistSide[0].TopElevation.Value.Value - _lengthDistance;
 
-            var _maxPressureValue = SoilAnalyzer.GetMaximumWestergardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
+            var _maxPressureValue = SoilAnalyzer.GetMaximumWestergaardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
 
             for (int _i = 0; _i < 4; _i++)
             {
