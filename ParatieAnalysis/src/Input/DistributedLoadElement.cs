@@ -26,7 +26,7 @@ public class DistributedLoadElement
     /// </summary>
     public double LoadIntensityOnLowerElevation { get; set; } = loadIntensityOnLowerElevation * multiplier;
     public double UpperElevation { get; set; } = upperElevation;
-    public double LoadIntesityOnUpperElevation { get; set; } = loadIntensityOnUpperElevation * multiplier;
+    public double LoadIntensityOnUpperElevation { get; set; } = loadIntensityOnUpperElevation * multiplier;
     public bool Reverse { get; set; } = reverse;
     public bool IsOnSlave { get; set; } = isOnslave;
 
@@ -53,7 +53,7 @@ public class DistributedLoadElement
         o += Constants.ParameterSeparator;
         o += DoubleNumberRenderer.RenderDoubleNumber(UpperElevation);
         o += Constants.ParameterSeparator;
-        o += DoubleNumberRenderer.RenderDoubleNumber(LoadIntesityOnUpperElevation * f);
+        o += DoubleNumberRenderer.RenderDoubleNumber(LoadIntensityOnUpperElevation * f);
         // SLAVE is appended with a literal space, not the separator.
         o += IsOnSlave ? " SLAVE" : "";
         return o;

@@ -241,7 +241,7 @@ namespace ParatiePlus.Drawing.Figure
                             // values. The cast uses "as", so a last item of another type gives
                             // null and the next line throws.
                             var stepSeismicElement = surcharges[surcharges.Count - 1] as DistributedLoadElement;
-                            topPressure = new PhysicalPressure(stepSeismicElement.LoadIntesityOnUpperElevation);
+                            topPressure = new PhysicalPressure(stepSeismicElement.LoadIntensityOnUpperElevation);
                             bottomPressure = new PhysicalPressure(stepSeismicElement.LoadIntensityOnLowerElevation);
                         }
                         label = "P";
