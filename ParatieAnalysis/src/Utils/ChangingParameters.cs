@@ -37,7 +37,7 @@ public class ChangingParameters
         UphillClayUndrainedShearStrengthGradient = null;
         UphillClayApparentCohesion = null;
         UphillClayApparentCohesionGradient = null;
-        UphillClayUndraindedYoungModulus = null;
+        UphillClayUndrainedYoungModulus = null;
         UphillClayUndrainedSubgradeModulus = null;
         DownhillStiffnessMultiplier = null;
         DownhillClayBehavior = null;
@@ -51,7 +51,7 @@ public class ChangingParameters
         DownhillClayUndrainedShearStrengthGradient = null;
         DownhillClayApparentCohesion = null;
         DownhillClayApparentCohesionGradient = null;
-        DownhillClayUndraindedYoungModulus = null;
+        DownhillClayUndrainedYoungModulus = null;
         DownhillClayUndrainedSubgradeModulus = null;
         UphillSeismicActiveCoefficientDry = null;
         UphillSeismicActiveCoefficientSubmerged = null;
@@ -96,7 +96,7 @@ public class ChangingParameters
     public double? UphillClayUndrainedShearStrengthGradient { get; set; }
     public double? UphillClayApparentCohesion { get; set; }
     public double? UphillClayApparentCohesionGradient { get; set; }
-    public double? UphillClayUndraindedYoungModulus { get; set; }
+    public double? UphillClayUndrainedYoungModulus { get; set; }
     public double? UphillClayUndrainedSubgradeModulus { get; set; }
     
     public double? DownhillStiffnessMultiplier { get; set; }
@@ -111,7 +111,7 @@ public class ChangingParameters
     public double? DownhillClayUndrainedShearStrengthGradient { get; set; }
     public double? DownhillClayApparentCohesion { get; set; }
     public double? DownhillClayApparentCohesionGradient { get; set; }
-    public double? DownhillClayUndraindedYoungModulus { get; set; }
+    public double? DownhillClayUndrainedYoungModulus { get; set; }
     public double? DownhillClayUndrainedSubgradeModulus { get; set; }
 
     public double? UphillSeismicActiveCoefficientDry { get; set; }

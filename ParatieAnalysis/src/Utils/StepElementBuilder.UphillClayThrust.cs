@@ -131,11 +131,11 @@ public partial class StepElementBuilder
             }
             if (isDriveSide)
             {
-                lastForcedData.UphillClayUndraindedYoungModulus = auVal;
+                lastForcedData.UphillClayUndrainedYoungModulus = auVal;
             }
             else
             {
-                lastForcedData.DownhillClayUndraindedYoungModulus = auVal;
+                lastForcedData.DownhillClayUndrainedYoungModulus = auVal;
             }
             elements.Add(new StepChangeElement(soilProperty.SoilName, changeVarName, auVal, wallName));
         }
