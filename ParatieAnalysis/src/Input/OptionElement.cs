@@ -883,11 +883,11 @@ namespace ParatieAnalysis.Input
 
             toReturn += Constants.ParameterSeparator;
 
-            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.ActiveLateralThrustCohefficientAtCriticalState);
+            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.ActiveLateralThrustCoefficientAtCriticalState);
 
             toReturn += Constants.ParameterSeparator;
 
-            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.PassiveLateralThrustCohefficientAtCriticalState);
+            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.PassiveLateralThrustCoefficientAtCriticalState);
 
             toReturn += Constants.ParameterSeparator;
 
@@ -895,11 +895,11 @@ namespace ParatieAnalysis.Input
 
             toReturn += Constants.ParameterSeparator;
 
-            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.ActiveLateralThrustCohefficientAtPeakAngle);
+            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.ActiveLateralThrustCoefficientAtPeakAngle);
 
             toReturn += Constants.ParameterSeparator;
 
-            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.PassiveLateralThrustCohefficientAtPeakAngle);
+            toReturn += DoubleNumberRenderer.RenderDoubleNumber(this.PassiveLateralThrustCoefficientAtPeakAngle);
 
             toReturn += Constants.ParameterSeparator;
 
@@ -941,19 +941,19 @@ namespace ParatieAnalysis.Input
         /// Instance constructor
         /// </summary>
         public SoilLayerClayElement(int behavior, double criticalFrictionAngle,
-                                    double activeLateralThrustCohefficientAtCriticalState, double passiveLateralThrustCohefficientAtCriticalState, double? peakFrictionAngle,
-                                    double activeLateralThrustCohefficientAtPeakAngle, double passiveLateralThrustCohefficientAtPeakAngle,
+                                    double activeLateralThrustCoefficientAtCriticalState, double passiveLateralThrustCoefficientAtCriticalState, double? peakFrictionAngle,
+                                    double activeLateralThrustCoefficientAtPeakAngle, double passiveLateralThrustCoefficientAtPeakAngle,
                                     double averageUndrainedShearStrength, double undrainedShearStrengthGradient, double? undrainedYoungModulus, double?  euGradient, double? appcohe, double? dappcohe, double? undrainedSubgradeConstant)
         {
             this.Behavior = behavior;
             this.CriticalFrictionAngle = criticalFrictionAngle;
-            this.ActiveLateralThrustCohefficientAtCriticalState = activeLateralThrustCohefficientAtCriticalState;
-            this.PassiveLateralThrustCohefficientAtCriticalState = passiveLateralThrustCohefficientAtCriticalState;
+            this.ActiveLateralThrustCoefficientAtCriticalState = activeLateralThrustCoefficientAtCriticalState;
+            this.PassiveLateralThrustCoefficientAtCriticalState = passiveLateralThrustCoefficientAtCriticalState;
             // A missing peak friction angle is stored as 0.0, so Render always has a number to
             // write.
             this.PeakFrictionAngle = peakFrictionAngle.HasValue ? peakFrictionAngle.Value : 0.0;
-            this.ActiveLateralThrustCohefficientAtPeakAngle = activeLateralThrustCohefficientAtPeakAngle;
-            this.PassiveLateralThrustCohefficientAtPeakAngle = passiveLateralThrustCohefficientAtPeakAngle;
+            this.ActiveLateralThrustCoefficientAtPeakAngle = activeLateralThrustCoefficientAtPeakAngle;
+            this.PassiveLateralThrustCoefficientAtPeakAngle = passiveLateralThrustCoefficientAtPeakAngle;
             this.AverageUndrainedShearStrength = averageUndrainedShearStrength;
             this.UndrainedShearStrengthGradient = undrainedShearStrengthGradient;
             this.UndrainedYoungModulus = undrainedYoungModulus;
@@ -978,12 +978,12 @@ namespace ParatieAnalysis.Input
         /// <summary>
         /// Active lateral thrust coefficient
         /// </summary>
-        public double ActiveLateralThrustCohefficientAtCriticalState { get; set; }
+        public double ActiveLateralThrustCoefficientAtCriticalState { get; set; }
 
         /// <summary>
         /// Passive lateral thrust coefficient
         /// </summary>
-        public double PassiveLateralThrustCohefficientAtCriticalState { get; set; }
+        public double PassiveLateralThrustCoefficientAtCriticalState { get; set; }
 
         /// <summary>
         /// Peak friction angle
@@ -993,12 +993,12 @@ namespace ParatieAnalysis.Input
         /// <summary>
         /// Active lateral thrust coefficient at peak angle
         /// </summary>
-        public double ActiveLateralThrustCohefficientAtPeakAngle { get; set; }
+        public double ActiveLateralThrustCoefficientAtPeakAngle { get; set; }
 
         /// <summary>
         /// Passive lateral thrust coefficient at peak angle
         /// </summary>
-        public double PassiveLateralThrustCohefficientAtPeakAngle { get; set; }
+        public double PassiveLateralThrustCoefficientAtPeakAngle { get; set; }
 
         /// <summary>
         /// Average undrained shear strength
