@@ -435,7 +435,7 @@ namespace QuaveVia
                     {
                         // Slices of equal X were already removed, so this guard is a second safety
                         // check.
-                        slice.DeltaL = new PhysicalLength(PeldeRo_Utility.PeldeRo_Utility.CalculateBaseLenght(new PointXZ(slice.X_Initial_CS, slice.Z_Initial_CS), new PointXZ(slice.X_Final_CS, slice.Z_Final_CS)));
+                        slice.DeltaL = new PhysicalLength(PeldeRo_Utility.PeldeRo_Utility.CalculateBaseLength(new PointXZ(slice.X_Initial_CS, slice.Z_Initial_CS), new PointXZ(slice.X_Final_CS, slice.Z_Final_CS)));
                         slice.DeltaLTop = FormulasLibrary.FormulasLibrary.CalculateDistanceFrom2Points(new PointXZ(slice.X_Initial_TL, slice.Z_Initial_TL), new PointXZ(slice.X_Final_TL, slice.Z_Final_TL));
                         slice.Width = new PhysicalLength(Math.Abs(slice.X_Final_CS.Value.Value - slice.X_Initial_CS.Value.Value));
                         slice.AlfaI = new PhysicalAngle(PeldeRo_Utility.PeldeRo_Utility.CalculateBaseInclination(new PointXZ(slice.X_Initial_CS, slice.Z_Initial_CS), new PointXZ(slice.X_Final_CS, slice.Z_Final_CS)));

@@ -256,12 +256,12 @@ namespace QuaveVia.PeldeRo_Utility
                 {
                     // Only segments with a positive base length are tested, which skips segments
                     // that already have zero length after earlier collapses.
-                    if (CalculateBaseLenght(topLineOffsetPoints[i], topLineOffsetPoints[i + 1]) > 0)
+                    if (CalculateBaseLength(topLineOffsetPoints[i], topLineOffsetPoints[i + 1]) > 0)
                     {
                         toBreak = false;
                         for (int j = 0; j <= i - 2; j++)
                         {
-                            if (CalculateBaseLenght(topLineOffsetPoints[j], topLineOffsetPoints[j + 1]) > 0)
+                            if (CalculateBaseLength(topLineOffsetPoints[j], topLineOffsetPoints[j + 1]) > 0)
                             {
                                 PointXZ intersection = GetInternalIntersectionPoint(topLineOffsetPoints[i], topLineOffsetPoints[i + 1], topLineOffsetPoints[j], topLineOffsetPoints[j + 1]);
                                 if (IsValidPointXZ(intersection))
@@ -286,7 +286,7 @@ namespace QuaveVia.PeldeRo_Utility
                 {
                     // Removes following points that do not move forward from the current one, such
                     // as the copies made above, so the remaining points advance in order.
-                    if(CalculateBaseLenght(topLineOffsetPoints[index], topLineOffsetPoints[index + 1]) <= 0)
+                    if(CalculateBaseLength(topLineOffsetPoints[index], topLineOffsetPoints[index + 1]) <= 0)
                     {
                         topLineOffsetPoints.RemoveAt(index+1);
                         if (index + 1 >= topLineOffsetPoints.Count)

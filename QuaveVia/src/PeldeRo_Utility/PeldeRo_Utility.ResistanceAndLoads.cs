@@ -21,8 +21,8 @@ namespace QuaveVia.PeldeRo_Utility
             Tuple<PointXZ, PointXZ> tupleBondCenterLine = FormulasLibrary.FormulasLibrary.GetStartAndEndTiebackBondPoints(tieback);
 
             PhysicalForce resistanceNoCoeff = new PhysicalForce();
-            List<PointXZ> tiebackPoints = TiebacksFreeLenghtPoints(tieback);
-            // TiebacksFreeLenghtPoints always returns three points, so this branch always runs.
+            List<PointXZ> tiebackPoints = TiebacksFreeLengthPoints(tieback);
+            // TiebacksFreeLengthPoints always returns three points, so this branch always runs.
             // The guard keeps the indexing below valid if that ever changes.
             if (tiebackPoints.Count == 3)
             {
@@ -126,7 +126,7 @@ namespace QuaveVia.PeldeRo_Utility
         /// <summary>
         /// Returns, in order, the anchor head, the end of the free length and the end of the bond.
         /// </summary>
-        public static List<PointXZ> TiebacksFreeLenghtPoints(TieBack tieback)
+        public static List<PointXZ> TiebacksFreeLengthPoints(TieBack tieback)
         {
             List<PointXZ> tiebackPoints = new List<PointXZ>();
             PointXZ p1 = new PointXZ(tieback.X.Value.Value, tieback.Z.Value.Value);

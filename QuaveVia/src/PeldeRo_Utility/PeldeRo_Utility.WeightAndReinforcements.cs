@@ -232,7 +232,7 @@ namespace QuaveVia.PeldeRo_Utility
         {
             PointXZ structureSurfaceTop = new PointXZ(slice.X_Initial_CS, slice.Z_Initial_CS);
             PointXZ structureSurfaceBottom = new PointXZ(slice.X_Final_CS, slice.Z_Final_CS);
-            List<PointXZ> points = TiebacksFreeLenghtPoints(tieback);
+            List<PointXZ> points = TiebacksFreeLengthPoints(tieback);
             // The first free-length point is the anchor head. The line through points 0 and 2
             // gives the tieback direction.
             PointXZ anchorPoint = points[0];

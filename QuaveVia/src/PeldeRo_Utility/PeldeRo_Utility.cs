@@ -581,7 +581,7 @@ namespace QuaveVia.PeldeRo_Utility
         /// <summary>
         /// Slice base length. For (0,0) and (3,4) it gives 5.
         /// </summary>
-        public static double CalculateBaseLenght(PointXZ p1, PointXZ p2)
+        public static double CalculateBaseLength(PointXZ p1, PointXZ p2)
         {
             return Math.Sqrt(Math.Pow(p2.X.Value.Value - p1.X.Value.Value, 2) + Math.Pow(p2.Z.Value.Value - p1.Z.Value.Value, 2));
         }
