@@ -499,7 +499,7 @@ namespace ParatiePlusModelAnalyzer
         /// <param name="pStartBond">The bond start point.</param>
         /// <param name="pEndBond">The bond end point.</param>
         /// <returns>List of bond lenghts associated to these soil layers.</returns>
-        public static List<Tuple<PhysicalLength, SoilLayer>> NewCreateListForBondLenght(TieBack tieback, Stage stage, Stratigraphy stratigraphy, PointXZ pStartBond, PointXZ pEndBond)
+        public static List<Tuple<PhysicalLength, SoilLayer>> NewCreateListForBondLength(TieBack tieback, Stage stage, Stratigraphy stratigraphy, PointXZ pStartBond, PointXZ pEndBond)
         {
             List<Tuple<PhysicalLength, SoilLayer>> bondLenghtBySoilLayerLst = new List<Tuple<PhysicalLength, SoilLayer>>();
             var bondPoints = new List<PointXZ>() { pStartBond, pEndBond };
@@ -508,7 +508,7 @@ namespace ParatiePlusModelAnalyzer
             // argument is passed on for building the polygons.
             foreach (var soil in stage.Parent.Stratigraphy.SoilLayers)
             {
-                var intersectPolLst = GetIntersectionSoilLayerTiebackBondLenght(tieback, stage, soil, stratigraphy, true, bondPoints);
+                var intersectPolLst = GetIntersectionSoilLayerTiebackBondLength(tieback, stage, soil, stratigraphy, true, bondPoints);
                 if (intersectPolLst != null && intersectPolLst.Count > 0)
                 {
                     // A layer crossed by the bond more than once yields one entry per crossing
@@ -533,7 +533,7 @@ namespace ParatiePlusModelAnalyzer
         /// Builds a thin strip around the bond segment and intersects it with the soil layer
         /// polygons; only the first two bond points are used.
         /// </summary>
-        public static PathsD GetIntersectionSoilLayerTiebackBondLenght(TieBack tieback, Stage stage, SoilLayer soilLayer, Stratigraphy stratigraphy, bool considerTopLine, List<PointXZ> bondPoints)
+        public static PathsD GetIntersectionSoilLayerTiebackBondLength(TieBack tieback, Stage stage, SoilLayer soilLayer, Stratigraphy stratigraphy, bool considerTopLine, List<PointXZ> bondPoints)
         {
             PathsD soilPolygonLst = GetPolygonsForSoilLayer(stage, soilLayer, stratigraphy, considerTopLine);
 

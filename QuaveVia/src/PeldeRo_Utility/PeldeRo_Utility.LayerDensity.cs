@@ -522,7 +522,7 @@ namespace QuaveVia.PeldeRo_Utility
             // wraps this call, unlike the slice version above.
             List<PointXZ> sliceBoundries1 = new List<PointXZ> { new PointXZ(startBond.X, startBond.Z), new PointXZ(endBond.X, endBond.Z) };
 
-            return ParatiePlusModelAnalyzer.SoilAnalyzer.GetIntersectionSoilLayerTiebackBondLenght(tieback, stage, soilLayer,
+            return ParatiePlusModelAnalyzer.SoilAnalyzer.GetIntersectionSoilLayerTiebackBondLength(tieback, stage, soilLayer,
             stage.Parent.Stratigraphy, true, sliceBoundries1);
         }
     }

@@ -46,7 +46,7 @@ namespace QuaveVia.PeldeRo_Utility
                 midpoint = (startPoint + tiebackPoints[2]) / 2;
                 // Splits the active bond length by stratigraphy layer so each layer can contribute
                 // its own resistance.
-                var lenghts = SoilAnalyzer.NewCreateListForBondLenght(tieback, stage, stage.Parent.Stratigraphy, startPoint, tupleBondCenterLine.Item2);
+                var lenghts = SoilAnalyzer.NewCreateListForBondLength(tieback, stage, stage.Parent.Stratigraphy, startPoint, tupleBondCenterLine.Item2);
 
                 resistanceNoCoeff = FormulasLibrary.FormulasLibrary.CalculateGeotechnicalResistance(stage.Parent, tieback, lenghts);
             }

@@ -268,7 +268,7 @@ namespace VerificationModule.Engine
             else
             {
                 var geometry = FormulasLibrary.FormulasLibrary.GetStartAndEndTiebackBondPoints(tieback);
-                var listPoints = SoilAnalyzer.NewCreateListForBondLenght(tieback, stage, designSection.Stratigraphy, geometry.Item1, geometry.Item2);
+                var listPoints = SoilAnalyzer.NewCreateListForBondLength(tieback, stage, designSection.Stratigraphy, geometry.Item1, geometry.Item2);
 
                 geotechnicalResistance = FormulasLibrary.FormulasLibrary.CalculateGeotechnicalResistance(designSection, tieback, listPoints);
             }
