@@ -492,7 +492,7 @@ namespace QuaveVia.PeldeRo_Utility
         /// initial TL. This order forms a closed quadrilateral, and the intersection with the soil
         /// layer is then computed from it.
         /// </summary>
-        public static PathsD NewGetPolyigonIntersectionSoilLayerSlice(Stage stage, SoilLayer soilLayer, SliceProperties slice)
+        public static PathsD NewGetPolygonIntersectionSoilLayerSlice(Stage stage, SoilLayer soilLayer, SliceProperties slice)
         {
             List<PointXZ> sliceBoundries = new List<PointXZ> { new PointXZ(slice.X_Initial_CS, slice.Z_Initial_CS), new PointXZ(slice.X_Final_CS, slice.Z_Final_CS), new PointXZ(slice.X_Final_TL, slice.Z_Final_TL), new PointXZ(slice.X_Initial_TL, slice.Z_Initial_TL) };
             PathsD poly2 = null;
@@ -515,7 +515,7 @@ namespace QuaveVia.PeldeRo_Utility
         /// Clips an anchor's bond length against a soil layer. The bond is passed as a two-point
         /// segment from start to end, not as a polygon.
         /// </summary>
-        public static PathsD NewGetPolyigonIntersectionSoilLayerTiebackBondLenght(TieBack tieback, Stage stage, SoilLayer soilLayer, PointXZ startBond, PointXZ endBond)
+        public static PathsD NewGetPolygonIntersectionSoilLayerTiebackBondLength(TieBack tieback, Stage stage, SoilLayer soilLayer, PointXZ startBond, PointXZ endBond)
         {
 
             // Only the X and Z of the bond ends are copied into new points. No exception handling

@@ -22,7 +22,7 @@ namespace QuaveVia.PeldeRo_Utility
 
             foreach (SoilLayer soil in stratigraphy.SoilLayers)
             {
-                PathsD intersectionSoilLayerSlice = NewGetPolyigonIntersectionSoilLayerSlice(stage, soil, slice);
+                PathsD intersectionSoilLayerSlice = NewGetPolygonIntersectionSoilLayerSlice(stage, soil, slice);
                 if (intersectionSoilLayerSlice != null)
                 {
                     if (intersectionSoilLayerSlice.Count > 0)
