@@ -723,7 +723,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 		/// </summary>
 		/// <param name="tieback"></param>
 		/// <returns></returns>
-		public static PhysicalForcePerUnit GetPreloadDivHorizontalSPacing(ParatiePlusModel.Model.ModelObject.TieBack tieback)
+		public static PhysicalForcePerUnit GetPreloadDivHorizontalSpacing(ParatiePlusModel.Model.ModelObject.TieBack tieback)
 		{
 			// Returns null when either value is missing or zero, which avoids a division by zero.
 			if (tieback.PreStress != null && tieback.HorizontalSpacing != null)

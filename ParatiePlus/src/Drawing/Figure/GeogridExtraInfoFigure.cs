@@ -84,15 +84,15 @@ public class GeogridExtraInfoFigure : BaseFigure
     private List<Point> GetScreenPreloadPoints()
     {
         List<Point> list = new();
-        PhysicalForcePerUnit preloadDivHorizontalSPacing = TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack);
+        PhysicalForcePerUnit preloadDivHorizontalSpacing = TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack);
 
         // When the preload per spacing is null, an empty list is returned and no label geometry is
         // produced.
-        if (preloadDivHorizontalSPacing != null)
+        if (preloadDivHorizontalSpacing != null)
         {
             string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string value = NumericUtils.PrintFormat(TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack)) + " " + uomLabel + "/" + uomLabel2;
+            string value = NumericUtils.PrintFormat(TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack)) + " " + uomLabel + "/" + uomLabel2;
 
             Text.Content = value;
             Text.MinWidth = 30.0;
@@ -141,7 +141,7 @@ public class GeogridExtraInfoFigure : BaseFigure
             {
                 angTieBack2 = (xTieBack == 0.0) ? -1.5707963267948966 : (System.Math.Atan(yTieBack / xTieBack) - System.Math.PI);
             }
-            double precision1 = TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack).Value.Value;
+            double precision1 = TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack).Value.Value;
             if ((((ModelObject as TieBack).Angle.Value.Value >= 0.0) && ((ModelObject as TieBack).Angle.Value.Value <= 90.0)) || (((ModelObject as TieBack).Angle.Value.Value >= 270.0) && ((ModelObject as TieBack).Angle.Value.Value <= 360.0)))
             {
                 // Both points are pushed perpendicular to the tie-back axis by the half diameter

@@ -276,7 +276,7 @@ namespace ParatiePlus.Drawing.Figure
 
       List<Point> p = new List<Point>();
 
-      if (TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack) != null)
+      if (TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack) != null)
       {
         PointXZ pb = TieBackDO.GetMiddlePoint(ModelObject as TieBack);
         PointXZ pe = TieBackDO.GetEndPoint(ModelObject as TieBack);
@@ -294,7 +294,7 @@ namespace ParatiePlus.Drawing.Figure
         seenAlpha =
             seenX == 0 ? (Math.PI / 2) : Math.Atan(seenY / seenX);
 
-        double lht = TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack).Value.Value;
+        double lht = TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack).Value.Value;
 
         // Angles in 0 to 90 or 270 to 360 get a line offset 7 pixels sideways from the bond; any
         // other angle uses fixed screen offsets instead.
