@@ -142,14 +142,14 @@ namespace ParatiePlus.UI.View
                 if (dataGrid_EditMode.SelectedIndex == dataGrid_EditMode.Items.Count - 1)
                 {
                     (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).FilteredList.Add((DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit);
-                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).CommitableRows.Add(true);
+                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).CommittableRows.Add(true);
                 }
 
                 // When we create a new SoilLayerStageDependentData we never commit the row, so we need to add it to notfilteredlist
                 if (dataGrid_EditMode.SelectedIndex + 1 == dataGrid_EditMode.Items.Count - 1)
                 {
                     (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).NotFilteredList.Add((DataContext as ViewModel.SoilLayerStageDependentDataViewModel).StageDependentDataEdit);
-                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).CommitableRows.Add(true); // and commit it
+                    (DataContext as ViewModel.SoilLayerStageDependentDataViewModel).CommittableRows.Add(true); // and commit it
                 }      
 
                 // Call property change

@@ -39,7 +39,7 @@ namespace ParatiePlus.UI.ViewModel
         /// One flag per FilteredList row, set by ALreadyExistingRow. FilterList rebuilds it with
         /// every entry true, so its positions match FilteredList only until the next filtering.
         /// </summary>
-        public List<bool> CommitableRows;
+        public List<bool> CommittableRows;
 
         public SoilLayerStageDependentDataViewModel()
         {
@@ -833,8 +833,8 @@ namespace ParatiePlus.UI.ViewModel
         /// <summary>
         /// Checks whether the FilteredList row at index matches another row in NotFilteredList on
         /// section, stage, wall orientation, side and layer content. It records the result in
-        /// CommitableRows and recomputes CanCommit. Index is a FilteredList position and must be
-        /// below CommitableRows.Count.
+        /// CommittableRows and recomputes CanCommit. Index is a FilteredList position and must be
+        /// below CommittableRows.Count.
         /// </summary>
         public bool ALreadyExistingRow(int index)
         {
@@ -873,7 +873,7 @@ namespace ParatiePlus.UI.ViewModel
                     }
                 }
             }
-            CommitableRows[index] = !temp;
+            CommittableRows[index] = !temp;
             UpdateCanCommit();
             return temp;
 
@@ -886,7 +886,7 @@ namespace ParatiePlus.UI.ViewModel
         private void UpdateCanCommit()
         {
             bool canCommit = true;
-            foreach (bool item in CommitableRows)
+            foreach (bool item in CommittableRows)
             {
                 if (item == false)
                 {
@@ -945,10 +945,10 @@ namespace ParatiePlus.UI.ViewModel
             }
             FilteredList = temp;
             // Every shown row starts out committable, which resets any earlier duplicate results.
-            CommitableRows = new List<bool>(FilteredList.Count);
+            CommittableRows = new List<bool>(FilteredList.Count);
             for (int i = 0; i <= FilteredList.Count - 1; i++)
             {
-                CommitableRows.Add(true);
+                CommittableRows.Add(true);
             }
             // Highlighting needs generated row containers, which exist only after the grid has
             // laid out the new items. The work is therefore deferred to the generator's
