@@ -21,8 +21,8 @@ namespace QuaveVia.PeldeRo_Utility
             Tuple<PointXZ, PointXZ> tupleBondCenterLine = FormulasLibrary.FormulasLibrary.GetStartAndEndTiebackBondPoints(tieback);
 
             PhysicalForce resistanceNoCoeff = new PhysicalForce();
-            List<PointXZ> tiebackPoints = TiebacksFreeLenghtPoints(tieback);
-            // TiebacksFreeLenghtPoints always returns three points, so this branch always runs.
+            List<PointXZ> tiebackPoints = TiebacksFreeLengthPoints(tieback);
+            // TiebacksFreeLengthPoints always returns three points, so this branch always runs.
             // The guard keeps the indexing below valid if that ever changes.
             if (tiebackPoints.Count == 3)
             {
@@ -46,7 +46,7 @@ namespace QuaveVia.PeldeRo_Utility
                 midpoint = (startPoint + tiebackPoints[2]) / 2;
                 // Splits the active bond length by stratigraphy layer so each layer can contribute
                 // its own resistance.
-                var lenghts = SoilAnalyzer.NewCreateListForBondLenght(tieback, stage, stage.Parent.Stratigraphy, startPoint, tupleBondCenterLine.Item2);
+                var lenghts = SoilAnalyzer.NewCreateListForBondLength(tieback, stage, stage.Parent.Stratigraphy, startPoint, tupleBondCenterLine.Item2);
 
                 resistanceNoCoeff = FormulasLibrary.FormulasLibrary.CalculateGeotechnicalResistance(stage.Parent, tieback, lenghts);
             }
@@ -126,7 +126,7 @@ namespace QuaveVia.PeldeRo_Utility
         /// <summary>
         /// Returns, in order, the anchor head, the end of the free length and the end of the bond.
         /// </summary>
-        public static List<PointXZ> TiebacksFreeLenghtPoints(TieBack tieback)
+        public static List<PointXZ> TiebacksFreeLengthPoints(TieBack tieback)
         {
             List<PointXZ> tiebackPoints = new List<PointXZ>();
             PointXZ p1 = new PointXZ(tieback.X.Value.Value, tieback.Z.Value.Value);
