@@ -23,22 +23,22 @@ namespace ParatiePlus.Service.Core.Impl
 			double zoom = 0.0;
 			double num = 0.0;
 			string text = string.Empty;
-			string text2 = "img_";
-			string text3 = ".png";
-			string text4 = string.Empty;
+			string imagePrefix = "img_";
+			string imageExtension = ".png";
+			string headingNumber = string.Empty;
 			// The chapter number is lev1 followed by a dot. lev2 restarts at 1, so the first
 			// section below is numbered lev1.1.
 			if (reportOptions.AutomaticNumberingTitles)
 			{
-				text4 = lev1.ToString() + ".";
+				headingNumber = lev1.ToString() + ".";
 				lev2 = 1;
 			}
-			text += this.CreateTextWithHeading1(text4 + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Stages", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()));
-			// Starting page box for a drawing: num2 is the height and num3 the width, as assigned
+			text += this.CreateTextWithHeading1(headingNumber + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Stages", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()));
+			// Starting page box for a drawing: pageBoxHeight is the height and pageBoxWidth the width, as assigned
 			// to stageView.Height and Width below. Every drawing section resets both, because the
 			// aspect fit below shrinks one of them in place.
-			double num2 = 577.982992;
-			double num3 = 514.0459848;
+			double pageBoxHeight = 577.982992;
+			double pageBoxWidth = 514.0459848;
 			// With no design section, only the chapter heading is returned.
 			if (designSection != null)
 			{
@@ -77,19 +77,19 @@ namespace ParatiePlus.Service.Core.Impl
 										this._resetEvent.Set();
 										this._currentPercentage++;
 										this._resetEvent.Reset();
-										num2 = 577.982992;
-										num3 = 514.0459848;
-										text4 = string.Empty;
+										pageBoxHeight = 577.982992;
+										pageBoxWidth = 514.0459848;
+										headingNumber = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
 										{
 											// Section numbers have the form lev1.lev2. with a
 											// trailing space. lev2 then advances, so every enabled
 											// section takes the next number, whichever options
 											// produce it.
-											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											headingNumber = lev1.ToString() + "." + lev2.ToString() + ". ";
 											lev2++;
 										}
-										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilityConditions", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilityConditions", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
 										graphicOptions.DrawSlopeStabilityConditions = true;
 										graphicOptions.DrawSoilSummaryTable = false;
@@ -97,27 +97,27 @@ namespace ParatiePlus.Service.Core.Impl
 										// parent. For example, 40 wide by 20 high gives 2.0. The
 										// page box is then narrowed so the drawing keeps that
 										// shape.
-										double num6 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
-										double num7 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
-										double num8 = num6 / num7;
+										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double aspectRatio = parentWidth / parentHeight;
 										// If the ratio is below 1 (taller than wide), the width is
 										// scaled down and the height kept. For 10 by 20, the ratio
 										// is 0.5 and the width becomes 514.0459848 × 0.5 ≈ 257.02
 										// while the height stays 577.98. Otherwise the height
 										// becomes width / ratio, so a ratio of 2.0 gives about
 										// 257.02 for the height.
-										if (num8 < 1.0)
+										if (aspectRatio < 1.0)
 										{
-											num3 *= num8;
+											pageBoxWidth *= aspectRatio;
 										}
 										else
 										{
-											num2 = num3 / num8;
+											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
 										// The view is fitted to the design section extents inside
 										// the box computed above, which was sized from the stage
 										// parent extents. Width is passed before height here.
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										// The input drawing is built without a design assumption,
 										// because it shows stage data only. The result drawings
 										// below pass the assumption whose results they show.
@@ -129,8 +129,8 @@ namespace ParatiePlus.Service.Core.Impl
 											// after it. GetPngImage then renders at scale 1.0 and
 											// reports the zoom and num used.
 											stageView.InitView();
-											stageView.Height = num2;
-											stageView.Width = num3;
+											stageView.Height = pageBoxHeight;
+											stageView.Width = pageBoxWidth;
 											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref zoom, ref num, false);
 											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											// imageCount is raised before it is used, so files run
@@ -138,7 +138,7 @@ namespace ParatiePlus.Service.Core.Impl
 											// report. FileMode.Create overwrites a file of the
 											// same name left in tempFolder.
 											imageCount++;
-											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter.Write(pngImage);
 											}
@@ -146,8 +146,8 @@ namespace ParatiePlus.Service.Core.Impl
 											// full path. The markup refers to the image relative
 											// to tempFolder, while pathImageList keeps the full
 											// path.
-											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
-											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex)
 										{
@@ -248,35 +248,35 @@ namespace ParatiePlus.Service.Core.Impl
 										this._resetEvent.Set();
 										this._currentPercentage++;
 										this._resetEvent.Reset();
-										num2 = 577.982992;
-										num3 = 514.0459848;
-										text4 = string.Empty;
+										pageBoxHeight = 577.982992;
+										pageBoxWidth = 514.0459848;
+										headingNumber = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
 										{
-											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											headingNumber = lev1.ToString() + "." + lev2.ToString() + ". ";
 											lev2++;
 										}
 										// Result headings start with the localized word for graph,
 										// followed by the drawing title, the assumption name and
 										// the stage name. The literal "Design Assumption" and
 										// "Stage" words are not localized.
-										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawResultSlopeStabilityCriticalSurface", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawResultSlopeStabilityCriticalSurface", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
 										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions2 = new ParatiePlus.Drawing.Util.GraphicOptions();
 										graphicOptions2.DrawResultSlopeStabilityCriticalSurface = true;
 										graphicOptions2.DrawSoilSummaryTable = false;
-										double num9 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
-										double num10 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
-										double num11 = num9 / num10;
-										if (num11 < 1.0)
+										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double aspectRatio = parentWidth / parentHeight;
+										if (aspectRatio < 1.0)
 										{
-											num3 *= num11;
+											pageBoxWidth *= aspectRatio;
 										}
 										else
 										{
-											num2 = num3 / num11;
+											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo2 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo2 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										// Result views need the assumption so they can draw its
 										// computed surfaces and forces for this stage.
 										ParatiePlus.Drawing.View.StageView stageView2 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo2, graphicOptions2, designAssumption);
@@ -284,17 +284,17 @@ namespace ParatiePlus.Service.Core.Impl
 										{
 											(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
 											stageView2.InitView();
-											stageView2.Height = num2;
-											stageView2.Width = num3;
+											stageView2.Height = pageBoxHeight;
+											stageView2.Width = pageBoxWidth;
 											byte[] pngImage2 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView2, 1.0, ref zoom, ref num, false);
 											(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter2 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter2 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter2.Write(pngImage2);
 											}
-											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
-											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex2)
 										{
@@ -316,48 +316,48 @@ namespace ParatiePlus.Service.Core.Impl
 										this._resetEvent.Set();
 										this._currentPercentage++;
 										this._resetEvent.Reset();
-										num2 = 577.982992;
-										num3 = 514.0459848;
-										text4 = string.Empty;
+										pageBoxHeight = 577.982992;
+										pageBoxWidth = 514.0459848;
+										headingNumber = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
 										{
-											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											headingNumber = lev1.ToString() + "." + lev2.ToString() + ". ";
 											lev2++;
 										}
-										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilityCriticalSurfaces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilityCriticalSurfaces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
 										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions3 = new ParatiePlus.Drawing.Util.GraphicOptions();
 										graphicOptions3.DrawSlopeStabilityCriticalSurfaces = true;
 										graphicOptions3.DrawSlopeStabilityFoSContour = true;
 										graphicOptions3.DrawSoilSummaryTable = false;
-										double num12 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
-										double num13 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
-										double num14 = num12 / num13;
-										if (num14 < 1.0)
+										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double aspectRatio = parentWidth / parentHeight;
+										if (aspectRatio < 1.0)
 										{
-											num3 *= num14;
+											pageBoxWidth *= aspectRatio;
 										}
 										else
 										{
-											num2 = num3 / num14;
+											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo3 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo3 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										ParatiePlus.Drawing.View.StageView stageView3 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo3, graphicOptions3, designAssumption);
 										try
 										{
 											(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
 											stageView3.InitView();
-											stageView3.Height = num2;
-											stageView3.Width = num3;
+											stageView3.Height = pageBoxHeight;
+											stageView3.Width = pageBoxWidth;
 											byte[] pngImage3 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView3, 1.0, ref zoom, ref num, false);
 											(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter3 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter3 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter3.Write(pngImage3);
 											}
-											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
-											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex3)
 										{
@@ -379,48 +379,48 @@ namespace ParatiePlus.Service.Core.Impl
 										this._resetEvent.Set();
 										this._currentPercentage++;
 										this._resetEvent.Reset();
-										num2 = 577.982992;
-										num3 = 514.0459848;
-										text4 = string.Empty;
+										pageBoxHeight = 577.982992;
+										pageBoxWidth = 514.0459848;
+										headingNumber = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
 										{
-											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											headingNumber = lev1.ToString() + "." + lev2.ToString() + ". ";
 											lev2++;
 										}
-										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceEiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceEiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
 										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions4 = new ParatiePlus.Drawing.Util.GraphicOptions();
 										graphicOptions4.DrawResultSlopeStabilityCriticalSurface = true;
 										graphicOptions4.DrawSlopeStabilitySliceEiForces = true;
 										graphicOptions4.DrawSoilSummaryTable = false;
-										double num15 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
-										double num16 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
-										double num17 = num15 / num16;
-										if (num17 < 1.0)
+										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double aspectRatio = parentWidth / parentHeight;
+										if (aspectRatio < 1.0)
 										{
-											num3 *= num17;
+											pageBoxWidth *= aspectRatio;
 										}
 										else
 										{
-											num2 = num3 / num17;
+											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo4 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo4 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										ParatiePlus.Drawing.View.StageView stageView4 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo4, graphicOptions4, designAssumption);
 										try
 										{
 											(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
 											stageView4.InitView();
-											stageView4.Height = num2;
-											stageView4.Width = num3;
+											stageView4.Height = pageBoxHeight;
+											stageView4.Width = pageBoxWidth;
 											byte[] pngImage4 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView4, 1.0, ref zoom, ref num, false);
 											(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter4 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter4 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter4.Write(pngImage4);
 											}
-											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
-											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex4)
 										{
@@ -444,48 +444,48 @@ namespace ParatiePlus.Service.Core.Impl
 										this._resetEvent.Set();
 										this._currentPercentage++;
 										this._resetEvent.Reset();
-										num2 = 577.982992;
-										num3 = 514.0459848;
-										text4 = string.Empty;
+										pageBoxHeight = 577.982992;
+										pageBoxWidth = 514.0459848;
+										headingNumber = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
 										{
-											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											headingNumber = lev1.ToString() + "." + lev2.ToString() + ". ";
 											lev2++;
 										}
-										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceXiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceXiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
 										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions5 = new ParatiePlus.Drawing.Util.GraphicOptions();
 										graphicOptions5.DrawResultSlopeStabilityCriticalSurface = true;
 										graphicOptions5.DrawSlopeStabilitySliceXiForces = true;
 										graphicOptions5.DrawSoilSummaryTable = false;
-										double num18 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
-										double num19 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
-										double num20 = num18 / num19;
-										if (num20 < 1.0)
+										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double aspectRatio = parentWidth / parentHeight;
+										if (aspectRatio < 1.0)
 										{
-											num3 *= num20;
+											pageBoxWidth *= aspectRatio;
 										}
 										else
 										{
-											num2 = num3 / num20;
+											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo5 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo5 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										ParatiePlus.Drawing.View.StageView stageView5 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo5, graphicOptions5, designAssumption);
 										try
 										{
 											(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
 											stageView5.InitView();
-											stageView5.Height = num2;
-											stageView5.Width = num3;
+											stageView5.Height = pageBoxHeight;
+											stageView5.Width = pageBoxWidth;
 											byte[] pngImage5 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView5, 1.0, ref zoom, ref num, false);
 											(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter5 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter5 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter5.Write(pngImage5);
 											}
-											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
-											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex5)
 										{
@@ -507,48 +507,48 @@ namespace ParatiePlus.Service.Core.Impl
 										this._resetEvent.Set();
 										this._currentPercentage++;
 										this._resetEvent.Reset();
-										num2 = 577.982992;
-										num3 = 514.0459848;
-										text4 = string.Empty;
+										pageBoxHeight = 577.982992;
+										pageBoxWidth = 514.0459848;
+										headingNumber = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
 										{
-											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											headingNumber = lev1.ToString() + "." + lev2.ToString() + ". ";
 											lev2++;
 										}
-										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceNpForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceNpForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
 										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions6 = new ParatiePlus.Drawing.Util.GraphicOptions();
 										graphicOptions6.DrawResultSlopeStabilityCriticalSurface = true;
 										graphicOptions6.DrawSlopeStabilitySliceNpForces = true;
 										graphicOptions6.DrawSoilSummaryTable = false;
-										double num21 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
-										double num22 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
-										double num23 = num21 / num22;
-										if (num23 < 1.0)
+										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double aspectRatio = parentWidth / parentHeight;
+										if (aspectRatio < 1.0)
 										{
-											num3 *= num23;
+											pageBoxWidth *= aspectRatio;
 										}
 										else
 										{
-											num2 = num3 / num23;
+											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo6 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo6 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										ParatiePlus.Drawing.View.StageView stageView6 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo6, graphicOptions6, designAssumption);
 										try
 										{
 											(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
 											stageView6.InitView();
-											stageView6.Height = num2;
-											stageView6.Width = num3;
+											stageView6.Height = pageBoxHeight;
+											stageView6.Width = pageBoxWidth;
 											byte[] pngImage6 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView6, 1.0, ref zoom, ref num, false);
 											(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter6 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter6 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter6.Write(pngImage6);
 											}
-											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
-											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex6)
 										{
@@ -570,48 +570,48 @@ namespace ParatiePlus.Service.Core.Impl
 										this._resetEvent.Set();
 										this._currentPercentage++;
 										this._resetEvent.Reset();
-										num2 = 577.982992;
-										num3 = 514.0459848;
-										text4 = string.Empty;
+										pageBoxHeight = 577.982992;
+										pageBoxWidth = 514.0459848;
+										headingNumber = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
 										{
-											text4 = lev1.ToString() + "." + lev2.ToString() + ". ";
+											headingNumber = lev1.ToString() + "." + lev2.ToString() + ". ";
 											lev2++;
 										}
-										text += this.CreateTextWithHeading2(text4 + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceSmForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
+										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceSmForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
 										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions7 = new ParatiePlus.Drawing.Util.GraphicOptions();
 										graphicOptions7.DrawResultSlopeStabilityCriticalSurface = true;
 										graphicOptions7.DrawSlopeStabilitySliceSmForces = true;
 										graphicOptions7.DrawSoilSummaryTable = false;
-										double num24 = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
-										double num25 = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
-										double num26 = num24 / num25;
-										if (num26 < 1.0)
+										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
+										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
+										double aspectRatio = parentWidth / parentHeight;
+										if (aspectRatio < 1.0)
 										{
-											num3 *= num26;
+											pageBoxWidth *= aspectRatio;
 										}
 										else
 										{
-											num2 = num3 / num26;
+											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo7 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, num3, num2, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo7 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										ParatiePlus.Drawing.View.StageView stageView7 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo7, graphicOptions7, designAssumption);
 										try
 										{
 											(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
 											stageView7.InitView();
-											stageView7.Height = num2;
-											stageView7.Width = num3;
+											stageView7.Height = pageBoxHeight;
+											stageView7.Width = pageBoxWidth;
 											byte[] pngImage7 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView7, 1.0, ref zoom, ref num, false);
 											(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter7 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter7 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter7.Write(pngImage7);
 											}
-											text += this.CreateImage(text2 + imageCount.ToString() + text3, zoom, num);
-											pathImageList.Add(Path.Combine(tempFolder, text2 + imageCount.ToString() + text3));
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex7)
 										{
