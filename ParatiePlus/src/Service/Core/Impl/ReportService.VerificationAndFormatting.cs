@@ -100,12 +100,12 @@ namespace ParatiePlus.Service.Core.Impl
 							result.Append(CreateBreakPage());
 						}
 
-						List<Tuple<int, int>> list1 = new List<Tuple<int, int>>();
-						List<int> list2 = new List<int>();
+						List<Tuple<int, int>> assumptionStagePairs = new List<Tuple<int, int>>();
+						List<int> designAssumptionIds = new List<int>();
 						List<int> list3 = new List<int>();
 						// Row i of EnvelopeTable is taken to match index i of this active list, so
 						// both must share the same order and count.
-						List<DesignAssumption> list4 = ServiceLocator.DesignAssumptionService.GetDesignAssumptionActiveListByDesignSection(designSection);
+						List<DesignAssumption> activeDesignAssumptions = ServiceLocator.DesignAssumptionService.GetDesignAssumptionActiveListByDesignSection(designSection);
 
 						for (int i = 0; i < reportOptions.EnvelopeTable.Rows.Count; i++)
 						{
@@ -115,7 +115,7 @@ namespace ParatiePlus.Service.Core.Impl
 								{
 									// Each checked cell becomes a pair of (design assumption id,
 									// stage id).
-									list1.Add(new Tuple<int, int>(list4[i].Id, designSection.StageList[j - 2].Id));
+									assumptionStagePairs.Add(new Tuple<int, int>(activeDesignAssumptions[i].Id, designSection.StageList[j - 2].Id));
 								}
 							}
 						}
@@ -123,18 +123,18 @@ namespace ParatiePlus.Service.Core.Impl
 						{
 							if (reportOptions.InsertRatioCaverDescription)
 							{
-								List<ResultType> list5 = new List<ResultType>();
+								List<ResultType> caverResultTypes = new List<ResultType>();
 								// The two Nk result types are added only when version feature 18
 								// is enabled, and they come before the other Caver types.
 								if (ServiceLocator.ApplicationService.EnableForVersion(18))
 								{
-									list5.Add(ResultType.ENVELOPE_RATIO_CONCRETE);
-									list5.Add(ResultType.ENVELOPE_RATIO_REBAR);
+									caverResultTypes.Add(ResultType.ENVELOPE_RATIO_CONCRETE);
+									caverResultTypes.Add(ResultType.ENVELOPE_RATIO_REBAR);
 								}
 
-								list5.Add(ResultType.ENVELOPE_CRACK_WIDTH);
-								list5.Add(ResultType.ENVELOPE_RATIO_MOMENT_CAVER);
-								list5.Add(ResultType.ENVELOPE_RATIO_SHEAR_CAVER);
+								caverResultTypes.Add(ResultType.ENVELOPE_CRACK_WIDTH);
+								caverResultTypes.Add(ResultType.ENVELOPE_RATIO_MOMENT_CAVER);
+								caverResultTypes.Add(ResultType.ENVELOPE_RATIO_SHEAR_CAVER);
 
 								number = string.Empty;
 
@@ -147,25 +147,25 @@ namespace ParatiePlus.Service.Core.Impl
 
 								result.Append(CreateTextWithHeading2(number + ReportWizardRes.ResourceManager.GetString("Results", LanguageHandler.GetCurrentCulture()) + " Caver"));
 								// The walls are read from the first stage only.
-								List<Wall> list5r = ServiceLocator.MainModelService.GetAllWallsByStage(designSection.StageList[0]);
+								List<Wall> caverWalls = ServiceLocator.MainModelService.GetAllWallsByStage(designSection.StageList[0]);
 
-								if (list5r != null)
+								if (caverWalls != null)
 								{
-									foreach (ResultType item in list5)
+									foreach (ResultType item in caverResultTypes)
 									{
-										// Fills list2 with the assumption ids matching the limit
+										// Fills designAssumptionIds with the assumption ids matching the limit
 										// state of this result type; the stage ids it returns are
 										// not used here.
-										GetStageIdList(list1, GetResultTypeLimitState(item), ref list2);
-										CaverResultService caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, list2, designSection.WallLeft);
-										CaverResultService caverResultService2 = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, list2, designSection.WallRight);
+										GetStageIdList(assumptionStagePairs, GetResultTypeLimitState(item), ref designAssumptionIds);
+										CaverResultService caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, designAssumptionIds, designSection.WallLeft);
+										CaverResultService caverResultService2 = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, designAssumptionIds, designSection.WallRight);
 										// A result type is skipped only when neither the left nor
 										// the right wall has an envelope service.
 										if (caverResultService != null || caverResultService2 != null)
 										{
-											foreach (Wall item2 in list5r)
+											foreach (Wall wall in caverWalls)
 											{
-												if (item2.IsEnabled && IsConcreteReinforcement(item2, designSection))
+												if (wall.IsEnabled && IsConcreteReinforcement(wall, designSection))
 												{
 													number = string.Empty;
 													if (reportOptions.AutomaticNumberingTitles)
@@ -174,7 +174,7 @@ namespace ParatiePlus.Service.Core.Impl
 														lev3++;
 													}
 
-													string text = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Table", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + item2.WallPlacement.ToString());
+													string text = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Table", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString());
 
 													// Progress step: the event is pulsed around the
 													// counter increment so a waiting progress reader
@@ -182,7 +182,7 @@ namespace ParatiePlus.Service.Core.Impl
 													_resetEvent.Set();
 													_currentPercentage++;
 													_resetEvent.Reset();
-													string value = CreateCaverEnvelopeTab(item, designSection, item2, reportOptions, caverResultService, caverResultService2, ref cTab);
+													string value = CreateCaverEnvelopeTab(item, designSection, wall, reportOptions, caverResultService, caverResultService2, ref cTab);
 													// An empty table leaves out its heading and page
 													// break as well.
 													if (value.Length > 0)
@@ -197,9 +197,9 @@ namespace ParatiePlus.Service.Core.Impl
 											if (reportOptions.InsertGraphResult)
 											{
 												bool nullFigure = true;
-												foreach (Wall item3 in list5r)
+												foreach (Wall wall in caverWalls)
 												{
-													if (IsConcreteReinforcement(item3, designSection))
+													if (IsConcreteReinforcement(wall, designSection))
 													{
 														number = string.Empty;
 														if (reportOptions.AutomaticNumberingTitles)
@@ -228,13 +228,13 @@ namespace ParatiePlus.Service.Core.Impl
 
 														// Without InsertStage, a separate graph is produced
 														// for each enabled concrete wall.
-														if (!reportOptions.InsertStage && item3.IsEnabled)
+														if (!reportOptions.InsertStage && wall.IsEnabled)
 														{
-															string value3 = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + item3.WallPlacement.ToString());
+															string value3 = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString());
 															_resetEvent.Set();
 															_currentPercentage++;
 															_resetEvent.Reset();
-															string value4 = CreateCaverEnvelopeGraph(item, designSection, item3, imageId, tempFolder, reportOptions, caverResultService, caverResultService2, ref cTab, ref list, ref cImg);
+															string value4 = CreateCaverEnvelopeGraph(item, designSection, wall, imageId, tempFolder, reportOptions, caverResultService, caverResultService2, ref cTab, ref list, ref cImg);
 															if (value4.Length > 0)
 															{
 																result.Append(value3);
@@ -261,15 +261,15 @@ namespace ParatiePlus.Service.Core.Impl
 								}
 
 								result.Append(CreateTextWithHeading2(number + ReportWizardRes.ResourceManager.GetString("Results", LanguageHandler.GetCurrentCulture()) + " SteelWorld"));
-								List<Wall> list5w = ServiceLocator.MainModelService.GetAllWallsByStage(designSection.StageList[0]);
+								List<Wall> steelWorldWalls = ServiceLocator.MainModelService.GetAllWallsByStage(designSection.StageList[0]);
 
-								if (list5w != null)
+								if (steelWorldWalls != null)
 								{
-									List<ResultType> list6 = new List<ResultType>();
-									list6.Add(ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD);
-									list6.Add(ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD);
+									List<ResultType> steelWorldResultTypes = new List<ResultType>();
+									steelWorldResultTypes.Add(ResultType.ENVELOPE_RATIO_MOMENT_STEELWORLD);
+									steelWorldResultTypes.Add(ResultType.ENVELOPE_RATIO_SHEAR_STEELWORLD);
 
-									foreach (ResultType item4 in list6)
+									foreach (ResultType resultType in steelWorldResultTypes)
 									{
 										// Table numbering at level 3 restarts for each SteelWorld
 										// result type.
@@ -278,9 +278,9 @@ namespace ParatiePlus.Service.Core.Impl
 											lev3 = 1;
 										}
 
-										foreach (Wall item5 in list5w)
+										foreach (Wall wall in steelWorldWalls)
 										{
-											if (item5.IsEnabled)
+											if (wall.IsEnabled)
 											{
 												// The check is made per design section, so every
 												// enabled wall gets a table once any steel-section
@@ -294,13 +294,13 @@ namespace ParatiePlus.Service.Core.Impl
 														lev3++;
 													}
 
-													string typeResultString = GetResultTypeLabel(item4);
-													result.Append(CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Table", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(typeResultString, LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + item5.WallPlacement.ToString()));
+													string typeResultString = GetResultTypeLabel(resultType);
+													result.Append(CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Table", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(typeResultString, LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString()));
 
 													_resetEvent.Set();
 													_currentPercentage++;
 													_resetEvent.Reset();
-													result.Append(CreateSteelWorldEnvelopeTab(item4, designSection, item5, reportOptions, ref cTab));
+													result.Append(CreateSteelWorldEnvelopeTab(resultType, designSection, wall, reportOptions, ref cTab));
 													result.Append(CreateBreakPage());
 												}
 											}
@@ -309,7 +309,7 @@ namespace ParatiePlus.Service.Core.Impl
 										if (reportOptions.InsertGraphResult)
 										{
 											bool nullFigure = true;
-											foreach (Wall item6 in list5w)
+											foreach (Wall wall in steelWorldWalls)
 											{
 												if (ModelAnalyzer.HasSteelSectionWalls(designSection))
 												{
@@ -322,11 +322,11 @@ namespace ParatiePlus.Service.Core.Impl
 															lev3++;
 														}
 
-														string value5 = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item4), LanguageHandler.GetCurrentCulture()));
+														string value5 = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(resultType), LanguageHandler.GetCurrentCulture()));
 														_resetEvent.Set();
 														_currentPercentage++;
 														_resetEvent.Reset();
-														string value6 = CreateSteelWorldEnvelopeGraph(item4, designSection, null, imageId, tempFolder, reportOptions, ref cTab, ref list, ref cImg);
+														string value6 = CreateSteelWorldEnvelopeGraph(resultType, designSection, null, imageId, tempFolder, reportOptions, ref cTab, ref list, ref cImg);
 
 														if (value6.Length > 0)
 														{
@@ -337,7 +337,7 @@ namespace ParatiePlus.Service.Core.Impl
 														}
 													}
 
-													if (!reportOptions.InsertStage && item6.IsEnabled)
+													if (!reportOptions.InsertStage && wall.IsEnabled)
 													{
 														number = string.Empty;
 														if (reportOptions.AutomaticNumberingTitles)
@@ -346,12 +346,12 @@ namespace ParatiePlus.Service.Core.Impl
 															lev3++;
 														}
 
-														result.Append(CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item4), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + item6.WallPlacement.ToString()));
+														result.Append(CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(resultType), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString()));
 
 														_resetEvent.Set();
 														_currentPercentage++;
 														_resetEvent.Reset();
-														result.Append(CreateSteelWorldEnvelopeGraph(item4, designSection, item6, imageId, tempFolder, reportOptions, ref cTab, ref list, ref cImg));
+														result.Append(CreateSteelWorldEnvelopeGraph(resultType, designSection, wall, imageId, tempFolder, reportOptions, ref cTab, ref list, ref cImg));
 														result.Append(CreateBreakPage());
 													}
 												}
@@ -366,16 +366,16 @@ namespace ParatiePlus.Service.Core.Impl
 						{
 							if (reportOptions.InsertStructuralElementVerificationDescription)
 							{
-								foreach (DesignAssumption item7 in designSection.DesignAssumptionList)
+								foreach (DesignAssumption designAssumption in designSection.DesignAssumptionList)
 								{
 									// flag becomes true if any tieback is active in any stage of
 									// the section.
 									bool flag = false;
 									foreach (Stage stage in designSection.StageList)
 									{
-										foreach (TieBack item8 in ServiceLocator.TieBackService.GetAllTiebacksByStage(stage))
+										foreach (TieBack tieBack in ServiceLocator.TieBackService.GetAllTiebacksByStage(stage))
 										{
-											if (designSection.StageTieBackDependentDataDictionary[item8][stage].Active)
+											if (designSection.StageTieBackDependentDataDictionary[tieBack][stage].Active)
 											{
 												flag = true;
 												break;
@@ -385,7 +385,7 @@ namespace ParatiePlus.Service.Core.Impl
 
 									// Nominal design assumptions never get a tieback verification
 									// table.
-									if (ServiceLocator.VerificationService.AreValidTiebackVerificationResultsPresent(designSection, item7) && flag && !item7.IsNominal)
+									if (ServiceLocator.VerificationService.AreValidTiebackVerificationResultsPresent(designSection, designAssumption) && flag && !designAssumption.IsNominal)
 									{
 										number = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
@@ -394,11 +394,11 @@ namespace ParatiePlus.Service.Core.Impl
 											lev3++;
 										}
 
-										result.Append(CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("TiebackVerification", LanguageHandler.GetCurrentCulture()) + " " + item7.Name));
+										result.Append(CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("TiebackVerification", LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name));
 										_resetEvent.Set();
 										_currentPercentage++;
 										_resetEvent.Reset();
-										result.Append(CreateTiebackVerificationTab(designSection, item7, ref cTab));
+										result.Append(CreateTiebackVerificationTab(designSection, designAssumption, ref cTab));
 										result.Append(CreateBreakPage());
 									}
 								}
@@ -427,9 +427,9 @@ namespace ParatiePlus.Service.Core.Impl
 
 							if (reportOptions.InsertStructuralElementVerificationDescription && !nothingSelected)
 							{
-								foreach (DesignAssumption item9 in designSection.DesignAssumptionList)
+								foreach (DesignAssumption designAssumption in designSection.DesignAssumptionList)
 								{
-									if (ServiceLocator.VerificationService.AreValidTrussVerificationResultsPresent(designSection, item9))
+									if (ServiceLocator.VerificationService.AreValidTrussVerificationResultsPresent(designSection, designAssumption))
 									{
 										number = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
@@ -439,11 +439,11 @@ namespace ParatiePlus.Service.Core.Impl
 											number = lev1 + "." + lev2 + ". ";
 										}
 
-										result.Append(CreateTextWithHeading2(number + ReportWizardRes.ResourceManager.GetString("TrussVerification", LanguageHandler.GetCurrentCulture()) + " " + item9.Name));
+										result.Append(CreateTextWithHeading2(number + ReportWizardRes.ResourceManager.GetString("TrussVerification", LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name));
 										_resetEvent.Set();
 										_currentPercentage++;
 										_resetEvent.Reset();
-										result.Append(CreateTrussVerificationTab(designSection, item9, ref cTab));
+										result.Append(CreateTrussVerificationTab(designSection, designAssumption, ref cTab));
 										result.Append(CreateBreakPage());
 									}
 								}
@@ -451,9 +451,9 @@ namespace ParatiePlus.Service.Core.Impl
 
 							if (reportOptions.InsertStructuralElementVerificationDescription && !nothingSelected)
 							{
-								foreach (DesignAssumption item10 in designSection.DesignAssumptionList)
+								foreach (DesignAssumption designAssumption in designSection.DesignAssumptionList)
 								{
-									if (ServiceLocator.VerificationService.AreValidWalerVerificationResultsPresent(designSection, item10))
+									if (ServiceLocator.VerificationService.AreValidWalerVerificationResultsPresent(designSection, designAssumption))
 									{
 										number = string.Empty;
 										if (reportOptions.AutomaticNumberingTitles)
@@ -463,11 +463,11 @@ namespace ParatiePlus.Service.Core.Impl
 											number = lev1 + "." + lev2 + ". ";
 										}
 
-										result.Append(CreateTextWithHeading2(number + ReportWizardRes.ResourceManager.GetString("WalerVerification", LanguageHandler.GetCurrentCulture()) + " " + item10.Name));
+										result.Append(CreateTextWithHeading2(number + ReportWizardRes.ResourceManager.GetString("WalerVerification", LanguageHandler.GetCurrentCulture()) + " " + designAssumption.Name));
 										_resetEvent.Set();
 										_currentPercentage++;
 										_resetEvent.Reset();
-										result.Append(CreateWalerVerificationTab(designSection, item10, ref cTab));
+										result.Append(CreateWalerVerificationTab(designSection, designAssumption, ref cTab));
 										result.Append(CreateBreakPage());
 									}
 								}
