@@ -62,62 +62,62 @@ namespace ParatiePlus.Drawing.ContextMenu
             // The menu is built on the first shape of the figure unless a specific shape is
             // passed; with no shape, ShapeList must hold at least one entry or indexing throws.
             Figure = figure;
-            MenuItem item1 = new MenuItem();
-            item1.Command = PushIntoSoilCommand;
-            item1.Header = GeopilePropertyRes.PushIntoSoil;
+            MenuItem pushIntoSoilMenuItem = new MenuItem();
+            pushIntoSoilMenuItem.Command = PushIntoSoilCommand;
+            pushIntoSoilMenuItem.Header = GeopilePropertyRes.PushIntoSoil;
 
-            MenuItem item2 = new MenuItem();
-            item2.Command = IssueGeoPileDataAlongDepthCommand;
-            item2.Header = GlobalRes.ShowResults;
+            MenuItem showResultsMenuItem = new MenuItem();
+            showResultsMenuItem.Command = IssueGeoPileDataAlongDepthCommand;
+            showResultsMenuItem.Header = GlobalRes.ShowResults;
 
-            MenuItem item3 = new MenuItem();
-            item3.Command = AddDetailsCommand;
-            item3.Header = GlobalRes.AddDetailsCommand;
+            MenuItem addDetailsMenuItem = new MenuItem();
+            addDetailsMenuItem.Command = AddDetailsCommand;
+            addDetailsMenuItem.Header = GlobalRes.AddDetailsCommand;
 
-            MenuItem item4 = new MenuItem();
-            item4.Command = RemoveCommand;
-            item4.Header = GlobalRes.RemoveCommand;
+            MenuItem removeMenuItem = new MenuItem();
+            removeMenuItem.Command = RemoveCommand;
+            removeMenuItem.Header = GlobalRes.RemoveCommand;
 
-            MenuItem item5 = new MenuItem();
-            item5.Command = CloneCommand;
-            item5.Header = GlobalRes.Copy;
+            MenuItem cloneMenuItem = new MenuItem();
+            cloneMenuItem.Command = CloneCommand;
+            cloneMenuItem.Header = GlobalRes.Copy;
 
-            MenuItem item6 = new MenuItem();
-            item6.Command = DisableCommand;
-            item6.Header = GlobalRes.DisableNextStages;
+            MenuItem disableMenuItem = new MenuItem();
+            disableMenuItem.Command = DisableCommand;
+            disableMenuItem.Header = GlobalRes.DisableNextStages;
 
-            MenuItem item7 = new MenuItem();
-            item7.Command = EnableCommand;
-            item7.Header = GlobalRes.EnableNextStages;
+            MenuItem enableMenuItem = new MenuItem();
+            enableMenuItem.Command = EnableCommand;
+            enableMenuItem.Header = GlobalRes.EnableNextStages;
 
-            MenuItem item8 = new MenuItem();
-            item8.Command = AddTieBackCommand;
-            item8.Header = GlobalRes.ButtonAdd + " " + GlobalRes.TiebackElement;
+            MenuItem addTieBackMenuItem = new MenuItem();
+            addTieBackMenuItem.Command = AddTieBackCommand;
+            addTieBackMenuItem.Header = GlobalRes.ButtonAdd + " " + GlobalRes.TiebackElement;
             // Items are added in this order to whichever shape receives the menu, so both branches
             // must be kept in step when an item is added or moved.
             if (shape == null)
             {
                 Figure.ShapeList[0].ContextMenu = new System.Windows.Controls.ContextMenu();
-                Figure.ShapeList[0].ContextMenu.Items.Add(item1);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item2);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item3);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item4);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item5);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item6);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item7);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item8);
+                Figure.ShapeList[0].ContextMenu.Items.Add(pushIntoSoilMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(showResultsMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(addDetailsMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(removeMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(cloneMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(disableMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(enableMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(addTieBackMenuItem);
             }
             else
             {
                 shape.ContextMenu = new System.Windows.Controls.ContextMenu();
-                shape.ContextMenu.Items.Add(item1);
-                shape.ContextMenu.Items.Add(item2);
-                shape.ContextMenu.Items.Add(item3);
-                shape.ContextMenu.Items.Add(item4);
-                shape.ContextMenu.Items.Add(item5);
-                shape.ContextMenu.Items.Add(item6);
-                shape.ContextMenu.Items.Add(item7);
-                shape.ContextMenu.Items.Add(item8);
+                shape.ContextMenu.Items.Add(pushIntoSoilMenuItem);
+                shape.ContextMenu.Items.Add(showResultsMenuItem);
+                shape.ContextMenu.Items.Add(addDetailsMenuItem);
+                shape.ContextMenu.Items.Add(removeMenuItem);
+                shape.ContextMenu.Items.Add(cloneMenuItem);
+                shape.ContextMenu.Items.Add(disableMenuItem);
+                shape.ContextMenu.Items.Add(enableMenuItem);
+                shape.ContextMenu.Items.Add(addTieBackMenuItem);
             }
         }
 
