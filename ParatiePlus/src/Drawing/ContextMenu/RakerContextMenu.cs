@@ -54,45 +54,45 @@ namespace ParatiePlus.Drawing.ContextMenu
             // passed; with no shape, ShapeList must hold at least one entry.
             Figure = figure;
             
-            MenuItem item3 = new MenuItem();
-            item3.Command = AddDetailsCommand;
-            item3.Header = GlobalRes.AddDetailsCommand;
+            MenuItem addDetailsMenuItem = new MenuItem();
+            addDetailsMenuItem.Command = AddDetailsCommand;
+            addDetailsMenuItem.Header = GlobalRes.AddDetailsCommand;
 
-            MenuItem item7 = new MenuItem();
-            item7.Command = RemoveCommand;
-            item7.Header = GlobalRes.RemoveCommand;
+            MenuItem removeMenuItem = new MenuItem();
+            removeMenuItem.Command = RemoveCommand;
+            removeMenuItem.Header = GlobalRes.RemoveCommand;
 
-            MenuItem item1 = new MenuItem();
-            item1.Command = CloneCommand;
-            item1.Header = GlobalRes.Copy;
+            MenuItem cloneMenuItem = new MenuItem();
+            cloneMenuItem.Command = CloneCommand;
+            cloneMenuItem.Header = GlobalRes.Copy;
 
-            MenuItem item5 = new MenuItem();
-            item5.Command = DisableCommand;
-            item5.Header = GlobalRes.DisableNextStages;
+            MenuItem disableMenuItem = new MenuItem();
+            disableMenuItem.Command = DisableCommand;
+            disableMenuItem.Header = GlobalRes.DisableNextStages;
 
-            MenuItem item6 = new MenuItem();
-            item6.Command = EnableCommand;
-            item6.Header = GlobalRes.EnableNextStages;
+            MenuItem enableMenuItem = new MenuItem();
+            enableMenuItem.Command = EnableCommand;
+            enableMenuItem.Header = GlobalRes.EnableNextStages;
 
             // Both branches add the same items in the same order, so a change to the menu has to
             // be made in both.
             if (shape == null)
             {
                 Figure.ShapeList[0].ContextMenu = new System.Windows.Controls.ContextMenu();
-                Figure.ShapeList[0].ContextMenu.Items.Add(item3);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item7);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item1);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item5);
-                Figure.ShapeList[0].ContextMenu.Items.Add(item6);
+                Figure.ShapeList[0].ContextMenu.Items.Add(addDetailsMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(removeMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(cloneMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(disableMenuItem);
+                Figure.ShapeList[0].ContextMenu.Items.Add(enableMenuItem);
             }
             else
             {
                 shape.ContextMenu = new System.Windows.Controls.ContextMenu();
-                shape.ContextMenu.Items.Add(item3);
-                shape.ContextMenu.Items.Add(item7);
-                shape.ContextMenu.Items.Add(item1);
-                shape.ContextMenu.Items.Add(item5);
-                shape.ContextMenu.Items.Add(item6);
+                shape.ContextMenu.Items.Add(addDetailsMenuItem);
+                shape.ContextMenu.Items.Add(removeMenuItem);
+                shape.ContextMenu.Items.Add(cloneMenuItem);
+                shape.ContextMenu.Items.Add(disableMenuItem);
+                shape.ContextMenu.Items.Add(enableMenuItem);
             }
 
         }
