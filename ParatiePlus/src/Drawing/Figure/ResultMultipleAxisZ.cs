@@ -144,14 +144,14 @@ public class ResultMultipleAxisZ
             }
             for (int k = 0; k < ExtraTitle.Count; k++)
             {
-                string text2 = ExtraTitle[k].PadRight(num);
+                string paddedTitle = ExtraTitle[k].PadRight(num);
                 // With fewer brushes than labels, the last brush used carries over to the
                 // remaining labels (black if none).
                 if (legendBrushes != null && k < legendBrushes.Count)
                 {
                     brush = legendBrushes[k];
                 }
-                AxisZExtraTitle.Inlines.Add(new Run(text + "_ _ _ _ _ _: " + text2)
+                AxisZExtraTitle.Inlines.Add(new Run(text + "_ _ _ _ _ _: " + paddedTitle)
                 {
                     Foreground = brush
                 });
@@ -209,17 +209,17 @@ public class ResultMultipleAxisZ
         AxisZ.X1 = GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS;
         AxisZ.X2 = AxisZ.X1;
         double deltaZ = DrawingObject.ViewInfo.DeltaZ;
-        double num2 = 0.0;
-        double num3 = 0.0;
+        double minZOnView = 0.0;
+        double maxZOnView = 0.0;
         // For an empty or reversed range both ends collapse onto DeltaZ, giving a zero-length
         // axis.
         if (MaxZ > MinZ)
         {
-            num2 = DrawingObject.GetZPOnView(MinZ * num);
-            num3 = DrawingObject.GetZPOnView(MaxZ * num);
+            minZOnView = DrawingObject.GetZPOnView(MinZ * num);
+            maxZOnView = DrawingObject.GetZPOnView(MaxZ * num);
         }
-        AxisZ.Y1 = GeometryInfo.ZPtoYS(deltaZ + num2);
-        AxisZ.Y2 = GeometryInfo.ZPtoYS(deltaZ + num3);
+        AxisZ.Y1 = GeometryInfo.ZPtoYS(deltaZ + minZOnView);
+        AxisZ.Y2 = GeometryInfo.ZPtoYS(deltaZ + maxZOnView);
     }
 
     private void DrawAxisZSegmentList()
@@ -242,19 +242,19 @@ public class ResultMultipleAxisZ
         {
             return;
         }
-        double num2;
+        double tickLength;
         // Zero and the range ends get long ticks (10) and the others short ones (4); exact
         // equality is required, so a zero between steps is not emphasised.
         if (z == 0.0 || z == MinZ || z == MaxZ)
         {
-            num2 = 10.0;
+            tickLength = 10.0;
         }
         else
         {
-            num2 = 4.0;
+            tickLength = 4.0;
         }
         AxisZSegmentList[i].X1 = GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS;
-        AxisZSegmentList[i].X2 = GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS + num2;
+        AxisZSegmentList[i].X2 = GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS + tickLength;
         AxisZSegmentList[i].Y1 = GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(z * num));
         AxisZSegmentList[i].Y2 = AxisZSegmentList[i].Y1;
         if (z == 0.0)
@@ -270,10 +270,10 @@ public class ResultMultipleAxisZ
         int num = (invertLeftResults ? (-1) : 1);
         // The title sits above the end of the axis that is drawn highest: -MinZ when left results
         // are mirrored, otherwise MaxZ.
-        double num2 = (invertLeftResults ? (-MinZ) : MaxZ);
+        double titleZ = (invertLeftResults ? (-MinZ) : MaxZ);
         if (MaxZ < MinZ)
         {
-            num2 = 0.0;
+            titleZ = 0.0;
         }
         // Labels not yet laid out report zero width; measuring and arranging them gives a width to
         // right-align them against the axis.
@@ -303,20 +303,20 @@ public class ResultMultipleAxisZ
             Canvas.SetLeft(AxisZExtraTitle, GeometryInfo.XPtoXS(MinX + (MaxX - MinX) / 2.0) - AxisZExtraTitle.ActualWidth / 2.0);
         }
         double deltaZ = DrawingObject.ViewInfo.DeltaZ;
-        double num3 = 0.0;
-        double num4 = 0.0;
+        double minZOnView = 0.0;
+        double maxZOnView = 0.0;
         if (MaxZ > MinZ)
         {
-            num3 = DrawingObject.GetZPOnView(MinZ * num);
-            num4 = DrawingObject.GetZPOnView(MaxZ * num);
+            minZOnView = DrawingObject.GetZPOnView(MinZ * num);
+            maxZOnView = DrawingObject.GetZPOnView(MaxZ * num);
         }
-        Canvas.SetTop(AxisZTextMin, GeometryInfo.ZPtoYS(deltaZ + num3));
-        Canvas.SetTop(AxisZTextMax, GeometryInfo.ZPtoYS(deltaZ + num4));
-        Canvas.SetTop(AxisZName, GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(num2)) - 32.0);
+        Canvas.SetTop(AxisZTextMin, GeometryInfo.ZPtoYS(deltaZ + minZOnView));
+        Canvas.SetTop(AxisZTextMax, GeometryInfo.ZPtoYS(deltaZ + maxZOnView));
+        Canvas.SetTop(AxisZName, GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(titleZ)) - 32.0);
         if (ExtraTitle != null && ExtraTitle.Count > 0)
         {
             // The legend sits above the title, moved up 16 units per line.
-            Canvas.SetTop(AxisZExtraTitle, GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(num2)) - (32 + 16 * ExtraTitle.Count));
+            Canvas.SetTop(AxisZExtraTitle, GeometryInfo.ZPtoYS(DrawingObject.ViewInfo.DeltaZ + DrawingObject.GetZPOnView(titleZ)) - (32 + 16 * ExtraTitle.Count));
         }
     }
 
@@ -349,16 +349,16 @@ public class ResultMultipleAxisZ
         // Parsing relies on the current culture's decimal separator, since ToString and
         // double.Parse both use the current culture.
         string text = num.ToString();
-        int num2 = text.IndexOfAny(new char[2] { 'E', 'e' });
+        int exponentIndex = text.IndexOfAny(new char[2] { 'E', 'e' });
         double result;
         // In exponent form the mantissa fraction is removed and the leading digit is incremented,
         // e.g. "3.5E-05" → "4E-05".
-        if (num2 != -1)
+        if (exponentIndex != -1)
         {
-            int num3 = text.IndexOf(numberDecimalSeparator);
-            if (num3 != -1)
+            int separatorIndex = text.IndexOf(numberDecimalSeparator);
+            if (separatorIndex != -1)
             {
-                string oldValue = text.Substring(num3, num2 - num3);
+                string oldValue = text.Substring(separatorIndex, exponentIndex - separatorIndex);
                 text = text.Replace(oldValue, string.Empty);
             }
             string s = text.Substring(0, 1);
@@ -367,22 +367,22 @@ public class ResultMultipleAxisZ
             text = value2 + text;
             return double.Parse(text);
         }
-        int num4 = text.IndexOf(numberDecimalSeparator);
-        if (num4 != -1)
+        int digitPosition = text.IndexOf(numberDecimalSeparator);
+        if (digitPosition != -1)
         {
             result = 0.0;
             foreach (char c in text)
             {
                 if (c.ToString() != numberDecimalSeparator)
                 {
-                    result = Math.Pow(10.0, num4 - 1);
-                    int num5 = short.Parse(c.ToString());
-                    if (num5 != 0)
+                    result = Math.Pow(10.0, digitPosition - 1);
+                    int digit = short.Parse(c.ToString());
+                    if (digit != 0)
                     {
-                        result = result * num5 + result;
+                        result = result * digit + result;
                         break;
                     }
-                    num4--;
+                    digitPosition--;
                 }
             }
         }
