@@ -21,10 +21,10 @@ namespace ParatiePlus.Service.Core.Impl
             foreach (KeyValuePair<AnnularRing, Dictionary<Stage, AnnularRingStageDependentData>> item in dependentData)
             {
                 dictionary.Add(item.Key, new Dictionary<Stage, AnnularRingStageDependentData>());
-                foreach (KeyValuePair<Stage, AnnularRingStageDependentData> item2 in item.Value)
+                foreach (KeyValuePair<Stage, AnnularRingStageDependentData> stageEntry in item.Value)
                 {
-                    Stage key = item2.Key;
-                    dictionary[item.Key].Add(key, CloneAnnularRingStageDependentData(item2.Value));
+                    Stage key = stageEntry.Key;
+                    dictionary[item.Key].Add(key, CloneAnnularRingStageDependentData(stageEntry.Value));
                 }
             }
 
@@ -81,13 +81,13 @@ namespace ParatiePlus.Service.Core.Impl
             foreach (KeyValuePair<PrescribedCondition, Dictionary<Stage, PrescribedConditionStageDependentData>> item in dependentData)
             {
                 dictionary.Add(item.Key, new Dictionary<Stage, PrescribedConditionStageDependentData>());
-                foreach (KeyValuePair<Stage, PrescribedConditionStageDependentData> item2 in item.Value)
+                foreach (KeyValuePair<Stage, PrescribedConditionStageDependentData> stageEntry in item.Value)
                 {
-                    Stage key = item2.Key;
+                    Stage key = stageEntry.Key;
                     if (stagesMapping.ContainsKey(key))
                     {
                         Stage key2 = stagesMapping[key];
-                        dictionary[item.Key].Add(key2, ClonePrescribedConditionStageDependentData(item2.Value));
+                        dictionary[item.Key].Add(key2, ClonePrescribedConditionStageDependentData(stageEntry.Value));
                     }
                 }
             }
@@ -106,10 +106,10 @@ namespace ParatiePlus.Service.Core.Impl
             foreach (KeyValuePair<PrescribedCondition, Dictionary<Stage, PrescribedConditionStageDependentData>> item in dependentData)
             {
                 dictionary.Add(item.Key, new Dictionary<Stage, PrescribedConditionStageDependentData>());
-                foreach (KeyValuePair<Stage, PrescribedConditionStageDependentData> item2 in item.Value)
+                foreach (KeyValuePair<Stage, PrescribedConditionStageDependentData> stageEntry in item.Value)
                 {
-                    Stage key = item2.Key;
-                    dictionary[item.Key].Add(key, ClonePrescribedConditionStageDependentData(item2.Value));
+                    Stage key = stageEntry.Key;
+                    dictionary[item.Key].Add(key, ClonePrescribedConditionStageDependentData(stageEntry.Value));
                 }
             }
 
@@ -153,13 +153,13 @@ namespace ParatiePlus.Service.Core.Impl
                     // Added before the inner loop, so a mapped surcharge appears in the result
                     // even when none of its stages map.
                     dictionary.Add(key, []);
-                    foreach (KeyValuePair<Stage, SurfaceSurchargeStageDependentData> item2 in item.Value)
+                    foreach (KeyValuePair<Stage, SurfaceSurchargeStageDependentData> stageEntry in item.Value)
                     {
-                        Stage key2 = item2.Key;
+                        Stage key2 = stageEntry.Key;
                         if (stagesMapping.ContainsKey(key2))
                         {
                             Stage key3 = stagesMapping[key2];
-                            dictionary[key].Add(key3, CloneSurfaceSurchargeStageDependentData(item2.Value));
+                            dictionary[key].Add(key3, CloneSurfaceSurchargeStageDependentData(stageEntry.Value));
                         }
                     }
                 }
@@ -178,10 +178,10 @@ namespace ParatiePlus.Service.Core.Impl
             foreach (KeyValuePair<SurfaceSurcharge, Dictionary<Stage, SurfaceSurchargeStageDependentData>> item in dependentData)
             {
                 dictionary.Add(item.Key, new Dictionary<Stage, SurfaceSurchargeStageDependentData>());
-                foreach (KeyValuePair<Stage, SurfaceSurchargeStageDependentData> item2 in item.Value)
+                foreach (KeyValuePair<Stage, SurfaceSurchargeStageDependentData> stageEntry in item.Value)
                 {
-                    Stage key = item2.Key;
-                    dictionary[item.Key].Add(key, CloneSurfaceSurchargeStageDependentData(item2.Value));
+                    Stage key = stageEntry.Key;
+                    dictionary[item.Key].Add(key, CloneSurfaceSurchargeStageDependentData(stageEntry.Value));
                 }
             }
 
