@@ -1466,11 +1466,11 @@ namespace ParatiePlus.Service.Engine
 
                                     if (strutSteelWorldResult != null)
                                     {
-                                        foreach (TrussSafety item1 in strutSteelWorldResult.TrussSafetyList)
+                                        foreach (TrussSafety trussSafety in strutSteelWorldResult.TrussSafetyList)
                                         {
-                                            if (item1.TrussId == trusssummary.element.Id && item1.StageId == tempStage.Id)
+                                            if (trussSafety.TrussId == trusssummary.element.Id && trussSafety.StageId == tempStage.Id)
                                             {
-                                                double safetyratio = Math.Max(Math.Abs(item1.RatioBuckling), Math.Max(Math.Abs(item1.RatioMoment), Math.Abs(item1.RatioShear)));
+                                                double safetyratio = Math.Max(Math.Abs(trussSafety.RatioBuckling), Math.Max(Math.Abs(trussSafety.RatioMoment), Math.Abs(trussSafety.RatioShear)));
                                                 if (safetyratio >= trusssummary.stw_ratiomax)
                                                 {
                                                     trusssummary.stw_ratiomax = safetyratio;
@@ -1495,13 +1495,13 @@ namespace ParatiePlus.Service.Engine
 
                                                 if (walerSteelWorldResult != null)
                                                 {
-                                                    foreach (WalerSafety item2 in walerSteelWorldResult.WalerSafetyList)
+                                                    foreach (WalerSafety walerSafety in walerSteelWorldResult.WalerSafetyList)
                                                     {
                                                         // Index 0 uses Waler and index 1 uses SecondWaler.
                                                         // The flag check above guards each access.
-                                                        if (item2.WalerId == ((i2 <= 0) ? strut.Waler.Id : strut.SecondWaler.Id) && item2.StageId == tempStage.Id)
+                                                        if (walerSafety.WalerId == ((i2 <= 0) ? strut.Waler.Id : strut.SecondWaler.Id) && walerSafety.StageId == tempStage.Id)
                                                         {
-                                                            double safetyratio = Math.Max(Math.Abs(item2.RatioBuckling), Math.Max(Math.Abs(item2.RatioMoment), Math.Abs(item2.RatioShear)));
+                                                            double safetyratio = Math.Max(Math.Abs(walerSafety.RatioBuckling), Math.Max(Math.Abs(walerSafety.RatioMoment), Math.Abs(walerSafety.RatioShear)));
                                                             if (safetyratio >= trusssummary.waler_ratio_max[i2])
                                                             {
                                                                 trusssummary.waler_ratio_max[i2] = safetyratio;
@@ -1515,12 +1515,12 @@ namespace ParatiePlus.Service.Engine
 
                                                 if (walerCaverResult != null)
                                                 {
-                                                    foreach (WalerSafety item3 in walerCaverResult.WalerSafetyList)
+                                                    foreach (WalerSafety walerSafety in walerCaverResult.WalerSafetyList)
                                                     {
-                                                        if (item3.WalerId == ((i2 <= 0) ? strut.Waler.Id : strut.SecondWaler.Id) && item3.StageId == tempStage.Id)
+                                                        if (walerSafety.WalerId == ((i2 <= 0) ? strut.Waler.Id : strut.SecondWaler.Id) && walerSafety.StageId == tempStage.Id)
                                                         {
 
-                                                            double safetyratio = Math.Max(Math.Abs(item3.RatioBuckling), Math.Max(Math.Abs(item3.RatioMoment), Math.Abs(item3.RatioShear)));
+                                                            double safetyratio = Math.Max(Math.Abs(walerSafety.RatioBuckling), Math.Max(Math.Abs(walerSafety.RatioMoment), Math.Abs(walerSafety.RatioShear)));
                                                             if (safetyratio >= trusssummary.waler_ratio_max[i2])
                                                             {
                                                                 trusssummary.waler_ratio_max[i2] = safetyratio;
@@ -1600,10 +1600,10 @@ namespace ParatiePlus.Service.Engine
                                     ParatieSlabResultService paratieslablist2 = ServiceLocator.AnalysisService.GetParatieSlabResultService(tempStage, tempStage.Parent, tempDA, slab, false);
                                     if(paratieslablist2!=null)
                                     {
-                                        var item2 = paratieslablist2.GetMomentMax(tempStage, tempDA.Id, slab.Id);
-                                        if (item2 != null)
+                                        var momentMax = paratieslablist2.GetMomentMax(tempStage, tempDA.Id, slab.Id);
+                                        if (momentMax != null)
                                         {
-                                            double f = item2.Value;
+                                            double f = momentMax.Value;
                                             if (Math.Abs(f) >= slabsummary.bendmax)
                                             {
                                                 slabsummary.bendmax = Math.Abs(f);
