@@ -117,11 +117,11 @@ namespace ParatiePlus.Drawing.Figure
             this.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(value2 + x1 / 2.0), new PhysicalLength(physicalLength.Value.Value + Math.Abs(x1 / 2.0))));
             string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string str2 = ((this.ModelObject as WallLineLoad).IsConnectedToSlaveNode ? " (slave)" : "");
+            string slaveMarker = ((this.ModelObject as WallLineLoad).IsConnectedToSlaveNode ? " (slave)" : "");
             WallLineLoad wallLineLoad = this.ModelObject as WallLineLoad;
             // The stage multiplier is read from the parent's dictionary, keyed by load and then by
             // stage. A load or stage with no entry throws here.
-            string str3 = NumericUtils.PrintFormat(Stage.Parent.StageWallLineLoadDependentDataDictionary[wallLineLoad][Stage].Multiplier);
+            string multiplierText = NumericUtils.PrintFormat(Stage.Parent.StageWallLineLoadDependentDataDictionary[wallLineLoad][Stage].Multiplier);
             // The text is rebuilt on every call. Only components with a nonzero value are listed,
             // one per line.
             this.Text.Content = "";
@@ -136,7 +136,7 @@ namespace ParatiePlus.Drawing.Figure
                         Label text = this.Text;
                         // Fx and M carry the slave marker when the load is tied to a slave node.
                         // Fz does not.
-                        text.Content = ((text.Content != null) ? text.Content.ToString() : null) + "Fx=" + NumericUtils.PrintFormat(px) + " * " + str3 + " " + uomLabel + str2;
+                        text.Content = ((text.Content != null) ? text.Content.ToString() : null) + "Fx=" + NumericUtils.PrintFormat(px) + " * " + multiplierText + " " + uomLabel + slaveMarker;
                     }
                 }
             }
@@ -152,11 +152,11 @@ namespace ParatiePlus.Drawing.Figure
                         // the label never starts with a blank line.
                         if (this.Text.Content.ToString() != "")
                         {
-                            Label text2 = this.Text;
-                            text2.Content = ((text2.Content != null) ? text2.Content.ToString() : null) + str;
+                            Label newlineLabel = this.Text;
+                            newlineLabel.Content = ((newlineLabel.Content != null) ? newlineLabel.Content.ToString() : null) + str;
                         }
-                        Label text3 = this.Text;
-                        text3.Content = ((text3.Content != null) ? text3.Content.ToString() : null) + "Fz=" + NumericUtils.PrintFormat(pz) + " * " + str3 + " " + uomLabel;
+                        Label fzLabel = this.Text;
+                        fzLabel.Content = ((fzLabel.Content != null) ? fzLabel.Content.ToString() : null) + "Fz=" + NumericUtils.PrintFormat(pz) + " * " + multiplierText + " " + uomLabel;
                     }
                 }
             }
@@ -170,13 +170,13 @@ namespace ParatiePlus.Drawing.Figure
                     {
                         if (this.Text.Content.ToString() != "")
                         {
-                            Label text4 = this.Text;
-                            text4.Content = ((text4.Content != null) ? text4.Content.ToString() : null) + str;
+                            Label newlineLabel = this.Text;
+                            newlineLabel.Content = ((newlineLabel.Content != null) ? newlineLabel.Content.ToString() : null) + str;
                         }
-                        Label text5 = this.Text;
+                        Label momentLabel = this.Text;
                         // The moment line uses the force-per-length unit label, while the forces
                         // use the length-per-length label.
-                        text5.Content = ((text5.Content != null) ? text5.Content.ToString() : null) + "M =" + NumericUtils.PrintFormat(m) + " * " + str3 + " " + uomLabel2 + str2;
+                        momentLabel.Content = ((momentLabel.Content != null) ? momentLabel.Content.ToString() : null) + "M =" + NumericUtils.PrintFormat(m) + " * " + multiplierText + " " + uomLabel2 + slaveMarker;
                     }
                 }
             }
