@@ -598,9 +598,9 @@ namespace QuaveVia
                                                         if (Crossingbase(item, currentSlice) || tieback is not null)
                                                         {
                                                             //search into the betalist the correct geopile element
-                                                            foreach (var item2 in betaGeopileCalcList)
+                                                            foreach (var geopileBeta in betaGeopileCalcList)
                                                             {
-                                                                if (ReferenceEquals(item2.Geopile, item))
+                                                                if (ReferenceEquals(geopileBeta.Geopile, item))
                                                                 {
                                                                     double fsinput = 1;
                                                                     double forcecalc = 0;
@@ -631,7 +631,7 @@ namespace QuaveVia
                                                                            stage, seepageResult, isocurve0, useGeneralDralelixPilesAlgorithm,
                                                                            watervsgeopile,
                                                                            writelogfilevsgeopile,
-                                                                           item2.Bdata);
+                                                                           geopileBeta.Bdata);
 
                                                                         geopileerrorlist[item] = textline;
 

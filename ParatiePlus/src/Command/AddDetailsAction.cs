@@ -108,9 +108,9 @@ namespace ParatiePlus.Command
                 ReinforcementCage cage = ServiceLocator.MainModelService.GetReinforcementCageByWallElementId(item.Id);
                 if (cage != null)
                 {
-                    foreach (LongitudinalReinforcement item2 in cage.LongitudinalReinforcements)
+                    foreach (LongitudinalReinforcement longitudinalReinforcement in cage.LongitudinalReinforcements)
                     {
-                        addedleaders.AddRange(ServiceLocator.MainModelService.AddReinforcementDetails(item2, false));
+                        addedleaders.AddRange(ServiceLocator.MainModelService.AddReinforcementDetails(longitudinalReinforcement, false));
                     }
                 }
             }
@@ -127,9 +127,9 @@ namespace ParatiePlus.Command
                 ReinforcementCage cage = ServiceLocator.MainModelService.GetReinforcementCageByWallElementId(item.Id);
                 if (cage != null)
                 {
-                    foreach (LongitudinalReinforcement item2 in cage.LongitudinalReinforcements)
+                    foreach (LongitudinalReinforcement longitudinalReinforcement in cage.LongitudinalReinforcements)
                     {
-                        addedleaders.AddRange(ServiceLocator.MainModelService.AddReinforcementDetails(item2, false));
+                        addedleaders.AddRange(ServiceLocator.MainModelService.AddReinforcementDetails(longitudinalReinforcement, false));
                     }
                 }
             }

@@ -146,9 +146,9 @@ namespace ParatiePlus.Util
                             var list = currentProp as System.Collections.ICollection;
                             if (list != null)
                             {
-                                foreach (var item2 in list)
+                                foreach (var element in list)
                                 {
-                                    ChangeProjectUomRecursive(item2, oldSystem, newSystem);
+                                    ChangeProjectUomRecursive(element, oldSystem, newSystem);
                                 }
                             }
                         }
@@ -160,9 +160,9 @@ namespace ParatiePlus.Util
                                 // Walks the entries, which are key/value pairs, then rebuilds the
                                 // dictionary from copies of its keys and values in their current
                                 // order.
-                                foreach (var item2 in dict)
+                                foreach (var entry in dict)
                                 {
-                                    ChangeProjectUomRecursive(item2, oldSystem, newSystem);
+                                    ChangeProjectUomRecursive(entry, oldSystem, newSystem);
                                 }
 
                                 // Create temporary arrays to hold keys and values

@@ -234,15 +234,15 @@ namespace QuaveVia.PeldeRo_Utility
             var output = new List<PointXZ>();
             foreach (var item in stage.TopLine.TopLineParts)
             {
-                foreach (var item1 in item.Points)
+                foreach (var point in item.Points)
                 {
-                    if (item1.X.Value.Value <= list[1].X.Value.Value)
+                    if (point.X.Value.Value <= list[1].X.Value.Value)
                     {
-                        if (item1.X.Value.Value >= list[0].X.Value.Value)
+                        if (point.X.Value.Value >= list[0].X.Value.Value)
                         {
-                            if (!output.Contains(item1))
+                            if (!output.Contains(point))
                             {
-                                output.Add(item1);
+                                output.Add(point);
                             }
                         }
                     }

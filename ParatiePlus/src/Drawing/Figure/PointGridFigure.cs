@@ -79,9 +79,9 @@ public class PointGridFigure : BaseFigure, IBoundaryCondition
         // half of the lines as vertical and the second half as horizontal.
         for (int i = 1; i < grid1.Density.Value.Value; i++)
         {
-            Shape item2 = new Line();
-            item2.StrokeThickness = 1;
-            ShapeList.Add(item2);
+            Shape horizontalLine = new Line();
+            horizontalLine.StrokeThickness = 1;
+            ShapeList.Add(horizontalLine);
         }
 
         foreach (var shape in ShapeList)

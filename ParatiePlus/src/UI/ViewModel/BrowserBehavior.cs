@@ -28,10 +28,10 @@ namespace ParatiePlus.UI.ViewModel
             {
                 // Wraps the fragment in a full UTF-8 document so non-ASCII text in the HTML
                 // renders correctly in NavigateToString.
-                string text1 = "<!DOCTYPE html><html xmlns='http://www.w3.org/1999/xhtml'><head><meta http-equiv='Content-Type' content='text/html;charset=UTF-8' /><title></title></head><body>";
-                text1 += e.NewValue?.ToString();
-                text1 += "</body></html>";
-                webBrowser.NavigateToString(text1);
+                string html = "<!DOCTYPE html><html xmlns='http://www.w3.org/1999/xhtml'><head><meta http-equiv='Content-Type' content='text/html;charset=UTF-8' /><title></title></head><body>";
+                html += e.NewValue?.ToString();
+                html += "</body></html>";
+                webBrowser.NavigateToString(html);
             }
         }
     }

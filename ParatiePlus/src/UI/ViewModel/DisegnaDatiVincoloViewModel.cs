@@ -2217,12 +2217,12 @@ namespace ParatiePlus.UI.ViewModel
             if (myCanvasTO.listTextGriglia != null)
             {
 
-                foreach (Simple2DTextTO text1 in myCanvasTO.listTextGriglia)
+                foreach (Simple2DTextTO gridText in myCanvasTO.listTextGriglia)
                 {
-                    text.Set = text1.Set;
-                    text.Top = text1.Top;
-                    text.Text = text1.Text;
-                    text.Size = text1.Size;
+                    text.Set = gridText.Set;
+                    text.Top = gridText.Top;
+                    text.Text = gridText.Text;
+                    text.Size = gridText.Size;
 
 
                     mylist.Add(text);

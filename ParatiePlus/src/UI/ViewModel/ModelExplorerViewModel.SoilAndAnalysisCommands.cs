@@ -414,9 +414,9 @@ public partial class ModelExplorerViewModel : MvvmlightCompatViewModel
 		Soil soil = new Soil(GuidGenerator.GenerateNewGuid());
 		soil.Name = NamingUtil.GetNewName("Soil", ref newElementNameSuffix, observableCollection);
 		ObservableCollection<SoilTO> observableCollection2 = new ObservableCollection<SoilTO>();
-		foreach (Soil item2 in soils)
+		foreach (Soil existingSoil in soils)
 		{
-			observableCollection2.Add(SoilTO.CreateTO(item2));
+			observableCollection2.Add(SoilTO.CreateTO(existingSoil));
 		}
 		// The new soil exists only in this transfer list. It reaches the model only when the
 		// registered action runs.

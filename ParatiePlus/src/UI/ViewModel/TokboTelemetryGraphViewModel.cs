@@ -232,12 +232,12 @@ namespace ParatiePlus.UI.ViewModel
             // prova alternativa
             try
             {
-                var list2 = JsonSerializer.Deserialize<List<TokboBoltTelemetryAlt>>(json, opt);
-                if (list2 != null && list2.Count > 0)
+                var altList = JsonSerializer.Deserialize<List<TokboBoltTelemetryAlt>>(json, opt);
+                if (altList != null && altList.Count > 0)
                 {
                     // Capitalised spellings win over lower-case ones. For the average, Avg, avg,
                     // Media and media are tried in that order, and any missing value becomes 0.
-                    return Normalize(list2.Select(x => new TokboBoltTelemetry
+                    return Normalize(altList.Select(x => new TokboBoltTelemetry
                     {
                         MacAddress = x.MacAddress ?? x.macAddress ?? "",
                         BoltId = x.BoltId ?? x.boltId ?? "",
