@@ -11,7 +11,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Windows;
 using Path = System.IO.Path;
-using Paty = ParatiePlusModel.Model.ModelObject;
+using ModelObject = ParatiePlusModel.Model.ModelObject;
 using Point = System.Windows.Point;
 using Environment = ParatiePlusModel.Model.Environment;
 using PhysicalQuantities = ParatiePlusModel.Model.PhysicalQuantities;
@@ -26,7 +26,7 @@ namespace ParatiePlus.Service.Core.Impl
         /// written. lev2, lev3 and lev4 are passed through unchanged. If the stratigraphy or its
         /// layer list is null, the result is an empty string and no counter except lev1 moves.
         /// </summary>
-        public string CreateStratigraphySoilLayerDescription(Paty.DesignSection designSection, ref int tabCount, ReportOptions reportOptions, ref int lev1, ref int lev2, ref int lev3, ref int lev4)
+        public string CreateStratigraphySoilLayerDescription(ModelObject.DesignSection designSection, ref int tabCount, ReportOptions reportOptions, ref int lev1, ref int lev2, ref int lev3, ref int lev4)
         {
 
             String text = String.Empty;
@@ -48,7 +48,7 @@ namespace ParatiePlus.Service.Core.Impl
                 text += CreateTextWithHeading1(name + ReportWizardRes.ResourceManager.GetString("StratigraphySoilLayerDescription", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()));
 
                 int iSoilLayer = 1;
-                foreach (Paty.SoilLayer soilLayer in designSection.Stratigraphy.SoilLayers)
+                foreach (ModelObject.SoilLayer soilLayer in designSection.Stratigraphy.SoilLayers)
                 {
                     tabla = TAB_CHARACTER + ReportWizardRes.ResourceManager.GetString("Type", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " : " + soilLayer.SoilLayerType.ToString() + NEW_LINE_CHARACTER;
                     // With horizontal layers a layer is described by a single elevation and its
@@ -139,7 +139,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // Numbering restarts at 1 so that the table rows match the order of the
                     // paragraphs above.
                     iSoilLayer = 1;
-                    foreach (Paty.SoilLayer soilLayer in designSection.Stratigraphy.SoilLayers)
+                    foreach (ModelObject.SoilLayer soilLayer in designSection.Stratigraphy.SoilLayers)
                     {
                         ArrayList cells = new ArrayList();
                         bool behavriourCohesion = false;
