@@ -147,7 +147,7 @@ namespace ParatiePlus.UI.ViewModel
         /// that matches the element's runtime type. Any other type gives null, which becomes an
         /// empty cell in the stage column.
         /// </summary>
-        public object funz(Stage stage, dynamic item)
+        public object GetActiveValueByStage(Stage stage, dynamic item)
         {
             // The argument is dynamic, so each service overload is chosen at run time from the
             // actual type of the item.
@@ -236,7 +236,7 @@ namespace ParatiePlus.UI.ViewModel
                 // on this to pair each value with stageList[i].
                 foreach (Stage st in o.StageList)
                 {
-                    a.Add(funz(st, t));
+                    a.Add(GetActiveValueByStage(st, t));
                 }
 
                 _albero.Children.Add(new NodeModel() { ModelObject = t, Stage = a, ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri(uriImageString, UriKind.Relative)) });
@@ -307,7 +307,7 @@ namespace ParatiePlus.UI.ViewModel
                             // flags than stageList has entries throws here.
                             stageActiveFlag.Stage = stageList[i];
                             // Value throws for a null flag, so every cell must hold true or false
-                            // at this point. A type that funz does not handle would have left null
+                            // at this point. A type that GetActiveValueByStage does not handle would have left null
                             // here.
                             stageActiveFlag.Active = child2.Stage[i].Value;
                             result.Add(stageActiveFlag);

@@ -34,8 +34,8 @@ namespace ParatiePlus.Service.Core.Impl
                 // The "Wingdings" prefix is a marker, not display text. CreateTableWiding checks
                 // it to pick the Wingdings cell style and then strips it, so both sides must use
                 // exactly this spelling. Which of the two glyph codes is written depends only on
-                // funz for this stage and element.
-                string x = funz(stage, element) ? "Wingdings\uF0FE" : "Wingdings\uF0A8";
+                // GetActiveValueByStage for this stage and element.
+                string x = GetActiveValueByStage(stage, element) ? "Wingdings\uF0FE" : "Wingdings\uF0A8";
                 rowStage.Add(x);
                 right.Add(rowStage);
 

@@ -13,7 +13,7 @@ namespace ParatiePlus.Service.Core.Impl
         /// runtime type to the matching service. Any other type yields null, which the caller
         /// cannot use as a condition and fails at run time.
         /// </summary>
-        public object funz(Stage stage, object item)
+        public object GetActiveValueByStage(Stage stage, object item)
         {
             if (item is TieBack)
             {
@@ -86,10 +86,10 @@ namespace ParatiePlus.Service.Core.Impl
                 riga.Add(item.Name);
                 foreach (var tupla in tuplaStageList)
                 {
-                    // The result of funz is treated as a boolean at run time, so every service
+                    // The result of GetActiveValueByStage is treated as a boolean at run time, so every service
                     // must return bool. The prefix names the font the report renders the symbol
                     // in: a checked box for active, an empty box for inactive.
-                    valoreScelto = funz(tupla.Item2, item) ? "Wingdings\uF0FE" : "Wingdings\uF0A8";
+                    valoreScelto = GetActiveValueByStage(tupla.Item2, item) ? "Wingdings\uF0FE" : "Wingdings\uF0A8";
                     riga.Add(valoreScelto);
                 }
                 righe.Add(riga);
