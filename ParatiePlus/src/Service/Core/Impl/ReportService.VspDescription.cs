@@ -17,11 +17,11 @@ namespace ParatiePlus.Service.Core.Impl
 		/// </summary>
 		public string CreateVspDescription(ParatiePlusModel.Model.ModelObject.DesignSection designSection, ParatiePlus.Util.ReportOptions reportOptions, string tempFolder, ref int tableCount, ref int imageCount, ref List<string> pathImageList, ref int lev1, ref int lev2, ref int lev3, ref int lev4)
 		{
-			// zoom and num are filled by GetPngImage through ref and passed straight to
+			// imageWidth and imageHeight are filled by GetPngImage through ref and passed straight to
 			// CreateImage. They are shared by every drawing in this method, so each image is
 			// placed with the values from its own render.
-			double zoom = 0.0;
-			double num = 0.0;
+			double imageWidth = 0.0;
+			double imageHeight = 0.0;
 			string text = string.Empty;
 			string imagePrefix = "img_";
 			string imageExtension = ".png";
@@ -127,11 +127,11 @@ namespace ParatiePlus.Service.Core.Impl
 											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
 											// Fitted is set before InitView, and the size is set
 											// after it. GetPngImage then renders at scale 1.0 and
-											// reports the zoom and num used.
+											// reports the imageWidth and imageHeight used.
 											stageView.InitView();
 											stageView.Height = pageBoxHeight;
 											stageView.Width = pageBoxWidth;
-											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref zoom, ref num, false);
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref imageWidth, ref imageHeight, false);
 											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											// imageCount is raised before it is used, so files run
 											// img_1.png, img_2.png and so on across the whole
@@ -146,7 +146,7 @@ namespace ParatiePlus.Service.Core.Impl
 											// full path. The markup refers to the image relative
 											// to tempFolder, while pathImageList keeps the full
 											// path.
-											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex)
@@ -286,14 +286,14 @@ namespace ParatiePlus.Service.Core.Impl
 											stageView2.InitView();
 											stageView2.Height = pageBoxHeight;
 											stageView2.Width = pageBoxWidth;
-											byte[] pngImage2 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView2, 1.0, ref zoom, ref num, false);
+											byte[] pngImage2 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView2, 1.0, ref imageWidth, ref imageHeight, false);
 											(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
 											using (BinaryWriter binaryWriter2 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter2.Write(pngImage2);
 											}
-											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex2)
@@ -349,14 +349,14 @@ namespace ParatiePlus.Service.Core.Impl
 											stageView3.InitView();
 											stageView3.Height = pageBoxHeight;
 											stageView3.Width = pageBoxWidth;
-											byte[] pngImage3 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView3, 1.0, ref zoom, ref num, false);
+											byte[] pngImage3 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView3, 1.0, ref imageWidth, ref imageHeight, false);
 											(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
 											using (BinaryWriter binaryWriter3 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter3.Write(pngImage3);
 											}
-											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex3)
@@ -412,14 +412,14 @@ namespace ParatiePlus.Service.Core.Impl
 											stageView4.InitView();
 											stageView4.Height = pageBoxHeight;
 											stageView4.Width = pageBoxWidth;
-											byte[] pngImage4 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView4, 1.0, ref zoom, ref num, false);
+											byte[] pngImage4 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView4, 1.0, ref imageWidth, ref imageHeight, false);
 											(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
 											using (BinaryWriter binaryWriter4 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter4.Write(pngImage4);
 											}
-											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex4)
@@ -477,14 +477,14 @@ namespace ParatiePlus.Service.Core.Impl
 											stageView5.InitView();
 											stageView5.Height = pageBoxHeight;
 											stageView5.Width = pageBoxWidth;
-											byte[] pngImage5 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView5, 1.0, ref zoom, ref num, false);
+											byte[] pngImage5 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView5, 1.0, ref imageWidth, ref imageHeight, false);
 											(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
 											using (BinaryWriter binaryWriter5 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter5.Write(pngImage5);
 											}
-											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex5)
@@ -540,14 +540,14 @@ namespace ParatiePlus.Service.Core.Impl
 											stageView6.InitView();
 											stageView6.Height = pageBoxHeight;
 											stageView6.Width = pageBoxWidth;
-											byte[] pngImage6 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView6, 1.0, ref zoom, ref num, false);
+											byte[] pngImage6 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView6, 1.0, ref imageWidth, ref imageHeight, false);
 											(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
 											using (BinaryWriter binaryWriter6 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter6.Write(pngImage6);
 											}
-											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex6)
@@ -603,14 +603,14 @@ namespace ParatiePlus.Service.Core.Impl
 											stageView7.InitView();
 											stageView7.Height = pageBoxHeight;
 											stageView7.Width = pageBoxWidth;
-											byte[] pngImage7 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView7, 1.0, ref zoom, ref num, false);
+											byte[] pngImage7 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView7, 1.0, ref imageWidth, ref imageHeight, false);
 											(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
 											using (BinaryWriter binaryWriter7 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
 												binaryWriter7.Write(pngImage7);
 											}
-											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, zoom, num);
+											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
 										catch (ThreadAbortException ex7)
