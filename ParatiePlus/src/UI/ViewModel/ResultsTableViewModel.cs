@@ -1551,14 +1551,14 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     if (structure_count_results[i] <= 0)
                     {
-                        var item1 = mergedResults[i].Item1;
-                        var item2 = mergedResults[i].Item2;
-                        var item3 = default(double?);
-                        var item4 = mergedResults[i].Item4;
+                        var z = mergedResults[i].Item1;
+                        var leftValue = mergedResults[i].Item2;
+                        var rightValue = default(double?);
+                        var locationName = mergedResults[i].Item4;
 
                         // Tuple is immutable, so the row is rebuilt with the third item set to
                         // null.
-                        mergedResults[i] = new Tuple<double, double?, double?, string>(item1, item2, item3, item4);
+                        mergedResults[i] = new Tuple<double, double?, double?, string>(z, leftValue, rightValue, locationName);
                     }
                     i += 1;
                 }
