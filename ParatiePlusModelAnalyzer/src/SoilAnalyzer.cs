@@ -597,7 +597,7 @@ namespace ParatiePlusModelAnalyzer
 
                 // This intersection passes a fixed precision of 8 instead of the shared Clipper
                 // precision constant.
-                result = Clipper.Intersect(result, roi, FillRule.NonZero, 8);
+                result = Clipper.Intersect(result, roi, FillRule.NonZero, ModelAnalyzerConstants.PrecisionForClipper2inMeter);
 
                 if (result.Count == 0)
                 {
