@@ -269,7 +269,7 @@ namespace FormulasLibrary
             double theta = 0.0)
         {
             var toRadians =
-                3.1415926535897931 / 180.0;
+                Math.PI / 180.0;
             var phiRad = phi * toRadians;
             var betaRad = beta * toRadians;
             var deltaRad = delta * toRadians;
@@ -340,7 +340,7 @@ namespace FormulasLibrary
             double theta = 0.0)
         {
             var toRadians =
-                3.1415926535897931 / 180.0;
+                Math.PI / 180.0;
             var phiRad = phi * toRadians;
             var betaRad = beta * toRadians;
             var deltaRad = delta * toRadians;
