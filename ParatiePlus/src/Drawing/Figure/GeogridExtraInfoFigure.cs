@@ -135,11 +135,11 @@ public class GeogridExtraInfoFigure : BaseFigure
             {
                 // A vertical tie-back has xTieBack equal to 0, which would make the division
                 // undefined. The angle is set to ±π/2 instead.
-                angTieBack2 = (xTieBack == 0.0) ? 1.5707963267948966 : System.Math.Atan(yTieBack / xTieBack);
+                angTieBack2 = (xTieBack == 0.0) ? System.Math.PI / 2 : System.Math.Atan(yTieBack / xTieBack);
             }
             else
             {
-                angTieBack2 = (xTieBack == 0.0) ? -1.5707963267948966 : (System.Math.Atan(yTieBack / xTieBack) - System.Math.PI);
+                angTieBack2 = (xTieBack == 0.0) ? -System.Math.PI / 2 : (System.Math.Atan(yTieBack / xTieBack) - System.Math.PI);
             }
             double precision1 = TieBackDO.GetPreloadDivHorizontalSPacing(ModelObject as TieBack).Value.Value;
             if ((((ModelObject as TieBack).Angle.Value.Value >= 0.0) && ((ModelObject as TieBack).Angle.Value.Value <= 90.0)) || (((ModelObject as TieBack).Angle.Value.Value >= 270.0) && ((ModelObject as TieBack).Angle.Value.Value <= 360.0)))
