@@ -280,7 +280,7 @@ public partial class SeismicOptionsView : Window
                             {
                                 if ((DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value != null)
                                 {
-                                    (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * UomSystem.Convert(new PhysicalAcceleration(9.80665), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
+                                    (DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * UomSystem.Convert(new PhysicalAcceleration(UomSystem.G), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value);
                                     Txt_Vmax.GetBindingExpression(ParatiePlus.UI.Component.View.EfgTextBox.PhysicalBaseProperty).UpdateTarget();
                                     (sender as Component.View.EfgTextBox).contentTxtBox.BorderBrush = Txt_Tc.contentTxtBox.BorderBrush;
                                 }
@@ -317,7 +317,7 @@ public partial class SeismicOptionsView : Window
                                     // This is an exact double comparison, so a value that
                                     // round-trips with tiny rounding differences also counts as a
                                     // mismatch.
-                                    if ((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * UomSystem.Convert(new PhysicalAcceleration(9.80665), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value
+                                    if ((double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value * (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.BaseAccelerationCoefficient.Value * UomSystem.Convert(new PhysicalAcceleration(UomSystem.G), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value
                                         != (double)(DataContext as SeismicOptionsViewModel).SeismicOptionsTO.MaximumVelocity.Value)
                                     {
                                         Txt_VmaxOnAmax.contentTxtBox.BorderBrush = new SolidColorBrush(Colors.Blue);

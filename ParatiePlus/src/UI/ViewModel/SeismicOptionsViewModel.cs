@@ -1095,7 +1095,7 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     // This converts 9.80665 to the current unit system, whereas
                     // VmaxCalculation_SelectionChanged converts 9.81.
-                    double g = new PhysicalAcceleration(UomSystem.Convert(new PhysicalAcceleration(9.80665), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
+                    double g = new PhysicalAcceleration(UomSystem.Convert(new PhysicalAcceleration(UomSystem.G), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem)).Value.Value;
                     SeismicOptionsTO.MaximumVelocity = new PhysicalVelocity(SeismicOptionsTO.MaximumVelocityOnMaximumAcceleration.Value.Value * SeismicOptionsTO.BaseAccelerationCoefficient.Value.Value * g);
                     _view.Txt_Vmax.GetBindingExpression(BrilavioTextBox.PhysicalBaseProperty).UpdateTarget();
                     // Copies the Tc box's border brush onto the vmax/amax box.
