@@ -432,7 +432,7 @@ namespace ParatiePlus.Service.Core.Impl
             StreamReader sr = null;
             int countLine = 0;
             string line = string.Empty;
-            double gCost = 9.80665;
+            double gCost = UomSystem.G;
 
             try
             {
