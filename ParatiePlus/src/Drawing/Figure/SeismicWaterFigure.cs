@@ -294,20 +294,20 @@ namespace ParatiePlus.Drawing.Figure
                     // The length is scaled so the peak overpressure maps to 2 m converted into the
                     // current unit. See GetDistanceFromFigure.
                     double _lengthDistance = GetDistanceFromFigure(_maxPressureValue, _oneMeterConvFactor, Math.Abs(_wallSurcharge.SurchargeAtTopElevation.Value.Value));
-                    (ShapeList[0] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure - _cosAlpha * _lengthDistance), GeometryInfo.ZPtoYS(_wallSurcharge.TopElevation.Value.Value)));
+                    (ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure - _cosAlpha * _lengthDistance), GeometryInfo.ZPtoYS(_wallSurcharge.TopElevation.Value.Value)));
 
                     _lengthDistance = GetDistanceFromFigure(_maxPressureValue, _oneMeterConvFactor, Math.Abs(_wallSurcharge.SurchargeAtLowerElevation.Value.Value));
-                    (ShapeList[0] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure - _cosAlpha * _lengthDistance), GeometryInfo.ZPtoYS(_wallSurcharge.LowerElevation.Value.Value)));
+                    (ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure - _cosAlpha * _lengthDistance), GeometryInfo.ZPtoYS(_wallSurcharge.LowerElevation.Value.Value)));
                 }
 
                 PhysicalPressure _maximumOverpressureUomPhys = new PhysicalPressure(_maxPressureValue);
                 // The label sits 5 screen units below the last offset point, which is added before
                 // the closing point on the anchor line.
-                var top = (ShapeList[0] as Polyline).Points[((ShapeList[0] as Polyline).Points.Count - 1)].Y + 5;
+                var top = (ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points[((ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points.Count - 1)].Y + 5;
                 System.Windows.Controls.Canvas.SetTop(_labelPressureAtDrive, top);
-                System.Windows.Controls.Canvas.SetLeft(_labelPressureAtDrive, (ShapeList[0] as Polyline).Points[((ShapeList[0] as Polyline).Points.Count - 1)].X);
+                System.Windows.Controls.Canvas.SetLeft(_labelPressureAtDrive, (ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points[((ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points.Count - 1)].X);
                 _labelPressureAtDrive.Content = NumericUtils.PrintFormat(_maxPressureValue) + " " + _maximumOverpressureUomPhys.UomLabelOfCurrentUomSystem;
-                (ShapeList[0] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure), GeometryInfo.ZPtoYS(_wallSurchargeListForDriveSide[_wallSurchargeListForDriveSide.Count - 1].LowerElevation.Value.Value)));
+                (ShapeList[_indexOfDriveSidePolylineShape] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure), GeometryInfo.ZPtoYS(_wallSurchargeListForDriveSide[_wallSurchargeListForDriveSide.Count - 1].LowerElevation.Value.Value)));
 
                 DrawArrowsAtDriveSide(startFigure, _cosAlpha);
             }
@@ -385,11 +385,11 @@ namespace ParatiePlus.Drawing.Figure
                 }
 
                 PhysicalPressure _maximumOverpressureUomPhys = new PhysicalPressure(_maxPressureValue);
-                var top = (ShapeList[1] as Polyline).Points[((ShapeList[1] as Polyline).Points.Count - 1)].Y + 5;
+                var top = (ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points[((ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points.Count - 1)].Y + 5;
                 System.Windows.Controls.Canvas.SetTop(_labelPressureAtResist, top);
-                System.Windows.Controls.Canvas.SetLeft(_labelPressureAtResist, (ShapeList[1] as Polyline).Points[((ShapeList[1] as Polyline).Points.Count - 1)].X);
+                System.Windows.Controls.Canvas.SetLeft(_labelPressureAtResist, (ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points[((ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points.Count - 1)].X);
                 _labelPressureAtResist.Content = NumericUtils.PrintFormat(_maxPressureValue) + " " + _maximumOverpressureUomPhys.UomLabelOfCurrentUomSystem;
-                (ShapeList[1] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure), GeometryInfo.ZPtoYS(_wallSurchargeListForResistSide[_wallSurchargeListForResistSide.Count - 1].LowerElevation.Value.Value)));
+                (ShapeList[_indexOfResistSidePolylineShape] as Polyline).Points.Add(new Point(GeometryInfo.XPtoXS(startFigure), GeometryInfo.ZPtoYS(_wallSurchargeListForResistSide[_wallSurchargeListForResistSide.Count - 1].LowerElevation.Value.Value)));
 
                 DrawArrowsAtResistSide(startFigure, _cosAlpha);
             }
