@@ -32,8 +32,8 @@ namespace ParatiePlus.Drawing.Figure
         private const int _indexOfDriveSidePolylineShape = 0;
         private const int _indexOfResistSidePolylineShape = 1;
         /// <summary>
-        /// The loops in the arrow drawing methods use a literal 4 and divide the wall span by 4, so
-        /// changing this count alone desynchronises them from the shape indices.
+        /// The arrow drawing methods loop over this count and divide the wall span by it, so the
+        /// arrows stay evenly spaced down the wall and in step with the shape indices.
         /// </summary>
         private const int _arrowCount = 4;
         private const int _indexOfStartArrowLineDrive = 2;
@@ -321,12 +321,12 @@ namespace ParatiePlus.Drawing.Figure
             var _smallArrow = 0.03 * _oneMeterConvFactor;
             // The wall span is cut into quarters. Arrows sit 1/4, 2/4, 3/4 and 4/4 of the way
             // down, so the last arrow lies at the bottom elevation.
-            var _lengthDistance = Math.Abs(_wallSurchargeListForDriveSide[_wallSurchargeListForDriveSide.Count - 1].LowerElevation.Value.Value - _wallSurchargeListForDriveSide[0].TopElevation.Value.Value) / 4.0;
+            var _lengthDistance = Math.Abs(_wallSurchargeListForDriveSide[_wallSurchargeListForDriveSide.Count - 1].LowerElevation.Value.Value - _wallSurchargeListForDriveSide[0].TopElevation.Value.Value) / _arrowCount;
             double _elevationPoint = _wallSurchargeListForDriveSide[0].TopElevation.Value.Value - _lengthDistance;
 
             var _maxPressureValue = SoilAnalyzer.GetMaximumWestergardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
 
-            for (int _i = 0; _i < 4; _i++)
+            for (int _i = 0; _i < _arrowCount; _i++)
             {
                 // Shaft length uses the absolute pressure, matching the outline, which also plots
                 // absolute values.
@@ -342,7 +342,7 @@ namespace ParatiePlus.Drawing.Figure
 
             _elevationPoint = _wallSurchargeListForDriveSide[0].TopElevation.Value.Value - _lengthDistance;
 
-            for (int _i = 0; _i < 4; _i++)
+            for (int _i = 0; _i < _arrowCount; _i++)
             {
                 Polyline _poly = ShapeList[_indexOfStartArrowPolylineDrive + _i] as Polyline;
                 PointCollection coll = new PointCollection();
@@ -400,12 +400,12 @@ namespace ParatiePlus.Drawing.Figure
             var _oneMeterConvFactor = ServiceLocator.ApplicationService.MeterUnitToCurrentUom.Value.Value;
             var _longArrow = 0.03 * _oneMeterConvFactor;
             var _smallArrow = 0.03 * _oneMeterConvFactor;
-            var _lengthDistance = Math.Abs(_wallSurchargeListForResistSide[_wallSurchargeListForResistSide.Count - 1].LowerElevation.Value.Value - _wallSurchargeListForResistSide[0].TopElevation.Value.Value) / 4;
+            var _lengthDistance = Math.Abs(_wallSurchargeListForResistSide[_wallSurchargeListForResistSide.Count - 1].LowerElevation.Value.Value - _wallSurchargeListForResistSide[0].TopElevation.Value.Value) / _arrowCount;
             double _elevationPoint = _wallSurchargeListForResistSide[0].TopElevation.Value.Value - _lengthDistance;
 
             var _maxPressureValue = SoilAnalyzer.GetMaximumWestergardOverpressure(ServiceLocator.MainModelService.GetProject(), _stage);
 
-            for (int _i = 0; _i < 4; _i++)
+            for (int _i = 0; _i < _arrowCount; _i++)
             {
                 // Shaft length uses the absolute pressure and the orientation, matching the
                 // drive side arrows.
@@ -421,7 +421,7 @@ namespace ParatiePlus.Drawing.Figure
 
             _elevationPoint = _wallSurchargeListForResistSide[0].TopElevation.Value.Value - _lengthDistance;
 
-            for (int _i = 0; _i < 4; _i++)
+            for (int _i = 0; _i < _arrowCount; _i++)
             {
                 Polyline _poly = ShapeList[_indexOfStartArrowPolylineResist + _i] as Polyline;
                 PointCollection coll = new PointCollection();
