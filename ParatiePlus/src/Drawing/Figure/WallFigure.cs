@@ -275,21 +275,21 @@ namespace ParatiePlus.Drawing.Figure
                     textWidth = Math.Abs(width) / 2;
                 }
 
-                (this.ShapeList[1] as Line).X1 = xp;
-                (this.ShapeList[1] as Line).X2 = (this.ShapeList[1] as Line).X1 + width;
-                (this.ShapeList[1] as Line).Y1 = ZS;
-                (this.ShapeList[1] as Line).Y2 = ZS;
-                (this.ShapeList[1] as Line).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
-                (this.ShapeList[1] as Line).StrokeThickness = 3;
+                (this.ShapeList[_indexOfLineHorizontal] as Line).X1 = xp;
+                (this.ShapeList[_indexOfLineHorizontal] as Line).X2 = (this.ShapeList[_indexOfLineHorizontal] as Line).X1 + width;
+                (this.ShapeList[_indexOfLineHorizontal] as Line).Y1 = ZS;
+                (this.ShapeList[_indexOfLineHorizontal] as Line).Y2 = ZS;
+                (this.ShapeList[_indexOfLineHorizontal] as Line).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
+                (this.ShapeList[_indexOfLineHorizontal] as Line).StrokeThickness = 3;
 
                 double temp5 = 0;
                 if (_dir != 0)
                 {
-                    (this.ShapeList[3] as Polyline).Points = new PointCollection(new[]
+                    (this.ShapeList[_indexOfArrowHorizontal] as Polyline).Points = new PointCollection(new[]
                     {
-                        new Point((this.ShapeList[1] as Line).X2-Math.Sign(_dir)*4,(this.ShapeList[1] as Line).Y2-4), new Point((this.ShapeList[1] as Line).X2,(this.ShapeList[1] as Line).Y1), new Point((this.ShapeList[1] as Line).X2-Math.Sign(_dir)*4,(this.ShapeList[1] as Line).Y2+4)
+                        new Point((this.ShapeList[_indexOfLineHorizontal] as Line).X2-Math.Sign(_dir)*4,(this.ShapeList[_indexOfLineHorizontal] as Line).Y2-4), new Point((this.ShapeList[_indexOfLineHorizontal] as Line).X2,(this.ShapeList[_indexOfLineHorizontal] as Line).Y1), new Point((this.ShapeList[_indexOfLineHorizontal] as Line).X2-Math.Sign(_dir)*4,(this.ShapeList[_indexOfLineHorizontal] as Line).Y2+4)
                     });
-                    (this.ShapeList[3] as Polyline).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
+                    (this.ShapeList[_indexOfArrowHorizontal] as Polyline).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
                     // temp5 is the Kh label offset in label widths: 0.5 puts it right of the wall,
                     // -1.5 puts it left for an arrow pointing left.
                     if (_dir > 0)
@@ -314,19 +314,19 @@ namespace ParatiePlus.Drawing.Figure
                 // constructor, which adds the Kv label to the canvas only in that case.
                 if ((double)_kv != 0) 
                 {
-                    (this.ShapeList[2] as Line).X1 = (this.ShapeList[2] as Line).X2 = (this.ShapeList[1] as Line).X1;
-                    (this.ShapeList[2] as Line).Y1 = (this.ShapeList[1] as Line).Y1;
-                    (this.ShapeList[2] as Line).Y2 = (this.ShapeList[2] as Line).Y1 + (_kv * (2 * textWidth))/ _kh ;
-                    (this.ShapeList[2] as Line).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
-                    (this.ShapeList[2] as Line).StrokeThickness = 3;
+                    (this.ShapeList[_indexOfLineVertical] as Line).X1 = (this.ShapeList[_indexOfLineVertical] as Line).X2 = (this.ShapeList[_indexOfLineHorizontal] as Line).X1;
+                    (this.ShapeList[_indexOfLineVertical] as Line).Y1 = (this.ShapeList[_indexOfLineHorizontal] as Line).Y1;
+                    (this.ShapeList[_indexOfLineVertical] as Line).Y2 = (this.ShapeList[_indexOfLineVertical] as Line).Y1 + (_kv * (2 * textWidth))/ _kh ;
+                    (this.ShapeList[_indexOfLineVertical] as Line).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
+                    (this.ShapeList[_indexOfLineVertical] as Line).StrokeThickness = 3;
 
-                    (this.ShapeList[4] as Polyline).Points = new PointCollection(new[]
+                    (this.ShapeList[_indexOfArrowVertical] as Polyline).Points = new PointCollection(new[]
                     {
-                        new Point((this.ShapeList[2] as Line).X1-4,(this.ShapeList[2] as Line).Y2-Math.Sign((double)_kv)*4), new Point((this.ShapeList[2] as Line).X1,(this.ShapeList[2] as Line).Y2), new Point((this.ShapeList[2] as Line).X1+4,(this.ShapeList[2] as Line).Y2-Math.Sign((double)_kv)*4)
+                        new Point((this.ShapeList[_indexOfLineVertical] as Line).X1-4,(this.ShapeList[_indexOfLineVertical] as Line).Y2-Math.Sign((double)_kv)*4), new Point((this.ShapeList[_indexOfLineVertical] as Line).X1,(this.ShapeList[_indexOfLineVertical] as Line).Y2), new Point((this.ShapeList[_indexOfLineVertical] as Line).X1+4,(this.ShapeList[_indexOfLineVertical] as Line).Y2-Math.Sign((double)_kv)*4)
                     });
-                    (this.ShapeList[4] as Polyline).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
+                    (this.ShapeList[_indexOfArrowVertical] as Polyline).Fill = new SolidColorBrush(Color.FromArgb(0, 255, 0, 0));
 
-                    var h2 = ((this.ShapeList[2] as Line).Y1 + (this.ShapeList[2] as Line).Y2) / 2 - _labelForKv.ActualHeight / 2;
+                    var h2 = ((this.ShapeList[_indexOfLineVertical] as Line).Y1 + (this.ShapeList[_indexOfLineVertical] as Line).Y2) / 2 - _labelForKv.ActualHeight / 2;
 
                     Canvas.SetTop(_labelForKv, h2);
                 }
