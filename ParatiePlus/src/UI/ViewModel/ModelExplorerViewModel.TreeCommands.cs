@@ -439,14 +439,14 @@ namespace ParatiePlus.UI.ViewModel
         public ParatiePlus.Drawing.Util.ModelExplorerItem GetTree(ParatiePlusModel.Model.ModelObject.Project project)
         {
             ParatiePlus.Drawing.Util.ModelExplorerItem treeRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            treeRoot.Id = 1;
+            treeRoot.Id = ModelExplorerItem.ProjectId;
             treeRoot.Type = ModelExplorerItemTypeEnum.PROJECT;
             treeRoot.Name = project.ProjectInfo.Name;
             treeRoot.SourceIcon = _projectElementSourceIcon;
 
             // DesignSection root
             ParatiePlus.Drawing.Util.ModelExplorerItem designSectionRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            designSectionRoot.Id = -100;
+            designSectionRoot.Id = ModelExplorerItem.DesignSectionRootId;
             designSectionRoot.Type = ModelExplorerItemTypeEnum.DESIGN_SECTION_ROOT;
             designSectionRoot.Name = ModelExplorerRes.TreeItem_DesignSectionRoot;
             designSectionRoot.SourceIcon = _dsRootElementSourceIcon;
@@ -463,14 +463,14 @@ namespace ParatiePlus.UI.ViewModel
 
             // GlobalElement root
             ParatiePlus.Drawing.Util.ModelExplorerItem globalElementRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            globalElementRoot.Id = -101;
+            globalElementRoot.Id = ModelExplorerItem.GlobalElementRootId;
             globalElementRoot.Type = ModelExplorerItemTypeEnum.GLOBAL_ELEMENT_ROOT;
             globalElementRoot.Name = ModelExplorerRes.TreeItem_GlobalElementRoot;
             globalElementRoot.SourceIcon = _globalElementRootElementSourceIcon;
 
             // Soil root
             ParatiePlus.Drawing.Util.ModelExplorerItem soilRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            soilRoot.Id = -209;
+            soilRoot.Id = ModelExplorerItem.SoilRootId;
             soilRoot.Type = ModelExplorerItemTypeEnum.SOIL_ROOT;
             soilRoot.Name = ModelExplorerRes.TreeItem_SoilRoot;
             soilRoot.SourceIcon = _soilRootElementSourceIcon;
@@ -510,7 +510,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // Stratigraphy root
             ParatiePlus.Drawing.Util.ModelExplorerItem stratigraphyRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            stratigraphyRoot.Id = -210;
+            stratigraphyRoot.Id = ModelExplorerItem.StratigraphyRootId;
             stratigraphyRoot.Type = ModelExplorerItemTypeEnum.STRATIGRAPHY_ROOT;
             stratigraphyRoot.Name = ModelExplorerRes.TreeItem_StratigraphyRoot;
             stratigraphyRoot.SourceIcon = _stratigraphyRootElementSourceIcon;
@@ -531,21 +531,21 @@ namespace ParatiePlus.UI.ViewModel
 
             // Section root
             ParatiePlus.Drawing.Util.ModelExplorerItem sectionRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            sectionRoot.Id = -212;
+            sectionRoot.Id = ModelExplorerItem.SectionRootId;
             sectionRoot.Type = ModelExplorerItemTypeEnum.SECTION_ROOT;
             sectionRoot.Name = ModelExplorerRes.TreeItem_SectionRoot;
             sectionRoot.SourceIcon = _sectionRootElementSourceIcon;
 
             // General
             ParatiePlus.Drawing.Util.ModelExplorerItem generalSectionRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            generalSectionRoot.Id = -318;
+            generalSectionRoot.Id = ModelExplorerItem.GeneralSectionRootId;
             generalSectionRoot.Type = ModelExplorerItemTypeEnum.GENERAL_SECTION_ROOT;
             generalSectionRoot.Name = ModelExplorerRes.TreeItem_GeneralSectionRoot;
             generalSectionRoot.SourceIcon = _generalSectionRootElementSourceIcon;
 
             // CombinedWall
             ParatiePlus.Drawing.Util.ModelExplorerItem combinedSectionRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            combinedSectionRoot.Id = -320;
+            combinedSectionRoot.Id = ModelExplorerItem.CombinedSectionRootId;
             combinedSectionRoot.Type = ModelExplorerItemTypeEnum.COMBINED_SECTION_ROOT;
             // The combined-wall root reuses the general-section caption, so both roots show the
             // same name.
@@ -554,7 +554,7 @@ namespace ParatiePlus.UI.ViewModel
 
             // Tieback
             ParatiePlus.Drawing.Util.ModelExplorerItem tiebackSectionRoot = new ParatiePlus.Drawing.Util.ModelExplorerItem();
-            tiebackSectionRoot.Id = -319;
+            tiebackSectionRoot.Id = ModelExplorerItem.TiebackSectionRootId;
             tiebackSectionRoot.Type = ModelExplorerItemTypeEnum.TIEBACK_SECTION_ROOT;
             tiebackSectionRoot.Name = ModelExplorerRes.TreeItem_TiebackSectionRoot;
             tiebackSectionRoot.SourceIcon = _tiebackSectionRootElementSourceIcon;
