@@ -42,14 +42,14 @@ namespace ParatiePlus.UI.ViewModel
             var settingsSubTree = new ModelExplorerItem()
             {
                 Type = ModelExplorerItemTypeEnum.SETTINGS,
-                Id = -213,
+                Id = ModelExplorerItem.SettingsRootId,
                 SourceIcon = _settingRootSourceIcon,
                 Name = "Settings",
             };
 
             var analysisPropertiesElementSubTree = new ModelExplorerItem()
             {
-                Id = -351,
+                Id = ModelExplorerItem.AnalysisPropsId,
                 Type = ModelExplorerItemTypeEnum.ANALYSIS_PROPERTIES,
                 Name = ModelExplorerRes.TreeItem_AnalysisProps,
                 SourceIcon = _analysisPropertiesSourceIcon,
@@ -83,7 +83,7 @@ namespace ParatiePlus.UI.ViewModel
                 var adornersSubTree = new ModelExplorerItem()
                 {
                     Type = ModelExplorerItemTypeEnum.ADORNERS,
-                    Id = -900,
+                    Id = ModelExplorerItem.AdornersRootId,
                     SourceIcon = "/ParatiePlus;component/UI/Skin/Icon/ModelExplorerItemsIcon/DimsIcon.png",
                     Name = "Adorners",
                 };
@@ -107,7 +107,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             tempStageItem = new ModelExplorerItem()
                             {
-                                Id = -900,
+                                Id = ModelExplorerItem.AdornersRootId,
                                 Type = ModelExplorerItemTypeEnum.ADORNERS,
                                 Name = st.Name ?? "",
                                 SourceIcon = "/ParatiePlus;component/UI/Skin/Icon/ModelExplorerItemsIcon/DimsIcon.png",
@@ -134,7 +134,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             tempStageItem = new ModelExplorerItem()
                             {
-                                Id = -900,
+                                Id = ModelExplorerItem.AdornersRootId,
                                 Type = ModelExplorerItemTypeEnum.ADORNERS,
                                 Name = st.Name ?? "",
                                 SourceIcon = "/ParatiePlus;component/UI/Skin/Icon/ModelExplorerItemsIcon/DimsIcon.png"
@@ -161,7 +161,7 @@ namespace ParatiePlus.UI.ViewModel
 
             var stageElementSubTreeRoot = new ModelExplorerItem()
             {
-                Id = -200,
+                Id = ModelExplorerItem.StageRootId,
                 Type = ModelExplorerItemTypeEnum.STAGE_ROOT,
                 Name = ModelExplorerRes.TreeItem_StageRoot,
                 SourceIcon = _stageRootElementSourceIcon,
@@ -199,7 +199,7 @@ namespace ParatiePlus.UI.ViewModel
                     //add seepage properties
                     var tempSeepageItem = new ModelExplorerItem()
                     {
-                        Id = -708,
+                        Id = ModelExplorerItem.SeepageId,
                         Type = ModelExplorerItemTypeEnum.SEEPAGE,
                         Name = "Seepage",
                         SourceIcon = _seepageRootElementSourceIcon,
@@ -211,7 +211,7 @@ namespace ParatiePlus.UI.ViewModel
                     //add slope stability properties
                     var tempSSItem = new ModelExplorerItem()
                     {
-                        Id = -709,
+                        Id = ModelExplorerItem.SlopeStabilityId,
                         Type = ModelExplorerItemTypeEnum.SLOPE_STABILITY,
                         Name = "Slope stability",
                         SourceIcon = _slopeStabilityRootElementSourceIcon,
@@ -224,7 +224,7 @@ namespace ParatiePlus.UI.ViewModel
 
             var wallElementSubTreeRoot = new ModelExplorerItem()
             {
-                Id = -201,
+                Id = ModelExplorerItem.WallRootId,
                 Type = ModelExplorerItemTypeEnum.WALL_ROOT,
                 Name = ModelExplorerRes.TreeItem_WallRoot,
                 SourceIcon = _wallRootElementSourceIcon,
@@ -299,7 +299,7 @@ namespace ParatiePlus.UI.ViewModel
 
             var seismElementsSubTree = new ModelExplorerItem()
             {
-                Id = -204,
+                Id = ModelExplorerItem.SeismRootId,
                 Type = ModelExplorerItemTypeEnum.SEISM_ROOT,
                 Name = ModelExplorerRes.TreeItem_SeismRoot,
             };
@@ -320,7 +320,7 @@ namespace ParatiePlus.UI.ViewModel
 
             var linesElementSubTree = new ModelExplorerItem()
             {
-                Id = -205,
+                Id = ModelExplorerItem.TopLineRootId,
                 Type = ModelExplorerItemTypeEnum.TOP_LINE_ROOT,
                 Name = ModelExplorerRes.TreeItem_TopLine,
                 SourceIcon = _topLineRootElementSourceIcon,
@@ -344,7 +344,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             topLineRoot = new ModelExplorerItem()
                             {
-                                Id = -205,
+                                Id = ModelExplorerItem.TopLineRootId,
                                 Type = ModelExplorerItemTypeEnum.TOP_LINE_ROOT,
                                 Name = stage.Name,
                                 SourceIcon = _topLineRootElementSourceIcon
@@ -384,7 +384,7 @@ namespace ParatiePlus.UI.ViewModel
 
             var waterElementSubTree = new ModelExplorerItem()
             {
-                Id = -206,
+                Id = ModelExplorerItem.WaterRootId,
                 Type = ModelExplorerItemTypeEnum.WATER_ROOT,
                 Name = ModelExplorerRes.TreeItem_WaterRoot,
                 SourceIcon = _waterRootElementSourceIcon
@@ -452,7 +452,7 @@ namespace ParatiePlus.UI.ViewModel
 
             var wellPointSubTree = new ModelExplorerItem()
             {
-                Id = -207,
+                Id = ModelExplorerItem.WellPointRootId,
                 Type = ModelExplorerItemTypeEnum.WELLPOINT_ROOT,
                 Name = ModelExplorerRes.TreeItem_WellPointRoot,
                 SourceIcon = _wellPointRootElementSourceIcon
@@ -473,7 +473,7 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         tempWPRootItem = new ModelExplorerItem()
                         {
-                            Id = -207,
+                            Id = ModelExplorerItem.WellPointRootId,
                             Type = ModelExplorerItemTypeEnum.WELLPOINT_ROOT,
                             Name = stage.Name,
                             SourceIcon = _wellPointRootElementSourceIcon
@@ -506,7 +506,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             var designAssumptionSubTree = new ModelExplorerItem()
             {
-                Id = -208,
+                Id = ModelExplorerItem.DesignAssumptionRootId,
                 Type = ModelExplorerItemTypeEnum.DESIGN_ASSUMPTION_ROOT,
                 Name = ModelExplorerRes.TreeItem_DesignAssumptionRoot,
                 SourceIcon = _designAssumptionRootElementSourceIcon
