@@ -74,7 +74,7 @@ namespace ParatiePlus.UI.ViewModel
             // The group node has a fixed negative Id rather than a model object's Id. Type
             // SDD_ROOT is what distinguishes it from real items.
             ModelExplorerItem rootSDD = new ModelExplorerItem();
-            rootSDD.Id = -500;
+            rootSDD.Id = ModelExplorerItem.StageDependentDataRootId;
             rootSDD.Type = ModelExplorerItemTypeEnum.SDD_ROOT;
             rootSDD.Name = ModelExplorerRes.TreeItem_StageDependentDataRoot;
             rootSDD.IsNotUsed = isNotUsed;
@@ -206,13 +206,13 @@ namespace ParatiePlus.UI.ViewModel
             ModelExplorerItem rootMaterial = new ModelExplorerItem();
             // Group nodes use fixed negative Ids, so they can be recognised apart from model
             // materials.
-            rootMaterial.Id = -211;
+            rootMaterial.Id = ModelExplorerItem.MaterialRootId;
             rootMaterial.Type = ModelExplorerItemTypeEnum.MATERIAL_ROOT;
             rootMaterial.Name = ModelExplorerRes.TreeItem_MaterialRoot;
             rootMaterial.SourceIcon = _materialRootElementSourceIcon;
 
             ModelExplorerItem rootSteelMaterial = new ModelExplorerItem();
-            rootSteelMaterial.Id = -313;
+            rootSteelMaterial.Id = ModelExplorerItem.SteelMaterialId;
             rootSteelMaterial.Type = ModelExplorerItemTypeEnum.STEEL_ROOT;
             rootSteelMaterial.Name = ModelExplorerRes.TreeItem_SteelMaterial;
             rootSteelMaterial.SourceIcon = _steelMaterialRootElementSourceIcon;
@@ -236,7 +236,7 @@ namespace ParatiePlus.UI.ViewModel
 
 
             ModelExplorerItem rootConcreteMaterial = new ModelExplorerItem();
-            rootConcreteMaterial.Id = -314;
+            rootConcreteMaterial.Id = ModelExplorerItem.ConcreteMaterialId;
             rootConcreteMaterial.Type = ModelExplorerItemTypeEnum.CONCRETE_ROOT;
             rootConcreteMaterial.Name = ModelExplorerRes.TreeItem_ConcreteMaterial;
             rootConcreteMaterial.SourceIcon = _concreteMaterialRootElementSourceIcon;
@@ -288,7 +288,7 @@ namespace ParatiePlus.UI.ViewModel
 
 
             ModelExplorerItem rootSteelRebarMaterial = new ModelExplorerItem();
-            rootSteelRebarMaterial.Id = -315;
+            rootSteelRebarMaterial.Id = ModelExplorerItem.SteelRebarMaterialId;
             rootSteelRebarMaterial.Type = ModelExplorerItemTypeEnum.STEEL_REBAR_ROOT;
             rootSteelRebarMaterial.Name = ModelExplorerRes.TreeItem_SteelRebar;
             rootSteelRebarMaterial.SourceIcon = _steelRebarMaterialRootElementSourceIcon;
@@ -335,7 +335,7 @@ namespace ParatiePlus.UI.ViewModel
 
 
             ModelExplorerItem rootUserMaterial = new ModelExplorerItem();
-            rootUserMaterial.Id = -316;
+            rootUserMaterial.Id = ModelExplorerItem.UserMaterialId;
             rootUserMaterial.Type = ModelExplorerItemTypeEnum.USER_MATERIAL_ROOT;
             rootUserMaterial.Name = ModelExplorerRes.TreeItem_UserMaterial;
             rootUserMaterial.SourceIcon = _userMaterialRootElementSourceIcon;
@@ -344,7 +344,7 @@ namespace ParatiePlus.UI.ViewModel
             rootUserMaterial.IsNotUsed = true;
 
             ModelExplorerItem rootWoodMaterial = new ModelExplorerItem();
-            rootWoodMaterial.Id = -317;
+            rootWoodMaterial.Id = ModelExplorerItem.WoodMaterialId;
             rootWoodMaterial.Type = ModelExplorerItemTypeEnum.WOOD_ROOT;
             rootWoodMaterial.Name = ModelExplorerRes.TreeItem_WoodMaterial;
             rootWoodMaterial.SourceIcon = _woodMaterialRootElementSourceIcon;
