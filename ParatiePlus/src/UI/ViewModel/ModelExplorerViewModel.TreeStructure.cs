@@ -17,67 +17,67 @@ namespace ParatiePlus.UI.ViewModel
             var _isDSSelected = isDSSelected;
 
             var StructuralElements = new ModelExplorerItem();
-            StructuralElements.Id = -202;
+            StructuralElements.Id = ModelExplorerItem.StructuralElementRootId;
             StructuralElements.Type = ModelExplorerItemTypeEnum.STRUCTURAL_ELEMENT_ROOT;
             StructuralElements.Name = ModelExplorerRes.TreeItem_StructuralElementRoot;
             StructuralElements.SourceIcon = _structuralElementRootElementSourceIcon;
 
             var WallElementTree = new ModelExplorerItem();
-            WallElementTree.Id = -300;
+            WallElementTree.Id = ModelExplorerItem.WallElementId;
             WallElementTree.Type = ModelExplorerItemTypeEnum.WALL_ELEMENT;
             WallElementTree.Name = ModelExplorerRes.TreeItem_WallElement;
             WallElementTree.SourceIcon = _wallElementRootElementSourceIcon;
 
             var TiebackTree = new ModelExplorerItem();
-            TiebackTree.Id = -301;
+            TiebackTree.Id = ModelExplorerItem.TiebackId;
             TiebackTree.Type = ModelExplorerItemTypeEnum.TIEBACK;
             TiebackTree.Name = ModelExplorerRes.TreeItem_Tieback;
             TiebackTree.SourceIcon = _tiebackRootElementSourceIcon;
 
             var StrutTree = new ModelExplorerItem();
-            StrutTree.Id = -302;
+            StrutTree.Id = ModelExplorerItem.StrutId;
             StrutTree.Type = ModelExplorerItemTypeEnum.STRUT;
             StrutTree.Name = ModelExplorerRes.TreeItem_Strut;
             StrutTree.SourceIcon = _strutRootElementSourceIcon;
 
             var RakerTree = new ModelExplorerItem();
-            RakerTree.Id = -303;
+            RakerTree.Id = ModelExplorerItem.RackerId;
             RakerTree.Type = ModelExplorerItemTypeEnum.RACKER;
             RakerTree.Name = ModelExplorerRes.TreeItem_Racker;
             RakerTree.SourceIcon = _rakerRootElementSourceIcon;
 
             var SlabTree = new ModelExplorerItem();
-            SlabTree.Id = -304;
+            SlabTree.Id = ModelExplorerItem.SlabId;
             SlabTree.Type = ModelExplorerItemTypeEnum.SLAB;
             SlabTree.Name = ModelExplorerRes.TreeItem_Slab;
             SlabTree.SourceIcon = _slabRootElementSourceIcon;
 
             var FixedSupportTree = new ModelExplorerItem();
-            FixedSupportTree.Id = -305;
+            FixedSupportTree.Id = ModelExplorerItem.FixedSupportId;
             FixedSupportTree.Type = ModelExplorerItemTypeEnum.FIXED_SUPPORT;
             FixedSupportTree.Name = ModelExplorerRes.TreeItem_FixedSupport;
             FixedSupportTree.SourceIcon = _fixedSupportRootElementSourceIcon;
 
             var SpringSupportTree = new ModelExplorerItem();
-            SpringSupportTree.Id = -306;
+            SpringSupportTree.Id = ModelExplorerItem.SpringSupportId;
             SpringSupportTree.Type = ModelExplorerItemTypeEnum.SPRING_SUPPORT;
             SpringSupportTree.Name = ModelExplorerRes.TreeItem_SpringSupport;
             SpringSupportTree.SourceIcon = _springRootElementSourceIcon;
 
             var AnnularRingTree = new ModelExplorerItem();
-            AnnularRingTree.Id = -307;
+            AnnularRingTree.Id = ModelExplorerItem.AnnularRingId;
             AnnularRingTree.Type = ModelExplorerItemTypeEnum.ANNULAR_RING_ELEMENT;
             AnnularRingTree.Name = ModelExplorerRes.TreeItem_AnnularRingElement;
             AnnularRingTree.SourceIcon = @"/ParatiePlus;component/UI/Skin/Icon/ModelExplorerItemsIcon/AnnularRingRootIcon.png";
 
             var CombinedWallElementTree = new ModelExplorerItem();
-            CombinedWallElementTree.Id = -308;
+            CombinedWallElementTree.Id = ModelExplorerItem.CombinedWallElementId;
             CombinedWallElementTree.Type = ModelExplorerItemTypeEnum.COMBINED_WALL_ELEMENT;
             CombinedWallElementTree.Name = ModelExplorerRes.TreeItem_CWallElement;
             CombinedWallElementTree.SourceIcon = _combinedWallElementRootElementSourceIcon;
 
             var SlipRestraintTree = new ModelExplorerItem();
-            SlipRestraintTree.Id = -309;
+            SlipRestraintTree.Id = ModelExplorerItem.CslipElementId;
             SlipRestraintTree.Type = ModelExplorerItemTypeEnum.CSLIP_ELEMENT;
             SlipRestraintTree.Name = ModelExplorerRes.TreeItem_CslipElement;
             SlipRestraintTree.SourceIcon = @"/ParatiePlus;component/UI/Skin/Icon/ModelExplorerItemsIcon/CslipElementRootIcon.png";
@@ -288,13 +288,13 @@ namespace ParatiePlus.UI.ViewModel
             GeoElements.SourceIcon = _geopileRootElementSourceIcon;
 
             var GeogridTree = new ModelExplorerItem();
-            GeogridTree.Id = -328;
+            GeogridTree.Id = ModelExplorerItem.GeogridRootId;
             GeogridTree.Type = ModelExplorerItemTypeEnum.GEOGRID;
             GeogridTree.Name = ModelExplorerRes.TreeItem_Geogrid;
             GeogridTree.SourceIcon = _geogridRootElementSourceIcon;
 
             var GeopilesTree = new ModelExplorerItem();
-            GeopilesTree.Id = -329;
+            GeopilesTree.Id = ModelExplorerItem.GeopileRootId;
             GeopilesTree.Type = ModelExplorerItemTypeEnum.GEOPILE;
             GeopilesTree.Name = "Geo Piles";
             GeopilesTree.SourceIcon = _geopileRootElementSourceIcon;
@@ -350,19 +350,19 @@ namespace ParatiePlus.UI.ViewModel
         {
             var _isDSSelected = isDSSelected;
             var LoadsTree = new ModelExplorerItem();
-            LoadsTree.Id = -203;
+            LoadsTree.Id = ModelExplorerItem.LoadAndSupportRootId;
             LoadsTree.Type = ModelExplorerItemTypeEnum.LOAD_AND_SUPPORT_ROOT;
             LoadsTree.Name = ModelExplorerRes.TreeItem_LoadAndSupportRoot;
             LoadsTree.SourceIcon = _loadsAndSupportsRootElementSourceIcon;
 
             var SurfaceSurchargeTree = new ModelExplorerItem();
-            SurfaceSurchargeTree.Id = -310;
+            SurfaceSurchargeTree.Id = ModelExplorerItem.SurfaceSurchargeId;
             SurfaceSurchargeTree.Type = ModelExplorerItemTypeEnum.SURFACE_SURCHARGE_ROOT;
             SurfaceSurchargeTree.Name = ModelExplorerRes.TreeItem_SurfaceSurcharge;
             SurfaceSurchargeTree.SourceIcon = _surfaceSurchargeRootElementSourceIcon;
 
             var SurchargeTree = new ModelExplorerItem();
-            SurchargeTree.Id = -321;
+            SurchargeTree.Id = ModelExplorerItem.SurchargeID;
             SurchargeTree.Type = ModelExplorerItemTypeEnum.SURCHARGE_ROOT;
             SurchargeTree.Name = ModelExplorerRes.TreeItem_Surcharge;
             SurchargeTree.SourceIcon = _surchargeRootElementSourceIcon;
@@ -373,12 +373,12 @@ namespace ParatiePlus.UI.ViewModel
             // values and are neither filled nor attached below.
             if (!justVSP)
             {
-                WallSurchargeTree.Id = -311;
+                WallSurchargeTree.Id = ModelExplorerItem.WallSurchargeId;
                 WallSurchargeTree.Type = ModelExplorerItemTypeEnum.WALL_SURCHARGE_ROOT;
                 WallSurchargeTree.Name = ModelExplorerRes.TreeItem_WallSurcharge;
                 WallSurchargeTree.SourceIcon = _wallSurchargeRootElementSourceIcon;
 
-                WallLineLoadTree.Id = -312;
+                WallLineLoadTree.Id = ModelExplorerItem.WallLineLoadId;
                 WallLineLoadTree.Type = ModelExplorerItemTypeEnum.WALL_LINE_LOAD_ROOT;
                 WallLineLoadTree.Name = ModelExplorerRes.TreeItem_WallLineLoad;
                 WallLineLoadTree.SourceIcon = _wallLineLoadRootElementSourceIcon;
@@ -469,7 +469,7 @@ namespace ParatiePlus.UI.ViewModel
                     stageGroupTree = new ModelExplorerItem();
                     // Stage group nodes take the same Id and Type as the surcharge root node, so
                     // Id and Type alone do not tell a stage group from the root.
-                    stageGroupTree.Id = -321;
+                    stageGroupTree.Id = ModelExplorerItem.SurchargeID;
                     stageGroupTree.Type = ModelExplorerItemTypeEnum.SURCHARGE_ROOT;
                     stageGroupTree.Name = stage.Name;
                     stageGroupTree.SourceIcon = _surchargeRootElementSourceIcon;
