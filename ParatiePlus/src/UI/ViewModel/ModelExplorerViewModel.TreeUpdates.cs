@@ -66,7 +66,7 @@ namespace ParatiePlus.UI.ViewModel
                     // -100 receives the subtree and a refresh.
                     for (int i = 0; i < Root.Children.Count; i++)
                     {
-                        if (Root.Children[i].Item.Id == -100)
+                        if (Root.Children[i].Item.Id == ModelExplorerItem.DesignSectionRootId)
                         {
                             Root.Children[i].Children.Add(model);
                             RefreshTreeView();
@@ -91,7 +91,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 for (int i = 0; i < Root.Children.Count; i++)
                 {
-                    if (Root.Children[i].Item.Id == -100)
+                    if (Root.Children[i].Item.Id == ModelExplorerItem.DesignSectionRootId)
                     {
                         for (int j = 0; j < Root.Children[i].Children.Count; j++)
                         {
