@@ -783,50 +783,50 @@ namespace ParatiePlusModel.Model
 
             if (uomSystem == UomSystemEnum.M_KN_S_K)
             {
-                factor[0] = GetFactor_Length(qual: "m");
-                factor[1] = GetFactor_Force(qual: "kN");
-                factor[2] = GetFactor_Time(qual: "s");
+                factor[LENGTH] = GetFactor_Length(qual: "m");
+                factor[FORCE] = GetFactor_Force(qual: "kN");
+                factor[TIME] = GetFactor_Time(qual: "s");
                 // The temperature factor 1 for K matches the reference, so SI and CM_KN_S_K differ
                 // only in the length slot.
-                factor[3] = GetFactor_Temperature(qual: "K");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "K");
             }
 
             else if (uomSystem == UomSystemEnum.IN_LB_S_K)
             {
-                factor[0] = GetFactor_Length(qual: "in");
-                factor[1] = GetFactor_Force(qual: "lb");
-                factor[2] = GetFactor_Time(qual: "s");
-                factor[3] = GetFactor_Temperature(qual: "K");
+                factor[LENGTH] = GetFactor_Length(qual: "in");
+                factor[FORCE] = GetFactor_Force(qual: "lb");
+                factor[TIME] = GetFactor_Time(qual: "s");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "K");
             }
 
             else if (uomSystem == UomSystemEnum.CM_KN_S_K)
             {
                 // Only the length slot differs from SI. Example: 1 m gives 100 cm, and 1 kN/m^2
                 // gives 1 * 100^-2 = 0.0001 kN/cm^2.
-                factor[0] = GetFactor_Length(qual: "cm");
-                factor[1] = GetFactor_Force(qual: "kN");
-                factor[2] = GetFactor_Time(qual: "s");
-                factor[3] = GetFactor_Temperature(qual: "K");
+                factor[LENGTH] = GetFactor_Length(qual: "cm");
+                factor[FORCE] = GetFactor_Force(qual: "kN");
+                factor[TIME] = GetFactor_Time(qual: "s");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "K");
             }
 
             else if (uomSystem == UomSystemEnum.FT_KIPS_S_F)
             {
                 // ft gives 3.28084 per m and kip gives 0.2248 per kN. Example: 1 kN·m of moment
                 // becomes 3.28084 * 0.2248 ≈ 0.7376 kip*ft.
-                factor[0] = GetFactor_Length(qual: "ft");
-                factor[1] = GetFactor_Force(qual: "kip");
-                factor[2] = GetFactor_Time(qual: "s");
+                factor[LENGTH] = GetFactor_Length(qual: "ft");
+                factor[FORCE] = GetFactor_Force(qual: "kip");
+                factor[TIME] = GetFactor_Time(qual: "s");
                 // F is 1/1.8 of K per unit of difference. Only this system uses a temperature
                 // factor other than 1.
-                factor[3] = GetFactor_Temperature(qual: "F");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "F");
             }
 
             else
             {
-                factor[0] = 1;
-                factor[1] = 1;
-                factor[2] = 1;
-                factor[3] = 1;
+                factor[LENGTH] = 1;
+                factor[FORCE] = 1;
+                factor[TIME] = 1;
+                factor[TEMPERATURE] = 1;
             }
 
             return factor;
