@@ -993,186 +993,186 @@ namespace ParatiePlusModel.Model
             {
                 // Force per length squared. Example: kPa is kN·m^-2.
                 case PhysicalTypeEnum.PRESSURE:
-                    exp[0] = -2;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -2;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.LOAD:
                 case PhysicalTypeEnum.TRANSLATIONAL_STIFFNESS:
                 case PhysicalTypeEnum.FORCE_PER_UNIT:
-                    exp[0] = -1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // Force per volume: kN/m^3 has length exponent -3.
                 case PhysicalTypeEnum.UNIT_WEIGHT:
-                    exp[0] = -3;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -3;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.FORCE:
-                    exp[0] = 0;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT:
-                    exp[0] = 1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT_OF_INERTIA:
-                    exp[0] = 4;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 4;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.ENERGY:
-                    exp[0] = 1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.PURE:
                 case PhysicalTypeEnum.PERCENTAGE:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.LENGTH:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.AREA:
-                    exp[0] = 2;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 2;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.VOLUME:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // All zero, so angles pass through Convert unchanged in every system.
                 case PhysicalTypeEnum.ANGLE:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.VELOCITY:
                 // Both are length over time, so they scale only with the length factor.
                 case PhysicalTypeEnum.PERMEABILITY_COEFFICIENT:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = -1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.TIME:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.FLOW:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = -1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.FLOW_PER_UNIT:
-                    exp[0] = 2;
-                    exp[1] = 0;
-                    exp[2] = -1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 2;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // Per degree of temperature: only the temperature slot is used, with exponent -1.
                 case PhysicalTypeEnum.LINEAR_THERMAL_EXPANSION:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = -1;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = -1;
                     break;
                 case PhysicalTypeEnum.SECTION_MODULUS:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.PLASTIC_MODULUS:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.TORSIONAL_CONSTANT:
-                    exp[0] = 4;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 4;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.WARPING_CONSTANT:
-                    exp[0] = 6;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 6;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT_OF_INERTIA_PER_UNIT:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT_PER_UNIT:
-                    exp[0] = 0;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.ACCELERATION:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = -2;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -2;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.ROTATION_STIFFNESS:
-                    exp[0] = 1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.AREA_PER_UNIT:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.SECTION_MODULUS_PER_UNIT:
-                    exp[0] = 2;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 2;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MASS_PER_UNIT:
-                    exp[0] = -1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MASS_DENSITY:
-                    exp[0] = -2;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -2;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // This is reached for any type without a case above. Convert calls GetExp before
                 // it loops, so the exception surfaces there.
