@@ -244,7 +244,7 @@ namespace QuaveVia
             // surface feasible; any larger tolerance classifies it as stable.
             if (criticalSurface.IterationsNumber >= (int)(double)stage.SlopeStabilityAnalysisProperty.MaxIterationsNumber.Value)
             {
-                if (Math.Abs(criticalSurface.Achieved_tolerance.Value.Value) <= 0.01)
+                if (Math.Abs(criticalSurface.Achieved_tolerance.Value.Value) <= PelderoConstants.FS_Engineering_tolerance)
                     return SlopeStabilityCriticalSurfaceClassification.POOR_TOLERANCE;
                 else
                     return SlopeStabilityCriticalSurfaceClassification.NOT_VALID;
