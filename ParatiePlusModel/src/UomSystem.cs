@@ -783,50 +783,50 @@ namespace ParatiePlusModel.Model
 
             if (uomSystem == UomSystemEnum.M_KN_S_K)
             {
-                factor[0] = GetFactor_Length(qual: "m");
-                factor[1] = GetFactor_Force(qual: "kN");
-                factor[2] = GetFactor_Time(qual: "s");
+                factor[LENGTH] = GetFactor_Length(qual: "m");
+                factor[FORCE] = GetFactor_Force(qual: "kN");
+                factor[TIME] = GetFactor_Time(qual: "s");
                 // The temperature factor 1 for K matches the reference, so SI and CM_KN_S_K differ
                 // only in the length slot.
-                factor[3] = GetFactor_Temperature(qual: "K");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "K");
             }
 
             else if (uomSystem == UomSystemEnum.IN_LB_S_K)
             {
-                factor[0] = GetFactor_Length(qual: "in");
-                factor[1] = GetFactor_Force(qual: "lb");
-                factor[2] = GetFactor_Time(qual: "s");
-                factor[3] = GetFactor_Temperature(qual: "K");
+                factor[LENGTH] = GetFactor_Length(qual: "in");
+                factor[FORCE] = GetFactor_Force(qual: "lb");
+                factor[TIME] = GetFactor_Time(qual: "s");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "K");
             }
 
             else if (uomSystem == UomSystemEnum.CM_KN_S_K)
             {
                 // Only the length slot differs from SI. Example: 1 m gives 100 cm, and 1 kN/m^2
                 // gives 1 * 100^-2 = 0.0001 kN/cm^2.
-                factor[0] = GetFactor_Length(qual: "cm");
-                factor[1] = GetFactor_Force(qual: "kN");
-                factor[2] = GetFactor_Time(qual: "s");
-                factor[3] = GetFactor_Temperature(qual: "K");
+                factor[LENGTH] = GetFactor_Length(qual: "cm");
+                factor[FORCE] = GetFactor_Force(qual: "kN");
+                factor[TIME] = GetFactor_Time(qual: "s");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "K");
             }
 
             else if (uomSystem == UomSystemEnum.FT_KIPS_S_F)
             {
                 // ft gives 3.28084 per m and kip gives 0.2248 per kN. Example: 1 kN·m of moment
                 // becomes 3.28084 * 0.2248 ≈ 0.7376 kip*ft.
-                factor[0] = GetFactor_Length(qual: "ft");
-                factor[1] = GetFactor_Force(qual: "kip");
-                factor[2] = GetFactor_Time(qual: "s");
+                factor[LENGTH] = GetFactor_Length(qual: "ft");
+                factor[FORCE] = GetFactor_Force(qual: "kip");
+                factor[TIME] = GetFactor_Time(qual: "s");
                 // F is 1/1.8 of K per unit of difference. Only this system uses a temperature
                 // factor other than 1.
-                factor[3] = GetFactor_Temperature(qual: "F");
+                factor[TEMPERATURE] = GetFactor_Temperature(qual: "F");
             }
 
             else
             {
-                factor[0] = 1;
-                factor[1] = 1;
-                factor[2] = 1;
-                factor[3] = 1;
+                factor[LENGTH] = 1;
+                factor[FORCE] = 1;
+                factor[TIME] = 1;
+                factor[TEMPERATURE] = 1;
             }
 
             return factor;
@@ -993,186 +993,186 @@ namespace ParatiePlusModel.Model
             {
                 // Force per length squared. Example: kPa is kN·m^-2.
                 case PhysicalTypeEnum.PRESSURE:
-                    exp[0] = -2;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -2;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.LOAD:
                 case PhysicalTypeEnum.TRANSLATIONAL_STIFFNESS:
                 case PhysicalTypeEnum.FORCE_PER_UNIT:
-                    exp[0] = -1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // Force per volume: kN/m^3 has length exponent -3.
                 case PhysicalTypeEnum.UNIT_WEIGHT:
-                    exp[0] = -3;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -3;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.FORCE:
-                    exp[0] = 0;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT:
-                    exp[0] = 1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT_OF_INERTIA:
-                    exp[0] = 4;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 4;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.ENERGY:
-                    exp[0] = 1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.PURE:
                 case PhysicalTypeEnum.PERCENTAGE:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.LENGTH:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.AREA:
-                    exp[0] = 2;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 2;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.VOLUME:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // All zero, so angles pass through Convert unchanged in every system.
                 case PhysicalTypeEnum.ANGLE:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.VELOCITY:
                 // Both are length over time, so they scale only with the length factor.
                 case PhysicalTypeEnum.PERMEABILITY_COEFFICIENT:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = -1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.TIME:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.FLOW:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = -1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.FLOW_PER_UNIT:
-                    exp[0] = 2;
-                    exp[1] = 0;
-                    exp[2] = -1;
-                    exp[3] = 0;
+                    exp[LENGTH] = 2;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -1;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // Per degree of temperature: only the temperature slot is used, with exponent -1.
                 case PhysicalTypeEnum.LINEAR_THERMAL_EXPANSION:
-                    exp[0] = 0;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = -1;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = -1;
                     break;
                 case PhysicalTypeEnum.SECTION_MODULUS:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.PLASTIC_MODULUS:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.TORSIONAL_CONSTANT:
-                    exp[0] = 4;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 4;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.WARPING_CONSTANT:
-                    exp[0] = 6;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 6;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT_OF_INERTIA_PER_UNIT:
-                    exp[0] = 3;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 3;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MOMENT_PER_UNIT:
-                    exp[0] = 0;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 0;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.ACCELERATION:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = -2;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = -2;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.ROTATION_STIFFNESS:
-                    exp[0] = 1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.AREA_PER_UNIT:
-                    exp[0] = 1;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 1;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.SECTION_MODULUS_PER_UNIT:
-                    exp[0] = 2;
-                    exp[1] = 0;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = 2;
+                    exp[FORCE] = 0;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MASS_PER_UNIT:
-                    exp[0] = -1;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -1;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 case PhysicalTypeEnum.MASS_DENSITY:
-                    exp[0] = -2;
-                    exp[1] = 1;
-                    exp[2] = 0;
-                    exp[3] = 0;
+                    exp[LENGTH] = -2;
+                    exp[FORCE] = 1;
+                    exp[TIME] = 0;
+                    exp[TEMPERATURE] = 0;
                     break;
                 // This is reached for any type without a case above. Convert calls GetExp before
                 // it loops, so the exception surfaces there.
