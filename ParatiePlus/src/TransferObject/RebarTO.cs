@@ -27,7 +27,7 @@ public class RebarTO : Rebar
             return null;
         }
 
-        var result = new RebarTO(modelObject.Id)
+        return new RebarTO(modelObject.Id)
         {
             BarNumber = modelObject.BarNumber,
             Diameter = modelObject.Diameter,
@@ -35,7 +35,6 @@ public class RebarTO : Rebar
             Xcoo = modelObject.Xcoo != null && modelObject.Xcoo.Value != null ? new PhysicalLength(modelObject.Xcoo.Value.Value) : null,
             Ycoo = modelObject.Ycoo != null && modelObject.Ycoo.Value != null ? new PhysicalLength(modelObject.Ycoo.Value.Value) : null,
         };
-        return result;
     }
 
     /// <summary>
@@ -49,7 +48,7 @@ public class RebarTO : Rebar
             return null;
         }
 
-        var result = new Rebar()
+        return new Rebar()
         {
             BarNumber = transferObject.BarNumber,
             Diameter = transferObject.Diameter,
@@ -58,7 +57,6 @@ public class RebarTO : Rebar
             Xcoo = transferObject.Xcoo != null && transferObject.Xcoo.Value != null ? new PhysicalLength(transferObject.Xcoo.Value.Value) : null,
             Ycoo = transferObject.Ycoo != null && transferObject.Ycoo.Value != null ? new PhysicalLength(transferObject.Ycoo.Value.Value) : null,
         };
-        return result;
     }
 
     /// <summary>
@@ -80,7 +78,7 @@ public class RebarTO : Rebar
     /// </summary>
     public static RebarTO Clone(RebarTO original)
     {
-        var result = new RebarTO(original.Id)
+        return new RebarTO(original.Id)
         {
             BarNumber = original.BarNumber,
             Diameter = original.Diameter,
@@ -88,7 +86,6 @@ public class RebarTO : Rebar
             Xcoo = original.Xcoo != null && original.Xcoo.Value != null ? new PhysicalLength(original.Xcoo.Value.Value) : null,
             Ycoo = original.Ycoo != null && original.Ycoo.Value != null ? new PhysicalLength(original.Ycoo.Value.Value) : null,
         };
-        return result;
     }
 
     /*confronto se sono uguali il contenuto degli oggetti : non il fatto che punati a dove sono fisicamente*/

@@ -43,12 +43,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by the ring, so only that ring's per-stage
             // data is handed back to the model.
-            var result = new Dictionary<AnnularRing, Dictionary<Stage, AnnularRingStageDependentData>>()
+            return new Dictionary<AnnularRing, Dictionary<Stage, AnnularRingStageDependentData>>()
                 {
                     { transferObject.AnnularRing, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StageAnnularRingDependentDataTO Clone(StageAnnularRingDependentDataTO original)

@@ -43,12 +43,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by the building, so only its per-stage data is
             // handed back to the model.
-            var result = new Dictionary<Building3D, Dictionary<Stage, Building3DStageDependentData>>()
+            return new Dictionary<Building3D, Dictionary<Stage, Building3DStageDependentData>>()
                 {
                     { transferObject.Building3D, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StageBuilding3DDependentDataTO Clone(StageBuilding3DDependentDataTO original)

@@ -43,12 +43,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by this element, so the caller merges one
             // element's per-stage data back into the model.
-            var result = new Dictionary<CombinedWallElement, Dictionary<Stage, CombinedWallElementStageDependentData>>()
+            return new Dictionary<CombinedWallElement, Dictionary<Stage, CombinedWallElementStageDependentData>>()
                 {
                     { transferObject.CombinedWallElement, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StageCombinedWallElementDependentDataTO Clone(StageCombinedWallElementDependentDataTO original)

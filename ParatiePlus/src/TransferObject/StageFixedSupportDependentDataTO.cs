@@ -43,12 +43,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by the support, and this is the form the model
             // expects back.
-            var result = new Dictionary<FixedSupport, Dictionary<Stage,FixedSupportStageDependentData>>()
+            return new Dictionary<FixedSupport, Dictionary<Stage,FixedSupportStageDependentData>>()
                 {
                     { transferObject.FixedSupport, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StageFixedSupportDependentDataTO Clone(StageFixedSupportDependentDataTO original)

@@ -43,12 +43,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by the footing, so only its per-stage data is
             // handed back to the model.
-            var result = new Dictionary<Footing3D, Dictionary<Stage, Footing3DStageDependentData>>()
+            return new Dictionary<Footing3D, Dictionary<Stage, Footing3DStageDependentData>>()
                 {
                     { transferObject.Footing3D, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StageFooting3DDependentDataTO Clone(StageFooting3DDependentDataTO original)

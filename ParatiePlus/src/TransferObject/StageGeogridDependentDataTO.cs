@@ -42,12 +42,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by the geogrid, so only that geogrid's
             // per-stage data is handed back.
-            var result = new Dictionary<Geogrid, Dictionary<Stage, GeogridStageDependentData>>()
+            return new Dictionary<Geogrid, Dictionary<Stage, GeogridStageDependentData>>()
                 {
                     { transferObject.Geogrid, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StageGeogridDependentDataTO Clone(StageGeogridDependentDataTO original)

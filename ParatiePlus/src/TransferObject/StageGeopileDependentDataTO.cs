@@ -43,12 +43,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by the geopile, so only its per-stage data is
             // handed back to the model.
-            var result = new Dictionary<Geopile, Dictionary<Stage, GeopileStageDependentData>>()
+            return new Dictionary<Geopile, Dictionary<Stage, GeopileStageDependentData>>()
                 {
                     { transferObject.Geopile, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StageGeopileDependentDataTO Clone(StageGeopileDependentDataTO original)

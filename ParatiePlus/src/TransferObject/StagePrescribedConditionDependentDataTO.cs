@@ -44,12 +44,10 @@ namespace ParatiePlus.TransferObject
         {
             // The result holds a single entry keyed by the condition, so only its per-stage data
             // is handed back to the model.
-            var result = new Dictionary<PrescribedCondition, Dictionary<Stage, PrescribedConditionStageDependentData>>()
+            return new Dictionary<PrescribedCondition, Dictionary<Stage, PrescribedConditionStageDependentData>>()
                 {
                     { transferObject.PrescribedCondition, transferObject.Data }
                 };
-
-            return result;
         }
 
         public static StagePrescribedConditionDependentDataTO Clone(StagePrescribedConditionDependentDataTO original)

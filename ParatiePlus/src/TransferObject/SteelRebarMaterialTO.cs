@@ -66,7 +66,7 @@ namespace ParatiePlus.TransferObject
         /// </summary>
         public static SteelRebarMaterialTO Clone(SteelRebarMaterialTO original)
         {
-            SteelRebarMaterialTO result = new SteelRebarMaterialTO(original.Id)
+            return new SteelRebarMaterialTO(original.Id)
             {
                 Elastic = original.Elastic,
                 Name = original.Name,
@@ -74,7 +74,6 @@ namespace ParatiePlus.TransferObject
                 SourceJob = original.SourceJob,
                 Birthdate = original.Birthdate
             };
-            return result;
         }
         
         /// <summary>

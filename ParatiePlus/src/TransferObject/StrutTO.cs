@@ -103,7 +103,7 @@ namespace ParatiePlus.TransferObject
         /// </summary>
         public static StrutTO Clone(StrutTO strutTO)
         {
-            StrutTO result = new StrutTO(strutTO.Id)
+            return new StrutTO(strutTO.Id)
             {
                 Angle = strutTO.Angle != null ? new PhysicalAngle(strutTO.Angle.Value) : new PhysicalAngle(0),
                 Name = strutTO.Name,
@@ -120,7 +120,6 @@ namespace ParatiePlus.TransferObject
                 Waler = strutTO.Waler,
                 SecondWaler = strutTO.SecondWaler
             };
-            return result;
         }
 
         /// <summary>

@@ -139,8 +139,7 @@ namespace ParatiePlus.Drawing.ContextMenu
 
         private PointXZ ConvertToXZ(Point point)
         {
-            var p = Figure.GeometryInfo.PointStoPointXZP(point);
-            return p;
+            return Figure.GeometryInfo.PointStoPointXZP(point);
         }
 
         private void OpenHandler(object sender, RoutedEventArgs e)

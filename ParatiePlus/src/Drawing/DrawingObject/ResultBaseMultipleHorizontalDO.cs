@@ -452,8 +452,7 @@ namespace ParatiePlus.Drawing.DrawingObject
         /// </summary>
         public double GetZPOnView(double value)
         {
-            var res = ViewInfo.ValueToZFactor * value;
-            return res;
+            return ViewInfo.ValueToZFactor * value;
         }
 
         private double EditStartMouseZP;

@@ -129,8 +129,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                                 // The left curve is drawn with the value negated, so the label
                                 // sits on the left side of the wall line.
                                 double y = ViewInfo.DeltaX + Wall.X.Value.Value + ViewInfo.ValueToXFactor * (-value.Value);
-                                var p = new PointXZ(y, zvsp.Z);
-                                var ps = localGeometryInfo.PointXZPtoPointS(p);
+                                var ps = localGeometryInfo.PointXZPtoPointS(new PointXZ(y, zvsp.Z));
                                 Label label = new Label();
                                 ExtraInfoCanvas.Children.Add(label);
                                 label.Content = zvsp.Value.Trim();
@@ -172,8 +171,7 @@ namespace ParatiePlus.Drawing.DrawingObject
                             {
                                 // Right side uses the value unnegated, mirroring the left side.
                                 double y = ViewInfo.DeltaX + Wall.X.Value.Value + ViewInfo.ValueToXFactor * value.Value;
-                                var p = new PointXZ(y, zvsp.Z);
-                                var ps = localGeometryInfo.PointXZPtoPointS(p);
+                                var ps = localGeometryInfo.PointXZPtoPointS(new PointXZ(y, zvsp.Z));
                                 Label label = new Label();
                                 ExtraInfoCanvas.Children.Add(label);
                                 label.Content = zvsp.Value.Trim();

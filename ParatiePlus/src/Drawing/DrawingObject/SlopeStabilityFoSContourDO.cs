@@ -128,8 +128,7 @@ namespace ParatiePlus.Drawing.DrawingObject
 
             if (Results != null && Results.Count > 0)
             {
-                var result = ServiceLocator.SlopeStabilityService.GetMinFS(this.Results);
-                this.Result = result;
+                this.Result = ServiceLocator.SlopeStabilityService.GetMinFS(this.Results);
             }
 
             var slopeService = ServiceLocator.SlopeStabilityService;

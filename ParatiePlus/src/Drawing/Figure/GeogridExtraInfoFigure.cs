@@ -182,8 +182,7 @@ public class GeogridExtraInfoFigure : BaseFigure
         Point pointS = GeometryInfo.PointXZPtoPointS(z);
 
         string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-        string value = NumericUtils.PrintFormat((ModelObject as TieBack).Z) + uomLabel;
-        Quota.Content = value;
+        Quota.Content = NumericUtils.PrintFormat((ModelObject as TieBack).Z) + uomLabel;
 
         return pointS;
     }

@@ -109,8 +109,7 @@ namespace ParatiePlus.Drawing.Figure
             {
                 // Temporary geogrids draw their nail links gray, all others green, at a fixed
                 // thickness of 2.
-                var temp = new Line() { Stroke = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.SOIL_NAIL ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green), StrokeThickness = 2 };
-                ShapeList.Add(temp);
+                ShapeList.Add(new Line() { Stroke = (modelObject as Geogrid).GeogridType == GeogridTypeEnum.SOIL_NAIL ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.Green), StrokeThickness = 2 });
             }
             // The shapes must all be in ShapeList before this call; later additions are not placed
             // on the canvas by it.

@@ -519,20 +519,17 @@ namespace ParatiePlus.Drawing.Figure
 	        if(AxisXTextMin.ActualWidth == 0)
 	        {
 		        AxisXTextMin.Measure(new System.Windows.Size(Double.PositiveInfinity, Double.PositiveInfinity));
-		        Rect rect = new Rect(AxisXTextMin.DesiredSize);
-		        AxisXTextMin.Arrange(rect);
+		        AxisXTextMin.Arrange(new Rect(AxisXTextMin.DesiredSize));
 	        }
 	        if(AxisXTextMax.ActualWidth == 0)
 	        {
 		        AxisXTextMax.Measure(new System.Windows.Size(Double.PositiveInfinity, Double.PositiveInfinity));
-		        Rect rect = new Rect(AxisXTextMax.DesiredSize);
-		        AxisXTextMax.Arrange(rect);
+		        AxisXTextMax.Arrange(new Rect(AxisXTextMax.DesiredSize));
 	        }
 	        if(AxisXText0.ActualWidth == 0)
 	        {
 		        AxisXText0.Measure(new System.Windows.Size(Double.PositiveInfinity, Double.PositiveInfinity));
-		        Rect rect = new Rect(AxisXText0.DesiredSize);
-		        AxisXText0.Arrange(rect);
+		        AxisXText0.Arrange(new Rect(AxisXText0.DesiredSize));
 	        }
 	        
             Canvas.SetLeft(this.AxisXTextMin, GeometryInfo.XPtoXS(MinX) - (this.AxisXTextMin.ActualWidth));

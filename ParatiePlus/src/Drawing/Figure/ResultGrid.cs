@@ -548,8 +548,7 @@ namespace ParatiePlus.Drawing.Figure
             if (AxisZTextMin.ActualWidth == 0)
             {
                 AxisZTextMin.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                var r = new Rect(AxisZTextMin.DesiredSize);
-                AxisZTextMin.Arrange(r);
+                AxisZTextMin.Arrange(new Rect(AxisZTextMin.DesiredSize));
             }
 
 
@@ -557,14 +556,12 @@ namespace ParatiePlus.Drawing.Figure
             if (this.AxisZTextMax.ActualWidth == 0)
             {
                 AxisZTextMax.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                var r = new Rect(AxisZTextMax.DesiredSize);
-                AxisZTextMax.Arrange(r);
+                AxisZTextMax.Arrange(new Rect(AxisZTextMax.DesiredSize));
             }
             if (this.AxisZText0.ActualWidth == 0)
             {
                 AxisZText0.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                var r = new Rect(AxisZText0.DesiredSize);
-                AxisZText0.Arrange(r);
+                AxisZText0.Arrange(new Rect(AxisZText0.DesiredSize));
             }
 
             Canvas.SetLeft(AxisZTextMin, GeometryInfo.XPtoXS(DrawingObject.ViewInfo.DeltaX + DrawingObject.GetXPOnView(MinX)) - DistanceFromAxisS - AxisZTextMin.ActualWidth - 4);

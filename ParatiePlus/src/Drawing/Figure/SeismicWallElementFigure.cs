@@ -111,29 +111,25 @@ namespace ParatiePlus.Drawing.Figure
                 // Measuring and arranging it by hand gives it a real size, which the label
                 // placement code needs later through ActualHeight.
                 _labelForKh.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                Rect rect = new Rect(_labelForKh.DesiredSize);
-                _labelForKh.Arrange(rect);
+                _labelForKh.Arrange(new Rect(_labelForKh.DesiredSize));
             }
 
             if (_labelForMethod.ActualWidth == 0)
             {
                 _labelForMethod.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                Rect rect = new Rect(_labelForMethod.DesiredSize);
-                _labelForMethod.Arrange(rect);
+                _labelForMethod.Arrange(new Rect(_labelForMethod.DesiredSize));
             }
 
             if (_labelForTopPressure.ActualWidth == 0)
             {
                 _labelForTopPressure.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                Rect rect = new Rect(_labelForTopPressure.DesiredSize);
-                _labelForTopPressure.Arrange(rect);
+                _labelForTopPressure.Arrange(new Rect(_labelForTopPressure.DesiredSize));
             }
 
             if (_labelForBottomPressure.ActualWidth == 0)
             {
                 _labelForBottomPressure.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                Rect rect = new Rect(_labelForBottomPressure.DesiredSize);
-                _labelForBottomPressure.Arrange(rect);
+                _labelForBottomPressure.Arrange(new Rect(_labelForBottomPressure.DesiredSize));
             }
 
 

@@ -128,8 +128,7 @@ public class SlopeStabilityCriticalSurfaceSlicesFigure : BaseFigure
     /// </summary>
     protected override void DoubleClick()
     {
-        SlopeStabilityResultsView x = new SlopeStabilityResultsView(Result);
-        x.ShowDialog();
+        new SlopeStabilityResultsView(Result).ShowDialog();
     }
     /// <summary>
     /// Recalculate drawing object

@@ -130,8 +130,7 @@ namespace ParatiePlus.Drawing.Figure
                 if (Text.ActualWidth == 0)
                 {
                     Text.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                    Rect rect = new Rect(Text.DesiredSize);
-                    Text.Arrange(rect);
+                    Text.Arrange(new Rect(Text.DesiredSize));
                 }
                 double h = Text.ActualHeight;
                 double w = Text.ActualWidth;
@@ -155,8 +154,7 @@ namespace ParatiePlus.Drawing.Figure
                 if (TextSurcharge.ActualWidth == 0)
                 {
                     TextSurcharge.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                    Rect rect = new Rect(TextSurcharge.DesiredSize);
-                    TextSurcharge.Arrange(rect);
+                    TextSurcharge.Arrange(new Rect(TextSurcharge.DesiredSize));
                 }
                 h = TextSurcharge.ActualHeight;
                 w = TextSurcharge.ActualWidth;

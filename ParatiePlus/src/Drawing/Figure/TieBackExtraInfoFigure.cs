@@ -232,8 +232,7 @@ namespace ParatiePlus.Drawing.Figure {
 
                 if (Text.ActualWidth == 0) {
                     Text.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                    Rect s = new Rect(Text.DesiredSize);
-                    Text.Arrange(s);
+                    Text.Arrange(new Rect(Text.DesiredSize));
                 }
 
 

@@ -153,14 +153,12 @@ namespace ParatiePlus.Drawing.Figure
             if (_labelForKh != null && _labelForKh.ActualWidth == 0)
             {
                 _labelForKh.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                Rect rect = new Rect(_labelForKh.DesiredSize);
-                _labelForKh.Arrange(rect);
+                _labelForKh.Arrange(new Rect(_labelForKh.DesiredSize));
             }
             if (_labelForKv != null && _labelForKv.ActualWidth == 0)
             {
                 _labelForKv.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                Rect rect = new Rect(_labelForKv.DesiredSize);
-                _labelForKv.Arrange(rect);
+                _labelForKv.Arrange(new Rect(_labelForKv.DesiredSize));
             }
 
             this.EnableMouseEventHandler();

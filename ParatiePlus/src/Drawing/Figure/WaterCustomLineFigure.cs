@@ -193,8 +193,7 @@ namespace ParatiePlus.Drawing.Figure
 
 		public Point GetMouseXY()
 		{
-			Point point = Mouse.GetPosition(Canvas);
-			return point;
+			return Mouse.GetPosition(Canvas);
 		}
 
 		public PointXZ ConvertToXZ(Point point)

@@ -398,8 +398,7 @@ namespace ParatiePlus.Service.Engine
             {
                 if (stage.Water!=null && stage.Water.UseFiltrationAnalysis)
                 {
-                    var res = AreValidAnalysisResultsPresent(stage);
-                    if (!res)
+                    if (!AreValidAnalysisResultsPresent(stage))
                         return false;
                 }
             }

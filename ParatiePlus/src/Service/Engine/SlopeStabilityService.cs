@@ -2040,8 +2040,7 @@ namespace ParatiePlus.Service.Engine
 
             double x = property.PointA.X.Value.Value * H_i1 + property.PointB.X.Value.Value * H_i2 + property.PointC.X.Value.Value * H_i3 + property.PointD.X.Value.Value * H_i4;
             double z = property.PointA.Z.Value.Value * H_i1 + property.PointB.Z.Value.Value * H_i2 + property.PointC.Z.Value.Value * H_i3 + property.PointD.Z.Value.Value * H_i4;
-            PointXZ result = new PointXZ(x, z);
-            return result;
+            return new PointXZ(x, z);
         }
 
         /// <summary>

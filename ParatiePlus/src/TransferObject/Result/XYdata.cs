@@ -1102,8 +1102,7 @@ namespace ParatiePlus.TransferObject.Result
                                         if (ztb != null)
                                         {
                                             TbUom = slabService.GetMomentUom();
-                                            double value = ztb.Value;
-                                            ret.Add(value);
+                                            ret.Add(ztb.Value);
                                         }
                                         else
                                             ret.Add(0);   

@@ -76,8 +76,7 @@ namespace ParatiePlus.UI.View
         /// </summary>
         private void View_GotMouseCapture(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            Point p = e.GetPosition(null);
-            HitTestResult r = VisualTreeHelper.HitTest(this, p);
+            HitTestResult r = VisualTreeHelper.HitTest(this, e.GetPosition(null));
 
             // HitTest returns null when the point is not over any visual; nothing is cleared then.
             if (r is not null)

@@ -1554,8 +1554,7 @@ namespace ParatiePlus.UI.ViewModel
                     {
                         foreach (LwPolylineVertex vert in poly.Vertexes)
                         {
-                            PointXZ p = new PointXZ(vert.Position.X, vert.Position.Y);
-                            lwPoints.Add(p);
+                            lwPoints.Add(new PointXZ(vert.Position.X, vert.Position.Y));
                         }
                     }
 

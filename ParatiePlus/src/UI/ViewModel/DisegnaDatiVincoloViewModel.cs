@@ -520,8 +520,7 @@ namespace ParatiePlus.UI.ViewModel
 
                     // Punto
                     Point punto = new Point((int)(mouseDownPoint.X), (int)(mouseDownPoint.Y));
-                    PointXZ p = this._geometryInfo.PointStoPointXZP(punto);
-                    ssClickForLens(p);
+                    ssClickForLens(this._geometryInfo.PointStoPointXZP(punto));
                 }
                 //new
                 if (ApplicationService.StateSpring == StateEnumSpring.WALL_RED && isClickline == true) 

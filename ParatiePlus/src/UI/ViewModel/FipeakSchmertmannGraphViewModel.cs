@@ -823,8 +823,7 @@ namespace ParatiePlus.UI.ViewModel
                         lblY.VerticalContentAlignment = VerticalAlignment.Bottom;
                     }
 
-                    RotateTransform r = new RotateTransform(-90);
-                    lblY.LayoutTransform = r;
+                    lblY.LayoutTransform = new RotateTransform(-90);
 
                     _view.yAxisContainer.Children.Add(lblY);
                 }

@@ -136,8 +136,7 @@ namespace ParatiePlus.UI.ViewModel
             // This entry is unchecked immediately, so it behaves as a button rather than a toggle.
             // Every press opens a new, modeless XY plot window.
             View.ShowResultXYPlots.IsChecked = false;
-            XYplotsView v = new XYplotsView();
-            v.Show();
+            new XYplotsView().Show();
         }
 
         public CommunityToolkit.Mvvm.Input.RelayCommand ShowResultThrustSummaryCommand

@@ -686,9 +686,7 @@ namespace ParatiePlus.UI.ViewModel
             double min2 = Math.Floor(min);
             double sec = (lat - (deg2 + min2 / 60)) * 60 * 60;
 
-            string ret = deg2.ToString() + "° " + min2.ToString() + "' " + Math.Round(sec, 2).ToString() + "'' ";
-
-            return ret;
+            return deg2.ToString() + "° " + min2.ToString() + "' " + Math.Round(sec, 2).ToString() + "'' ";
         }
 
         /// <summary>

@@ -414,8 +414,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 try
                 {
-                    var s = dlg.FileName;
-                    _settingTO.ExternalTextEditor = s;
+                    _settingTO.ExternalTextEditor = dlg.FileName;
                     RaisePropertyChanged(SettingTOPropertyName);
                 }
                 catch (Exception e)
@@ -449,8 +448,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 try
                 {
-                    var s = dlg.SelectedPath;
-                    _settingTO.ProjectsFolder = s;
+                    _settingTO.ProjectsFolder = dlg.SelectedPath;
                     RaisePropertyChanged(SettingTOPropertyName);
                 }
                 catch (Exception e)

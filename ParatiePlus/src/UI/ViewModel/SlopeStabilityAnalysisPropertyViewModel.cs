@@ -491,8 +491,7 @@ namespace ParatiePlus.UI.ViewModel
             // stage. The setter only stores a value that is never read back.
             get
             {
-                Stage s = ServiceLocator.ApplicationService.CurrentStage;
-                return s;
+                return ServiceLocator.ApplicationService.CurrentStage;
             }
             set
             {

@@ -55,8 +55,7 @@ public class AnnularRingService : IAnnularRingService
     public AnnularRing GetAnnularRingById(int id)
     {
 
-        Project p = ServiceLocator.MainModelService.GetProject();
-        foreach (DesignSection ds in p.DesignSectionList)
+        foreach (DesignSection ds in ServiceLocator.MainModelService.GetProject().DesignSectionList)
         {
             foreach (BaseStructuralElement b in ds.StructuralElementList)
             {
@@ -80,8 +79,7 @@ public class AnnularRingService : IAnnularRingService
         List<AnnularRing> list = new List<AnnularRing>();
 
         // Iterate over each design section in the current project
-        Project p = ServiceLocator.MainModelService.GetProject();
-        foreach (DesignSection ds in p.DesignSectionList)
+        foreach (DesignSection ds in ServiceLocator.MainModelService.GetProject().DesignSectionList)
         {
             // Filter and add enabled annular rings from the current design section to the result list
             foreach (BaseStructuralElement b in ds.StructuralElementList)
@@ -116,8 +114,7 @@ public class AnnularRingService : IAnnularRingService
         }
 
         List<AnnularRing> list = new List<AnnularRing>();
-        Project p = ServiceLocator.MainModelService.GetProject();
-        foreach (DesignSection ds1 in p.DesignSectionList)
+        foreach (DesignSection ds1 in ServiceLocator.MainModelService.GetProject().DesignSectionList)
         {
             // Only the given section is searched, so the same name may still exist in another
             // design section.

@@ -79,7 +79,7 @@ namespace ParatiePlus.Service.Core.Impl {
         /// </summary>
         public WellPoint CloneWellpoint(WellPoint wellpoint)
         {
-            WellPoint result = new WellPoint(GuidGenerator.GenerateNewGuid())
+            return new WellPoint(GuidGenerator.GenerateNewGuid())
             {
                 BottomElevation = wellpoint.BottomElevation != null ? new PhysicalLength(wellpoint.BottomElevation.Value) : new PhysicalLength(),
                 IsEnabled = wellpoint.IsEnabled,
@@ -92,7 +92,6 @@ namespace ParatiePlus.Service.Core.Impl {
                 X = wellpoint.X != null ? new PhysicalLength(wellpoint.X.Value) : new PhysicalLength(), 
                 Z = wellpoint.Z != null ? new PhysicalLength(wellpoint.Z.Value) : new PhysicalLength()
             };
-            return result;
         }
 
         /// <summary>

@@ -148,8 +148,7 @@ namespace ParatiePlus.Service.Core.Impl
         {
             var designSection = ServiceLocator.MainModelService.GetDesignSectionBySurfaceSurchargeId(surfaceSurarge.Id);
             Random random = new Random();
-            double value = random.NextDouble() - 0.5;
-            var point = ModelAnalyzer.GetTopLineElevationOnX((designSection.XMin.Value.Value + designSection.XMax.Value.Value) / 2 + (designSection.XMax.Value.Value - designSection.XMin.Value.Value) * value, ServiceLocator.ApplicationService.CurrentStage);
+            var point = ModelAnalyzer.GetTopLineElevationOnX((designSection.XMin.Value.Value + designSection.XMax.Value.Value) / 2 + (designSection.XMax.Value.Value - designSection.XMin.Value.Value) * (random.NextDouble() - 0.5), ServiceLocator.ApplicationService.CurrentStage);
             return point.Z;
         }
 
