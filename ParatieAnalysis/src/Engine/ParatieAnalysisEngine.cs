@@ -872,8 +872,7 @@ namespace ParatieAnalysis.Engine
             }
 
             //Create a directory for paratie
-            TimeSpan t = DateTime.UtcNow - new DateTime(1970, 1, 1);
-            long secondsSinceEpoch = t.Ticks;
+            long secondsSinceEpoch = (DateTime.UtcNow - new DateTime(1970, 1, 1)).Ticks;
             String folderName = projectName + "_" + secondsSinceEpoch;
             string folderPath = Path.Combine(fuTempPath, folderName);
             try

@@ -1333,15 +1333,13 @@ namespace ParatieAnalysis.Utils
 	        // one of the two is non-zero. With neither enabled, no T-Z data is written.
 	        if (soil.TZ_UseHorizontalReactionConstant)
 	        {
-                double value = ((soil.TZ_HorizontalReactionConstant != null) && (soil.TZ_HorizontalReactionConstant.Value.HasValue)) ? soil.TZ_HorizontalReactionConstant.Value.Value : 0.0;
-                reactionConstant = value;
+                reactionConstant = ((soil.TZ_HorizontalReactionConstant != null) && (soil.TZ_HorizontalReactionConstant.Value.HasValue)) ? soil.TZ_HorizontalReactionConstant.Value.Value : 0.0;
 	            deformationLimit = 0;
 	        }
 	        else if (soil.TZ_UseLimitDeformation)
 	        {
 	            reactionConstant = 0;
-	            double value = ((soil.TZ_LimitDeformation != null) && (soil.TZ_LimitDeformation.Value.HasValue)) ? soil.TZ_LimitDeformation.Value.Value : 0.0;
-	            deformationLimit = value;
+	            deformationLimit = ((soil.TZ_LimitDeformation != null) && (soil.TZ_LimitDeformation.Value.HasValue)) ? soil.TZ_LimitDeformation.Value.Value : 0.0;
 	        }
 	        else
 	        {
@@ -1350,16 +1348,13 @@ namespace ParatieAnalysis.Utils
 
             {
                 // Missing delta, alpha or qs limit values are written as 0.
-                double value = ((soil.TZ_Delta != null) && (soil.TZ_Delta.Value.HasValue)) ? soil.TZ_Delta.Value.Value : 0.0;
-                delta = value;
+                delta = ((soil.TZ_Delta != null) && (soil.TZ_Delta.Value.HasValue)) ? soil.TZ_Delta.Value.Value : 0.0;
 	        }
             {
-                double value = ((soil.TZ_CohesionAlpha != null) && (soil.TZ_CohesionAlpha.Value.HasValue)) ? soil.TZ_CohesionAlpha.Value.Value : 0.0;
-                alpha = value;
+                alpha = ((soil.TZ_CohesionAlpha != null) && (soil.TZ_CohesionAlpha.Value.HasValue)) ? soil.TZ_CohesionAlpha.Value.Value : 0.0;
 	        }
             {
-                double value = ((soil.TZ_Qslimit != null) && (soil.TZ_Qslimit.Value.HasValue)) ? soil.TZ_Qslimit.Value.Value : 0.0;
-                qslimit = value;
+                qslimit = ((soil.TZ_Qslimit != null) && (soil.TZ_Qslimit.Value.HasValue)) ? soil.TZ_Qslimit.Value.Value : 0.0;
 	        }
             
 	        return new SoilLayerTZdataElement("LINEAR", reactionConstant, deformationLimit, delta, alpha, qslimit);
