@@ -1094,8 +1094,7 @@ namespace QuaveVia
 
             var UOM = ParatiePlusModel.Model.Environment.CurrentUomSystem;
             PhysicalLength width_ = new PhysicalLength(1);
-            var temp = UomSystem.Convert(width_, UomSystemEnum.M_KN_S_K, UOM).Value;
-            width_ = new PhysicalLength(temp);
+            width_ = new PhysicalLength(UomSystem.Convert(width_, UomSystemEnum.M_KN_S_K, UOM).Value);
             scale = width_.Value.Value;
 
             width = new PhysicalLength(0);

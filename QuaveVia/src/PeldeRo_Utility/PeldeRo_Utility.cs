@@ -343,8 +343,7 @@ namespace QuaveVia.PeldeRo_Utility
                     {
                         double result1 = (-B + Math.Sqrt(determinant)) / (2 * A);
                         double result2 = (-B - Math.Sqrt(determinant)) / (2 * A);
-                        double result = Math.Min(result1, result2);
-                        intermediatePoint = new PointXZ((double)intermediatePoint.X, result);
+                        intermediatePoint = new PointXZ((double)intermediatePoint.X, Math.Min(result1, result2));
                         // A step point that falls within Tolerance of p2 is skipped, because p2 is
                         // added when the loop ends and would otherwise appear twice.
                         if ((intermediatePoint - p2).getR() > PelderoConstants.Tolerance)
@@ -387,8 +386,7 @@ namespace QuaveVia.PeldeRo_Utility
                                         {
                                             double result1 = (-B + Math.Sqrt(determinant)) / (2 * A);
                                             double result2 = (-B - Math.Sqrt(determinant)) / (2 * A);
-                                            double result = Math.Min(result1, result2);
-                                            intermediatePoint = new PointXZ((double)intermediatePoint.X, result);
+                                            intermediatePoint = new PointXZ((double)intermediatePoint.X, Math.Min(result1, result2));
                                             // A new point within Tolerance of a neighbour replaces
                                             // that neighbour instead of being inserted, so no
                                             // slice narrower than Tolerance is created.
