@@ -953,8 +953,7 @@ namespace SlopeStabilityModule.Engine
         //metodo che restituisce un numero pseudo-casuale compreso tra -1 e 1
         public static double GenerateRandomDoubleSign(Random random)
         {
-            double value = random.NextDouble();
-            return (-1.0 + 2.0 * value);
+            return (-1.0 + 2.0 * random.NextDouble());
         }
 
         // controlla se r,s compresi in -1 e 1 e normalizza la x e la z, per trovare le coordinate della potenziale critical surface
