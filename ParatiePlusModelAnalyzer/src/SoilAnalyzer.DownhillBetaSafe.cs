@@ -38,8 +38,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData sldsd = designSection.StageSoilLayerStageDependentData[stagePhase][layerIndex];
                 if (wall.WallPlacement == WallPlacementEnum.LEFT && sldsd.ModifiedSoilLeftResistant != null && sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp != null)
                 {
-                    double? val = sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value;
-                    if (val.HasValue)
+                    if (sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value.HasValue)
                     {
                         coeff = sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value;
                         isKpSet = true;
@@ -47,8 +46,7 @@ namespace ParatiePlusModelAnalyzer
                 }
                 if (wall.WallPlacement == WallPlacementEnum.RIGHT && sldsd.ModifiedSoilRightResistant != null && sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp != null)
                 {
-                    double? val = sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value;
-                    if (val.HasValue)
+                    if (sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value.HasValue)
                     {
                         coeff = sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value;
                         isKpSet = true;
@@ -115,8 +113,7 @@ namespace ParatiePlusModelAnalyzer
                 SoilLayerStageDependentData sldsd = designSection.StageSoilLayerStageDependentData[stagePhase][layerIndex];
                 if (wall.WallPlacement == WallPlacementEnum.LEFT && sldsd.ModifiedSoilLeftResistant != null && sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp != null)
                 {
-                    double? val = sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value;
-                    if (val.HasValue)
+                    if (sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value.HasValue)
                     {
                         coeff = sldsd.ModifiedSoilLeftResistant.ResistanceMohrCoulombKp.Value;
                         isKpSet = true;
@@ -124,8 +121,7 @@ namespace ParatiePlusModelAnalyzer
                 }
                 if (wall.WallPlacement == WallPlacementEnum.RIGHT && sldsd.ModifiedSoilRightResistant != null && sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp != null)
                 {
-                    double? val = sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value;
-                    if (val.HasValue)
+                    if (sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value.HasValue)
                     {
                         coeff = sldsd.ModifiedSoilRightResistant.ResistanceMohrCoulombKp.Value;
                         isKpSet = true;
