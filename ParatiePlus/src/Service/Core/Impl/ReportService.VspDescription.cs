@@ -262,9 +262,9 @@ namespace ParatiePlus.Service.Core.Impl
 										// "Stage" words are not localized.
 										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawResultSlopeStabilityCriticalSurface", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
-										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions2 = new ParatiePlus.Drawing.Util.GraphicOptions();
-										graphicOptions2.DrawResultSlopeStabilityCriticalSurface = true;
-										graphicOptions2.DrawSoilSummaryTable = false;
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions.DrawSoilSummaryTable = false;
 										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
 										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
 										double aspectRatio = parentWidth / parentHeight;
@@ -276,35 +276,35 @@ namespace ParatiePlus.Service.Core.Impl
 										{
 											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo2 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
 										// Result views need the assumption so they can draw its
 										// computed surfaces and forces for this stage.
-										ParatiePlus.Drawing.View.StageView stageView2 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo2, graphicOptions2, designAssumption);
+										ParatiePlus.Drawing.View.StageView stageView = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo, graphicOptions, designAssumption);
 										try
 										{
-											(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
-											stageView2.InitView();
-											stageView2.Height = pageBoxHeight;
-											stageView2.Width = pageBoxWidth;
-											byte[] pngImage2 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView2, 1.0, ref imageWidth, ref imageHeight, false);
-											(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView.InitView();
+											stageView.Height = pageBoxHeight;
+											stageView.Width = pageBoxWidth;
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref imageWidth, ref imageHeight, false);
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter2 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
-												binaryWriter2.Write(pngImage2);
+												binaryWriter.Write(pngImage);
 											}
 											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
-										catch (ThreadAbortException ex2)
+										catch (ThreadAbortException ex)
 										{
-											logger.Error(ex2.Message, ex2);
+											logger.Error(ex.Message, ex);
 										}
 										finally
 										{
-											if (stageView2 != null)
+											if (stageView != null)
 											{
-												(stageView2.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+												(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											}
 										}
 										text += this.CreateBreakPage(false);
@@ -326,10 +326,10 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilityCriticalSurfaces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
-										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions3 = new ParatiePlus.Drawing.Util.GraphicOptions();
-										graphicOptions3.DrawSlopeStabilityCriticalSurfaces = true;
-										graphicOptions3.DrawSlopeStabilityFoSContour = true;
-										graphicOptions3.DrawSoilSummaryTable = false;
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions.DrawSlopeStabilityCriticalSurfaces = true;
+										graphicOptions.DrawSlopeStabilityFoSContour = true;
+										graphicOptions.DrawSoilSummaryTable = false;
 										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
 										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
 										double aspectRatio = parentWidth / parentHeight;
@@ -341,33 +341,33 @@ namespace ParatiePlus.Service.Core.Impl
 										{
 											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo3 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
-										ParatiePlus.Drawing.View.StageView stageView3 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo3, graphicOptions3, designAssumption);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo, graphicOptions, designAssumption);
 										try
 										{
-											(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
-											stageView3.InitView();
-											stageView3.Height = pageBoxHeight;
-											stageView3.Width = pageBoxWidth;
-											byte[] pngImage3 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView3, 1.0, ref imageWidth, ref imageHeight, false);
-											(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView.InitView();
+											stageView.Height = pageBoxHeight;
+											stageView.Width = pageBoxWidth;
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref imageWidth, ref imageHeight, false);
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter3 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
-												binaryWriter3.Write(pngImage3);
+												binaryWriter.Write(pngImage);
 											}
 											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
-										catch (ThreadAbortException ex3)
+										catch (ThreadAbortException ex)
 										{
-											logger.Error(ex3.Message, ex3);
+											logger.Error(ex.Message, ex);
 										}
 										finally
 										{
-											if (stageView3 != null)
+											if (stageView != null)
 											{
-												(stageView3.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+												(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											}
 										}
 										text += this.CreateBreakPage(false);
@@ -389,10 +389,10 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceEiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
-										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions4 = new ParatiePlus.Drawing.Util.GraphicOptions();
-										graphicOptions4.DrawResultSlopeStabilityCriticalSurface = true;
-										graphicOptions4.DrawSlopeStabilitySliceEiForces = true;
-										graphicOptions4.DrawSoilSummaryTable = false;
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions.DrawSlopeStabilitySliceEiForces = true;
+										graphicOptions.DrawSoilSummaryTable = false;
 										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
 										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
 										double aspectRatio = parentWidth / parentHeight;
@@ -404,33 +404,33 @@ namespace ParatiePlus.Service.Core.Impl
 										{
 											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo4 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
-										ParatiePlus.Drawing.View.StageView stageView4 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo4, graphicOptions4, designAssumption);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo, graphicOptions, designAssumption);
 										try
 										{
-											(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
-											stageView4.InitView();
-											stageView4.Height = pageBoxHeight;
-											stageView4.Width = pageBoxWidth;
-											byte[] pngImage4 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView4, 1.0, ref imageWidth, ref imageHeight, false);
-											(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView.InitView();
+											stageView.Height = pageBoxHeight;
+											stageView.Width = pageBoxWidth;
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref imageWidth, ref imageHeight, false);
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter4 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
-												binaryWriter4.Write(pngImage4);
+												binaryWriter.Write(pngImage);
 											}
 											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
-										catch (ThreadAbortException ex4)
+										catch (ThreadAbortException ex)
 										{
-											logger.Error(ex4.Message, ex4);
+											logger.Error(ex.Message, ex);
 										}
 										finally
 										{
-											if (stageView4 != null)
+											if (stageView != null)
 											{
-												(stageView4.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+												(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											}
 										}
 										text += this.CreateBreakPage(false);
@@ -454,10 +454,10 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceXiForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
-										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions5 = new ParatiePlus.Drawing.Util.GraphicOptions();
-										graphicOptions5.DrawResultSlopeStabilityCriticalSurface = true;
-										graphicOptions5.DrawSlopeStabilitySliceXiForces = true;
-										graphicOptions5.DrawSoilSummaryTable = false;
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions.DrawSlopeStabilitySliceXiForces = true;
+										graphicOptions.DrawSoilSummaryTable = false;
 										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
 										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
 										double aspectRatio = parentWidth / parentHeight;
@@ -469,33 +469,33 @@ namespace ParatiePlus.Service.Core.Impl
 										{
 											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo5 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
-										ParatiePlus.Drawing.View.StageView stageView5 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo5, graphicOptions5, designAssumption);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo, graphicOptions, designAssumption);
 										try
 										{
-											(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
-											stageView5.InitView();
-											stageView5.Height = pageBoxHeight;
-											stageView5.Width = pageBoxWidth;
-											byte[] pngImage5 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView5, 1.0, ref imageWidth, ref imageHeight, false);
-											(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView.InitView();
+											stageView.Height = pageBoxHeight;
+											stageView.Width = pageBoxWidth;
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref imageWidth, ref imageHeight, false);
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter5 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
-												binaryWriter5.Write(pngImage5);
+												binaryWriter.Write(pngImage);
 											}
 											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
-										catch (ThreadAbortException ex5)
+										catch (ThreadAbortException ex)
 										{
-											logger.Error(ex5.Message, ex5);
+											logger.Error(ex.Message, ex);
 										}
 										finally
 										{
-											if (stageView5 != null)
+											if (stageView != null)
 											{
-												(stageView5.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+												(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											}
 										}
 										text += this.CreateBreakPage(false);
@@ -517,10 +517,10 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceNpForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
-										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions6 = new ParatiePlus.Drawing.Util.GraphicOptions();
-										graphicOptions6.DrawResultSlopeStabilityCriticalSurface = true;
-										graphicOptions6.DrawSlopeStabilitySliceNpForces = true;
-										graphicOptions6.DrawSoilSummaryTable = false;
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions.DrawSlopeStabilitySliceNpForces = true;
+										graphicOptions.DrawSoilSummaryTable = false;
 										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
 										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
 										double aspectRatio = parentWidth / parentHeight;
@@ -532,33 +532,33 @@ namespace ParatiePlus.Service.Core.Impl
 										{
 											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo6 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
-										ParatiePlus.Drawing.View.StageView stageView6 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo6, graphicOptions6, designAssumption);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo, graphicOptions, designAssumption);
 										try
 										{
-											(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
-											stageView6.InitView();
-											stageView6.Height = pageBoxHeight;
-											stageView6.Width = pageBoxWidth;
-											byte[] pngImage6 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView6, 1.0, ref imageWidth, ref imageHeight, false);
-											(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView.InitView();
+											stageView.Height = pageBoxHeight;
+											stageView.Width = pageBoxWidth;
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref imageWidth, ref imageHeight, false);
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter6 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
-												binaryWriter6.Write(pngImage6);
+												binaryWriter.Write(pngImage);
 											}
 											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
-										catch (ThreadAbortException ex6)
+										catch (ThreadAbortException ex)
 										{
-											logger.Error(ex6.Message, ex6);
+											logger.Error(ex.Message, ex);
 										}
 										finally
 										{
-											if (stageView6 != null)
+											if (stageView != null)
 											{
-												(stageView6.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+												(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											}
 										}
 										text += this.CreateBreakPage(false);
@@ -580,10 +580,10 @@ namespace ParatiePlus.Service.Core.Impl
 										}
 										text += this.CreateTextWithHeading2(headingNumber + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("Graph", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " " + ParatiePlusLocalization.ReportWizardRes.ResourceManager.GetString("DrawSlopeStabilitySliceSmForces", ParatiePlus.Util.LanguageHandler.GetCurrentCulture()) + " - Design Assumption: " + designAssumption.Name + " - Stage: " + stage.Name);
 										text += this.CreateTextParagraph("");
-										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions7 = new ParatiePlus.Drawing.Util.GraphicOptions();
-										graphicOptions7.DrawResultSlopeStabilityCriticalSurface = true;
-										graphicOptions7.DrawSlopeStabilitySliceSmForces = true;
-										graphicOptions7.DrawSoilSummaryTable = false;
+										ParatiePlus.Drawing.Util.GraphicOptions graphicOptions = new ParatiePlus.Drawing.Util.GraphicOptions();
+										graphicOptions.DrawResultSlopeStabilityCriticalSurface = true;
+										graphicOptions.DrawSlopeStabilitySliceSmForces = true;
+										graphicOptions.DrawSoilSummaryTable = false;
 										double parentWidth = stage.Parent.XMax.Value.Value - stage.Parent.XMin.Value.Value;
 										double parentHeight = stage.Parent.ZMax.Value.Value - stage.Parent.ZMin.Value.Value;
 										double aspectRatio = parentWidth / parentHeight;
@@ -595,33 +595,33 @@ namespace ParatiePlus.Service.Core.Impl
 										{
 											pageBoxHeight = pageBoxWidth / aspectRatio;
 										}
-										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo7 = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
-										ParatiePlus.Drawing.View.StageView stageView7 = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo7, graphicOptions7, designAssumption);
+										ParatiePlus.Drawing.Util.GeometryInfo geometryInfo = ParatiePlus.Util.ServiceLocator.GraphicService.FitToView(designSection.XMin.Value.Value, designSection.XMax.Value.Value, designSection.ZMin.Value.Value, designSection.ZMax.Value.Value, pageBoxWidth, pageBoxHeight, 0.5, 0.5, true);
+										ParatiePlus.Drawing.View.StageView stageView = new ParatiePlus.Drawing.View.StageView(stage, geometryInfo, graphicOptions, designAssumption);
 										try
 										{
-											(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
-											stageView7.InitView();
-											stageView7.Height = pageBoxHeight;
-											stageView7.Width = pageBoxWidth;
-											byte[] pngImage7 = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView7, 1.0, ref imageWidth, ref imageHeight, false);
-											(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Fitted = true;
+											stageView.InitView();
+											stageView.Height = pageBoxHeight;
+											stageView.Width = pageBoxWidth;
+											byte[] pngImage = ParatiePlus.Util.ServiceLocator.GraphicService.GetPngImage(stageView, 1.0, ref imageWidth, ref imageHeight, false);
+											(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											imageCount++;
-											using (BinaryWriter binaryWriter7 = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
+											using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension), FileMode.Create, FileAccess.ReadWrite)))
 											{
-												binaryWriter7.Write(pngImage7);
+												binaryWriter.Write(pngImage);
 											}
 											text += this.CreateImage(imagePrefix + imageCount.ToString() + imageExtension, imageWidth, imageHeight);
 											pathImageList.Add(Path.Combine(tempFolder, imagePrefix + imageCount.ToString() + imageExtension));
 										}
-										catch (ThreadAbortException ex7)
+										catch (ThreadAbortException ex)
 										{
-											logger.Error(ex7.Message, ex7);
+											logger.Error(ex.Message, ex);
 										}
 										finally
 										{
-											if (stageView7 != null)
+											if (stageView != null)
 											{
-												(stageView7.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
+												(stageView.DataContext as ParatiePlus.Drawing.ViewModel.StageViewModel).Destroy();
 											}
 										}
 										text += this.CreateBreakPage(false);
