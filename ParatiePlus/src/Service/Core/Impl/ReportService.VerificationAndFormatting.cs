@@ -157,11 +157,11 @@ namespace ParatiePlus.Service.Core.Impl
 										// state of this result type; the stage ids it returns are
 										// not used here.
 										GetStageIdList(assumptionStagePairs, GetResultTypeLimitState(item), ref designAssumptionIds);
-										CaverResultService caverResultService = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, designAssumptionIds, designSection.WallLeft);
-										CaverResultService caverResultService2 = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, designAssumptionIds, designSection.WallRight);
+										CaverResultService caverResultServiceWallLeft = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, designAssumptionIds, designSection.WallLeft);
+										CaverResultService caverResultServiceWallRight = ServiceLocator.VerificationService.GetCaverResultServiceForEnvelope(designSection, designAssumptionIds, designSection.WallRight);
 										// A result type is skipped only when neither the left nor
 										// the right wall has an envelope service.
-										if (caverResultService != null || caverResultService2 != null)
+										if (caverResultServiceWallLeft != null || caverResultServiceWallRight != null)
 										{
 											foreach (Wall wall in caverWalls)
 											{
@@ -182,7 +182,7 @@ namespace ParatiePlus.Service.Core.Impl
 													_resetEvent.Set();
 													_currentPercentage++;
 													_resetEvent.Reset();
-													string value = CreateCaverEnvelopeTab(item, designSection, wall, reportOptions, caverResultService, caverResultService2, ref cTab);
+													string value = CreateCaverEnvelopeTab(item, designSection, wall, reportOptions, caverResultServiceWallLeft, caverResultServiceWallRight, ref cTab);
 													// An empty table leaves out its heading and page
 													// break as well.
 													if (value.Length > 0)
@@ -212,15 +212,15 @@ namespace ParatiePlus.Service.Core.Impl
 														// only until one of them comes out non-empty.
 														if (reportOptions.InsertStage && nullFigure)
 														{
-															string value = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()));
+															string heading = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()));
 															_resetEvent.Set();
 															_currentPercentage++;
 															_resetEvent.Reset();
-															string value2 = CreateCaverEnvelopeGraph(item, designSection, null, imageId, tempFolder, reportOptions, caverResultService, caverResultService2, ref cTab, ref list, ref cImg);
-															if (value2.Length > 0)
+															string graph = CreateCaverEnvelopeGraph(item, designSection, null, imageId, tempFolder, reportOptions, caverResultServiceWallLeft, caverResultServiceWallRight, ref cTab, ref list, ref cImg);
+															if (graph.Length > 0)
 															{
-																result.Append(value);
-																result.Append(value2);
+																result.Append(heading);
+																result.Append(graph);
 																result.Append(CreateBreakPage());
 																nullFigure = false;
 															}
@@ -230,15 +230,15 @@ namespace ParatiePlus.Service.Core.Impl
 														// for each enabled concrete wall.
 														if (!reportOptions.InsertStage && wall.IsEnabled)
 														{
-															string value3 = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString());
+															string heading = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(item), LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("wall", LanguageHandler.GetCurrentCulture()) + ": " + wall.WallPlacement.ToString());
 															_resetEvent.Set();
 															_currentPercentage++;
 															_resetEvent.Reset();
-															string value4 = CreateCaverEnvelopeGraph(item, designSection, wall, imageId, tempFolder, reportOptions, caverResultService, caverResultService2, ref cTab, ref list, ref cImg);
-															if (value4.Length > 0)
+															string graph = CreateCaverEnvelopeGraph(item, designSection, wall, imageId, tempFolder, reportOptions, caverResultServiceWallLeft, caverResultServiceWallRight, ref cTab, ref list, ref cImg);
+															if (graph.Length > 0)
 															{
-																result.Append(value3);
-																result.Append(value4);
+																result.Append(heading);
+																result.Append(graph);
 																result.Append(CreateBreakPage());
 															}
 														}
@@ -322,16 +322,16 @@ namespace ParatiePlus.Service.Core.Impl
 															lev3++;
 														}
 
-														string value5 = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(resultType), LanguageHandler.GetCurrentCulture()));
+														string heading = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("Graph", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("Envelope", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString(GetResultTypeLabel(resultType), LanguageHandler.GetCurrentCulture()));
 														_resetEvent.Set();
 														_currentPercentage++;
 														_resetEvent.Reset();
-														string value6 = CreateSteelWorldEnvelopeGraph(resultType, designSection, null, imageId, tempFolder, reportOptions, ref cTab, ref list, ref cImg);
+														string graph = CreateSteelWorldEnvelopeGraph(resultType, designSection, null, imageId, tempFolder, reportOptions, ref cTab, ref list, ref cImg);
 
-														if (value6.Length > 0)
+														if (graph.Length > 0)
 														{
-															result.Append(value5);
-															result.Append(value6);
+															result.Append(heading);
+															result.Append(graph);
 															result.Append(CreateBreakPage());
 															nullFigure = false;
 														}
@@ -410,17 +410,17 @@ namespace ParatiePlus.Service.Core.Impl
 									lev3++;
 								}
 
-								string value7 = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("EnvelopeTiebackVerification", LanguageHandler.GetCurrentCulture()));
+								string heading = CreateTextWithHeading3(number + ReportWizardRes.ResourceManager.GetString("EnvelopeTiebackVerification", LanguageHandler.GetCurrentCulture()));
 								_resetEvent.Set();
 								_currentPercentage++;
 								_resetEvent.Reset();
 								// The envelope summary heading and its page break are added only
 								// when the summary table has content.
-								string value8 = CreateSummaryEnvelopeTiebackVerificationTab(designSection, ref cTab);
-								if (value8.Length > 0)
+								string summaryTable = CreateSummaryEnvelopeTiebackVerificationTab(designSection, ref cTab);
+								if (summaryTable.Length > 0)
 								{
-									result.Append(value7);
-									result.Append(value8);
+									result.Append(heading);
+									result.Append(summaryTable);
 									result.Append(CreateBreakPage());
 								}
 							}
