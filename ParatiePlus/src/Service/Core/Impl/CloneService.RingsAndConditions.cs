@@ -86,8 +86,8 @@ namespace ParatiePlus.Service.Core.Impl
                     Stage key = stageEntry.Key;
                     if (stagesMapping.ContainsKey(key))
                     {
-                        Stage key2 = stagesMapping[key];
-                        dictionary[item.Key].Add(key2, ClonePrescribedConditionStageDependentData(stageEntry.Value));
+                        Stage newStage = stagesMapping[key];
+                        dictionary[item.Key].Add(newStage, ClonePrescribedConditionStageDependentData(stageEntry.Value));
                     }
                 }
             }
@@ -155,11 +155,11 @@ namespace ParatiePlus.Service.Core.Impl
                     dictionary.Add(key, []);
                     foreach (KeyValuePair<Stage, SurfaceSurchargeStageDependentData> stageEntry in item.Value)
                     {
-                        Stage key2 = stageEntry.Key;
-                        if (stagesMapping.ContainsKey(key2))
+                        Stage oldStage = stageEntry.Key;
+                        if (stagesMapping.ContainsKey(oldStage))
                         {
-                            Stage key3 = stagesMapping[key2];
-                            dictionary[key].Add(key3, CloneSurfaceSurchargeStageDependentData(stageEntry.Value));
+                            Stage newStage = stagesMapping[oldStage];
+                            dictionary[key].Add(newStage, CloneSurfaceSurchargeStageDependentData(stageEntry.Value));
                         }
                     }
                 }
