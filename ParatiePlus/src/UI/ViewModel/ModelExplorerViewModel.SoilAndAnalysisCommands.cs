@@ -413,15 +413,15 @@ public partial class ModelExplorerViewModel : MvvmlightCompatViewModel
 		int newElementNameSuffix = observableCollection.Count;
 		Soil soil = new Soil(GuidGenerator.GenerateNewGuid());
 		soil.Name = NamingUtil.GetNewName("Soil", ref newElementNameSuffix, observableCollection);
-		ObservableCollection<SoilTO> observableCollection2 = new ObservableCollection<SoilTO>();
+		ObservableCollection<SoilTO> soilTOs = new ObservableCollection<SoilTO>();
 		foreach (Soil existingSoil in soils)
 		{
-			observableCollection2.Add(SoilTO.CreateTO(existingSoil));
+			soilTOs.Add(SoilTO.CreateTO(existingSoil));
 		}
 		// The new soil exists only in this transfer list. It reaches the model only when the
 		// registered action runs.
-		observableCollection2.Add(SoilTO.CreateTO(soil));
-		CommandManager.RegisterActionRequest(new ModifySoilTOListAction(observableCollection2));
+		soilTOs.Add(SoilTO.CreateTO(soil));
+		CommandManager.RegisterActionRequest(new ModifySoilTOListAction(soilTOs));
 	}
 
 	public RelayCommand SoilPropertyCommand => _soilPropertyCommand ?? (_soilPropertyCommand = new RelayCommand(ExecuteSoilPropertyCommand));
