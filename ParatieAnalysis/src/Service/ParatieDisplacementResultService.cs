@@ -109,30 +109,30 @@ public class ParatieDisplacementResultService
                                     // the reference stage. Every reference entry found is
                                     // appended, so duplicate sets would make the counts unequal
                                     // and skip the subtraction.
-                                    foreach (var resultSet2 in result.ResultSetList)
+                                    foreach (var refResultSet in result.ResultSetList)
                                     {
-                                        if (resultSet2 != null && resultSet2.Info != null && resultSet2.Info.Keyword != null && resultSet2.Info.Keyword.Trim().Equals(Constants.KeywordDisplacements) && resultSet2.Info.Stage != null)
+                                        if (refResultSet != null && refResultSet.Info != null && refResultSet.Info.Keyword != null && refResultSet.Info.Keyword.Trim().Equals(Constants.KeywordDisplacements) && refResultSet.Info.Stage != null)
                                         {
-                                            var stageOpt2 = Conversion.TranslateParatieStageToStageId(designSection, resultSet2.Info.Stage);
-                                            if (stageOpt2 != null)
+                                            var refStageOpt = Conversion.TranslateParatieStageToStageId(designSection, refResultSet.Info.Stage);
+                                            if (refStageOpt != null)
                                             {
-                                                var wallIdOpt2 = ElementNameTranslator.GetIdFromParatieElementName(resultSet2.Info.Wall);
-                                                if (wallIdOpt2 != null)
+                                                var refWallIdOpt = ElementNameTranslator.GetIdFromParatieElementName(refResultSet.Info.Wall);
+                                                if (refWallIdOpt != null)
                                                 {
-                                                    var stageId2 = Conversion.TranslateParatieStageToStageId(designSection, resultSet2.Info.Stage).Value;
-                                                    var wallId2 = ElementNameTranslator.GetIdFromParatieElementName(resultSet2.Info.Wall).Value;
-                                                    var currentUom2 = GetUomForResultItem(resultItem, resultSet2);
-                                                    if (wallId2 == wallId && stageId2 == refId)
+                                                    var refStageId = Conversion.TranslateParatieStageToStageId(designSection, refResultSet.Info.Stage).Value;
+                                                    var refWallId = ElementNameTranslator.GetIdFromParatieElementName(refResultSet.Info.Wall).Value;
+                                                    var refUom = GetUomForResultItem(resultItem, refResultSet);
+                                                    if (refWallId == wallId && refStageId == refId)
                                                     {
-                                                        foreach (var entry in resultSet2.EntryList)
+                                                        foreach (var entry in refResultSet.EntryList)
                                                         {
                                                             var value = type == ResultType.YDISPLACEMENT ? entry.Ydispl : entry.Zdispl;
 
-                                                            refZValuePairList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(value, currentUom2)));
+                                                            refZValuePairList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(value, refUom)));
                                                             var slaveValue = type == ResultType.YDISPLACEMENT ? entry.YdisplSlave : entry.ZdisplSlave;
                                                             if (slaveValue != null)
                                                             {
-                                                                refZValuePairSlaveList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(slaveValue, currentUom2)));
+                                                                refZValuePairSlaveList.Add(new ZValuePair(entry.Z, ConvertToMillimeter(slaveValue, refUom)));
                                                             }
                                                         }
                                                     }   
