@@ -140,17 +140,17 @@ public partial class StageViewModel : MvvmlightCompatViewModel
 
 
                     //CAVER & SteelWorld start
-                    var caverMomentCapacityByElementGivenDesignSectionDic = new Dictionary<WallElement, List<ZValuePair>>();
+                    var caverMomentCapacityLeftByElementGivenDesignSectionDic = new Dictionary<WallElement, List<ZValuePair>>();
                     // Right-side Caver capacities are kept apart from the left ones, so the
                     // diagram gets two separate curves.
-                    var caverMomentCapacityByElementGivenDesignSectionDic2 = new Dictionary<WallElement, List<ZValuePair>>();
+                    var caverMomentCapacityRightByElementGivenDesignSectionDic = new Dictionary<WallElement, List<ZValuePair>>();
                     var steelWorldMomentCapacityByElementGivenDesignSectionDic = new Dictionary<WallElement, List<ZValuePair>>();
                     SteelWorldResultService steelWorldResultService = null;
                     CaverResultService caverResultService = null;
                     foreach (var wallElement in wallElementList)
                     {
-                        caverMomentCapacityByElementGivenDesignSectionDic.Add(wallElement, new List<ZValuePair>());
-                        caverMomentCapacityByElementGivenDesignSectionDic2.Add(wallElement, new List<ZValuePair>());
+                        caverMomentCapacityLeftByElementGivenDesignSectionDic.Add(wallElement, new List<ZValuePair>());
+                        caverMomentCapacityRightByElementGivenDesignSectionDic.Add(wallElement, new List<ZValuePair>());
                         steelWorldMomentCapacityByElementGivenDesignSectionDic.Add(wallElement, new List<ZValuePair>());
 
                         // The Caver service is fetched again for each element's wall. After the
@@ -171,15 +171,15 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                                     zValuePair.RCsection = caverEnvelopePair.Value.ReinforcementName;
                                     // A point is added only if the list does not already contain
                                     // it. ZValuePair equality decides what counts as a duplicate.
-                                    if (!caverMomentCapacityByElementGivenDesignSectionDic[wallElement].Contains(zValuePair))
+                                    if (!caverMomentCapacityLeftByElementGivenDesignSectionDic[wallElement].Contains(zValuePair))
                                     {
-                                        caverMomentCapacityByElementGivenDesignSectionDic[wallElement].Add(zValuePair);
+                                        caverMomentCapacityLeftByElementGivenDesignSectionDic[wallElement].Add(zValuePair);
                                     }
                                 }
                                 // This dictionary is created above and never reset to null, so
                                 // this test always passes. The capacity maximum is still read with
                                 // the current design assumption's id, not with the envelope cases.
-                                if (caverMomentCapacityByElementGivenDesignSectionDic != null)
+                                if (caverMomentCapacityLeftByElementGivenDesignSectionDic != null)
                                 {
                                     var m = caverResultService.GetCaverMomentCapacityMax(wallElement.Id, designAssumption.Id);
                                     max = Math.Max(max, Math.Abs(m));
@@ -192,12 +192,12 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                                 {
                                     var zValuePair = new ZValuePair(caverEnvelopePair.Z, caverEnvelopePair.Value.Capacity.My);
                                     zValuePair.RCsection = caverEnvelopePair.Value.ReinforcementName;
-                                    if (!caverMomentCapacityByElementGivenDesignSectionDic2[wallElement].Contains(zValuePair))
+                                    if (!caverMomentCapacityRightByElementGivenDesignSectionDic[wallElement].Contains(zValuePair))
                                     {
-                                        caverMomentCapacityByElementGivenDesignSectionDic2[wallElement].Add(zValuePair);
+                                        caverMomentCapacityRightByElementGivenDesignSectionDic[wallElement].Add(zValuePair);
                                     }
                                 }
-                                if (caverMomentCapacityByElementGivenDesignSectionDic2 != null)
+                                if (caverMomentCapacityRightByElementGivenDesignSectionDic != null)
                                 {
                                     var m = caverResultService.GetCaverMomentCapacityMax(wallElement.Id, designAssumption.Id);
                                     max = Math.Max(max, Math.Abs(m));
@@ -252,15 +252,15 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                     // Each wall element already has an entry in both dictionaries, so this test is
                     // true whenever any wall element exists. The per-element point count below
                     // decides whether a diagram is drawn.
-                    if (caverMomentCapacityByElementGivenDesignSectionDic.Count + caverMomentCapacityByElementGivenDesignSectionDic2.Count > 0)
+                    if (caverMomentCapacityLeftByElementGivenDesignSectionDic.Count + caverMomentCapacityRightByElementGivenDesignSectionDic.Count > 0)
                     {
                         string uom = paratieBeamResultService.GetMomentUom();
-                        foreach (var wallElement in caverMomentCapacityByElementGivenDesignSectionDic.Keys.Union(caverMomentCapacityByElementGivenDesignSectionDic2.Keys))
+                        foreach (var wallElement in caverMomentCapacityLeftByElementGivenDesignSectionDic.Keys.Union(caverMomentCapacityRightByElementGivenDesignSectionDic.Keys))
                         {
-                            var zValuesLeft = caverMomentCapacityByElementGivenDesignSectionDic.ContainsKey(wallElement) ? caverMomentCapacityByElementGivenDesignSectionDic[wallElement] : new List<ZValuePair>();
+                            var zValuesLeft = caverMomentCapacityLeftByElementGivenDesignSectionDic.ContainsKey(wallElement) ? caverMomentCapacityLeftByElementGivenDesignSectionDic[wallElement] : new List<ZValuePair>();
                             // The right-side points are passed as stored, with the service's sign
                             // unchanged.
-                            var zValuesRigltAlreadyInverted = caverMomentCapacityByElementGivenDesignSectionDic2.ContainsKey(wallElement) ? caverMomentCapacityByElementGivenDesignSectionDic2[wallElement] : new List<ZValuePair>();
+                            var zValuesRigltAlreadyInverted = caverMomentCapacityRightByElementGivenDesignSectionDic.ContainsKey(wallElement) ? caverMomentCapacityRightByElementGivenDesignSectionDic[wallElement] : new List<ZValuePair>();
                             // An element with no capacity points on either side gets no Caver
                             // diagram.
                             if (zValuesLeft.Count + zValuesRigltAlreadyInverted.Count > 0)
