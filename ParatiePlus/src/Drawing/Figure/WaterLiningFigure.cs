@@ -316,44 +316,44 @@ namespace ParatiePlus.Drawing.Figure
 
                     // Mirror of the balance path above, anchored at StartX + 0.9 m and EndX - 0.9
                     // m. The arc directions are swapped so that it bulges to the mirrored side.
-                    PathGeometry group2 = new PathGeometry();
-                    PathFigureCollection pathFigureCollection2 = new PathFigureCollection();
-                    PathFigure pathFigure2 = new PathFigure();
-                    pathFigure2.IsClosed = false;
-                    pathFigure2.StartPoint = new Point
+                    PathGeometry group = new PathGeometry();
+                    PathFigureCollection pathFigureCollection = new PathFigureCollection();
+                    PathFigure pathFigure = new PathFigure();
+                    pathFigure.IsClosed = false;
+                    pathFigure.StartPoint = new Point
                     (
                         GeometryInfo.XPtoXS(StartX.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(StartZBalance.Value.Value)
                     );
-                    PathSegmentCollection pathSegmentCollection2 = new PathSegmentCollection();
-                    LineSegment lineSegment12 = new LineSegment();
-                    lineSegment12.Point = new Point
+                    PathSegmentCollection pathSegmentCollection = new PathSegmentCollection();
+                    LineSegment lineSegment1 = new LineSegment();
+                    lineSegment1.Point = new Point
                     (
                         GeometryInfo.XPtoXS(StartX.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance.Value.Value)
                     );
 
-                    ArcSegment arcSegment12 = new ArcSegment();
-                    arcSegment12.Point = new Point
+                    ArcSegment arcSegment1 = new ArcSegment();
+                    arcSegment1.Point = new Point
                     (
                         GeometryInfo.XPtoXS(EndX.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance.Value.Value)
                     );
-                    arcSegment12.RotationAngle = -90;
-                    arcSegment12.Size = new Size(1, 1);
-                    arcSegment12.SweepDirection = SweepDirection.Counterclockwise;
+                    arcSegment1.RotationAngle = -90;
+                    arcSegment1.Size = new Size(1, 1);
+                    arcSegment1.SweepDirection = SweepDirection.Counterclockwise;
 
-                    LineSegment lineSegment22 = new LineSegment();
+                    LineSegment lineSegment2 = new LineSegment();
                     if (EndXZbalance.Value >= EndZBalance.Value)
                     {
-                        lineSegment22.Point = new Point(
+                        lineSegment2.Point = new Point(
                         GeometryInfo.XPtoXS(EndX.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndXZbalance.Value.Value) + 5
                         );
                     }
                     else
                     {
-                        lineSegment22.Point = new Point(
+                        lineSegment2.Point = new Point(
                         GeometryInfo.XPtoXS(EndX.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndXZbalance.Value.Value) - 5
                         );
@@ -361,42 +361,42 @@ namespace ParatiePlus.Drawing.Figure
 
 
 
-                    LineSegment lineSegment32 = new LineSegment();
-                    lineSegment32.Point = new Point
+                    LineSegment lineSegment3 = new LineSegment();
+                    lineSegment3.Point = new Point
                     (
                         GeometryInfo.XPtoXS(EndX.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance.Value.Value)
                     );
 
 
-                    ArcSegment arcSegment22 = new ArcSegment();
-                    arcSegment22.Point = new Point
+                    ArcSegment arcSegment2 = new ArcSegment();
+                    arcSegment2.Point = new Point
                     (
                         GeometryInfo.XPtoXS(StartX.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance.Value.Value)
                     );
-                    arcSegment22.RotationAngle = -90;
-                    arcSegment22.Size = new Size(1, 1);
-                    arcSegment22.SweepDirection = SweepDirection.Clockwise;
+                    arcSegment2.RotationAngle = -90;
+                    arcSegment2.Size = new Size(1, 1);
+                    arcSegment2.SweepDirection = SweepDirection.Clockwise;
 
-                    LineSegment lineSegment42 = new LineSegment();
-                    lineSegment42.Point = new Point
+                    LineSegment lineSegment4 = new LineSegment();
+                    lineSegment4.Point = new Point
                     (
                         GeometryInfo.XPtoXS(StartX.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(StartZBalance.Value.Value)
                     );
 
-                    pathSegmentCollection2.Add(lineSegment12);
-                    pathSegmentCollection2.Add(arcSegment12);
-                    pathSegmentCollection2.Add(lineSegment22);
-                    pathSegmentCollection2.Add(lineSegment32);
-                    pathSegmentCollection2.Add(arcSegment22);
-                    pathSegmentCollection2.Add(lineSegment42);
-                    pathFigure2.Segments = pathSegmentCollection2;
-                    pathFigureCollection2.Add(pathFigure2);
-                    group2.Figures = pathFigureCollection2;
+                    pathSegmentCollection.Add(lineSegment1);
+                    pathSegmentCollection.Add(arcSegment1);
+                    pathSegmentCollection.Add(lineSegment2);
+                    pathSegmentCollection.Add(lineSegment3);
+                    pathSegmentCollection.Add(arcSegment2);
+                    pathSegmentCollection.Add(lineSegment4);
+                    pathFigure.Segments = pathSegmentCollection;
+                    pathFigureCollection.Add(pathFigure);
+                    group.Figures = pathFigureCollection;
                     (ShapeList[7] as Path).Fill = null;
-                    (ShapeList[7] as Path).Data = group2;
+                    (ShapeList[7] as Path).Data = group;
                 }
                 (ShapeList[2] as Line).Y1 = (ShapeList[2] as Line).Y2 = GeometryInfo.ZPtoYS((WaterLinePart.Elevation.Value.Value));
 
@@ -541,87 +541,87 @@ namespace ParatiePlus.Drawing.Figure
 
                     // Mirrored balance path for the right-wall lining, anchored at StartX_2 + 0.9
                     // m and EndX_2 - 0.9 m.
-                    PathGeometry group2 = new PathGeometry();
-                    PathFigureCollection pathFigureCollection2 = new PathFigureCollection();
-                    PathFigure pathFigure2 = new PathFigure();
-                    pathFigure2.IsClosed = false;
-                    pathFigure2.StartPoint = new Point
+                    PathGeometry group = new PathGeometry();
+                    PathFigureCollection pathFigureCollection = new PathFigureCollection();
+                    PathFigure pathFigure = new PathFigure();
+                    pathFigure.IsClosed = false;
+                    pathFigure.StartPoint = new Point
                     (
                         GeometryInfo.XPtoXS(StartX_2.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(StartZBalance_2.Value.Value)
                     );
-                    PathSegmentCollection pathSegmentCollection2 = new PathSegmentCollection();
-                    LineSegment lineSegment12 = new LineSegment();
-                    lineSegment12.Point = new Point
+                    PathSegmentCollection pathSegmentCollection = new PathSegmentCollection();
+                    LineSegment lineSegment1 = new LineSegment();
+                    lineSegment1.Point = new Point
                     (
                         GeometryInfo.XPtoXS(StartX_2.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance_2.Value.Value)
                     );
 
-                    ArcSegment arcSegment12 = new ArcSegment();
-                    arcSegment12.Point = new Point
+                    ArcSegment arcSegment1 = new ArcSegment();
+                    arcSegment1.Point = new Point
                     (
                         GeometryInfo.XPtoXS(EndX_2.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance_2.Value.Value)
                     );
-                    arcSegment12.RotationAngle = -90;
-                    arcSegment12.Size = new Size(1, 1);
-                    arcSegment12.SweepDirection = SweepDirection.Counterclockwise;
+                    arcSegment1.RotationAngle = -90;
+                    arcSegment1.Size = new Size(1, 1);
+                    arcSegment1.SweepDirection = SweepDirection.Counterclockwise;
 
-                    LineSegment lineSegment22 = new LineSegment();
+                    LineSegment lineSegment2 = new LineSegment();
                     // Tick direction chosen the same way as for the left-wall lining, using the
                     // *_2 balance values.
                     if (EndXZbalance_2.Value >= EndZBalance_2.Value)
                     {
-                        lineSegment22.Point = new Point(
+                        lineSegment2.Point = new Point(
                         GeometryInfo.XPtoXS(EndX_2.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndXZbalance_2.Value.Value) + 5
                         );
                     }
                     else
                     {
-                        lineSegment22.Point = new Point(
+                        lineSegment2.Point = new Point(
                         GeometryInfo.XPtoXS(EndX_2.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndXZbalance_2.Value.Value) - 5
                         );
                     }
 
-                    LineSegment lineSegment32 = new LineSegment();
-                    lineSegment32.Point = new Point
+                    LineSegment lineSegment3 = new LineSegment();
+                    lineSegment3.Point = new Point
                     (
                         GeometryInfo.XPtoXS(EndX_2.Value.Value - uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance_2.Value.Value)
                     );
 
 
-                    ArcSegment arcSegment22 = new ArcSegment();
-                    arcSegment22.Point = new Point
+                    ArcSegment arcSegment2 = new ArcSegment();
+                    arcSegment2.Point = new Point
                     (
                         GeometryInfo.XPtoXS(StartX_2.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(EndZBalance_2.Value.Value)
                     );
-                    arcSegment22.RotationAngle = -90;
-                    arcSegment22.Size = new Size(1, 1);
-                    arcSegment22.SweepDirection = SweepDirection.Clockwise;
+                    arcSegment2.RotationAngle = -90;
+                    arcSegment2.Size = new Size(1, 1);
+                    arcSegment2.SweepDirection = SweepDirection.Clockwise;
 
-                    LineSegment lineSegment42 = new LineSegment();
-                    lineSegment42.Point = new Point
+                    LineSegment lineSegment4 = new LineSegment();
+                    lineSegment4.Point = new Point
                     (
                         GeometryInfo.XPtoXS(StartX_2.Value.Value + uom.Value.Value * 0.9),
                         GeometryInfo.ZPtoYS(StartZBalance_2.Value.Value)
                     );
 
-                    pathSegmentCollection2.Add(lineSegment12);
-                    pathSegmentCollection2.Add(arcSegment12);
-                    pathSegmentCollection2.Add(lineSegment22);
-                    pathSegmentCollection2.Add(lineSegment32);
-                    pathSegmentCollection2.Add(arcSegment22);
-                    pathSegmentCollection2.Add(lineSegment42);
-                    pathFigure2.Segments = pathSegmentCollection2;
-                    pathFigureCollection2.Add(pathFigure2);
-                    group2.Figures = pathFigureCollection2;
+                    pathSegmentCollection.Add(lineSegment1);
+                    pathSegmentCollection.Add(arcSegment1);
+                    pathSegmentCollection.Add(lineSegment2);
+                    pathSegmentCollection.Add(lineSegment3);
+                    pathSegmentCollection.Add(arcSegment2);
+                    pathSegmentCollection.Add(lineSegment4);
+                    pathFigure.Segments = pathSegmentCollection;
+                    pathFigureCollection.Add(pathFigure);
+                    group.Figures = pathFigureCollection;
                     (ShapeList[8] as Path).Fill = null;
-                    (ShapeList[8] as Path).Data = group2;
+                    (ShapeList[8] as Path).Data = group;
                 }
 
                 else
