@@ -694,11 +694,11 @@ namespace ParatiePlus.Service.Core.Impl
                                                 // Fixed supports go through the same table builder
                                                 // as tiebacks, the overload being chosen by the
                                                 // element type.
-                                                string htmlAux2 = CreateWireTab(designSection, design, fixedSupport, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateWireTab(designSection, design, fixedSupport, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -718,11 +718,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is Raker raker && raker.Wall.Id == designSection.WallLeft.Id)
                                             {
-                                                string htmlAux2 = CreateELPLTab(designSection, design, raker, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateELPLTab(designSection, design, raker, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -742,11 +742,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is Strut strut && strut.Wall.Id == designSection.WallLeft.Id)
                                             {
-                                                string htmlAux2 = CreateTrussTab(designSection, design, strut, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateTrussTab(designSection, design, strut, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -766,11 +766,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is Spring spring && spring.Wall.Id == designSection.WallLeft.Id)
                                             {
-                                                string htmlAux2 = CreateCelaTab(designSection, design, spring, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateCelaTab(designSection, design, spring, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -791,11 +791,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is AnnularRing annularRing && annularRing.Wall.Id == designSection.WallLeft.Id)
                                             {
-                                                string htmlAux2 = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -866,11 +866,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is FixedSupport fixedSupport && fixedSupport.Wall.Id == designSection.WallRight.Id)
                                             {
-                                                string htmlAux2 = CreateWireTab(designSection, design, fixedSupport, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateWireTab(designSection, design, fixedSupport, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -890,11 +890,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is Raker raker && raker.Wall.Id == designSection.WallRight.Id)
                                             {
-                                                string htmlAux2 = CreateELPLTab(designSection, design, raker, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateELPLTab(designSection, design, raker, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -914,11 +914,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is Strut strut && strut.Wall.Id == designSection.WallRight.Id)
                                             {
-                                                string htmlAux2 = CreateTrussTab(designSection, design, strut, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateTrussTab(designSection, design, strut, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -938,11 +938,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is Spring spring && spring.Wall.Id == designSection.WallRight.Id)
                                             {
-                                                string htmlAux2 = CreateCelaTab(designSection, design, spring, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateCelaTab(designSection, design, spring, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -963,11 +963,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         {
                                             if (structural is AnnularRing annularRing && annularRing.Wall.Id == designSection.WallRight.Id)
                                             {
-                                                string htmlAux2 = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateAnnularRingTab(designSection, design, annularRing, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
@@ -1011,11 +1011,11 @@ namespace ParatiePlus.Service.Core.Impl
                                                 // slab, so overload resolution takes the
                                                 // BaseStructuralElement version of the table
                                                 // builder.
-                                                string htmlAux2 = CreateSlabTab(designSection, design, structural, ref countTab);
-                                                if (htmlAux2 != string.Empty)
+                                                string elementTable = CreateSlabTab(designSection, design, structural, ref countTab);
+                                                if (elementTable != string.Empty)
                                                 {
                                                     htmlAuxDone = true;
-                                                    htmlAux += htmlAux2;
+                                                    htmlAux += elementTable;
                                                 }
                                             }
                                         }
