@@ -2376,7 +2376,7 @@ namespace ParatiePlus.UI.ViewModel
 
 
             List<UIElement> toRemove = new List<UIElement>();
-            List<UIElement> toRemove2 = new List<UIElement>();
+            List<UIElement> textBlocksToRemove = new List<UIElement>();
             foreach (UIElement child in myCanvas.Children)
             {
                 System.Windows.Shapes.Line line = child as System.Windows.Shapes.Line;
@@ -2389,7 +2389,7 @@ namespace ParatiePlus.UI.ViewModel
                 // TextBlocks are removed whatever their opacity.
                 if (child is TextBlock)
                 {
-                    toRemove2.Add(child);
+                    textBlocksToRemove.Add(child);
 
 
                 }
@@ -2399,9 +2399,9 @@ namespace ParatiePlus.UI.ViewModel
                 myCanvas.Children.Remove(elem);
             }
 
-            foreach (UIElement elem2 in toRemove2)
+            foreach (UIElement elem in textBlocksToRemove)
             {
-                myCanvas.Children.Remove(elem2);
+                myCanvas.Children.Remove(elem);
             }
         }
 
@@ -2617,18 +2617,18 @@ namespace ParatiePlus.UI.ViewModel
             //Asse orizzontali
             while (j3 < myCanvas.Width - 42)
             {
-                Line line3 = new Line();
-                line3.Stroke = System.Windows.Media.Brushes.Black;
-                line3.Opacity = 0.3;
-                line3.StrokeThickness = 0.5;
+                Line line = new Line();
+                line.Stroke = System.Windows.Media.Brushes.Black;
+                line.Opacity = 0.3;
+                line.StrokeThickness = 0.5;
                 // Grid positions are steps times 7. With scale 10, vertical lines fall at 70, 140,
                 // 210 and so on.
-                line3.X1 = j3 * 7;
-                line3.Y1 = 15;
-                line3.X2 = j3 * 7;
-                line3.Y2 = myCanvas.Height - 130;
-                myCanvas.Children.Add(line3);
-                canvasTOaddGrigliaLine(line3);
+                line.X1 = j3 * 7;
+                line.Y1 = 15;
+                line.X2 = j3 * 7;
+                line.Y2 = myCanvas.Height - 130;
+                myCanvas.Children.Add(line);
+                canvasTOaddGrigliaLine(line);
 
                 j3 = j3 + (int)this.MyScaleDeltaX;
 
@@ -2639,16 +2639,16 @@ namespace ParatiePlus.UI.ViewModel
             // on Y.
             while (j < myCanvas.Height / 7 - 6)
             {
-                Line line3 = new Line();
-                line3.Stroke = System.Windows.Media.Brushes.Black;
-                line3.StrokeThickness = 0.5;
-                line3.Opacity = 0.3;
-                line3.X1 = 15;
-                line3.Y1 = j * 7;
-                line3.X2 = myCanvas.Width - 40;
-                line3.Y2 = j * 7;
-                myCanvas.Children.Add(line3);
-                canvasTOaddGrigliaLine(line3);
+                Line line = new Line();
+                line.Stroke = System.Windows.Media.Brushes.Black;
+                line.StrokeThickness = 0.5;
+                line.Opacity = 0.3;
+                line.X1 = 15;
+                line.Y1 = j * 7;
+                line.X2 = myCanvas.Width - 40;
+                line.Y2 = j * 7;
+                myCanvas.Children.Add(line);
+                canvasTOaddGrigliaLine(line);
                 j = j + (int)this.MyScaleDeltaY;
 
             }
