@@ -2887,20 +2887,20 @@ namespace ParatiePlus.Service.Engine
                 // cross-reference to the governing elements of its section.
                 if (axialIsNotChecked)
                 {
-                    int designAssumptionId2 = -1;
+                    int firstDesignAssumptionId = -1;
                     //cvx initialization
                     foreach (var paratia in paratiaList)
                     {
-                        // designAssumptionId2 holds the first paratia's design assumption id. The
+                        // firstDesignAssumptionId holds the first paratia's design assumption id. The
                         // early return can only run if axialIsNotChecked is false, and this block
                         // is entered only when it is true.
-                        if (designAssumptionId2 < 0)
+                        if (firstDesignAssumptionId < 0)
                         {
-                            designAssumptionId2 = paratia.DesignAssumptionId;
+                            firstDesignAssumptionId = paratia.DesignAssumptionId;
                         }
                         else
                         {
-                            if (designAssumptionId2 != paratia.DesignAssumptionId)
+                            if (firstDesignAssumptionId != paratia.DesignAssumptionId)
                             {
                                 if (!axialIsNotChecked)
                                 {
