@@ -737,19 +737,19 @@ namespace ParatiePlus.Service.Core.Impl
                                         // quantity keeps its own peak pair.
                                         Entry resultMaxCola = paratieCelaResultService.GetCelaResult(strucEl.Wall.Id, designAssumption.Id, stage.Id, strucEl.Id);
 
-                                        double resultMax2 = double.Parse(resultMaxCola.Force, CultureInfo.CurrentCulture);
-                                        double resultMax3 = double.Parse(resultMaxCola.Moment, CultureInfo.CurrentCulture);
+                                        double celaForce = double.Parse(resultMaxCola.Force, CultureInfo.CurrentCulture);
+                                        double celaMoment = double.Parse(resultMaxCola.Moment, CultureInfo.CurrentCulture);
 
-                                        if (Math.Abs(resultMax2) >= Math.Abs(celaForceMax))
+                                        if (Math.Abs(celaForce) >= Math.Abs(celaForceMax))
                                         {
-                                            celaForceMax = resultMax2;
+                                            celaForceMax = celaForce;
                                             designAssumptionMax2 = designAssumption;
                                             stageMax2 = stage;
                                         }
 
-                                        if (Math.Abs(resultMax3) >= Math.Abs(celaMomentMax))
+                                        if (Math.Abs(celaMoment) >= Math.Abs(celaMomentMax))
                                         {
-                                            celaMomentMax = resultMax3;
+                                            celaMomentMax = celaMoment;
                                             designAssumptionMax3 = designAssumption;
                                             stageMax3 = stage;
                                         }
@@ -775,11 +775,11 @@ namespace ParatiePlus.Service.Core.Impl
                                                                                                                 strucEl,
                                                                                                                 ignoreIncremental);
 
-                                        double resultMax4 = double.Parse(paratieAnnularRingResultService.GetAnnularRingResult(strucEl.Wall.Id, designAssumption.Id, stage.Id, strucEl.Id).Force,
+                                        double resultMax = double.Parse(paratieAnnularRingResultService.GetAnnularRingResult(strucEl.Wall.Id, designAssumption.Id, stage.Id, strucEl.Id).Force,
                                                              CultureInfo.CurrentCulture);
-                                        if (Math.Abs(resultMax4) >= Math.Abs(annularRingElementMax))
+                                        if (Math.Abs(resultMax) >= Math.Abs(annularRingElementMax))
                                         {
-                                            annularRingElementMax = resultMax4;
+                                            annularRingElementMax = resultMax;
                                             designAssumptionMax6 = designAssumption;
                                             stageMax6 = stage;
                                         }
@@ -822,11 +822,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         // a null stage and a force of 0.
                                         if (resultMaxTruss != null)
                                         {
-                                            double resultMax5 = double.Parse(resultMaxTruss.Force, CultureInfo.CurrentCulture);
+                                            double resultMax = double.Parse(resultMaxTruss.Force, CultureInfo.CurrentCulture);
 
-                                            if (Math.Abs(resultMax5) >= Math.Abs(trussMax))
+                                            if (Math.Abs(resultMax) >= Math.Abs(trussMax))
                                             {
-                                                trussMax = resultMax5;
+                                                trussMax = resultMax;
                                                 designAssumptionMax8 = designAssumption;
                                                 stageMax8 = stage;
                                             }
@@ -861,27 +861,27 @@ namespace ParatiePlus.Service.Core.Impl
                                             if (resultMaxSlab.Moment_a != null && resultMaxSlab.Moment_b != null && resultMaxSlab.Axial != null &&
                                                 resultMaxSlab.Shear_a != null && resultMaxSlab.Shear_b != null)
                                             {
-                                                double resultMax7 = double.Parse(resultMaxSlab.Moment_a, CultureInfo.CurrentCulture);
-                                                double resultMax8 = double.Parse(resultMaxSlab.Moment_b, CultureInfo.CurrentCulture);
-                                                double resultMax9 = double.Parse(resultMaxSlab.Shear_a, CultureInfo.CurrentCulture);
+                                                double slabMomentA = double.Parse(resultMaxSlab.Moment_a, CultureInfo.CurrentCulture);
+                                                double slabMomentB = double.Parse(resultMaxSlab.Moment_b, CultureInfo.CurrentCulture);
+                                                double slabShearA = double.Parse(resultMaxSlab.Shear_a, CultureInfo.CurrentCulture);
                                                 double resultMax10 = double.Parse(resultMaxSlab.Shear_b, CultureInfo.CurrentCulture);
                                                 double resultMax11 = double.Parse(resultMaxSlab.Axial, CultureInfo.CurrentCulture);
 
-                                                if (Math.Abs(resultMax7) >= Math.Abs(slabMomentAmax))
+                                                if (Math.Abs(slabMomentA) >= Math.Abs(slabMomentAmax))
                                                 {
-                                                    slabMomentAmax = resultMax7;
+                                                    slabMomentAmax = slabMomentA;
                                                     designAssumptionMax12 = designAssumption;
                                                     stageMax12 = stage;
                                                 }
-                                                if (Math.Abs(resultMax8) >= Math.Abs(slabMomentBmax))
+                                                if (Math.Abs(slabMomentB) >= Math.Abs(slabMomentBmax))
                                                 {
-                                                    slabMomentBmax = resultMax8;
+                                                    slabMomentBmax = slabMomentB;
                                                     designAssumptionMax13 = designAssumption;
                                                     stageMax13 = stage;
                                                 }
-                                                if (Math.Abs(resultMax9) >= Math.Abs(slabShearAmax))
+                                                if (Math.Abs(slabShearA) >= Math.Abs(slabShearAmax))
                                                 {
-                                                    slabShearAmax = resultMax9;
+                                                    slabShearAmax = slabShearA;
                                                     designAssumptionMax10 = designAssumption;
                                                     stageMax10 = stage;
                                                 }
