@@ -454,7 +454,7 @@ namespace ParatiePlusModelAnalyzer
         /// over a strip of width dx. For example, an area of 6 with dx = 2 gives 3. Empty polygons
         /// would throw on Last().
         /// </summary>
-        private static double GetAverageHeigthFromIntersectionPoints(Clipper2Lib.PathsD polygons, double dx)
+        private static double GetAverageHeightFromIntersectionPoints(Clipper2Lib.PathsD polygons, double dx)
         {
             double averageHeight = 0;
             

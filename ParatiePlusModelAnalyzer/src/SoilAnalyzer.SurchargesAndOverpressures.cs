@@ -225,7 +225,7 @@ namespace ParatiePlusModelAnalyzer
                         double deltaX = xMax - xMin;
                         // The area inside the strip is turned into an average height over its
                         // width deltaX, which is stored as the strip's Quota.
-                        double avg = GetAverageHeigthFromIntersectionPoints(res2, deltaX);
+                        double avg = GetAverageHeightFromIntersectionPoints(res2, deltaX);
                         SlopeSurchargeContributionItem item = new SlopeSurchargeContributionItem()
                         {
                             StartX = new PhysicalLength(xMin),
