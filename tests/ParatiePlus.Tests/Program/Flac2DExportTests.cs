@@ -31,7 +31,7 @@ namespace ParatiePlus.Tests.Program
             // Three merged regions: the first lies in the clay, the second in the sand, the third in no stage.
             var regions = new List<SeepageRegion> { new(), new(), new() };
             var soilsAttached = new Dictionary<int, Tuple<int, int>> { [0] = Tuple.Create(0, 1), [1] = Tuple.Create(0, 0) };
-            Run(service, "AssingSoilFromDictionary", regions, soilsAttached, new List<SeepageMesh> { stageMesh });
+            Run(service, "AssignSoilFromDictionary", regions, soilsAttached, new List<SeepageMesh> { stageMesh });
 
             var script = new List<string>();
             Run(service, "GenerateSoilsGroupsForFlac", script, regions, new List<SoilLayer> { sand, clay });

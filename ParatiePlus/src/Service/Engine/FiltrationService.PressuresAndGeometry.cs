@@ -370,7 +370,7 @@ namespace ParatiePlus.Service.Engine
 
             // attach the soils on the surfaces from designSection
             Dictionary<int, Tuple<int, int>> soilsAttached = GetIndexesForSoilLayer(pathsDs, unionPaths, surfaceStatusForStage);
-            AssingSoilFromDictionary(ref regions, soilsAttached, seepageMeshes);
+            AssignSoilFromDictionary(ref regions, soilsAttached, seepageMeshes);
 
             // tranforming regions in all points and lines list
             List<SeepagePoint> mergedSeepagePoints = new List<SeepagePoint>();

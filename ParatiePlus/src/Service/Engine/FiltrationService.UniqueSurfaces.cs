@@ -14,7 +14,7 @@ namespace ParatiePlus.Service.Engine
  
     public partial class FiltrationService : IFiltrationService
     {
-        #region AssingSoilFromDictionary
+        #region AssignSoilFromDictionary
 
         /// <summary>
         /// Assing Soil from dictionary to Seepage Regions
@@ -22,7 +22,7 @@ namespace ParatiePlus.Service.Engine
         /// <param name="regions"><see cref="List<SeepageRegion>"/> regions</param>
         /// <param name="polygonsSoilLocationIndex"><see cref="Dictionary<int, Tuple<int, int>>"/> polygonsSoilLocationIndex</param>
         /// <param name="meshes"><see cref="List<SeepageMesh>"/> meshes</param>
-        private void AssingSoilFromDictionary(
+        private void AssignSoilFromDictionary(
             ref List<SeepageRegion> regions, 
             Dictionary<int, Tuple<int, int>> polygonsSoilLocationIndex,
             List<SeepageMesh> meshes)
