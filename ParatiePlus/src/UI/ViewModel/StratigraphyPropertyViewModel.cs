@@ -314,14 +314,14 @@ namespace ParatiePlus.UI.ViewModel {
         private RelayCommand _addStratigraphyCommand;
 
         public RelayCommand AddStratigraphyCommand {
-            get { return _addStratigraphyCommand ?? (_addStratigraphyCommand = new RelayCommand(ExcecuteAddStratigraphyCommand)); }
+            get { return _addStratigraphyCommand ?? (_addStratigraphyCommand = new RelayCommand(ExecuteAddStratigraphyCommand)); }
         }
 
         /// <summary>
         /// Adds an empty stratigraphy with a fresh Guid and the next free "Stratigraphy" name, then
         /// selects it.
         /// </summary>
-        private void ExcecuteAddStratigraphyCommand() {
+        private void ExecuteAddStratigraphyCommand() {
             StratigraphyTO stratigraphyTO = new StratigraphyTO(GuidGenerator.GenerateNewGuid());
             stratigraphyTO.Name = NamingUtil.GetNewName<StratigraphyTO>("Stratigraphy", ref stratigraphyCounter, StratigraphyTOList);
 
@@ -338,7 +338,7 @@ namespace ParatiePlus.UI.ViewModel {
         private RelayCommand _cloneStratigraphyCommand;
 
         public RelayCommand CloneStratigraphyCommand {
-            get { return _cloneStratigraphyCommand ?? (_cloneStratigraphyCommand = new RelayCommand(ExcecuteCloneStratigraphyCommand)); }
+            get { return _cloneStratigraphyCommand ?? (_cloneStratigraphyCommand = new RelayCommand(ExecuteCloneStratigraphyCommand)); }
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace ParatiePlus.UI.ViewModel {
         /// so the copy shares no layer Ids with the source. The Soil reference is shared with the
         /// source. Elevations and points are copied into new objects.
         /// </summary>
-        private void ExcecuteCloneStratigraphyCommand() {
+        private void ExecuteCloneStratigraphyCommand() {
             logger.Debug("ExcecuteCloneSoilCommand");
             if (StratigraphyTO == null)
                 return;
@@ -388,7 +388,7 @@ namespace ParatiePlus.UI.ViewModel {
         private RelayCommand _deleteStratigraphyCommand;
 
         public RelayCommand DeleteStratigraphyCommand {
-            get { return _deleteStratigraphyCommand ?? (_deleteStratigraphyCommand = new RelayCommand(ExcecuteDeleteStratigraphyCommand)); }
+            get { return _deleteStratigraphyCommand ?? (_deleteStratigraphyCommand = new RelayCommand(ExecuteDeleteStratigraphyCommand)); }
         }
 
         /// <summary>
@@ -396,7 +396,7 @@ namespace ParatiePlus.UI.ViewModel {
         /// After a confirmed delete, the item now at the same index is selected, or the last one if
         /// the deleted item was last.
         /// </summary>
-        private void ExcecuteDeleteStratigraphyCommand() {
+        private void ExecuteDeleteStratigraphyCommand() {
             logger.Debug("ExcecuteDeleteSoilCommand");
 
             if (StratigraphyTOList.Count == 0)
@@ -431,7 +431,7 @@ namespace ParatiePlus.UI.ViewModel {
         private RelayCommand _addSoilLayerCommand;
 
         public RelayCommand AddSoilLayerCommand {
-            get { return _addSoilLayerCommand ?? (_addSoilLayerCommand = new RelayCommand(ExcecuteAddSoilLayerCommand)); }
+            get { return _addSoilLayerCommand ?? (_addSoilLayerCommand = new RelayCommand(ExecuteAddSoilLayerCommand)); }
         }
 
         /// <summary>
@@ -439,7 +439,7 @@ namespace ParatiePlus.UI.ViewModel {
         /// first available soil and an Ocr of 1. Ko is computed only when a soil exists; otherwise
         /// it is 0.
         /// </summary>
-        private void ExcecuteAddSoilLayerCommand() {
+        private void ExecuteAddSoilLayerCommand() {
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
             //Adds a new SoilLayerTO
             SoilLayerTO newSoilLayerTO = new SoilLayerTO(GuidGenerator.GenerateNewGuid());
@@ -472,14 +472,14 @@ namespace ParatiePlus.UI.ViewModel {
         private RelayCommand _deleteSoilLayerCommand;
 
         public RelayCommand DeleteSoilLayerCommand {
-            get { return _deleteSoilLayerCommand ?? (_deleteSoilLayerCommand = new RelayCommand(ExcecuteDeleteSoilLayerCommand)); }
+            get { return _deleteSoilLayerCommand ?? (_deleteSoilLayerCommand = new RelayCommand(ExecuteDeleteSoilLayerCommand)); }
         }
 
         /// <summary>
         /// The last remaining layer can never be deleted. After a confirmed delete, the layer now
         /// at the same index is selected, or the new last layer.
         /// </summary>
-        private void ExcecuteDeleteSoilLayerCommand() {
+        private void ExecuteDeleteSoilLayerCommand() {
             if (StratigraphyTO.SoilLayerTOs.Count == 1) {
                 string caption = ParatiePlusLocalization.StratigraphyPropertyRes.DeleteSoilLayer_caption;
                 MessageBox.Show(ParatiePlusLocalization.StratigraphyPropertyRes.DeleteSoilLayer_warning, caption, MessageBoxButton.OK, MessageBoxImage.Warning);
