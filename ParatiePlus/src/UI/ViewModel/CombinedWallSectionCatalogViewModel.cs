@@ -54,7 +54,7 @@ namespace ParatiePlus.UI.ViewModel
         private bool IsValueAssignedProgramatically = false;
 
         /// <summary>
-        /// While this flag is true, SetShearStifnessValueToZero and SetShearResistanceValueToZero
+        /// While this flag is true, SetShearStiffnessValueToZero and SetShearResistanceValueToZero
         /// do nothing. Because of that, copying stored inputs into the helper properties when a
         /// section is selected does not clear the stored shear values.
         /// </summary>
@@ -384,7 +384,7 @@ namespace ParatiePlus.UI.ViewModel
                 // The shear modulus of the mortar only affects stiffness, so only the shear
                 // stiffness is reset to zero. Zero means "needs recalculating", and
                 // CheckIfShowWarnings does not flag a zero value.
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -425,7 +425,7 @@ namespace ParatiePlus.UI.ViewModel
                 // Pile geometry affects both stiffness and resistance, so both stored results are
                 // reset.
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -446,7 +446,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.ConcreteSpacing = value;
                 RaisePropertyChanged(ConcreteSpacingropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -465,7 +465,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.ConcreteDistance = value;
                 RaisePropertyChanged(ConcreteDistanceyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -488,7 +488,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.Offsetted = value;
                 RaisePropertyChanged(OffsettedName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -509,7 +509,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpsStep = value;
                 RaisePropertyChanged(CrimpsStepPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -528,7 +528,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpsStepOnJoints = value;
                 RaisePropertyChanged(CrimpsStepOnJointsPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
         public const string CrimpsStepOnJointsPropertyName = "CrimpsStepOnJoints";
@@ -546,7 +546,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpShearStiffness = value;
                 RaisePropertyChanged(CrimpShearStiffnessPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -565,7 +565,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpShearResistance = value;
                 RaisePropertyChanged(CrimpShearResistancePropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -586,7 +586,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.SheetPileProfile = value;
                 RaisePropertyChanged(SelectedSheetPileSectionPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -685,7 +685,7 @@ namespace ParatiePlus.UI.ViewModel
                 // UserFlag itself.
                 RaisePropertyChanged(SelectedSheetPileSectionPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -1434,7 +1434,7 @@ namespace ParatiePlus.UI.ViewModel
         /// This is skipped during initial assignment. Otherwise the value is written as computed,
         /// so no manual warning appears and it reads as zero until recalculated.
         /// </summary>
-        private void SetShearStifnessValueToZero()
+        private void SetShearStiffnessValueToZero()
         {
             if (IsInitalAssignement) return;
             IsValueAssignedProgramatically = true;
