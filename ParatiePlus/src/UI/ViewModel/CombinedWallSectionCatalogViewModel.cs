@@ -58,7 +58,7 @@ namespace ParatiePlus.UI.ViewModel
         /// do nothing. Because of that, copying stored inputs into the helper properties when a
         /// section is selected does not clear the stored shear values.
         /// </summary>
-        private bool IsInitalAssignement = false;
+        private bool IsInitialAssignment = false;
 
         /// <summary>
         /// The popup lists for quick default values are placed on this canvas. Each selection
@@ -1358,7 +1358,7 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// The order matters. Shear values and warnings are set while the programmatic flag is on,
-        /// and then the stored inputs are copied back through the setters while IsInitalAssignement
+        /// and then the stored inputs are copied back through the setters while IsInitialAssignment
         /// stops them from clearing the stored shear results.
         /// </summary>
         private void SetCombinedWallSectionHelperProperties()
@@ -1372,10 +1372,10 @@ namespace ParatiePlus.UI.ViewModel
             ShearResistanceWarningText = String.Format(CombinedWallSectionsCatalogRes.ManuallyAssignedValueWarning, CombinedWallSectionsCatalogRes.P_shear);
             CheckIfShowWarnings();
             IsValueAssignedProgramatically = false;
-            IsInitalAssignement = true;
+            IsInitialAssignment = true;
             SetCombinedWallSectionHelperPropertiesSolidOrPiles();
             SetCombinedWallSectionHelperPropertiesSheetPiles();
-            IsInitalAssignement = false;
+            IsInitialAssignment = false;
         }
 
         /// <summary>
@@ -1436,7 +1436,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void SetShearStiffnessValueToZero()
         {
-            if (IsInitalAssignement) return;
+            if (IsInitialAssignment) return;
             IsValueAssignedProgramatically = true;
             ShearStiffness = new PhysicalUnitWeight() { Value = 0 };
             IsValueAssignedProgramatically = false;
@@ -1444,7 +1444,7 @@ namespace ParatiePlus.UI.ViewModel
 
         private void SetShearResistanceValueToZero()
         {
-            if (IsInitalAssignement) return;
+            if (IsInitialAssignment) return;
             IsValueAssignedProgramatically = true;
             ShearResistance = new PhysicalPressure() { Value = 0 };
             IsValueAssignedProgramatically = false;
