@@ -51,7 +51,7 @@ namespace ParatiePlus.UI.ViewModel
         /// rather than typed by the user, so the "manually assigned" warnings are switched off.
         /// Every place that sets it to true sets it back to false right after the assignment.
         /// </summary>
-        private bool IsValueAssignedProgramatically = false;
+        private bool IsValueAssignedProgrammatically = false;
 
         /// <summary>
         /// While this flag is true, SetShearStiffnessValueToZero and SetShearResistanceValueToZero
@@ -285,7 +285,7 @@ namespace ParatiePlus.UI.ViewModel
         /// <summary>
         /// This property passes straight through to the current section. A value written here that
         /// differs from the stored one shows the manual-value warning, except while
-        /// IsValueAssignedProgramatically is true.
+        /// IsValueAssignedProgrammatically is true.
         /// </summary>
         public PhysicalUnitWeight ShearStiffness
         {
@@ -303,7 +303,7 @@ namespace ParatiePlus.UI.ViewModel
                 // non-null value, and this line then throws.
                 CombinedWallSectionTO.ShearStiffness = value;
                 RaisePropertyChanged(ShearStiffnessPropertyName);
-                ShowShearStiffnessWarning = !IsValueAssignedProgramatically;
+                ShowShearStiffnessWarning = !IsValueAssignedProgrammatically;
             }
         }
 
@@ -341,7 +341,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 CombinedWallSectionTO.ShearResistance = value;
                 RaisePropertyChanged(ShearResistancePropertyName);
-                ShowShearResistanceWarning = !IsValueAssignedProgramatically;
+                ShowShearResistanceWarning = !IsValueAssignedProgrammatically;
             }
         }
 
@@ -1102,10 +1102,10 @@ namespace ParatiePlus.UI.ViewModel
             }
             // The flag is raised around the assignments so that computed results do not show the
             // "manually assigned" warning.
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             ShearStiffness = FormulasLibrary.FormulasLibrary.CalculateShearStiffnessForPiles(CombinedWallSectionTO);
             ShearResistance = FormulasLibrary.FormulasLibrary.CalculateShearResistanceForPiles(CombinedWallSectionTO);
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
             RaisePropertyChanged(CombinedWallSectionTOPropertyName);
         }
 
@@ -1224,10 +1224,10 @@ namespace ParatiePlus.UI.ViewModel
             }
             // As with piles, computed values are assigned with the manual-value warning switched
             // off.
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             ShearStiffness = FormulasLibrary.FormulasLibrary.CalculateShearStiffnessForSheetPiles(CombinedWallSectionTO);
             ShearResistance = FormulasLibrary.FormulasLibrary.CalculateShearResistanceForSheetPiles(CombinedWallSectionTO);
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
             RaisePropertyChanged(CombinedWallSectionTOPropertyName);
         }
         #endregion
@@ -1363,7 +1363,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         private void SetCombinedWallSectionHelperProperties()
         {
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             // This assigns the section's own value back to itself. The setter sees an equal value
             // and only refreshes the binding.
             ShearStiffness = CombinedWallSectionTO != null && CombinedWallSectionTO.ShearStiffness != null ? CombinedWallSectionTO.ShearStiffness : null;
@@ -1371,7 +1371,7 @@ namespace ParatiePlus.UI.ViewModel
             ShearResistance = CombinedWallSectionTO != null && CombinedWallSectionTO.ShearResistance != null ? CombinedWallSectionTO.ShearResistance : null;
             ShearResistanceWarningText = String.Format(CombinedWallSectionsCatalogRes.ManuallyAssignedValueWarning, CombinedWallSectionsCatalogRes.P_shear);
             CheckIfShowWarnings();
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
             IsInitialAssignment = true;
             SetCombinedWallSectionHelperPropertiesSolidOrPiles();
             SetCombinedWallSectionHelperPropertiesSheetPiles();
@@ -1437,17 +1437,17 @@ namespace ParatiePlus.UI.ViewModel
         private void SetShearStiffnessValueToZero()
         {
             if (IsInitialAssignment) return;
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             ShearStiffness = new PhysicalUnitWeight() { Value = 0 };
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
         }
 
         private void SetShearResistanceValueToZero()
         {
             if (IsInitialAssignment) return;
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             ShearResistance = new PhysicalPressure() { Value = 0 };
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
         }
 
         /// <summary>
