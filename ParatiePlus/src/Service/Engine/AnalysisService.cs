@@ -57,7 +57,7 @@ namespace ParatiePlus.Service.Engine
         /// Validity per section and assumption. SaveResult and AreValidAnalysisResultsPresent rely
         /// on it.
         /// </summary>
-        private Dictionary<int, Dictionary<int, bool>> validAnalyisResultsPresentByDesignSectionAndDesignAssumption;
+        private Dictionary<int, Dictionary<int, bool>> validAnalysisResultsPresentByDesignSectionAndDesignAssumption;
         /// <summary>
         /// Only reset and removed in this class; no code here sets values in it.
         /// </summary>
@@ -96,7 +96,7 @@ namespace ParatiePlus.Service.Engine
             this.backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(BackgroundWorker_RunWorkerCompleted);
 
             this.journalByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, Journal>>();
-            this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
+            this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
             this.validAnalysisResultsPresentByDesignAssumptionOnDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
 
             #region update of 17/06/2014, for R5107
@@ -395,7 +395,7 @@ namespace ParatiePlus.Service.Engine
             this._inputFileDict.Clear();
 
             this.journalByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, Journal>>();
-            this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
+            this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
             this.validAnalysisResultsPresentByDesignAssumptionOnDesignSectionAndDesignAssumption = new Dictionary<int, Dictionary<int, bool>>();
         }
 
@@ -555,7 +555,7 @@ namespace ParatiePlus.Service.Engine
             this._resultListByDesignSectionAndDesignAssumption.Remove(designSectionId);
             this._inputFileDict.Remove(designSectionId);
             this.journalByDesignSectionAndDesignAssumption.Remove(designSectionId);
-            this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption.Remove(designSectionId);
+            this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption.Remove(designSectionId);
             this.validAnalysisResultsPresentByDesignAssumptionOnDesignSectionAndDesignAssumption.Remove(designSectionId);
 
         }
@@ -581,10 +581,10 @@ namespace ParatiePlus.Service.Engine
         {
             bool result = false;
 
-            if (this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id)
-                && this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id].ContainsKey(designAssumption.Id))
+            if (this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id)
+                && this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id].ContainsKey(designAssumption.Id))
             {
-                result = this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id][designAssumption.Id];
+                result = this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id][designAssumption.Id];
             }
 
             if (checkForCallistoStages)
@@ -1786,18 +1786,18 @@ namespace ParatiePlus.Service.Engine
         /// </summary>
         private void SetValidAnalysisResultsPresent(DesignSection designSection, DesignAssumption designAssumption, bool present)
         {
-            if (!this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id))
+            if (!this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption.ContainsKey(designSection.Id))
             {
-                this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption.Add(designSection.Id, new Dictionary<int, bool>());
+                this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption.Add(designSection.Id, new Dictionary<int, bool>());
             }
 
-            if (this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id].ContainsKey(designAssumption.Id))
+            if (this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id].ContainsKey(designAssumption.Id))
             {
-                this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id][designAssumption.Id] = present;
+                this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id][designAssumption.Id] = present;
             }
             else
             {
-                this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id].Add(designAssumption.Id, present);
+                this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption[designSection.Id].Add(designAssumption.Id, present);
             }
         }
 
@@ -2084,9 +2084,9 @@ namespace ParatiePlus.Service.Engine
         /// </summary>
         private void RemoveValidAnalysisDataForDeletedDesignSection(DesignSection designSectionDeleted)
         {
-            if (this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption.ContainsKey(designSectionDeleted.Id))
+            if (this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption.ContainsKey(designSectionDeleted.Id))
             {
-                this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption.Remove(designSectionDeleted.Id);
+                this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption.Remove(designSectionDeleted.Id);
             }
             if (this.validAnalysisResultsPresentByDesignAssumptionOnDesignSectionAndDesignAssumption.ContainsKey(designSectionDeleted.Id))
             {
@@ -2882,11 +2882,11 @@ namespace ParatiePlus.Service.Engine
             // Saving happens only if at least one section and assumption pair is currently flagged
             // valid. The whole temporary folder is then copied, including sections whose results
             // are not valid.
-            foreach (int designSectionId in this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption.Keys)
+            foreach (int designSectionId in this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption.Keys)
             {
-                if (this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption[designSectionId] != null)
+                if (this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption[designSectionId] != null)
                 {
-                    foreach (bool da in this.validAnalyisResultsPresentByDesignSectionAndDesignAssumption[designSectionId].Values)
+                    foreach (bool da in this.validAnalysisResultsPresentByDesignSectionAndDesignAssumption[designSectionId].Values)
                     {
                         if (da == true)
                         {

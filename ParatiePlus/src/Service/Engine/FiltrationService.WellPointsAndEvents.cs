@@ -541,9 +541,9 @@ public partial class FiltrationService : IFiltrationService
                 {
                     // Dropping the validity flags of the removed stages keeps the dictionary from
                     // growing with stage ids that no longer exist.
-                    if (this.validAnalyisResultsPresentByStage.ContainsKey(stage.Id))
+                    if (this.validAnalysisResultsPresentByStage.ContainsKey(stage.Id))
                     {
-                        this.validAnalyisResultsPresentByStage.Remove(stage.Id);
+                        this.validAnalysisResultsPresentByStage.Remove(stage.Id);
                     }
                 }
 
@@ -555,9 +555,9 @@ public partial class FiltrationService : IFiltrationService
     {
         if (e.Type == EventType.DELETE)
         {
-            if (this.validAnalyisResultsPresentByStage.ContainsKey(e.Target.Id))
+            if (this.validAnalysisResultsPresentByStage.ContainsKey(e.Target.Id))
             {
-                this.validAnalyisResultsPresentByStage.Remove(e.Target.Id);
+                this.validAnalysisResultsPresentByStage.Remove(e.Target.Id);
             }
         }
     }
@@ -569,7 +569,7 @@ public partial class FiltrationService : IFiltrationService
             case EventType.MODIFY:
             case EventType.DELETE:
                 // Any change to the project or its removal marks every stage's results as invalid.
-                this.validAnalyisResultsPresentByStage.Clear();
+                this.validAnalysisResultsPresentByStage.Clear();
                 break;
         }
     }
@@ -609,13 +609,13 @@ public partial class FiltrationService : IFiltrationService
     /// </summary>
     private void SetValidAnalysisResultsPresent(Stage stage, bool present)
     {
-        if (!this.validAnalyisResultsPresentByStage.ContainsKey(stage.Id))
+        if (!this.validAnalysisResultsPresentByStage.ContainsKey(stage.Id))
         {
-            this.validAnalyisResultsPresentByStage.Add(stage.Id, present);
+            this.validAnalysisResultsPresentByStage.Add(stage.Id, present);
         }
         else
         {
-            this.validAnalyisResultsPresentByStage[stage.Id] = present;
+            this.validAnalysisResultsPresentByStage[stage.Id] = present;
         }
     }
 

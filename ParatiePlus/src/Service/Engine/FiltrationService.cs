@@ -40,7 +40,7 @@ namespace ParatiePlus.Service.Engine
         /// Validity is keyed by stage Id, while the result maps below are keyed by the Stage
         /// object. A stage with no entry here counts as having no valid results.
         /// </summary>
-        private Dictionary<int, bool> validAnalyisResultsPresentByStage;
+        private Dictionary<int, bool> validAnalysisResultsPresentByStage;
         private Dictionary<Stage, List<IsoCurve>> isocurvesByStage;
         private Dictionary<Stage, List<ContourPressure>> contourPressuresByStage;
         private Dictionary<Stage, List<Arrow>> arrowsByStage;
@@ -62,7 +62,7 @@ namespace ParatiePlus.Service.Engine
             gammaW = new PhysicalUnitWeight(tempV1Quantity).Value.Value;
             SettingsManager.SeepageEngineFileLocation = ParatiePlus.Util.ServiceLocator.ApplicationService.SeepageEngineFileLocation;
             EventsRegistration();
-            validAnalyisResultsPresentByStage = new Dictionary<int, bool>();
+            validAnalysisResultsPresentByStage = new Dictionary<int, bool>();
             isocurvesByStage = new Dictionary<Stage, List<IsoCurve>>();
             contourPressuresByStage = new Dictionary<Stage, List<ContourPressure>>();
             arrowsByStage = new Dictionary<Stage, List<Arrow>>();
@@ -315,7 +315,7 @@ namespace ParatiePlus.Service.Engine
 
                 // The serialization order must match the read order in LoadResults exactly.
                 DataContractSerializer DictionarySerializer = new DataContractSerializer(typeof(Dictionary<int, bool>));
-                DictionarySerializer.WriteObject(writingStream, validAnalyisResultsPresentByStage);
+                DictionarySerializer.WriteObject(writingStream, validAnalysisResultsPresentByStage);
                 DictionarySerializer = new DataContractSerializer(typeof(Dictionary<Stage, List<IsoCurve>>));
                 DictionarySerializer.WriteObject(writingStream, isocurvesByStage);
                 DictionarySerializer = new DataContractSerializer(typeof(Dictionary<Stage, List<ContourPressure>>));
@@ -355,7 +355,7 @@ namespace ParatiePlus.Service.Engine
 
             var typeToSerialize = new List<Type>() { typeof(ConcreteMaterial) };
             DataContractSerializer DictionarySerializer = new DataContractSerializer(typeof(Dictionary<int, bool>));
-            validAnalyisResultsPresentByStage = (Dictionary<int, bool>)DictionarySerializer.ReadObject(readStream, true);
+            validAnalysisResultsPresentByStage = (Dictionary<int, bool>)DictionarySerializer.ReadObject(readStream, true);
             DictionarySerializer = new DataContractSerializer(typeof(Dictionary<Stage, List<IsoCurve>>));
             isocurvesByStage = (Dictionary<Stage, List<IsoCurve>>)DictionarySerializer.ReadObject(readStream, true);
             DictionarySerializer = new DataContractSerializer(typeof(Dictionary<Stage, List<ContourPressure>>));
@@ -518,7 +518,7 @@ namespace ParatiePlus.Service.Engine
         public bool AreValidAnalysisResultsPresent(Stage stage)
         {
             // A missing Id and a stored false both mean the stage must be analysed again.
-            return validAnalyisResultsPresentByStage.ContainsKey(stage.Id) && validAnalyisResultsPresentByStage[stage.Id];
+            return validAnalysisResultsPresentByStage.ContainsKey(stage.Id) && validAnalysisResultsPresentByStage[stage.Id];
 
         }
         // Idem
