@@ -19,7 +19,7 @@ namespace ParatiePlusModelAnalyzer
         public const string DesignAssumptionPermanentAnchorResistancePropertyName = "F_Anch_P";
         public const string DesignAssumptionTemporaryAnchorResistancePropertyName = "F_Anch_T";
         public const string DesignAssumptionStaticLoadPropertyName = "F_StaticLoad";
-        public const string DesignAssumptionSeimicLoadPropertyName = "F_SeismicLoad";
+        public const string DesignAssumptionVspSeismicLoadPropertyName = "F_SeismicLoad";
         /// <summary>
         /// This does a linear search with an exact, case-sensitive name match. The first match
         /// wins, so duplicates after it are never seen. It returns null when nothing matches.
@@ -264,7 +264,7 @@ namespace ParatiePlusModelAnalyzer
             double vspSeismicFactor = 0.0;
             if (designAssumption != null)
             {
-                DesignAssumptionProperty VspSesmicDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionSeimicLoadPropertyName);
+                DesignAssumptionProperty VspSesmicDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionVspSeismicLoadPropertyName);
                 if (VspSesmicDAProperty != null)
                 {
                     vspSeismicFactor = VspSesmicDAProperty.Value;
