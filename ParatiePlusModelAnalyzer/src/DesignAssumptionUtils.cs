@@ -264,10 +264,10 @@ namespace ParatiePlusModelAnalyzer
             double vspSeismicFactor = 0.0;
             if (designAssumption != null)
             {
-                DesignAssumptionProperty VspSesmicDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionVspSeismicLoadPropertyName);
-                if (VspSesmicDAProperty != null)
+                DesignAssumptionProperty VspSeismicDAProperty = GetDesignAssumptionProperty(designAssumption.PropertyList, DesignAssumptionVspSeismicLoadPropertyName);
+                if (VspSeismicDAProperty != null)
                 {
-                    vspSeismicFactor = VspSesmicDAProperty.Value;
+                    vspSeismicFactor = VspSeismicDAProperty.Value;
                 }
             }
             return vspSeismicFactor;
