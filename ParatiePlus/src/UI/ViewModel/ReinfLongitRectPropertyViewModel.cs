@@ -96,7 +96,7 @@ namespace ParatiePlus.UI.ViewModel
 
         private ShearReinforcementTO _shearReinforcementTO;
 
-        public const string CurrentShearReinforcementePropertyName = "CurrentShearReinforcement";
+        public const string CurrentShearReinforcementPropertyName = "CurrentShearReinforcement";
 
         private ShearReinforcementTO _currentShearReinforcement;
 
@@ -663,7 +663,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             set
             {
-                Set(CurrentShearReinforcementePropertyName, ref _currentShearReinforcement, value);
+                Set(CurrentShearReinforcementPropertyName, ref _currentShearReinforcement, value);
                 UpdatePreview();
             }
         }
