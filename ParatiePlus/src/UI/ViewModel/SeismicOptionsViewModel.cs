@@ -301,14 +301,14 @@ namespace ParatiePlus.UI.ViewModel
         // --- WALL INERTIA CAN CHECK ---
         // ------------------------------------------------------
 
-        public const string InlcudeWallInertiaCanCheckPropertyName = "IncludeWallInertiaCanCheck";
+        public const string IncludeWallInertiaCanCheckPropertyName = "IncludeWallInertiaCanCheck";
         private bool _includeWallInertiaCanCheck = true;
         public bool IncludeWallInertiaCanCheck
         {
             get { return _includeWallInertiaCanCheck; }
             set
             {
-                Set<bool>(InlcudeWallInertiaCanCheckPropertyName, ref _includeWallInertiaCanCheck, value);
+                Set<bool>(IncludeWallInertiaCanCheckPropertyName, ref _includeWallInertiaCanCheck, value);
             }
         }
 
