@@ -137,7 +137,7 @@ namespace ParatiePlus.UI.ViewModel
       /// <summary>
       /// The <see cref="SlipRestraintTO" /> property's name.
       /// </summary>
-      public const string _slipRestaintTOPropertyName = "SlipRestraintTO";
+      public const string _slipRestraintTOPropertyName = "SlipRestraintTO";
 
       private SlipRestraintTO _sliprestraintTO = null;
       public SlipRestraintTO SlipRestraintTO
@@ -148,7 +148,7 @@ namespace ParatiePlus.UI.ViewModel
          }
          set
          {
-            this.Set<SlipRestraintTO>(_slipRestaintTOPropertyName, ref this._sliprestraintTO, value, false);
+            this.Set<SlipRestraintTO>(_slipRestraintTOPropertyName, ref this._sliprestraintTO, value, false);
          }
       }
 
@@ -301,7 +301,7 @@ namespace ParatiePlus.UI.ViewModel
 
          // The transfer object reference does not change, so the view is notified explicitly to
          // re-read the new stiffness.
-         this.RaisePropertyChanged(_slipRestaintTOPropertyName);
+         this.RaisePropertyChanged(_slipRestraintTOPropertyName);
       }
 
 
