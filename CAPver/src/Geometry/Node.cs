@@ -82,7 +82,7 @@ namespace CAPver.Geometry
         /// Item3 are principal stresses, Item2 and Item4 the limits from StressLimits, in that
         /// order.
         /// </summary>
-        public (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerity) Check(CheckType type, int Ns, bool damaged = false)
+        public (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerify) Check(CheckType type, int Ns, bool damaged = false)
         {
             switch (type)
             {
@@ -102,15 +102,15 @@ namespace CAPver.Geometry
         /// Joint shear from the acting beam moments: each nonzero beam moment becomes a bar force M
         /// / (0.9 * (H - cover)), added to the column shear taken as negative.
         /// </summary>
-        private (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerity) CheckByActions(int Ns, bool damaged)
+        private (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerify) CheckByActions(int Ns, bool damaged)
         {
-            /*int BeamToVerity : 
+            /*int BeamToVerify : 
              * 0 - No beams are stressed
              * 1 - Only left beam is stressed
              * 2 - Only right beam is stressed
              * 3 - Both beams are stressed */
             double d1 = 0, d2 = 0, d3 = 0, d4 = 0, d5 = 0;
-            int BeamToVerity = 0;
+            int BeamToVerify = 0;
             double cover = 0;
             StressStrainResults ssr = null;
             // Column shear always enters with a negative sign, so beam forces reduce its
@@ -131,11 +131,11 @@ namespace CAPver.Geometry
                     cover = LeftBeamSection.BottomCover;
                     val = LeftBeamSection.GetMyForAxial(0, ref ssr, positive: false, earthquake: true);
                 }
-                // BeamToVerity is a bit mask: 1 for the left beam, 2 for the right, 3 for both,
+                // BeamToVerify is a bit mask: 1 for the left beam, 2 for the right, 3 for both,
                 // set when the acting moment is below the section's resisting moment.
                 if (Math.Abs(MsdLeft) < Math.Abs(val.Item1))
                 {
-                    BeamToVerity = 1;
+                    BeamToVerify = 1;
                 }
                 Vrd += Math.Abs(MsdLeft) / 0.9 / (LeftBeamSection.H - cover);
             }
@@ -154,7 +154,7 @@ namespace CAPver.Geometry
                 }
                 if (Math.Abs(MsdRight) < Math.Abs(val.Item1))
                 {
-                    BeamToVerity += 2;
+                    BeamToVerify += 2;
                 }
                 Vrd += Math.Abs(MsdRight) / 0.9 / (RightBeamSection.H - cover);
             }
@@ -199,14 +199,14 @@ namespace CAPver.Geometry
             d1 = Math.Abs(g - Math.Sqrt(g * g + f * f));
             d3 = g + Math.Sqrt(g * g + f * f);
             d5 = this.GetFrpTraction(Ns, damaged);
-            (double, double, double, double, double, int) r = (d1, d2, d3, d4, d5, BeamToVerity);
+            (double, double, double, double, double, int) r = (d1, d2, d3, d4, d5, BeamToVerify);
             return r;
         }
         /// <summary>
         /// Same scheme as CheckByActions, but the beam contribution is the smaller total bar
         /// traction over the two sway directions, scaled by gammaRd.
         /// </summary>
-        private (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerity) CheckLocalGeoForce(int Ns, bool damaged) 
+        private (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerify) CheckLocalGeoForce(int Ns, bool damaged) 
         {
             double d1 = 0, d2 = 0, d3 = 0, d4 = 0, d5 = 0;
             double Vrd = -Math.Abs(this.Vsd);
@@ -262,7 +262,7 @@ namespace CAPver.Geometry
         /// Capacity-design joint shear: the beam-to-joint moment comes from the weaker of beam and
         /// column resisting moments, moved to the joint face.
         /// </summary>
-        private (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerity) CheckJointFrp(int Ns, bool damaged)
+        private (double UpperLimit, double LowerLimit, double UsedPercentage, double UsedStress, double FrpTraction, int BeamToVerify) CheckJointFrp(int Ns, bool damaged)
         {
             double d1 = 0, d2 = 0, d3 = 0, d4 = 0, d5 = 0;
             StressStrainResults ssr = null;
