@@ -2220,7 +2220,7 @@ namespace FormulasLibrary
         /// sets the order of the segments.
         /// </summary>
         public static List<Tuple<PointXZ, PointXZ, SoilLayer>>
-            CreateListForBondLenght(Stratigraphy stratigraphy,
+            CreateListForBondLength(Stratigraphy stratigraphy,
                 List<Tuple<PointXZ, SoilLayer>> intersectionList,
                 PointXZ pStartBond,
                 PointXZ pEndBond)
