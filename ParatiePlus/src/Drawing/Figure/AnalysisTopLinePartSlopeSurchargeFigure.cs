@@ -205,7 +205,7 @@ namespace ParatiePlus.Drawing.Figure
                 }
                 // A block at the maximum pressure is 4 m tall in model units; e.g. half the
                 // maximum gives 2 m.
-                double heigth = 4d *UOM_METRO_CONVERSION_FACTOR * percentage;
+                double height = 4d *UOM_METRO_CONVERSION_FACTOR * percentage;
 
 
 
@@ -219,8 +219,8 @@ namespace ParatiePlus.Drawing.Figure
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico)); //2
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value - UOM_OFFSET_XS, quotaInizioSovraccarico + UOM_OFFSET_ZS)); //3
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico)); //4
-                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico + heigth)); //5
-                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value, quotaInizioSovraccarico + heigth)); //6
+                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico + height)); //5
+                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value, quotaInizioSovraccarico + height)); //6
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value, quotaInizioSovraccarico)); //7
                     // Only the final item gets a second arrowhead at its far edge, closing the
                     // outermost side of the strip.
@@ -240,8 +240,8 @@ namespace ParatiePlus.Drawing.Figure
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value, quotaInizioSovraccarico)); //2
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value + UOM_OFFSET_XS, quotaInizioSovraccarico + UOM_OFFSET_ZS)); //3
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value, quotaInizioSovraccarico)); //4
-                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value, quotaInizioSovraccarico + heigth)); //5
-                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico + heigth)); //6
+                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.StartX.Value.Value, quotaInizioSovraccarico + height)); //5
+                    points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico + height)); //6
                     points.Add(new ParatiePlusModel.Model.PointXZ(slopeSurchargeContributionItem.EndX.Value.Value, quotaInizioSovraccarico)); //7
                     if(i + 1 == this.ShapeList.Count)
                     {//Ultimo elemento
