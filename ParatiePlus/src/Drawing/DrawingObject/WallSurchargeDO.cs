@@ -75,7 +75,7 @@ namespace ParatiePlus.Drawing.DrawingObject
             if (wallSurcharge.IsConnectedToSlaveNode)
             {
                 double offset = 0;
-                double MaxLenght = 0;
+                double MaxLength = 0;
                 foreach (var el in ServiceLocator.WallElementService.GetAllWallElementsInProject())
                 {
                     if (el.Wall == wallSurcharge.Wall)
@@ -86,10 +86,10 @@ namespace ParatiePlus.Drawing.DrawingObject
                         {//Parete doppia chiodata
                             Len *= 2;
                         }
-                        MaxLenght = Math.Max(MaxLenght, Len);
+                        MaxLength = Math.Max(MaxLength, Len);
                     }
                 }
-                offset = MaxLenght * 0.5;
+                offset = MaxLength * 0.5;
                 // The sign of the exit cosine decides which side of the wall the offset goes to.
                 if (wallSurcharge.Wall.ExitCosine.Value.Value < 0)
                 {
