@@ -462,9 +462,9 @@ namespace ParatiePlus.Service.Core.Impl
                     double newStartingQuote_test = -newValue;
                     // Length is whatever is left of the new range after the two scaled gaps. The
                     // bar keeps its relative position within the element.
-                    double newLenght_test = maxValue - newValue - newValue_oln;
+                    double newLength_test = maxValue - newValue - newValue_oln;
                     r.StartingQuote = new PhysicalLength(newStartingQuote_test);
-                    r.Length = new PhysicalLength(newLenght_test);
+                    r.Length = new PhysicalLength(newLength_test);
 
                     // Shear bars use the same top and bottom gap scaling as their parent bar.
                     // Their Step spacing is scaled by the same factor too, so the number of
@@ -479,9 +479,9 @@ namespace ParatiePlus.Service.Core.Impl
                         double newValue_oln_of_shear = replaceOriginPostionOfShear * maxValue / distanz_test;
                         double newValueOfStep_of_shear = s.Step.Value.Value * maxValue / distanz_test;
                         double newStartingQuote_test_of_shear = -newValue_of_shear;
-                        double newLenght_test_of_shear = maxValue - newValue_of_shear - newValue_oln_of_shear;
+                        double newLength_test_of_shear = maxValue - newValue_of_shear - newValue_oln_of_shear;
                         s.StartingQuote = new PhysicalLength(newStartingQuote_test_of_shear);
-                        s.Length = new PhysicalLength(newLenght_test_of_shear);
+                        s.Length = new PhysicalLength(newLength_test_of_shear);
                         s.Step = new PhysicalLength(newValueOfStep_of_shear);
                     }
                 }
