@@ -500,7 +500,7 @@ namespace ParatiePlus.Drawing.Figure
             double middlePointArrowOnWall = topFigure - ((topFigure - bottomFigure) / 2);
             double horizontalArrowPart1OnXAxis = 20;
             double horizontalArrowPartOnXAxis = 20;
-            double arrowMaximumLenght = 20;
+            double arrowMaximumLength = 20;
 
             //--1 essendo valori negativi
             if (kvU >= 0)
@@ -554,8 +554,8 @@ namespace ParatiePlus.Drawing.Figure
                     horizontalCoeff = 1;
                 }
 
-                (ShapeList[_indexOfLineVertical] as Line).Y1 = GeometryInfo.ZPtoYS(middlePointArrowOnWall) + arrowMaximumLenght * horizontalCoeff * Math.Abs(kvU);
-                (ShapeList[_indexOfLineVertical] as Line).Y2 = (ShapeList[_indexOfLineVertical] as Line).Y1 - arrowMaximumLenght * Math.Abs(kvU);
+                (ShapeList[_indexOfLineVertical] as Line).Y1 = GeometryInfo.ZPtoYS(middlePointArrowOnWall) + arrowMaximumLength * horizontalCoeff * Math.Abs(kvU);
+                (ShapeList[_indexOfLineVertical] as Line).Y2 = (ShapeList[_indexOfLineVertical] as Line).Y1 - arrowMaximumLength * Math.Abs(kvU);
 
 
                 //Freccia sul lato sinistro verticale su X
@@ -684,8 +684,8 @@ namespace ParatiePlus.Drawing.Figure
                 {
                     horizontalCoeff = 1;
                 }
-                (ShapeList[_indexOfLineVerticalD] as Line).Y1 = GeometryInfo.ZPtoYS(middlePointArrowOnWall) + arrowMaximumLenght * horizontalCoeff * Math.Abs(kvD);
-                (ShapeList[_indexOfLineVerticalD] as Line).Y2 = (ShapeList[_indexOfLineVerticalD] as Line).Y1 - arrowMaximumLenght * Math.Abs(kvD);
+                (ShapeList[_indexOfLineVerticalD] as Line).Y1 = GeometryInfo.ZPtoYS(middlePointArrowOnWall) + arrowMaximumLength * horizontalCoeff * Math.Abs(kvD);
+                (ShapeList[_indexOfLineVerticalD] as Line).Y2 = (ShapeList[_indexOfLineVerticalD] as Line).Y1 - arrowMaximumLength * Math.Abs(kvD);
 
                 //Freccia sul lato DESTRO verticale su X
                 if (verticalCoeff > 0)
