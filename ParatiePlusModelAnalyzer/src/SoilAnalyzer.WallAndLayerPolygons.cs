@@ -501,7 +501,7 @@ namespace ParatiePlusModelAnalyzer
         /// <returns>List of bond lenghts associated to these soil layers.</returns>
         public static List<Tuple<PhysicalLength, SoilLayer>> NewCreateListForBondLength(TieBack tieback, Stage stage, Stratigraphy stratigraphy, PointXZ pStartBond, PointXZ pEndBond)
         {
-            List<Tuple<PhysicalLength, SoilLayer>> bondLenghtBySoilLayerLst = new List<Tuple<PhysicalLength, SoilLayer>>();
+            List<Tuple<PhysicalLength, SoilLayer>> bondLengthBySoilLayerLst = new List<Tuple<PhysicalLength, SoilLayer>>();
             var bondPoints = new List<PointXZ>() { pStartBond, pEndBond };
 
             // Layers are taken from the design section stratigraphy, while the stratigraphy
@@ -518,13 +518,13 @@ namespace ParatiePlusModelAnalyzer
                         double polArea = Clipper.Area(intersectPol);
                         // The bond strip is 2 × 0.01 wide, so area / 0.02 gives its length inside
                         // the layer; e.g. an area of 0.05 gives a length of 2.5.
-                        double bondLenght = polArea / (0.02); //Approximation. 
-                        bondLenghtBySoilLayerLst.Add(new Tuple<PhysicalLength, SoilLayer>(new PhysicalLength(bondLenght), soil));
+                        double bondLength = polArea / (0.02); //Approximation. 
+                        bondLengthBySoilLayerLst.Add(new Tuple<PhysicalLength, SoilLayer>(new PhysicalLength(bondLength), soil));
                     }
                 }
             }
 
-            return bondLenghtBySoilLayerLst;
+            return bondLengthBySoilLayerLst;
         }
 
         #region Bonds
