@@ -544,16 +544,16 @@ namespace ParatiePlusModelAnalyzer
             double dirx = bondPoints[1].X.Value.Value - bondPoints[0].X.Value.Value;
             double dirz = bondPoints[1].Z.Value.Value - bondPoints[0].Z.Value.Value;
 
-            double dirlenght = Math.Sqrt(dirx * dirx + dirz * dirz);
+            double dirlength = Math.Sqrt(dirx * dirx + dirz * dirz);
             double radius = 0.01;
 
             double x0, z0;
             // A bond whose start and end coincide has no direction and no strip, so the method
             // returns null.
-            if (dirlenght > 0)
+            if (dirlength > 0)
             {
-                dirx /= dirlenght;
-                dirz /= dirlenght;
+                dirx /= dirlength;
+                dirz /= dirlength;
                 // (dirz, -dirx) is the unit normal to the bond, scaled by radius; adding it and
                 // then its negation offsets the bond line by 0.01 to each side.
                 x0 = radius * dirz;
