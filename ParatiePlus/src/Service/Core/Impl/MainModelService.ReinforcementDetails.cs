@@ -378,7 +378,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // leader tail.
                 double UomMultiplier = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
-                double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
+                double coverLength = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;
                 l.Text = l.Text + "\n" + "-----------------------------------";
                 int count = 0;
@@ -403,7 +403,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // starting quote.
                 double y = longReinforcement.StartingQuote.Value.Value - longReinforcement.Length.Value.Value / 2;
                 l.LeadingPoint = new PointXZ(x, y);
-                l.TailPoint = new PointXZ(x - coverLenght, y);
+                l.TailPoint = new PointXZ(x - coverLength, y);
 
             }
         }
@@ -464,7 +464,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                 double UomMultiplier = UomSystem.Convert(new PhysicalLength(1), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value;
 
-                double coverLenght = (new PhysicalLength(UomMultiplier)).Value.Value;
+                double coverLength = (new PhysicalLength(UomMultiplier)).Value.Value;
                 l.Text = text;
                 l.Text = l.Text + "\n" + "-----------------------------------";
                 int count = 0;
@@ -484,7 +484,7 @@ namespace ParatiePlus.Service.Core.Impl
                 double x = wall.X.Value.Value + crossSize - maxDistanceFromBorder;
                 double y = longReinforcement.StartingQuote.Value.Value - longReinforcement.Length.Value.Value / 2;
                 l.LeadingPoint = new PointXZ(x, y);
-                l.TailPoint = new PointXZ(x + coverLenght, y);
+                l.TailPoint = new PointXZ(x + coverLength, y);
 
             }
         }
