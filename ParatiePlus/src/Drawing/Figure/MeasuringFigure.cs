@@ -119,7 +119,7 @@ namespace ParatiePlus.Drawing.Figure
             double angle = 0;
             PointXZ medianPoint = null; //punto medio
             PointXZ textPoint = null; //punto medio per label
-            double crossLenght;
+            double crossLength;
 
             #region CALCOLO PUNTO FINALE
             // Screen deltas; when their signs differ, the inclined offset and label angle flip
@@ -185,7 +185,7 @@ namespace ParatiePlus.Drawing.Figure
             // dimension line.
             medianPoint = new PointXZ(delta.X / 2, delta.Z / 2);
             textPoint = offset + medianPoint;
-            crossLenght = 3.0;
+            crossLength = 3.0;
 
                 // Screen length of the dimension line drawn along local X before rotation; the
                 // vertical case uses Y1 minus Y2 because screen Y grows downward.
@@ -194,21 +194,21 @@ namespace ParatiePlus.Drawing.Figure
                 var polyline101 = new Polyline();
 
                 // Path goes out and back through the origin for each arrow stroke, so one open
-                // polyline draws both arrow heads and the line. With crossLenght 3 each stroke is
+                // polyline draws both arrow heads and the line. With crossLength 3 each stroke is
                 // 3 pixels along each axis.
                 polyline101.Points.Add(new Point(0, 0));
-                polyline101.Points.Add(new Point(crossLenght, -crossLenght));
+                polyline101.Points.Add(new Point(crossLength, -crossLength));
 
                 polyline101.Points.Add(new Point(0, 0));
-                polyline101.Points.Add(new Point(crossLenght, crossLenght));
+                polyline101.Points.Add(new Point(crossLength, crossLength));
 
                 polyline101.Points.Add(new Point(0, 0));
                 polyline101.Points.Add(new Point(lowerEnd, 0));
 
-                polyline101.Points.Add(new Point(lowerEnd - crossLenght, -crossLenght));
+                polyline101.Points.Add(new Point(lowerEnd - crossLength, -crossLength));
                 polyline101.Points.Add(new Point(lowerEnd, 0));
 
-                polyline101.Points.Add(new Point(lowerEnd - crossLenght, crossLenght));
+                polyline101.Points.Add(new Point(lowerEnd - crossLength, crossLength));
                 polyline101.Points.Add(new Point(lowerEnd, 0));
 
                 polyline101.Points.Add(new Point(0, 0));
