@@ -334,10 +334,10 @@ public class ResultAxisZ
         // is raised by one. For example "1.5E-05" becomes "2E-05", and a leading 9 becomes "10E…".
         if (ei != -1)
         {
-            var exponentialPartLenght = s.IndexOf(decimalSeparator);
-            if (exponentialPartLenght != -1)
+            var exponentialPartLength = s.IndexOf(decimalSeparator);
+            if (exponentialPartLength != -1)
             {
-                var decimalPlaces = s.Substring(exponentialPartLenght, ei - exponentialPartLenght);
+                var decimalPlaces = s.Substring(exponentialPartLength, ei - exponentialPartLength);
                 s = s.Replace(decimalPlaces, string.Empty);
             }
 
