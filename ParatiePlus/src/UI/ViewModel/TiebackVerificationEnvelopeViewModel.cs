@@ -34,11 +34,11 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public void Init(string resultName, List<TiebackSafety> verificationList)
         {
-            var lenghtUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            var lengthUnit = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
-            HeaderForGeotechnicalResistance = ParatiePlusLocalization.TiebackVerificationRes.TiebackGeotechnicalResistance + " (" + lenghtUnit + ")";
-            HeaderForStructuralResistance = ParatiePlusLocalization.TiebackVerificationRes.TiebackStructuralResistance + " (" + lenghtUnit + ")";
-            HeaderForReaction = ParatiePlusLocalization.TiebackVerificationRes.TiebackReaction + " (" + lenghtUnit + ")";
+            HeaderForGeotechnicalResistance = ParatiePlusLocalization.TiebackVerificationRes.TiebackGeotechnicalResistance + " (" + lengthUnit + ")";
+            HeaderForStructuralResistance = ParatiePlusLocalization.TiebackVerificationRes.TiebackStructuralResistance + " (" + lengthUnit + ")";
+            HeaderForReaction = ParatiePlusLocalization.TiebackVerificationRes.TiebackReaction + " (" + lengthUnit + ")";
             VerificationList = verificationList;
 
             // Only active assumptions of the current stage's design section are offered;
