@@ -397,11 +397,11 @@ namespace QuaveVia.PeldeRo_Utility
                     {
                         break;
                     }
-                    double lowLenght = zFinal - bottomElevationGeopile;
-                    double uppLenght = topElevationGeopile - zFinal;
+                    double lowLength = zFinal - bottomElevationGeopile;
+                    double uppLength = topElevationGeopile - zFinal;
                     // An exact floating-point equality compares the two part-lengths with the
                     // total pile length.
-                    if (lowLenght + uppLenght != geopileLength)
+                    if (lowLength + uppLength != geopileLength)
                     {
                         break;
                     }
