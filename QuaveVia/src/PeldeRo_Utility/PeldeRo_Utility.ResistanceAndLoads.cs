@@ -46,9 +46,9 @@ namespace QuaveVia.PeldeRo_Utility
                 midpoint = (startPoint + tiebackPoints[2]) / 2;
                 // Splits the active bond length by stratigraphy layer so each layer can contribute
                 // its own resistance.
-                var lenghts = SoilAnalyzer.NewCreateListForBondLength(tieback, stage, stage.Parent.Stratigraphy, startPoint, tupleBondCenterLine.Item2);
+                var lengths = SoilAnalyzer.NewCreateListForBondLength(tieback, stage, stage.Parent.Stratigraphy, startPoint, tupleBondCenterLine.Item2);
 
-                resistanceNoCoeff = FormulasLibrary.FormulasLibrary.CalculateGeotechnicalResistance(stage.Parent, tieback, lenghts);
+                resistanceNoCoeff = FormulasLibrary.FormulasLibrary.CalculateGeotechnicalResistance(stage.Parent, tieback, lengths);
             }
             // Divides by horizontal spacing to get resistance per unit length of wall. A zero
             // spacing gives an infinite or NaN double rather than an exception.
