@@ -237,11 +237,11 @@ namespace QuaveVia.PeldeRo_Utility
             // gives the tieback direction.
             PointXZ anchorPoint = points[0];
             PointXZ IntersectPoint = FormulasLibrary.FormulasLibrary.IntersectTwoLines(structureSurfaceTop, structureSurfaceBottom, points[0], points[2]);
-            double tlenght = tieback.FreeLength + tieback.BondLength;
+            double tlength = tieback.FreeLength + tieback.BondLength;
             double rpoint = (IntersectPoint - anchorPoint).getR();
             // A crossing farther from the head than free length plus bond length lies beyond the
             // tieback's end, so it does not act on this slice.
-            if (rpoint > tlenght)
+            if (rpoint > tlength)
                 return null;
             if (FormulasLibrary.FormulasLibrary.OnSegment(structureSurfaceTop, structureSurfaceBottom, IntersectPoint))
             {
