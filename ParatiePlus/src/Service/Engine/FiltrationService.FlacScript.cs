@@ -435,7 +435,7 @@ namespace ParatiePlus.Service.Engine
 
             GenerateDefaultSoilParametersWarning(ref warnings, flac2DInterfacePropertiesTO);
 
-            GenerateTiebackZeroFreeLenghtWarning(ref warnings);
+            GenerateTiebackZeroFreeLengthWarning(ref warnings);
             GenerateWallSurchargeWarnings(ref warnings);
 
             GenerateWallNullInterfaceParamsWarning(ref warnings);

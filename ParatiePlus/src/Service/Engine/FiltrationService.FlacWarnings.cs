@@ -32,7 +32,7 @@ namespace ParatiePlus.Service.Engine
                 warnings.Add(Flac2DRes.WarningWallNullInterfaceParameters);
         }
 
-        private void GenerateTiebackZeroFreeLenghtWarning(ref List<string> warnings)
+        private void GenerateTiebackZeroFreeLengthWarning(ref List<string> warnings)
         {
             // Equals(0) is an exact comparison, so a free length of 0.0001 does not count as zero.
             List<TieBack> tiebacksWithZeroFreeLength = ServiceLocator.MainModelService.GetCurrentDesignSection().StructuralElementList.Where(x => x is TieBack).Select(x => x as TieBack).Where(x => x.FreeLength.Value.Value.Equals(0)).ToList();
