@@ -372,7 +372,7 @@ namespace ParatiePlus.Service.Engine
                 // The first stage restores the base or soil-model save. Each later stage restores
                 // the save of the last stage that actually produced a file, so a stage with no
                 // commands is skipped without breaking the chain.
-                lastFileSaved = GetInitalCommandsForStage(allAddedStages, filename, isSoilModelsFileAdded);
+                lastFileSaved = GetInitialCommandsForStage(allAddedStages, filename, isSoilModelsFileAdded);
 
                 if (this.CheckIfThereIsAnyActiveLoadInStage(stageIndex))
                 {
@@ -530,7 +530,7 @@ namespace ParatiePlus.Service.Engine
             else { return true; }
         }
 
-        private string GetInitalCommandsForStage(List<string> allAddedStages, string lastFileSaved, bool isSoilModelsFileAdded)
+        private string GetInitialCommandsForStage(List<string> allAddedStages, string lastFileSaved, bool isSoilModelsFileAdded)
         {
             var enter = System.Environment.NewLine;
             string initResult;
