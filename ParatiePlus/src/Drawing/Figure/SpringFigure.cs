@@ -217,23 +217,23 @@ namespace ParatiePlus.Drawing.Figure
         public void CalculateOriginalStructure(Spring spring)
         {
             ParatiePlusModel.Model.PhysicalQuantities.PhysicalBase sizeUom = ServiceLocator.ApplicationService.MeterUnitToCurrentUom;
-            double lenght = sizeUom.Value.Value;
+            double length = sizeUom.Value.Value;
             double height = sizeUom.Value.Value;
 
             OriginalStructureXZ.Clear();
 
             OriginalStructureXZ.Add(new PointXZ(spring.X, spring.Z));                                                                                                                                           //Start punt (spring.ZP, spring.XP)
-            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[0].X.Value.Value + (lenght / 8), OriginalStructureXZ[0].Z.Value.Value));                                                                   //Rect left
+            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[0].X.Value.Value + (length / 8), OriginalStructureXZ[0].Z.Value.Value));                                                                   //Rect left
 
-            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[1].X.Value.Value + (lenght / 8), OriginalStructureXZ[1].Z.Value.Value + (height / 2)));                                                    //Rect middle up
+            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[1].X.Value.Value + (length / 8), OriginalStructureXZ[1].Z.Value.Value + (height / 2)));                                                    //Rect middle up
 
             // The zigzag peaks have a full height of one meter; for example, with 1 m the points
             // reach Z + 0.5 then Z - 0.5.
-            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[2].X.Value.Value + (lenght / 4), OriginalStructureXZ[2].Z.Value.Value - height));                                                            //Line up
-            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[3].X.Value.Value + (lenght / 4), OriginalStructureXZ[3].Z.Value.Value + height));                                                            //Line down
+            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[2].X.Value.Value + (length / 4), OriginalStructureXZ[2].Z.Value.Value - height));                                                            //Line up
+            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[3].X.Value.Value + (length / 4), OriginalStructureXZ[3].Z.Value.Value + height));                                                            //Line down
 
-            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[4].X.Value.Value + (lenght / 8), OriginalStructureXZ[4].Z.Value.Value - height / 2));                                                    //Rect middle down
-            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[5].X.Value.Value + (lenght / 8), OriginalStructureXZ[5].Z.Value.Value));                                                                   //Rect right
+            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[4].X.Value.Value + (length / 8), OriginalStructureXZ[4].Z.Value.Value - height / 2));                                                    //Rect middle down
+            OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[5].X.Value.Value + (length / 8), OriginalStructureXZ[5].Z.Value.Value));                                                                   //Rect right
 
             OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[6].X.Value.Value, OriginalStructureXZ[6].Z.Value.Value + (height / 2)));                                                                    //Cap up
             OriginalStructureXZ.Add(new PointXZ(OriginalStructureXZ[6].X.Value.Value, OriginalStructureXZ[6].Z.Value.Value - (height / 2)));                                                                    //Cap down
