@@ -2220,7 +2220,7 @@ namespace CAPver.Geometry
         Console.WriteLine(Environment.NewLine + "N=" + load1[0].ToString() + "\tMy=" + load1[1].ToString() + "\tfrom load");
       }
       double deltaNMy = 0;
-      double errTollerance = 0.000001;
+      double errTolerance = 0.000001;
       int nCycle = 100;
       Matrix<double> stif = Matrix<double>.Build.Dense(2, 2);
       int i = 0;
@@ -2238,7 +2238,7 @@ namespace CAPver.Geometry
           Console.WriteLine("Norma residui=" + deltaNMy.ToString());
         }
         // With zero load the absolute residual norm is used, since there is nothing to divide by.
-        if (!(((NMyNorm != 0)? deltaNMy / NMyNorm: deltaNMy) > errTollerance))
+        if (!(((NMyNorm != 0)? deltaNMy / NMyNorm: deltaNMy) > errTolerance))
         {
           break;
         }
