@@ -192,7 +192,7 @@ namespace ParatieAnalysis.Utils
             double area = FormulasLibrary.FormulasLibrary.CalculateCombinedElementArea(combinedWallElement.Section);
             double distance = FormulasLibrary.FormulasLibrary.CalculateCombinedElementDistance(combinedWallElement.Section);
             double shearStiffness = combinedWallElement.Section.ShearStiffness != null && combinedWallElement.Section.ShearStiffness.Value.HasValue ? (double)combinedWallElement.Section.ShearStiffness : 0;
-            double shearResistence = combinedWallElement.Section.ShearResistance != null && combinedWallElement.Section.ShearResistance.Value.HasValue ? (double)combinedWallElement.Section.ShearResistance : 0;
+            double shearResistance = combinedWallElement.Section.ShearResistance != null && combinedWallElement.Section.ShearResistance.Value.HasValue ? (double)combinedWallElement.Section.ShearResistance : 0;
 
             CWallElement beam = new CWallElement(elementName,
                                                     wallParatieName,
@@ -203,7 +203,7 @@ namespace ParatieAnalysis.Utils
                                                     area,
                                                     distance,
                                                     shearStiffness,
-                                                    shearResistence,
+                                                    shearResistance,
                                                     slaveMasterCoupling);
 
             return beam;
