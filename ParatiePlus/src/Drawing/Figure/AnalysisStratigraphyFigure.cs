@@ -544,8 +544,8 @@ namespace ParatiePlus.Drawing.Figure
             }
             else
             {
-                double xPostion = leftPosition;
-                double yPostion = GeometryInfo.ZPtoYS((double)yStratLeftSide);
+                double xPosition = leftPosition;
+                double yPosition = GeometryInfo.ZPtoYS((double)yStratLeftSide);
 
                 // This re-adds labels that an earlier pass removed, so they come back once a
                 // stratigraphy exists.
@@ -578,8 +578,8 @@ namespace ParatiePlus.Drawing.Figure
                     }
                     // The right edge of the text is set dTxtLTo px left of the band. For example,
                     // a 60 px label with the band at x = 400 starts at 335.
-                    Canvas.SetLeft(labelForKaLeftSide, xPostion - labelForKaLeftSide.ActualWidth - dTxtLTo);
-                    Canvas.SetTop(labelForKaLeftSide, yPostion);
+                    Canvas.SetLeft(labelForKaLeftSide, xPosition - labelForKaLeftSide.ActualWidth - dTxtLTo);
+                    Canvas.SetTop(labelForKaLeftSide, yPosition);
                     if (kaValue.Count > 1)
                     {
                         // A second value, the seismic pair, goes half a label height lower. dTxtL
@@ -593,8 +593,8 @@ namespace ParatiePlus.Drawing.Figure
                             var desiredSize = new Rect(new Point(0, 0), labelForKaewLeftSide.DesiredSize);
                             labelForKaewLeftSide.Arrange(desiredSize); // Misura nuovamente
                         }
-                        Canvas.SetLeft(labelForKaewLeftSide, xPostion - labelForKaewLeftSide.ActualWidth - dTxtLTo);
-                        Canvas.SetTop(labelForKaewLeftSide, yPostion + dTxtL);
+                        Canvas.SetLeft(labelForKaewLeftSide, xPosition - labelForKaewLeftSide.ActualWidth - dTxtLTo);
+                        Canvas.SetTop(labelForKaewLeftSide, yPosition + dTxtL);
                     }
                 }
 
@@ -611,8 +611,8 @@ namespace ParatiePlus.Drawing.Figure
                         var desiredSize = new Rect(new Point(0, 0), labelForKpLeftSide.DesiredSize);
                         labelForKpLeftSide.Arrange(desiredSize); // Misura nuovamente
                     }
-                    Canvas.SetLeft(labelForKpLeftSide, xPostion - labelForKpLeftSide.ActualWidth - dTxtLTo);
-                    Canvas.SetTop(labelForKpLeftSide, yPostion + dTxtL);
+                    Canvas.SetLeft(labelForKpLeftSide, xPosition - labelForKpLeftSide.ActualWidth - dTxtLTo);
+                    Canvas.SetTop(labelForKpLeftSide, yPosition + dTxtL);
                     if (kpValue.Count > 1)
                     {
                         dTxtL += labelForKpLeftSide.ActualHeight / 2 + dSimLTo;
@@ -624,8 +624,8 @@ namespace ParatiePlus.Drawing.Figure
                             var desiredSize = new Rect(new Point(0, 0), labelForKpewLeftSide.DesiredSize);
                             labelForKpewLeftSide.Arrange(desiredSize); // Misura nuovamente
                         }
-                        Canvas.SetLeft(labelForKpewLeftSide, xPostion - labelForKpewLeftSide.ActualWidth - dTxtLTo);
-                        Canvas.SetTop(labelForKpewLeftSide, yPostion + dTxtL);
+                        Canvas.SetLeft(labelForKpewLeftSide, xPosition - labelForKpewLeftSide.ActualWidth - dTxtLTo);
+                        Canvas.SetTop(labelForKpewLeftSide, yPosition + dTxtL);
                     }
                 }
             }
@@ -648,8 +648,8 @@ namespace ParatiePlus.Drawing.Figure
             else
             {
                 //Ridisegno
-                double xPostion2 = rightPosition;
-                double yPostion2 = GeometryInfo.ZPtoYS((double)yStratRightSides);
+                double xPosition2 = rightPosition;
+                double yPosition2 = GeometryInfo.ZPtoYS((double)yStratRightSides);
 
 
                 if (!Canvas.Children.Contains(labelForKaRightSide))
@@ -679,8 +679,8 @@ namespace ParatiePlus.Drawing.Figure
                     }
                     // Right-side labels start dTxtLTo px right of the band edge. Their width does
                     // not affect placement, but measuring keeps ActualHeight valid for stacking.
-                    Canvas.SetLeft(labelForKaRightSide, xPostion2 + dTxtLTo);
-                    Canvas.SetTop(labelForKaRightSide, yPostion2);
+                    Canvas.SetLeft(labelForKaRightSide, xPosition2 + dTxtLTo);
+                    Canvas.SetTop(labelForKaRightSide, yPosition2);
                     if (kaValue2.Count > 1)
                     {
                         dTxtL += labelForKaRightSide.ActualHeight / 2 + dSimLTo;
@@ -692,8 +692,8 @@ namespace ParatiePlus.Drawing.Figure
                             var desiredSize = new Rect(new Point(0, 0), labelForKaewRightSide.DesiredSize);
                             labelForKaewRightSide.Arrange(desiredSize); // Measure Again
                         }
-                        Canvas.SetLeft(labelForKaewRightSide, xPostion2 + dTxtLTo);
-                        Canvas.SetTop(labelForKaewRightSide, yPostion2 + dTxtL);
+                        Canvas.SetLeft(labelForKaewRightSide, xPosition2 + dTxtLTo);
+                        Canvas.SetTop(labelForKaewRightSide, yPosition2 + dTxtL);
                     }
                 }
 
@@ -708,8 +708,8 @@ namespace ParatiePlus.Drawing.Figure
                         var desiredSize = new Rect(new Point(0, 0), labelForKpRightSide.DesiredSize);
                         labelForKpRightSide.Arrange(desiredSize); // Misura nuovamente
                     }
-                    Canvas.SetLeft(labelForKpRightSide, xPostion2 + dTxtLTo);
-                    Canvas.SetTop(labelForKpRightSide, yPostion2 + dTxtL);
+                    Canvas.SetLeft(labelForKpRightSide, xPosition2 + dTxtLTo);
+                    Canvas.SetTop(labelForKpRightSide, yPosition2 + dTxtL);
                     if (kpValue2.Count > 1)
                     {
                         dTxtL += labelForKpRightSide.ActualHeight / 2 + dSimLTo;
@@ -721,8 +721,8 @@ namespace ParatiePlus.Drawing.Figure
                             var desiredSize = new Rect(new Point(0, 0), labelForKpewRightSide.DesiredSize);
                             labelForKpewRightSide.Arrange(desiredSize); // Measure AAgain
                         }
-                        Canvas.SetLeft(labelForKpewRightSide, xPostion2 + dTxtLTo);
-                        Canvas.SetTop(labelForKpewRightSide, yPostion2 + dTxtL);
+                        Canvas.SetLeft(labelForKpewRightSide, xPosition2 + dTxtLTo);
+                        Canvas.SetTop(labelForKpewRightSide, yPosition2 + dTxtL);
                     }
                 }
             }
