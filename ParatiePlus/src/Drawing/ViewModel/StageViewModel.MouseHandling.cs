@@ -325,7 +325,7 @@ namespace ParatiePlus.Drawing.ViewModel
         private PointXZ GetPointAdjustmentIfOnWallAxis(PointXZ pointXZ)
         {
             //Utilizzo un offset di 1 cm per individuare che il punto cliccato possa essere un punto da spostare dall'asse del muro
-            var tolleranceOnWallAxisForPointerAdjustment = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
+            var toleranceOnWallAxisForPointerAdjustment = new PhysicalLength(UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, ServiceLocator.MainModelService.GetProject().ProjectUom).Value);
 
             DesignSection designSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
             bool isLeftEnabled = designSection.WallLeft != null && designSection.WallLeft.IsEnabled == true;
@@ -337,18 +337,18 @@ namespace ParatiePlus.Drawing.ViewModel
                 // The lower bound is exclusive and the upper inclusive, so a point exactly on the
                 // axis goes to the left side and one exactly a tolerance to the left is left
                 // alone.
-                if (pointXZ.X.Value.Value > designSection.WallLeft.X.Value.Value - tolleranceOnWallAxisForPointerAdjustment.Value.Value && pointXZ.X.Value.Value <= designSection.WallLeft.X.Value.Value)
+                if (pointXZ.X.Value.Value > designSection.WallLeft.X.Value.Value - toleranceOnWallAxisForPointerAdjustment.Value.Value && pointXZ.X.Value.Value <= designSection.WallLeft.X.Value.Value)
                 {
                     // This changes the X of the PointXZ that was passed in, and the same object is
                     // returned.
-                    pointXZ.X.Value = designSection.WallLeft.X.Value.Value - tolleranceOnWallAxisForPointerAdjustment.Value.Value;
+                    pointXZ.X.Value = designSection.WallLeft.X.Value.Value - toleranceOnWallAxisForPointerAdjustment.Value.Value;
                     return pointXZ;
                 }
 
                 // Caso 2: Muro sinistro abilitato e punto entro la tolleranza a destra dell'asse: traslazione verso destra.
-                if (pointXZ.X.Value.Value > designSection.WallLeft.X.Value.Value && pointXZ.X.Value.Value <= designSection.WallLeft.X.Value.Value + tolleranceOnWallAxisForPointerAdjustment.Value.Value)
+                if (pointXZ.X.Value.Value > designSection.WallLeft.X.Value.Value && pointXZ.X.Value.Value <= designSection.WallLeft.X.Value.Value + toleranceOnWallAxisForPointerAdjustment.Value.Value)
                 {
-                    pointXZ.X.Value = designSection.WallLeft.X.Value.Value + tolleranceOnWallAxisForPointerAdjustment.Value.Value;
+                    pointXZ.X.Value = designSection.WallLeft.X.Value.Value + toleranceOnWallAxisForPointerAdjustment.Value.Value;
                     return pointXZ;
                 }
             }
@@ -356,16 +356,16 @@ namespace ParatiePlus.Drawing.ViewModel
             // Caso 3: Muro destro abilitato e punto entro la tolleranza a sinistra dell'asse: traslazione verso sinistra.
             if (isRightEnabled)
             {
-                if (pointXZ.X.Value.Value > designSection.WallRight.X.Value.Value - tolleranceOnWallAxisForPointerAdjustment.Value.Value && pointXZ.X.Value.Value <= designSection.WallRight.X.Value.Value)
+                if (pointXZ.X.Value.Value > designSection.WallRight.X.Value.Value - toleranceOnWallAxisForPointerAdjustment.Value.Value && pointXZ.X.Value.Value <= designSection.WallRight.X.Value.Value)
                 {
-                    pointXZ.X.Value = designSection.WallRight.X.Value.Value - tolleranceOnWallAxisForPointerAdjustment.Value.Value;
+                    pointXZ.X.Value = designSection.WallRight.X.Value.Value - toleranceOnWallAxisForPointerAdjustment.Value.Value;
                     return pointXZ;
                 }
 
                 // Caso 4: Muro destro abilitato e punto entro la tolleranza a destra dell'asse: traslazione verso destra.
-                if (pointXZ.X.Value.Value > designSection.WallRight.X.Value.Value && pointXZ.X.Value.Value <= designSection.WallRight.X.Value.Value + tolleranceOnWallAxisForPointerAdjustment.Value.Value)
+                if (pointXZ.X.Value.Value > designSection.WallRight.X.Value.Value && pointXZ.X.Value.Value <= designSection.WallRight.X.Value.Value + toleranceOnWallAxisForPointerAdjustment.Value.Value)
                 {
-                    pointXZ.X.Value = designSection.WallRight.X.Value.Value + tolleranceOnWallAxisForPointerAdjustment.Value.Value;
+                    pointXZ.X.Value = designSection.WallRight.X.Value.Value + toleranceOnWallAxisForPointerAdjustment.Value.Value;
                     return pointXZ;
                 }
             }
