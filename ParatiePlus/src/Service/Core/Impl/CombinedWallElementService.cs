@@ -449,7 +449,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // This is the gap between the bar's bottom end and the old ZMin. For example,
                     // with Z=0, ZMin=-10, StartingQuote=-2 and Length=5, the top gap is 2 and the
                     // bottom gap is 3.
-                    double replaceOriginPostion = Math.Abs(position - r.Length.Value.Value - tempoo1);
+                    double replaceOriginPosition = Math.Abs(position - r.Length.Value.Value - tempoo1);
                     // If Z equals ZMin, this is zero and the divisions below give infinity or NaN.
                     // Those values are then written into the bars unchanged.
                     double distanz_test = Math.Abs(minValue - tempoo1);
@@ -458,7 +458,7 @@ namespace ParatiePlus.Service.Core.Impl
                     // range of 20, the gaps become 4 and 6, so StartingQuote becomes -4 and Length
                     // becomes 20-4-6=10.
                     double newValue = distanza_po_z * maxValue / distanz_test;
-                    double newValue_oln = replaceOriginPostion * maxValue / distanz_test;
+                    double newValue_oln = replaceOriginPosition * maxValue / distanz_test;
                     double newStartingQuote_test = -newValue;
                     // Length is whatever is left of the new range after the two scaled gaps. The
                     // bar keeps its relative position within the element.
@@ -474,9 +474,9 @@ namespace ParatiePlus.Service.Core.Impl
                         // relative to the parent longitudinal bar.
                         double positionOfTheShear = combinedWallElement.Z.Value.Value + s.StartingQuote.Value.Value;
                         double distanza_po_z_of_shear = Math.Abs(positionOfTheShear - minValue);
-                        double replaceOriginPostionOfShear = Math.Abs(positionOfTheShear - s.Length.Value.Value - tempoo1);
+                        double replaceOriginPositionOfShear = Math.Abs(positionOfTheShear - s.Length.Value.Value - tempoo1);
                         double newValue_of_shear = distanza_po_z_of_shear * maxValue / distanz_test;
-                        double newValue_oln_of_shear = replaceOriginPostionOfShear * maxValue / distanz_test;
+                        double newValue_oln_of_shear = replaceOriginPositionOfShear * maxValue / distanz_test;
                         double newValueOfStep_of_shear = s.Step.Value.Value * maxValue / distanz_test;
                         double newStartingQuote_test_of_shear = -newValue_of_shear;
                         double newLength_test_of_shear = maxValue - newValue_of_shear - newValue_oln_of_shear;
