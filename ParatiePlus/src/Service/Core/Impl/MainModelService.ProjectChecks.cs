@@ -316,7 +316,7 @@ namespace ParatiePlus.Service.Core.Impl
         /// <summary>
         /// Set, if necessary, the deafult antalysisStratigraphy for sheets.
         /// </summary>
-        private void checkAnalisysStratigraphy()
+        private void checkAnalysisStratigraphy()
         {
             for (int k = 0; k < _project.DesignSectionList.Count; k++)
             {

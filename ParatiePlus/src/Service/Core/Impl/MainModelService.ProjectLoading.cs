@@ -824,7 +824,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // accepted project.
                 UpdateKeys(fileName);
                 checkWaler();
-                checkAnalisysStratigraphy();
+                checkAnalysisStratigraphy();
                 ServiceLocator.AutoSaveService.StartOrStop();
             }
             actionManager.Clear();
