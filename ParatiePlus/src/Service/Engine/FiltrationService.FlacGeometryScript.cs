@@ -96,7 +96,7 @@ namespace ParatiePlus.Service.Engine
 
         private List<string> GenerateSetUpCommandsForFlac(string divideLine, Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO)
         {
-            var zonaLenghDefault = flac2DInterfacePropertiesTO.ZoneLengthDefault.Value.Value;
+            var zonaLengthDefault = flac2DInterfacePropertiesTO.ZoneLengthDefault.Value.Value;
             var gravity = flac2DInterfacePropertiesTO.Gravity.Value.Value;
             var generateScripForFlac = new List<string>
             {
@@ -134,7 +134,7 @@ namespace ParatiePlus.Service.Engine
             //Setăm dimensiunea maximă a unei celule pentru generarea mesh-ului.
             generateScripForFlac.Add("; Generating geometry envelope");
             generateScripForFlac.Add("sketch set select \"Paratia\"");
-            generateScripForFlac.Add("sketch edge zone-length-default " + DoubleToStringInvariant(zonaLenghDefault));
+            generateScripForFlac.Add("sketch edge zone-length-default " + DoubleToStringInvariant(zonaLengthDefault));
             generateScripForFlac.Add("sketch mesh type unstructured");
             return generateScripForFlac;
         }
