@@ -377,8 +377,8 @@ namespace ParatiePlus.Service.Engine
                         // its slot in the result.
                         if (surface.ExternalContour.Count != 0)
                         {
-                            PathsD polygonesFromCont = GetPathsDFromExtCont(surface.ExternalContour);
-                            polygonPaths[i].AddRange(polygonesFromCont);
+                            PathsD polygonsFromCont = GetPathsDFromExtCont(surface.ExternalContour);
+                            polygonPaths[i].AddRange(polygonsFromCont);
                         }
                     }
                 }
