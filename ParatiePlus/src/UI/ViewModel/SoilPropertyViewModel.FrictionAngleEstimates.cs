@@ -175,7 +175,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                     // This is one metric pressure unit expressed in the current unit system.
                     // Dividing by it makes the stress ratio below the same whichever unit system
                     // is active.
-                    var preassureA = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalPressure(
+                    var pressureA = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalPressure(
                             ParatiePlusModel.Model.UomSystem.Convert(
                                 new ParatiePlusModel.Model.PhysicalQuantities.PhysicalPressure(1d),
                                 UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem))
@@ -189,7 +189,7 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
                         if (SoilTO.Est_SigmaFirstV.Value.Value > 0)
                         {
                             denominator = Math.Max(denominator,
-                                0.67d * SoilTO.Est_SigmaFirstV.Value.Value / preassureA);
+                                0.67d * SoilTO.Est_SigmaFirstV.Value.Value / pressureA);
                         }
                     }
 
