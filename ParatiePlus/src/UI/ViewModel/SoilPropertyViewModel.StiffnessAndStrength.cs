@@ -26,7 +26,7 @@ namespace ParatiePlus.UI.ViewModel {
             int index_selected = (sender as ListBox).SelectedIndex;
 
             double GammaWater = ServiceLocator.MainModelService.GetGammaWater();
-            double TollerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            double TolerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
             if (index_selected == 0) { //E(vc) Calculated from Nspt
                 if (SoilTO.Est_Nspt != null)
@@ -164,7 +164,7 @@ namespace ParatiePlus.UI.ViewModel {
             int index_selected = (sender as ListBox).SelectedIndex;
 
             double GammaWater = ServiceLocator.MainModelService.GetGammaWater();
-            double TollerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            double TolerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
 
             if (index_selected == 0) { //E(ur) Calculated from Evc
                 // Eur is always 1.6 · Evc, the only relation offered in the list. Example: Evc
@@ -230,7 +230,7 @@ namespace ParatiePlus.UI.ViewModel {
             int index_selected = (sender as ListBox).SelectedIndex;
 
             double GammaWater = ServiceLocator.MainModelService.GetGammaWater();
-            double TollerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
+            double TolerancePorosity = UomSystem.Convert(new PhysicalPermeabilityCoefficient(1), UomSystemEnum.M_KN_S_K, ParatiePlusModel.Model.Environment.CurrentUomSystem).Value;
             string explain_formula = string.Empty; ;
 
             if (index_selected == 0)  //Estimation based on CPT (Robertson)
