@@ -609,7 +609,7 @@ namespace ParatiePlusModelAnalyzer
         {
             // Starts at zero, so the result is never negative and is zero when there are no loads.
             PhysicalPressure maxSurchargeIntensity=new PhysicalPressure(0);
-            var listOfSurfaceSurfacgeData = designSection.StageSurfaceSurchargeDependentDataDictionary;
+            var listOfSurfaceSurchargeData = designSection.StageSurfaceSurchargeDependentDataDictionary;
             foreach (var surfaceSurcharge in designSection.SurfaceSurchargeList)
             {
                 // The multiplier is taken as the largest over all stages; a stage with no stored
@@ -620,7 +620,7 @@ namespace ParatiePlusModelAnalyzer
                     double multiplier = 1;
                     try
                     {
-                        multiplier = listOfSurfaceSurfacgeData[surfaceSurcharge][stage].Multiplier.Value.Value;
+                        multiplier = listOfSurfaceSurchargeData[surfaceSurcharge][stage].Multiplier.Value.Value;
                     }
                     catch (Exception)
                     {
