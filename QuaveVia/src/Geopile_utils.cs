@@ -102,7 +102,7 @@ namespace QuaveVia
             // The step is the mesh spacing capped at 0.5 m in project units, so a coarse mesh
             // still yields points at least every 0.5 m.
             var dz = Math.Min(designSection.AnalysisProperty.DeltaMesh.Value.Value, UomSystem.Convert(new PhysicalLength(0.5), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value);
-            var dzTollerance = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
+            var dzTolerance = UomSystem.Convert(new PhysicalLength(0.01), UomSystemEnum.M_KN_S_K, project.ProjectUom).Value;
 
             //Extract elevations form element soil list
             foreach (var soil in designSection.Stratigraphy.SoilLayers)
@@ -233,7 +233,7 @@ namespace QuaveVia
 
                 // Each side uses a thin slice one tolerance (0.01 m) wide next to the vertical;
                 // the slice weight divided by that width gives the vertical stress at z.
-                var dx = dzTollerance;
+                var dx = dzTolerance;
                 var myTopLineElevationOnX = ModelAnalyzer.GetTopLineElevationOnX(myTopAtX - dx, stage);
                 double myZsoilL = myTopLineElevationOnX.Z.Value.Value;
                 myZsoilL = Math.Max(myZsoilL, z);
