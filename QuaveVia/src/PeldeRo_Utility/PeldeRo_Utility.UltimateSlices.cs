@@ -676,13 +676,13 @@ namespace QuaveVia.PeldeRo_Utility
                 // The shape functions are normalised over the full span, from the first piece's
                 // start X to the last piece's end X, not over each slice's own width. Both bounds
                 // are the same on every iteration.
-                double cumulativeWidthBegining = resultList[0].X_Initial_CS.Value.Value;
+                double cumulativeWidthBeginning = resultList[0].X_Initial_CS.Value.Value;
                 double cumulativeWidthEnd = resultList[resultList.Count - 1].X_Final_CS.Value.Value;
 
                 // The left value uses the piece's initial X and the right value its final X.
                 // Adjacent pieces therefore share a value at their common boundary.
-                slice.ShapeFunctionLeft = PeldeRo_Formulas.CalculateShapeFunctionLeft(cumulativeWidthBegining, cumulativeWidthEnd, resultList[i].X_Initial_CS.Value.Value, stage.SlopeStabilityAnalysisProperty);
-                slice.ShapeFunctionRight = PeldeRo_Formulas.CalculateShapeFunctionRight(cumulativeWidthBegining, cumulativeWidthEnd, resultList[i].X_Final_CS.Value.Value, stage.SlopeStabilityAnalysisProperty);
+                slice.ShapeFunctionLeft = PeldeRo_Formulas.CalculateShapeFunctionLeft(cumulativeWidthBeginning, cumulativeWidthEnd, resultList[i].X_Initial_CS.Value.Value, stage.SlopeStabilityAnalysisProperty);
+                slice.ShapeFunctionRight = PeldeRo_Formulas.CalculateShapeFunctionRight(cumulativeWidthBeginning, cumulativeWidthEnd, resultList[i].X_Final_CS.Value.Value, stage.SlopeStabilityAnalysisProperty);
             }
 
             return resultList;
