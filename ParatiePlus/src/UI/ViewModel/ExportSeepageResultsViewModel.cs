@@ -104,12 +104,12 @@ namespace ParatiePlus.UI.ViewModel
 
                         // Column names carry the unit label of the current unit system, and the
                         // same names are used to index the row cells below.
-                        string leglenth = "Y " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                        string leglength = "Y " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         string legz = "Z " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         string legp = "U " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         string legpe = "Ue " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         dt3.Columns.Add(new DataColumn("Node"));
-                        dt3.Columns.Add(new DataColumn(leglenth));
+                        dt3.Columns.Add(new DataColumn(leglength));
                         dt3.Columns.Add(new DataColumn(legz));
                         dt3.Columns.Add(new DataColumn(legp));
                         dt3.Columns.Add(new DataColumn(legpe));
@@ -126,7 +126,7 @@ namespace ParatiePlus.UI.ViewModel
                             dr2["Node"] = i + 1;
                             // Values are rounded to 4 decimals for display and copying, so the
                             // copied data is less precise than the solver output.
-                            dr2[leglenth] = Math.Round(seepOutput.coo[j], 4);
+                            dr2[leglength] = Math.Round(seepOutput.coo[j], 4);
                             dr2[legz] = Math.Round(seepOutput.coo[j + 1], 4);
                             dr2[legp] = Math.Round(seepOutput.totalPressure[i], 4);
                             dr2[legpe] = Math.Round(seepOutput.excessPressure[i], 4);
@@ -142,7 +142,7 @@ namespace ParatiePlus.UI.ViewModel
                         String lenqz = "qz";
                         String lenq = "q";
                         dt4.Columns.Add(new DataColumn("pos"));
-                        dt4.Columns.Add(new DataColumn(leglenth));
+                        dt4.Columns.Add(new DataColumn(leglength));
                         dt4.Columns.Add(new DataColumn(legz));
                         dt4.Columns.Add(new DataColumn(lenqy));
                         dt4.Columns.Add(new DataColumn(lenqz));
@@ -154,7 +154,7 @@ namespace ParatiePlus.UI.ViewModel
                         {
                             dr2 = dt4.NewRow();
                             dr2["pos"] = i + 1;
-                            dr2[leglenth] = Math.Round(seepOutput.arrow[i].Y, 4);
+                            dr2[leglength] = Math.Round(seepOutput.arrow[i].Y, 4);
                             dr2[legz] = Math.Round(seepOutput.arrow[i].Z, 4);
                             dr2[lenqy] = Math.Round(seepOutput.arrow[i].QY, 4);
                             dr2[lenqz] = Math.Round(seepOutput.arrow[i].QZ, 4);
