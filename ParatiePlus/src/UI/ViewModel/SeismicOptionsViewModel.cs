@@ -628,10 +628,10 @@ namespace ParatiePlus.UI.ViewModel
 
             RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_ResponseFactor, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
-            soiltypeSelectionWindow.RelationsListBox.SelectionChanged += ReponseFactorCalculationForManualMethod_SelectionChanged;
+            soiltypeSelectionWindow.RelationsListBox.SelectionChanged += ResponseFactorCalculationForManualMethod_SelectionChanged;
         }
 
-        void ReponseFactorCalculationForManualMethod_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        void ResponseFactorCalculationForManualMethod_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             switch ((sender as Selector).SelectedIndex)
             {
@@ -761,7 +761,7 @@ namespace ParatiePlus.UI.ViewModel
 
             RelationsListForSoilEstimate soiltypeSelectionWindow = new RelationsListForSoilEstimate(_view.Button_ResponseFactor, RelationListCanvas, maxDesiredGridWidth: 235);
             soiltypeSelectionWindow.RelationsListItemsSource = items;
-            soiltypeSelectionWindow.RelationsListBox.SelectionChanged += ReponseFactorCalculationForFormulasMethod_SelectionChanged;
+            soiltypeSelectionWindow.RelationsListBox.SelectionChanged += ResponseFactorCalculationForFormulasMethod_SelectionChanged;
         }
 
         /// <summary>
@@ -769,7 +769,7 @@ namespace ParatiePlus.UI.ViewModel
         /// displacement dperm and vmax. Units must be consistent so that vmax²/(amax·dperm) is
         /// dimensionless.
         /// </summary>
-        void ReponseFactorCalculationForFormulasMethod_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        void ResponseFactorCalculationForFormulasMethod_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             switch ((sender as Selector).SelectedIndex)
             {
