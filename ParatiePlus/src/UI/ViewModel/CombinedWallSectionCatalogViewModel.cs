@@ -51,14 +51,14 @@ namespace ParatiePlus.UI.ViewModel
         /// rather than typed by the user, so the "manually assigned" warnings are switched off.
         /// Every place that sets it to true sets it back to false right after the assignment.
         /// </summary>
-        private bool IsValueAssignedProgramatically = false;
+        private bool IsValueAssignedProgrammatically = false;
 
         /// <summary>
-        /// While this flag is true, SetShearStifnessValueToZero and SetShearResistanceValueToZero
+        /// While this flag is true, SetShearStiffnessValueToZero and SetShearResistanceValueToZero
         /// do nothing. Because of that, copying stored inputs into the helper properties when a
         /// section is selected does not clear the stored shear values.
         /// </summary>
-        private bool IsInitalAssignement = false;
+        private bool IsInitialAssignment = false;
 
         /// <summary>
         /// The popup lists for quick default values are placed on this canvas. Each selection
@@ -285,7 +285,7 @@ namespace ParatiePlus.UI.ViewModel
         /// <summary>
         /// This property passes straight through to the current section. A value written here that
         /// differs from the stored one shows the manual-value warning, except while
-        /// IsValueAssignedProgramatically is true.
+        /// IsValueAssignedProgrammatically is true.
         /// </summary>
         public PhysicalUnitWeight ShearStiffness
         {
@@ -303,7 +303,7 @@ namespace ParatiePlus.UI.ViewModel
                 // non-null value, and this line then throws.
                 CombinedWallSectionTO.ShearStiffness = value;
                 RaisePropertyChanged(ShearStiffnessPropertyName);
-                ShowShearStiffnessWarning = !IsValueAssignedProgramatically;
+                ShowShearStiffnessWarning = !IsValueAssignedProgrammatically;
             }
         }
 
@@ -341,7 +341,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 CombinedWallSectionTO.ShearResistance = value;
                 RaisePropertyChanged(ShearResistancePropertyName);
-                ShowShearResistanceWarning = !IsValueAssignedProgramatically;
+                ShowShearResistanceWarning = !IsValueAssignedProgrammatically;
             }
         }
 
@@ -384,7 +384,7 @@ namespace ParatiePlus.UI.ViewModel
                 // The shear modulus of the mortar only affects stiffness, so only the shear
                 // stiffness is reset to zero. Zero means "needs recalculating", and
                 // CheckIfShowWarnings does not flag a zero value.
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -425,7 +425,7 @@ namespace ParatiePlus.UI.ViewModel
                 // Pile geometry affects both stiffness and resistance, so both stored results are
                 // reset.
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -446,7 +446,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.ConcreteSpacing = value;
                 RaisePropertyChanged(ConcreteSpacingropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -465,7 +465,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.ConcreteDistance = value;
                 RaisePropertyChanged(ConcreteDistanceyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -488,7 +488,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.Offsetted = value;
                 RaisePropertyChanged(OffsettedName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -509,7 +509,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpsStep = value;
                 RaisePropertyChanged(CrimpsStepPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -528,7 +528,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpsStepOnJoints = value;
                 RaisePropertyChanged(CrimpsStepOnJointsPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
         public const string CrimpsStepOnJointsPropertyName = "CrimpsStepOnJoints";
@@ -546,7 +546,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpShearStiffness = value;
                 RaisePropertyChanged(CrimpShearStiffnessPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -565,7 +565,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.CrimpShearResistance = value;
                 RaisePropertyChanged(CrimpShearResistancePropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -586,7 +586,7 @@ namespace ParatiePlus.UI.ViewModel
                 CombinedWallSectionTO.SheetPileProfile = value;
                 RaisePropertyChanged(SelectedSheetPileSectionPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -685,7 +685,7 @@ namespace ParatiePlus.UI.ViewModel
                 // UserFlag itself.
                 RaisePropertyChanged(SelectedSheetPileSectionPropertyName);
                 SetShearResistanceValueToZero();
-                SetShearStifnessValueToZero();
+                SetShearStiffnessValueToZero();
             }
         }
 
@@ -1102,10 +1102,10 @@ namespace ParatiePlus.UI.ViewModel
             }
             // The flag is raised around the assignments so that computed results do not show the
             // "manually assigned" warning.
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             ShearStiffness = FormulasLibrary.FormulasLibrary.CalculateShearStiffnessForPiles(CombinedWallSectionTO);
             ShearResistance = FormulasLibrary.FormulasLibrary.CalculateShearResistanceForPiles(CombinedWallSectionTO);
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
             RaisePropertyChanged(CombinedWallSectionTOPropertyName);
         }
 
@@ -1224,10 +1224,10 @@ namespace ParatiePlus.UI.ViewModel
             }
             // As with piles, computed values are assigned with the manual-value warning switched
             // off.
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             ShearStiffness = FormulasLibrary.FormulasLibrary.CalculateShearStiffnessForSheetPiles(CombinedWallSectionTO);
             ShearResistance = FormulasLibrary.FormulasLibrary.CalculateShearResistanceForSheetPiles(CombinedWallSectionTO);
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
             RaisePropertyChanged(CombinedWallSectionTOPropertyName);
         }
         #endregion
@@ -1358,12 +1358,12 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// The order matters. Shear values and warnings are set while the programmatic flag is on,
-        /// and then the stored inputs are copied back through the setters while IsInitalAssignement
+        /// and then the stored inputs are copied back through the setters while IsInitialAssignment
         /// stops them from clearing the stored shear results.
         /// </summary>
         private void SetCombinedWallSectionHelperProperties()
         {
-            IsValueAssignedProgramatically = true;
+            IsValueAssignedProgrammatically = true;
             // This assigns the section's own value back to itself. The setter sees an equal value
             // and only refreshes the binding.
             ShearStiffness = CombinedWallSectionTO != null && CombinedWallSectionTO.ShearStiffness != null ? CombinedWallSectionTO.ShearStiffness : null;
@@ -1371,11 +1371,11 @@ namespace ParatiePlus.UI.ViewModel
             ShearResistance = CombinedWallSectionTO != null && CombinedWallSectionTO.ShearResistance != null ? CombinedWallSectionTO.ShearResistance : null;
             ShearResistanceWarningText = String.Format(CombinedWallSectionsCatalogRes.ManuallyAssignedValueWarning, CombinedWallSectionsCatalogRes.P_shear);
             CheckIfShowWarnings();
-            IsValueAssignedProgramatically = false;
-            IsInitalAssignement = true;
+            IsValueAssignedProgrammatically = false;
+            IsInitialAssignment = true;
             SetCombinedWallSectionHelperPropertiesSolidOrPiles();
             SetCombinedWallSectionHelperPropertiesSheetPiles();
-            IsInitalAssignement = false;
+            IsInitialAssignment = false;
         }
 
         /// <summary>
@@ -1434,20 +1434,20 @@ namespace ParatiePlus.UI.ViewModel
         /// This is skipped during initial assignment. Otherwise the value is written as computed,
         /// so no manual warning appears and it reads as zero until recalculated.
         /// </summary>
-        private void SetShearStifnessValueToZero()
+        private void SetShearStiffnessValueToZero()
         {
-            if (IsInitalAssignement) return;
-            IsValueAssignedProgramatically = true;
+            if (IsInitialAssignment) return;
+            IsValueAssignedProgrammatically = true;
             ShearStiffness = new PhysicalUnitWeight() { Value = 0 };
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
         }
 
         private void SetShearResistanceValueToZero()
         {
-            if (IsInitalAssignement) return;
-            IsValueAssignedProgramatically = true;
+            if (IsInitialAssignment) return;
+            IsValueAssignedProgrammatically = true;
             ShearResistance = new PhysicalPressure() { Value = 0 };
-            IsValueAssignedProgramatically = false;
+            IsValueAssignedProgrammatically = false;
         }
 
         /// <summary>
