@@ -243,8 +243,8 @@ namespace ParatieAnalysis.Input
                 {
                     toReturn += Constants.NewLine;
                 }
-                string toAppend0 = "option control arching " + DoubleNumberRenderer.RenderDoubleNumber(archingMinActivePressure) + " " + DoubleNumberRenderer.RenderDoubleNumber(archingMaxPassivePressure);
-                toReturn += toAppend0;
+                string archingLine = "option control arching " + DoubleNumberRenderer.RenderDoubleNumber(archingMinActivePressure) + " " + DoubleNumberRenderer.RenderDoubleNumber(archingMaxPassivePressure);
+                toReturn += archingLine;
             }
 
             // The subgrade line is written when either factor is positive. The other factor is
@@ -261,8 +261,8 @@ namespace ParatieAnalysis.Input
 
                 toReturn += Constants.NewLine;
 
-                string toAppend1 = "option control subgrade_stiffness " + DoubleNumberRenderer.RenderDoubleNumber(alpha_up) + " " + DoubleNumberRenderer.RenderDoubleNumber(alpha_down);
-                toReturn += toAppend1;
+                string subgradeStiffnessLine = "option control subgrade_stiffness " + DoubleNumberRenderer.RenderDoubleNumber(alpha_up) + " " + DoubleNumberRenderer.RenderDoubleNumber(alpha_down);
+                toReturn += subgradeStiffnessLine;
             }
 
             if (axisymmOption)
@@ -271,8 +271,8 @@ namespace ParatieAnalysis.Input
                 {
                     toReturn += Constants.NewLine;
                 }
-                string toAppend2 = "option axisymm";
-                toReturn += toAppend2;
+                string axisymmLine = "option axisymm";
+                toReturn += axisymmLine;
             }
 
             if (wgap)
@@ -282,8 +282,8 @@ namespace ParatieAnalysis.Input
                     toReturn += Constants.NewLine;
                 }
                 // The trailing space is part of the emitted wgap command text.
-                string toAppend3 = "option control wgap ";
-                toReturn += toAppend3;
+                string wgapLine = "option control wgap ";
+                toReturn += wgapLine;
             }
 
             // Only "PLANE" is ever written. "LATERAL" is the value assumed when the line is
