@@ -56,7 +56,7 @@ namespace ParatieAnalysis.Service
             {
                 // Working map for this call; it may hold both the active and the reference stage,
                 // while only the active stage is copied to the kept results.
-                CslipResult cslipResult2 = new CslipResult();
+                CslipResult workingResult = new CslipResult();
 
                 DesignAssumptionProperty designAssumptionActionFactorProp = DesignAssumptionUtils.GetDesignAssumptionProperty(designAssumption.PropertyList, "F_dead_load_unfavour");
 
@@ -128,7 +128,7 @@ namespace ParatieAnalysis.Service
 
                                         // When a step maps to the same stage more than once, the
                                         // later entry overwrites the earlier one.
-                                        cslipResult2.GetByWall(beamId).GetByDesignAssumption(designAssumption.Id).GetByStage(currentStageId).GetByElement(structuralElement.Id).Result = entryToAdd;
+                                        workingResult.GetByWall(beamId).GetByDesignAssumption(designAssumption.Id).GetByStage(currentStageId).GetByElement(structuralElement.Id).Result = entryToAdd;
                                     }
 
 
@@ -146,11 +146,11 @@ namespace ParatieAnalysis.Service
 
                 // If nothing matched, the kept results, DesignSection, DesignAssumption and
                 // Populated all stay as they were.
-                if (!cslipResult2.IsNull())
+                if (!workingResult.IsNull())
                 {
-                    foreach (int wallIdKey in cslipResult2.Keys)
+                    foreach (int wallIdKey in workingResult.Keys)
                     {
-                        CslipResultByWall byWall = cslipResult2.GetByWall(wallIdKey);
+                        CslipResultByWall byWall = workingResult.GetByWall(wallIdKey);
 
                         foreach (int designAssumpId in byWall.Keys)
                         {
@@ -173,7 +173,7 @@ namespace ParatieAnalysis.Service
                                             // element.
                                             if (referenceStageId >= 0)
                                             {
-                                                Entry entryReference = cslipResult2.GetByWall(wallIdKey).GetByDesignAssumption(designAssumpId).GetByStage(referenceStageId).GetByElement(resultId).Result;
+                                                Entry entryReference = workingResult.GetByWall(wallIdKey).GetByDesignAssumption(designAssumpId).GetByStage(referenceStageId).GetByElement(resultId).Result;
 
                                                 if (entryReference != null)
                                                 {
