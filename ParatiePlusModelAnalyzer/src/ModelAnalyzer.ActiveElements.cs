@@ -611,12 +611,12 @@ namespace ParatiePlusModelAnalyzer
                     var stagesForSurfaceSurchargeCondition = surfaceSurchargeConditionByStageValuePair.Value;
                     foreach (var stageForSurfaceSurchargeCondition in stagesForSurfaceSurchargeCondition)
                     {
-                        var stage2 = stageForSurfaceSurchargeCondition.Key;
+                        var surchargeStage = stageForSurfaceSurchargeCondition.Key;
                         var surfaceSurchargeDependentData = stageForSurfaceSurchargeCondition.Value;
 
                         // Stages are compared with ==, so a match depends on how Stage defines
                         // equality.
-                        if (stage2 == stage && surfaceSurchargeDependentData.Active)
+                        if (surchargeStage == stage && surfaceSurchargeDependentData.Active)
                         {
                             activeSurfaceSurcharges.Add(surfaceSurchargeFromDesignSection);
                         }
