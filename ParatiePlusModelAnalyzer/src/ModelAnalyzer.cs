@@ -479,8 +479,8 @@ namespace ParatiePlusModelAnalyzer
         /// </summary>
         public static bool HasIncompatibleSteelSectionWalls(DesignSection designSection)
         {
-            bool cond1 = false;
-            bool cond2 = false;
+            bool hasSteelInNonSteelSection = false;
+            bool hasSheetPileSection = false;
             foreach (BaseStructuralElement baseStructuralElement in designSection.StructuralElementList)
             {
                 if (baseStructuralElement is BaseWallElement wallElement)
@@ -491,17 +491,17 @@ namespace ParatiePlusModelAnalyzer
                         if (section.SectionType != WallSectionTypeEnum.SHEETPILES &&
                             section.SteelSectionType != SteelSectionTypeEnum.None)
                         {
-                            cond1 = true;
+                            hasSteelInNonSteelSection = true;
                         }
                         if (section.SectionType == WallSectionTypeEnum.SHEETPILES)
                         {
-                            cond2 = true;
+                            hasSheetPileSection = true;
                         }
                     }
                 }
             }
 
-            return cond1 & cond2;
+            return hasSteelInNonSteelSection & hasSheetPileSection;
         }
 
         /// <summary>
