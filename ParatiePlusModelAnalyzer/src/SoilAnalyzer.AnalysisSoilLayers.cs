@@ -315,17 +315,17 @@ namespace ParatiePlusModelAnalyzer
 
         public static AnalysisSoilLayer GetSimilarAnalysisSoilLayer(AnalysisSoilLayer analysisSoilLayer, List<AnalysisSoilLayer> analysisSoilLayerList)
         {
-            foreach (AnalysisSoilLayer analysisSoilLayer2 in analysisSoilLayerList)
+            foreach (AnalysisSoilLayer candidateLayer in analysisSoilLayerList)
             {
-                if (analysisSoilLayer2.Used)
+                if (candidateLayer.Used)
                 {
-                    if (analysisSoilLayer.SoilLayer.Id == analysisSoilLayer2.SoilLayer.Id)
+                    if (analysisSoilLayer.SoilLayer.Id == candidateLayer.SoilLayer.Id)
                     {
                         // Exact equality on elevation, so a layer shifted by rounding is not found
                         // and the method returns null.
-                        if (analysisSoilLayer.Elevation.Value.Value == analysisSoilLayer2.Elevation.Value.Value)
+                        if (analysisSoilLayer.Elevation.Value.Value == candidateLayer.Elevation.Value.Value)
                         {
-                            return analysisSoilLayer2;
+                            return candidateLayer;
                         }
                     }
                 }
