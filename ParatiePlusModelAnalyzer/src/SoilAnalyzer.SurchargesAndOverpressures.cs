@@ -195,7 +195,7 @@ namespace ParatiePlusModelAnalyzer
                 // past wall.X, they go leftward.
                 int direction = (topLinePartXMax.Value!.Value > wall.X.Value!.Value) ? +1 : -1;
 
-                PathsD res2 = new PathsD();
+                PathsD stripIntersection = new PathsD();
 
                 for (int j = 0; j <= totSteps - 1; j++)
                 {
@@ -219,13 +219,13 @@ namespace ParatiePlusModelAnalyzer
                     toDiff.AddRange(resToIntersect);
                     fromDiff.Add(stepRect);
 
-                    res2 = Clipper.Intersect(toDiff, fromDiff, FillRule.NonZero, ModelAnalyzerConstants.PrecisionForClipper2);
-                    if (res2.Count != 0)
+                    stripIntersection = Clipper.Intersect(toDiff, fromDiff, FillRule.NonZero, ModelAnalyzerConstants.PrecisionForClipper2);
+                    if (stripIntersection.Count != 0)
                     {
                         double deltaX = xMax - xMin;
                         // The area inside the strip is turned into an average height over its
                         // width deltaX, which is stored as the strip's Quota.
-                        double avg = GetAverageHeigthFromIntersectionPoints(res2, deltaX);
+                        double avg = GetAverageHeigthFromIntersectionPoints(stripIntersection, deltaX);
                         SlopeSurchargeContributionItem item = new SlopeSurchargeContributionItem()
                         {
                             StartX = new PhysicalLength(xMin),
