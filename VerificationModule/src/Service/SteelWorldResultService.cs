@@ -187,8 +187,8 @@ namespace VerificationModule.Service
                                             // Sections are paired by index. This assumes the left
                                             // and right elements report the same number of
                                             // sections in the same order.
-                                            steelworldCheckElementCaseSubcaseSection section2 = DesignAssumptionChecksElementCaseRight.subcase.section[i];
-                                            foreach (steelworldCheckElementCaseSubcaseSectionRatio ratio in section2.ratio)
+                                            steelworldCheckElementCaseSubcaseSection rightSection = DesignAssumptionChecksElementCaseRight.subcase.section[i];
+                                            foreach (steelworldCheckElementCaseSubcaseSectionRatio ratio in rightSection.ratio)
                                             {
                                                 // The side with the larger ratio1 sum wins. When the
                                                 // right side wins, its report, safety and ratios
@@ -206,7 +206,7 @@ namespace VerificationModule.Service
                                                 // From here on, the capacities are read from the
                                                 // winning side's section, so the capacity values
                                                 // match the reported ratios.
-                                                section = section2;
+                                                section = rightSection;
                                                 stageElement.Report = section.report;
                                                 foreach (steelworldCheckElementCaseSubcaseSectionRatio ratio in section.ratio)
                                                 {
@@ -292,9 +292,9 @@ namespace VerificationModule.Service
                                     // from the left span.
                                     if (isCombinedWall)
                                     {
-                                        steelworldCheckElementCaseSubcaseSpan span2 = DesignAssumptionChecksElementCaseRight.subcase.span;
+                                        steelworldCheckElementCaseSubcaseSpan rightSpan = DesignAssumptionChecksElementCaseRight.subcase.span;
                                         bool rightWallWin = false;
-                                        foreach (steelworldCheckElementCaseSubcaseSpanRatio ratio in span2.ratio)
+                                        foreach (steelworldCheckElementCaseSubcaseSpanRatio ratio in rightSpan.ratio)
                                         {
                                             if (ratio.record_type == "ratio2" && stageElement.BucklingSum < ratio.sum)
                                             {
@@ -304,8 +304,8 @@ namespace VerificationModule.Service
                                         }
                                         if (rightWallWin)
                                         {
-                                            stageElement.Report = span2.report;
-                                            foreach (steelworldCheckElementCaseSubcaseSpanRatio ratio in span2.ratio)
+                                            stageElement.Report = rightSpan.report;
+                                            foreach (steelworldCheckElementCaseSubcaseSpanRatio ratio in rightSpan.ratio)
                                             {
                                                 if (ratio.record_type == "ratio2")
                                                 {
