@@ -521,13 +521,13 @@ namespace seep
                         if (sup.holes != null)
                         {
                             // se la zona comprende alcuni holes chiudo il contorno con i relativi bordi interni
-                            List<int> ptTemp2 = new List<int>();
+                            List<int> holePoints = new List<int>();
                             foreach (Surface holesup in sup.holes)
                             {
                                 lati_esterni = holesup.lines.ToArray();
-                                surfaceContourPoints(ref lati_esterni, ref ptTemp2);
-                                ptTemp.AddRange(ptTemp2);
-                                ptTemp2.Clear();
+                                surfaceContourPoints(ref lati_esterni, ref holePoints);
+                                ptTemp.AddRange(holePoints);
+                                holePoints.Clear();
                             }
                         }
                         List<int> commonPoints = new List<int>();
