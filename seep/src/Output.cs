@@ -188,7 +188,7 @@ namespace seep
         public double[] getLineTotalPressure(double[] y, double[] z)
         {
             double[] pres = new double[y.Count()];
-            float[] pres2 = new float[y.Count()];
+            float[] floatPres = new float[y.Count()];
             float[] yz = new float[y.Count() * 2];
             int[] iel = new int[y.Count()];
             bool ok;
@@ -200,11 +200,11 @@ namespace seep
             int nyz = y.Count();
             try
             {
-                ok = GETLINEPRESSURE(yz, pres2, nyz,
+                ok = GETLINEPRESSURE(yz, floatPres, nyz,
                         coo, (int)Math.Round(coo.Count() / 2.0), inc, ninc, (int)Math.Round((double)inc.Count() / ninc), totalPressure, iel);
                 for (int i = 0; i <= y.Count() - 1; i++)
                 {
-                    pres[i] = pres2[i];
+                    pres[i] = floatPres[i];
                 }
                 // The library returns false when some points fall outside the mesh. A negative iel
                 // marks such a point, and -999 marks one already patched here.
@@ -225,7 +225,7 @@ namespace seep
                         {
                             if (iel[i] > 0)
                             {
-                                pres[0] = pres2[0];   // il primo punto che ha iel>0 ha sicuramente qualche relazione sulla direzione con il primo punto di linea quindi lo metto uguale alla press del primo punto di linea
+                                pres[0] = floatPres[0];   // il primo punto che ha iel>0 ha sicuramente qualche relazione sulla direzione con il primo punto di linea quindi lo metto uguale alla press del primo punto di linea
                                 iel[0] = -999;
                                 break;
                             }
@@ -238,7 +238,7 @@ namespace seep
                         {
                             if (iel[i] > 0)
                             {
-                                pres[nyz - 1] = pres2[i];
+                                pres[nyz - 1] = floatPres[i];
                                 iel[nyz - 1] = -999;
                                 break;
                             }
