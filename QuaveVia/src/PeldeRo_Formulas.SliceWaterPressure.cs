@@ -405,7 +405,7 @@ namespace QuaveVia
                                         {
                                             double frac_w, dp;
                                             int i2;
-                                            var iterTemp2 = 0;
+                                            var iterationCount = 0;
                                             while (true)
                                             {
                                                 // Regula falsi step. The water-table crossing is
@@ -449,10 +449,10 @@ namespace QuaveVia
                                                     else { presi[1].pres = head[0] * gamW; head[1] = 0; }
                                                     break;
                                                 }
-                                                iterTemp2 += 1;
+                                                iterationCount += 1;
                                                 // The iteration is capped at 1000 steps. The last
                                                 // bracket is used as it stands.
-                                                if (iterTemp2 == 1000)
+                                                if (iterationCount == 1000)
                                                 {
                                                     break;
                                                 }
