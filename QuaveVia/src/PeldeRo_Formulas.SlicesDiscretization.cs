@@ -117,7 +117,7 @@ namespace QuaveVia
 
             listIntersectionOfTheCriticalSurfaceAndTopLine = PeldeRo_Utility.PeldeRo_Utility.RemoveDuplicatePoint(listIntersectionOfTheCriticalSurfaceAndTopLine);
 
-            List<PointXZ> tempList2 = new List<PointXZ>();
+            List<PointXZ> entryExitPoints = new List<PointXZ>();
 
             // With more than two crossings the surface cuts the top line several times, so a
             // single entry/exit pair must be chosen.
@@ -132,8 +132,8 @@ namespace QuaveVia
                         // the last entry in the sorted list.
                         if ((listIntersectionOfTheCriticalSurfaceAndTopLine[i] - criticalSurface.StartPoint).getR() < PelderoConstants.Tolerance)
                         {
-                            tempList2.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i]);
-                            tempList2.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i+1]);
+                            entryExitPoints.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i]);
+                            entryExitPoints.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i+1]);
                         }
                     }
                 }
@@ -144,11 +144,11 @@ namespace QuaveVia
                 int inizioEsterno = -1;
                 if (criticalSurface.EndPoint != null)
                 {
-                    for (int i = 0; i < tempList2.Count; i++)
+                    for (int i = 0; i < entryExitPoints.Count; i++)
                     {
-                        if ((tempList2[i] - criticalSurface.EndPoint).getR() < PelderoConstants.Tolerance)
+                        if ((entryExitPoints[i] - criticalSurface.EndPoint).getR() < PelderoConstants.Tolerance)
                         {
-                            if (i + 1 >= tempList2.Count)
+                            if (i + 1 >= entryExitPoints.Count)
                             {
                                 break;
                             }
@@ -158,9 +158,9 @@ namespace QuaveVia
                     }
                     if (inizioEsterno > 0)
                     {
-                        while (inizioEsterno < tempList2.Count)
+                        while (inizioEsterno < entryExitPoints.Count)
                         {
-                            tempList2.RemoveAt(inizioEsterno);
+                            entryExitPoints.RemoveAt(inizioEsterno);
                         }
                     }
                 }
@@ -168,7 +168,7 @@ namespace QuaveVia
                 // dropped if they sit at the same Z as their neighbour. The first remaining pair
                 // whose midpoint has the surface below the top line is then taken, which is the
                 // first span where the surface is actually underground.
-                if (tempList2.Count == 0)
+                if (entryExitPoints.Count == 0)
                 {
                     if (listIntersectionOfTheCriticalSurfaceAndTopLine[0].Z.Value == listIntersectionOfTheCriticalSurfaceAndTopLine[1].Z.Value)
                         listIntersectionOfTheCriticalSurfaceAndTopLine.RemoveAt(0);
@@ -183,8 +183,8 @@ namespace QuaveVia
 
                         if (elevationSurface < elevationTopLine)
                         {
-                            tempList2.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i]);
-                            tempList2.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i + 1]);
+                            entryExitPoints.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i]);
+                            entryExitPoints.Add(listIntersectionOfTheCriticalSurfaceAndTopLine[i + 1]);
                             break;
                         }
                     }
@@ -192,13 +192,13 @@ namespace QuaveVia
             }
             else
             {
-                tempList2 = listIntersectionOfTheCriticalSurfaceAndTopLine;
+                entryExitPoints = listIntersectionOfTheCriticalSurfaceAndTopLine;
             }
             // By default a pair at equal elevations, or fewer than two points, is rejected with
             // an empty list.
             if (!dontCheckTopLineEndPoints)
             {
-                if (tempList2.Count < 2 || tempList2[0].Z.Value == tempList2[1].Z.Value)
+                if (entryExitPoints.Count < 2 || entryExitPoints[0].Z.Value == entryExitPoints[1].Z.Value)
                     return sliceList;
             }
             else
@@ -213,15 +213,15 @@ namespace QuaveVia
                     criticalSurface.GenericCriticalSurface.RemoveAt(lastIndex);
             }
 
-            if (tempList2.Count >= 2)
+            if (entryExitPoints.Count >= 2)
             {
                 // The rest of the method assumes the entry/exit points run left to right by X.
-                tempList2 = new List<PointXZ>(tempList2.OrderBy(pXZ => pXZ.X.Value.Value));
+                entryExitPoints = new List<PointXZ>(entryExitPoints.OrderBy(pXZ => pXZ.X.Value.Value));
 
                 if (PeldeRo_Utility.PeldeRo_Utility.IsCriticalSurfaceCircular(criticalSurface))
                 {
-                    if(tempList2.Count >= 2)
-                        listIntersection_withPertinence = PeldeRo_Utility.PeldeRo_Utility.CreateSliceDiscretization(stage, tempList2[0], tempList2[1], criticalSurface.X.Value.Value, criticalSurface.Z.Value.Value, criticalSurface.Radius.Value.Value);
+                    if(entryExitPoints.Count >= 2)
+                        listIntersection_withPertinence = PeldeRo_Utility.PeldeRo_Utility.CreateSliceDiscretization(stage, entryExitPoints[0], entryExitPoints[1], criticalSurface.X.Value.Value, criticalSurface.Z.Value.Value, criticalSurface.Radius.Value.Value);
                 }
                 else
                 {
@@ -231,19 +231,19 @@ namespace QuaveVia
                     // point when it neither matches an existing crossing nor has the same X as the
                     // last one.
                     bool endLoop = true;
-                    for(int i = 0; i < tempList2.Count; i++)
+                    for(int i = 0; i < entryExitPoints.Count; i++)
                     {
-                        if((tempList2[i] - (listIntersection_withPertinence[listIntersection_withPertinence.Count - 1])).getR() < PelderoConstants.Tolerance)
+                        if((entryExitPoints[i] - (listIntersection_withPertinence[listIntersection_withPertinence.Count - 1])).getR() < PelderoConstants.Tolerance)
                         {
                             endLoop = false;
                             break;
                         }
                     }
-                    if (endLoop && Math.Abs(tempList2[tempList2.Count - 1].X.Value.Value- listIntersection_withPertinence[listIntersection_withPertinence.Count - 1].X.Value.Value) > PelderoConstants.Tolerance)
-                        tempList2.Add(listIntersection_withPertinence[listIntersection_withPertinence.Count - 1]);
+                    if (endLoop && Math.Abs(entryExitPoints[entryExitPoints.Count - 1].X.Value.Value- listIntersection_withPertinence[listIntersection_withPertinence.Count - 1].X.Value.Value) > PelderoConstants.Tolerance)
+                        entryExitPoints.Add(listIntersection_withPertinence[listIntersection_withPertinence.Count - 1]);
                 }
 
-                listIntersection = PeldeRo_Utility.PeldeRo_Utility.DefineSlopeStabilitySurface(criticalSurface, tempList2, listIntersection_withPertinence, stage, dontCheckTopLineEndPoints);
+                listIntersection = PeldeRo_Utility.PeldeRo_Utility.DefineSlopeStabilitySurface(criticalSurface, entryExitPoints, listIntersection_withPertinence, stage, dontCheckTopLineEndPoints);
             
                 // Null from DefineSlopeStabilitySurface is passed straight through to the caller,
                 // which is different from the empty-list rejection.
@@ -671,13 +671,13 @@ namespace QuaveVia
                                                         // q_t = 10, H = 3 gives P = 15 and a height of 2.
                                                         // The offset is then added to the cut bottom.
                                                         Px = (foundBot + foundTopS) * foundH / 2;
-                                                        double delta2 = Math.Max(Math.Abs(foundBot), Math.Abs(foundTopS)) * PelderoConstants.Tolerance;
+                                                        double delta = Math.Max(Math.Abs(foundBot), Math.Abs(foundTopS)) * PelderoConstants.Tolerance;
                                                         // Resultants that are negligible compared with the
                                                         // surcharge magnitude are skipped. A nearly uniform
                                                         // diagram uses mid-height.
-                                                        if (Math.Abs(Px) > delta2 * foundH / 2)
+                                                        if (Math.Abs(Px) > delta * foundH / 2)
                                                         {
-                                                            if (Math.Abs(foundTopS - foundBot) > delta2)
+                                                            if (Math.Abs(foundTopS - foundBot) > delta)
                                                             {
                                                                 elevation = (foundBot * (foundH * foundH) / 2 + (foundTopS - foundBot) * (foundH / 2) * (2 * foundH / 3)) / Px;
                                                             }
