@@ -495,20 +495,20 @@ namespace QuaveVia.PeldeRo_Utility
         public static PathsD NewGetPolygonIntersectionSoilLayerSlice(Stage stage, SoilLayer soilLayer, SliceProperties slice)
         {
             List<PointXZ> sliceBoundries = new List<PointXZ> { new PointXZ(slice.X_Initial_CS, slice.Z_Initial_CS), new PointXZ(slice.X_Final_CS, slice.Z_Final_CS), new PointXZ(slice.X_Final_TL, slice.Z_Final_TL), new PointXZ(slice.X_Initial_TL, slice.Z_Initial_TL) };
-            PathsD poly2 = null;
+            PathsD intersection = null;
 
             try
             {
                 // Any exception from the intersection is swallowed, so a caller receives null
                 // instead of a thrown error and must check for it.
-                poly2 = ParatiePlusModelAnalyzer.SoilAnalyzer.GetIntersectionSoilLayerSlice(stage, soilLayer,
+                intersection = ParatiePlusModelAnalyzer.SoilAnalyzer.GetIntersectionSoilLayerSlice(stage, soilLayer,
                       stage.Parent.Stratigraphy, true, sliceBoundries);
             }
             catch (Exception)
             {
 
             }
-            return poly2;
+            return intersection;
         }
 
         /// <summary>
