@@ -325,8 +325,8 @@ namespace QuaveVia
                 {
                     for (int i2 = 0; i2 < ret.BetaData.Count; i2++)
                     {
-                        var zsoil3 = ret.BetaData[i2].Z.Value.Value;
-                        var dzSoil = zstrt - zsoil3;
+                        var zsoil = ret.BetaData[i2].Z.Value.Value;
+                        var dzSoil = zstrt - zsoil;
                         var phi0 = ret.BetaData[i2].Phi.Value.Value;
                         // PM=-1 gives the active wedge angle 45-phi/2 and PM=+1 gives the passive
                         // angle 45+phi/2; asb is its tangent.
@@ -347,7 +347,7 @@ namespace QuaveVia
                                 for (int k = 1; k < myoutcrop.Count; k++)
                                 {
                                     xk = myoutcrop[k].X.Value.Value;
-                                    zk = myoutcrop[k].Z.Value.Value - zsoil3;
+                                    zk = myoutcrop[k].Z.Value.Value - zsoil;
                                     if (Math.Abs(xk - xx0) > 0)
                                     {
                                         // While the outcrop point lies inside the wedge, its
