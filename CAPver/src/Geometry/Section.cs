@@ -562,7 +562,7 @@ namespace CAPver.Geometry
       double sigpmax = double.MinValue;
       double sigpmin = double.MaxValue;
       double sigc, sigs, sigp;
-      double sigp2 = 0;
+      double sigFrpMax = 0;
       double eps = 0;
       StressStrainResults stressStrainResults = new StressStrainResults();
       stressStrainResults.u = x;
@@ -640,7 +640,7 @@ namespace CAPver.Geometry
         foreach (Sheet sheets in this._sheets)
         {
           sigp = sheets.MaxStress(x, ref eps);
-          if (sigp > sigp2) { sigp2 = sigp; }
+          if (sigp > sigFrpMax) { sigFrpMax = sigp; }
           if (printFrp && sigp > 0)
           {
             Console.WriteLine(" y1, z1, y2, z2, max stress =" + sheets.P1.Y.ToString("F2") + ", " + sheets.P1.Z.ToString("F2") + ", " + sheets.P2.Y.ToString("F2") + ", " + sheets.P2.Z.ToString("F2") + ", " + sigp.ToString("F2"));
@@ -682,7 +682,7 @@ namespace CAPver.Geometry
       {
         if (printFrp)
         {
-          Console.WriteLine(Environment.NewLine + "Frp sigma max =" + sigp2.ToString("F2"));
+          Console.WriteLine(Environment.NewLine + "Frp sigma max =" + sigFrpMax.ToString("F2"));
         }
       }
       stressStrainResults.SetAxesIntercept();
