@@ -330,8 +330,8 @@ namespace ParatiePlus.Command
                             // strut dictionary.
                             if (type == typeof(BaseStructuralElement))
                             {
-                                var type2 = item.GetType();
-                                realItem = Convert.ChangeType(item, type2);
+                                var itemType = item.GetType();
+                                realItem = Convert.ChangeType(item, itemType);
                                 container = _designSection.GetContainerByType(realItem.GetType());
                             }
                             else
