@@ -35,38 +35,38 @@ namespace ParatiePlus.Service.Core.Impl
         {
             // Every clone gets a fresh identity, so the copy never collides with the source ring
             // in identity-keyed collections.
-            AnnularRing annularRing2 = new AnnularRing(GuidGenerator.GenerateNewGuid());
+            AnnularRing clonedAnnularRing = new AnnularRing(GuidGenerator.GenerateNewGuid());
             // A missing angle, depth, spacing or prestress becomes an explicit zero quantity, so
             // the clone never carries nulls for these four.
-            annularRing2.Angle = ((annularRing.Angle != null) ? new PhysicalAngle(annularRing.Angle.Value) : new PhysicalAngle(0));
-            annularRing2.IsConnectedToSlaveNode = annularRing.IsConnectedToSlaveNode;
-            annularRing2.Name = annularRing.Name;
-            annularRing2.Z = ((annularRing.Z != null) ? new PhysicalLength(annularRing.Z.Value) : new PhysicalLength(0));
-            annularRing2.HorizontalSpacing = ((annularRing.HorizontalSpacing != null) ? new PhysicalLength(annularRing.HorizontalSpacing.Value) : new PhysicalLength(0));
-            annularRing2.PreStress = ((annularRing.PreStress != null) ? new PhysicalForce(annularRing.PreStress.Value) : new PhysicalForce(0));
+            clonedAnnularRing.Angle = ((annularRing.Angle != null) ? new PhysicalAngle(annularRing.Angle.Value) : new PhysicalAngle(0));
+            clonedAnnularRing.IsConnectedToSlaveNode = annularRing.IsConnectedToSlaveNode;
+            clonedAnnularRing.Name = annularRing.Name;
+            clonedAnnularRing.Z = ((annularRing.Z != null) ? new PhysicalLength(annularRing.Z.Value) : new PhysicalLength(0));
+            clonedAnnularRing.HorizontalSpacing = ((annularRing.HorizontalSpacing != null) ? new PhysicalLength(annularRing.HorizontalSpacing.Value) : new PhysicalLength(0));
+            clonedAnnularRing.PreStress = ((annularRing.PreStress != null) ? new PhysicalForce(annularRing.PreStress.Value) : new PhysicalForce(0));
             // Section and Verification are assigned by reference, so the clone shares them with
             // the source.
-            annularRing2.Section = annularRing.Section;
-            annularRing2.Verification = annularRing.Verification;
+            clonedAnnularRing.Section = annularRing.Section;
+            clonedAnnularRing.Verification = annularRing.Verification;
             // Only a ring whose wall has already been cloned gets relinked; otherwise Wall stays
             // at its default, so walls must be cloned into wallMapping before rings.
             if (wallMapping.ContainsKey(annularRing.Wall))
             {
-                annularRing2.Wall = wallMapping[annularRing.Wall];
+                clonedAnnularRing.Wall = wallMapping[annularRing.Wall];
             }
 
             // Records the old-to-new pair for later lookups; a ring cloned twice keeps only its
             // latest copy, so earlier clones are no longer reachable through the mapping.
             if (!annularRingMapping.ContainsKey(annularRing))
             {
-                annularRingMapping.Add(annularRing, annularRing2);
+                annularRingMapping.Add(annularRing, clonedAnnularRing);
             }
             else
             {
-                annularRingMapping[annularRing] = annularRing2;
+                annularRingMapping[annularRing] = clonedAnnularRing;
             }
 
-            return annularRing2;
+            return clonedAnnularRing;
         }
 
         /// <summary>
@@ -122,17 +122,17 @@ namespace ParatiePlus.Service.Core.Impl
         /// </summary>
         public PrescribedCondition ClonePrescribedCondition(PrescribedCondition prescribedCondition)
         {
-            PrescribedCondition prescribedCondition2 = new PrescribedCondition(GuidGenerator.GenerateNewGuid());
-            prescribedCondition2.Direction = prescribedCondition.Direction;
+            PrescribedCondition clonedPrescribedCondition = new PrescribedCondition(GuidGenerator.GenerateNewGuid());
+            clonedPrescribedCondition.Direction = prescribedCondition.Direction;
             // Elevation defaults to zero when missing, but LinearValue and RotationValue stay
             // null, so a missing value in either one remains distinguishable from zero.
-            prescribedCondition2.Elevation = ((prescribedCondition.Elevation != null) ? new PhysicalLength(prescribedCondition.Elevation.Value) : new PhysicalLength(0));
-            prescribedCondition2.IsConditionAbsolute = prescribedCondition.IsConditionAbsolute;
-            prescribedCondition2.LinearValue = ((prescribedCondition.LinearValue != null) ? new PhysicalLength(prescribedCondition.LinearValue.Value) : null);
-            prescribedCondition2.RotationValue = ((prescribedCondition.RotationValue != null) ? new PhysicalAngle(prescribedCondition.RotationValue.Value) : null);
-            prescribedCondition2.Name = prescribedCondition.Name;
-            prescribedCondition2.Wall = prescribedCondition.Wall;
-            return prescribedCondition2;
+            clonedPrescribedCondition.Elevation = ((prescribedCondition.Elevation != null) ? new PhysicalLength(prescribedCondition.Elevation.Value) : new PhysicalLength(0));
+            clonedPrescribedCondition.IsConditionAbsolute = prescribedCondition.IsConditionAbsolute;
+            clonedPrescribedCondition.LinearValue = ((prescribedCondition.LinearValue != null) ? new PhysicalLength(prescribedCondition.LinearValue.Value) : null);
+            clonedPrescribedCondition.RotationValue = ((prescribedCondition.RotationValue != null) ? new PhysicalAngle(prescribedCondition.RotationValue.Value) : null);
+            clonedPrescribedCondition.Name = prescribedCondition.Name;
+            clonedPrescribedCondition.Wall = prescribedCondition.Wall;
+            return clonedPrescribedCondition;
         }
 
         /// <summary>
