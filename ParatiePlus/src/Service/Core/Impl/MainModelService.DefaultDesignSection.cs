@@ -62,20 +62,20 @@ namespace ParatiePlus.Service.Core.Impl
             // The ground line is flat at elevation 0, split at the wall: one part from XMin to the
             // wall and one from the wall to XMax, sharing the wall point.
             addtopline.TopLineParts = new List<TopLinePart>();
-            var toplinepart = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            toplinepart.TopLinePartType = TopLinePartTypeEnum.LEFT;
-            toplinepart.Points = new List<PointXZ>();
-            toplinepart.Points.Add(new PointXZ(addesignsection.XMin.Value.Value, 0.0));
+            var leftTopLinePart = new TopLinePart(GuidGenerator.GenerateNewGuid());
+            leftTopLinePart.TopLinePartType = TopLinePartTypeEnum.LEFT;
+            leftTopLinePart.Points = new List<PointXZ>();
+            leftTopLinePart.Points.Add(new PointXZ(addesignsection.XMin.Value.Value, 0.0));
             // Uses the wall X as given, without unit conversion; a value of 0 is the same in any
             // unit.
-            toplinepart.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
-            addtopline.TopLineParts.Add(toplinepart);
-            var toplinepart2 = new TopLinePart(GuidGenerator.GenerateNewGuid());
-            toplinepart2.TopLinePartType = TopLinePartTypeEnum.RIGHT;
-            toplinepart2.Points = new List<PointXZ>();
-            toplinepart2.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
-            toplinepart2.Points.Add(new PointXZ( addesignsection.XMax.Value.Value, 0.0));
-            addtopline.TopLineParts.Add(toplinepart2);
+            leftTopLinePart.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
+            addtopline.TopLineParts.Add(leftTopLinePart);
+            var rightTopLinePart = new TopLinePart(GuidGenerator.GenerateNewGuid());
+            rightTopLinePart.TopLinePartType = TopLinePartTypeEnum.RIGHT;
+            rightTopLinePart.Points = new List<PointXZ>();
+            rightTopLinePart.Points.Add(new PointXZ(addwall.X.Value.Value, 0.0));
+            rightTopLinePart.Points.Add(new PointXZ( addesignsection.XMax.Value.Value, 0.0));
+            addtopline.TopLineParts.Add(rightTopLinePart);
             // The top line must be set on the stage before the layers are cut and the slope angle
             // is set, since both act on the stage.
             addstage.TopLine = addtopline;
@@ -93,16 +93,16 @@ namespace ParatiePlus.Service.Core.Impl
             water.ZBalanceRightBottomFlag = true;
             water.SameMiddleWaterLineElevation = false;
             water.WaterLineParts = new List<WaterLinePart>();
-            var waterpartadd = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-            waterpartadd.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
+            var leftWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
+            leftWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
             // The default water level of -5 is converted like the extents, with both sides of the
             // wall at the same elevation.
-            waterpartadd.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
-            water.WaterLineParts.Add(waterpartadd);
-            var waterpartadd2 = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-            waterpartadd2.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
-            waterpartadd2.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
-            water.WaterLineParts.Add(waterpartadd2);
+            leftWaterLinePart.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            water.WaterLineParts.Add(leftWaterLinePart);
+            var rightWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
+            rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
+            rightWaterLinePart.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(-5), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            water.WaterLineParts.Add(rightWaterLinePart);
             addstage.Water = water;
 
             //surcharge
