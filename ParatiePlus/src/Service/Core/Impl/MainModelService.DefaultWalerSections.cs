@@ -391,38 +391,38 @@ namespace ParatiePlus.Service.Core.Impl
 
             // 417 mm² equals 3 × 139 mm², the same area as "#3STRANDS", and it is entered directly
             // in SI rather than derived from the base. Only the name differs.
-            TieBackSection tieBack2 = new TieBackSection(GuidGenerator.GenerateNewGuid());
-            tieBack2.Name = "3 strands";
-            tieBack2.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(417 / 1000000.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            TieBackSection threeStrandSection = new TieBackSection(GuidGenerator.GenerateNewGuid());
+            threeStrandSection.Name = "3 strands";
+            threeStrandSection.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(417 / 1000000.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             if (concreteMaterials != null && concreteMaterials.Count > 0)
             {                
-                tieBack2.GroutConcreteMaterial = concreteMaterials[0];
+                threeStrandSection.GroutConcreteMaterial = concreteMaterials[0];
             }
             if (steelRebarMaterials != null && steelRebarMaterials.Count > 0)
             {
                 int index = steelRebarMaterials.Count - 1;
-                tieBack2.StrandRebarMaterial = steelRebarMaterials[index];
+                threeStrandSection.StrandRebarMaterial = steelRebarMaterials[index];
             }            
-            tieBack2.BarNumber = 1;
-            tieBack2.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
-            _project.TieBackSectionList.Add(tieBack2);
+            threeStrandSection.BarNumber = 1;
+            threeStrandSection.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
+            _project.TieBackSectionList.Add(threeStrandSection);
 
             // 556 mm² equals 4 × 139 mm², the same area as "#4STRANDS".
-            TieBackSection tieBack3 = new TieBackSection(GuidGenerator.GenerateNewGuid());
-            tieBack3.Name = "4 strands";
-            tieBack3.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(556 / 1000000.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+            TieBackSection fourStrandSection = new TieBackSection(GuidGenerator.GenerateNewGuid());
+            fourStrandSection.Name = "4 strands";
+            fourStrandSection.StrandArea = new PhysicalArea(UomSystem.Convert(new PhysicalArea(556 / 1000000.0), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
             if (concreteMaterials != null && concreteMaterials.Count > 0)
             {                
-                tieBack3.GroutConcreteMaterial = concreteMaterials[0];
+                fourStrandSection.GroutConcreteMaterial = concreteMaterials[0];
             }
             if (steelRebarMaterials != null && steelRebarMaterials.Count > 0)
             {
                 int index = steelRebarMaterials.Count - 1;
-                tieBack3.StrandRebarMaterial = steelRebarMaterials[index];
+                fourStrandSection.StrandRebarMaterial = steelRebarMaterials[index];
             }            
-            tieBack3.BarNumber = 1;
-            tieBack3.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
-            _project.TieBackSectionList.Add(tieBack3);
+            fourStrandSection.BarNumber = 1;
+            fourStrandSection.TiebackSectionType = TiebackSectionTypeEnum.STRANDS_BARS;
+            _project.TieBackSectionList.Add(fourStrandSection);
         }
     }
 }
