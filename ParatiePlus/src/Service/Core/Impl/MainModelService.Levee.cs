@@ -393,14 +393,14 @@ namespace ParatiePlus.Service.Core.Impl
             // The seismic stage is created from the section after stage 1. Only measures are
             // copied, each with new ids and new points, so the two stages do not share measure
             // objects.
-            var slopestage2 = CreateNewStage(designsection, 1);
-            slopestage2.Name = slopestage.Name + " Seismic";
+            var seismicStage = CreateNewStage(designsection, 1);
+            seismicStage.Name = slopestage.Name + " Seismic";
             foreach (var m in slopestage.MeasureList)
             {
                 var newmeasure = new Measure(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid()) { FirstPoint = new PointXZ(m.FirstPoint), SecondPoint = new PointXZ(m.SecondPoint), MeasureType = m.MeasureType, Height = new PhysicalLength(m.Height.Value) };
-                ServiceLocator.MeasureService.AddMeasureToStage(slopestage2, newmeasure);
+                ServiceLocator.MeasureService.AddMeasureToStage(seismicStage, newmeasure);
             }
-            AddStageToDesignSection(slopestage2, designsection);
+            AddStageToDesignSection(seismicStage, designsection);
 
             #endregion
             #endregion
