@@ -336,17 +336,17 @@ namespace ParatiePlus.Service.Core.Impl
                 else
                 {
 
+                    WaterLinePart middleWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
+                    middleWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE;
+                    middleWaterLinePart.Elevation = new PhysicalLength(waterElevation_temp);
+
+                    designStageWater.WaterLineParts.Add(middleWaterLinePart);
+
                     WaterLinePart rightWaterLinePart = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-                    rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.MIDDLE;
-                    rightWaterLinePart.Elevation = new PhysicalLength(waterElevation_temp);
+                    rightWaterLinePart.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
+                    rightWaterLinePart.Elevation = new PhysicalLength(initWallElevation);
 
                     designStageWater.WaterLineParts.Add(rightWaterLinePart);
-
-                    WaterLinePart rightWaterLinePart2 = new WaterLinePart(GuidGenerator.GenerateNewGuid());
-                    rightWaterLinePart2.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
-                    rightWaterLinePart2.Elevation = new PhysicalLength(initWallElevation);
-
-                    designStageWater.WaterLineParts.Add(rightWaterLinePart2);
 
                 }
 
