@@ -109,12 +109,12 @@ public partial class MainModelService : IMainModelService
 
             // On a left-side section the tail goes the other way, scaled by the wall's exit
             // cosine; every other section type, including VOID, uses the plain positive offset.
-            double offSet2 = concreteSectionType == ConcreteSectionTypeEnum.Offset
+            double tailOffset = concreteSectionType == ConcreteSectionTypeEnum.Offset
                                  ? -wall.ExitCosine * offSet
                                  : offSet;
             // The tail rises by 0.7 of the offset magnitude, so with an offset of 1 the tail is
             // 0.7 above the leading point whichever side it points to.
-            l.TailPoint = new PointXZ(x + offSet2, y + 0.7 * Math.Abs(offSet));
+            l.TailPoint = new PointXZ(x + tailOffset, y + 0.7 * Math.Abs(offSet));
         }
     }
 
