@@ -171,16 +171,16 @@ namespace ParatiePlus.Service.Core.Impl
                 leaders.Add(newl);
 
                 // add second leader for vertical distance dimension
-                Leader newl2 = new Leader(GuidGenerator.GenerateNewGuid());
-                newl2.Father = raker;
-                newl2.AttachmentPointNature = FatherElementOriginEnum.LEADER_RAKER_MIDPOINT;
-                newl2.Aspect = LeaderAspectEnum.ELEVATION;
-                ResetLeaderMidPoint(raker, newl2);
+                Leader midpointLeader = new Leader(GuidGenerator.GenerateNewGuid());
+                midpointLeader.Father = raker;
+                midpointLeader.AttachmentPointNature = FatherElementOriginEnum.LEADER_RAKER_MIDPOINT;
+                midpointLeader.Aspect = LeaderAspectEnum.ELEVATION;
+                ResetLeaderMidPoint(raker, midpointLeader);
                 if (register_action)
-                    CommandManager.RegisterActionRequest(new AddLeaderAction(currentStage, newl2));
+                    CommandManager.RegisterActionRequest(new AddLeaderAction(currentStage, midpointLeader));
                 else
-                    ServiceLocator.LeaderService.AddLeaderToStage(currentStage, newl2);
-                leaders.Add(newl2);
+                    ServiceLocator.LeaderService.AddLeaderToStage(currentStage, midpointLeader);
+                leaders.Add(midpointLeader);
             }
             return leaders;
         }
