@@ -317,10 +317,10 @@ namespace ParatiePlus.Service.Core.Impl
                         // overwritten.
                         string savedSketchImgName = imageFileName + imageCount.ToString() + imageExtensionPNG;
 
-                        using (FileStream objfilestream2 = new FileStream(Path.Combine(tempFolder, savedSketchImgName), FileMode.Create,
+                        using (FileStream sketchFileStream = new FileStream(Path.Combine(tempFolder, savedSketchImgName), FileMode.Create,
                                     FileAccess.ReadWrite))
                         {
-                            using (BinaryWriter objbinaryreader = new BinaryWriter(objfilestream2))
+                            using (BinaryWriter objbinaryreader = new BinaryWriter(sketchFileStream))
                             {
                                 objbinaryreader.Write(stream);
                             }
@@ -593,10 +593,10 @@ namespace ParatiePlus.Service.Core.Impl
 
                         string savedSketchImgName = imageFileName + imageCount.ToString() + imageExtensionPNG;
 
-                        using (FileStream objfilestream2 = new FileStream(Path.Combine(tempFolder, savedSketchImgName), FileMode.Create,
+                        using (FileStream sketchFileStream = new FileStream(Path.Combine(tempFolder, savedSketchImgName), FileMode.Create,
                                     FileAccess.ReadWrite))
                         {
-                            using (BinaryWriter objbinaryreader = new BinaryWriter(objfilestream2))
+                            using (BinaryWriter objbinaryreader = new BinaryWriter(sketchFileStream))
                             {
                                 objbinaryreader.Write(stream);
                             }
