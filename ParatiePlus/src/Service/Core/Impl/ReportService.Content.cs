@@ -366,14 +366,14 @@ namespace ParatiePlus.Service.Core.Impl
 
                     // The heading number reuses the current lev1.lev2 values. No counter is
                     // advanced here, and it stays empty when automatic numbering is off.
-                    var sectionLabel2 = string.Empty;
+                    var headingNumber = string.Empty;
                     if (reportOptions.AutomaticNumberingTitles)
                     {
-                        sectionLabel2 = lev1 + "." + lev2 + ". ";
+                        headingNumber = lev1 + "." + lev2 + ". ";
                     }
 
                     var sectionHeading = ReportWizardRes.ResourceManager.GetString("StagesImagesInTable", LanguageHandler.GetCurrentCulture());
-                    content.Append(CreateTextWithHeading2(sectionLabel2 + sectionHeading));
+                    content.Append(CreateTextWithHeading2(headingNumber + sectionHeading));
 
                     content.Append(InsertImagesStageInTable(designSection, reportOptions, tempFolder, ref numberOfStages, ref numberOfDesignSteps, ref pathImageList, ref lev1, ref lev2, ref lev3, ref lev4));
 
