@@ -1479,8 +1479,8 @@ namespace ParatiePlus.Service.Core.Impl
                     // the other sections wrote. CreateGantForStageActive advances tableCount.
                     if (reportOptions.InsertGantt)
                     {
-                        string title2 = ReportWizardRes.ResourceManager.GetString("Table", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("GanttRepresentation", LanguageHandler.GetCurrentCulture()) + " " + stage.Name;
-                        stageDescription += CreateTextWithHeading3(title2);
+                        string ganttTitle = ReportWizardRes.ResourceManager.GetString("Table", LanguageHandler.GetCurrentCulture()) + " " + ReportWizardRes.ResourceManager.GetString("GanttRepresentation", LanguageHandler.GetCurrentCulture()) + " " + stage.Name;
+                        stageDescription += CreateTextWithHeading3(ganttTitle);
                         stageDescription += CreateGantForStageActive(designSection, stage, ref tableCount);
                     }
                     // Every stage ends with a page break, including the last one.
