@@ -259,7 +259,7 @@ public partial class FiltrationService : IFiltrationService
     {
         DesignSection ds = stage.Parent;
         double maxX = ds.XMax.Value.Value;
-        double? maxX2 = null;
+        double? minX = null;
         List<PointXZ> intersections = GetIntersectionsBetweenLinearWaterAndTopLine(stage);
         PointXZ? intersectionMaxX = ParatiePlusModelAnalyzer.ModelAnalyzer.GetTopLineElevationOnX(maxX, stage);
         Wall wall = ds.WallRight != null && ds.WallRight.IsEnabled ? ds.WallRight : ds.WallLeft;
@@ -283,7 +283,7 @@ public partial class FiltrationService : IFiltrationService
                         // An enabled well point to the right of the intersection removes the lake.
                         if (!this.HasWellPointAfter(stage.Water, lastValidIntersection.X.Value.Value))
                         {
-                            maxX2 = lastValidIntersection.X.Value;
+                            minX = lastValidIntersection.X.Value;
                         }
                     }
                 }
@@ -313,11 +313,11 @@ public partial class FiltrationService : IFiltrationService
 
             if (collapseEdge)
             {
-                maxX2 = wall.X;
+                minX = wall.X;
             }
         }
 
-        return maxX2;
+        return minX;
     }
 
     /// <summary>
