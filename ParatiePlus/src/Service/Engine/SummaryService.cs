@@ -697,8 +697,8 @@ namespace ParatiePlus.Service.Engine
             long getMomentTicks = 0;
             long getShearTicks = 0;
             long getHoopTicks = 0;
-            long getCaverTicks2 = 0;
-            long getStwTicks2 = 0;
+            long getCaverResultTicks = 0;
+            long getStwResultTicks = 0;
 
             int getMomentCalls = 0;
             int getShearCalls = 0;
@@ -835,7 +835,7 @@ namespace ParatiePlus.Service.Engine
                             {
                                 t = Stopwatch.GetTimestamp();
                                 List<ZValueCaverPair> safetyFactorResult = caverResultService.GetSafetyFactorResult(wallElement.Id, tempStage.Id, tempDA.Id);
-                                getCaverTicks2 += Stopwatch.GetTimestamp() - t;
+                                getCaverResultTicks += Stopwatch.GetTimestamp() - t;
                                 getCaverCalls++;
 
                                 if (safetyFactorResult != null)
@@ -905,7 +905,7 @@ namespace ParatiePlus.Service.Engine
                             {
                                 t = Stopwatch.GetTimestamp();
                                 List<ZValueSteelWorldPair> steelWorldElement = steelWorldResult.GetElementResult(wallElement.Id, tempStage.Id, tempDA.Id);
-                                getStwTicks2 += Stopwatch.GetTimestamp() - t;
+                                getStwResultTicks += Stopwatch.GetTimestamp() - t;
                                 getStwCalls++;
 
                                 if (steelWorldElement != null)
@@ -960,8 +960,8 @@ namespace ParatiePlus.Service.Engine
                 "GetResult (ms): Moment=" + (getMomentTicks * msPerTick).ToString("0.###") + " calls=" + getMomentCalls + "\n" +
                 "             Shear=" + (getShearTicks * msPerTick).ToString("0.###") + " calls=" + getShearCalls + "\n" +
                 "              Hoop=" + (getHoopTicks * msPerTick).ToString("0.###") + " calls=" + getHoopCalls + "\n" +
-                "Caver Get (ms): " + (getCaverTicks2 * msPerTick).ToString("0.###") + " calls=" + getCaverCalls + "\n" +
-                "Stw   Get (ms): " + (getStwTicks2 * msPerTick).ToString("0.###") + " calls=" + getStwCalls + "\n" +
+                "Caver Get (ms): " + (getCaverResultTicks * msPerTick).ToString("0.###") + " calls=" + getCaverCalls + "\n" +
+                "Stw   Get (ms): " + (getStwResultTicks * msPerTick).ToString("0.###") + " calls=" + getStwCalls + "\n" +
                 "\n" +
                 "Scan (ms): Moment=" + (momentScanTicks * msPerTick).ToString("0.###") + " pts=" + momentPtCount + "\n" +
                 "          Shear=" + (shearScanTicks * msPerTick).ToString("0.###") + " pts=" + shearPtCount + "\n" +
@@ -1597,10 +1597,10 @@ namespace ParatiePlus.Service.Engine
 
                                     // The moment service is requested with the stage's Parent as
                                     // the section, not designSection as in the axial call above.
-                                    ParatieSlabResultService paratieslablist2 = ServiceLocator.AnalysisService.GetParatieSlabResultService(tempStage, tempStage.Parent, tempDA, slab, false);
-                                    if(paratieslablist2!=null)
+                                    ParatieSlabResultService momentSlabResultService = ServiceLocator.AnalysisService.GetParatieSlabResultService(tempStage, tempStage.Parent, tempDA, slab, false);
+                                    if(momentSlabResultService!=null)
                                     {
-                                        var momentMax = paratieslablist2.GetMomentMax(tempStage, tempDA.Id, slab.Id);
+                                        var momentMax = momentSlabResultService.GetMomentMax(tempStage, tempDA.Id, slab.Id);
                                         if (momentMax != null)
                                         {
                                             double f = momentMax.Value;
