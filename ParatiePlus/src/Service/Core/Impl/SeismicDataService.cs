@@ -222,7 +222,7 @@ namespace ParatiePlus.Service.Core.Impl
             double pgaG = 0;
             double F0 = 0;
             double Tcstar = 0;
-            string place2 = place;
+            string lookupPlace = place;
             msg = "non trovato";
             // Search radius in km for grid points around the site.
             double maxkm = 20;
@@ -269,8 +269,8 @@ namespace ParatiePlus.Service.Core.Impl
                 {
                     if (corner.Isola.Equals(string.Empty))    // non usiamo punti delle isole
                     {
-                        double hip2 = disgeod(latitudine, longitudine, corner.Latitude, corner.Longitude); // calcolo distanza in km      
-                        if (hip2 <= maxkm)
+                        double cornerDistance = disgeod(latitudine, longitudine, corner.Latitude, corner.Longitude); // calcolo distanza in km      
+                        if (cornerDistance <= maxkm)
                         {
                             bool found = false;
                             if (c > 0)
@@ -289,12 +289,12 @@ namespace ParatiePlus.Service.Core.Impl
                             }
                             if (!found)
                             {
-                                if (hip2 < distancia)
+                                if (cornerDistance < distancia)
                                 {
                                     // The chosen point is stored as a copy, so later use does not
                                     // go through the shared list entry.
                                     corners[c] = corner.Copy(false);
-                                    distancia = hip2;
+                                    distancia = cornerDistance;
                                 }
                             }
                         }
@@ -329,15 +329,15 @@ namespace ParatiePlus.Service.Core.Impl
             {
                 // cerca se sardegna
                 if (place.Contains("(SS)") || place.Contains("(NU)") || place.Contains("(CA)") || place.Contains("(OR)") || place.Contains("(OT)") || place.Contains("(VS)") || place.Contains("(CI)") || place.Contains("(OG)"))
-                    place2 = "Sardegna";
+                    lookupPlace = "Sardegna";
                 else
-                    place2 = place;
+                    lookupPlace = place;
                 // Loop for islands
                 foreach (ItalianSeismicPoint corner in ItalianPoints)
                 {
                     if (!corner.Isola.Equals(string.Empty))    //uso solo punti delle isole 
                     {
-                        string[] substrings = place2.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] substrings = lookupPlace.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         int cont = 0;
                         if (substrings.Length != 0)
                         {
@@ -361,7 +361,7 @@ namespace ParatiePlus.Service.Core.Impl
                             pgaG = pga / 10.0;
                             F0 = data[1];
                             Tcstar = data[2];
-                            msg = place2;
+                            msg = lookupPlace;
                             pgaDataTO.Tr = tr;
                             pgaDataTO.Pga = Math.Round(pgaG, 4);
                             pgaDataTO.F0 = Math.Round(F0, 4);
@@ -372,7 +372,7 @@ namespace ParatiePlus.Service.Core.Impl
                             pgaDataTO.Cc = Math.Round(calculatecc(soiltype, pgaDataTO.Tcstar), 4);
                             pgaDataTO.Longitude = longitudine;
                             pgaDataTO.Latitude = latitudine;
-                            pgaDataTO.LocationName = place2;
+                            pgaDataTO.LocationName = lookupPlace;
                             pgaDataTO.LimitState = slu.ToString();
                             return pgaDataTO;
                         }
@@ -382,17 +382,17 @@ namespace ParatiePlus.Service.Core.Impl
 
             }
 
-            double[] distancia2 = new double[4];
+            double[] cornerDistances = new double[4];
             for (int i = 0; i < 4; i++)
             {
-                distancia2[i] = disgeod(latitudine, longitudine, corners[i].Latitude, corners[i].Longitude);
+                cornerDistances[i] = disgeod(latitudine, longitudine, corners[i].Latitude, corners[i].Longitude);
             }
             bool bnofound1 = true;
             for (int i = 0; i < 4; i++)
             {
                 // A site exactly on a grid point takes that point's values directly. This also
                 // avoids dividing by a zero distance below.
-                if (distancia2[i] <= 0)
+                if (cornerDistances[i] <= 0)
                 {
                     calculatedata(tr, corners[i], data);
                     pga = data[0];
@@ -412,13 +412,13 @@ namespace ParatiePlus.Service.Core.Impl
                 double sums = 0;
                 for (int i = 0; i < 4; i++)
                 {
-                    if (distancia2[i] > 0)
+                    if (cornerDistances[i] > 0)
                     {
                         calculatedata(tr, corners[i], data);
-                        pga += data[0] / distancia2[i];
-                        F0 += data[1] / distancia2[i];
-                        Tcstar += data[2] / distancia2[i];
-                        sums += 1.0 / distancia2[i];
+                        pga += data[0] / cornerDistances[i];
+                        F0 += data[1] / cornerDistances[i];
+                        Tcstar += data[2] / cornerDistances[i];
+                        sums += 1.0 / cornerDistances[i];
                         msg += " " + corners[i].Id.ToString();
                     }
                 }
@@ -440,7 +440,7 @@ namespace ParatiePlus.Service.Core.Impl
             pgaDataTO.Longitude = longitudine;
             pgaDataTO.Latitude = latitudine;
             // The weighted branch reports the name as given, while the island branch reports
-            // place2, for example "Sardegna".
+            // lookupPlace, for example "Sardegna".
             pgaDataTO.LocationName = place;
             pgaDataTO.LimitState = slu.ToString();
             return pgaDataTO;
