@@ -333,7 +333,7 @@ namespace ParatiePlus.Util
             double hCos, hSin;
             double mSecond, mProjection, mproj;
             PointXZ projection;
-            PointXZ projection2;
+            PointXZ oppositeProjection;
             projection = new PointXZ(pointXZ);
             hCos = h * Math.Cos(angRotSeno);
             hSin = h * Math.Sin(angRotSeno);
@@ -346,15 +346,15 @@ namespace ParatiePlus.Util
                 projection.Z.Value = projection.Z.Value.Value + hSin;
                 mProjection = Math.Abs(mSecond - GeometryUtil.coeffAng(first, projection));
                 mproj = mProjection;
-                projection2 = new PointXZ(pointXZ);
-                projection2.X.Value = projection2.X.Value.Value - hCos;
-                projection2.Z.Value = projection2.Z.Value.Value - hSin;
-                mProjection = Math.Abs(mSecond - GeometryUtil.coeffAng(first, projection2));
+                oppositeProjection = new PointXZ(pointXZ);
+                oppositeProjection.X.Value = oppositeProjection.X.Value.Value - hCos;
+                oppositeProjection.Z.Value = oppositeProjection.Z.Value.Value - hSin;
+                mProjection = Math.Abs(mSecond - GeometryUtil.coeffAng(first, oppositeProjection));
                 if (mProjection < mproj)
                 {
                     mproj = mProjection;
-                    projection.X.Value = projection2.X.Value.Value;
-                    projection.Z.Value = projection2.Z.Value.Value;
+                    projection.X.Value = oppositeProjection.X.Value.Value;
+                    projection.Z.Value = oppositeProjection.Z.Value.Value;
                 }
             }
             else
@@ -363,15 +363,15 @@ namespace ParatiePlus.Util
                 projection.Z.Value = pointXZ.Z.Value.Value + hSin;
                 mProjection = Math.Abs(mSecond - GeometryUtil.coeffAng(first, projection));
                 mproj = mProjection;
-                projection2 = new PointXZ(pointXZ);
-                projection2.X.Value = pointXZ.X.Value.Value + hCos;
-                projection2.Z.Value = pointXZ.Z.Value.Value - hSin;
-                mProjection = Math.Abs(mSecond - GeometryUtil.coeffAng(first, projection2));
+                oppositeProjection = new PointXZ(pointXZ);
+                oppositeProjection.X.Value = pointXZ.X.Value.Value + hCos;
+                oppositeProjection.Z.Value = pointXZ.Z.Value.Value - hSin;
+                mProjection = Math.Abs(mSecond - GeometryUtil.coeffAng(first, oppositeProjection));
                 if (mProjection < mproj)
                 {
                     mproj = mProjection;
-                    projection.X.Value = projection2.X.Value.Value;
-                    projection.Z.Value = projection2.Z.Value.Value;
+                    projection.X.Value = oppositeProjection.X.Value.Value;
+                    projection.Z.Value = oppositeProjection.Z.Value.Value;
                 }
             }
             return projection;
