@@ -99,8 +99,8 @@ namespace ParatiePlus.UI.ViewModel
                     seep.Output seepOutput = ServiceLocator.FiltrationService.GetSeepOutput(currentStage);
                     if (seepOutput != null)
                     {
-                        DataTable dt3 = new DataTable();
-                        dt3.Columns.Clear();
+                        DataTable nodalPointsTable = new DataTable();
+                        nodalPointsTable.Columns.Clear();
 
                         // Column names carry the unit label of the current unit system, and the
                         // same names are used to index the row cells below.
@@ -108,64 +108,64 @@ namespace ParatiePlus.UI.ViewModel
                         string legz = "Z " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         string legp = "U " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                         string legpe = "Ue " + UomSystem.GetUomLabel(PhysicalQuantities.PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-                        dt3.Columns.Add(new DataColumn("Node"));
-                        dt3.Columns.Add(new DataColumn(leglenth));
-                        dt3.Columns.Add(new DataColumn(legz));
-                        dt3.Columns.Add(new DataColumn(legp));
-                        dt3.Columns.Add(new DataColumn(legpe));
-                        DataRow dr2;
+                        nodalPointsTable.Columns.Add(new DataColumn("Node"));
+                        nodalPointsTable.Columns.Add(new DataColumn(leglenth));
+                        nodalPointsTable.Columns.Add(new DataColumn(legz));
+                        nodalPointsTable.Columns.Add(new DataColumn(legp));
+                        nodalPointsTable.Columns.Add(new DataColumn(legpe));
+                        DataRow row;
 
-                        dr2 = dt3.NewRow();
+                        row = nodalPointsTable.NewRow();
                         // coo holds interleaved Y,Z pairs, so node i uses coo[2i] and coo[2i+1];
                         // e.g. 10 values give 5 nodes. The pressure arrays are indexed per node.
                         int colengt = seepOutput.coo.Length / 2;
                         int j = 0;
                         for (int i = 0; i < colengt; i++, j = j + 2)
                         {
-                            dr2 = dt3.NewRow();
-                            dr2["Node"] = i + 1;
+                            row = nodalPointsTable.NewRow();
+                            row["Node"] = i + 1;
                             // Values are rounded to 4 decimals for display and copying, so the
                             // copied data is less precise than the solver output.
-                            dr2[leglenth] = Math.Round(seepOutput.coo[j], 4);
-                            dr2[legz] = Math.Round(seepOutput.coo[j + 1], 4);
-                            dr2[legp] = Math.Round(seepOutput.totalPressure[i], 4);
-                            dr2[legpe] = Math.Round(seepOutput.excessPressure[i], 4);
-                            dt3.Rows.Add(dr2);
+                            row[leglenth] = Math.Round(seepOutput.coo[j], 4);
+                            row[legz] = Math.Round(seepOutput.coo[j + 1], 4);
+                            row[legp] = Math.Round(seepOutput.totalPressure[i], 4);
+                            row[legpe] = Math.Round(seepOutput.excessPressure[i], 4);
+                            nodalPointsTable.Rows.Add(row);
                         }
 
-                        _view.gridNodalPts.DataContext = dt3;
+                        _view.gridNodalPts.DataContext = nodalPointsTable;
 
-                        DataTable dt4 = new DataTable();
-                        dt4.Columns.Clear();
+                        DataTable fluxesTable = new DataTable();
+                        fluxesTable.Columns.Clear();
 
                         String lenqy = "qy";
                         String lenqz = "qz";
                         String lenq = "q";
-                        dt4.Columns.Add(new DataColumn("pos"));
-                        dt4.Columns.Add(new DataColumn(leglenth));
-                        dt4.Columns.Add(new DataColumn(legz));
-                        dt4.Columns.Add(new DataColumn(lenqy));
-                        dt4.Columns.Add(new DataColumn(lenqz));
-                        dt4.Columns.Add(new DataColumn(lenq));
+                        fluxesTable.Columns.Add(new DataColumn("pos"));
+                        fluxesTable.Columns.Add(new DataColumn(leglenth));
+                        fluxesTable.Columns.Add(new DataColumn(legz));
+                        fluxesTable.Columns.Add(new DataColumn(lenqy));
+                        fluxesTable.Columns.Add(new DataColumn(lenqz));
+                        fluxesTable.Columns.Add(new DataColumn(lenq));
 
-                        dr2 = dt4.NewRow();
+                        row = fluxesTable.NewRow();
                         colengt = seepOutput.arrow.Count;
                         for (int i = 0; i < colengt; i++)
                         {
-                            dr2 = dt4.NewRow();
-                            dr2["pos"] = i + 1;
-                            dr2[leglenth] = Math.Round(seepOutput.arrow[i].Y, 4);
-                            dr2[legz] = Math.Round(seepOutput.arrow[i].Z, 4);
-                            dr2[lenqy] = Math.Round(seepOutput.arrow[i].QY, 4);
-                            dr2[lenqz] = Math.Round(seepOutput.arrow[i].QZ, 4);
+                            row = fluxesTable.NewRow();
+                            row["pos"] = i + 1;
+                            row[leglenth] = Math.Round(seepOutput.arrow[i].Y, 4);
+                            row[legz] = Math.Round(seepOutput.arrow[i].Z, 4);
+                            row[lenqy] = Math.Round(seepOutput.arrow[i].QY, 4);
+                            row[lenqz] = Math.Round(seepOutput.arrow[i].QZ, 4);
                             // Resultant flow magnitude, sqrt(qy² + qz²); for example qy=3 and qz=4
                             // give q=5.
                             double valueresultante = Math.Sqrt(Math.Pow(seepOutput.arrow[i].QZ, 2) + Math.Pow(seepOutput.arrow[i].QY, 2));
-                            dr2[lenq] = Math.Round(valueresultante, 4);
-                            dt4.Rows.Add(dr2);
+                            row[lenq] = Math.Round(valueresultante, 4);
+                            fluxesTable.Rows.Add(row);
                         }
 
-                        _view.gridFluxes.DataContext = dt4;
+                        _view.gridFluxes.DataContext = fluxesTable;
                     }
                 }
             }
