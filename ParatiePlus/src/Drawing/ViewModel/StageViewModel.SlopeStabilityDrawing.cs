@@ -227,17 +227,17 @@ namespace ParatiePlus.Drawing.ViewModel
                         // All-positive values leave minValue at 0, and all-negative values leave
                         // maxValueAbs at 0.
                         double maxValueAbs = 0;
-                        double maxValueAbs2 = 0;
+                        double sliceBaseMaxValueAbs = 0;
                         double minValue = 0;
-                        double minValue2 = 0;
+                        double sliceBaseMinValue = 0;
 
 
                         string uom = string.Empty;
 
                         List<List<CoordinateValuePair>> valuesArrayList = new List<List<CoordinateValuePair>>();
                         List<string> labelList = new List<string>();
-                        List<List<CoordinateValuePair>> valuesArrayList2 = new List<List<CoordinateValuePair>>();
-                        List<string> labelList2 = new List<string>();
+                        List<List<CoordinateValuePair>> sliceBaseValuesArrayList = new List<List<CoordinateValuePair>>();
+                        List<string> sliceBaseLabelList = new List<string>();
                         if (_graphicOptions.DrawSlopeStabilitySliceEiForces)
                         {
                             //x inter-slice compression
@@ -283,39 +283,39 @@ namespace ParatiePlus.Drawing.ViewModel
                         if (_graphicOptions.DrawSlopeStabilitySliceSmForces)
                         {
                             //x mobilized shear force
-                            List<CoordinateValuePair> values2 = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.SM).Item1;
-                            valuesArrayList2.Add(values2);
+                            List<CoordinateValuePair> values = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.SM).Item1;
+                            sliceBaseValuesArrayList.Add(values);
                             string s2 = string.Empty;
-                            if (values2 != null && values2.Count > 0)
+                            if (values != null && values.Count > 0)
                             {
-                                double min2 = values2.Min(o => o.Value);
-                                double max2 = values2.Max(o => o.Value);
-                                double newMax2 = Math.Abs(min2) > Math.Abs(max2) ? min2 : max2;
-                                s2 = " Max = " + ParatiePlus.Util.NumericUtils.PrintFormat(newMax2) + " " + uom;
+                                double min = values.Min(o => o.Value);
+                                double max = values.Max(o => o.Value);
+                                double newMax = Math.Abs(min) > Math.Abs(max) ? min : max;
+                                s2 = " Max = " + ParatiePlus.Util.NumericUtils.PrintFormat(newMax) + " " + uom;
                                 // Mobilized shear and normal reaction share the second range,
                                 // separate from the inter-slice forces.
-                                maxValueAbs2 = Math.Max(maxValueAbs2, max2);
-                                minValue2 = Math.Min(minValue2, min2);
+                                sliceBaseMaxValueAbs = Math.Max(sliceBaseMaxValueAbs, max);
+                                sliceBaseMinValue = Math.Min(sliceBaseMinValue, min);
                             }
-                            labelList2.Add(ParatiePlusLocalization.MenuRes.menuButton_SliceBaseMobilizedShear + s2);
+                            sliceBaseLabelList.Add(ParatiePlusLocalization.MenuRes.menuButton_SliceBaseMobilizedShear + s2);
                         }
 
                         if (_graphicOptions.DrawSlopeStabilitySliceNpForces)
                         {
                             //x normal reaction forces
-                            List<CoordinateValuePair> values2 = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.NP).Item1;
-                            valuesArrayList2.Add(values2);
+                            List<CoordinateValuePair> values = ServiceLocator.SlopeStabilityService.GetCriticalSurfaceForces(slopeStabilityResults, SlopeStabilityCriticalSurfaceForce.NP).Item1;
+                            sliceBaseValuesArrayList.Add(values);
                             string s2 = string.Empty;
-                            if (values2 != null && values2.Count > 0)
+                            if (values != null && values.Count > 0)
                             {
-                                double min2 = values2.Min(o => o.Value);
-                                double max2 = values2.Max(o => o.Value);
-                                double newMax2 = Math.Abs(min2) > Math.Abs(max2) ? min2 : max2;
-                                s2 = " Max = " + ParatiePlus.Util.NumericUtils.PrintFormat(newMax2) + " " + uom;
-                                maxValueAbs2 = Math.Max(maxValueAbs2, max2);
-                                minValue2 = Math.Min(minValue2, min2);
+                                double min = values.Min(o => o.Value);
+                                double max = values.Max(o => o.Value);
+                                double newMax = Math.Abs(min) > Math.Abs(max) ? min : max;
+                                s2 = " Max = " + ParatiePlus.Util.NumericUtils.PrintFormat(newMax) + " " + uom;
+                                sliceBaseMaxValueAbs = Math.Max(sliceBaseMaxValueAbs, max);
+                                sliceBaseMinValue = Math.Min(sliceBaseMinValue, min);
                             }
-                            labelList2.Add(ParatiePlusLocalization.MenuRes.menuButton_SliceBaseNormalReaction + s2);
+                            sliceBaseLabelList.Add(ParatiePlusLocalization.MenuRes.menuButton_SliceBaseNormalReaction + s2);
                         }
 
                         SlopeStabilitySliceForcesDO slopeStabilitySliceForcesDO = null;
@@ -341,12 +341,12 @@ namespace ParatiePlus.Drawing.ViewModel
                         slopeStabilitySliceForcesDO = null;
                         // Slice-base values go into a second diagram with a pressure unit, drawn
                         // at ZTop2.
-                        if (valuesArrayList2.Count > 0)
+                        if (sliceBaseValuesArrayList.Count > 0)
                         {
-                            if (maxValueAbs2 != 0 || minValue2 != 0)
+                            if (sliceBaseMaxValueAbs != 0 || sliceBaseMinValue != 0)
                             {
                                 uom = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-                                slopeStabilitySliceForcesDO = new SlopeStabilitySliceForcesDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, valuesArrayList2, new List<List<CoordinateValuePair>>(), ZTop2, minValue2, maxValueAbs2, uom, labelList2, false, firstWall, true, _graphicOptions);
+                                slopeStabilitySliceForcesDO = new SlopeStabilitySliceForcesDO(_geometryInfo, ResultCanvas, ResultSensitiveCanvas, EditCanvas, OverlayedInfoCanvas, sliceBaseValuesArrayList, new List<List<CoordinateValuePair>>(), ZTop2, sliceBaseMinValue, sliceBaseMaxValueAbs, uom, sliceBaseLabelList, false, firstWall, true, _graphicOptions);
                                 slopeStabilitySliceForcesDO.CallbackRecalculate = UpdateAllSliceStressesDO;
                             }
                         }
