@@ -300,14 +300,14 @@ namespace ParatiePlus.Drawing.ViewModel
 
                 if (ServiceLocator.ApplicationService.ShowResultEnvelope == true)
                 {
-                    Label stageLabel2 = new Label();
-                    FontManager.ApplyDesignSectionWarningFont(stageLabel2);
-                    stageLabel2.Content = ParatiePlusLocalization.GlobalRes.StageCanvasWarning_EnvelopeResults;
-                    stageLabel2.Margin = new Thickness(0);
-                    stageLabel2.Padding = new Thickness(0);
-                    stageLabel2.Foreground = new SolidColorBrush(Colors.Red);
+                    Label stageLabel = new Label();
+                    FontManager.ApplyDesignSectionWarningFont(stageLabel);
+                    stageLabel.Content = ParatiePlusLocalization.GlobalRes.StageCanvasWarning_EnvelopeResults;
+                    stageLabel.Margin = new Thickness(0);
+                    stageLabel.Padding = new Thickness(0);
+                    stageLabel.Foreground = new SolidColorBrush(Colors.Red);
 
-                    stackPanel.Children.Add(stageLabel2);
+                    stackPanel.Children.Add(stageLabel);
                 }
             }
 
