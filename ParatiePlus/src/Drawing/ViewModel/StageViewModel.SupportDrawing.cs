@@ -45,18 +45,18 @@ namespace ParatiePlus.Drawing.ViewModel {
             }
 
             //uso invece una lista comune combinando le due liste active_wall_element e active_combined_wall_element
-            List<BaseWallElement> lsitaFinaleWl2 = new List<BaseWallElement>();
+            List<BaseWallElement> activeWallElementList = new List<BaseWallElement>();
             // The active elements are merged the same way, giving the set used to decide whether
             // each element's bars are drawn as active.
             if (active_wall_elements != null)
             {
-                lsitaFinaleWl2.AddRange(active_wall_elements);
+                activeWallElementList.AddRange(active_wall_elements);
                 active_wall_elements.Clear();
                 active_wall_elements = null;
             }
             if (active_combined_wall_elements != null)
             {
-                lsitaFinaleWl2.AddRange(active_combined_wall_elements);
+                activeWallElementList.AddRange(active_combined_wall_elements);
                 active_combined_wall_elements.Clear();
                 active_combined_wall_elements = null;
             }
@@ -88,7 +88,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                              
                                  //inserisco indirettamente anche il campo lstaFInaleWl.COntains
                                 LongitudinalReinforcementDO longitudinalReinforcementDO = new LongitudinalReinforcementDO(_geometryInfo, ReinforcementCanvas, EditCanvas, OverlayedInfoCanvas, 
-                                    longRebar, longRebar.ShearReinforcementsList, listaFinaleWl[i], lsitaFinaleWl2.Contains(listaFinaleWl[i]));
+                                    longRebar, longRebar.ShearReinforcementsList, listaFinaleWl[i], activeWallElementList.Contains(listaFinaleWl[i]));
                                 // The drawing object is stored before Recalculate so the list
                                 // holds every created object even if recalculation throws part way
                                 // through.
