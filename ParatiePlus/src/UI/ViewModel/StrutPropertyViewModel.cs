@@ -318,12 +318,12 @@ namespace ParatiePlus.UI.ViewModel {
     /// </summary>
     private bool CanCommit() {
         var stage = ParatiePlus.Util.ServiceLocator.ApplicationService.CurrentStage;
-        var pair = ParatiePlus.Util.ServiceLocator.MainModelService.GetWallExtension(stage.Parent.WallLeft);
-        var pair2 = ParatiePlus.Util.ServiceLocator.MainModelService.GetWallExtension(stage.Parent.WallRight);
+        var leftWallExtension = ParatiePlus.Util.ServiceLocator.MainModelService.GetWallExtension(stage.Parent.WallLeft);
+        var rightWallExtension = ParatiePlus.Util.ServiceLocator.MainModelService.GetWallExtension(stage.Parent.WallRight);
         // Item2 is used as the bottom and Item1 as the top; the strut must sit between the lower
         // top and higher bottom, e.g. tops 0 and -1, bottoms -10 and -12 give range -10 to -1.
-        double minZ = Math.Min(pair.Item2.Value.Value, pair2.Item2.Value.Value);
-        double maxZ = Math.Max(pair.Item1.Value.Value, pair2.Item1.Value.Value);
+        double minZ = Math.Min(leftWallExtension.Item2.Value.Value, rightWallExtension.Item2.Value.Value);
+        double maxZ = Math.Max(leftWallExtension.Item1.Value.Value, rightWallExtension.Item1.Value.Value);
         if (this.StrutTO.Z.Value.Value > minZ || this.StrutTO.Z.Value.Value < maxZ) {
             MessageBox.Show(StrutPropertyRes.Warning_NoWallZCoordinate, GlobalRes.MessageBox_Warning, MessageBoxButton.OK, MessageBoxImage.Hand);
             return false;
