@@ -241,20 +241,20 @@ namespace ParatiePlus.UI.View
                         var oldResultMap = allTypes.ToDictionary(t => t, _ => new List<ZValuePair>(oldRs.EntryList.Count));
 
                         // Build "old" ResultMap
-                        var props2 = typeof(SimEntry).GetProperties();
+                        var oldProps = typeof(SimEntry).GetProperties();
                         foreach (var oldEntry in oldRs.EntryList)
                         {
-                            var dict2 = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                            foreach (var p2 in props2)
+                            var oldDict = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                            foreach (var oldProp in oldProps)
                             {
-                                var k2 = p2.Name;
-                                dict2[k2] = k2 == "State" ? TranslateState((string)p2.GetValue(oldEntry)) : (string)p2.GetValue(oldEntry);
+                                var oldKey = oldProp.Name;
+                                oldDict[oldKey] = oldKey == "State" ? TranslateState((string)oldProp.GetValue(oldEntry)) : (string)oldProp.GetValue(oldEntry);
                             }
                             foreach (var t in allTypes)
                             {
                                 var valueName = Enum.GetName(typeof(ResultType), t).Replace("SOIL_", "");
-                                var z = dict2["Z"];
-                                var val = dict2.TryGetValue(valueName, out var v) ? v : "0";
+                                var z = oldDict["Z"];
+                                var val = oldDict.TryGetValue(valueName, out var v) ? v : "0";
                                 oldResultMap[t].Add(new ZValuePair(z, val));
                             }
                         }
