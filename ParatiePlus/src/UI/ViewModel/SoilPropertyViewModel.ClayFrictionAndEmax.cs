@@ -40,12 +40,12 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
 
         // The list is placed on RelationListCanvas next to the button that opened it; each
         // selection handler removes it from there.
-        var relationList2 =
+        var relationList =
             new RelationsListForSoilEstimate(_view.CNButton, RelationListCanvas, 235d)
             {
                 RelationsListItemsSource = formulas.ToList()
             };
-        relationList2.RelationsListBox.SelectionChanged += CnCalculation_SelectionChanged;
+        relationList.RelationsListBox.SelectionChanged += CnCalculation_SelectionChanged;
     }
 
     private void CnCalculation_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -154,14 +154,14 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
         formulas.Add(rowItem);
 
 
-        var relationList2 =
+        var relationList =
             new RelationsListForSoilEstimate(_view.FicvSuggestButton,
                 RelationListCanvas,
                 235d)
             {
                 RelationsListItemsSource = formulas.ToList()
             };
-        relationList2.RelationsListBox.SelectionChanged += FicvSuggest_SelectionChanged;
+        relationList.RelationsListBox.SelectionChanged += FicvSuggest_SelectionChanged;
     }
 
     private void FicvSuggest_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -219,14 +219,14 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
             string.Empty);
         formulas.Add(rowItem);
 
-        var relationList2 =
+        var relationList =
             new RelationsListForSoilEstimate(_view.FipeakClaysButton,
                 RelationListCanvas,
                 235d)
             {
                 RelationsListItemsSource = formulas.ToList()
             };
-        relationList2.RelationsListBox.SelectionChanged += FipeakClaysCalculation_SelectionChanged;
+        relationList.RelationsListBox.SelectionChanged += FipeakClaysCalculation_SelectionChanged;
     }
 
     private void FipeakClaysCalculation_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -309,12 +309,12 @@ public partial class SoilPropertyViewModel : MvvmlightCompatViewModel
         formulas.Add(rowItem);
 
 
-        var relationList2 =
+        var relationList =
             new RelationsListForSoilEstimate(_view.EmaxEminButton, RelationListCanvas, 235d)
             {
                 RelationsListItemsSource = formulas.ToList()
             };
-        relationList2.RelationsListBox.SelectionChanged += EmaxEminChoice_SelectionChanged;
+        relationList.RelationsListBox.SelectionChanged += EmaxEminChoice_SelectionChanged;
     }
 
     private void EmaxEminChoice_SelectionChanged(object sender, SelectionChangedEventArgs e)
