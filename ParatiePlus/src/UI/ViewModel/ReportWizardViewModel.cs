@@ -2634,10 +2634,10 @@ namespace ParatiePlus.UI.ViewModel
                 EnvelopeTable.Columns.Add(column);
                 // With no type given, the Id column uses the DataColumn default string type. Its
                 // values are therefore never bool, and the select helpers below skip them.
-                DataColumn column2 = new DataColumn();
-                column2.ReadOnly = true;
-                column2.ColumnName = "Id";
-                EnvelopeTable.Columns.Add(column2);
+                DataColumn idColumn = new DataColumn();
+                idColumn.ReadOnly = true;
+                idColumn.ColumnName = "Id";
+                EnvelopeTable.Columns.Add(idColumn);
                 foreach (Stage stage in designSection.StageList)
                 {
                     EnvelopeTable.Columns.Add(ColumnName.GetValidName(stage.Name), typeof(bool));
