@@ -680,13 +680,13 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public string toSess(double lat)
         {
-            double deg2 = Math.Floor(lat);
+            double deg = Math.Floor(lat);
 
-            double min = (lat - deg2) * 60;
-            double min2 = Math.Floor(min);
-            double sec = (lat - (deg2 + min2 / 60)) * 60 * 60;
+            double min = (lat - deg) * 60;
+            double wholeMin = Math.Floor(min);
+            double sec = (lat - (deg + wholeMin / 60)) * 60 * 60;
 
-            return deg2.ToString() + "° " + min2.ToString() + "' " + Math.Round(sec, 2).ToString() + "'' ";
+            return deg.ToString() + "° " + wholeMin.ToString() + "' " + Math.Round(sec, 2).ToString() + "'' ";
         }
 
         /// <summary>
