@@ -206,11 +206,11 @@ public class FoSContourLegendFigure : BaseFigure
         Stage currentStage = Stage != null ? Stage : ServiceLocator.ApplicationService.CurrentStage;
 
         List<QuaveVia.SlopeStabilityResults> results = ServiceLocator.SlopeStabilityService.GetFoSContourResult(currentStage.SlopeStabilityAnalysisProperty, currentStage, currentDesignAssumption);
-        double[] result5 = CreateArrayFSToPlot(currentStage.SlopeStabilityAnalysisProperty, results);
+        double[] fsValues = CreateArrayFSToPlot(currentStage.SlopeStabilityAnalysisProperty, results);
         // Duplicate contour values are dropped, so each factor of safety appears once in the
         // legend. Membership is tested with a new PhysicalPure of the same value, which depends on
         // how PhysicalPure defines equality. The order returned by CreateArrayZ is kept.
-        foreach (var current in result5)
+        foreach (var current in fsValues)
         {
             if (!list.Contains(new PhysicalPure(current)))
             {
