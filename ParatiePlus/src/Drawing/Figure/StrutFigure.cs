@@ -213,12 +213,12 @@ namespace ParatiePlus.Drawing.Figure
                 // The bar starts midway between the two walls and grows to the right by
                 // strainLength, which is a model length added to an X coordinate.
                 PhysicalLength xSectionMiddle = new PhysicalLength((strut.Wall.X.Value.Value + strut.SecondWall.X.Value.Value)/2);
-                List<PointXZ> pointList2 = new List<PointXZ>();
-                pointList2.Add(new PointXZ(xSectionMiddle, z1));
-                pointList2.Add(new PointXZ(xSectionMiddle + strainLength, z1));
-                pointList2.Add(new PointXZ(xSectionMiddle + strainLength, z2));
-                pointList2.Add(new PointXZ(xSectionMiddle, z2));
-                pointList2.Add(new PointXZ(xSectionMiddle, z1));
+                List<PointXZ> strainBarPoints = new List<PointXZ>();
+                strainBarPoints.Add(new PointXZ(xSectionMiddle, z1));
+                strainBarPoints.Add(new PointXZ(xSectionMiddle + strainLength, z1));
+                strainBarPoints.Add(new PointXZ(xSectionMiddle + strainLength, z2));
+                strainBarPoints.Add(new PointXZ(xSectionMiddle, z2));
+                strainBarPoints.Add(new PointXZ(xSectionMiddle, z1));
                 // Positive strain is drawn red and negative strain blue; a negative k makes the
                 // bar extend to the left.
                 if (strain.Value.Value > 0)
@@ -233,7 +233,7 @@ namespace ParatiePlus.Drawing.Figure
                 }
 
                 (ShapeList[3] as Polyline).Points.Clear();
-                foreach (PointXZ point in pointList2)
+                foreach (PointXZ point in strainBarPoints)
                 {
                     (ShapeList[3] as Polyline).Points.Add(GeometryInfo.PointXZPtoPointS(point));
                 }
