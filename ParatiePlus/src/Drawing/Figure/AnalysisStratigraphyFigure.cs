@@ -648,8 +648,8 @@ namespace ParatiePlus.Drawing.Figure
             else
             {
                 //Ridisegno
-                double xPostion2 = rightPosition;
-                double yPostion2 = GeometryInfo.ZPtoYS((double)yStratRightSides);
+                double xPostion = rightPosition;
+                double yPostion = GeometryInfo.ZPtoYS((double)yStratRightSides);
 
 
                 if (!Canvas.Children.Contains(labelForKaRightSide))
@@ -664,12 +664,12 @@ namespace ParatiePlus.Drawing.Figure
 
                 // The false argument asks for the right side of the wall. The uphill/downhill
                 // choice is then mirrored inside GetKaValue and GetKpValue.
-                var kaValue2 = GetKaValue(wall, stage, analysisSoilLayer, designAssumption, false);
-                var kpValue2 = GetKpValue(wall, stage, analysisSoilLayer, designAssumption, false);
+                var kaValue = GetKaValue(wall, stage, analysisSoilLayer, designAssumption, false);
+                var kpValue = GetKpValue(wall, stage, analysisSoilLayer, designAssumption, false);
 
-                if (kaValue2.Count > 0)
+                if (kaValue.Count > 0)
                 {
-                    labelForKaRightSide.Content = kaValue2[0];
+                    labelForKaRightSide.Content = kaValue[0];
                     labelForKaRightSide.UpdateLayout();
                     if (labelForKaRightSide.ActualWidth == 0) // Verifica se ActualWidth è zero
                     {
@@ -679,12 +679,12 @@ namespace ParatiePlus.Drawing.Figure
                     }
                     // Right-side labels start dTxtLTo px right of the band edge. Their width does
                     // not affect placement, but measuring keeps ActualHeight valid for stacking.
-                    Canvas.SetLeft(labelForKaRightSide, xPostion2 + dTxtLTo);
-                    Canvas.SetTop(labelForKaRightSide, yPostion2);
-                    if (kaValue2.Count > 1)
+                    Canvas.SetLeft(labelForKaRightSide, xPostion + dTxtLTo);
+                    Canvas.SetTop(labelForKaRightSide, yPostion);
+                    if (kaValue.Count > 1)
                     {
                         dTxtL += labelForKaRightSide.ActualHeight / 2 + dSimLTo;
-                        labelForKaewRightSide.Content = kaValue2[1];
+                        labelForKaewRightSide.Content = kaValue[1];
                         labelForKaewRightSide.UpdateLayout();
                         if (labelForKaewRightSide.ActualWidth == 0) // Verify if ActualWidth is 0
                         {
@@ -692,15 +692,15 @@ namespace ParatiePlus.Drawing.Figure
                             var desiredSize = new Rect(new Point(0, 0), labelForKaewRightSide.DesiredSize);
                             labelForKaewRightSide.Arrange(desiredSize); // Measure Again
                         }
-                        Canvas.SetLeft(labelForKaewRightSide, xPostion2 + dTxtLTo);
-                        Canvas.SetTop(labelForKaewRightSide, yPostion2 + dTxtL);
+                        Canvas.SetLeft(labelForKaewRightSide, xPostion + dTxtLTo);
+                        Canvas.SetTop(labelForKaewRightSide, yPostion + dTxtL);
                     }
                 }
 
-                if (kpValue2.Count > 0)
+                if (kpValue.Count > 0)
                 {
                     dTxtL += labelForKaRightSide.ActualHeight / 2 + dSimLTo;
-                    labelForKpRightSide.Content = kpValue2[0];
+                    labelForKpRightSide.Content = kpValue[0];
                     labelForKpRightSide.UpdateLayout();
                     if (labelForKpRightSide.ActualWidth == 0) // Verifica se ActualWidth è zero
                     {
@@ -708,12 +708,12 @@ namespace ParatiePlus.Drawing.Figure
                         var desiredSize = new Rect(new Point(0, 0), labelForKpRightSide.DesiredSize);
                         labelForKpRightSide.Arrange(desiredSize); // Misura nuovamente
                     }
-                    Canvas.SetLeft(labelForKpRightSide, xPostion2 + dTxtLTo);
-                    Canvas.SetTop(labelForKpRightSide, yPostion2 + dTxtL);
-                    if (kpValue2.Count > 1)
+                    Canvas.SetLeft(labelForKpRightSide, xPostion + dTxtLTo);
+                    Canvas.SetTop(labelForKpRightSide, yPostion + dTxtL);
+                    if (kpValue.Count > 1)
                     {
                         dTxtL += labelForKpRightSide.ActualHeight / 2 + dSimLTo;
-                        labelForKpewRightSide.Content = kpValue2[1];
+                        labelForKpewRightSide.Content = kpValue[1];
                         labelForKpewRightSide.UpdateLayout();
                         if (labelForKpewRightSide.ActualWidth == 0) // Verify if ActualWidth is 0
                         {
@@ -721,8 +721,8 @@ namespace ParatiePlus.Drawing.Figure
                             var desiredSize = new Rect(new Point(0, 0), labelForKpewRightSide.DesiredSize);
                             labelForKpewRightSide.Arrange(desiredSize); // Measure AAgain
                         }
-                        Canvas.SetLeft(labelForKpewRightSide, xPostion2 + dTxtLTo);
-                        Canvas.SetTop(labelForKpewRightSide, yPostion2 + dTxtL);
+                        Canvas.SetLeft(labelForKpewRightSide, xPostion + dTxtLTo);
+                        Canvas.SetTop(labelForKpewRightSide, yPostion + dTxtL);
                     }
                 }
             }
