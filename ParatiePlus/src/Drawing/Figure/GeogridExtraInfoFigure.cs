@@ -91,8 +91,8 @@ public class GeogridExtraInfoFigure : BaseFigure
         if (preloadDivHorizontalSpacing != null)
         {
             string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string value = NumericUtils.PrintFormat(TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack)) + " " + uomLabel + "/" + uomLabel2;
+            string lengthUomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string value = NumericUtils.PrintFormat(TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack)) + " " + uomLabel + "/" + lengthUomLabel;
 
             Text.Content = value;
             Text.MinWidth = 30.0;
@@ -114,8 +114,8 @@ public class GeogridExtraInfoFigure : BaseFigure
             PointXZ newPosition = TieBackDO.GetBondPoint(ModelObject as TieBack);
             PointXZ applicationPosition = TieBackDO.GetEndPoint(ModelObject as TieBack);
 
-            Point newPosition2 = GeometryInfo.PointXZPtoPointS(newPosition);
-            Point applicationPosition2 = GeometryInfo.PointXZPtoPointS(applicationPosition);
+            Point newPositionScreen = GeometryInfo.PointXZPtoPointS(newPosition);
+            Point applicationPositionScreen = GeometryInfo.PointXZPtoPointS(applicationPosition);
 
             // A bond diameter of zero or less still keeps the label offset at least 1 screen unit
             // from the axis, after scaling the half diameter by PUXS.
@@ -125,9 +125,9 @@ public class GeogridExtraInfoFigure : BaseFigure
             // Screen Y grows downwards, so yTieBack is taken from the bond point minus the end
             // point to give an upward-positive slope. xTieBack is taken as the end point minus the
             // bond point.
-            double yTieBack = newPosition2.Y - applicationPosition2.Y;
-            double xTieBack = -newPosition2.X + applicationPosition2.X;
-            double angTieBack2;
+            double yTieBack = newPositionScreen.Y - applicationPositionScreen.Y;
+            double xTieBack = -newPositionScreen.X + applicationPositionScreen.X;
+            double angTieBack;
             // Angles between 0° and 90° and between 270° and 360° are treated as pointing one way.
             // Everything else is flipped by π, so the arrow and label sit on the correct side of
             // the tie-back.
@@ -135,26 +135,26 @@ public class GeogridExtraInfoFigure : BaseFigure
             {
                 // A vertical tie-back has xTieBack equal to 0, which would make the division
                 // undefined. The angle is set to ±π/2 instead.
-                angTieBack2 = (xTieBack == 0.0) ? System.Math.PI / 2 : System.Math.Atan(yTieBack / xTieBack);
+                angTieBack = (xTieBack == 0.0) ? System.Math.PI / 2 : System.Math.Atan(yTieBack / xTieBack);
             }
             else
             {
-                angTieBack2 = (xTieBack == 0.0) ? -System.Math.PI / 2 : (System.Math.Atan(yTieBack / xTieBack) - System.Math.PI);
+                angTieBack = (xTieBack == 0.0) ? -System.Math.PI / 2 : (System.Math.Atan(yTieBack / xTieBack) - System.Math.PI);
             }
             double precision1 = TieBackDO.GetPreloadDivHorizontalSpacing(ModelObject as TieBack).Value.Value;
             if ((((ModelObject as TieBack).Angle.Value.Value >= 0.0) && ((ModelObject as TieBack).Angle.Value.Value <= 90.0)) || (((ModelObject as TieBack).Angle.Value.Value >= 270.0) && ((ModelObject as TieBack).Angle.Value.Value <= 360.0)))
             {
                 // Both points are pushed perpendicular to the tie-back axis by the half diameter
                 // plus a fixed 7-unit gap, so the dimension line clears the drawn bond.
-                list.Add(new Point(newPosition2.X - (halfDiameter * System.Math.Sin(angTieBack2)) - (7 * System.Math.Sin(angTieBack2)), newPosition2.Y - (halfDiameter * System.Math.Cos(angTieBack2)) - (7 * System.Math.Cos(angTieBack2))));
-                list.Add(new Point(applicationPosition2.X - (halfDiameter * System.Math.Sin(angTieBack2)) - (7 * System.Math.Sin(angTieBack2)), applicationPosition2.Y - (halfDiameter * System.Math.Cos(angTieBack2)) - (7 * System.Math.Cos(angTieBack2))));
+                list.Add(new Point(newPositionScreen.X - (halfDiameter * System.Math.Sin(angTieBack)) - (7 * System.Math.Sin(angTieBack)), newPositionScreen.Y - (halfDiameter * System.Math.Cos(angTieBack)) - (7 * System.Math.Cos(angTieBack))));
+                list.Add(new Point(applicationPositionScreen.X - (halfDiameter * System.Math.Sin(angTieBack)) - (7 * System.Math.Sin(angTieBack)), applicationPositionScreen.Y - (halfDiameter * System.Math.Cos(angTieBack)) - (7 * System.Math.Cos(angTieBack))));
                 list.Add(new Point(list[1].X, list[1].Y));
                 // The arrowhead wings are the points (±5, ±3) around the end point, rotated by the
                 // tie-back angle. Entries 2 and 4 repeat the end point, so each pair forms one
                 // wing segment.
-                list.Add(GeometryUtil.RotatePoint(new Point(list[2].X + 5, list[2].Y - 3), -angTieBack2, new Point(list[2].X, list[2].Y)));
+                list.Add(GeometryUtil.RotatePoint(new Point(list[2].X + 5, list[2].Y - 3), -angTieBack, new Point(list[2].X, list[2].Y)));
                 list.Add(new Point(list[1].X, list[1].Y));
-                list.Add(GeometryUtil.RotatePoint(new Point(list[4].X + 5, list[4].Y + 3), -angTieBack2, new Point(list[4].X, list[4].Y)));
+                list.Add(GeometryUtil.RotatePoint(new Point(list[4].X + 5, list[4].Y + 3), -angTieBack, new Point(list[4].X, list[4].Y)));
                 // The last entry is the label's top-left corner. In this orientation it sits to
                 // the left of the end point, using the label's full width, and is centred
                 // vertically on it.
@@ -162,12 +162,12 @@ public class GeogridExtraInfoFigure : BaseFigure
             }
             else
             {
-                list.Add(new Point(newPosition2.X + (halfDiameter * System.Math.Sin(angTieBack2)) + (7 * System.Math.Sin(angTieBack2)), newPosition2.Y + (halfDiameter * System.Math.Cos(angTieBack2)) + (7 * System.Math.Cos(angTieBack2))));
-                list.Add(new Point(applicationPosition2.X + (halfDiameter * System.Math.Sin(angTieBack2)) + (7 * System.Math.Sin(angTieBack2)), applicationPosition2.Y + (halfDiameter * System.Math.Cos(angTieBack2)) + (7 * System.Math.Cos(angTieBack2))));
+                list.Add(new Point(newPositionScreen.X + (halfDiameter * System.Math.Sin(angTieBack)) + (7 * System.Math.Sin(angTieBack)), newPositionScreen.Y + (halfDiameter * System.Math.Cos(angTieBack)) + (7 * System.Math.Cos(angTieBack))));
+                list.Add(new Point(applicationPositionScreen.X + (halfDiameter * System.Math.Sin(angTieBack)) + (7 * System.Math.Sin(angTieBack)), applicationPositionScreen.Y + (halfDiameter * System.Math.Cos(angTieBack)) + (7 * System.Math.Cos(angTieBack))));
                 list.Add(new Point(list[1].X, list[1].Y));
-                list.Add(GeometryUtil.RotatePoint(new Point(list[2].X - 5, list[2].Y - 3), -angTieBack2 + System.Math.PI, new Point(list[2].X, list[2].Y)));
+                list.Add(GeometryUtil.RotatePoint(new Point(list[2].X - 5, list[2].Y - 3), -angTieBack + System.Math.PI, new Point(list[2].X, list[2].Y)));
                 list.Add(new Point(list[1].X, list[1].Y));
-                list.Add(GeometryUtil.RotatePoint(new Point(list[4].X - 5, list[4].Y + 3), -angTieBack2 + System.Math.PI, new Point(list[4].X, list[4].Y)));
+                list.Add(GeometryUtil.RotatePoint(new Point(list[4].X - 5, list[4].Y + 3), -angTieBack + System.Math.PI, new Point(list[4].X, list[4].Y)));
                 list.Add(new Point(list[1].X + 5, list[1].Y - Text.ActualHeight / 2.0));
             }
         }
