@@ -128,13 +128,13 @@ namespace ParatiePlus.Drawing.Figure {
                 } 
                 double xPoint = ((ModelObject as TieBack).X).Value.Value - deltaX;
                 PointXZ pointXZMove = new PointXZ(((ModelObject as TieBack).X), new PhysicalLength(zPoint));
-                PointXZ pointXZMove2 = new PointXZ(new PhysicalLength(xPoint), new PhysicalLength(zPoint));
+                PointXZ pointXZMoveEnd = new PointXZ(new PhysicalLength(xPoint), new PhysicalLength(zPoint));
                 Point pointMove =  GeometryInfo.PointXZPtoPointS(pointXZMove);
-                Point pointMove2 = GeometryInfo.PointXZPtoPointS(pointXZMove2);
+                Point pointMoveEnd = GeometryInfo.PointXZPtoPointS(pointXZMoveEnd);
                 (foundline as Line).X1 = (pointMove.X);
                 (foundline as Line).Y1 = (pointMove.Y);
-                (foundline as Line).X2 = (pointMove2.X);
-                (foundline as Line).Y2 = (pointMove2.Y);
+                (foundline as Line).X2 = (pointMoveEnd.X);
+                (foundline as Line).Y2 = (pointMoveEnd.Y);
             }
         }
 
@@ -341,16 +341,16 @@ namespace ParatiePlus.Drawing.Figure {
         /// </summary>
         private Point GetScreeApplicationPoint() {
 
-            PointXZ pointXZ3 = new PointXZ((ModelObject as TieBack).X, (ModelObject as TieBack).Z);
+            PointXZ pointXZ = new PointXZ((ModelObject as TieBack).X, (ModelObject as TieBack).Z);
 
-            Point point3 = GeometryInfo.PointXZPtoPointS(pointXZ3);
+            Point point = GeometryInfo.PointXZPtoPointS(pointXZ);
 
             var uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
 
 
             Quota.Content = NumericUtils.PrintFormat((ModelObject as TieBack).Z) + $"{uomLabel}";
 
-            return point3;
+            return point;
         }
 
         /// <summary>
