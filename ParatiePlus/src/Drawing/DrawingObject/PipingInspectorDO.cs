@@ -199,20 +199,20 @@ namespace ParatiePlus.Drawing.DrawingObject
                 var Center = new PointXZ(viewPortTO.MinPoint.X.Value.Value + (viewPortTO.MaxPoint.X.Value.Value - viewPortTO.MinPoint.X.Value.Value) / 2,
                 viewPortTO.MinPoint.Z.Value.Value + (viewPortTO.MaxPoint.Z.Value.Value - viewPortTO.MinPoint.Z.Value.Value) / 2);
 
-                var PipingInspectorPointHandle = new PipingInspectorPointHandle(geometryInfo, canvas, overlayedInfoCanvas, true, MinPointOfPort, viewPortTO);
-                PointHandleList.Add(PipingInspectorPointHandle);
-                var PipingInspectorPointHandle2 = new PipingInspectorPointHandle(geometryInfo, canvas, overlayedInfoCanvas, true, MaxPointOfPort, viewPortTO);
-                PointHandleList.Add(PipingInspectorPointHandle2);
+                var minPointHandle = new PipingInspectorPointHandle(geometryInfo, canvas, overlayedInfoCanvas, true, MinPointOfPort, viewPortTO);
+                PointHandleList.Add(minPointHandle);
+                var maxPointHandle = new PipingInspectorPointHandle(geometryInfo, canvas, overlayedInfoCanvas, true, MaxPointOfPort, viewPortTO);
+                PointHandleList.Add(maxPointHandle);
 
 
-                var dad = new DragAndDrop();
+                var minPointDrag = new DragAndDrop();
                 // Index 0 must be the min corner and index 1 the max corner; the drag limits and
                 // the transfer object update depend on this order.
-                dad.Init(new PipingInspectorPointSourceObject(viewPortTO, 0, PipingInspectorPointHandle), PipingInspectorPointHandle.Shape, Canvas.Parent as Canvas,
+                minPointDrag.Init(new PipingInspectorPointSourceObject(viewPortTO, 0, minPointHandle), minPointHandle.Shape, Canvas.Parent as Canvas,
                     this.PointHandleForPipingInspector_StartDragInit, this.PointHandleForPipingInspector_DragOver, this.PointHandleForPipingInspector_Drop, this.PointHandleForPipingInspector_DragAndDropFinished, Cursors.SizeAll);
 
-                var dad2 = new DragAndDrop();
-                dad2.Init(new PipingInspectorPointSourceObject(viewPortTO, 1, PipingInspectorPointHandle2), PipingInspectorPointHandle2.Shape, Canvas.Parent as Canvas,
+                var maxPointDrag = new DragAndDrop();
+                maxPointDrag.Init(new PipingInspectorPointSourceObject(viewPortTO, 1, maxPointHandle), maxPointHandle.Shape, Canvas.Parent as Canvas,
                     this.PointHandleForPipingInspector_StartDragInit, this.PointHandleForPipingInspector_DragOver, this.PointHandleForPipingInspector_Drop, this.PointHandleForPipingInspector_DragAndDropFinished, Cursors.SizeAll);
 
 
@@ -220,8 +220,8 @@ namespace ParatiePlus.Drawing.DrawingObject
                 var PipingInspectorSegmentHandle = new PipingInspectorSegmentHandle(geometryInfo, canvas, overlayedInfoCanvas, Center, 10, 8, viewPortTO);
                 SegmentHandleList.Add(PipingInspectorSegmentHandle);
 
-                var dad3 = new DragAndDrop();
-                dad3.Init(new PipingInspectorSegmentSourceObject(viewPortTO, 0, PipingInspectorSegmentHandle), PipingInspectorSegmentHandle.Shape, Canvas.Parent as Canvas,
+                var segmentDrag = new DragAndDrop();
+                segmentDrag.Init(new PipingInspectorSegmentSourceObject(viewPortTO, 0, PipingInspectorSegmentHandle), PipingInspectorSegmentHandle.Shape, Canvas.Parent as Canvas,
                     this.SegmentHandleForPipingInspector_StartDragInit, this.SegmentHandleForPipingInspector_DragOver, this.SegmentHandleForPipingInspector_Drop, this.SegmentHandleForPipingInspector_DragAndDropFinished, Cursors.SizeAll);
 
             }
