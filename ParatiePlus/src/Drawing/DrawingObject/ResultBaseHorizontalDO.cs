@@ -321,9 +321,9 @@ namespace ParatiePlus.Drawing.DrawingObject
             PanningPlan1DNsDND.Init(new HorizontalResultMoveSourceObject(MoveHandle), MoveHandle.Shape, ExternalParentCanvas, MoveHandle_StartDragInit, MoveHandle_DragOver, MoveHandle_Drop, MoveHandle_DragAndDropFinished, Cursors.SizeWE);
 
 
-            double maxX2 = MinMaxX.Max;
+            double scaleHandleX = MinMaxX.Max;
             double minZP = deltaQuota + GetZPOnView(quota);
-            var minZPoint = new PhysicalRect(new PhysicalLength(maxX2), new PhysicalLength(minZP), new PhysicalLength(0.1), new PhysicalLength(0.1));
+            var minZPoint = new PhysicalRect(new PhysicalLength(scaleHandleX), new PhysicalLength(minZP), new PhysicalLength(0.1), new PhysicalLength(0.1));
             ScaleHandle = new ResultScaleHandle(geometryInfo, canvas, overlayedInfoCanvas, minZPoint, 10, 0, 8, 10);
             DragAndDrop PanningPlan1ResultScaleDND = new DragAndDrop();
             PanningPlan1ResultScaleDND.Init(new HorizontalResultScaleSourceObject(ScaleHandle), ScaleHandle.Shape, ExternalParentCanvas, ScaleHandle_StartDragInit, ScaleHandle_DragOver, ScaleHandle_Drop, ScaleHandle_DragAndDropFinished, Cursors.SizeWE);
