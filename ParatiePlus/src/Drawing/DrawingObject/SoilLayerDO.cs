@@ -486,16 +486,16 @@ namespace ParatiePlus.Drawing.DrawingObject
         public bool PointHandleForLens_DragOver(object sender, DragEventArgs e)
         {
             Point auxPoint = e.GetPosition(_editCanvas);
-            PointXZ auxPoint2 = _geometryInfo.PointStoPointXZP(auxPoint);
+            PointXZ auxPointXZ = _geometryInfo.PointStoPointXZP(auxPoint);
 
 
             if (Keyboard.Modifiers != ModifierKeys.Control)
             {
-                auxPoint2.X.Value = GeometryInfo.SnapX(auxPoint2.X.Value.Value);
-                auxPoint2.Z.Value = GeometryInfo.SnapZ(auxPoint2.Z.Value.Value);
+                auxPointXZ.X.Value = GeometryInfo.SnapX(auxPointXZ.X.Value.Value);
+                auxPointXZ.Z.Value = GeometryInfo.SnapZ(auxPointXZ.Z.Value.Value);
             }
 
-            EditNewPoint = auxPoint2;
+            EditNewPoint = auxPointXZ;
 
             if (IsPointAccettable(EditNewPoint, SoilLayerPointSourceObject.IndexInPointList))
             {
