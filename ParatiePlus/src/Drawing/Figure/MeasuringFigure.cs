@@ -124,9 +124,9 @@ namespace ParatiePlus.Drawing.Figure
             #region CALCOLO PUNTO FINALE
             // Screen deltas; when their signs differ, the inclined offset and label angle flip
             // side so the annotation stays on the same side of the segment.
-            var sign = (point1S.X - point2S.X);
-            var sign2 = (point1S.Y - point2S.Y);
-            var signDifferent = Math.Sign(sign) != Math.Sign(sign2);
+            var screenDeltaX = (point1S.X - point2S.X);
+            var screenDeltaY = (point1S.Y - point2S.Y);
+            var signDifferent = Math.Sign(screenDeltaX) != Math.Sign(screenDeltaY);
 
             if (Measure.MeasureType == MeasuringEnum.Horizontal)
             {
@@ -268,7 +268,7 @@ namespace ParatiePlus.Drawing.Figure
             }
             else
             {
-                if(sign >= 0)
+                if(screenDeltaX >= 0)
                 {
                     // Turns the label by 180 degrees when the first point is right of the second,
                     // so the text is not drawn upside down.
