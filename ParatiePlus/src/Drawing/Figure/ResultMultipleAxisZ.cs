@@ -161,8 +161,8 @@ public class ResultMultipleAxisZ
         }
         if (IsEnvelope)
         {
-            TextBlock axisZName2 = AxisZName;
-            axisZName2.Text = axisZName2.Text + " (" + ResultsDiagramRes.Envelope + ")";
+            TextBlock axisZName = AxisZName;
+            axisZName.Text = axisZName.Text + " (" + ResultsDiagramRes.Envelope + ")";
         }
         AxisZTextMin.TextAlignment = TextAlignment.Center;
         AxisZTextMax.TextAlignment = TextAlignment.Center;
@@ -286,14 +286,14 @@ public class ResultMultipleAxisZ
         if (AxisZTextMax.ActualWidth == 0.0)
         {
             AxisZTextMax.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-            Rect finalRect2 = new Rect(AxisZTextMax.DesiredSize);
-            AxisZTextMax.Arrange(finalRect2);
+            Rect finalRect = new Rect(AxisZTextMax.DesiredSize);
+            AxisZTextMax.Arrange(finalRect);
         }
         if (AxisZName.ActualWidth == 0.0)
         {
             AxisZName.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-            Rect finalRect3 = new Rect(AxisZName.DesiredSize);
-            AxisZName.Arrange(finalRect3);
+            Rect finalRect = new Rect(AxisZName.DesiredSize);
+            AxisZName.Arrange(finalRect);
         }
         Canvas.SetLeft(AxisZTextMin, GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS - 8.0 - AxisZTextMin.ActualWidth);
         Canvas.SetLeft(AxisZTextMax, GeometryInfo.XPtoXS(MinX) - DistanceFromAxisS - 8.0 - AxisZTextMax.ActualWidth);
@@ -363,8 +363,8 @@ public class ResultMultipleAxisZ
             }
             string s = text.Substring(0, 1);
             text = text.Substring(1);
-            int value2 = int.Parse(s) + 1;
-            text = value2 + text;
+            int nextDigit = int.Parse(s) + 1;
+            text = nextDigit + text;
             return double.Parse(text);
         }
         int digitPosition = text.IndexOf(numberDecimalSeparator);
