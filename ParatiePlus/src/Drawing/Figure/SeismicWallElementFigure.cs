@@ -612,8 +612,8 @@ namespace ParatiePlus.Drawing.Figure
             }
 
             //Posizionamento metodo di calcolo spinte
-            double top2 = GeometryInfo.ZPtoYS(middlePointArrowOnWall) + _labelForKh.ActualHeight + (_labelForMethod.ActualHeight - _labelForKh.FontSize);
-            Canvas.SetTop(_labelForMethod, top2);
+            double methodLabelTop = GeometryInfo.ZPtoYS(middlePointArrowOnWall) + _labelForKh.ActualHeight + (_labelForMethod.ActualHeight - _labelForKh.FontSize);
+            Canvas.SetTop(_labelForMethod, methodLabelTop);
             double left1 = 0;
             if (orientationCoeff >= 0)
             {
