@@ -150,22 +150,22 @@ namespace ParatiePlus.Drawing.Figure
                 Text.MinWidth = 30;
                 Text.MaxWidth = 400;
                 Size s = CanvasUtil.MeasureString(Text);
-                double width1 = s.Width;
-                double height1 = s.Height;
+                double textWidth = s.Width;
+                double textHeight = s.Height;
                 // Subtracting half the measured height, not half the width, centres the label
                 // horizontally on the slab's midpoint.
-                Canvas.SetLeft(Text, P1.X + (P2.X - P1.X) * 0.5 - height1 * 0.5);
+                Canvas.SetLeft(Text, P1.X + (P2.X - P1.X) * 0.5 - textHeight * 0.5);
                 Canvas.SetTop(Text, P1.Y);
 
                 Quota.Content = NumericUtils.PrintFormat(slabModelObject.Z) + UM;
                 Quota.MinWidth = 30;
                 Quota.MaxWidth = 400;
                 s = CanvasUtil.MeasureString(Quota);
-                double width2 = s.Width;
-                double height2 = s.Height;
-                Canvas.SetLeft(Quota, P1.X + (P2.X - P1.X) * 0.5 - height2 * 0.5);
+                double quotaWidth = s.Width;
+                double quotaHeight = s.Height;
+                Canvas.SetLeft(Quota, P1.X + (P2.X - P1.X) * 0.5 - quotaHeight * 0.5);
                 // The elevation label is raised above the slab top by its own measured width.
-                Canvas.SetTop(Quota, P3.Y - width2);
+                Canvas.SetTop(Quota, P3.Y - quotaWidth);
 
                 PhysicalPure StrainSlab = null;
                 if (currentDS.StageSlabDependentDataDictionary.ContainsKey(slabModelObject)
@@ -186,9 +186,9 @@ namespace ParatiePlus.Drawing.Figure
                 Strain.MinWidth = 30;
                 Strain.MaxWidth = 400;
                 s = CanvasUtil.MeasureString(Strain);
-                double width5 = s.Width;
-                double height5 = s.Height;
-                Canvas.SetLeft(Strain, P1.X + (P2.X - P1.X) * 0.5 - height5 * 0.5);
+                double strainWidth = s.Width;
+                double strainHeight = s.Height;
+                Canvas.SetLeft(Strain, P1.X + (P2.X - P1.X) * 0.5 - strainHeight * 0.5);
                 Canvas.SetTop(Strain, P6.Y);
 
 
