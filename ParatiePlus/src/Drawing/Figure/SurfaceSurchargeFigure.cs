@@ -346,18 +346,18 @@ namespace ParatiePlus.Drawing.Figure
                         }
                     }
 
-                    int nShape = i == 0 ? 1 : 3;
-                    int nShape2 = nShape + 1;
+                    int startShapeIndex = i == 0 ? 1 : 3;
+                    int endShapeIndex = startShapeIndex + 1;
 
                     foreach (PointXZ point in pointsStart)
                     {
-                        ((Polyline)ShapeList[nShape]).Points.Add(GeometryInfo.PointXZPtoPointS(point));
+                        ((Polyline)ShapeList[startShapeIndex]).Points.Add(GeometryInfo.PointXZPtoPointS(point));
                     }
 
 
                     foreach (PointXZ point in pointsEnd)
                     {
-                        ((Polyline)ShapeList[nShape2]).Points.Add(GeometryInfo.PointXZPtoPointS(point));
+                        ((Polyline)ShapeList[endShapeIndex]).Points.Add(GeometryInfo.PointXZPtoPointS(point));
                     }
                     i++;
                 }
