@@ -106,17 +106,17 @@ namespace ParatiePlus.Drawing.Figure
             // is half a unit left of the wall.
             double x1 = widthFigure * value.Value * num;
             value = (ModelObject as WallLineLoad).Wall.X.Value;
-            double value2 = value.Value;
+            double wallX = value.Value;
             PhysicalLength physicalLength = (this.ModelObject as WallLineLoad).Elevation;
             PhysicalLoad px = (this.ModelObject as WallLineLoad).Px;
             PhysicalLoad pz = (this.ModelObject as WallLineLoad).Pz;
             PhysicalMomentPerUnit m = (this.ModelObject as WallLineLoad).M;
-            Point point = base.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(value2 + x1), physicalLength));
+            Point point = base.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(wallX + x1), physicalLength));
             // The result of this conversion is discarded. Only the anchor point computed above is
             // used for placement.
-            this.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(value2 + x1 / 2.0), new PhysicalLength(physicalLength.Value.Value + Math.Abs(x1 / 2.0))));
+            this.GeometryInfo.PointXZPtoPointS(new PointXZ(new PhysicalLength(wallX + x1 / 2.0), new PhysicalLength(physicalLength.Value.Value + Math.Abs(x1 / 2.0))));
             string uomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.PURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
-            string uomLabel2 = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+            string forcePerUnitUomLabel = UomSystem.GetUomLabel(PhysicalTypeEnum.FORCE_PER_UNIT, ParatiePlusModel.Model.Environment.CurrentUomSystem);
             string slaveMarker = ((this.ModelObject as WallLineLoad).IsConnectedToSlaveNode ? " (slave)" : "");
             WallLineLoad wallLineLoad = this.ModelObject as WallLineLoad;
             // The stage multiplier is read from the parent's dictionary, keyed by load and then by
@@ -176,7 +176,7 @@ namespace ParatiePlus.Drawing.Figure
                         Label momentLabel = this.Text;
                         // The moment line uses the force-per-length unit label, while the forces
                         // use the length-per-length label.
-                        momentLabel.Content = ((momentLabel.Content != null) ? momentLabel.Content.ToString() : null) + "M =" + NumericUtils.PrintFormat(m) + " * " + multiplierText + " " + uomLabel2 + slaveMarker;
+                        momentLabel.Content = ((momentLabel.Content != null) ? momentLabel.Content.ToString() : null) + "M =" + NumericUtils.PrintFormat(m) + " * " + multiplierText + " " + forcePerUnitUomLabel + slaveMarker;
                     }
                 }
             }
