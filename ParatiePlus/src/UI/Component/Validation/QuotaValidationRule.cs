@@ -102,17 +102,17 @@ public class QuotaValidationRule : ValidationRule
         {
             if (current == null) return null;
             var t = current.GetType();
-            var fi = t.GetProperty(part,
+            var propertyInfo = t.GetProperty(part,
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase);
-            if (fi != null)
+            if (propertyInfo != null)
             {
-                current = fi.GetValue(current);
+                current = propertyInfo.GetValue(current);
             }
             else
             {
-                var fi2 = t.GetField(part,
+                var fieldInfo = t.GetField(part,
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase);
-                if (fi2 != null) current = fi2.GetValue(current);
+                if (fieldInfo != null) current = fieldInfo.GetValue(current);
                 else return null;
             }
         }
