@@ -1617,30 +1617,30 @@ namespace ParatiePlus.UI.Component.View
                 // The run of each sloped leg is H / tan(alpha). For example, H 0.4 at alpha 60
                 // degrees gives about 0.23 at drawing scale.
                 double height = Math.Abs((physicalHeight * visualFactor) / Math.Tan(Alfa) * _scale);
-                double left2 = left;
-                double height2 = top;
+                double currentX = left;
+                double currentY = top;
                 double width = sheetPileSection.B.Value.Value * visualFactor * _scale;
                 for (int i = 0; i < _nos; i++)
                 {
-                    SheetPileShape.Points.Add(new Point(left2, height2));
+                    SheetPileShape.Points.Add(new Point(currentX, currentY));
 
-                    left2 += 0; height2 = height2 + (width - height) / 2;
-                    SheetPileShape.Points.Add(new Point(left2, height2));
+                    currentX += 0; currentY = currentY + (width - height) / 2;
+                    SheetPileShape.Points.Add(new Point(currentX, currentY));
 
-                    left2 = left2 + sheetPileSection.H.Value.Value * visualFactor * _scale; height2 = height2 + height;
-                    SheetPileShape.Points.Add(new Point(left2, height2));
+                    currentX = currentX + sheetPileSection.H.Value.Value * visualFactor * _scale; currentY = currentY + height;
+                    SheetPileShape.Points.Add(new Point(currentX, currentY));
 
                     // Each unit, a pair of piles, advances by 2B in total: half of B minus the
                     // slope, then the slope, the flat part B minus the slope, the slope again and
                     // the last half of B minus the slope.
-                    left2 = left2 + 0; height2 = height2 + width - height;
-                    SheetPileShape.Points.Add(new Point(left2, height2));
+                    currentX = currentX + 0; currentY = currentY + width - height;
+                    SheetPileShape.Points.Add(new Point(currentX, currentY));
 
-                    left2 = left2 - sheetPileSection.H.Value.Value * visualFactor * _scale; height2 = height2 + height;
-                    SheetPileShape.Points.Add(new Point(left2, height2));
+                    currentX = currentX - sheetPileSection.H.Value.Value * visualFactor * _scale; currentY = currentY + height;
+                    SheetPileShape.Points.Add(new Point(currentX, currentY));
 
-                    left2 = left2 - 0; height2 = height2 + (width - height) / 2;
-                    SheetPileShape.Points.Add(new Point(left2, height2));
+                    currentX = currentX - 0; currentY = currentY + (width - height) / 2;
+                    SheetPileShape.Points.Add(new Point(currentX, currentY));
 
                 }
                 // The sheet pile is anchored at the top-left margin rather than at _mainWallXS, so
