@@ -1115,7 +1115,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         // front is the total depth of the T: front slab plus web length. The web
                         // runs from y = 0 to webl, and the flange from webl to front.
                         double front = gs.ConcreteFrontThickness.Value.Value + gs.ConcreteWebLength.Value.Value;
-                        double spacing2 = gs.ConcreteTSpacing.Value.Value;
+                        double spacing = gs.ConcreteTSpacing.Value.Value;
                         var webt = gs.ConcreteWebThickness.Value.Value;
                         var webl = gs.ConcreteWebLength.Value.Value;
 
@@ -1125,10 +1125,10 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         env_line_2.Points.Add(new DataPoint(-webt / 2, 0));
                         env_line_2.Points.Add(new DataPoint(webt / 2, 0));
                         env_line_2.Points.Add(new DataPoint(webt / 2, webl));
-                        env_line_2.Points.Add(new DataPoint(spacing2 / 2, webl));
-                        env_line_2.Points.Add(new DataPoint(spacing2 / 2, front));
-                        env_line_2.Points.Add(new DataPoint(-spacing2 / 2, front));
-                        env_line_2.Points.Add(new DataPoint(-spacing2 / 2, webl));
+                        env_line_2.Points.Add(new DataPoint(spacing / 2, webl));
+                        env_line_2.Points.Add(new DataPoint(spacing / 2, front));
+                        env_line_2.Points.Add(new DataPoint(-spacing / 2, front));
+                        env_line_2.Points.Add(new DataPoint(-spacing / 2, webl));
                         env_line_2.Points.Add(new DataPoint(-webt / 2, webl));
                         env_line_2.Points.Add(new DataPoint(-webt / 2, 0));
 
@@ -1139,8 +1139,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                         PlotModelSection.Annotations.Add(env_line_2);
 
                         //Add concrete sides thickness and area
-                        AlignedMeasure(PlotModelSection, -spacing2 / 2, 0, -spacing2 / 2, front, 0.125 * front, NumericUtils.PrintFormat(new PhysicalLength(front)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
-                        AlignedMeasure(PlotModelSection, -spacing2 / 2, front, spacing2 / 2, front, 0.125 * front, NumericUtils.PrintFormat(gs.ConcreteTSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+                        AlignedMeasure(PlotModelSection, -spacing / 2, 0, -spacing / 2, front, 0.125 * front, NumericUtils.PrintFormat(new PhysicalLength(front)) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
+                        AlignedMeasure(PlotModelSection, -spacing / 2, front, spacing / 2, front, 0.125 * front, NumericUtils.PrintFormat(gs.ConcreteTSpacing) + " " + UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, Environment.CurrentUomSystem));
 
                         // Web dimensions and web stirrups appear only when the web has a non-zero
                         // length and thickness.
@@ -1213,7 +1213,7 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                                 var ring_nomine = new ArrowAnnotation();
                                                 ring_nomine.Color = OxyColors.Black;
                                                 ring_nomine.EndPoint = new DataPoint(webt / 2 - er / 2, yring);
-                                                ring_nomine.StartPoint = new DataPoint(0.6 * Math.Max(webt, spacing2), yring);
+                                                ring_nomine.StartPoint = new DataPoint(0.6 * Math.Max(webt, spacing), yring);
                                                 ring_nomine.StrokeThickness = 1;
 
                                                 ring_nomine.Text = StirrupAnnotation(ring);
@@ -1225,11 +1225,11 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                         }
 
                                         var arch = new LineSeries();
-                                        arch.Points.Add(new DataPoint(-spacing2 / 2 + er / 2, webl + er));
-                                        arch.Points.Add(new DataPoint(spacing2 / 2 - er / 2, webl + er));
-                                        arch.Points.Add(new DataPoint(spacing2 / 2 - er / 2, front - er));
-                                        arch.Points.Add(new DataPoint(-spacing2 / 2 + er / 2, front - er));
-                                        arch.Points.Add(new DataPoint(-spacing2 / 2 + er / 2, webl + er));
+                                        arch.Points.Add(new DataPoint(-spacing / 2 + er / 2, webl + er));
+                                        arch.Points.Add(new DataPoint(spacing / 2 - er / 2, webl + er));
+                                        arch.Points.Add(new DataPoint(spacing / 2 - er / 2, front - er));
+                                        arch.Points.Add(new DataPoint(-spacing / 2 + er / 2, front - er));
+                                        arch.Points.Add(new DataPoint(-spacing / 2 + er / 2, webl + er));
                                         arch.LineStyle = LineStyle.Dash;
                                         arch.Color = rebar_color;
                                         PlotModelSection.Series.Add(arch);
@@ -1239,8 +1239,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                         if (ring.StirrupsNumber > 2 && (webl * webt) <= 0)
                                         {
                                             var ninterasse = (int)ring.StirrupsNumber - 2;
-                                            var distvert = spacing2 / (1 + ninterasse);
-                                            var xinterno = -spacing2 / 2 + distvert;
+                                            var distvert = spacing / (1 + ninterasse);
+                                            var xinterno = -spacing / 2 + distvert;
                                             for (int i = 1; i <= ninterasse; i++)
                                             {
                                                 var interno = new LineSeries();
@@ -1256,8 +1256,8 @@ public class CurrentWallSectionViewModel : MvvmlightCompatViewModel
                                         {
                                             var ring_nomine = new ArrowAnnotation();
                                             ring_nomine.Color = OxyColors.Black;
-                                            ring_nomine.EndPoint = new DataPoint(spacing2 / 2 - er / 2, yring2);
-                                            ring_nomine.StartPoint = new DataPoint(0.6 * Math.Max(webt, spacing2), yring2);
+                                            ring_nomine.EndPoint = new DataPoint(spacing / 2 - er / 2, yring2);
+                                            ring_nomine.StartPoint = new DataPoint(0.6 * Math.Max(webt, spacing), yring2);
                                             ring_nomine.StrokeThickness = 1;
 
                                             ring_nomine.Text = StirrupAnnotation(ring);
