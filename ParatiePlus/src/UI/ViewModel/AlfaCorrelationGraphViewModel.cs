@@ -782,10 +782,10 @@ namespace ParatiePlus.UI.ViewModel
 
             #region vertical labels
             {
-                double graduation2 = GridStartPhysicalY;
-                while (graduation2 <= YMaxPhysical)
+                double graduationY = GridStartPhysicalY;
+                while (graduationY <= YMaxPhysical)
                 {
-                    double Y = GetYScreenFromPhysical(graduation2);
+                    double Y = GetYScreenFromPhysical(graduationY);
                     Line line = new Line();
                     line.Stroke = new SolidColorBrush(Colors.Black);
                     line.StrokeThickness = 1;
@@ -794,22 +794,22 @@ namespace ParatiePlus.UI.ViewModel
                     line.Y1 = Y;
                     line.Y2 = Y;
                     _view.yAxisContainer.Children.Add(line);
-                    if (graduation2 < YMaxPhysical)
+                    if (graduationY < YMaxPhysical)
                     {
                         Label label = new Label();
-                        label.Content = graduation2.ToString();
+                        label.Content = graduationY.ToString();
                         label.Height = 40;
                         label.Width = 40;
                         label.FontSize = 11;
                         // The labels are rotated by -90 degrees, so their widths are used as
                         // vertical offsets to centre them on the tick.
-                        if (graduation2 == GridStartPhysicalY)
+                        if (graduationY == GridStartPhysicalY)
                         {
                             Canvas.SetTop(label, Y - label.Height);
                             label.HorizontalContentAlignment = HorizontalAlignment.Left;
                             label.VerticalContentAlignment = VerticalAlignment.Bottom;
                         }
-                        else if (graduation2 + GridDeltaPhysicalY >= YMaxPhysical)
+                        else if (graduationY + GridDeltaPhysicalY >= YMaxPhysical)
                         {
                             Canvas.SetTop(label, Y - label.Width / 2);
                             label.HorizontalContentAlignment = HorizontalAlignment.Center;
@@ -819,7 +819,7 @@ namespace ParatiePlus.UI.ViewModel
                             _view.yAxisContainer.Children.Add(label);
 
                             label = new Label();
-                            label.Content = (graduation2 + GridDeltaPhysicalY).ToString();
+                            label.Content = (graduationY + GridDeltaPhysicalY).ToString();
                             label.Height = 40;
                             label.Width = 40;
                             label.FontSize = 11;
@@ -839,7 +839,7 @@ namespace ParatiePlus.UI.ViewModel
                         label.LayoutTransform = rotateTransform2;
                         _view.yAxisContainer.Children.Add(label);
                     }
-                    graduation2 += GridDeltaPhysicalY;
+                    graduationY += GridDeltaPhysicalY;
                 }
             }
             #endregion
