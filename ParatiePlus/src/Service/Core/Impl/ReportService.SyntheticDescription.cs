@@ -572,48 +572,48 @@ namespace ParatiePlus.Service.Core.Impl
                                 Stage stageMax = null;
                                 double forceMax = 0.0;
 
-                                DesignAssumption designAssumptionMax0 = null;
-                                Stage stageMax0 = null;
+                                DesignAssumption tieForceMaxDesignAssumption = null;
+                                Stage tieForceMaxStage = null;
                                 double tieForceMax = 0.0;
 
-                                DesignAssumption designAssumptionMax1 = null;
-                                Stage stageMax1 = null;
+                                DesignAssumption rakerForceMaxDesignAssumption = null;
+                                Stage rakerForceMaxStage = null;
                                 double rakerForceMax = 0.0;
 
-                                DesignAssumption designAssumptionMax2 = null;
-                                Stage stageMax2 = null;
+                                DesignAssumption celaForceMaxDesignAssumption = null;
+                                Stage celaForceMaxStage = null;
                                 double celaForceMax = 0.0;
 
-                                DesignAssumption designAssumptionMax3 = null;
-                                Stage stageMax3 = null;
+                                DesignAssumption celaMomentMaxDesignAssumption = null;
+                                Stage celaMomentMaxStage = null;
                                 double celaMomentMax = 0.0;
 
-                                DesignAssumption designAssumptionMax6 = null;
-                                Stage stageMax6 = null;
+                                DesignAssumption annularRingMaxDesignAssumption = null;
+                                Stage annularRingMaxStage = null;
                                 double annularRingElementMax = 0.0;
 
-                                DesignAssumption designAssumptionMax8 = null;
-                                Stage stageMax8 = null;
+                                DesignAssumption trussMaxDesignAssumption = null;
+                                Stage trussMaxStage = null;
                                 double trussMax = 0.0;
 
-                                DesignAssumption designAssumptionMax10 = null;
-                                Stage stageMax10 = null;
+                                DesignAssumption slabShearAMaxDesignAssumption = null;
+                                Stage slabShearAMaxStage = null;
                                 double slabShearAmax = 0.0;
 
-                                DesignAssumption designAssumptionMax11 = null;
-                                Stage stageMax11 = null;
+                                DesignAssumption slabShearBMaxDesignAssumption = null;
+                                Stage slabShearBMaxStage = null;
                                 double slabShearBmax = 0.0;
 
-                                DesignAssumption designAssumptionMax12 = null;
-                                Stage stageMax12 = null;
+                                DesignAssumption slabMomentAMaxDesignAssumption = null;
+                                Stage slabMomentAMaxStage = null;
                                 double slabMomentAmax = 0.0;
 
-                                DesignAssumption designAssumptionMax13 = null;
-                                Stage stageMax13 = null;
+                                DesignAssumption slabMomentBMaxDesignAssumption = null;
+                                Stage slabMomentBMaxStage = null;
                                 double slabMomentBmax = 0.0;
 
-                                DesignAssumption designAssumptionMax14 = null;
-                                Stage stageMax14 = null;
+                                DesignAssumption slabAxialMaxDesignAssumption = null;
+                                Stage slabAxialMaxStage = null;
                                 double slabAxialmax = 0.0;
 
                                 if (strucEl is FixedSupport)
@@ -679,13 +679,13 @@ namespace ParatiePlus.Service.Core.Impl
                                         if (Math.Abs(resultMax) >= Math.Abs(tieForceMax))
                                         {
                                             tieForceMax = resultMax;
-                                            designAssumptionMax0 = designAssumption;
-                                            stageMax0 = stage;
+                                            tieForceMaxDesignAssumption = designAssumption;
+                                            tieForceMaxStage = stage;
                                         }
 
                                         forceUom = paratieWireResultService.GetWireUom();
                                     }
-                                    waleMaxList.Add(strucEl, Tuple.Create(designAssumptionMax0, stageMax0, tieForceMax));
+                                    waleMaxList.Add(strucEl, Tuple.Create(tieForceMaxDesignAssumption, tieForceMaxStage, tieForceMax));
                                 }
 
                                 // Raker forces come from the elasto-plastic result service, not
@@ -710,13 +710,13 @@ namespace ParatiePlus.Service.Core.Impl
                                         if (Math.Abs(resultMax) >= Math.Abs(rakerForceMax))
                                         {
                                             rakerForceMax = resultMax;
-                                            designAssumptionMax1 = designAssumption;
-                                            stageMax1 = stage;
+                                            rakerForceMaxDesignAssumption = designAssumption;
+                                            rakerForceMaxStage = stage;
                                         }
 
                                         forceUom = paratieElplResultService.GetElplUom();
                                     }
-                                    rakerMaxList.Add(strucEl, Tuple.Create(designAssumptionMax1, stageMax1, rakerForceMax));
+                                    rakerMaxList.Add(strucEl, Tuple.Create(rakerForceMaxDesignAssumption, rakerForceMaxStage, rakerForceMax));
                                 }
 
                                 if (strucEl is Spring)
@@ -743,22 +743,22 @@ namespace ParatiePlus.Service.Core.Impl
                                         if (Math.Abs(celaForce) >= Math.Abs(celaForceMax))
                                         {
                                             celaForceMax = celaForce;
-                                            designAssumptionMax2 = designAssumption;
-                                            stageMax2 = stage;
+                                            celaForceMaxDesignAssumption = designAssumption;
+                                            celaForceMaxStage = stage;
                                         }
 
                                         if (Math.Abs(celaMoment) >= Math.Abs(celaMomentMax))
                                         {
                                             celaMomentMax = celaMoment;
-                                            designAssumptionMax3 = designAssumption;
-                                            stageMax3 = stage;
+                                            celaMomentMaxDesignAssumption = designAssumption;
+                                            celaMomentMaxStage = stage;
                                         }
 
                                         forceUomCela = paratieCelaResultService.GetCelaForceUom();
                                         momentUomCela = paratieCelaResultService.GetCelaMomentUom();
                                     }
-                                    celaForceMinList.Add(strucEl, Tuple.Create(designAssumptionMax2, stageMax2, celaForceMax));
-                                    celaMomentMinList.Add(strucEl, Tuple.Create(designAssumptionMax3, stageMax3, celaMomentMax));
+                                    celaForceMinList.Add(strucEl, Tuple.Create(celaForceMaxDesignAssumption, celaForceMaxStage, celaForceMax));
+                                    celaMomentMinList.Add(strucEl, Tuple.Create(celaMomentMaxDesignAssumption, celaMomentMaxStage, celaMomentMax));
                                 }
 
                                 if (strucEl is AnnularRing)
@@ -780,8 +780,8 @@ namespace ParatiePlus.Service.Core.Impl
                                         if (Math.Abs(resultMax) >= Math.Abs(annularRingElementMax))
                                         {
                                             annularRingElementMax = resultMax;
-                                            designAssumptionMax6 = designAssumption;
-                                            stageMax6 = stage;
+                                            annularRingMaxDesignAssumption = designAssumption;
+                                            annularRingMaxStage = stage;
                                         }
 
                                         forceUomAnnularRing = paratieAnnularRingResultService.GetAnnularRingForceUom();
@@ -793,12 +793,12 @@ namespace ParatiePlus.Service.Core.Impl
                                     // X is a nested nullable value. Reading .Value on it throws
                                     // InvalidOperationException when the position is not set.
                                     double distance = strucEl.X.Value.Value;
-                                    annularRingForceMinList.Add(strucEl, Tuple.Create(designAssumptionMax6, stageMax6, annularRingElementMax));
+                                    annularRingForceMinList.Add(strucEl, Tuple.Create(annularRingMaxDesignAssumption, annularRingMaxStage, annularRingElementMax));
                                     // The hoop force is the peak ring force multiplied by the
                                     // ring's X value. It reuses the assumption and stage of that
                                     // peak instead of searching for its own. Worked number: a
                                     // force of 12 at X = 3.5 gives 42.
-                                    annularRingHoopForceMinList.Add(strucEl, Tuple.Create(designAssumptionMax6, stageMax6, annularRingElementMax * distance));
+                                    annularRingHoopForceMinList.Add(strucEl, Tuple.Create(annularRingMaxDesignAssumption, annularRingMaxStage, annularRingElementMax * distance));
                                 }
 
                                 if (strucEl is Strut)
@@ -827,14 +827,14 @@ namespace ParatiePlus.Service.Core.Impl
                                             if (Math.Abs(resultMax) >= Math.Abs(trussMax))
                                             {
                                                 trussMax = resultMax;
-                                                designAssumptionMax8 = designAssumption;
-                                                stageMax8 = stage;
+                                                trussMaxDesignAssumption = designAssumption;
+                                                trussMaxStage = stage;
                                             }
 
                                             trusUom = paratieTrussResultService.GetTrusUom();
                                         }
                                     }
-                                    trussMinList.Add(strucEl, Tuple.Create(designAssumptionMax8, stageMax8, trussMax));
+                                    trussMinList.Add(strucEl, Tuple.Create(trussMaxDesignAssumption, trussMaxStage, trussMax));
                                 }
 
                                 if (strucEl is Slab)
@@ -864,38 +864,38 @@ namespace ParatiePlus.Service.Core.Impl
                                                 double slabMomentA = double.Parse(resultMaxSlab.Moment_a, CultureInfo.CurrentCulture);
                                                 double slabMomentB = double.Parse(resultMaxSlab.Moment_b, CultureInfo.CurrentCulture);
                                                 double slabShearA = double.Parse(resultMaxSlab.Shear_a, CultureInfo.CurrentCulture);
-                                                double resultMax10 = double.Parse(resultMaxSlab.Shear_b, CultureInfo.CurrentCulture);
-                                                double resultMax11 = double.Parse(resultMaxSlab.Axial, CultureInfo.CurrentCulture);
+                                                double slabShearB = double.Parse(resultMaxSlab.Shear_b, CultureInfo.CurrentCulture);
+                                                double slabAxial = double.Parse(resultMaxSlab.Axial, CultureInfo.CurrentCulture);
 
                                                 if (Math.Abs(slabMomentA) >= Math.Abs(slabMomentAmax))
                                                 {
                                                     slabMomentAmax = slabMomentA;
-                                                    designAssumptionMax12 = designAssumption;
-                                                    stageMax12 = stage;
+                                                    slabMomentAMaxDesignAssumption = designAssumption;
+                                                    slabMomentAMaxStage = stage;
                                                 }
                                                 if (Math.Abs(slabMomentB) >= Math.Abs(slabMomentBmax))
                                                 {
                                                     slabMomentBmax = slabMomentB;
-                                                    designAssumptionMax13 = designAssumption;
-                                                    stageMax13 = stage;
+                                                    slabMomentBMaxDesignAssumption = designAssumption;
+                                                    slabMomentBMaxStage = stage;
                                                 }
                                                 if (Math.Abs(slabShearA) >= Math.Abs(slabShearAmax))
                                                 {
                                                     slabShearAmax = slabShearA;
-                                                    designAssumptionMax10 = designAssumption;
-                                                    stageMax10 = stage;
+                                                    slabShearAMaxDesignAssumption = designAssumption;
+                                                    slabShearAMaxStage = stage;
                                                 }
-                                                if (Math.Abs(resultMax10) >= Math.Abs(slabShearBmax))
+                                                if (Math.Abs(slabShearB) >= Math.Abs(slabShearBmax))
                                                 {
-                                                    slabShearBmax = resultMax10;
-                                                    designAssumptionMax11 = designAssumption;
-                                                    stageMax11 = stage;
+                                                    slabShearBmax = slabShearB;
+                                                    slabShearBMaxDesignAssumption = designAssumption;
+                                                    slabShearBMaxStage = stage;
                                                 }
-                                                if (Math.Abs(resultMax11) >= Math.Abs(slabAxialmax))
+                                                if (Math.Abs(slabAxial) >= Math.Abs(slabAxialmax))
                                                 {
-                                                    slabAxialmax = resultMax11;
-                                                    designAssumptionMax14 = designAssumption;
-                                                    stageMax14 = stage;
+                                                    slabAxialmax = slabAxial;
+                                                    slabAxialMaxDesignAssumption = designAssumption;
+                                                    slabAxialMaxStage = stage;
                                                 }
                                             }
 
@@ -909,23 +909,23 @@ namespace ParatiePlus.Service.Core.Impl
                                     // its first visit instead of throwing.
                                     if (!slabAxialMaxList.ContainsKey(strucEl))
                                     {
-                                        slabAxialMaxList.Add(strucEl, Tuple.Create(designAssumptionMax14, stageMax14, slabAxialmax));
+                                        slabAxialMaxList.Add(strucEl, Tuple.Create(slabAxialMaxDesignAssumption, slabAxialMaxStage, slabAxialmax));
                                     }
                                     if (!slabShearAMaxList.ContainsKey(strucEl))
                                     {
-                                        slabShearAMaxList.Add(strucEl, Tuple.Create(designAssumptionMax10, stageMax10, slabShearAmax));
+                                        slabShearAMaxList.Add(strucEl, Tuple.Create(slabShearAMaxDesignAssumption, slabShearAMaxStage, slabShearAmax));
                                     }
                                     if (!slabShearBMaxList.ContainsKey(strucEl))
                                     {
-                                        slabShearBMaxList.Add(strucEl, Tuple.Create(designAssumptionMax11, stageMax11, slabShearBmax));
+                                        slabShearBMaxList.Add(strucEl, Tuple.Create(slabShearBMaxDesignAssumption, slabShearBMaxStage, slabShearBmax));
                                     }
                                     if (!slabMomentAMaxList.ContainsKey(strucEl))
                                     {
-                                        slabMomentAMaxList.Add(strucEl, Tuple.Create(designAssumptionMax12, stageMax12, slabMomentAmax));
+                                        slabMomentAMaxList.Add(strucEl, Tuple.Create(slabMomentAMaxDesignAssumption, slabMomentAMaxStage, slabMomentAmax));
                                     }
                                     if (!slabMomentBMaxList.ContainsKey(strucEl))
                                     {
-                                        slabMomentBMaxList.Add(strucEl, Tuple.Create(designAssumptionMax13, stageMax13, slabMomentBmax));
+                                        slabMomentBMaxList.Add(strucEl, Tuple.Create(slabMomentBMaxDesignAssumption, slabMomentBMaxStage, slabMomentBmax));
                                     }
                                 }
                             }
