@@ -48,11 +48,11 @@ namespace ParatiePlus.UI.ViewModel
             }
             set
             {
-                // The new value is pushed to ApplicationService, rr and the analysis
+                // The new value is pushed to ApplicationService, RememberedResults and the analysis
                 // IncrementalResultsSettings so all three agree before any reload is requested.
                 Set(PreviousStagePropertyName, ref _previousStage, value);
                 ApplicationService.ShowPreviousStage = value;
-                rr.ShowPreviousStage = value;
+                RememberedResults.ShowPreviousStage = value;
                 ParatieAnalysis.Utils.IncrementalResultsSettings.PreviousStage = value;
 
                 // A reload is sent only when the project already holds results. Without results
@@ -85,8 +85,8 @@ namespace ParatiePlus.UI.ViewModel
             {
                 Set(ReferenceStagePropertyName, ref _referenceStage, value);
                 ApplicationService.SelectedReferenceStage = value;
-                // rr stores only the stage Id, and a null stage is stored as 0.
-                rr.SelectedReferenceStageId = value?.Id ?? 0;
+                // RememberedResults stores only the stage Id, and a null stage is stored as 0.
+                RememberedResults.SelectedReferenceStageId = value?.Id ?? 0;
                 // The reference stage and the previous-stage flag are written together so the
                 // analysis settings always hold a consistent pair before the reload below.
                 ParatieAnalysis.Utils.IncrementalResultsSettings.ReferenceStage = value;
@@ -160,7 +160,7 @@ namespace ParatiePlus.UI.ViewModel
         }
         /// <summary>
         /// Switches off every result view that is both enabled and checked by calling its own
-        /// toggle command. Each toggle also clears the matching rr and ApplicationService state. A
+        /// toggle command. Each toggle also clears the matching RememberedResults and ApplicationService state. A
         /// disabled control is skipped even if it is checked, and its view stays as it is.
         /// </summary>
         private void ExecuteCleanResultsCommand()
@@ -460,15 +460,15 @@ namespace ParatiePlus.UI.ViewModel
             }
         }
         /// <summary>
-        /// Flips the checkbox, then mirrors the new state into rr and ApplicationService.
+        /// Flips the checkbox, then mirrors the new state into RememberedResults and ApplicationService.
         /// </summary>
         private void ExecuteShowResultDisplacementCommand()
         {
             View.ShowResultDisplacement.IsChecked = (bool)View.ShowResultDisplacement.IsChecked ? false : true;
-            // rr takes the new state even when the counter below refuses it.
-            rr._viewShowResultDisplacement = (bool)View.ShowResultDisplacement.IsChecked;
+            // RememberedResults takes the new state even when the counter below refuses it.
+            RememberedResults._viewShowResultDisplacement = (bool)View.ShowResultDisplacement.IsChecked;
             // if I check, i have to add it to avaible results
-            if (rr._viewShowResultDisplacement && ApplicationService.AddResultsCounter() || !rr._viewShowResultDisplacement)
+            if (RememberedResults._viewShowResultDisplacement && ApplicationService.AddResultsCounter() || !RememberedResults._viewShowResultDisplacement)
             {
                 // The view's plain displacement result is shown as ShowResultYDisplacement.
                 ApplicationService.ShowResultYDisplacement = (bool)View.ShowResultDisplacement.IsChecked;
@@ -489,10 +489,10 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultZDisplacementCommand()
         {
             View.ShowResultZDisplacement.IsChecked = (bool)View.ShowResultZDisplacement.IsChecked ? false : true;
-            rr._viewShowResultZDisplacement = (bool)View.ShowResultZDisplacement.IsChecked;
+            RememberedResults._viewShowResultZDisplacement = (bool)View.ShowResultZDisplacement.IsChecked;
             // Switching off always propagates. Switching on propagates only when AddResultsCounter
             // accepts another result.
-            if (rr._viewShowResultZDisplacement && ApplicationService.AddResultsCounter() || !rr._viewShowResultZDisplacement)
+            if (RememberedResults._viewShowResultZDisplacement && ApplicationService.AddResultsCounter() || !RememberedResults._viewShowResultZDisplacement)
             {
                 ApplicationService.ShowResultZDisplacement = (bool)View.ShowResultZDisplacement.IsChecked;
             }
@@ -512,9 +512,9 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultBeamMomentCommand()
         {
             View.ShowResultBeamMoment.IsChecked = (bool)View.ShowResultBeamMoment.IsChecked ? false : true;
-            rr._viewShowResultBeamMoment = (bool)View.ShowResultBeamMoment.IsChecked;
+            RememberedResults._viewShowResultBeamMoment = (bool)View.ShowResultBeamMoment.IsChecked;
             // if I check, i have to add it to avaible results
-            if (rr._viewShowResultBeamMoment && ApplicationService.AddResultsCounter() || !rr._viewShowResultBeamMoment)
+            if (RememberedResults._viewShowResultBeamMoment && ApplicationService.AddResultsCounter() || !RememberedResults._viewShowResultBeamMoment)
             {
                 ApplicationService.ShowResultBeamMoment = (bool)View.ShowResultBeamMoment.IsChecked;
             }
@@ -534,9 +534,9 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultBeamShearCommand()
         {
             View.ShowResultBeamShear.IsChecked = (bool)View.ShowResultBeamShear.IsChecked ? false : true;
-            rr._viewShowResultBeamShear = (bool)View.ShowResultBeamShear.IsChecked;
+            RememberedResults._viewShowResultBeamShear = (bool)View.ShowResultBeamShear.IsChecked;
             // if I check, i have to add it to avaible results
-            if (rr._viewShowResultBeamShear && ApplicationService.AddResultsCounter() || !rr._viewShowResultBeamShear)
+            if (RememberedResults._viewShowResultBeamShear && ApplicationService.AddResultsCounter() || !RememberedResults._viewShowResultBeamShear)
             {
                 ApplicationService.ShowResultBeamShear = (bool)View.ShowResultBeamShear.IsChecked;
             }

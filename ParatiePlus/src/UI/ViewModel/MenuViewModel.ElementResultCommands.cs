@@ -9,7 +9,7 @@ namespace ParatiePlus.UI.ViewModel
     {
         /// <summary>
         /// Shared pattern for every toggle below: flip the ribbon button, record the new state in
-        /// rr, then push it to the application service only if the results counter allows it or the
+        /// RememberedResults, then push it to the application service only if the results counter allows it or the
         /// view is being hidden.
         /// </summary>
         private void ExecuteShowResultBeamAxialCommand()
@@ -19,14 +19,14 @@ namespace ParatiePlus.UI.ViewModel
             View.ShowResultBeamAxial.IsChecked = !View.ShowResultBeamAxial.IsChecked;
             // Value assumes the button holds true or false. If IsChecked were null, negating it
             // stays null and Value throws.
-            rr._viewShowResultBeamAxial= View.ShowResultBeamAxial.IsChecked.Value;
+            RememberedResults._viewShowResultBeamAxial= View.ShowResultBeamAxial.IsChecked.Value;
             // Short-circuit order matters. AddResultsCounter is called only when the view is being
             // turned on, so each opening asks the application exactly once. Turning a view off
             // never consults the counter and always reaches the assignment. The condition is
             // equivalent to !flag || AddResultsCounter(), and either form keeps that order.
-            if ((rr._viewShowResultBeamAxial && ServiceLocator.ApplicationService.AddResultsCounter())|| !rr._viewShowResultBeamAxial)
+            if ((RememberedResults._viewShowResultBeamAxial && ServiceLocator.ApplicationService.AddResultsCounter())|| !RememberedResults._viewShowResultBeamAxial)
             {
-                // Reads the button again rather than rr. Both hold the same value at this point.
+                // Reads the button again rather than RememberedResults. Both hold the same value at this point.
                 ServiceLocator.ApplicationService.ShowResultBeamAxial = View.ShowResultBeamAxial.IsChecked.Value;
             }
         }
@@ -42,9 +42,9 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultBeamHoopForceCommand()
         {
             View.ShowResultBeamHoopForce.IsChecked = !View.ShowResultBeamHoopForce.IsChecked;
-            rr._viewShowResultBeamHoopForce = View.ShowResultBeamHoopForce.IsChecked.Value;
+            RememberedResults._viewShowResultBeamHoopForce = View.ShowResultBeamHoopForce.IsChecked.Value;
             // The counter is asked only when hoop force display is switched on.
-            if ((rr._viewShowResultBeamHoopForce && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultBeamHoopForce)
+            if ((RememberedResults._viewShowResultBeamHoopForce && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultBeamHoopForce)
             {
                 ServiceLocator.ApplicationService.ShowResultBeamHoopForce = View.ShowResultBeamHoopForce.IsChecked.Value;
             }
@@ -57,9 +57,9 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSlabMomentCommand()
         {
             View.ShowResultSlabMoment.IsChecked = !View.ShowResultSlabMoment.IsChecked;
-            rr._viewShowResultSlabMoment = View.ShowResultSlabMoment.IsChecked.Value;
+            RememberedResults._viewShowResultSlabMoment = View.ShowResultSlabMoment.IsChecked.Value;
             // Turning slab moments off skips the counter and always updates the service.
-            if ((rr._viewShowResultSlabMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSlabMoment)
+            if ((RememberedResults._viewShowResultSlabMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSlabMoment)
             {
                 ServiceLocator.ApplicationService.ShowResultSlabMoment = View.ShowResultSlabMoment.IsChecked.Value;
             }
@@ -72,8 +72,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSlabShearCommand()
         {
             View.ShowResultSlabShear.IsChecked = !View.ShowResultSlabShear.IsChecked;
-            rr._viewShowResultSlabShear = View.ShowResultSlabShear.IsChecked.Value;
-            if ((rr._viewShowResultSlabShear && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSlabShear)
+            RememberedResults._viewShowResultSlabShear = View.ShowResultSlabShear.IsChecked.Value;
+            if ((RememberedResults._viewShowResultSlabShear && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSlabShear)
             {
                 ServiceLocator.ApplicationService.ShowResultSlabShear = View.ShowResultSlabShear.IsChecked.Value;
             }
@@ -87,8 +87,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultOneLegMomentCommand()
         {
             View.ShowResultOneLegMoment.IsChecked = !View.ShowResultOneLegMoment.IsChecked;
-            rr._viewShowResultOneLegMoment = View.ShowResultOneLegMoment.IsChecked.Value;
-            if ((rr._viewShowResultOneLegMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultOneLegMoment)
+            RememberedResults._viewShowResultOneLegMoment = View.ShowResultOneLegMoment.IsChecked.Value;
+            if ((RememberedResults._viewShowResultOneLegMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultOneLegMoment)
             {
                 ServiceLocator.ApplicationService.ShowResultOneLegMoment = View.ShowResultOneLegMoment.IsChecked.Value;
             }
@@ -101,8 +101,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultOneLegShearCommand()
         {
             View.ShowResultOneLegShear.IsChecked = !View.ShowResultOneLegShear.IsChecked;
-            rr._viewShowResultOneLegShear = View.ShowResultOneLegShear.IsChecked.Value;
-            if ((rr._viewShowResultOneLegShear && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultOneLegShear)
+            RememberedResults._viewShowResultOneLegShear = View.ShowResultOneLegShear.IsChecked.Value;
+            if ((RememberedResults._viewShowResultOneLegShear && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultOneLegShear)
             {
                 ServiceLocator.ApplicationService.ShowResultOneLegShear = View.ShowResultOneLegShear.IsChecked.Value;
             }
@@ -118,8 +118,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultAxialLeftLegCommand()
         {
             View.ShowResultAxialLeftLeg.IsChecked = !View.ShowResultAxialLeftLeg.IsChecked;
-            rr._viewShowResultAxialLeftLeg = View.ShowResultAxialLeftLeg.IsChecked.Value;
-            if ((rr._viewShowResultAxialLeftLeg && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultAxialLeftLeg)
+            RememberedResults._viewShowResultAxialLeftLeg = View.ShowResultAxialLeftLeg.IsChecked.Value;
+            if ((RememberedResults._viewShowResultAxialLeftLeg && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultAxialLeftLeg)
             {
                 ServiceLocator.ApplicationService.ShowResultAxialLeftLeg = View.ShowResultAxialLeftLeg.IsChecked.Value;
             }
@@ -132,8 +132,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultAxialRightLegCommand()
         {
             View.ShowResultAxialRightLeg.IsChecked = !View.ShowResultAxialRightLeg.IsChecked;
-            rr._viewShowResultAxialRightLeg = View.ShowResultAxialRightLeg.IsChecked.Value;
-            if ((rr._viewShowResultAxialRightLeg && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultAxialRightLeg)
+            RememberedResults._viewShowResultAxialRightLeg = View.ShowResultAxialRightLeg.IsChecked.Value;
+            if ((RememberedResults._viewShowResultAxialRightLeg && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultAxialRightLeg)
             {
                 ServiceLocator.ApplicationService.ShowResultAxialRightLeg = View.ShowResultAxialRightLeg.IsChecked.Value;
             }
@@ -148,8 +148,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultCwallMomentCommand()
         {
             View.ShowResultCwallMoment.IsChecked = !View.ShowResultCwallMoment.IsChecked;
-            rr._viewShowResultCwallMoment = View.ShowResultCwallMoment.IsChecked.Value;
-            if ((rr._viewShowResultCwallMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultCwallMoment)
+            RememberedResults._viewShowResultCwallMoment = View.ShowResultCwallMoment.IsChecked.Value;
+            if ((RememberedResults._viewShowResultCwallMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultCwallMoment)
             {
                 ServiceLocator.ApplicationService.ShowResultCwallMoment = View.ShowResultCwallMoment.IsChecked.Value;
             }
@@ -163,8 +163,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultJointUnitShearForceCommand()
         {
             View.ShowResultJointUnitShearForce.IsChecked = !View.ShowResultJointUnitShearForce.IsChecked;
-            rr._viewShowResultJointUnitShearForce = View.ShowResultJointUnitShearForce.IsChecked.Value;
-            if ((rr._viewShowResultJointUnitShearForce && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultJointUnitShearForce)
+            RememberedResults._viewShowResultJointUnitShearForce = View.ShowResultJointUnitShearForce.IsChecked.Value;
+            if ((RememberedResults._viewShowResultJointUnitShearForce && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultJointUnitShearForce)
             {
                 ServiceLocator.ApplicationService.ShowResultJointUnitShearForce = View.ShowResultJointUnitShearForce.IsChecked.Value;
             }
@@ -178,8 +178,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultJointPlasticDeformationCommand()
         {
             View.ShowResultJointPlasticDeformation.IsChecked = !View.ShowResultJointPlasticDeformation.IsChecked;
-            rr._viewShowResultJointPlasticDeformation = View.ShowResultJointPlasticDeformation.IsChecked.Value;
-            if ((rr._viewShowResultJointPlasticDeformation && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultJointPlasticDeformation)
+            RememberedResults._viewShowResultJointPlasticDeformation = View.ShowResultJointPlasticDeformation.IsChecked.Value;
+            if ((RememberedResults._viewShowResultJointPlasticDeformation && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultJointPlasticDeformation)
             {
                 ServiceLocator.ApplicationService.ShowResultJointPlasticDeformation = View.ShowResultJointPlasticDeformation.IsChecked.Value;
             }
@@ -193,8 +193,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultWireCommand()
         {
             View.ShowResultWire.IsChecked = !View.ShowResultWire.IsChecked;
-            rr._viewShowResultWire = View.ShowResultWire.IsChecked.Value;
-            if ((rr._viewShowResultWire && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultWire)
+            RememberedResults._viewShowResultWire = View.ShowResultWire.IsChecked.Value;
+            if ((RememberedResults._viewShowResultWire && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultWire)
             {
                 ServiceLocator.ApplicationService.ShowResultWire = View.ShowResultWire.IsChecked.Value;
             }
@@ -204,15 +204,15 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// Same sequence for the Sigmav soil result. IsChecked is used here without Value, both for
-        /// rr and for the service.
+        /// RememberedResults and for the service.
         /// </summary>
         private void ExecuteShowResultSoilSigmavCommand()
         {
             View.ShowResultSoilSigmav.IsChecked = !View.ShowResultSoilSigmav.IsChecked;
             // The stored value comes straight from IsChecked. It is the same state that the
             // condition below tests.
-            rr._viewShowResultSoilSigmav = View.ShowResultSoilSigmav.IsChecked;
-            if ((rr._viewShowResultSoilSigmav && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSoilSigmav)
+            RememberedResults._viewShowResultSoilSigmav = View.ShowResultSoilSigmav.IsChecked;
+            if ((RememberedResults._viewShowResultSoilSigmav && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSoilSigmav)
             {
                 ServiceLocator.ApplicationService.ShowResultSoilSigmav = View.ShowResultSoilSigmav.IsChecked;
             }
@@ -225,8 +225,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSoilSigmahCommand()
         {
             View.ShowResultSoilSigmah.IsChecked = !View.ShowResultSoilSigmah.IsChecked;
-            rr._viewShowResultSoilSigmah = View.ShowResultSoilSigmah.IsChecked;
-            if ((rr._viewShowResultSoilSigmah && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSoilSigmah)
+            RememberedResults._viewShowResultSoilSigmah = View.ShowResultSoilSigmah.IsChecked;
+            if ((RememberedResults._viewShowResultSoilSigmah && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSoilSigmah)
             {
                 ServiceLocator.ApplicationService.ShowResultSoilSigmah = View.ShowResultSoilSigmah.IsChecked;
             }
@@ -239,8 +239,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSoilPoreCommand()
         {
             View.ShowResultSoilPore.IsChecked = !View.ShowResultSoilPore.IsChecked;
-            rr._viewShowResultSoilPore = View.ShowResultSoilPore.IsChecked.Value;
-            if ((rr._viewShowResultSoilPore && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSoilPore)
+            RememberedResults._viewShowResultSoilPore = View.ShowResultSoilPore.IsChecked.Value;
+            if ((RememberedResults._viewShowResultSoilPore && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSoilPore)
             {
                 ServiceLocator.ApplicationService.ShowResultSoilPore = View.ShowResultSoilPore.IsChecked.Value;
             }
@@ -254,8 +254,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSoilGradientCommand()
         {
             View.ShowResultSoilGradient.IsChecked = !View.ShowResultSoilGradient.IsChecked;
-            rr._viewShowResultSoilGradient = View.ShowResultSoilGradient.IsChecked.Value;
-            if ((rr._viewShowResultSoilGradient && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSoilGradient)
+            RememberedResults._viewShowResultSoilGradient = View.ShowResultSoilGradient.IsChecked.Value;
+            if ((RememberedResults._viewShowResultSoilGradient && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSoilGradient)
             {
                 ServiceLocator.ApplicationService.ShowResultSoilGradient = View.ShowResultSoilGradient.IsChecked.Value;
             }
@@ -269,8 +269,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSoilUstarCommand()
         {
             View.ShowResultSoilUstar.IsChecked = !View.ShowResultSoilUstar.IsChecked;
-            rr._viewShowResultSoilUstar = View.ShowResultSoilUstar.IsChecked.Value;
-            if ((rr._viewShowResultSoilUstar && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSoilUstar)
+            RememberedResults._viewShowResultSoilUstar = View.ShowResultSoilUstar.IsChecked.Value;
+            if ((RememberedResults._viewShowResultSoilUstar && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSoilUstar)
             {
                 ServiceLocator.ApplicationService.ShowResultSoilUstar = View.ShowResultSoilUstar.IsChecked.Value;
             }
@@ -284,10 +284,10 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSoilSuACommand()
         {
             View.ShowResultSoilSuA.IsChecked = !View.ShowResultSoilSuA.IsChecked;
-            rr._viewShowResultSoilSuA = View.ShowResultSoilSuA.IsChecked.Value;
+            RememberedResults._viewShowResultSoilSuA = View.ShowResultSoilSuA.IsChecked.Value;
             // As with every toggle here, a refused counter request leaves the service flag
-            // untouched while rr already records the new state.
-            if ((rr._viewShowResultSoilSuA && ServiceLocator.ApplicationService.AddResultsCounter()) || !rr._viewShowResultSoilSuA)
+            // untouched while RememberedResults already records the new state.
+            if ((RememberedResults._viewShowResultSoilSuA && ServiceLocator.ApplicationService.AddResultsCounter()) || !RememberedResults._viewShowResultSoilSuA)
             {
                 ServiceLocator.ApplicationService.ShowResultSoilSuA = View.ShowResultSoilSuA.IsChecked.Value;
             }

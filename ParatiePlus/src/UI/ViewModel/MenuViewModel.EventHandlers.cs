@@ -787,9 +787,9 @@ namespace ParatiePlus.UI.ViewModel
 
           // When the Z degree of freedom is switched off, the Z displacement view is turned off,
           // because it has no results to show.
-          if(analysisProperty.ZDofActive == false && rr._viewShowResultZDisplacement == true)
+          if(analysisProperty.ZDofActive == false && RememberedResults._viewShowResultZDisplacement == true)
           {
-            rr._viewShowResultZDisplacement = false;
+            RememberedResults._viewShowResultZDisplacement = false;
           }
 
           break;

@@ -78,7 +78,7 @@ namespace ParatiePlus.UI.ViewModel
 
                 // Holds the last chosen checkbox states so that they can be restored when a result
                 // group becomes available again.
-                rr = new RememberResults();
+                RememberedResults = new RememberResults();
 
                 EnableResults();
             }
@@ -120,18 +120,18 @@ namespace ParatiePlus.UI.ViewModel
             // the flags are left untouched.
             if (show)
             {
-                View.ShowResultTSFMoment.IsChecked= rr._viewShowResultTSFMoment;
-                View.ShowResultTSFShear.IsChecked= rr._viewShowResultTSFShear;
-                View.ShowResultCrackWidth.IsChecked = rr._viewShowResultCrackWidth;
-                View.ShowResultTSFConcrete.IsChecked=rr._viewShowResultTSFConcrete;
-                View.ShowResultTSFRebar.IsChecked = rr._viewShowResultTSFRebar;
-                View.ShowResultCaverCapacity.IsChecked= rr._viewShowResultCaverCapacity;
-                ServiceLocator.ApplicationService.ShowResultTSFMoment = rr._viewShowResultTSFMoment;
-                ServiceLocator.ApplicationService.ShowResultTSFShear = rr._viewShowResultTSFShear;
-                ServiceLocator.ApplicationService.ShowResultCrackWidth = rr._viewShowResultCrackWidth;
-                ServiceLocator.ApplicationService.ShowResultTSFConcrete = rr._viewShowResultTSFConcrete;
-                ServiceLocator.ApplicationService.ShowResultTSFRebar = rr._viewShowResultTSFRebar;
-                ServiceLocator.ApplicationService.ShowResultCaverCapacity = rr._viewShowResultCaverCapacity;
+                View.ShowResultTSFMoment.IsChecked= RememberedResults._viewShowResultTSFMoment;
+                View.ShowResultTSFShear.IsChecked= RememberedResults._viewShowResultTSFShear;
+                View.ShowResultCrackWidth.IsChecked = RememberedResults._viewShowResultCrackWidth;
+                View.ShowResultTSFConcrete.IsChecked=RememberedResults._viewShowResultTSFConcrete;
+                View.ShowResultTSFRebar.IsChecked = RememberedResults._viewShowResultTSFRebar;
+                View.ShowResultCaverCapacity.IsChecked= RememberedResults._viewShowResultCaverCapacity;
+                ServiceLocator.ApplicationService.ShowResultTSFMoment = RememberedResults._viewShowResultTSFMoment;
+                ServiceLocator.ApplicationService.ShowResultTSFShear = RememberedResults._viewShowResultTSFShear;
+                ServiceLocator.ApplicationService.ShowResultCrackWidth = RememberedResults._viewShowResultCrackWidth;
+                ServiceLocator.ApplicationService.ShowResultTSFConcrete = RememberedResults._viewShowResultTSFConcrete;
+                ServiceLocator.ApplicationService.ShowResultTSFRebar = RememberedResults._viewShowResultTSFRebar;
+                ServiceLocator.ApplicationService.ShowResultCaverCapacity = RememberedResults._viewShowResultCaverCapacity;
             }
         }
         private void EnableSteelVerificationResults()
@@ -148,16 +148,16 @@ namespace ParatiePlus.UI.ViewModel
 
             if (show)
             {
-                View.ShowResultRatioMoment.IsChecked = rr._viewShowResultRatioMoment;
-                View.ShowResultRatioShear.IsChecked = rr._viewShowResultRatioShear;
-                View.ShowResultStlwCapacity.IsChecked = rr._viewShowResultStlwCapacity;
-                View.ShowSpanBucklingResultRatio.IsChecked = rr._viewShowSpanBucklingResultRatio;
-                View.ShowSpanLateralBucklingResultRatio.IsChecked = rr._viewShowSpanLateralBucklingResultRatio;
-                ServiceLocator.ApplicationService.ShowResultRatioMoment = rr._viewShowResultRatioMoment;
-                ServiceLocator.ApplicationService.ShowResultRatioShear= rr._viewShowResultRatioShear;
-                ServiceLocator.ApplicationService.ShowResultSteelworldCapacity = rr._viewShowResultStlwCapacity;
-                ServiceLocator.ApplicationService.ShowSpanBucklingResultRatioSum = rr._viewShowSpanBucklingResultRatio;
-                ServiceLocator.ApplicationService.ShowSpanLateralBucklingResultRatioSum = rr._viewShowSpanLateralBucklingResultRatio;
+                View.ShowResultRatioMoment.IsChecked = RememberedResults._viewShowResultRatioMoment;
+                View.ShowResultRatioShear.IsChecked = RememberedResults._viewShowResultRatioShear;
+                View.ShowResultStlwCapacity.IsChecked = RememberedResults._viewShowResultStlwCapacity;
+                View.ShowSpanBucklingResultRatio.IsChecked = RememberedResults._viewShowSpanBucklingResultRatio;
+                View.ShowSpanLateralBucklingResultRatio.IsChecked = RememberedResults._viewShowSpanLateralBucklingResultRatio;
+                ServiceLocator.ApplicationService.ShowResultRatioMoment = RememberedResults._viewShowResultRatioMoment;
+                ServiceLocator.ApplicationService.ShowResultRatioShear= RememberedResults._viewShowResultRatioShear;
+                ServiceLocator.ApplicationService.ShowResultSteelworldCapacity = RememberedResults._viewShowResultStlwCapacity;
+                ServiceLocator.ApplicationService.ShowSpanBucklingResultRatioSum = RememberedResults._viewShowSpanBucklingResultRatio;
+                ServiceLocator.ApplicationService.ShowSpanLateralBucklingResultRatioSum = RememberedResults._viewShowSpanLateralBucklingResultRatio;
 
             }
 

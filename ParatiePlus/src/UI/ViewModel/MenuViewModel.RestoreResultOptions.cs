@@ -15,7 +15,7 @@ namespace ParatiePlus.UI.ViewModel
         private void RestoreResultOptions(bool notify = true)
         {
 
-            // Copies every saved result toggle from rr onto its ribbon button and then onto
+            // Copies every saved result toggle from RememberedResults onto its ribbon button and then onto
             // ApplicationService. Without a View, nothing is restored, the application settings
             // stay as they were, and no redraw is requested even when notify is true.
             if (View != null)
@@ -28,7 +28,7 @@ namespace ParatiePlus.UI.ViewModel
                 // changed while IsLoadingProject reads true.
                 ParatiePlus.Drawing.ViewModel.StageViewModel.IsLoadingProject = true;
 
-                View.ShowResultBeamMoment.IsChecked = rr._viewShowResultBeamMoment;
+                View.ShowResultBeamMoment.IsChecked = RememberedResults._viewShowResultBeamMoment;
                 // Each setting is written only when it differs from the button's new state, so
                 // settings that already match are never reassigned. All the pairs below follow
                 // this same pattern.
@@ -37,31 +37,31 @@ namespace ParatiePlus.UI.ViewModel
                     ServiceLocator.ApplicationService.ShowResultBeamMoment = (bool)View.ShowResultBeamMoment.IsChecked;
                 }
 
-                View.ShowResultBeamShear.IsChecked = rr._viewShowResultBeamShear;
+                View.ShowResultBeamShear.IsChecked = RememberedResults._viewShowResultBeamShear;
                 if (ServiceLocator.ApplicationService.ShowResultBeamShear != (bool)View.ShowResultBeamShear.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultBeamShear = (bool)View.ShowResultBeamShear.IsChecked;
                 }
 
-                View.ShowResultBeamHoopForce.IsChecked = rr._viewShowResultBeamHoopForce;
+                View.ShowResultBeamHoopForce.IsChecked = RememberedResults._viewShowResultBeamHoopForce;
                 if (ServiceLocator.ApplicationService.ShowResultBeamHoopForce != (bool)View.ShowResultBeamHoopForce.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultBeamHoopForce = (bool)View.ShowResultBeamHoopForce.IsChecked;
                 }
 
-                View.ShowResultSlabMoment.IsChecked = rr._viewShowResultSlabMoment;
+                View.ShowResultSlabMoment.IsChecked = RememberedResults._viewShowResultSlabMoment;
                 if (ServiceLocator.ApplicationService.ShowResultSlabMoment != (bool)View.ShowResultSlabMoment.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSlabMoment = (bool)View.ShowResultSlabMoment.IsChecked;
                 }
 
-                View.ShowResultSlabShear.IsChecked = rr._viewShowResultSlabShear;
+                View.ShowResultSlabShear.IsChecked = RememberedResults._viewShowResultSlabShear;
                 if (ServiceLocator.ApplicationService.ShowResultSlabShear != (bool)View.ShowResultSlabShear.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSlabShear = (bool)View.ShowResultSlabShear.IsChecked;
                 }
 
-                View.ShowResultDisplacement.IsChecked = rr._viewShowResultDisplacement;
+                View.ShowResultDisplacement.IsChecked = RememberedResults._viewShowResultDisplacement;
                 // The ribbon button is named ShowResultDisplacement but drives the Y displacement
                 // setting.
                 if (ServiceLocator.ApplicationService.ShowResultYDisplacement != (bool)View.ShowResultDisplacement.IsChecked)
@@ -69,128 +69,128 @@ namespace ParatiePlus.UI.ViewModel
                     ServiceLocator.ApplicationService.ShowResultYDisplacement = (bool)View.ShowResultDisplacement.IsChecked;
                 }
 
-                View.ShowResultZDisplacement.IsChecked = rr._viewShowResultZDisplacement;
+                View.ShowResultZDisplacement.IsChecked = RememberedResults._viewShowResultZDisplacement;
                 if (ServiceLocator.ApplicationService.ShowResultZDisplacement != (bool)View.ShowResultZDisplacement.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultZDisplacement = (bool)View.ShowResultZDisplacement.IsChecked;
                 }
 
-                View.ShowResultOneLegMoment.IsChecked = rr._viewShowResultOneLegMoment;
+                View.ShowResultOneLegMoment.IsChecked = RememberedResults._viewShowResultOneLegMoment;
                 if (ServiceLocator.ApplicationService.ShowResultOneLegMoment != (bool)View.ShowResultOneLegMoment.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultOneLegMoment = (bool)View.ShowResultOneLegMoment.IsChecked;
                 }
 
-                View.ShowResultOneLegShear.IsChecked = rr._viewShowResultOneLegShear;
+                View.ShowResultOneLegShear.IsChecked = RememberedResults._viewShowResultOneLegShear;
                 if (ServiceLocator.ApplicationService.ShowResultOneLegShear != (bool)View.ShowResultOneLegShear.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultOneLegShear = (bool)View.ShowResultOneLegShear.IsChecked;
                 }
 
-                View.ShowResultAxialLeftLeg.IsChecked = rr._viewShowResultAxialLeftLeg;
+                View.ShowResultAxialLeftLeg.IsChecked = RememberedResults._viewShowResultAxialLeftLeg;
                 if (ServiceLocator.ApplicationService.ShowResultAxialLeftLeg != (bool)View.ShowResultAxialLeftLeg.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultAxialLeftLeg = (bool)View.ShowResultAxialLeftLeg.IsChecked;
                 }
 
-                View.ShowResultAxialRightLeg.IsChecked = rr._viewShowResultAxialRightLeg;
+                View.ShowResultAxialRightLeg.IsChecked = RememberedResults._viewShowResultAxialRightLeg;
                 if (ServiceLocator.ApplicationService.ShowResultAxialRightLeg != (bool)View.ShowResultAxialRightLeg.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultAxialRightLeg = (bool)View.ShowResultAxialRightLeg.IsChecked;
                 }
 
-                View.ShowResultCwallMoment.IsChecked = rr._viewShowResultCwallMoment;
+                View.ShowResultCwallMoment.IsChecked = RememberedResults._viewShowResultCwallMoment;
                 if (ServiceLocator.ApplicationService.ShowResultCwallMoment != (bool)View.ShowResultCwallMoment.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultCwallMoment = (bool)View.ShowResultCwallMoment.IsChecked;
                 }
 
-                View.ShowResultJointUnitShearForce.IsChecked = rr._viewShowResultJointUnitShearForce;
+                View.ShowResultJointUnitShearForce.IsChecked = RememberedResults._viewShowResultJointUnitShearForce;
                 if (ServiceLocator.ApplicationService.ShowResultJointUnitShearForce != (bool)View.ShowResultJointUnitShearForce.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultJointUnitShearForce = (bool)View.ShowResultJointUnitShearForce.IsChecked;
                 }
 
-                View.ShowResultJointPlasticDeformation.IsChecked = rr._viewShowResultJointPlasticDeformation;
+                View.ShowResultJointPlasticDeformation.IsChecked = RememberedResults._viewShowResultJointPlasticDeformation;
                 if (ServiceLocator.ApplicationService.ShowResultJointPlasticDeformation != (bool)View.ShowResultJointPlasticDeformation.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultJointPlasticDeformation = (bool)View.ShowResultJointPlasticDeformation.IsChecked;
                 }
 
-                View.ShowResultCaverCapacity.IsChecked = rr._viewShowResultCaverCapacity;
+                View.ShowResultCaverCapacity.IsChecked = RememberedResults._viewShowResultCaverCapacity;
                 if (ServiceLocator.ApplicationService.ShowResultCaverCapacity != View.ShowResultCaverCapacity.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultCaverCapacity = (bool)View.ShowResultCaverCapacity.IsChecked;
                 }
 
-                View.ShowResultStlwCapacity.IsChecked = rr._viewShowResultStlwCapacity;
+                View.ShowResultStlwCapacity.IsChecked = RememberedResults._viewShowResultStlwCapacity;
                 // The button abbreviation Stlw maps onto the ShowResultSteelworldCapacity setting.
                 if (ServiceLocator.ApplicationService.ShowResultSteelworldCapacity != View.ShowResultStlwCapacity.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSteelworldCapacity = (bool)View.ShowResultStlwCapacity.IsChecked;
                 }
 
-                View.ShowResultSoilGradient.IsChecked = rr._viewShowResultSoilGradient;
+                View.ShowResultSoilGradient.IsChecked = RememberedResults._viewShowResultSoilGradient;
                 if (ServiceLocator.ApplicationService.ShowResultSoilGradient != (bool)View.ShowResultSoilGradient.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilGradient = (bool)View.ShowResultSoilGradient.IsChecked;
                 }
 
-                View.ShowResultSoilPore.IsChecked = rr._viewShowResultSoilPore;
+                View.ShowResultSoilPore.IsChecked = RememberedResults._viewShowResultSoilPore;
                 if (ServiceLocator.ApplicationService.ShowResultSoilPore != (bool)View.ShowResultSoilPore.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilPore = (bool)View.ShowResultSoilPore.IsChecked;
                 }
 
-                View.ShowResultSoilSigmah.IsChecked = rr._viewShowResultSoilSigmah;
+                View.ShowResultSoilSigmah.IsChecked = RememberedResults._viewShowResultSoilSigmah;
                 if (ServiceLocator.ApplicationService.ShowResultSoilSigmah != View.ShowResultSoilSigmah.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilSigmah = View.ShowResultSoilSigmah.IsChecked;
                 }
 
-                View.ShowResultSoilSigmav.IsChecked = rr._viewShowResultSoilSigmav;
+                View.ShowResultSoilSigmav.IsChecked = RememberedResults._viewShowResultSoilSigmav;
                 if (ServiceLocator.ApplicationService.ShowResultSoilSigmav != View.ShowResultSoilSigmav.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilSigmav = View.ShowResultSoilSigmav.IsChecked;
                 }
 
-                View.ShowResultSoilUstar.IsChecked = rr._viewShowResultSoilUstar;
+                View.ShowResultSoilUstar.IsChecked = RememberedResults._viewShowResultSoilUstar;
                 if (ServiceLocator.ApplicationService.ShowResultSoilUstar != (bool)View.ShowResultSoilUstar.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilUstar = (bool)View.ShowResultSoilUstar.IsChecked;
                 }
 
-                View.ShowResultSoilSuA.IsChecked = rr._viewShowResultSoilSuA;
+                View.ShowResultSoilSuA.IsChecked = RememberedResults._viewShowResultSoilSuA;
                 if (ServiceLocator.ApplicationService.ShowResultSoilSuA != (bool)View.ShowResultSoilSuA.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilSuA = (bool)View.ShowResultSoilSuA.IsChecked;
                 }
 
-                View.ShowResultSoilSuP.IsChecked = rr._viewShowResultSoilSuP;
+                View.ShowResultSoilSuP.IsChecked = RememberedResults._viewShowResultSoilSuP;
                 if (ServiceLocator.ApplicationService.ShowResultSoilSuP != (bool)View.ShowResultSoilSuP.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilSuP = (bool)View.ShowResultSoilSuP.IsChecked;
                 }
 
-                View.ShowResultSoilAppcoheA.IsChecked = rr._viewShowResultSoilAppcoheA;
+                View.ShowResultSoilAppcoheA.IsChecked = RememberedResults._viewShowResultSoilAppcoheA;
                 if (ServiceLocator.ApplicationService.ShowResultSoilAppcoheA != (bool)View.ShowResultSoilAppcoheA.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilAppcoheA = (bool)View.ShowResultSoilAppcoheA.IsChecked;
                 }
 
-                View.ShowResultSoilAppcoheP.IsChecked = rr._viewShowResultSoilAppcoheP;
+                View.ShowResultSoilAppcoheP.IsChecked = RememberedResults._viewShowResultSoilAppcoheP;
                 if (ServiceLocator.ApplicationService.ShowResultSoilAppcoheP != (bool)View.ShowResultSoilAppcoheP.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilAppcoheP = (bool)View.ShowResultSoilAppcoheP.IsChecked;
                 }
 
-                View.ShowResultWire.IsChecked = rr._viewShowResultWire;
+                View.ShowResultWire.IsChecked = RememberedResults._viewShowResultWire;
                 if (ServiceLocator.ApplicationService.ShowResultWire != (bool)View.ShowResultWire.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultWire = (bool)View.ShowResultWire.IsChecked;
                 }
 
-                View.ShowResultThrustSummary.IsChecked = rr._viewShowResultThrustSummary;
+                View.ShowResultThrustSummary.IsChecked = RememberedResults._viewShowResultThrustSummary;
                 if (ServiceLocator.ApplicationService.ShowResultThrustSummary != (bool)View.ShowResultThrustSummary.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultThrustSummary = (bool)View.ShowResultThrustSummary.IsChecked;
@@ -198,20 +198,20 @@ namespace ParatiePlus.UI.ViewModel
 
 
                 // surface settlement
-                View.ShowSurfaceSettlementEvalBooneWestland.IsChecked = rr._viewShowSurfaceSettlementEvalBooneWestland;
+                View.ShowSurfaceSettlementEvalBooneWestland.IsChecked = RememberedResults._viewShowSurfaceSettlementEvalBooneWestland;
                 // The settlement buttons use ShowSurfaceSettlementEval... names, while the
                 // settings use ShowResultSettlement... names.
                 if (ServiceLocator.ApplicationService.ShowResultSettlementBooneWestland != (bool)View.ShowSurfaceSettlementEvalBooneWestland.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSettlementBooneWestland = (bool)View.ShowSurfaceSettlementEvalBooneWestland.IsChecked;
                 }
-                View.ShowSurfaceSettlementEvalKJHH.IsChecked = rr._viewShowSurfaceSettlementEvalKJHH;
+                View.ShowSurfaceSettlementEvalKJHH.IsChecked = RememberedResults._viewShowSurfaceSettlementEvalKJHH;
                 if (ServiceLocator.ApplicationService.ShowResultSettlementKJHH != (bool)View.ShowSurfaceSettlementEvalKJHH.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSettlementKJHH = (bool)View.ShowSurfaceSettlementEvalKJHH.IsChecked;
                 }
                 // The button suffix pplus maps onto the PPLUS setting.
-                View.ShowSurfaceSettlementEvalpplus.IsChecked = rr._viewShowSurfaceSettlementEvalpplus;
+                View.ShowSurfaceSettlementEvalpplus.IsChecked = RememberedResults._viewShowSurfaceSettlementEvalpplus;
                 if (ServiceLocator.ApplicationService.ShowResultSettlementPPLUS != (bool)View.ShowSurfaceSettlementEvalpplus.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSettlementPPLUS = (bool)View.ShowSurfaceSettlementEvalpplus.IsChecked;
@@ -221,50 +221,50 @@ namespace ParatiePlus.UI.ViewModel
 
                 // The soil stiffness toggles continue after the settlement block, using the same
                 // compare-then-assign pattern.
-                View.ShowResultSoilEvc.IsChecked = rr._viewShowResultSoilEvc;
+                View.ShowResultSoilEvc.IsChecked = RememberedResults._viewShowResultSoilEvc;
                 if (ServiceLocator.ApplicationService.ShowResultSoilEvc != (bool)View.ShowResultSoilEvc.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilEvc = (bool)View.ShowResultSoilEvc.IsChecked;
                 }
 
-                View.ShowResultSoilEur.IsChecked = rr._viewShowResultSoilEur;
+                View.ShowResultSoilEur.IsChecked = RememberedResults._viewShowResultSoilEur;
                 if (ServiceLocator.ApplicationService.ShowResultSoilEur != (bool)View.ShowResultSoilEur.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilEur = (bool)View.ShowResultSoilEur.IsChecked;
                 }
 
-                View.ShowResultSoilKvc.IsChecked = rr._viewShowResultSoilKvc;
+                View.ShowResultSoilKvc.IsChecked = RememberedResults._viewShowResultSoilKvc;
                 if (ServiceLocator.ApplicationService.ShowResultSoilKvc != (bool)View.ShowResultSoilKvc.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilKvc = (bool)View.ShowResultSoilKvc.IsChecked;
                 }
 
-                View.ShowResultSoilKur.IsChecked = rr._viewShowResultSoilKur;
+                View.ShowResultSoilKur.IsChecked = RememberedResults._viewShowResultSoilKur;
                 if (ServiceLocator.ApplicationService.ShowResultSoilKur != (bool)View.ShowResultSoilKur.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilKur = (bool)View.ShowResultSoilKur.IsChecked;
                 }
 
-                View.ShowResultSoilEu.IsChecked = rr._viewShowResultSoilEu;
+                View.ShowResultSoilEu.IsChecked = RememberedResults._viewShowResultSoilEu;
                 if (ServiceLocator.ApplicationService.ShowResultSoilEu != (bool)View.ShowResultSoilEu.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilEu = (bool)View.ShowResultSoilEu.IsChecked;
                 }
 
-                View.ShowResultSoilKu.IsChecked = rr._viewShowResultSoilKu;
+                View.ShowResultSoilKu.IsChecked = RememberedResults._viewShowResultSoilKu;
                 if (ServiceLocator.ApplicationService.ShowResultSoilKu != (bool)View.ShowResultSoilKu.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilKu = (bool)View.ShowResultSoilKu.IsChecked;
                 }
 
-                View.ShowResultSoilPeq.IsChecked = rr._viewShowResultSoilPeq;
+                View.ShowResultSoilPeq.IsChecked = RememberedResults._viewShowResultSoilPeq;
                 if (ServiceLocator.ApplicationService.ShowResultSoilPeq != (bool)View.ShowResultSoilPeq.IsChecked)
                 {
                     ServiceLocator.ApplicationService.ShowResultSoilPeq = (bool)View.ShowResultSoilPeq.IsChecked;
                 }
 
                 // The envelope msut be shown always to permit showing unique values after exculusions
-                ServiceLocator.ApplicationService.ShowResultEnvelope = rr._viewShowResultEnvelope;
+                ServiceLocator.ApplicationService.ShowResultEnvelope = RememberedResults._viewShowResultEnvelope;
 
 
                 // VERIFICATIONS
@@ -283,31 +283,31 @@ namespace ParatiePlus.UI.ViewModel
                     // left untouched.
                     if (ServiceLocator.VerificationService.AreValidCaverVerificationResultsPresent(_designSection, designAssumption))
                     {
-                        View.ShowResultTSFMoment.IsChecked = rr._viewShowResultTSFMoment;
+                        View.ShowResultTSFMoment.IsChecked = RememberedResults._viewShowResultTSFMoment;
                         if (ServiceLocator.ApplicationService.ShowResultTSFMoment != (bool)View.ShowResultTSFMoment.IsChecked)
                         {
                             ServiceLocator.ApplicationService.ShowResultTSFMoment = (bool)View.ShowResultTSFMoment.IsChecked;
                         }
 
-                        View.ShowResultTSFShear.IsChecked = rr._viewShowResultTSFShear;
+                        View.ShowResultTSFShear.IsChecked = RememberedResults._viewShowResultTSFShear;
                         if (ServiceLocator.ApplicationService.ShowResultTSFShear != (bool)View.ShowResultTSFShear.IsChecked)
                         {
                             ServiceLocator.ApplicationService.ShowResultTSFShear = (bool)View.ShowResultTSFShear.IsChecked;
                         }
 
-                        View.ShowResultCrackWidth.IsChecked = rr._viewShowResultCrackWidth;
+                        View.ShowResultCrackWidth.IsChecked = RememberedResults._viewShowResultCrackWidth;
                         if (ServiceLocator.ApplicationService.ShowResultCrackWidth != (bool)View.ShowResultCrackWidth.IsChecked)
                         {
                             ServiceLocator.ApplicationService.ShowResultCrackWidth = (bool)View.ShowResultCrackWidth.IsChecked;
                         }
 
-                        View.ShowResultTSFConcrete.IsChecked = rr._viewShowResultTSFConcrete;
+                        View.ShowResultTSFConcrete.IsChecked = RememberedResults._viewShowResultTSFConcrete;
                         if (ServiceLocator.ApplicationService.ShowResultTSFConcrete != (bool)View.ShowResultTSFConcrete.IsChecked)
                         {
                             ServiceLocator.ApplicationService.ShowResultTSFConcrete = (bool)View.ShowResultTSFConcrete.IsChecked;
                         }
 
-                        View.ShowResultTSFRebar.IsChecked = rr._viewShowResultTSFRebar;
+                        View.ShowResultTSFRebar.IsChecked = RememberedResults._viewShowResultTSFRebar;
                         if (ServiceLocator.ApplicationService.ShowResultTSFRebar != (bool)View.ShowResultTSFRebar.IsChecked)
                         {
                             ServiceLocator.ApplicationService.ShowResultTSFRebar = (bool)View.ShowResultTSFRebar.IsChecked;
@@ -318,19 +318,19 @@ namespace ParatiePlus.UI.ViewModel
                     // above, so either block can run alone.
                     if (ServiceLocator.VerificationService.AreValidSteelworldVerificationResultsPresent(_designSection, designAssumption))
                     {
-                        View.ShowResultRatioMoment.IsChecked = rr._viewShowResultRatioMoment;
+                        View.ShowResultRatioMoment.IsChecked = RememberedResults._viewShowResultRatioMoment;
                         if (ServiceLocator.ApplicationService.ShowResultRatioMoment != (bool)View.ShowResultRatioMoment.IsChecked)
                         {
                             ServiceLocator.ApplicationService.ShowResultRatioMoment = (bool)View.ShowResultRatioMoment.IsChecked;
                         }
 
-                        View.ShowResultRatioShear.IsChecked = rr._viewShowResultRatioShear;
+                        View.ShowResultRatioShear.IsChecked = RememberedResults._viewShowResultRatioShear;
                         if (ServiceLocator.ApplicationService.ShowResultRatioShear != (bool)View.ShowResultRatioShear.IsChecked)
                         {
                             ServiceLocator.ApplicationService.ShowResultRatioShear = (bool)View.ShowResultRatioShear.IsChecked;
                         }
 
-                        View.ShowSpanBucklingResultRatio.IsChecked = rr._viewShowSpanBucklingResultRatio;
+                        View.ShowSpanBucklingResultRatio.IsChecked = RememberedResults._viewShowSpanBucklingResultRatio;
                         // The ribbon button and the setting have different names here; the button
                         // is mapped onto the ...RatioSum setting.
                         if (ServiceLocator.ApplicationService.ShowSpanBucklingResultRatioSum != (bool)View.ShowSpanBucklingResultRatio.IsChecked)
@@ -338,7 +338,7 @@ namespace ParatiePlus.UI.ViewModel
                             ServiceLocator.ApplicationService.ShowSpanBucklingResultRatioSum = (bool)View.ShowSpanBucklingResultRatio.IsChecked;
                         }
 
-                        View.ShowSpanLateralBucklingResultRatio.IsChecked = rr._viewShowSpanLateralBucklingResultRatio;
+                        View.ShowSpanLateralBucklingResultRatio.IsChecked = RememberedResults._viewShowSpanLateralBucklingResultRatio;
                         // The same name mismatch applies here: the lateral-buckling button feeds
                         // the ...RatioSum setting.
                         if (ServiceLocator.ApplicationService.ShowSpanLateralBucklingResultRatioSum != (bool)View.ShowSpanLateralBucklingResultRatio.IsChecked)
@@ -348,13 +348,13 @@ namespace ParatiePlus.UI.ViewModel
                     }
                 }
 
-                // The view model property is brought in line with rr first. The next check then
+                // The view model property is brought in line with RememberedResults first. The next check then
                 // pushes that same value to ApplicationService, so the two always end up equal.
-                if (IncrementalResults != rr.ShowIncrementalResults)
+                if (IncrementalResults != RememberedResults.ShowIncrementalResults)
                 {
-                    IncrementalResults = rr.ShowIncrementalResults;
+                    IncrementalResults = RememberedResults.ShowIncrementalResults;
                 }
-                // This runs even when rr matched already, because ApplicationService may differ
+                // This runs even when RememberedResults matched already, because ApplicationService may differ
                 // from the view model.
                 if (ServiceLocator.ApplicationService.ShowIncrementalResults != IncrementalResults)
                 {
@@ -362,9 +362,9 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 // The same two-step order as for incremental results: view model first, then
                 // ApplicationService.
-                if (PreviousStage != rr.ShowPreviousStage)
+                if (PreviousStage != RememberedResults.ShowPreviousStage)
                 {
-                    PreviousStage = rr.ShowPreviousStage;
+                    PreviousStage = RememberedResults.ShowPreviousStage;
                 }
                 if (ServiceLocator.ApplicationService.ShowPreviousStage != PreviousStage)
                 {
@@ -372,11 +372,11 @@ namespace ParatiePlus.UI.ViewModel
                 }
                 // The stage is looked up again only when none is held, or when the held stage's id
                 // differs from the saved one.
-                if (ReferenceStage == null || ReferenceStage.Id != rr.SelectedReferenceStageId)
+                if (ReferenceStage == null || ReferenceStage.Id != RememberedResults.SelectedReferenceStageId)
                 {
                     // If the saved id no longer matches a stage, the lookup leaves ReferenceStage
                     // null and the fallback below applies.
-                    ReferenceStage = ServiceLocator.MainModelService.GetStageById(rr.SelectedReferenceStageId);
+                    ReferenceStage = ServiceLocator.MainModelService.GetStageById(RememberedResults.SelectedReferenceStageId);
                     // Falls back to the first stage of the current stage's parent list. With no
                     // current stage, ReferenceStage stays null and null is passed on to
                     // ApplicationService.

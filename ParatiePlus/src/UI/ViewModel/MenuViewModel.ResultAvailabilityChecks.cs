@@ -244,7 +244,7 @@ namespace ParatiePlus.UI.ViewModel
         /// Lazily creates the shared store on first read. The stored ticks live in the application
         /// service, not in this view model, so they are shared through it.
         /// </summary>
-        public RememberResults rr
+        public RememberResults RememberedResults
         {
             get
             {
@@ -272,128 +272,128 @@ namespace ParatiePlus.UI.ViewModel
             {
                 //Analyza
                 if (View.ShowResultBeamMoment.IsChecked.Value)
-                    rr._viewShowResultBeamMoment = View.ShowResultBeamMoment.IsChecked.Value;
+                    RememberedResults._viewShowResultBeamMoment = View.ShowResultBeamMoment.IsChecked.Value;
 
                 if (View.ShowResultBeamShear.IsChecked.Value)
-                    rr._viewShowResultBeamShear = View.ShowResultBeamShear.IsChecked.Value;
+                    RememberedResults._viewShowResultBeamShear = View.ShowResultBeamShear.IsChecked.Value;
 
                 if (View.ShowResultBeamHoopForce.IsChecked.Value)
-                    rr._viewShowResultBeamHoopForce = View.ShowResultBeamHoopForce.IsChecked.Value;
+                    RememberedResults._viewShowResultBeamHoopForce = View.ShowResultBeamHoopForce.IsChecked.Value;
 
                 if (View.ShowResultSlabMoment.IsChecked.Value)
-                    rr._viewShowResultSlabMoment = View.ShowResultSlabMoment.IsChecked.Value;
+                    RememberedResults._viewShowResultSlabMoment = View.ShowResultSlabMoment.IsChecked.Value;
 
                 if (View.ShowResultSlabShear.IsChecked.Value)
-                    rr._viewShowResultSlabShear = View.ShowResultSlabShear.IsChecked.Value;
+                    RememberedResults._viewShowResultSlabShear = View.ShowResultSlabShear.IsChecked.Value;
 
                 if (View.ShowResultDisplacement.IsChecked.Value)
-                    rr._viewShowResultDisplacement = View.ShowResultDisplacement.IsChecked.Value;
+                    RememberedResults._viewShowResultDisplacement = View.ShowResultDisplacement.IsChecked.Value;
 
                 if (View.ShowResultOneLegMoment.IsChecked.Value)
-                    rr._viewShowResultOneLegMoment = View.ShowResultOneLegMoment.IsChecked.Value;
+                    RememberedResults._viewShowResultOneLegMoment = View.ShowResultOneLegMoment.IsChecked.Value;
 
                 if (View.ShowResultOneLegShear.IsChecked.Value)
-                    rr._viewShowResultOneLegShear = View.ShowResultOneLegShear.IsChecked.Value;
+                    RememberedResults._viewShowResultOneLegShear = View.ShowResultOneLegShear.IsChecked.Value;
 
                 if (View.ShowResultAxialLeftLeg.IsChecked.Value)
-                    rr._viewShowResultAxialLeftLeg = View.ShowResultAxialLeftLeg.IsChecked.Value;
+                    RememberedResults._viewShowResultAxialLeftLeg = View.ShowResultAxialLeftLeg.IsChecked.Value;
 
                 if (View.ShowResultAxialRightLeg.IsChecked.Value)
-                    rr._viewShowResultAxialRightLeg = View.ShowResultAxialRightLeg.IsChecked.Value;
+                    RememberedResults._viewShowResultAxialRightLeg = View.ShowResultAxialRightLeg.IsChecked.Value;
 
                 if (View.ShowResultCwallMoment.IsChecked.Value)
-                    rr._viewShowResultCwallMoment = View.ShowResultCwallMoment.IsChecked.Value;
+                    RememberedResults._viewShowResultCwallMoment = View.ShowResultCwallMoment.IsChecked.Value;
 
                 if (View.ShowResultJointUnitShearForce.IsChecked.Value)
-                    rr._viewShowResultJointUnitShearForce = View.ShowResultJointUnitShearForce.IsChecked.Value;
+                    RememberedResults._viewShowResultJointUnitShearForce = View.ShowResultJointUnitShearForce.IsChecked.Value;
 
                 if (View.ShowResultJointPlasticDeformation.IsChecked.Value)
-                    rr._viewShowResultJointPlasticDeformation = View.ShowResultJointPlasticDeformation.IsChecked.Value;
+                    RememberedResults._viewShowResultJointPlasticDeformation = View.ShowResultJointPlasticDeformation.IsChecked.Value;
 
                 //Verifikace
                 if (View.ShowResultCaverCapacity.IsChecked.Value)
-                    rr._viewShowResultCaverCapacity = View.ShowResultCaverCapacity.IsChecked.Value;
+                    RememberedResults._viewShowResultCaverCapacity = View.ShowResultCaverCapacity.IsChecked.Value;
                 if (View.ShowResultStlwCapacity.IsChecked.Value)
-                    rr._viewShowResultStlwCapacity = View.ShowResultStlwCapacity.IsChecked.Value;
+                    RememberedResults._viewShowResultStlwCapacity = View.ShowResultStlwCapacity.IsChecked.Value;
 
                 //seepage
                 if (View.ShowResultSoilGradient.IsChecked.Value)
-                    rr._viewShowResultSoilGradient = View.ShowResultSoilGradient.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilGradient = View.ShowResultSoilGradient.IsChecked.Value;
                 if (View.ShowResultSoilPore.IsChecked.Value)
-                    rr._viewShowResultSoilPore = View.ShowResultSoilPore.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilPore = View.ShowResultSoilPore.IsChecked.Value;
                 // These two checkboxes are compared as nullable booleans. Only an explicit true
                 // matches, so null and false both leave the stored value alone.
                 if (View.ShowResultSoilSigmah.IsChecked)
-                    rr._viewShowResultSoilSigmah = View.ShowResultSoilSigmah.IsChecked;
+                    RememberedResults._viewShowResultSoilSigmah = View.ShowResultSoilSigmah.IsChecked;
                 if (View.ShowResultSoilSigmav.IsChecked)
-                    rr._viewShowResultSoilSigmav = View.ShowResultSoilSigmav.IsChecked;
+                    RememberedResults._viewShowResultSoilSigmav = View.ShowResultSoilSigmav.IsChecked;
                 if (View.ShowResultSoilUstar.IsChecked.Value)
-                    rr._viewShowResultSoilUstar = View.ShowResultSoilUstar.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilUstar = View.ShowResultSoilUstar.IsChecked.Value;
                 if (View.ShowResultSoilSuA.IsChecked.Value)
-                    rr._viewShowResultSoilSuA = View.ShowResultSoilSuA.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilSuA = View.ShowResultSoilSuA.IsChecked.Value;
                 if (View.ShowResultSoilSuP.IsChecked.Value)
-                    rr._viewShowResultSoilSuP = View.ShowResultSoilSuP.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilSuP = View.ShowResultSoilSuP.IsChecked.Value;
                 if (View.ShowResultSoilAppcoheA.IsChecked.Value)
-                    rr._viewShowResultSoilAppcoheA = View.ShowResultSoilAppcoheA.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilAppcoheA = View.ShowResultSoilAppcoheA.IsChecked.Value;
                 if (View.ShowResultSoilAppcoheP.IsChecked.Value)
-                    rr._viewShowResultSoilAppcoheP = View.ShowResultSoilAppcoheP.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilAppcoheP = View.ShowResultSoilAppcoheP.IsChecked.Value;
                 if (View.ShowResultSoilZtau.IsChecked.Value)
-                    rr._viewShowResultSoilZtau = View.ShowResultSoilZtau.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilZtau = View.ShowResultSoilZtau.IsChecked.Value;
 
                 // Evc and Eur both write the Eur entry, and Kvc and Kur both write the Kur entry.
                 // Either tick sets the shared entry.
                 if (View.ShowResultSoilEvc.IsChecked.Value)
-                    rr._viewShowResultSoilEur = View.ShowResultSoilEvc.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilEur = View.ShowResultSoilEvc.IsChecked.Value;
                 if (View.ShowResultSoilEur.IsChecked.Value)
-                    rr._viewShowResultSoilEur = View.ShowResultSoilEur.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilEur = View.ShowResultSoilEur.IsChecked.Value;
                 if (View.ShowResultSoilKvc.IsChecked.Value)
-                    rr._viewShowResultSoilKur = View.ShowResultSoilKvc.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilKur = View.ShowResultSoilKvc.IsChecked.Value;
                 if (View.ShowResultSoilKur.IsChecked.Value)
-                    rr._viewShowResultSoilKur = View.ShowResultSoilKur.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilKur = View.ShowResultSoilKur.IsChecked.Value;
                 if (View.ShowResultSoilPeq.IsChecked.Value)
-                    rr._viewShowResultSoilPeq = View.ShowResultSoilPeq.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilPeq = View.ShowResultSoilPeq.IsChecked.Value;
                 if (View.ShowResultSoilEu.IsChecked.Value)
-                    rr._viewShowResultSoilEu = View.ShowResultSoilEu.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilEu = View.ShowResultSoilEu.IsChecked.Value;
                 if (View.ShowResultSoilKu.IsChecked.Value)
-                    rr._viewShowResultSoilKu = View.ShowResultSoilKu.IsChecked.Value;
+                    RememberedResults._viewShowResultSoilKu = View.ShowResultSoilKu.IsChecked.Value;
                 if (View.ShowResultWire.IsChecked.Value)
-                    rr._viewShowResultWire = View.ShowResultWire.IsChecked.Value;
+                    RememberedResults._viewShowResultWire = View.ShowResultWire.IsChecked.Value;
                 if (View.ShowResultThrustSummary.IsChecked.Value)
-                    rr._viewShowResultThrustSummary = View.ShowResultThrustSummary.IsChecked.Value;
+                    RememberedResults._viewShowResultThrustSummary = View.ShowResultThrustSummary.IsChecked.Value;
 
                 if (View.ShowSurfaceSettlementEvalBooneWestland.IsChecked.Value)
-                    rr._viewShowSurfaceSettlementEvalBooneWestland = View.ShowSurfaceSettlementEvalBooneWestland.IsChecked.Value;
+                    RememberedResults._viewShowSurfaceSettlementEvalBooneWestland = View.ShowSurfaceSettlementEvalBooneWestland.IsChecked.Value;
                 if (View.ShowSurfaceSettlementEvalKJHH.IsChecked.Value)
-                    rr._viewShowSurfaceSettlementEvalKJHH = View.ShowSurfaceSettlementEvalKJHH.IsChecked.Value;
+                    RememberedResults._viewShowSurfaceSettlementEvalKJHH = View.ShowSurfaceSettlementEvalKJHH.IsChecked.Value;
                 if (View.ShowSurfaceSettlementEvalpplus.IsChecked.Value)
-                    rr._viewShowSurfaceSettlementEvalpplus = View.ShowSurfaceSettlementEvalpplus.IsChecked.Value;
+                    RememberedResults._viewShowSurfaceSettlementEvalpplus = View.ShowSurfaceSettlementEvalpplus.IsChecked.Value;
 
                 // Obalova krivka
-                rr._viewShowResultEnvelope = ApplicationService.ShowResultEnvelope;
+                RememberedResults._viewShowResultEnvelope = ApplicationService.ShowResultEnvelope;
 
                 //Prutovy prvek
-                rr._viewShowResultTSFMoment = View.ShowResultTSFMoment.IsChecked.Value || rr._viewShowResultTSFMoment;
-                rr._viewShowResultTSFShear = View.ShowResultTSFShear.IsChecked.Value || rr._viewShowResultTSFShear;
-                rr._viewShowResultCrackWidth = View.ShowResultCrackWidth.IsChecked.Value || rr._viewShowResultCrackWidth;
-                rr._viewShowResultTSFConcrete = View.ShowResultTSFConcrete.IsChecked.Value || rr._viewShowResultTSFConcrete;
-                rr._viewShowResultTSFRebar = View.ShowResultTSFRebar.IsChecked.Value || rr._viewShowResultTSFRebar;
-                rr._viewShowResultRatioMoment = View.ShowResultRatioMoment.IsChecked.Value || rr._viewShowResultRatioMoment;
-                rr._viewShowResultRatioShear = View.ShowResultRatioShear.IsChecked.Value || rr._viewShowResultRatioShear;
-                rr._viewShowSpanBucklingResultRatio = View.ShowSpanBucklingResultRatio.IsChecked.Value || rr._viewShowSpanBucklingResultRatio;
-                rr._viewShowSpanLateralBucklingResultRatio = View.ShowSpanLateralBucklingResultRatio.IsChecked.Value || rr._viewShowSpanLateralBucklingResultRatio;
+                RememberedResults._viewShowResultTSFMoment = View.ShowResultTSFMoment.IsChecked.Value || RememberedResults._viewShowResultTSFMoment;
+                RememberedResults._viewShowResultTSFShear = View.ShowResultTSFShear.IsChecked.Value || RememberedResults._viewShowResultTSFShear;
+                RememberedResults._viewShowResultCrackWidth = View.ShowResultCrackWidth.IsChecked.Value || RememberedResults._viewShowResultCrackWidth;
+                RememberedResults._viewShowResultTSFConcrete = View.ShowResultTSFConcrete.IsChecked.Value || RememberedResults._viewShowResultTSFConcrete;
+                RememberedResults._viewShowResultTSFRebar = View.ShowResultTSFRebar.IsChecked.Value || RememberedResults._viewShowResultTSFRebar;
+                RememberedResults._viewShowResultRatioMoment = View.ShowResultRatioMoment.IsChecked.Value || RememberedResults._viewShowResultRatioMoment;
+                RememberedResults._viewShowResultRatioShear = View.ShowResultRatioShear.IsChecked.Value || RememberedResults._viewShowResultRatioShear;
+                RememberedResults._viewShowSpanBucklingResultRatio = View.ShowSpanBucklingResultRatio.IsChecked.Value || RememberedResults._viewShowSpanBucklingResultRatio;
+                RememberedResults._viewShowSpanLateralBucklingResultRatio = View.ShowSpanLateralBucklingResultRatio.IsChecked.Value || RememberedResults._viewShowSpanLateralBucklingResultRatio;
 
                 // The incremental-results and previous-stage flags are likewise only ever set to
                 // true here.
                 if (View.chkRefStage.IsChecked.Value)
-                    rr.ShowIncrementalResults = View.chkRefStage.IsChecked.Value;
+                    RememberedResults.ShowIncrementalResults = View.chkRefStage.IsChecked.Value;
                 if (View.chkPreviousStage.IsChecked.Value)
-                    rr.ShowPreviousStage = View.chkPreviousStage.IsChecked.Value;
+                    RememberedResults.ShowPreviousStage = View.chkPreviousStage.IsChecked.Value;
                 // The reference stage id is kept only when something is selected, so an empty
                 // selection keeps the last id. The selected item is expected to be a Stage,
                 // because the cast result is dereferenced without a null check.
                 if (View.cmbRefStage.SelectedItem != null)
                 {
-                    rr.SelectedReferenceStageId = (View.cmbRefStage.SelectedItem as Stage).Id;
+                    RememberedResults.SelectedReferenceStageId = (View.cmbRefStage.SelectedItem as Stage).Id;
                 }
 
             }

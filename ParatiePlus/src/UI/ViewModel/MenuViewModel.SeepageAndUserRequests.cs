@@ -114,9 +114,9 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteToggleIsActiveEnvelopesCommand()
         {
             // The new ShowResultEnvelope value is the negation of the toggle's current IsChecked,
-            // and it is copied into rr right away so both hold the same value.
+            // and it is copied into RememberedResults right away so both hold the same value.
             ServiceLocator.ApplicationService.ShowResultEnvelope = !View.IsActiveEnvelopes.IsChecked.Value;
-            rr._viewShowResultEnvelope = ServiceLocator.ApplicationService.ShowResultEnvelope;
+            RememberedResults._viewShowResultEnvelope = ServiceLocator.ApplicationService.ShowResultEnvelope;
             
         }
         #endregion

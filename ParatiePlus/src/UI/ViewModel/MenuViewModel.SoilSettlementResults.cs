@@ -37,84 +37,84 @@ namespace ParatiePlus.UI.ViewModel {
 			// IsChecked is a nullable bool; negating null stays null, and .Value on the next line
 			// would then throw. The toggle relies on the button always holding true or false here.
 			this.View.ShowResultSoilSuP.IsChecked = !this.View.ShowResultSoilSuP.IsChecked;
-			// rr holds the view-side copy of the flag and is set before the service call, so it
+			// RememberedResults holds the view-side copy of the flag and is set before the service call, so it
 			// reflects the checkbox even when the service update below is skipped.
-			rr._viewShowResultSoilSuP = this.View.ShowResultSoilSuP.IsChecked.Value;
+			RememberedResults._viewShowResultSoilSuP = this.View.ShowResultSoilSuP.IsChecked.Value;
 			// The short-circuit matters: AddResultsCounter is called only when switching on;
 			// switching off always updates the service. If the counter call returns false while
-			// switching on, the checkbox and rr stay checked but the service flag keeps its old
+			// switching on, the checkbox and RememberedResults stay checked but the service flag keeps its old
 			// value, so the two can disagree.
-			if ((rr._viewShowResultSoilSuP && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilSuP))
+			if ((RememberedResults._viewShowResultSoilSuP && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilSuP))
 				ServiceLocator.ApplicationService.ShowResultSoilSuP = this.View.ShowResultSoilSuP.IsChecked.Value;
 		}
 
 		public RelayCommand ShowResultSoilAppcoheACommand => _showResultSoilAppcoheACommand ?? (_showResultSoilAppcoheACommand = new RelayCommand(ExecuteShowResultSoilAppcoheACommand));
 		private void ExecuteShowResultSoilAppcoheACommand() {
 			this.View.ShowResultSoilAppcoheA.IsChecked = !this.View.ShowResultSoilAppcoheA.IsChecked;
-			rr._viewShowResultSoilAppcoheA = this.View.ShowResultSoilAppcoheA.IsChecked.Value;
-			if ((rr._viewShowResultSoilAppcoheA && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilAppcoheA))
+			RememberedResults._viewShowResultSoilAppcoheA = this.View.ShowResultSoilAppcoheA.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilAppcoheA && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilAppcoheA))
 				ServiceLocator.ApplicationService.ShowResultSoilAppcoheA = this.View.ShowResultSoilAppcoheA.IsChecked.Value;
 		}
 		public RelayCommand ShowResultSoilAppcohePCommand => _showResultSoilAppcohePCommand ?? (_showResultSoilAppcohePCommand = new RelayCommand(ExecuteShowResultSoilAppcohePCommand));
 		private void ExecuteShowResultSoilAppcohePCommand() {
 			this.View.ShowResultSoilAppcoheP.IsChecked = !this.View.ShowResultSoilAppcoheP.IsChecked;
-			rr._viewShowResultSoilAppcoheP = this.View.ShowResultSoilAppcoheP.IsChecked.Value;
-			if ((rr._viewShowResultSoilAppcoheP && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilAppcoheP))
+			RememberedResults._viewShowResultSoilAppcoheP = this.View.ShowResultSoilAppcoheP.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilAppcoheP && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilAppcoheP))
 				ServiceLocator.ApplicationService.ShowResultSoilAppcoheP = this.View.ShowResultSoilAppcoheP.IsChecked.Value;
 		}
 		public RelayCommand ShowResultSoilZtauCommand => _showResultSoilZtauCommand ?? (_showResultSoilZtauCommand = new RelayCommand(ExecuteShowResultSoilZtauCommand));
 		private void ExecuteShowResultSoilZtauCommand() {
 			this.View.ShowResultSoilZtau.IsChecked = !this.View.ShowResultSoilZtau.IsChecked;
-			rr._viewShowResultSoilZtau = this.View.ShowResultSoilZtau.IsChecked.Value;
-			if ((rr._viewShowResultSoilZtau && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilZtau))
+			RememberedResults._viewShowResultSoilZtau = this.View.ShowResultSoilZtau.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilZtau && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilZtau))
 				ServiceLocator.ApplicationService.ShowResultSoilZtau = this.View.ShowResultSoilZtau.IsChecked.Value;
 
 		}
 		public RelayCommand ShowResultSoilEvcCommand => _showResultSoilEvcCommand ?? (_showResultSoilEvcCommand = new RelayCommand(ExecuteShowResultSoilEvcCommand));
 		private void ExecuteShowResultSoilEvcCommand() {
 			this.View.ShowResultSoilEvc.IsChecked = !this.View.ShowResultSoilEvc.IsChecked;
-			rr._viewShowResultSoilEvc = this.View.ShowResultSoilEvc.IsChecked.Value;
-			if ((rr._viewShowResultSoilEvc && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilEvc))
+			RememberedResults._viewShowResultSoilEvc = this.View.ShowResultSoilEvc.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilEvc && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilEvc))
 				ServiceLocator.ApplicationService.ShowResultSoilEvc = this.View.ShowResultSoilEvc.IsChecked.Value;
 
 		}
 		public RelayCommand ShowResultSoilEurCommand => _showResultSoilEurCommand ?? (_showResultSoilEurCommand = new RelayCommand(ExecuteShowResultSoilEurCommand));
 		private void ExecuteShowResultSoilEurCommand() {
 			this.View.ShowResultSoilEur.IsChecked = !this.View.ShowResultSoilEur.IsChecked;
-			rr._viewShowResultSoilEur = this.View.ShowResultSoilEur.IsChecked.Value;
-			if ((rr._viewShowResultSoilEur && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilEur))
+			RememberedResults._viewShowResultSoilEur = this.View.ShowResultSoilEur.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilEur && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilEur))
 				ServiceLocator.ApplicationService.ShowResultSoilEur = this.View.ShowResultSoilEur.IsChecked.Value;
 
 		}
 		public RelayCommand ShowResultSoilKvcCommand => _showResultSoilKvcCommand ?? (_showResultSoilKvcCommand = new RelayCommand(ExecuteShowResultSoilKvcCommand));
 		private void ExecuteShowResultSoilKvcCommand() {
 			this.View.ShowResultSoilKvc.IsChecked = !this.View.ShowResultSoilKvc.IsChecked;
-			rr._viewShowResultSoilKvc = this.View.ShowResultSoilKvc.IsChecked.Value;
-			if ((rr._viewShowResultSoilKvc && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilKvc))
+			RememberedResults._viewShowResultSoilKvc = this.View.ShowResultSoilKvc.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilKvc && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilKvc))
 				ServiceLocator.ApplicationService.ShowResultSoilKvc = this.View.ShowResultSoilKvc.IsChecked.Value;
 
 		}
 		public RelayCommand ShowResultSoilKurCommand => _showResultSoilKurCommand ?? (_showResultSoilKurCommand = new RelayCommand(ExecuteShowResultSoilKurCommand));
 		private void ExecuteShowResultSoilKurCommand() {
 			this.View.ShowResultSoilKur.IsChecked = !this.View.ShowResultSoilKur.IsChecked;
-			rr._viewShowResultSoilKur = this.View.ShowResultSoilKur.IsChecked.Value;
-			if ((rr._viewShowResultSoilKur && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilKur))
+			RememberedResults._viewShowResultSoilKur = this.View.ShowResultSoilKur.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilKur && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilKur))
 				ServiceLocator.ApplicationService.ShowResultSoilKur = this.View.ShowResultSoilKur.IsChecked.Value;
 
 		}
 		public RelayCommand ShowResultSoilEuCommand => _showResultSoilEuCommand ?? (_showResultSoilEuCommand = new RelayCommand(ExecuteShowResultSoilEuCommand));
 		private void ExecuteShowResultSoilEuCommand() {
 			this.View.ShowResultSoilEu.IsChecked = !this.View.ShowResultSoilEu.IsChecked;
-			rr._viewShowResultSoilEu = this.View.ShowResultSoilEu.IsChecked.Value;
-			if ((rr._viewShowResultSoilEu && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilEu))
+			RememberedResults._viewShowResultSoilEu = this.View.ShowResultSoilEu.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilEu && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilEu))
 				ServiceLocator.ApplicationService.ShowResultSoilEu = this.View.ShowResultSoilEu.IsChecked.Value;
 
 		}
 		public RelayCommand ShowResultSoilKuCommand => _showResultSoilKuCommand ?? (_showResultSoilKuCommand = new RelayCommand(ExecuteShowResultSoilKuCommand));
 		private void ExecuteShowResultSoilKuCommand() {
 			this.View.ShowResultSoilKu.IsChecked = !this.View.ShowResultSoilKu.IsChecked;
-			rr._viewShowResultSoilKu = this.View.ShowResultSoilKu.IsChecked.Value;
-			if ((rr._viewShowResultSoilKu && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilKu))
+			RememberedResults._viewShowResultSoilKu = this.View.ShowResultSoilKu.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilKu && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilKu))
 				ServiceLocator.ApplicationService.ShowResultSoilKu = this.View.ShowResultSoilKu.IsChecked.Value;
 
 		}
@@ -122,8 +122,8 @@ namespace ParatiePlus.UI.ViewModel {
 		public RelayCommand ShowResultSoilPeqCommand => _showResultSoilPeqCommand ?? (_showResultSoilPeqCommand = new RelayCommand(ExecuteShowResultSoilPeqCommand));
 		private void ExecuteShowResultSoilPeqCommand() {
 			this.View.ShowResultSoilPeq.IsChecked = !this.View.ShowResultSoilPeq.IsChecked;
-			rr._viewShowResultSoilPeq = this.View.ShowResultSoilPeq.IsChecked.Value;
-			if ((rr._viewShowResultSoilPeq && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowResultSoilPeq))
+			RememberedResults._viewShowResultSoilPeq = this.View.ShowResultSoilPeq.IsChecked.Value;
+			if ((RememberedResults._viewShowResultSoilPeq && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowResultSoilPeq))
 				ServiceLocator.ApplicationService.ShowResultSoilPeq = this.View.ShowResultSoilPeq.IsChecked.Value;
 
 		}
@@ -160,8 +160,8 @@ namespace ParatiePlus.UI.ViewModel {
 			// This follows the same toggle rule as the soil result commands: the counter is
 			// consulted only when switching on.
 			this.View.ShowSurfaceSettlementEvalpplus.IsChecked = !this.View.ShowSurfaceSettlementEvalpplus.IsChecked;
-			rr._viewShowSurfaceSettlementEvalpplus = this.View.ShowSurfaceSettlementEvalpplus.IsChecked.Value;
-			if ((rr._viewShowSurfaceSettlementEvalpplus && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowSurfaceSettlementEvalpplus))
+			RememberedResults._viewShowSurfaceSettlementEvalpplus = this.View.ShowSurfaceSettlementEvalpplus.IsChecked.Value;
+			if ((RememberedResults._viewShowSurfaceSettlementEvalpplus && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowSurfaceSettlementEvalpplus))
 			{
 				ServiceLocator.ApplicationService.ShowResultSettlementPPLUS = this.View.ShowSurfaceSettlementEvalpplus.IsChecked.Value;
 				// The settlement evaluation runs on both switching on and off, with the method
@@ -173,8 +173,8 @@ namespace ParatiePlus.UI.ViewModel {
 		private void ExecuteShowSurfaceSettlementEvalCommandBooneWestland()
 		{
 			this.View.ShowSurfaceSettlementEvalBooneWestland.IsChecked = !this.View.ShowSurfaceSettlementEvalBooneWestland.IsChecked;
-			rr._viewShowSurfaceSettlementEvalBooneWestland = this.View.ShowSurfaceSettlementEvalBooneWestland.IsChecked.Value;
-			if ((rr._viewShowSurfaceSettlementEvalBooneWestland && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowSurfaceSettlementEvalBooneWestland))
+			RememberedResults._viewShowSurfaceSettlementEvalBooneWestland = this.View.ShowSurfaceSettlementEvalBooneWestland.IsChecked.Value;
+			if ((RememberedResults._viewShowSurfaceSettlementEvalBooneWestland && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowSurfaceSettlementEvalBooneWestland))
 			{
 				ServiceLocator.ApplicationService.ShowResultSettlementBooneWestland = this.View.ShowSurfaceSettlementEvalBooneWestland.IsChecked.Value;
 				ExecuteSurfaceSettlementEval(SettlementEstimEnum.BOONE_WESTLAND);
@@ -184,8 +184,8 @@ namespace ParatiePlus.UI.ViewModel {
 		private void ExecuteShowSurfaceSettlementEvalCommandKJHH()
 		{
 			this.View.ShowSurfaceSettlementEvalKJHH.IsChecked = !this.View.ShowSurfaceSettlementEvalKJHH.IsChecked;
-			rr._viewShowSurfaceSettlementEvalKJHH = this.View.ShowSurfaceSettlementEvalKJHH.IsChecked.Value;
-			if ((rr._viewShowSurfaceSettlementEvalKJHH && ServiceLocator.ApplicationService.AddResultsCounter()) || (!rr._viewShowSurfaceSettlementEvalKJHH))
+			RememberedResults._viewShowSurfaceSettlementEvalKJHH = this.View.ShowSurfaceSettlementEvalKJHH.IsChecked.Value;
+			if ((RememberedResults._viewShowSurfaceSettlementEvalKJHH && ServiceLocator.ApplicationService.AddResultsCounter()) || (!RememberedResults._viewShowSurfaceSettlementEvalKJHH))
 			{
 				ServiceLocator.ApplicationService.ShowResultSettlementKJHH = this.View.ShowSurfaceSettlementEvalKJHH.IsChecked.Value;
 				ExecuteSurfaceSettlementEval(SettlementEstimEnum.KJHH);

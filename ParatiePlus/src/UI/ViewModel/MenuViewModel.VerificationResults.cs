@@ -149,16 +149,16 @@ namespace ParatiePlus.UI.ViewModel
 
         private void ExecuteShowResultThrustSummaryCommand()
         {
-            // The menu item's own check state is flipped first, and both rr and ApplicationService
+            // The menu item's own check state is flipped first, and both RememberedResults and ApplicationService
             // are set from that new value.
             View.ShowResultThrustSummary.IsChecked = !View.ShowResultThrustSummary.IsChecked;
-            // rr records the choice, whether or not ApplicationService accepts it below.
-            rr._viewShowResultThrustSummary = View.ShowResultThrustSummary.IsChecked.Value;
+            // RememberedResults records the choice, whether or not ApplicationService accepts it below.
+            RememberedResults._viewShowResultThrustSummary = View.ShowResultThrustSummary.IsChecked.Value;
             // Every toggle below follows this rule. Switching off always reaches
             // ApplicationService, and AddResultsCounter is never called then because the ||
             // short-circuits. Switching on reaches ApplicationService only when AddResultsCounter
             // returns true.
-            if ((rr._viewShowResultThrustSummary && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultThrustSummary == false)
+            if ((RememberedResults._viewShowResultThrustSummary && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultThrustSummary == false)
                 ServiceLocator.ApplicationService.ShowResultThrustSummary = View.ShowResultThrustSummary.IsChecked.Value;
         }
 
@@ -173,8 +173,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultTSFMomentCommand()
         {
             View.ShowResultTSFMoment.IsChecked = !View.ShowResultTSFMoment.IsChecked;
-            rr._viewShowResultTSFMoment = View.ShowResultTSFMoment.IsChecked.Value;
-            if ((rr._viewShowResultTSFMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultTSFMoment == false)
+            RememberedResults._viewShowResultTSFMoment = View.ShowResultTSFMoment.IsChecked.Value;
+            if ((RememberedResults._viewShowResultTSFMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultTSFMoment == false)
                 ServiceLocator.ApplicationService.ShowResultTSFMoment = View.ShowResultTSFMoment.IsChecked.Value;
         }
 
@@ -189,8 +189,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultTSFConcreteCommand()
         {
             View.ShowResultTSFConcrete.IsChecked = !View.ShowResultTSFConcrete.IsChecked;
-            rr._viewShowResultTSFConcrete = View.ShowResultTSFConcrete.IsChecked.Value;
-            if ((rr._viewShowResultTSFConcrete && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultTSFConcrete == false)
+            RememberedResults._viewShowResultTSFConcrete = View.ShowResultTSFConcrete.IsChecked.Value;
+            if ((RememberedResults._viewShowResultTSFConcrete && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultTSFConcrete == false)
                 ServiceLocator.ApplicationService.ShowResultTSFConcrete = View.ShowResultTSFConcrete.IsChecked.Value;
         }
 
@@ -205,8 +205,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultTSFRebarCommand()
         {
             View.ShowResultTSFRebar.IsChecked = !View.ShowResultTSFRebar.IsChecked;
-            rr._viewShowResultTSFRebar = View.ShowResultTSFRebar.IsChecked.Value;
-            if ((rr._viewShowResultTSFRebar && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultTSFRebar == false)
+            RememberedResults._viewShowResultTSFRebar = View.ShowResultTSFRebar.IsChecked.Value;
+            if ((RememberedResults._viewShowResultTSFRebar && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultTSFRebar == false)
                 ServiceLocator.ApplicationService.ShowResultTSFRebar = View.ShowResultTSFRebar.IsChecked.Value;
         }
 
@@ -221,8 +221,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultTSFShearCommand()
         {
             View.ShowResultTSFShear.IsChecked = !View.ShowResultTSFShear.IsChecked;
-            rr._viewShowResultTSFShear = View.ShowResultTSFShear.IsChecked.Value;
-            if ((rr._viewShowResultTSFShear && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultTSFShear == false)
+            RememberedResults._viewShowResultTSFShear = View.ShowResultTSFShear.IsChecked.Value;
+            if ((RememberedResults._viewShowResultTSFShear && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultTSFShear == false)
                 ServiceLocator.ApplicationService.ShowResultTSFShear = View.ShowResultTSFShear.IsChecked.Value;
         }
 
@@ -237,8 +237,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultCrackWidthCommand()
         {
             View.ShowResultCrackWidth.IsChecked = !View.ShowResultCrackWidth.IsChecked;
-            rr._viewShowResultCrackWidth = View.ShowResultCrackWidth.IsChecked.Value;
-            if ((rr._viewShowResultCrackWidth && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultCrackWidth == false)
+            RememberedResults._viewShowResultCrackWidth = View.ShowResultCrackWidth.IsChecked.Value;
+            if ((RememberedResults._viewShowResultCrackWidth && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultCrackWidth == false)
                 ServiceLocator.ApplicationService.ShowResultCrackWidth = View.ShowResultCrackWidth.IsChecked.Value;
         }
 
@@ -253,8 +253,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultCaverCapacityCommand()
         {
             View.ShowResultCaverCapacity.IsChecked = !View.ShowResultCaverCapacity.IsChecked;
-            rr._viewShowResultCaverCapacity = View.ShowResultCaverCapacity.IsChecked.Value;
-            if ((rr._viewShowResultCaverCapacity && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultCaverCapacity == false)
+            RememberedResults._viewShowResultCaverCapacity = View.ShowResultCaverCapacity.IsChecked.Value;
+            if ((RememberedResults._viewShowResultCaverCapacity && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultCaverCapacity == false)
                 ServiceLocator.ApplicationService.ShowResultCaverCapacity = View.ShowResultCaverCapacity.IsChecked.Value;
         }
 
@@ -288,8 +288,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultRatioMomentCommand()
         {
             View.ShowResultRatioMoment.IsChecked = !View.ShowResultRatioMoment.IsChecked;
-            rr._viewShowResultRatioMoment = View.ShowResultRatioMoment.IsChecked.Value;
-            if ((rr._viewShowResultRatioMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultRatioMoment == false)
+            RememberedResults._viewShowResultRatioMoment = View.ShowResultRatioMoment.IsChecked.Value;
+            if ((RememberedResults._viewShowResultRatioMoment && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultRatioMoment == false)
                 ServiceLocator.ApplicationService.ShowResultRatioMoment = View.ShowResultRatioMoment.IsChecked.Value;
 
             // The check box is set back from ApplicationService. If AddResultsCounter refused the
@@ -308,8 +308,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultRatioShearCommand()
         {
             View.ShowResultRatioShear.IsChecked = !View.ShowResultRatioShear.IsChecked;
-            rr._viewShowResultRatioShear = View.ShowResultRatioShear.IsChecked.Value;
-            if ((rr._viewShowResultRatioShear && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultRatioShear == false)
+            RememberedResults._viewShowResultRatioShear = View.ShowResultRatioShear.IsChecked.Value;
+            if ((RememberedResults._viewShowResultRatioShear && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultRatioShear == false)
                 ServiceLocator.ApplicationService.ShowResultRatioShear = View.ShowResultRatioShear.IsChecked.Value;
 
             // The check box is set back from ApplicationService, as for the moment ratio, so a
@@ -330,9 +330,9 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultStlwMomentCommand()
         {
             View.ShowResultStlwCapacity.IsChecked = !View.ShowResultStlwCapacity.IsChecked;
-            rr._viewShowResultStlwCapacity = View.ShowResultStlwCapacity.IsChecked.Value;
+            RememberedResults._viewShowResultStlwCapacity = View.ShowResultStlwCapacity.IsChecked.Value;
 
-            if ((rr._viewShowResultStlwCapacity && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowResultStlwCapacity == false)
+            if ((RememberedResults._viewShowResultStlwCapacity && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowResultStlwCapacity == false)
                 ServiceLocator.ApplicationService.ShowResultSteelworldCapacity = View.ShowResultStlwCapacity.IsChecked.Value;
 
             // The check box is set back from ApplicationService, so it matches the capacity
@@ -351,8 +351,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSpanBucklingRatioCommand()
         {
             View.ShowSpanBucklingResultRatio.IsChecked = !View.ShowSpanBucklingResultRatio.IsChecked;
-            rr._viewShowSpanBucklingResultRatio = View.ShowSpanBucklingResultRatio.IsChecked.Value;
-            if ((rr._viewShowSpanBucklingResultRatio && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowSpanBucklingResultRatio == false)
+            RememberedResults._viewShowSpanBucklingResultRatio = View.ShowSpanBucklingResultRatio.IsChecked.Value;
+            if ((RememberedResults._viewShowSpanBucklingResultRatio && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowSpanBucklingResultRatio == false)
                 ServiceLocator.ApplicationService.ShowSpanBucklingResultRatioSum = View.ShowSpanBucklingResultRatio.IsChecked.Value;
         }
 
@@ -367,8 +367,8 @@ namespace ParatiePlus.UI.ViewModel
         private void ExecuteShowResultSpanLateralBucklingRatioCommand()
         {
             View.ShowSpanLateralBucklingResultRatio.IsChecked = !View.ShowSpanLateralBucklingResultRatio.IsChecked;
-            rr._viewShowSpanLateralBucklingResultRatio = View.ShowSpanLateralBucklingResultRatio.IsChecked.Value;
-            if ((rr._viewShowSpanLateralBucklingResultRatio && ServiceLocator.ApplicationService.AddResultsCounter()) || rr._viewShowSpanLateralBucklingResultRatio == false)
+            RememberedResults._viewShowSpanLateralBucklingResultRatio = View.ShowSpanLateralBucklingResultRatio.IsChecked.Value;
+            if ((RememberedResults._viewShowSpanLateralBucklingResultRatio && ServiceLocator.ApplicationService.AddResultsCounter()) || RememberedResults._viewShowSpanLateralBucklingResultRatio == false)
                 ServiceLocator.ApplicationService.ShowSpanLateralBucklingResultRatioSum = View.ShowSpanLateralBucklingResultRatio.IsChecked.Value;
         }
 

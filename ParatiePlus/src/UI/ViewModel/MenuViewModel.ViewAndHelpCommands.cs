@@ -533,13 +533,13 @@ namespace ParatiePlus.UI.ViewModel
             }
             set
             {
-                // The new value is pushed to the application service, rr and
+                // The new value is pushed to the application service, RememberedResults and
                 // IncrementalResultsSettings so all three agree before the results reload below.
                 Set(IncrementalResultsPropertyName, ref _incrementalResults, value, false);
 
                 ServiceLocator.ApplicationService.ShowIncrementalResults = value;
 
-                rr.ShowIncrementalResults = value;
+                RememberedResults.ShowIncrementalResults = value;
 
                 IncrementalResultsSettings.IncrementalResults = value;
 
