@@ -1117,28 +1117,28 @@ namespace ParatiePlus.UI.ViewModel
 
                    if (Q > 0.0d)
                     {
-                        PolygonAnnotation anno2 = new PolygonAnnotation();
-                        anno2.Points.Add(new DataPoint(xcoord - signindex * d2 / 2 - signindex * 3 * onem, zsoilchange + k + 1 * cm25));
-                        anno2.Points.Add(new DataPoint(xcoord - signindex * d2 / 2, zsoilchange + k + 1 * cm25));
-                        anno2.Points.Add(new DataPoint(xcoord - signindex * d2 / 2, zsoilchange + k + 3 * cm25));
-                        anno2.Points.Add(new DataPoint(xcoord - signindex * d2 / 2 - signindex * 3 * onem, zsoilchange + k + 3 * cm25));
-                        anno2.Points.Add(new DataPoint(xcoord - signindex * d2 / 2 - signindex * 3 * onem, zsoilchange + k + 1 * cm25));
+                        PolygonAnnotation surchargeAnnotation = new PolygonAnnotation();
+                        surchargeAnnotation.Points.Add(new DataPoint(xcoord - signindex * d2 / 2 - signindex * 3 * onem, zsoilchange + k + 1 * cm25));
+                        surchargeAnnotation.Points.Add(new DataPoint(xcoord - signindex * d2 / 2, zsoilchange + k + 1 * cm25));
+                        surchargeAnnotation.Points.Add(new DataPoint(xcoord - signindex * d2 / 2, zsoilchange + k + 3 * cm25));
+                        surchargeAnnotation.Points.Add(new DataPoint(xcoord - signindex * d2 / 2 - signindex * 3 * onem, zsoilchange + k + 3 * cm25));
+                        surchargeAnnotation.Points.Add(new DataPoint(xcoord - signindex * d2 / 2 - signindex * 3 * onem, zsoilchange + k + 1 * cm25));
 
-                        anno2.StrokeThickness = 2; //7
+                        surchargeAnnotation.StrokeThickness = 2; //7
 
-                        anno2.Fill = OxyColors.Transparent;
+                        surchargeAnnotation.Fill = OxyColors.Transparent;
 
-                        anno2.Layer = AnnotationLayer.BelowAxes;//9
+                        surchargeAnnotation.Layer = AnnotationLayer.BelowAxes;//9
 
                         string annotext = "";
 
                         annotext = "Q=" + Math.Round(Q, 3).ToString() + " " + up;
-                        anno2.Text = annotext;
-                        anno2.TextHorizontalAlignment = OxyPlot.HorizontalAlignment.Center;
-                        anno2.FontSize = 12;
-                        anno2.Layer = AnnotationLayer.AboveSeries;
+                        surchargeAnnotation.Text = annotext;
+                        surchargeAnnotation.TextHorizontalAlignment = OxyPlot.HorizontalAlignment.Center;
+                        surchargeAnnotation.FontSize = 12;
+                        surchargeAnnotation.Layer = AnnotationLayer.AboveSeries;
 
-                        this.PlotModelSection.Annotations.Add(anno2);
+                        this.PlotModelSection.Annotations.Add(surchargeAnnotation);
 
                     }
 
@@ -1222,62 +1222,62 @@ namespace ParatiePlus.UI.ViewModel
                 {
                     double xborehole = xwall[0] - d2 / 2 - 4.5 * onem;
                     double zborehole = this._wz.ZSoilChange_Rwall.Value.Value;
-                    PolygonAnnotation borehole1 = new PolygonAnnotation();
-                    borehole1.Points.Add(new DataPoint(xborehole - 0.5 * onem, zwallbottom));
-                    borehole1.Points.Add(new DataPoint(xborehole + 0.5 * onem, zwallbottom));
-                    borehole1.Points.Add(new DataPoint(xborehole + 0.5 * onem, zborehole));
-                    borehole1.Points.Add(new DataPoint(xborehole - 0.5 * onem, zborehole));
-                    borehole1.Points.Add(new DataPoint(xborehole - 0.5 * onem, zwallbottom));
+                    PolygonAnnotation bottomSoilBorehole = new PolygonAnnotation();
+                    bottomSoilBorehole.Points.Add(new DataPoint(xborehole - 0.5 * onem, zwallbottom));
+                    bottomSoilBorehole.Points.Add(new DataPoint(xborehole + 0.5 * onem, zwallbottom));
+                    bottomSoilBorehole.Points.Add(new DataPoint(xborehole + 0.5 * onem, zborehole));
+                    bottomSoilBorehole.Points.Add(new DataPoint(xborehole - 0.5 * onem, zborehole));
+                    bottomSoilBorehole.Points.Add(new DataPoint(xborehole - 0.5 * onem, zwallbottom));
 
-                    borehole1.StrokeThickness = 2;
+                    bottomSoilBorehole.StrokeThickness = 2;
 
-                    OxyColor hscolor = OxyColors.Undefined;
-                    string hstext = "";
+                    OxyColor bottomSoilColor = OxyColors.Undefined;
+                    string bottomSoilName = "";
 
                     if (this._wz.BottomSoil_Rwall != null)
                     {
-                        hscolor = new OxyColor();
-                        hscolor = OxyColor.FromArgb(this._wz.BottomSoil_Rwall.GraphicsColor.A, this._wz.BottomSoil_Rwall.GraphicsColor.R, this._wz.BottomSoil_Rwall.GraphicsColor.G, this._wz.BottomSoil_Rwall.GraphicsColor.B);
-                        hstext = this._wz.BottomSoil_Rwall.Name;
+                        bottomSoilColor = new OxyColor();
+                        bottomSoilColor = OxyColor.FromArgb(this._wz.BottomSoil_Rwall.GraphicsColor.A, this._wz.BottomSoil_Rwall.GraphicsColor.R, this._wz.BottomSoil_Rwall.GraphicsColor.G, this._wz.BottomSoil_Rwall.GraphicsColor.B);
+                        bottomSoilName = this._wz.BottomSoil_Rwall.Name;
                     }
 
-                    borehole1.Text = hstext;
-                    borehole1.Fill = hscolor;
+                    bottomSoilBorehole.Text = bottomSoilName;
+                    bottomSoilBorehole.Fill = bottomSoilColor;
 
 
 
 
 
-                    borehole1.Layer = AnnotationLayer.BelowAxes;
-                    this.PlotModelSection.Annotations.Add(borehole1);
+                    bottomSoilBorehole.Layer = AnnotationLayer.BelowAxes;
+                    this.PlotModelSection.Annotations.Add(bottomSoilBorehole);
 
 
 
 
-                    PolygonAnnotation borehole2 = new PolygonAnnotation();
-                    borehole2.Points.Add(new DataPoint(xborehole - 0.5 * onem, zborehole));
-                    borehole2.Points.Add(new DataPoint(xborehole + 0.5 * onem, zborehole));
-                    borehole2.Points.Add(new DataPoint(xborehole + 0.5 * onem, zt));
-                    borehole2.Points.Add(new DataPoint(xborehole - 0.5 * onem, zt));
-                    borehole2.Points.Add(new DataPoint(xborehole - 0.5 * onem, zborehole));
+                    PolygonAnnotation topSoilBorehole = new PolygonAnnotation();
+                    topSoilBorehole.Points.Add(new DataPoint(xborehole - 0.5 * onem, zborehole));
+                    topSoilBorehole.Points.Add(new DataPoint(xborehole + 0.5 * onem, zborehole));
+                    topSoilBorehole.Points.Add(new DataPoint(xborehole + 0.5 * onem, zt));
+                    topSoilBorehole.Points.Add(new DataPoint(xborehole - 0.5 * onem, zt));
+                    topSoilBorehole.Points.Add(new DataPoint(xborehole - 0.5 * onem, zborehole));
 
 
 
-                    borehole2.StrokeThickness = 2;
-                    string hstext2 = "";
-                    OxyColor hscolor2 = OxyColors.Undefined;
+                    topSoilBorehole.StrokeThickness = 2;
+                    string topSoilName = "";
+                    OxyColor topSoilColor = OxyColors.Undefined;
                     if (this._wz.TopSoil_Rwall != null)
                     {
-                        hscolor2 = new OxyColor();
-                        hscolor2 = OxyColor.FromArgb(this._wz.TopSoil_Rwall.GraphicsColor.A, this._wz.TopSoil_Rwall.GraphicsColor.R, this._wz.TopSoil_Rwall.GraphicsColor.G, this._wz.TopSoil_Rwall.GraphicsColor.B);
-                        hstext2 = this._wz.TopSoil_Rwall.Name;
+                        topSoilColor = new OxyColor();
+                        topSoilColor = OxyColor.FromArgb(this._wz.TopSoil_Rwall.GraphicsColor.A, this._wz.TopSoil_Rwall.GraphicsColor.R, this._wz.TopSoil_Rwall.GraphicsColor.G, this._wz.TopSoil_Rwall.GraphicsColor.B);
+                        topSoilName = this._wz.TopSoil_Rwall.Name;
                     }
-                    borehole2.Text = hstext2;
-                    borehole2.Fill = hscolor2;
+                    topSoilBorehole.Text = topSoilName;
+                    topSoilBorehole.Fill = topSoilColor;
 
-                    borehole2.Layer = AnnotationLayer.BelowAxes;
+                    topSoilBorehole.Layer = AnnotationLayer.BelowAxes;
 
-                    this.PlotModelSection.Annotations.Add(borehole2);
+                    this.PlotModelSection.Annotations.Add(topSoilBorehole);
                     
                 }
 
@@ -1425,13 +1425,13 @@ namespace ParatiePlus.UI.ViewModel
                     }
                 case WalerSectionTypeEnum.HH:
                     {
-                        // factor2 takes the values -1 and 1, which draws the two profiles 0.25 m
+                        // profileSide takes the values -1 and 1, which draws the two profiles 0.25 m
                         // apart on either side of the support level.
-                        for (double factor2 = -1; factor2 < 2; factor2 += 2)
+                        for (double profileSide = -1; profileSide < 2; profileSide += 2)
                         {
                             s3 = new LineSeries();
-                            s3.Points.Add(new DataPoint(x, z + factor2*(cm25 / 2)));
-                            s3.Points.Add(new DataPoint(x + factor * h, z + factor2 * (cm25 / 2)));
+                            s3.Points.Add(new DataPoint(x, z + profileSide*(cm25 / 2)));
+                            s3.Points.Add(new DataPoint(x + factor * h, z + profileSide * (cm25 / 2)));
 
                             s3.StrokeThickness = thk;
                             s3.Color = c;
@@ -1441,8 +1441,8 @@ namespace ParatiePlus.UI.ViewModel
 
 
                             s1 = new LineSeries();
-                            s1.Points.Add(new DataPoint(x, z + factor2 * (cm25 / 2 - base_wi / 2)));
-                            s1.Points.Add(new DataPoint(x, z + factor2 * (cm25 / 2 + base_wi / 2)));
+                            s1.Points.Add(new DataPoint(x, z + profileSide * (cm25 / 2 - base_wi / 2)));
+                            s1.Points.Add(new DataPoint(x, z + profileSide * (cm25 / 2 + base_wi / 2)));
 
                             s1.StrokeThickness = thk;
                             s1.Color = c;
@@ -1451,8 +1451,8 @@ namespace ParatiePlus.UI.ViewModel
 
 
                             s2 = new LineSeries();
-                            s2.Points.Add(new DataPoint(x + factor * h, z + factor2 * (cm25 / 2 - base_wi / 2)));
-                            s2.Points.Add(new DataPoint(x + factor * h, z + factor2 * (cm25 / 2 + base_wi / 2)));
+                            s2.Points.Add(new DataPoint(x + factor * h, z + profileSide * (cm25 / 2 - base_wi / 2)));
+                            s2.Points.Add(new DataPoint(x + factor * h, z + profileSide * (cm25 / 2 + base_wi / 2)));
 
                             s2.StrokeThickness = thk;
                             s2.Color = c;
@@ -1466,13 +1466,13 @@ namespace ParatiePlus.UI.ViewModel
 
                 case WalerSectionTypeEnum.CC:
                     {
-                        for (double factor2 = -1; factor2 < 2; factor2 += 2)
+                        for (double profileSide = -1; profileSide < 2; profileSide += 2)
                         {
                             LineSeries s = new LineSeries();
-                            s.Points.Add(new DataPoint(x, z + factor2 * (cm25 / 2 + base_wi)));
-                            s.Points.Add(new DataPoint(x, z + factor2 * (cm25 / 2)));
-                            s.Points.Add(new DataPoint(x + factor * h, z + factor2 * (cm25 / 2)));
-                            s.Points.Add(new DataPoint(x + factor * h, z + factor2 * (cm25 / 2 + base_wi)));
+                            s.Points.Add(new DataPoint(x, z + profileSide * (cm25 / 2 + base_wi)));
+                            s.Points.Add(new DataPoint(x, z + profileSide * (cm25 / 2)));
+                            s.Points.Add(new DataPoint(x + factor * h, z + profileSide * (cm25 / 2)));
+                            s.Points.Add(new DataPoint(x + factor * h, z + profileSide * (cm25 / 2 + base_wi)));
 
                             s.StrokeThickness = thk;
                             s.Color = c;
@@ -1564,12 +1564,12 @@ namespace ParatiePlus.UI.ViewModel
             double zwalltop = getzwalltop();
             double zwallbottom = getzwallbottom();
 
-            double xwall1 =  this._wz.Xwall_Rwall.Value.Value;
-            double xwall2 = xwall1;
+            double leftWallX =  this._wz.Xwall_Rwall.Value.Value;
+            double rightWallX = leftWallX;
 
             if (this._wz.Wizard == RetainingWallWizardEnum.MULTILEVEL_STRUTTED_EXCAVATION)
             {
-                xwall2 = this._wz.Xwall2_Rwall.Value.Value;
+                rightWallX = this._wz.Xwall2_Rwall.Value.Value;
 
             }
 
@@ -1578,8 +1578,8 @@ namespace ParatiePlus.UI.ViewModel
 
                 double depth = zwalltop - zwallbottom;
 
-                minZmaxz[0] = xwall1 - depth / 10 - this.onem;
-                minZmaxz[1] = xwall2 + depth / 10 + this.onem;
+                minZmaxz[0] = leftWallX - depth / 10 - this.onem;
+                minZmaxz[1] = rightWallX + depth / 10 + this.onem;
                 minZmaxz[2] = zwallbottom - 1 * this.onem;
                 minZmaxz[3] = zwalltop + this.onem;
 
@@ -1945,7 +1945,7 @@ namespace ParatiePlus.UI.ViewModel
                 double tieforce = SfT * tieforcep * h * thor/cosalp;
 
 
-                double tieforce2 = tieforce;
+                double tieforceShare = tieforce;
 
 
 
@@ -1955,11 +1955,11 @@ namespace ParatiePlus.UI.ViewModel
                 // count.
                 if (maxFT > 0&isTiebackWall)
                 {
-                    while (tieforce2 > maxFT)
+                    while (tieforceShare > maxFT)
                     {
                         walersnum++;
 
-                        tieforce2 = tieforce / walersnum;
+                        tieforceShare = tieforce / walersnum;
                     }
                 }
 
@@ -1976,7 +1976,7 @@ namespace ParatiePlus.UI.ViewModel
                 }
 
 
-                tieforce2 = adjustlb(tieforce2, this.tenkN*0.1);
+                tieforceShare = adjustlb(tieforceShare, this.tenkN*0.1);
                 
 
 
@@ -1987,7 +1987,7 @@ namespace ParatiePlus.UI.ViewModel
                   
                     // The bond length is the force over the design skin resistance, rounded up to
                     // 0.5 m, with a floor of 4.5 m.
-                    lm = Math.Max( lm,adjustub(tieforce2 / fsp, 2 * cm25));
+                    lm = Math.Max( lm,adjustub(tieforceShare / fsp, 2 * cm25));
                 }
  
                 newtb.BondLength = new PhysicalLength(lm);
@@ -2003,13 +2003,13 @@ namespace ParatiePlus.UI.ViewModel
                 newtb.AlfaCoefficient = new PhysicalPure(this._wz.TiebackRefAlpha.Value.Value);
                 newtb.Qskin = new PhysicalPressure(this._wz.TiebackRefResistance.Value.Value);
                 newtb.TributaryLength = new PhysicalLength( h);
-                newtb.UltimateForce = new PhysicalForce(tieforce2);
+                newtb.UltimateForce = new PhysicalForce(tieforceShare);
 
                 if (isTiebackWall)
                 {
                     // For tiebacks, the preload is 85% of the unfactored force, rounded up to 10
                     // kN. Prestressed struts use 70%, and other struts use 0.
-                    newtb.Preload = new PhysicalForce(adjustub(0.85 * tieforce2 / SfT, this.tenkN));
+                    newtb.Preload = new PhysicalForce(adjustub(0.85 * tieforceShare / SfT, this.tenkN));
                 }
 
                 if(isStruttedWall)
@@ -2017,7 +2017,7 @@ namespace ParatiePlus.UI.ViewModel
                     newtb.Preload = new PhysicalForce(0);
                     if (this._wz.StrutPrestress==true)
                     {
-                        newtb.Preload = new PhysicalForce(adjustub(0.7 * tieforce2 / SfT, this.tenkN));
+                        newtb.Preload = new PhysicalForce(adjustub(0.7 * tieforceShare / SfT, this.tenkN));
                     }
                 }
 
@@ -2056,7 +2056,7 @@ namespace ParatiePlus.UI.ViewModel
                             }
 
 
-                            if ((tbsec.StrandRebarMaterial.Strength.Value.Value * strandArea / 1.15) >= tieforce2)
+                            if ((tbsec.StrandRebarMaterial.Strength.Value.Value * strandArea / 1.15) >= tieforceShare)
                             {
                                 tbselected = tbsec;
                                 break;
@@ -2088,7 +2088,7 @@ namespace ParatiePlus.UI.ViewModel
                     double epsl = 1.2;
                     // The strut design load is the larger of 1.2 times the preload and 0.75 of the
                     // unfactored force, times the safety factor.
-                    double NEd = gs0 * Math.Max(epsl * newtb.Preload.Value.Value, 0.75 * tieforce2 / SfT);
+                    double NEd = gs0 * Math.Max(epsl * newtb.Preload.Value.Value, 0.75 * tieforceShare / SfT);
 
 
                     // The buckling length is the larger of the horizontal spacing and the clear
