@@ -35,8 +35,7 @@ namespace ParatiePlus.Service.Core.Impl
                 // it to pick the Wingdings cell style and then strips it, so both sides must use
                 // exactly this spelling. Which of the two glyph codes is written depends only on
                 // GetActiveValueByStage for this stage and element.
-                string x = GetActiveValueByStage(stage, element) ? "Wingdings\uF0FE" : "Wingdings\uF0A8";
-                rowStage.Add(x);
+                rowStage.Add(GetActiveValueByStage(stage, element) ? "Wingdings\uF0FE" : "Wingdings\uF0A8");
                 right.Add(rowStage);
 
             }
