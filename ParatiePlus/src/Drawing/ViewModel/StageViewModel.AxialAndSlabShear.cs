@@ -444,7 +444,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                     // turns off display of the SteelWorld capacity.
                                     errorMessage += ParatiePlusLocalization.GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                     _messageError = errorMessage;
-                                    rr._viewShowResultStlwCapacity = false;
+                                    RememberedResults._viewShowResultStlwCapacity = false;
                                 }
                                 else
                                 {

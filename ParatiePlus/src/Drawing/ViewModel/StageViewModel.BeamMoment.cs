@@ -222,7 +222,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                                 }
                                 msg += ParatiePlusLocalization.GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                 this._messageError = msg;
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else
                             {
@@ -381,7 +381,7 @@ public partial class StageViewModel : MvvmlightCompatViewModel
                                 }
                                 msg += ParatiePlusLocalization.GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                 this._messageError = msg;
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else
                             {

@@ -192,7 +192,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                     }
                                     messageError += GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                     this._messageError = messageError;
-                                    rr._viewShowResultStlwCapacity = false;
+                                    RememberedResults._viewShowResultStlwCapacity = false;
                                 }
                                 else
                                 {
@@ -383,7 +383,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                     }
                                     messageError += GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                     this._messageError = messageError;
-                                    rr._viewShowResultStlwCapacity = false;
+                                    RememberedResults._viewShowResultStlwCapacity = false;
                                 }
                                 else
                                 {

@@ -169,7 +169,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                                 }
                                 messageErrorTmp += GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                 _messageError = messageErrorTmp;
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else {
                                 // Unlike the Caver envelope, the steel envelope uses every
@@ -303,7 +303,7 @@ namespace ParatiePlus.Drawing.ViewModel {
                                 }
                                 messageErrorTmp += GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                 _messageError = messageErrorTmp;
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else {
                                 var steelWorldResult = steelWorldResultServiceTmp.GetElementResult(combinedWallElement.Id, _stage.Id, currDA.Id);

@@ -1075,7 +1075,7 @@ namespace ParatiePlus.Drawing.ViewModel
         /// This is a lazily created RememberResults that is shared through ApplicationService.
         /// Every stage view model reads and writes the same instance.
         /// </summary>
-        public RememberResults rr
+        public RememberResults RememberedResults
         {
             get
             {

@@ -269,7 +269,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 _messageError = viErrMessage;
                                 // Setting this to false hides the steel capacity view whenever any
                                 // element reports errors.
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else
                             {
@@ -516,7 +516,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 }
                                 kiErrMessage = kiErrMessage + GlobalRes.MessageBox_ResultSteelWorldCapacity;
                                 _messageError = kiErrMessage;
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else
                             {

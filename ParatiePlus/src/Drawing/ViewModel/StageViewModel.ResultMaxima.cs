@@ -149,7 +149,7 @@ namespace ParatiePlus.Drawing.ViewModel
                                 this._messageError = messageErrors;
                                 // Once switched off here, nothing in these methods turns the view
                                 // back on.
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else
                             {
@@ -226,7 +226,7 @@ namespace ParatiePlus.Drawing.ViewModel
                             }
                             messageErrors += GlobalRes.MessageBox_ResultSteelWorldCapacity;
                             this._messageError = messageErrors;
-                            rr._viewShowResultStlwCapacity = false;
+                            RememberedResults._viewShowResultStlwCapacity = false;
                         }
                         else
                         {

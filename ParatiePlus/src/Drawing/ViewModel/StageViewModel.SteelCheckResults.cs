@@ -96,7 +96,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 error += GlobalRes.MessageBox_ResultRatioMoment;
 
                 this._messageError = error;
-                this.rr._viewShowResultRatioMoment = false;
+                this.RememberedResults._viewShowResultRatioMoment = false;
               }
               else
               {
@@ -156,7 +156,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 error += GlobalRes.MessageBox_ResultRatioMoment;
 
                 this._messageError = error;
-                this.rr._viewShowResultRatioMoment = false;
+                this.RememberedResults._viewShowResultRatioMoment = false;
               }
               else
               {
@@ -257,7 +257,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 error += GlobalRes.MessageBox_ResultRatioShear;
 
                 this._messageError = error;
-                this.rr._viewShowResultRatioShear = false;
+                this.RememberedResults._viewShowResultRatioShear = false;
               }
               else
               {
@@ -317,7 +317,7 @@ namespace ParatiePlus.Drawing.ViewModel
                 error += GlobalRes.MessageBox_ResultRatioShear;
 
                 this._messageError = error;
-                this.rr._viewShowResultRatioShear = false;
+                this.RememberedResults._viewShowResultRatioShear = false;
               }
               else
               {

@@ -227,7 +227,7 @@ namespace ParatiePlus.Drawing.ViewModel {
 
                                 _messageError = messageError;
 
-                                rr._viewShowResultStlwCapacity = false;
+                                RememberedResults._viewShowResultStlwCapacity = false;
                             }
                             else {
                                 List<ZValueSteelWorldPair> pairList = steelWorldService.GetEnvelope(
