@@ -601,7 +601,7 @@ namespace QuaveVia.PeldeRo_Utility
                             {
                                 if (intersectBottomSlice.X.Value.Value >= layerPoints[i].X.Value.Value)
                                 {
-                                    if (intersectBottomSlice.X.Value.Value <= layerPoints[i + 1].X.Value.Value)
+                                    if (intersectBottomSlice.X.Value.Value <= layerPoints[i+1].X.Value.Value)
                                     {
                                         if (Math.Round(intersectBottomSlice.Z.Value.Value, PelderoConstants.Round_Tolerance) >= Math.Round(yDxMin, PelderoConstants.Round_Tolerance))
                                         {
