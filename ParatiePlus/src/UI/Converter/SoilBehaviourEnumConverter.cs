@@ -37,7 +37,7 @@ namespace ParatiePlus.UI.Converter
                     return SoilPropertyRes.SoilType_SandGravel;
 
                 case SoilBehaviourEnum.SILT:
-                    return SoilPropertyRes.SoilType_SandGravel;
+                    return SoilPropertyRes.SoilType_Silt;
 
                 default:
                     return SoilPropertyRes.SoilType_Other;
@@ -66,7 +66,7 @@ namespace ParatiePlus.UI.Converter
             }
             else if (value.ToString() == SoilPropertyRes.SoilType_Silt)
             {
-                return SoilBehaviourEnum.SAND_GRAVEL;
+                return SoilBehaviourEnum.SILT;
             }
             else
             {
