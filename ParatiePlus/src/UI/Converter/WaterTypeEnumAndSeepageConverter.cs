@@ -41,8 +41,9 @@ namespace ParatiePlus.UI.Converter {
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
-            // The write-back returns the type named by the parameter. It skips the licence check
-            // and ignores the checked state, and an unknown name gives null.
+            // Only the checked button writes the type named by its parameter; the button WPF clears
+            // writes nothing. The write-back skips the licence check, and an unknown name gives null.
+            if (!(value is bool isChecked && isChecked)) return Binding.DoNothing;
             switch (parameter.ToString()) {
                 case "linear":
                     return WaterTypeEnum.LINEAR;
