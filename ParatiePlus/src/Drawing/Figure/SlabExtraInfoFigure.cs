@@ -106,7 +106,7 @@ namespace ParatiePlus.Drawing.Figure
         {
             try
             {
-                string UM = UomSystem.GetUomLabel(PhysicalTypeEnum.PRESSURE, ParatiePlusModel.Model.Environment.CurrentUomSystem);
+                string UM = UomSystem.GetUomLabel(PhysicalTypeEnum.LENGTH, ParatiePlusModel.Model.Environment.CurrentUomSystem);
                 var slabModelObject = ModelObject as Slab;
                 var currentStage = ServiceLocator.ApplicationService.CurrentStage;
                 var currentDS = currentStage.Parent;
