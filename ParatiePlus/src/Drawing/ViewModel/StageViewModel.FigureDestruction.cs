@@ -436,52 +436,57 @@ namespace ParatiePlus.Drawing.ViewModel
             View.MainCanvas.Children.Remove(BoundaryConditionsCanvas);
             View.MainCanvas.Children.Remove(BoundaryConditionsSensitiveCanvas);
 
-            // At 96 DPI one logical unit is one pixel. The int cast truncates, so scale 1.333
-            // gives 933 rather than 933.1 pixels across.
-            RenderTargetBitmap renderBitmap = new RenderTargetBitmap((int)reportWidth, (int)reportHeight, 96, 96, PixelFormats.Pbgra32);
-            VisualBrush visualBrush = new VisualBrush(View.MainCanvas);
-            DrawingVisual drawVisual = new DrawingVisual();
-            using (DrawingContext drawingContext = drawVisual.RenderOpen())
-            {
-                // The scale maps the 700 by 310 rectangle onto the whole bitmap.
-                drawingContext.PushTransform(new ScaleTransform(scale, scale));
-                // This white underlay keeps areas the canvas leaves transparent from coming out
-                // dark, because JPEG has no alpha channel.
-                drawingContext.DrawRectangle(Brushes.White, null, new Rect(new Point(0, 0), new Point(height, width)));
-                // With the brush's default Fill stretch, the bounds of the canvas content are
-                // stretched to the full rectangle, and the aspect ratio is not kept.
-                drawingContext.DrawRectangle(visualBrush, null, new Rect(new Point(0, 0), new Point(height, width)));
-            }
-
-            renderBitmap.Render(drawVisual);
-
-            // jpg encoding
-            JpegBitmapEncoder encoder = new JpegBitmapEncoder();
-            // JpegBitmapEncoder accepts 1 to 100 and throws for values outside that range.
-            encoder.QualityLevel = quality;
-            encoder.Frames.Add(BitmapFrame.Create(renderBitmap));
             byte[] byteImage;
-            using (MemoryStream memoryStream = new MemoryStream())
+            try
             {
-                encoder.Save(memoryStream);
-                byteImage = memoryStream.ToArray();
+                // At 96 DPI one logical unit is one pixel. The int cast truncates, so scale 1.333
+                // gives 933 rather than 933.1 pixels across.
+                RenderTargetBitmap renderBitmap = new RenderTargetBitmap((int)reportWidth, (int)reportHeight, 96, 96, PixelFormats.Pbgra32);
+                VisualBrush visualBrush = new VisualBrush(View.MainCanvas);
+                DrawingVisual drawVisual = new DrawingVisual();
+                using (DrawingContext drawingContext = drawVisual.RenderOpen())
+                {
+                    // The scale maps the 700 by 310 rectangle onto the whole bitmap.
+                    drawingContext.PushTransform(new ScaleTransform(scale, scale));
+                    // This white underlay keeps areas the canvas leaves transparent from coming out
+                    // dark, because JPEG has no alpha channel.
+                    drawingContext.DrawRectangle(Brushes.White, null, new Rect(new Point(0, 0), new Point(height, width)));
+                    // With the brush's default Fill stretch, the bounds of the canvas content are
+                    // stretched to the full rectangle, and the aspect ratio is not kept.
+                    drawingContext.DrawRectangle(visualBrush, null, new Rect(new Point(0, 0), new Point(height, width)));
+                }
+
+                renderBitmap.Render(drawVisual);
+
+                // jpg encoding
+                JpegBitmapEncoder encoder = new JpegBitmapEncoder();
+                // JpegBitmapEncoder accepts 1 to 100 and throws for values outside that range.
+                encoder.QualityLevel = quality;
+                encoder.Frames.Add(BitmapFrame.Create(renderBitmap));
+                using (MemoryStream memoryStream = new MemoryStream())
+                {
+                    encoder.Save(memoryStream);
+                    byteImage = memoryStream.ToArray();
+                }
+
+                // This replaces whatever the clipboard held.
+                Clipboard.SetImage(renderBitmap);
             }
+            finally
+            {
+                // Add appends, so these canvases return at the end of Children in this order and are
+                // drawn above the canvases that stayed.
+                View.MainCanvas.Children.Add(EditCanvas);
+                View.MainCanvas.Children.Add(ExtraInfoCanvas);
+                View.MainCanvas.Children.Add(DrawCanvas);
+                View.MainCanvas.Children.Add(GridCanvas);
+                View.MainCanvas.Children.Add(OverlayedInfoCanvas);
+                View.MainCanvas.Children.Add(ResultCanvas);
+                View.MainCanvas.Children.Add(BoundaryConditionsCanvas);
+                View.MainCanvas.Children.Add(BoundaryConditionsSensitiveCanvas);
 
-            // This replaces whatever the clipboard held.
-            Clipboard.SetImage(renderBitmap);
-
-            // Add appends, so these canvases return at the end of Children in this order and are
-            // drawn above the canvases that stayed.
-            View.MainCanvas.Children.Add(EditCanvas);
-            View.MainCanvas.Children.Add(ExtraInfoCanvas);
-            View.MainCanvas.Children.Add(DrawCanvas);
-            View.MainCanvas.Children.Add(GridCanvas);
-            View.MainCanvas.Children.Add(OverlayedInfoCanvas);
-            View.MainCanvas.Children.Add(ResultCanvas);
-            View.MainCanvas.Children.Add(BoundaryConditionsCanvas);
-            View.MainCanvas.Children.Add(BoundaryConditionsSensitiveCanvas);
-
-            ServiceLocator.ApplicationService.CurrentSelection = currentSelection;
+                ServiceLocator.ApplicationService.CurrentSelection = currentSelection;
+            }
 
             return byteImage;
         }
