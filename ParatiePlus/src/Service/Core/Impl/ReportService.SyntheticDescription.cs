@@ -123,6 +123,13 @@ namespace ParatiePlus.Service.Core.Impl
                             List<Wall> wallList = ServiceLocator.MainModelService.GetAllWallsByDesignSection(designSection);
 
                             List<ResultType> resultTypeList = new List<ResultType>();
+                            resultTypeList.Add(ResultType.DISPLACEMENT);
+                            // The Z-displacement tables and graph are added only when the Z degree
+                            // of freedom is active.
+                            if (designSection.AnalysisProperty.ZDofActive)
+                            {
+                                resultTypeList.Add(ResultType.ZDISPLACEMENT);
+                            }
 
                             if (reportOptions.InsertTableResult)
                             {
@@ -160,13 +167,6 @@ namespace ParatiePlus.Service.Core.Impl
                             // keeps wallList[0] from being read on an empty list.
                             if (reportOptions.InsertGraphResult && wallList.Count > 0)
                             {
-                                resultTypeList.Add(ResultType.DISPLACEMENT);
-                                // The total-displacement graph is added only when the Z degree of
-                                // freedom is active.
-                                if (designSection.AnalysisProperty.ZDofActive)
-                                {
-                                    resultTypeList.Add(ResultType.ZDISPLACEMENT);
-                                }
                                 foreach (ResultType resultType in resultTypeList)
                                 {
                                     string content1 = this.CreateDisplacementEnvelopeGraph(resultType, designSection,
