@@ -268,7 +268,7 @@ namespace ParatiePlus.Service.Core.Impl
 
                     // if the element is a wall, but has some concrete reinforcements, we ensure that the default section is a steel one
                     // Meaning that a steel wall section is necessary
-                    if (wallElement.ReinforcementCage?.LongitudinalReinforcements.Count > 0 &&
+                    if (wallElement.ReinforcementCage?.LongitudinalReinforcements.Count > 0 && wallElement.Section != null &&
                         (wallElement.Section.SteelSectionType != SteelSectionTypeEnum.None || wallElement.Section.SectionType == WallSectionTypeEnum.GENERIC))
                         return true;
                     break;
@@ -281,7 +281,7 @@ namespace ParatiePlus.Service.Core.Impl
                     }
 
                     // Meaning that a concrete section is necessary
-                    if (strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Tangent && strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
+                    if (strut.Section != null && strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Tangent && strut.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
                         return true;
                     break;
                 case Slab slab:
@@ -293,7 +293,7 @@ namespace ParatiePlus.Service.Core.Impl
                     }
 
                     // Meaning that a concrete section is necessary
-                    if (slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid && slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
+                    if (slab.Section != null && slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Solid && slab.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
                         return true;
                     break;
                 case Raker raker:
@@ -305,7 +305,7 @@ namespace ParatiePlus.Service.Core.Impl
                     }
 
                     // Meaning that a concrete section is necessary
-                    if (raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Tangent && raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
+                    if (raker.Section != null && raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Tangent && raker.Section.ConcreteSectionType != ConcreteSectionTypeEnum.Secant)
                         return true;
                     break;
             }
