@@ -258,15 +258,14 @@ namespace ParatiePlus.Service.Core.Impl
 
                     WaterLinePart wlleft = new WaterLinePart(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
                     wlleft.WaterLinePartType = WaterLinePartTypeEnum.LEFT;
-                    // The elevations are passed through the SI-to-project conversion here, while
-                    // the geometry above uses the wizard values as they are. This matches the
-                    // other conversions only when the project unit system is SI.
-                    wlleft.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(ztoprivdike), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+                    // The wizard levels are already in project units, as the geometry above and
+                    // the single water line are, so they are used as they are.
+                    wlleft.Elevation = new PhysicalLength(ztoprivdike);
                     water.WaterLineParts.Add(wlleft);
 
                     WaterLinePart wlright = new WaterLinePart(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
                     wlright.WaterLinePartType = WaterLinePartTypeEnum.RIGHT;
-                    wlright.Elevation = new PhysicalLength(UomSystem.Convert(new PhysicalLength(ztoplevee), UomSystemEnum.M_KN_S_K, _project.ProjectUom).Value);
+                    wlright.Elevation = new PhysicalLength(ztoplevee);
                     water.WaterLineParts.Add(wlright);
 
                     water.UseFiltrationAnalysis = true;
