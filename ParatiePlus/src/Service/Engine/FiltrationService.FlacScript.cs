@@ -103,8 +103,8 @@ namespace ParatiePlus.Service.Engine
                 #endregion
 
 
-                // This flag is never set before it is passed by value to GenerateStagesForFlac.
-                // The plastic-hardening warning therefore depends only on this initial false.
+                // GenerateStagesForFlac sets this flag when a stage reactivates plastic-hardening
+                // soils; the plastic-hardening warning below depends on it.
                 bool isSoilWithPlasticHardReactivated = false;
                 int numberOfStages = 0;
                 // Granular soil-model commands are appended to the call script before the stage
@@ -119,7 +119,7 @@ namespace ParatiePlus.Service.Engine
 
                 try //Generate stages commands
                 {
-                    numberOfStages = GenerateStagesForFlac(ref callScript, statusLst, regions, flac2DInterfacePropertiesTO, isSoilWithPlasticHardReactivated, ref automaticSlipErrorMessage);
+                    numberOfStages = GenerateStagesForFlac(ref callScript, statusLst, regions, flac2DInterfacePropertiesTO, ref isSoilWithPlasticHardReactivated, ref automaticSlipErrorMessage);
                 }
                 catch (Exception ex)
                 {

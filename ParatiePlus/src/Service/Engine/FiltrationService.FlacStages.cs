@@ -340,7 +340,7 @@ namespace ParatiePlus.Service.Engine
         /// <param name="regions">Lista delle regioni del modello.</param>
         /// <param name="flac2DInterfacePropertiesTO">Oggetto contenente le proprietà dell'interfaccia FLAC2D.</param>
         /// <returns>La totalita di stage generati.</returns>
-        private int GenerateStagesForFlac(ref List<string> masterFile, List<int[]> statusLst, List<SeepageRegion> regions, Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO, bool isSoilWithPlasticHardReactivated, ref string isFileUsedByOtherProcess)
+        private int GenerateStagesForFlac(ref List<string> masterFile, List<int[]> statusLst, List<SeepageRegion> regions, Flac2DInterfacePropertiesTO flac2DInterfacePropertiesTO, ref bool isSoilWithPlasticHardReactivated, ref string isFileUsedByOtherProcess)
         {
             var enter = System.Environment.NewLine;
             var ts = enter + ";-----------------------------------------------------------------------------" + enter;

@@ -246,11 +246,11 @@ namespace ParatiePlus.Service.Engine
             }
             else
             {
-                // Each call filters by the soil's own model. Soils that are PLASTIC_HARDENING match
-                // neither filter here and only set the flag below. An empty filtered list still
-                // writes the header comment and blank lines.
+                // Each call filters by the soil's own model. Soils that are PLASTIC_HARDENING are
+                // assigned Mohr with the Mohr soils, as in the branch above, and set the flag below.
+                // An empty filtered list still writes the header comment and blank lines.
                 AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.MODIFIED_CAMCLAY).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MODIFIED_CAMCLAY, regions);
-                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.MOHR_COULOMB).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MOHR_COULOMB, regions);
+                AssignSoilLayerToSurfacesEscavations(regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.MOHR_COULOMB || x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).ToList(), ref localStage, flac2DInterfacePropertiesTO, FLACScriptSoilModelEnum.MOHR_COULOMB, regions);
                 if (regionsToActivate.Where(x => x.SoilLayer.Soil.Flac_SoilModel == FLACSoilModelEnum.PLASTIC_HARDENING).Count() > 0)
                 {
                     isSoilWithPlasticHardReactivated = true;
