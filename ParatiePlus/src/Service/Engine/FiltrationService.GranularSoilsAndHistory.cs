@@ -307,7 +307,7 @@ namespace ParatiePlus.Service.Engine
                 }
                 e = waler.Section.ConcreteMaterial.Elastic.Value.Value;
             }
-            else if (waler.Section.WalerSectionType == WalerSectionTypeEnum.H || waler.Section.WalerSectionType == WalerSectionTypeEnum.CC || waler.Section.WalerSectionType == WalerSectionTypeEnum.CC)
+            else if (waler.Section.WalerSectionType == WalerSectionTypeEnum.H || waler.Section.WalerSectionType == WalerSectionTypeEnum.CC || waler.Section.WalerSectionType == WalerSectionTypeEnum.HH)
             {
                 if (waler.OrientationInherited)
                 {
@@ -318,10 +318,11 @@ namespace ParatiePlus.Service.Engine
                     i = (waler.Section.SteelProfile.Ix.Value.Value);
                 }
 
-                if (waler.Section.WalerSectionType == WalerSectionTypeEnum.CC || waler.Section.WalerSectionType == WalerSectionTypeEnum.CC)
+                if (waler.Section.WalerSectionType == WalerSectionTypeEnum.CC || waler.Section.WalerSectionType == WalerSectionTypeEnum.HH)
                 {
                     // Doubling is applied after the cos² reduction, so it multiplies the already
-                    // reduced inertia. DOUBLE_UPE is doubled the same way as a single UPE.
+                    // reduced inertia. The double channel and the double H count two profiles; a
+                    // single H is not doubled.
                     i *= 2;
                 }
 
