@@ -1158,6 +1158,12 @@ namespace ParatiePlus.TransferObject.Result
             if (tb.Count <= 0)
                 return 0;
 
+            // This range check returns early, so it comes before the flag below is set: a
+            // reversed table with z out of range leaves ZValuePair.reverse untouched.
+            if (z < Math.Min(tb[0].Z,tb[tb.Count-1].Z) ||
+                z > Math.Max(tb[0].Z, tb[tb.Count-1].Z))
+                return 0;
+
             bool reversed = false;
 
             // BinarySearch needs the list in the order that ZValuePair's comparison expects. When
@@ -1172,12 +1178,6 @@ namespace ParatiePlus.TransferObject.Result
             }
 
             ZValuePair tospot = new ZValuePair(z,0);
-
-            // This range check returns early, before the search and before the flag is reset. A
-            // reversed table with z out of range therefore leaves ZValuePair.reverse set to true.
-            if (z < Math.Min(tb[0].Z,tb[tb.Count-1].Z) ||
-                z > Math.Max(tb[0].Z, tb[tb.Count-1].Z))
-                return 0;
 
             // A non-negative result is an exact Z match. A negative result is the bitwise
             // complement of the insertion index.
