@@ -87,5 +87,42 @@ namespace ParatiePlus.Tests.Program
 
             Assert.Equal(new PathsD { new PathD { a, b, c }, new PathD { d, e, g }, new PathD { a, d, f } }, loops);
         }
+
+        [Fact]
+        public void APlasticHardeningRegionReactivatedBesideAMohrRegionIsGivenAModel()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var mohr = new SeepageRegion { SoilLayer = new SoilLayer { Soil = new Soil { Name = "Sand", Flac_SoilModel = FLACSoilModelEnum.MOHR_COULOMB } } };
+            var hardening = new SeepageRegion { SoilLayer = new SoilLayer { Soil = new Soil { Name = "Gravel", Flac_SoilModel = FLACSoilModelEnum.PLASTIC_HARDENING } } };
+            var regions = new List<SeepageRegion> { mohr, hardening };
+            var properties = new Flac2DInterfacePropertiesTO { GranuralSoilModel = FLACScriptSoilModelEnum.ELASTIC, Gravity = new PhysicalAcceleration(10.0) };
+            var args = new object[] { regions, new List<string>(), properties, regions, false };
+            Run(service, "GenerateSoilModelsForStages", args);
+
+            var script = (List<string>)args[1];
+            Assert.Contains(script, line => line.StartsWith("zone cmodel assign") && line.EndsWith("group \"Geometria=Surface1\""));
+            Assert.Contains(script, line => line.StartsWith("zone cmodel assign") && line.EndsWith("group \"Geometria=Surface2\""));
+            Assert.True((bool)args[4]);
+        }
+
+        [Fact]
+        public void ADoubleHWalerIsAsStiffAsADoubleChannelOfTheSameProfile()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var profile = new BeamSection { Ix = new PhysicalMomentOfInertia(1e-4) };
+            var steel = new SteelMaterial { Elastic = new PhysicalPressure(2.1e8) };
+            var stiffness = typeof(FiltrationService).GetMethod("CalculateWalerStiffness", BindingFlags.Instance | BindingFlags.NonPublic,
+                new[] { typeof(double), typeof(double), typeof(Waler) })!;
+            // Spacing 2 m, angle 0, no support rotation terms.
+            double Of(WalerSectionTypeEnum type) => (double)stiffness.Invoke(service, new object[] { 2.0, 0.0,
+                new Waler { Section = new WalerSection { WalerSectionType = type, SteelProfile = profile, SteelMaterial = steel } } });
+
+            var single = Of(WalerSectionTypeEnum.H);
+            var doubleChannel = Of(WalerSectionTypeEnum.CC);
+            var doubleH = Of(WalerSectionTypeEnum.HH);
+
+            Assert.Equal(2 * single, doubleChannel, 6);
+            Assert.Equal(doubleChannel, doubleH, 6);
+        }
     }
 }
