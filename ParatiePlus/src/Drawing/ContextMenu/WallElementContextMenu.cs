@@ -192,26 +192,26 @@ namespace ParatiePlus.Drawing.ContextMenu
                     Wall wallEntity = ServiceLocator.MainModelService.GetWallById(wall.Wall.Id);
                 }
                 CommandManager.RegisterActionRequest(new AddGeopileFromWallElementAction(ServiceLocator.ApplicationService.CurrentStage, wall));
-                
-                //Then all next stages in the current phases                
-                List<Stage> stageList = ServiceLocator.ApplicationService.CurrentStage.Parent.StageList;
-                // Starts at the current stage and runs to the end of its phase, so earlier stages
-                // keep their slope-stability setting.
-                for (int i = stageList.IndexOf(ServiceLocator.ApplicationService.CurrentStage); i < stageList.Count; ++i)
-                {
-                    if (stageList[i].SlopeStabilityAnalysisProperty != null)
-                    {
-                        // Wall contributions are switched off in those stages once a pile is added
-                        // from the wall.
-                        stageList[i].SlopeStabilityAnalysisProperty.WallContributions = SlopeStabilityWallContributionTypeEnum.NO_CONTRIBUTION;
-                    }
-                }
 
                 //Get actual geopile number
                 int actualNumberGeopile = ServiceLocator.GeopileService.GetAllGeopilesInProject().Count;
                 //Check if a new Geopile is added
                 if ((actualNumberGeopile - previousGeopileNumber) > 0)
                 {
+                    //Then all next stages in the current phases                
+                    List<Stage> stageList = ServiceLocator.ApplicationService.CurrentStage.Parent.StageList;
+                    // Starts at the current stage and runs to the end of its phase, so earlier stages
+                    // keep their slope-stability setting.
+                    for (int i = stageList.IndexOf(ServiceLocator.ApplicationService.CurrentStage); i < stageList.Count; ++i)
+                    {
+                        if (stageList[i].SlopeStabilityAnalysisProperty != null)
+                        {
+                            // Wall contributions are switched off in those stages once a pile is added
+                            // from the wall.
+                            stageList[i].SlopeStabilityAnalysisProperty.WallContributions = SlopeStabilityWallContributionTypeEnum.NO_CONTRIBUTION;
+                        }
+                    }
+
                     string geopileName = "Geopile Alias of " + wall.Name;
 
                     // Takes the last pile in the project as the new one, which holds only if the
