@@ -272,7 +272,9 @@ public class WaterLineContextMenu
                             {
                                 if (waterToModify.WaterLoweringFlag == true)
                                 {
-                                    waterToModify.WaterLoweringFlag = false;
+                                    WaterTO waterTO = WaterTO.CreateTO(waterToModify);
+                                    waterTO.WaterLoweringFlag = false;
+                                    CommandManager.RegisterActionRequest(new ModifyWaterTOAction(waterTO, stageToModify));
                                 }
                                 WaterLinePart wLinePartToModify;
                                 if (i == 0)
