@@ -30,9 +30,8 @@ namespace ParatiePlus.Command
             this.newStageDependentData = stageDependentData;
 
             DesignSection designSection = ServiceLocator.MainModelService.GetDesignSectionByWallId(wallTO.Id);
-            // The old stage data is cloned from the incoming argument rather than read from the
-            // model, so both snapshots start out with the same content.
-            this.oldStageDependentData = StageWallDependentDataTO.Clone(stageDependentData);
+            // The old stage data is read from the model before the edit is applied.
+            this.oldStageDependentData = StageWallDependentDataTO.CreateTO(ServiceLocator.MainModelService.GetWallById(wallTO.Id));
             this.designSectionId = designSection.Id;
 
             Name = "ModifyWallTOAction";

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using ParatiePlus.Command;
+using ParatiePlus.Service.Core;
+using ParatiePlus.Service.Core.Impl;
+using ParatiePlus.TransferObject;
+using ParatiePlus.Util;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
+using Xunit;
+
+namespace ParatiePlus.Tests.Program
+{
+    // The actions reach the model through the service locator. Its main model service builds a window, so a
+    // service holding only the test's project stands in for it; the other services are the program's own.
+    public class UndoActionTests
+    {
+        private static void UseProject(Project project)
+        {
+            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
+            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
+            object provider = ServiceLocator.Provider;
+            var accessors = provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider);
+            var identifierType = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!;
+            var identifier = identifierType.GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) });
+            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
+            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
+            accessors!.GetType().GetProperty("Item")!.SetValue(accessors, accessor, new[] { identifier });
+        }
+
+        // One design section with a left wall and two stages; the first stage is the current one.
+        private static DesignSection Section(out Stage first, out Stage second)
+        {
+            var section = new DesignSection { Id = 900 };
+            first = new Stage("S1") { Id = 901, Parent = section };
+            second = new Stage("S2") { Id = 902, Parent = section };
+            section.StageList.Add(first);
+            section.StageList.Add(second);
+            section.WallLeft = new Wall(903) { Name = "Left", X = new PhysicalLength(0), WallPlacement = WallPlacementEnum.LEFT };
+            var project = new Project();
+            project.DesignSectionList.Add(section);
+            UseProject(project);
+            ServiceLocator.ApplicationService.CurrentStage = first;
+            return section;
+        }
+
+        [Fact]
+        public void UndoOfAWallStageEditBringsBackTheStageDataItHadBefore()
+        {
+            var section = Section(out Stage first, out Stage second);
+            Wall wall = section.WallLeft;
+            section.StageWallDependentDataDictionary.Add(wall, new Dictionary<Stage, WallStageDependentData>
+            {
+                { first, new WallStageDependentData { Active = true } },
+                { second, new WallStageDependentData { Active = true } },
+            });
+
+            // As the wall dialog sends it: the second stage switched off.
+            var edited = StageWallDependentDataTO.CreateTO(wall);
+            edited.Data[second].Active = false;
+            var action = new ModifyWallTOAction(WallTO.CreateTO(wall), edited);
+
+            action.Execute();
+            Assert.False(section.StageWallDependentDataDictionary[wall][second].Active);
+            action.UnExecute();
+            Assert.True(section.StageWallDependentDataDictionary[wall][second].Active);
+        }
+    }
+}
