@@ -116,8 +116,8 @@ namespace ParatiePlus.Command
             {
                 ServiceLocator.CombinedWallElementService.ModifyCombinedWallElementStageDependentData(wallElement, StageCombinedWallElementDependentDataTO.CreateMO(oldStageDependentData)[wallElement]);
             }
-            // The two flags are computed here as in execute but nothing reads them afterwards, so
-            // undo does not bring back deleted longitudinal reinforcements.
+            // The two flags are computed here as in execute: when execute deleted the longitudinal
+            // reinforcements, they are added back from the snapshot taken before the edit.
             bool areTheyTheSame = false;
             bool oldHadReinforcementCages = false;
             if (oldCombinedWallElementTO.Section.SectionType != ParatiePlusModel.Model.WallSectionTypeEnum.SHEETPILES && oldCombinedWallElementTO.Section.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.None && oldCombinedWallElementTO.ReinforcementCage != null)
@@ -127,6 +127,13 @@ namespace ParatiePlus.Command
             if (newCombinedWallElementTO.Section.SectionType == ParatiePlusModel.Model.WallSectionTypeEnum.SHEETPILES || newCombinedWallElementTO.Section.SteelSectionType != ParatiePlusModel.Model.SteelSectionTypeEnum.None)
             {
                 areTheyTheSame = true;
+            }
+            if (oldHadReinforcementCages && areTheyTheSame)
+            {
+                foreach (LongitudinalReinforcement longitudinalReinforcement in ReinforcementCageTO.CreateMO(oldCombinedWallElementTO.ReinforcementCage as ReinforcementCageTO).LongitudinalReinforcements)
+                {
+                    ServiceLocator.MainModelService.AddLongitudinalReinforcementToWallElement(longitudinalReinforcement, wallElement);
+                }
             }
 
         }

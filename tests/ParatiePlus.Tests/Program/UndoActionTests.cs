@@ -68,5 +68,33 @@ namespace ParatiePlus.Tests.Program
             action.UnExecute();
             Assert.True(section.StageWallDependentDataDictionary[wall][second].Active);
         }
+        // A bar of 4 from 1 below the top, with one left rebar, in the cage of a concrete element.
+        private static ReinforcementCage CageWithOneBar()
+        {
+            var bar = new LongitudinalReinforcement(930) { StartingQuote = new PhysicalLength(-1), Length = new PhysicalLength(4) };
+            bar.LeftRebars.Add(new Rebar { Id = 931, BarNumber = 5 });
+            var cage = new ReinforcementCage(932) { SegmentLength = new PhysicalLength(1) };
+            cage.LongitudinalReinforcements.Add(bar);
+            return cage;
+        }
+
+        [Fact]
+        public void UndoOfACombinedWallSectionChangeThatDroppedTheBarsBringsThemBack()
+        {
+            var section = Section(out Stage first, out Stage second);
+            var concrete = new CombinedWallSection { SectionType = WallSectionTypeEnum.SOLID_OR_PILES, SteelRebarMaterial = new SteelRebarMaterial() };
+            var element = new CombinedWallElement(933) { Name = "Wall", Z = new PhysicalLength(0), ZMin = new PhysicalLength(-10), Section = concrete, Wall = section.WallLeft, ReinforcementCage = CageWithOneBar() };
+            section.StructuralElementList.Add(element);
+
+            var edited = CombinedWallElementTO.CreateTO(element);
+            edited.Section = new CombinedWallSection { SectionType = WallSectionTypeEnum.SHEETPILES };
+            var action = new ModifyCombinedWallElementTOAction(edited, StageCombinedWallElementDependentDataTO.CreateTO(element));
+
+            action.Execute();
+            Assert.Empty(element.ReinforcementCage.LongitudinalReinforcements);
+            action.UnExecute();
+            var bar = Assert.Single(element.ReinforcementCage.LongitudinalReinforcements);
+            Assert.Equal((930, -1.0, 4.0, 5), (bar.Id, bar.StartingQuote.Value.Value, bar.Length.Value.Value, Assert.Single(bar.LeftRebars).BarNumber));
+        }
     }
 }
