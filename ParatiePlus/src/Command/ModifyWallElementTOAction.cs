@@ -186,7 +186,7 @@ namespace ParatiePlus.Command
             // Longitudinal reinforcement counts only for a non-anchored scissor section that had
             // at least one bar.
             if (oldWallElementTO.Section.SectionType != WallSectionTypeEnum.SHEETPILES && oldWallElementTO.Section.SteelSectionType == SteelSectionTypeEnum.None 
-                && oldWallElementTO.ReinforcementCage != null && oldWallElementTO.ReinforcementCage.LongitudinalReinforcements != null && oldWallElementTO.ReinforcementCage.LongitudinalReinforcements.Count > 0)
+                && oldWallElementTO.ReinforcementCage is ReinforcementCageTO oldReinforcementCage && oldReinforcementCage.LongitudinalReinforcementsTOList.Count > 0)
             {
                 hadLongitudinalReinforcement = true;
             }
@@ -218,8 +218,8 @@ namespace ParatiePlus.Command
 
         protected override void UnExecuteCore()
         {
-            // The old element fields and stage data are restored. Deleted reinforcement is not
-            // recreated here.
+            // The old element fields and stage data are restored, and longitudinal reinforcement
+            // deleted by execute is added back from the snapshot taken before the edit.
             ServiceLocator.WallElementService.ModifyWallElement(oldWallElementTO.Id, oldWallElementTO.Name, oldWallElementTO.ZMin, oldWallElementTO.Z, oldWallElementTO.Section, oldWallElementTO.IsTopLevelFixed, oldWallElementTO.IsTopLevelPinned, oldWallElementTO.IsBottomLevelFixed, oldWallElementTO.IsBottomLevelPinned, oldWallElementTO.IsConnectedToSlaveNode, oldWallElementTO.SlavecodeBottom, oldWallElementTO.SlavecodeTop, oldWallElementTO.HasPlasticBehaviour, oldWallElementTO.Mp, oldWallElementTO.MpList, oldWallElementTO.Flac_wallSoilFrictionUphill, oldWallElementTO.Flac_wallSoilFrictionDownhill);
 
             var wallElement = ServiceLocator.WallElementService.GetWallElementById(oldWallElementTO.Id);
@@ -241,6 +241,13 @@ namespace ParatiePlus.Command
             if (newWallElementTO.Section.SectionType == WallSectionTypeEnum.SHEETPILES || newWallElementTO.Section.SteelSectionType != SteelSectionTypeEnum.None)
             {
                 isSectionOrDimensionsNowConcrete = true;
+            }
+            if (ReinforcementCageDoesExist && isSectionOrDimensionsNowConcrete)
+            {
+                foreach (LongitudinalReinforcement longitudinalReinforcement in ReinforcementCageTO.CreateMO(oldWallElementTO.ReinforcementCage as ReinforcementCageTO).LongitudinalReinforcements)
+                {
+                    ServiceLocator.MainModelService.AddLongitudinalReinforcementToWallElement(longitudinalReinforcement, wallElement);
+                }
             }
         }
     }

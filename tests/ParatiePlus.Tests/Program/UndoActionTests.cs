@@ -96,5 +96,23 @@ namespace ParatiePlus.Tests.Program
             var bar = Assert.Single(element.ReinforcementCage.LongitudinalReinforcements);
             Assert.Equal((930, -1.0, 4.0, 5), (bar.Id, bar.StartingQuote.Value.Value, bar.Length.Value.Value, Assert.Single(bar.LeftRebars).BarNumber));
         }
+        [Fact]
+        public void UndoOfAWallElementSectionChangeThatDroppedTheBarsBringsThemBack()
+        {
+            var section = Section(out Stage first, out Stage second);
+            var concrete = new GeneralSection { SectionType = WallSectionTypeEnum.SOLID_OR_PILES, SteelRebarMaterial = new SteelRebarMaterial() };
+            var element = new WallElement(934) { Name = "Wall", Z = new PhysicalLength(0), ZMin = new PhysicalLength(-10), Section = concrete, Wall = section.WallLeft, ReinforcementCage = CageWithOneBar() };
+            section.StructuralElementList.Add(element);
+
+            var edited = WallElementTO.CreateTO(element);
+            edited.Section = new GeneralSection { SectionType = WallSectionTypeEnum.SHEETPILES };
+            var action = new ModifyWallElementTOAction(edited, StageWallElementDependentDataTO.CreateTO(element));
+
+            action.Execute();
+            Assert.Empty(element.ReinforcementCage.LongitudinalReinforcements);
+            action.UnExecute();
+            var bar = Assert.Single(element.ReinforcementCage.LongitudinalReinforcements);
+            Assert.Equal((930, -1.0, 4.0, 5), (bar.Id, bar.StartingQuote.Value.Value, bar.Length.Value.Value, Assert.Single(bar.LeftRebars).BarNumber));
+        }
     }
 }
