@@ -68,6 +68,7 @@ namespace ParatiePlus.Tests.Program
             action.UnExecute();
             Assert.True(section.StageWallDependentDataDictionary[wall][second].Active);
         }
+
         // A bar of 4 from 1 below the top, with one left rebar, in the cage of a concrete element.
         private static ReinforcementCage CageWithOneBar()
         {
@@ -96,6 +97,7 @@ namespace ParatiePlus.Tests.Program
             var bar = Assert.Single(element.ReinforcementCage.LongitudinalReinforcements);
             Assert.Equal((930, -1.0, 4.0, 5), (bar.Id, bar.StartingQuote.Value.Value, bar.Length.Value.Value, Assert.Single(bar.LeftRebars).BarNumber));
         }
+
         [Fact]
         public void UndoOfAWallElementSectionChangeThatDroppedTheBarsBringsThemBack()
         {
