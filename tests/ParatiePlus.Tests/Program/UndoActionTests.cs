@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -16,19 +17,29 @@ namespace ParatiePlus.Tests.Program
 {
     // The actions reach the model through the service locator. Its main model service builds a window, so a
     // service holding only the test's project stands in for it; the other services are the program's own.
-    public class UndoActionTests
+    // Each case takes the stand-in, the current stage and the selection away again, so later tests see the
+    // locator as it was.
+    public class UndoActionTests : IDisposable
     {
+        private static readonly object provider = ServiceLocator.Provider;
+        private static readonly IDictionary accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
+        private static readonly object mainModelServiceKey = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
+            .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) })!;
+
         private static void UseProject(Project project)
         {
             var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
             typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
-            object provider = ServiceLocator.Provider;
-            var accessors = provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider);
-            var identifierType = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!;
-            var identifier = identifierType.GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) });
             var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
             accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
-            accessors!.GetType().GetProperty("Item")!.SetValue(accessors, accessor, new[] { identifier });
+            accessors[mainModelServiceKey] = accessor;
+        }
+
+        public void Dispose()
+        {
+            accessors.Remove(mainModelServiceKey);
+            typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
+            typeof(ApplicationService).GetField("_currentSelection", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
         }
 
         // One design section with a left wall and two stages; the first stage is the current one.
