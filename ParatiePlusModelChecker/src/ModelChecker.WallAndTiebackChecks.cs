@@ -48,7 +48,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 
-				if (wallElement.Section.ConcreteThickness.Value != null)
+				if (wallElement.Section.ConcreteThickness?.Value != null)
 				{
 					if (wallElement.Section.ConcreteThickness.Value == 0)
 					{
@@ -70,7 +70,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 
-				if (wallElement.Section.ConcreteDiameter.Value != null)
+				if (wallElement.Section.ConcreteDiameter?.Value != null)
 				{
 					if (wallElement.Section.ConcreteDiameter.Value == 0)
 					{
@@ -92,7 +92,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 
-				if (wallElement.Section.ConcreteDiameter.Value != null)
+				if (wallElement.Section.ConcreteDiameter?.Value != null)
 				{
 					if (wallElement.Section.ConcreteDiameter.Value == 0)
 					{
@@ -215,7 +215,7 @@ namespace ParatiePlusModelChecker
 					issues.Add(issue);
 				}
 
-				if (wallElement.Section.LaggingThickness.Value != null)
+				if (wallElement.Section.LaggingThickness?.Value != null)
 				{
 					if (wallElement.Section.LaggingThickness.Value == 0)
 					{
@@ -274,7 +274,7 @@ namespace ParatiePlusModelChecker
 				ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Tieback_BondLength, ModelCheckerRes.UndefinedValue, tieback);
 				issues.Add(issue);
 			}
-			if (tieback.BondLength.Value != null)
+			if (tieback.BondLength?.Value != null)
 			{
 				// Value.Value reads the underlying number, so only an exact zero matches here.
 				// Negative lengths are not flagged.
@@ -290,7 +290,7 @@ namespace ParatiePlusModelChecker
 				ModelCheckIssue issue = new ModelCheckIssue(IssueCategoryEnum.MissingValue, IssueLevelEnum.CriticalError, ModelCheckerRes.Tieback_HorizontalSpacing, ModelCheckerRes.UndefinedValue, tieback);
 				issues.Add(issue);
 			}
-			if (tieback.HorizontalSpacing.Value != null)
+			if (tieback.HorizontalSpacing?.Value != null)
 			{
 				if (tieback.HorizontalSpacing.Value.Value == 0)
 				{

@@ -99,5 +99,24 @@ namespace ParatiePlus.Tests.ModelChecker
             Assert.Equal(IssueCategoryEnum.MissingValue, issue.Category);
             Assert.Equal(ModelCheckerRes.Tieback_StrandDiameter, issue.ObjectDescription);
         }
+
+        [Fact]
+        public void WallElementSectionsWithoutTheirSizeObjectsAreReportedAsMissing()
+        {
+            var (project, section) = ProjectWithSection();
+            var wall = new Wall(1) { WallPlacement = WallPlacementEnum.LEFT };
+            section.WallLeft = wall;
+            // A solid section with no thickness, a secant one with no diameter, a lagging with no thickness.
+            section.StructuralElementList.Add(new WallElement(1) { Wall = wall, Section = new GeneralSection { ConcreteSectionType = ConcreteSectionTypeEnum.Solid, ConcreteThickness = null } });
+            section.StructuralElementList.Add(new WallElement(2) { Wall = wall, Section = new GeneralSection { ConcreteSectionType = ConcreteSectionTypeEnum.Secant, ConcreteDiameter = null } });
+            section.StructuralElementList.Add(new WallElement(3) { Wall = wall, Section = new GeneralSection { HasLagging = true, LaggingThickness = null } });
+            // An anchor with neither bond length nor horizontal spacing.
+            section.StructuralElementList.Add(new TieBack(4) { Wall = wall, DrillingDiameter = new PhysicalLength(0.15) });
+
+            foreach (var field in new[] { ModelCheckerRes.Section_Concrete_Thickness, ModelCheckerRes.Section_Concrete_Diameter, ModelCheckerRes.Section_Lagging_Thickness, ModelCheckerRes.Tieback_BondLength, ModelCheckerRes.Tieback_HorizontalSpacing })
+            {
+                Assert.Equal(IssueCategoryEnum.MissingValue, Assert.Single(Issues(project, field)).Category);
+            }
+        }
     }
 }
