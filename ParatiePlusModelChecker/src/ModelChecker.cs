@@ -477,88 +477,82 @@ namespace ParatiePlusModelChecker
                 case TiebackSectionTypeEnum.SOLID_BARS:
 
 
-                    // The diameter, material and count checks for this type run only when this
-                    // diameter object exists. When it is null, none of them are raised.
-                    if (tiebackSection.SolidBarDiameter != null)
+                    // A missing diameter object is reported as a missing diameter, and the
+                    // material and count checks run either way.
+                    //Create an issue containing the modelobject if the  bar diameter (steel) is mising
+                    if (tiebackSection.SolidBarDiameter?.Diameter == null || tiebackSection.SolidBarDiameter.Diameter.Value == null)
                     {
-                        //Create an issue containing the modelobject if the  bar diameter (steel) is mising
-                        if (tiebackSection.SolidBarDiameter.Diameter == null || tiebackSection.SolidBarDiameter.Diameter.Value == null)
-                        {
-                            ModelCheckIssue issue = new ModelCheckIssue(
-                                IssueCategoryEnum.MissingValue,
-                                IssueLevelEnum.Error,
-                                ModelCheckerRes.Tieback_BarDiameter,
-                                ModelCheckerRes.UndefinedValue,
-                                tiebackSection);
-                            result.Add(issue);
-                        }
-                        
-                        //Create an issue containing the modelobject if material of the solid bar (steel) is mising
-                        if (tiebackSection.StrandRebarMaterial == null)
-                        {
-                            ModelCheckIssue issue = new ModelCheckIssue(
-                                IssueCategoryEnum.Unspecified,
-                                IssueLevelEnum.Error,
-                                ModelCheckerRes.Tieback_StrandMaterial,
-                                ModelCheckerRes.UndefinedValue,
-                                tiebackSection);
-                            result.Add(issue);
-                        }
-                        //create an issue containing the modelobject if there is zero wires in the strand
-                        if (tiebackSection.BarNumber <= 0)
-                        {
-                            // A count of zero or below is reported as an invalid value, with the
-                            // undefined-value message.
-                            ModelCheckIssue issue = new ModelCheckIssue(
-                                IssueCategoryEnum.InvalidValue,
-                                IssueLevelEnum.Error,
-                                ModelCheckerRes.Tieback_StrandNumber,
-                                ModelCheckerRes.UndefinedValue,
-                                tiebackSection);
-                            result.Add(issue);
-                        }
+                        ModelCheckIssue issue = new ModelCheckIssue(
+                            IssueCategoryEnum.MissingValue,
+                            IssueLevelEnum.Error,
+                            ModelCheckerRes.Tieback_BarDiameter,
+                            ModelCheckerRes.UndefinedValue,
+                            tiebackSection);
+                        result.Add(issue);
+                    }
+                    
+                    //Create an issue containing the modelobject if material of the solid bar (steel) is mising
+                    if (tiebackSection.StrandRebarMaterial == null)
+                    {
+                        ModelCheckIssue issue = new ModelCheckIssue(
+                            IssueCategoryEnum.Unspecified,
+                            IssueLevelEnum.Error,
+                            ModelCheckerRes.Tieback_StrandMaterial,
+                            ModelCheckerRes.UndefinedValue,
+                            tiebackSection);
+                        result.Add(issue);
+                    }
+                    //create an issue containing the modelobject if there is zero wires in the strand
+                    if (tiebackSection.BarNumber <= 0)
+                    {
+                        // A count of zero or below is reported as an invalid value, with the
+                        // undefined-value message.
+                        ModelCheckIssue issue = new ModelCheckIssue(
+                            IssueCategoryEnum.InvalidValue,
+                            IssueLevelEnum.Error,
+                            ModelCheckerRes.Tieback_StrandNumber,
+                            ModelCheckerRes.UndefinedValue,
+                            tiebackSection);
+                        result.Add(issue);
                     }
                     break;
 
                 case TiebackSectionTypeEnum.STRANDS_BARS:
 
-                    // As for the other bar type, the checks in this block apply only when this
-                    // diameter object is present.
-                    if (tiebackSection.StrandBarDiameter != null)
+                    // As for the other bar type, a missing diameter object is reported as a
+                    // missing diameter.
+                    //Create an issue containing the modelobject if the strand bar diameter (steel) is mising
+                    if (tiebackSection.StrandBarDiameter?.Diameter == null || tiebackSection.StrandBarDiameter.Diameter.Value == null)
                     {
-                        //Create an issue containing the modelobject if the strand bar diameter (steel) is mising
-                        if (tiebackSection.StrandBarDiameter.Diameter == null || tiebackSection.StrandBarDiameter.Diameter.Value == null)
-                        {
-                            ModelCheckIssue issue = new ModelCheckIssue(
-                                IssueCategoryEnum.MissingValue,
-                                IssueLevelEnum.Error,
-                                ModelCheckerRes.Tieback_StrandDiameter,
-                                ModelCheckerRes.UndefinedValue,
-                                tiebackSection);
-                            result.Add(issue);
-                        }
-                        //Create an issue containing the modelobject if material of the strand (steel) is mising
-                        if (tiebackSection.StrandRebarMaterial == null)
-                        {
-                            ModelCheckIssue issue = new ModelCheckIssue(
-                                IssueCategoryEnum.Unspecified,
-                                IssueLevelEnum.Error,
-                                ModelCheckerRes.Tieback_StrandMaterial,
-                                ModelCheckerRes.UndefinedValue,
-                                tiebackSection);
-                            result.Add(issue);
-                        }
-                        // The same count rule applies here: zero or a negative count is an error.
-                        if (tiebackSection.BarNumber <= 0)
-                        {
-                            ModelCheckIssue issue = new ModelCheckIssue(
-                                IssueCategoryEnum.InvalidValue,
-                                IssueLevelEnum.Error,
-                                ModelCheckerRes.Tieback_StrandNumber,
-                                ModelCheckerRes.UndefinedValue,
-                                tiebackSection);
-                            result.Add(issue);
-                        }
+                        ModelCheckIssue issue = new ModelCheckIssue(
+                            IssueCategoryEnum.MissingValue,
+                            IssueLevelEnum.Error,
+                            ModelCheckerRes.Tieback_StrandDiameter,
+                            ModelCheckerRes.UndefinedValue,
+                            tiebackSection);
+                        result.Add(issue);
+                    }
+                    //Create an issue containing the modelobject if material of the strand (steel) is mising
+                    if (tiebackSection.StrandRebarMaterial == null)
+                    {
+                        ModelCheckIssue issue = new ModelCheckIssue(
+                            IssueCategoryEnum.Unspecified,
+                            IssueLevelEnum.Error,
+                            ModelCheckerRes.Tieback_StrandMaterial,
+                            ModelCheckerRes.UndefinedValue,
+                            tiebackSection);
+                        result.Add(issue);
+                    }
+                    // The same count rule applies here: zero or a negative count is an error.
+                    if (tiebackSection.BarNumber <= 0)
+                    {
+                        ModelCheckIssue issue = new ModelCheckIssue(
+                            IssueCategoryEnum.InvalidValue,
+                            IssueLevelEnum.Error,
+                            ModelCheckerRes.Tieback_StrandNumber,
+                            ModelCheckerRes.UndefinedValue,
+                            tiebackSection);
+                        result.Add(issue);
                     }
                     break;
 

@@ -100,6 +100,21 @@ namespace ParatiePlus.Tests.ModelChecker
             Assert.Equal(ModelCheckerRes.Tieback_StrandDiameter, issue.ObjectDescription);
         }
 
+        [Theory]
+        [InlineData(TiebackSectionTypeEnum.STRANDS_BARS)]
+        [InlineData(TiebackSectionTypeEnum.SOLID_BARS)]
+        public void TiebackSectionWithNoDiameterChosenReportsDiameterMaterialAndCount(TiebackSectionTypeEnum type)
+        {
+            // A new section of either bar type with no diameter picked, no steel and no bars.
+            var project = new Project(new ProjectInfo());
+            project.TieBackSectionList.Add(new TieBackSection(1) { TiebackSectionType = type, GroutConcreteMaterial = new ConcreteMaterial(1) });
+
+            var issues = ParatiePlusModelChecker.ModelChecker.CheckModel(project);
+
+            var diameter = type == TiebackSectionTypeEnum.STRANDS_BARS ? ModelCheckerRes.Tieback_StrandDiameter : ModelCheckerRes.Tieback_BarDiameter;
+            Assert.Equal(new[] { diameter, ModelCheckerRes.Tieback_StrandMaterial, ModelCheckerRes.Tieback_StrandNumber }, issues.Select(i => i.ObjectDescription));
+        }
+
         [Fact]
         public void WallElementSectionsWithoutTheirSizeObjectsAreReportedAsMissing()
         {
