@@ -96,8 +96,7 @@ namespace QuaveVia.PeldeRo_Utility
 
             // The thickness retry runs only for the grid search, and only when the end-point
             // check is not skipped. When the first boundaries fail it, IntersectionList[1] and [2]
-            // are tried instead. Admissibility is then checked against IntersectionList[2] and
-            // [3].
+            // are tried instead. Admissibility is then checked against these new boundaries.
             if (Stage.SlopeStabilityAnalysisProperty.CriticalSurfaceMethod == CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID && !dontCheckTopLineEndPoints && IsCriticalSurfaceTooThick(Stage, criticalsurface, criticalSurface))
             {
                 if (IntersectionList.Count >= 3)
@@ -106,7 +105,7 @@ namespace QuaveVia.PeldeRo_Utility
 
                     criticalsurface = new List<PointXZ>() { IntersectionList[1], IntersectionList[2] };
 
-                    if (!IsCriticalSurfaceTooThick(Stage, criticalsurface, criticalSurface) && IsCriticalSurfaceAdmittable(Stage, criticalSurface, IntersectionList[2], IntersectionList[3]))
+                    if (!IsCriticalSurfaceTooThick(Stage, criticalsurface, criticalSurface) && IsCriticalSurfaceAdmittable(Stage, criticalSurface, IntersectionList[1], IntersectionList[2]))
                     {
                         return criticalsurface;
                     }

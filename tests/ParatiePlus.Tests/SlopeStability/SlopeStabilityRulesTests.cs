@@ -224,5 +224,26 @@ namespace ParatiePlus.Tests.SlopeStability
 
             Assert.Empty(SlopeStabilityEngine.CreateCircularCriticalSurfaceListFromCircle(property, stage));
         }
+
+        [Fact]
+        public void AGridSurfaceWithAThinFirstLobeAndThreeCrossingsTakesTheSecondLobe()
+        {
+            // Circle (20,30) R 21 under flat ground at 10, crossing it at 20 -/+ sqrt(41); a notch at x = 16
+            // touches the circle and splits the slip mass: lobe 1 is at most 0.38 thick (vertex (15,10)),
+            // lobe 2 is 1 thick at (20,10). Dmin 0.5 rejects lobe 1, so the second pair is the surface.
+            double zNotch = 30 - Math.Sqrt(425), left = 20 - Math.Sqrt(41), right = 20 + Math.Sqrt(41);
+            var property = new SlopeStabilityAnalysisProperty(1, null) { CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.ITERATIVE_SEARCH_GRID, DminForMinRadiusGrid = new PhysicalLength(0.5) };
+            var stage = new Stage("Stage 1") { SlopeStabilityAnalysisProperty = property };
+            stage.TopLine = new TopLine(1)
+            {
+                TopLineParts = new List<TopLinePart> { new TopLinePart(1) { TopLinePartType = TopLinePartTypeEnum.LEFT, Points = new List<PointXZ> { P(0, 10), P(15, 10), P(16, zNotch), P(17, 10), P(20, 10), P(40, 10) } } }
+            };
+            var surface = new CriticalSurface(20, 30, 21, new List<PointXZ>());
+            var crossings = new List<PointXZ> { P(left, 10), P(16, zNotch), P(right, 10) };
+
+            var result = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.DefineSlopeStabilitySurface(surface, crossings, new List<PointXZ> { P(left, 10), P(14, 30 - Math.Sqrt(405)), P(16, zNotch) }, stage, false);
+
+            Assert.Equal(new[] { 16, right }, result.Select(p => p.X.Value.Value));
+        }
     }
 }
