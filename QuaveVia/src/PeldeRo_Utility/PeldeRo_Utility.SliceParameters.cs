@@ -59,10 +59,10 @@ namespace QuaveVia.PeldeRo_Utility
             // divides 0 by 0 and gives NaN.
             var centroidalHorizontalDistance = Math.Abs((double)(slice.X_Final_TL.Value - slice.X_Initial_TL.Value)) / 3 * (c + 2 * b) / (b + c);
 
-            // Measures from the longer side: the final edge when it is the shorter one, otherwise
-            // the initial edge. When both heights are equal, b matches the final side, so the
+            // Measures from the longer side: the final edge when it is the longer one, otherwise
+            // the initial edge. When both heights are equal, c matches the final side, so the
             // distance is taken from X_Final_CS.
-            if (b == Math.Abs((double)(slice.Z_Final_TL.Value - slice.Z_Final_CS.Value)))
+            if (c == Math.Abs((double)(slice.Z_Final_TL.Value - slice.Z_Final_CS.Value)))
             {
                 centroidHorizontalPosition = new PhysicalLength((double)slice.X_Final_CS.Value - centroidalHorizontalDistance);
             }

@@ -245,5 +245,15 @@ namespace ParatiePlus.Tests.SlopeStability
 
             Assert.Equal(new[] { 16, right }, result.Select(p => p.X.Value.Value));
         }
+
+        [Fact]
+        public void TheSliceCentroidLiesNearerItsLongerSide()
+        {
+            // Flat base at 0, sides 2 high at x = 0 and 1 high at x = 3: centroid x = 3 (2 + 2) / (3 3) = 4/3 from
+            // the longer side, where the mid-height line is (2 - 4/9) / 2 = 7/9 above the base.
+            var slice = new SliceProperties(0, 3, 0, 0, 2, 1, 0, 0, null);
+
+            Assert.Equal(7.0 / 9, QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CalculateCentroidOfSlice(slice).Value.Value, 9);
+        }
     }
 }
