@@ -10,7 +10,8 @@ public class GeographicPoint : BaseModelObject
     }
 
     /// <summary>
-    /// N and E are decimal degrees, and ToString labels them North and East.
+    /// N and E are decimal degrees, and ToString labels them North or South and East or West by
+    /// their sign.
     /// </summary>
     public GeographicPoint(double N, double E, string Place) : this()
     {
@@ -53,12 +54,12 @@ public class GeographicPoint : BaseModelObject
 
     public override string ToString()
     {
-        return toSess(Latitude) + " North , " + toSess(Longitude) + " East";
+        return toSess(Math.Abs(Latitude)) + (Latitude < 0 ? " South , " : " North , ") + toSess(Math.Abs(Longitude)) + (Longitude < 0 ? " West" : " East");
     }
 
     /// <summary>
-    /// Uses the same split as obtain_sess, rounding only the printed seconds to 2 decimals. The
-    /// text always says North and East whatever the sign.
+    /// Uses the same split as obtain_sess, rounding only the printed seconds to 2 decimals.
+    /// ToString passes it the size of the angle and names the hemisphere from the sign.
     /// </summary>
     private string toSess(double lat)
     {

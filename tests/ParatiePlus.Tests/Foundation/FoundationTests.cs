@@ -3,6 +3,7 @@ using CAPver.Geometry;
 using CAPver.Materials;
 using CAPver.StressAndStrain;
 using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using SolreNix;
 using Xunit;
@@ -42,6 +43,13 @@ namespace ParatiePlus.Tests.Foundation
         {
             double? psi = UomSystem.Convert(new PhysicalPressure(100), UomSystemEnum.M_KN_S_K, UomSystemEnum.IN_LB_S_K);
             Assert.Equal(14.504, psi.Value, 2);
+        }
+
+        [Fact]
+        public void SouthWesternPointIsPrintedWithItsHemispheres()
+        {
+            // -0.5 is 0° 30' South, -1.25 is 1° 15' West.
+            Assert.Equal("0° 30' 0''  South , 1° 15' 0''  West", new GeographicPoint(-0.5, -1.25, "Site").ToString());
         }
 
         private class RecordingView : ILogView
