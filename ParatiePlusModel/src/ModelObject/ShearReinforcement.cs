@@ -52,8 +52,8 @@ namespace ParatiePlusModel.Model.ModelObject
         public SteelRebarMaterial Material { get; set; }
 
         /// <summary>
-        /// Only the Id is compared here, so two objects with the same Id match even if their
-        /// geometry or material differs.
+        /// Compares the Id, the lengths, the stirrup count, and the diameter and material by their
+        /// Ids, so an edited copy with the same Id no longer matches.
         /// </summary>
         public bool EqualsByContent(ShearReinforcement otherObject)
         {
@@ -63,6 +63,17 @@ namespace ParatiePlusModel.Model.ModelObject
             }
 
             if (this.Id != otherObject.Id)
+            {
+                return false;
+            }
+
+            if (!Length.EqualsByContent(otherObject.Length) || !StartingQuote.EqualsByContent(otherObject.StartingQuote) || !Step.EqualsByContent(otherObject.Step)
+                || !Cover.EqualsByContent(otherObject.Cover) || StirrupsNumber != otherObject.StirrupsNumber)
+            {
+                return false;
+            }
+
+            if (Diameter?.Id != otherObject.Diameter?.Id || Material?.Id != otherObject.Material?.Id)
             {
                 return false;
             }

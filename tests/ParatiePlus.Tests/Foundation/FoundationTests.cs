@@ -52,6 +52,14 @@ namespace ParatiePlus.Tests.Foundation
             Assert.Equal("0° 30' 0''  South , 1° 15' 0''  West", new GeographicPoint(-0.5, -1.25, "Site").ToString());
         }
 
+        [Fact]
+        public void ShearReinforcementWithTheSameIdButAnotherStepDiffersByContent()
+        {
+            var before = new ShearReinforcement(3) { Length = new PhysicalLength(2), Step = new PhysicalLength(0.2) };
+            Assert.True(before.EqualsByContent(new ShearReinforcement(3) { Length = new PhysicalLength(2), Step = new PhysicalLength(0.2) }));
+            Assert.False(before.EqualsByContent(new ShearReinforcement(3) { Length = new PhysicalLength(2), Step = new PhysicalLength(0.3) }));
+        }
+
         private class RecordingView : ILogView
         {
             public readonly System.Collections.Generic.List<(LogType, string, LogLevel)> Entries = new System.Collections.Generic.List<(LogType, string, LogLevel)>();
