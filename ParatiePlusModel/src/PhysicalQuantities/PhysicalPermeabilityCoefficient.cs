@@ -12,9 +12,9 @@ namespace ParatiePlusModel.Model.PhysicalQuantities
 
         public override PhysicalTypeEnum Type => PhysicalTypeEnum.PERMEABILITY_COEFFICIENT;
 
-        public PhysicalAngle Clone()
+        public PhysicalPermeabilityCoefficient Clone()
         {
-            return new PhysicalAngle(Value);
+            return new PhysicalPermeabilityCoefficient(Value);
         }
     }
 }

@@ -46,6 +46,14 @@ namespace ParatiePlus.Tests.Foundation
         }
 
         [Fact]
+        public void PermeabilityCoefficientCloneIsAPermeabilityCoefficient()
+        {
+            PhysicalBase copy = new PhysicalPermeabilityCoefficient(1e-5).Clone();
+            Assert.Equal(PhysicalTypeEnum.PERMEABILITY_COEFFICIENT, copy.Type);
+            Assert.Equal(1e-5, copy.Value);
+        }
+
+        [Fact]
         public void SouthWesternPointIsPrintedWithItsHemispheres()
         {
             // -0.5 is 0° 30' South, -1.25 is 1° 15' West.
