@@ -115,8 +115,8 @@ namespace VerificationModule.Service
                             if (!isCombinedWall || (isCombinedWall && DesignAssumptionChecksElementCaseRight != null && DesignAssumptionChecksElementCaseRight.subcase != null))
                             {
                                 // An existing result list for this wall, design assumption and
-                                // stage means it was already filled. The return below leaves
-                                // Populate entirely, so no further walls in paratiaList are
+                                // stage means it was already filled. The continue below skips
+                                // only this wall; the further walls in paratiaList are still
                                 // visited in this call.
                                 List<ZValueSteelWorldPair>? result = _steelWorldResult.GetByWallElement(wallId).GetByDesignAssumption(designAssumptionId).GetByStage(stageId).Result;
                                 if (result == null)
@@ -125,8 +125,8 @@ namespace VerificationModule.Service
                                 }
                                 else
                                 {
-                                    // Retornando para não salvar os resultados mais de uma vez.
-                                    return;
+                                    // Skipped so that the results are not saved more than once.
+                                    continue;
                                 }
                                 // Only one error is recorded per wall and stage. The left side's
                                 // error takes precedence, and the right side's error is looked at

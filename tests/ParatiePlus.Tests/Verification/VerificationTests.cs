@@ -145,6 +145,27 @@ namespace ParatiePlus.Tests.Verification
         }
 
         [Fact]
+        public void SteelworldPopulatedAgain_WallAfterOneAlreadyStored_IsStillRead()
+        {
+            var (ds, stage, da) = Section(LimitStateEnum.ULTIMATE);
+            static string Check(string name) => $@"<check><code>EC3</code><element name=""{name}""><case number=""0""><subcase number=""1""><section zsez=""2000""><report>ok</report>
+                <ratio record_type=""ratio1""><sum>0.7</sum></ratio><capacity type=""axial_and_bending""><My>500</My></capacity></section></subcase></case></element></check>";
+            steelworld steelworld = Read<steelworld>("<steelworld>" + Check("W1_S1") + Check("W2_S1") + "</steelworld>");
+            var first = Paratia(stage, da);
+            var second = Paratia(stage, da);
+            second.Name = "W2_S1";
+            second.WallElement.Id = 6;
+
+            // As VerificationService does, the service is filled again with a longer wall list.
+            var service = new SteelWorldResultService();
+            service.Populate(steelworld, new List<Paratia> { first });
+            service.Populate(steelworld, new List<Paratia> { first, second });
+
+            Assert.Single(service.GetElementResult(4, stage.Id, da.Id));
+            Assert.Equal(0.7f, Assert.Single(service.GetElementResult(6, stage.Id, da.Id)).Value.Safety);
+        }
+
+        [Fact]
         public void CaverShearEnvelope_FirstElementWithoutShear_TakesTheLargestSingleShear()
         {
             var none = new CaverResultByWallElementDesignAssumptionStageElement { RatioShearList = new List<CaverRatioShear>() };
