@@ -909,17 +909,12 @@ namespace ParatieAnalysis.Input
             // value adds extra blanks, which the engine has to accept as whitespace.
             var euv = " 0 ";
             var esv = " 0 ";
-            var gusv = " 0";
+            var gusv = DoubleNumberRenderer.RenderDoubleNumber(this.UndrainedShearStrengthGradient);
             if (this.UndrainedYoungModulus.HasValue)
                 euv = DoubleNumberRenderer.RenderDoubleNumber(this.UndrainedYoungModulus.Value);
 
             if (this.UndrainedSubgradeConstant.HasValue)
                 esv = DoubleNumberRenderer.RenderDoubleNumber(this.UndrainedSubgradeConstant.Value);
-
-            // The gradient is written only when UndrainedSubgradeConstant has a value. Otherwise
-            // it is written as 0, even if UndrainedShearStrengthGradient holds a non-zero number.
-            if (this.UndrainedSubgradeConstant.HasValue)
-                gusv = DoubleNumberRenderer.RenderDoubleNumber(this.UndrainedShearStrengthGradient);
 
             // The optional fields go in this order: undrained Young modulus, subgrade constant,
             // shear strength gradient, Young modulus gradient, apparent cohesion, cohesion

@@ -82,6 +82,14 @@ namespace ParatiePlus.Tests.Analysis
             }
         }
 
+        [Fact]
+        public void ClayShearStrengthGradientIsWrittenWithoutASubgradeConstant()
+        {
+            // Su 50 with a gradient of 7.25; no undrained Young modulus and no subgrade constant.
+            var clay = new SoilLayerClayElement(0, 25, 0.4, 2.5, 28, 0.36, 2.8, 50, 7.25, null, null, null, null, null);
+            Assert.Contains("7.25", clay.Render());
+        }
+
         private static (Project, DesignSection, DesignAssumption) Cantilever()
         {
             var project = new Project(new ProjectInfo("Cantilever", "", "")) { ProjectUom = UomSystemEnum.M_KN_S_K };
