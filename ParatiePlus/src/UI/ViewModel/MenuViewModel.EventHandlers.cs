@@ -855,8 +855,8 @@ namespace ParatiePlus.UI.ViewModel
             {
               // A mismatch occurs when a service-type result includes an ultimate, fatigue or
               // ULS_EQ assumption, or when an ultimate-type result includes any other limit state.
-              if ((result && (assumption.LimitState != LimitStateEnum.ULTIMATE && assumption.LimitState != LimitStateEnum.ULTIMATE && assumption.LimitState != LimitStateEnum.GEO)) ||
-              (!result && (assumption.LimitState == LimitStateEnum.ULTIMATE || assumption.LimitState == LimitStateEnum.ULTIMATE || assumption.LimitState == LimitStateEnum.GEO)))
+              if ((!result && (assumption.LimitState != LimitStateEnum.ULTIMATE && assumption.LimitState != LimitStateEnum.ULTIMATE && assumption.LimitState != LimitStateEnum.GEO)) ||
+              (result && (assumption.LimitState == LimitStateEnum.ULTIMATE || assumption.LimitState == LimitStateEnum.ULTIMATE || assumption.LimitState == LimitStateEnum.GEO)))
               {
                 if (result)
                 {
