@@ -41,5 +41,12 @@ namespace ParatiePlus.Tests.Program
                 .Invoke(menu, new object[] { type })!);
         }
 
+        [Fact]
+        public void NoStageCanBeBound()
+        {
+            var menu = (MenuViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MenuViewModel));
+            menu.Stage = null;
+            Assert.Null(menu.Stage);
+        }
     }
 }

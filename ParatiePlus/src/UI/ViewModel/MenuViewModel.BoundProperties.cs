@@ -577,8 +577,9 @@ namespace ParatiePlus.UI.ViewModel
                 RaisePropertyChanged(StagePropertyName);
                 // Assigning StageSubincrements here goes through its setter, which registers a
                 // ModifyStageAction, so selecting a stage also records an action. A null stage
-                // throws at this line.
-                StageSubincrements = _stage.Subincrements;
+                // leaves the sub-increments as they were.
+                if (_stage != null)
+                    StageSubincrements = _stage.Subincrements;
             }
         }
         public void ExecuteSubStepSetCommand(int k)
