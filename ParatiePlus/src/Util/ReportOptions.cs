@@ -626,8 +626,8 @@ namespace ParatiePlus.Util
                 // The slab charts follow the beam flags they are added under.
                 case ResultType.SLAB_MOMENT: { return InsertMomentDescription; }
                 case ResultType.SLAB_SHEAR: { return InsertShearDescription; }
-                // Displacement has no flag of its own, so its description is always included.
-                case ResultType.DISPLACEMENT: { return true; }
+                // Displacement follows the displacement flag, like the soil displacements above.
+                case ResultType.DISPLACEMENT: { return InsertDisplacementDescription; }
 
                 default: throw new System.NotSupportedException("ReportOptions.InsertDescription");
             }

@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using ParatieAnalysis.Result;
 using ParatiePlus.Service.Core.Impl;
+using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -41,5 +47,15 @@ namespace ParatiePlus.Tests.Program
                 Assert.NotNull(ReportWizardRes.ResourceManager.GetString(ReportService.GetResultTypeLabel(type)));
             }
         }
+
+        [Fact]
+        public void TheWallDisplacementDescriptionFollowsItsFlag()
+        {
+            var options = new ReportOptions();
+            Assert.False(options.InsertDescription(ResultType.DISPLACEMENT));
+            options.InsertDisplacementDescription = true;
+            Assert.True(options.InsertDescription(ResultType.DISPLACEMENT));
+        }
+
     }
 }
