@@ -57,5 +57,36 @@ namespace ParatiePlus.Tests.Program
             Assert.True(options.InsertDescription(ResultType.DISPLACEMENT));
         }
 
+        [Fact]
+        public void TheWizardKeepsAnEnvelopeTableThatStillMatchesTheModel()
+        {
+            // As InitEnvelopeSelectionGrid builds it: the name, the Id, then one column per stage.
+            var section = new DesignSection();
+            section.StageList.Add(new Stage("S1") { Id = 1, Parent = section });
+            section.StageList.Add(new Stage("S2") { Id = 2, Parent = section });
+            section.DesignAssumptionList.Add(new DesignAssumption(3) { Name = "DA", IsActive = true });
+            var table = new DataTable();
+            foreach (var column in new[] { "Design Assumption", "Id" })
+                table.Columns.Add(column);
+            table.Columns.Add("S1", typeof(bool));
+            table.Columns.Add("S2", typeof(bool));
+            table.Rows.Add("DA", "3", true, false);
+
+            var currentStage = typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!;
+            currentStage.SetValue(null, section.StageList[0]);
+            try
+            {
+                // The wizard's view model is internal to the program, so it is reached by name.
+                var type = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
+                var wizard = RuntimeHelpers.GetUninitializedObject(type);
+                type.GetProperty("EnvelopeTable")!.SetValue(wizard, table);
+                Assert.False((bool)type.GetMethod("SomethingHasChanged", BindingFlags.Instance | BindingFlags.NonPublic)!
+                    .Invoke(wizard, new object[] { table })!);
+            }
+            finally
+            {
+                currentStage.SetValue(null, null);
+            }
+        }
     }
 }

@@ -2356,7 +2356,7 @@ namespace ParatiePlus.UI.ViewModel
         /// <summary>
         /// Tells whether the envelope table no longer matches the model. It compares the row count
         /// with the number of active design assumptions and the column count with the stage count
-        /// plus one, then checks that each row's first cell is still the name of an active design
+        /// plus two, then checks that each row's first cell is still the name of an active design
         /// assumption. A renamed, added or deactivated design assumption therefore forces a
         /// rebuild. The argument is not read; the instance's EnvelopeTable is.
         /// </summary>
@@ -2370,7 +2370,7 @@ namespace ParatiePlus.UI.ViewModel
             int dsStage = designSection.StageList.Count;
             List<string> dsDA = designSection.DesignAssumptionList.Where(w => w.IsActive == true).Select(s => s.Name).ToList();
 
-            if (dtRow != dsDA.Count || dtCol != dsStage + 1)
+            if (dtRow != dsDA.Count || dtCol != dsStage + 2)
             {
                 return true;
             }
