@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using ParatieAnalysis.Result;
 using ParatiePlus.Service.Core.Impl;
+using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
 using ParatiePlusLocalization;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -39,6 +45,47 @@ namespace ParatiePlus.Tests.Program
 
                 // The chapter headings look the type's label up in the report's texts.
                 Assert.NotNull(ReportWizardRes.ResourceManager.GetString(ReportService.GetResultTypeLabel(type)));
+            }
+        }
+
+        [Fact]
+        public void TheWallDisplacementDescriptionFollowsItsFlag()
+        {
+            var options = new ReportOptions();
+            Assert.False(options.InsertDescription(ResultType.DISPLACEMENT));
+            options.InsertDisplacementDescription = true;
+            Assert.True(options.InsertDescription(ResultType.DISPLACEMENT));
+        }
+
+        [Fact]
+        public void TheWizardKeepsAnEnvelopeTableThatStillMatchesTheModel()
+        {
+            // As InitEnvelopeSelectionGrid builds it: the name, the Id, then one column per stage.
+            var section = new DesignSection();
+            section.StageList.Add(new Stage("S1") { Id = 1, Parent = section });
+            section.StageList.Add(new Stage("S2") { Id = 2, Parent = section });
+            section.DesignAssumptionList.Add(new DesignAssumption(3) { Name = "DA", IsActive = true });
+            var table = new DataTable();
+            foreach (var column in new[] { "Design Assumption", "Id" })
+                table.Columns.Add(column);
+            table.Columns.Add("S1", typeof(bool));
+            table.Columns.Add("S2", typeof(bool));
+            table.Rows.Add("DA", "3", true, false);
+
+            var currentStage = typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!;
+            currentStage.SetValue(null, section.StageList[0]);
+            try
+            {
+                // The wizard's view model is internal to the program, so it is reached by name.
+                var type = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
+                var wizard = RuntimeHelpers.GetUninitializedObject(type);
+                type.GetProperty("EnvelopeTable")!.SetValue(wizard, table);
+                Assert.False((bool)type.GetMethod("SomethingHasChanged", BindingFlags.Instance | BindingFlags.NonPublic)!
+                    .Invoke(wizard, new object[] { table })!);
+            }
+            finally
+            {
+                currentStage.SetValue(null, null);
             }
         }
     }
