@@ -1,4 +1,16 @@
+using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using ParatiePlus.Service.Core;
+using ParatiePlus.Service.Core.Impl;
+using ParatiePlus.TransferObject;
+using ParatiePlus.UI.ViewModel;
+using ParatiePlus.Util;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -7,8 +19,10 @@ namespace ParatiePlus.Tests.Program
     /// The support and wall-element dialogs bind what their OK/Apply path saves, and each stage table shows its own
     /// columns (stage, Data.Active and the per-stage value the analysis reads) instead of generated ones.
     /// </summary>
-    public class SupportDialogInputsTests
+    public class SupportDialogInputsTests : IDisposable
     {
+        public void Dispose() => StandInModel.Restore();
+
         [Theory]
         [InlineData("StrutPropertyView", "StrutTO.Name StrutTO.Z StrutTO.HorizontalSpacing StrutTO.PreStress StrutTO.IsTensionAllowed StrutTO.IsConnectedToSlaveNode Data.InelasticStrain")]
         [InlineData("RakerPropertyView", "RakerTO.Name RakerTO.Z RakerTO.Angle RakerTO.Length RakerTO.HorizontalSpacing RakerTO.PreStress RakerTO.IsConnectedToSlaveNode")]
@@ -28,6 +42,54 @@ namespace ParatiePlus.Tests.Program
             var grid = xaml.Descendants(ViewXaml.Wpf + "DataGrid").Single(e => (string)e.Attribute("ItemsSource") == "{Binding StageActivation}");
             Assert.Equal("False", (string)grid.Attribute("AutoGenerateColumns"));
             Assert.Equal("False", (string)grid.Attribute("CanUserAddRows"));
+        }
+
+        [Fact]
+        public void GeogridWithoutCapacityGetsTheZeroResistanceQuestion()
+        {
+            // A nail 2 long from X = 5 on a flat ground line 0..10, inside a section 0..10.
+            var stage = new Stage("S1") { TopLine = new TopLine() };
+            var part = new TopLinePart();
+            part.Points.Add(new PointXZ(0, 0));
+            part.Points.Add(new PointXZ(10, 0));
+            stage.TopLine.TopLineParts.Add(part);
+            var section = new DesignSection { XMin = new PhysicalLength(0), XMax = new PhysicalLength(10) };
+            stage.Parent = section;
+            section.StageList.Add(stage);
+            StandInModel.Use(new Project());
+            ServiceLocator.ApplicationService.CurrentStage = stage;
+            var geogrid = new GeogridTO { GeogridType = GeogridTypeEnum.GEOGRID, Single = true, X = new PhysicalLength(5), Angle = new PhysicalAngle(0),
+                Length = new PhysicalLength(2), Geogrid_Tensile_Capacity = new PhysicalForcePerUnit((double?)null) };
+
+            // The question is a message box, which cannot open here: that is what stops the check.
+            var stop = Record.Exception(() => GeogridPropertyViewModel.CanCommit(geogrid, section));
+            Assert.Contains(stop.StackTrace.Split('\n'), line => line.Contains("MessageBox.Show"));
+        }
+    }
+
+    // The main model service builds a window, so, as in UndoActionTests, one holding only the test's project stands
+    // in for it through the service locator. Restore takes it, the current stage and the selection away again.
+    internal static class StandInModel
+    {
+        private static readonly object provider = ServiceLocator.Provider;
+        private static readonly IDictionary accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
+        private static readonly object mainModelServiceKey = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
+            .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) })!;
+
+        public static void Use(Project project)
+        {
+            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
+            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
+            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
+            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
+            accessors[mainModelServiceKey] = accessor;
+        }
+
+        public static void Restore()
+        {
+            accessors.Remove(mainModelServiceKey);
+            typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
+            typeof(ApplicationService).GetField("_currentSelection", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
         }
     }
 }

@@ -315,8 +315,8 @@ namespace ParatiePlus.UI.ViewModel
 
             }
 
-            // Types other than SoilNail and Geosynthetic keep 0 here, so they always reach the
-            // zero-resistance question.
+            // Types other than SoilNail and Geosynthetic keep 0 here, as does a geosynthetic with
+            // no capacity, so they always reach the zero-resistance question.
             double resistance = 0;
 
             switch (geogrid.GeogridType)
@@ -325,7 +325,7 @@ namespace ParatiePlus.UI.ViewModel
                     resistance = geogrid.SoilNail_Tensile_Capacity.Value.Value;
                     break;
                 case GeogridTypeEnum.GEOGRID:
-                    resistance = geogrid.Geogrid_Tensile_Capacity.Value.Value;
+                    resistance = geogrid.Geogrid_Tensile_Capacity?.Value ?? 0;
                     break;
             }
 
