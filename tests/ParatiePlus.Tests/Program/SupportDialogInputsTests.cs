@@ -65,6 +65,18 @@ namespace ParatiePlus.Tests.Program
             var stop = Record.Exception(() => GeogridPropertyViewModel.CanCommit(geogrid, section));
             Assert.Contains(stop.StackTrace.Split('\n'), line => line.Contains("MessageBox.Show"));
         }
+
+        [Fact]
+        public void WalerWithIncompleteVerificationDataGetsTheWarningWhateverItsSectionIsCalled()
+        {
+            // A waler to be verified on the project's default concrete section, which has no bars.
+            var section = new WalerSection { Name = "Waler Section 1 concrete", WalerSectionType = WalerSectionTypeEnum.RECTANGULAR };
+            var viewModel = new WalerPropertyViewModel { WalerTO = new WalerTO(954) { Verification = true, Section = section }, StageActivation = new TBRowsWaler() };
+
+            // The warning is a message box, which cannot open here: that is what stops the apply.
+            var stop = Record.Exception(() => viewModel.ApplyCommand.Execute(null));
+            Assert.Contains(stop.StackTrace.Split('\n'), line => line.Contains("MessageBox.Show"));
+        }
     }
 
     // The main model service builds a window, so, as in UndoActionTests, one holding only the test's project stands

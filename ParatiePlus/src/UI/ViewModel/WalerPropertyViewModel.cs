@@ -297,12 +297,7 @@ namespace ParatiePlus.UI.ViewModel
         private bool ApplyModification()
         {
 
-            // Null when no section is assigned.
-            string name = this._WalerTO.Section?.Name;
-
-            //---Debug 15/07/2021 per non far andare in errore l'ex waler di testing
-
-            if (!this._WalerTO.Verification || VerificationUtils.checkWalerDataForVerification(this._WalerTO) || name == "Waler Section 1 concrete")
+            if (!this._WalerTO.Verification || VerificationUtils.checkWalerDataForVerification(this._WalerTO))
 
 
 
@@ -330,12 +325,6 @@ namespace ParatiePlus.UI.ViewModel
                 }
 
                 return true;
-            }
-            else if (name == "Waler Section 1 concrete")
-            {
-                return true;
-
-
             }
             else
             {
