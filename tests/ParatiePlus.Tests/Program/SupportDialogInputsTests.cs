@@ -77,6 +77,24 @@ namespace ParatiePlus.Tests.Program
             var stop = Record.Exception(() => viewModel.ApplyCommand.Execute(null));
             Assert.Contains(stop.StackTrace.Split('\n'), line => line.Contains("MessageBox.Show"));
         }
+
+        [Fact]
+        public void ConcreteWalerSectionWhoseStirrupsFitInHalfTheWidthIsApplied()
+        {
+            // Width 0.3: stirrup cover 0.06 + stirrup 0.01 + half a bar 0.01 = 0.08, inside the half width 0.15.
+            StandInModel.Use(new Project());
+            var section = new WalerSectionTO(960) { Name = "C", WalerSectionType = WalerSectionTypeEnum.RECTANGULAR, ConcreteMaterial = new ConcreteMaterial(),
+                Width = new PhysicalLength(0.3), Height = new PhysicalLength(0.3), RebarCover = new PhysicalLength(0.09),
+                RebarDiameter = new RebarDiameter { Diameter = new PhysicalLength(0.02) }, StirrupsCover = new PhysicalLength(0.06),
+                StirrupsDiameter = new RebarDiameter { Diameter = new PhysicalLength(0.01) }, StirrupsStep = new PhysicalLength(0.2), StirrupsNumber = new PhysicalPure(2) };
+            var viewModel = new WalerSectionCatalogViewModel { IncludeArmature = true, WalerSectionTOList = { section }, WalerSectionTO = section };
+            bool applied = false;
+            viewModel.SetCallback(() => applied = true);
+
+            Record.Exception(() => viewModel.ApplyCommand.Execute(null));
+
+            Assert.True(applied);
+        }
     }
 
     // The main model service builds a window, so, as in UndoActionTests, one holding only the test's project stands

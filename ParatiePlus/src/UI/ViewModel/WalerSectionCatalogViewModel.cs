@@ -490,7 +490,7 @@ namespace ParatiePlus.UI.ViewModel
                 double halfWallWidth = this.WalerSectionTO.Width.Value.Value / 2;
 
                 //Stirrups
-                if (stirrupCoverValue + stirrupDiameter + rebarDiameter / 2 > halfWallWidth / 2)
+                if (stirrupCoverValue + stirrupDiameter + rebarDiameter / 2 > halfWallWidth)
                 {
                     System.Windows.MessageBox.Show(
                     ParatiePlusLocalization.ReinfLongitRectPropertyRes.WarningStirrupsCoverTooBig,
