@@ -1,8 +1,14 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
+using ParatiePlus.UI.ViewModel;
+using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -12,8 +18,10 @@ namespace ParatiePlus.Tests.Program
     /// the code-behind handlers their logic needs. Each row: a view, the x:Name of the elements to look in (none: the
     /// whole view), and what each must hold: binding paths, or Attribute=Value (an event's handler must also exist).
     /// </summary>
-    public class SoilGeometryDialogTests
+    public class SoilGeometryDialogTests : IDisposable
     {
+        public void Dispose() => StandInModel.Restore();
+
         [Fact]
         public void EfgTextBoxWritesItsQuantityOnEachChange()
             => Assert.Contains("UpdateSourceTrigger=PropertyChanged",
@@ -71,6 +79,25 @@ namespace ParatiePlus.Tests.Program
                             Assert.NotNull(type.GetMethod(pair[1], BindingFlags.Instance | BindingFlags.NonPublic));
                     }
                 }
+        }
+    
+
+        [Fact]
+        public void RefusedAxisymmetricApplyLeavesTheSeismicLoadsOfTheSectionsOn()
+        {
+            var section = new DesignSection("D", new PhysicalLength(0), new PhysicalLength(10), new PhysicalLength(-10), new PhysicalLength(0), false, null) { Stratigraphy = new Stratigraphy(941) };
+            section.SeismicOptions.IncludeSeismicLoads = true;
+            var project = new Project();
+            project.DesignSectionList.Add(section);
+            StandInModel.Use(project);
+            var edited = DesignSectionTO.CreateTO(section);
+            edited.Axisymm = true;
+            var viewModel = new DesignSectionPropertyViewModel { DesignSectionTO = edited };
+
+            // The refusal is a message box, which cannot open here.
+            Record.Exception(() => viewModel.ApplyCommand.Execute(null));
+
+            Assert.True(section.SeismicOptions.IncludeSeismicLoads);
         }
     }
 }

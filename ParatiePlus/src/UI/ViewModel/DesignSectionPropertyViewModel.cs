@@ -600,10 +600,6 @@ namespace ParatiePlus.UI.ViewModel
                     if (ds.SeismicOptions.IncludeSeismicLoads)
                     {
                         elementsWrong += "SEISMIC LOADS in DesignSection <" + ds.Name + ">\n";
-                        // Checking the limits also turns seismic loads off on every design section
-                        // in the project. This happens before the method returns false, so the
-                        // change stays even when the commit is refused.
-                        ds.SeismicOptions.IncludeSeismicLoads = false;
                     }
                 }
                 if (elementsWrong != "")
