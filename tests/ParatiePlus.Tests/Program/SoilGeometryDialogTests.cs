@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -17,6 +18,8 @@ namespace ParatiePlus.Tests.Program
     /// The soil, water, stratigraphy, profile, surcharge and estimator dialogs bind what their OK path saves and attach
     /// the code-behind handlers their logic needs. Each row: a view, the x:Name of the elements to look in (none: the
     /// whole view), and what each must hold: binding paths, or Attribute=Value (an event's handler must also exist).
+    /// The design section and stratigraphy dialogs' Apply, on a stand-in project (see StandInModel), changes only
+    /// what it should.
     /// </summary>
     public class SoilGeometryDialogTests : IDisposable
     {
@@ -98,6 +101,35 @@ namespace ParatiePlus.Tests.Program
             Record.Exception(() => viewModel.ApplyCommand.Execute(null));
 
             Assert.True(section.SeismicOptions.IncludeSeismicLoads);
+        }
+
+        [Fact]
+        public void ApplyRebuildsTheStageDataOfEachSectionFromItsOwnStratigraphy()
+        {
+            // The section stands on A (two layers); the dialog is opened on B (one layer).
+            var a = new Stratigraphy(970);
+            a.SoilLayers.Add(new SoilLayer(971));
+            a.SoilLayers.Add(new SoilLayer(972));
+            var b = new Stratigraphy(973);
+            b.SoilLayers.Add(new SoilLayer(974));
+            var section = new DesignSection { Id = 975, Stratigraphy = a };
+            var stage = new Stage("S1") { Id = 976, Parent = section };
+            section.StageList.Add(stage);
+            section.StageSoilLayerStageDependentData.Add(stage, new List<SoilLayerStageDependentData> { new SoilLayerStageDependentData(977), new SoilLayerStageDependentData(978) });
+            var project = new Project();
+            project.StratigraphyList.Add(a);
+            project.StratigraphyList.Add(b);
+            project.DesignSectionList.Add(section);
+            StandInModel.Use(project);
+
+            // Opening reads both stratigraphies, then stops where it reaches the window to show B's layers.
+            var viewModel = new StratigraphyPropertyViewModel();
+            Record.Exception(() => viewModel.SetView(null, b, null));
+            Assert.Equal(973, viewModel.StratigraphyTO.Id);
+            // The step of Apply that rebuilds the stage data (the grid check before it needs the window).
+            typeof(StratigraphyPropertyViewModel).GetMethod("ModifySoilLayerStageDependentData", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, null);
+
+            Assert.Equal(new[] { 977, 978 }, section.StageSoilLayerStageDependentData[stage].Select(data => data.Id));
         }
     }
 }

@@ -1022,7 +1022,8 @@ namespace ParatiePlus.UI.ViewModel {
         }
 
         /// <summary>
-        /// Rebuilds each affected design section's per-stage data to match the current layer order.
+        /// Rebuilds each affected design section's per-stage data to match the current layer order
+        /// of its own stratigraphy.
         /// Every slot starts as new default data. Each layer whose Id existed at Init gets a clone
         /// of its snapshot entry, moved to its new index. For example, original layers A and B with
         /// C inserted on top give [new, clone of A's data, clone of B's data].
@@ -1039,16 +1040,16 @@ namespace ParatiePlus.UI.ViewModel {
                             /* Adding new Soil Layer Stage dependent data for the new layes
                              * in order to maintain the same number of Soil Layers for the design section
                              * and Soil Layer Type*/
-                            foreach (var soilLayerTO in StratigraphyTO.SoilLayerTOs) {
+                            foreach (var soilLayerTO in stratKey.SoilLayerTOs) {
                                 newSoilLayerStageDependentDataList[stage].Add(new SoilLayerStageDependentData());
                             }
 
                             /* Checking if the soil layer configuration of the new stratigraphie does already exist*/
                             foreach (var id in MappingLayerPosition[stratKey].Keys) {
                                 int existingLayerIndex = -1;
-                                foreach (SoilLayerTO soilLayerTO in StratigraphyTO.SoilLayerTOs) {
+                                foreach (SoilLayerTO soilLayerTO in stratKey.SoilLayerTOs) {
                                     if (soilLayerTO.Id == id) {
-                                        existingLayerIndex = StratigraphyTO.SoilLayerTOs.IndexOf(soilLayerTO);
+                                        existingLayerIndex = stratKey.SoilLayerTOs.IndexOf(soilLayerTO);
                                         break;
                                     }
                                 }
