@@ -17,7 +17,8 @@ namespace ParatiePlus.Tests.Program
 {
     /// <summary>
     /// The support and wall-element dialogs bind what their OK/Apply path saves, and each stage table shows its own
-    /// columns (stage, Data.Active and the per-stage value the analysis reads) instead of generated ones.
+    /// columns (stage, Data.Active and the per-stage value the analysis reads) instead of generated ones. The geogrid
+    /// and waler checks on OK/Apply let through what is right and stop what is not.
     /// </summary>
     public class SupportDialogInputsTests : IDisposable
     {
