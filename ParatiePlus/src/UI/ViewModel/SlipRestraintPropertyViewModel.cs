@@ -277,10 +277,9 @@ namespace ParatiePlus.UI.ViewModel
       }
 
       /// <summary>
-      /// Shows the calculator modally, then always overwrites the stiffness with its result. When
-      /// the result is null, it becomes 0, so closing the calculator without a value sets the
-      /// stiffness to 0. A new PhysicalPressure is made rather than the calculator's own object
-      /// being kept.
+      /// Shows the calculator modally, then overwrites the stiffness with its result. When the
+      /// result is null, so the calculator was closed without a value, the stiffness is kept. A
+      /// new PhysicalPressure is made rather than the calculator's own object being kept.
       /// </summary>
       private void StiffnessCalculate()
       {
@@ -295,7 +294,7 @@ namespace ParatiePlus.UI.ViewModel
 
          if (viewModel.ResultValue.Value == null)
          {
-            viewModel.ResultValue = new PhysicalPressure(0);
+            return;
          }
          this.SlipRestraintTO.Stiffness = new PhysicalPressure( viewModel.ResultValue.Value.Value);
 
