@@ -1,9 +1,15 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using ParatiePlus.Command;
+using ParatiePlus.Service.Core;
+using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model.ModelObject;
 using Xunit;
 
@@ -11,8 +17,51 @@ namespace ParatiePlus.Tests.Program
 {
     // The dialogs' answers, through their view models as the windows bind them. Each command ends by closing its
     // window; there is none here, so that last step fails after the answer has been handed on.
-    public class DialogAnswerTests
+    public class DialogAnswerTests : IDisposable
     {
+        // As in UndoActionTests: a main model service holding only the test's project stands in for the program's,
+        // and each case takes it and the current stage away again.
+        private static readonly object provider = ServiceLocator.Provider;
+        private static readonly IDictionary accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
+        private static readonly object mainModelServiceKey = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
+            .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) })!;
+
+        public void Dispose()
+        {
+            accessors.Remove(mainModelServiceKey);
+            typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
+        }
+
+        // A design section with one current stage and no analysis settings, alone in the project.
+        private static DesignSection SectionWithoutAnalysisSettings()
+        {
+            Environment.SetEnvironmentVariable("PARATIEPLUSMAPSERVICE", "DISABLED");
+            var section = new DesignSection { Id = 950, Stratigraphy = new Stratigraphy(951) };
+            var stage = new Stage("S1") { Id = 952, Parent = section };
+            section.StageList.Add(stage);
+            var project = new Project();
+            project.DesignSectionList.Add(section);
+            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
+            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
+            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
+            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
+            accessors[mainModelServiceKey] = accessor;
+            ServiceLocator.ApplicationService.CurrentStage = stage;
+            return section;
+        }
+
+        // Apply, and the command it registers, find the section by the id of the settings the dialog edits.
+        [Fact]
+        public void AnalysisSettingsOfASectionWithoutThemAreFoundByTheIdApplyLooksUp()
+        {
+            var section = SectionWithoutAnalysisSettings();
+            // The constructor ends by making a Canvas, whose type reads the Windows registry; Init fills the dialog before.
+            var viewModel = (AnalysisPropertyViewModel)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisPropertyViewModel));
+            Record.Exception(() => typeof(AnalysisPropertyViewModel).GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, null));
+
+            Assert.Same(section, ServiceLocator.MainModelService.GetDesignSectionByAnalysisPropertyId(viewModel.AnalysisPropertyTO.Id));
+        }
+
         [Fact]
         public void StratigraphyQuestionHandsEachAnswerToTheCaller()
         {

@@ -28,7 +28,8 @@ namespace ParatiePlus.UI.ViewModel
 {
     /// <summary>
     /// Backs the analysis settings dialog. It edits a copy of the current design section's analysis
-    /// property plus one row per stage, and only touches the model when Apply or OK succeeds.
+    /// property plus one row per stage, and only touches the model when Apply or OK succeeds, apart
+    /// from giving a section without an analysis property a fresh one on opening.
     /// </summary>
     public class AnalysisPropertyViewModel : MvvmlightCompatViewModel
     {
@@ -62,8 +63,9 @@ namespace ParatiePlus.UI.ViewModel
                 logger.Debug($"initializing for properties: {_ds}");
 
                 // A section without an analysis property still gets a fresh one with a new id, so
-                // the dialog always has something to edit.
-                var _ap = _ds.AnalysisProperty != null ? _ds.AnalysisProperty : new AnalysisProperty(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
+                // the dialog always has something to edit; it is set on the section, where Apply
+                // looks it up by that id.
+                var _ap = _ds.AnalysisProperty ??= new AnalysisProperty(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
                 AnalysisPropertyTO = AnalysisPropertyTO.CreateTO(_ap);
 
                 var _apDependentDataTO = StageAnalysisPropertyDependentDataTO.CreateTO(_ap);
