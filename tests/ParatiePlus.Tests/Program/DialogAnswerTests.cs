@@ -63,6 +63,16 @@ namespace ParatiePlus.Tests.Program
         }
 
         [Fact]
+        public void DredgingOfASectionWithoutAnalysisSettingsHasAStageRowAndIsFoundByTheIdApplyLooksUp()
+        {
+            var section = SectionWithoutAnalysisSettings();
+            var viewModel = new DredPropertyViewModel();
+
+            Assert.Same(section.StageList[0], Assert.Single(viewModel.StageActivation).Stage);
+            Assert.Same(section, ServiceLocator.MainModelService.GetDesignSectionByAnalysisPropertyId(viewModel.AnalysisPropertyTO.Id));
+        }
+
+        [Fact]
         public void StratigraphyQuestionHandsEachAnswerToTheCaller()
         {
             var answers = new List<ResultEnum>();

@@ -63,23 +63,24 @@ namespace ParatiePlus.UI.ViewModel
             {
                 logger.Debug($"initializing for properties: {design}");
                 // A design without analysis settings gets a fresh AnalysisProperty with a new
-                // Guid, so the dialog always has an object to edit.
-                var prop = design.AnalysisProperty != null ? design.AnalysisProperty :
+                // Guid, so the dialog always has an object to edit; it is set on the design, where
+                // ApplyModification looks it up by that Guid.
+                var prop = design.AnalysisProperty ??=
                     new ParatiePlusModel.Model.ModelObject.AnalysisProperty(ParatiePlusModel.Model.GuidGenerator.GenerateNewGuid());
 
-                // Editing works on a transfer object built from the settings, so the model is
+                // Editing works on a transfer object built from the settings, so the settings are
                 // untouched until ApplyModification registers a command.
                 this.AnalysisPropertyTO = AnalysisPropertyTO.CreateTO(prop);
 
                 StageActivation = new DredTBRowsAnalysisProperty();
 
-                // Per-stage data comes from a transfer object indexed by stage, so every stage in
-                // StageList must have an entry or the indexer fails.
+                // Per-stage data comes from a transfer object indexed by stage; a stage without an
+                // entry, as in a fresh AnalysisProperty, gets a row with default data.
                 var sapddata = StageAnalysisPropertyDependentDataTO.CreateTO(prop);
 
                 foreach (var stage in design.StageList)
                 {
-                    var row = new DredTBRowAnalysisProperty(stage, sapddata.Data[stage]);
+                    var row = new DredTBRowAnalysisProperty(stage, sapddata.Data.TryGetValue(stage, out var data) ? data : new ParatiePlusModel.Model.AnalysisPropertyStageDependentData());
 
                     // A side is only marked available when its wall exists and is enabled, so the
                     // grid enables just the columns for active walls. Flags are only set to true
