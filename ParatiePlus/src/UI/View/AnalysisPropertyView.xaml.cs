@@ -93,7 +93,7 @@ namespace ParatiePlus.UI.View
       }
       private void CheckBoxWgap_Click(object sender, RoutedEventArgs e)
       {
-         (DataContext as AnalysisPropertyViewModel).AnalysisPropertyTO.Arching = chkArching.IsChecked.Value;
+         (DataContext as AnalysisPropertyViewModel).AnalysisPropertyTO.Wgap = (sender as CheckBox).IsChecked.Value;
       }
       /// <summary>
       /// Any mouse press on the window dismisses the relation list popup by emptying its canvas.
