@@ -414,12 +414,12 @@ public partial class CombinedWallSectionCatalogView : Window
                         this.SteelWel_label_abbr.Visibility = Visibility.Hidden;
                     }
 
-                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.BAR)
+                    if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.BAR && combinedWallSectionTO.SteelODiameter.Value.HasValue)
                     {
                         // For a tubular profile the thickness is forced to half the diameter, so
                         // the tube is treated as a full bar: a diameter of 0.2 gives a thickness
-                        // of 0.1. This runs on every CheckFields call, so any thickness typed for
-                        // a tubular profile is overwritten.
+                        // of 0.1. This runs on every CheckFields call with a diameter, so any
+                        // thickness typed for a tubular profile is overwritten.
                         combinedWallSectionTO.SteelOThickness = new ParatiePlusModel.Model.PhysicalQuantities.PhysicalLength(combinedWallSectionTO.SteelODiameter.Value.Value / 2);
                     }
                     else if (combinedWallSectionTO.SteelSectionType == ParatiePlusModel.Model.SteelSectionTypeEnum.I && combinedWallSectionTO.SteelSection != null)
