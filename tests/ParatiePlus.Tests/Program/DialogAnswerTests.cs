@@ -1,12 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using ParatiePlus.Command;
-using ParatiePlus.Service.Core;
-using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
@@ -19,18 +16,9 @@ namespace ParatiePlus.Tests.Program
     // window; there is none here, so that last step fails after the answer has been handed on.
     public class DialogAnswerTests : IDisposable
     {
-        // As in UndoActionTests: a main model service holding only the test's project stands in for the program's,
-        // and each case takes it and the current stage away again.
-        private static readonly object provider = ServiceLocator.Provider;
-        private static readonly IDictionary accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
-        private static readonly object mainModelServiceKey = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
-            .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) })!;
-
-        public void Dispose()
-        {
-            accessors.Remove(mainModelServiceKey);
-            typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
-        }
+        // A main model service holding only the test's project stands in for the program's (StandInModel); each case
+        // takes it and the current stage away again.
+        public void Dispose() => StandInModel.Restore();
 
         // A design section with one current stage and no analysis settings, alone in the project.
         private static DesignSection SectionWithoutAnalysisSettings()
@@ -41,11 +29,7 @@ namespace ParatiePlus.Tests.Program
             section.StageList.Add(stage);
             var project = new Project();
             project.DesignSectionList.Add(section);
-            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
-            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
-            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
-            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
-            accessors[mainModelServiceKey] = accessor;
+            StandInModel.Use(project);
             ServiceLocator.ApplicationService.CurrentStage = stage;
             return section;
         }

@@ -1,10 +1,6 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using ParatiePlus.Service.Core;
-using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlus.Util;
@@ -95,32 +91,6 @@ namespace ParatiePlus.Tests.Program
             Record.Exception(() => viewModel.ApplyCommand.Execute(null));
 
             Assert.True(applied);
-        }
-    }
-
-    // The main model service builds a window, so, as in UndoActionTests, one holding only the test's project stands
-    // in for it through the service locator. Restore takes it, the current stage and the selection away again.
-    internal static class StandInModel
-    {
-        private static readonly object provider = ServiceLocator.Provider;
-        private static readonly IDictionary accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
-        private static readonly object mainModelServiceKey = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
-            .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) })!;
-
-        public static void Use(Project project)
-        {
-            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
-            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
-            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
-            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
-            accessors[mainModelServiceKey] = accessor;
-        }
-
-        public static void Restore()
-        {
-            accessors.Remove(mainModelServiceKey);
-            typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
-            typeof(ApplicationService).GetField("_currentSelection", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
         }
     }
 }

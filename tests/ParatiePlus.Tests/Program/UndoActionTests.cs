@@ -1,11 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using ParatiePlus.Command;
-using ParatiePlus.Service.Core;
-using ParatiePlus.Service.Core.Impl;
 using ParatiePlus.TransferObject;
 using ParatiePlus.Util;
 using ParatiePlusModel.Model;
@@ -15,32 +10,12 @@ using Xunit;
 
 namespace ParatiePlus.Tests.Program
 {
-    // The actions reach the model through the service locator. Its main model service builds a window, so a
-    // service holding only the test's project stands in for it; the other services are the program's own.
-    // Each case takes the stand-in, the current stage and the selection away again, so later tests see the
-    // locator as it was.
+    // The actions reach the model through the service locator, where a main model service holding only the test's
+    // project stands in (StandInModel); the other services are the program's own. Each case takes the stand-in, the
+    // current stage and the selection away again, so later tests see the locator as it was.
     public class UndoActionTests : IDisposable
     {
-        private static readonly object provider = ServiceLocator.Provider;
-        private static readonly IDictionary accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
-        private static readonly object mainModelServiceKey = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
-            .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) })!;
-
-        private static void UseProject(Project project)
-        {
-            var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
-            typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
-            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
-            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
-            accessors[mainModelServiceKey] = accessor;
-        }
-
-        public void Dispose()
-        {
-            accessors.Remove(mainModelServiceKey);
-            typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
-            typeof(ApplicationService).GetField("_currentSelection", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
-        }
+        public void Dispose() => StandInModel.Restore();
 
         // One design section with a left wall and two stages; the first stage is the current one.
         private static DesignSection Section(out Stage first, out Stage second)
@@ -53,7 +28,7 @@ namespace ParatiePlus.Tests.Program
             section.WallLeft = new Wall(903) { Name = "Left", X = new PhysicalLength(0), WallPlacement = WallPlacementEnum.LEFT };
             var project = new Project();
             project.DesignSectionList.Add(section);
-            UseProject(project);
+            StandInModel.Use(project);
             ServiceLocator.ApplicationService.CurrentStage = first;
             return section;
         }
