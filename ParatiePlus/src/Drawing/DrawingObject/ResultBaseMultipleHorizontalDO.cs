@@ -154,10 +154,8 @@ namespace ParatiePlus.Drawing.DrawingObject
         }
 
         /// <summary>
-        /// Unlike MinMaxValues, Min and Max are reset to the first value of each non-empty inner
-        /// list. So the result reflects only the last non-empty list, not the whole set. Example:
-        /// lists {1, 5} and {3, 4} give 3..4. An empty or all-empty list returns
-        /// MaxValue..MinValue.
+        /// Min and Max are taken over every inner list. Example: lists {1, 5} and {3, 4} give
+        /// 1..5. An empty or all-empty list returns MaxValue..MinValue.
         /// </summary>
         public DoubleMinMax MinMaxValuesOnList(List<List<CoordinateValuePair>> list)
         {
@@ -166,8 +164,6 @@ namespace ParatiePlus.Drawing.DrawingObject
             {
                 if (singleResult != null && singleResult.Count > 0)
                 {
-                    minMax.Min = minMax.Max = (double)singleResult[0].Value;
-
                     foreach (CoordinateValuePair crd in singleResult)
                     {
                         if (crd.Value < minMax.Min)
