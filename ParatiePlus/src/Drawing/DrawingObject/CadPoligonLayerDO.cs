@@ -110,14 +110,18 @@ namespace ParatiePlus.Drawing.DrawingObject
         }
 
         /// <summary>
-        /// Only sets IsPolyline. IsLens is never set here and must be set from outside before
-        /// handles are created.
+        /// Sets IsPolyline or IsLens from the layer type, before the handles are created.
         /// </summary>
         private void GetLayerType()
         {
             if (_soilLayer != null && _soilLayer.SoilLayerType == SoilLayerTypeEnum.POLYLINE)
             {
                 IsPolyline = true;
+                return;
+            }
+            if (_soilLayer != null && _soilLayer.SoilLayerType == SoilLayerTypeEnum.LENS)
+            {
+                IsLens = true;
                 return;
             }
         }
