@@ -1291,15 +1291,11 @@ namespace ParatiePlus.Service.Core.Impl
                                         description += ReportService.TAB_CHARACTER + ReportService.TAB_CHARACTER +
                                        ReportWizardRes.ResourceManager.GetString("Section", LanguageHandler.GetCurrentCulture()) + " : " + raker.Section.Name + ReportService.NEW_LINE_CHARACTER;
                                     }
-                                }
 
-                                // This waler check sits outside the active-stage test. A raker's
-                                // waler is appended even in stages where the raker itself is not
-                                // active, and possibly before any heading or caption. The same
-                                // applies to springs below.
-                                if (raker.Waler != null && raker.HasWaler)
-                                {
-                                    description += CreateWalerDescription(raker.Waler, "Waler");
+                                    if (raker.Waler != null && raker.HasWaler)
+                                    {
+                                        description += CreateWalerDescription(raker.Waler, "Waler");
+                                    }
                                 }
                             }
 
@@ -1353,11 +1349,11 @@ namespace ParatiePlus.Service.Core.Impl
                                             + spring.Angle.Value.Value.ToString() + " " + spring.Angle.UomLabelOfCurrentUomSystem + ReportService.NEW_LINE_CHARACTER;
                                         }
                                     }
-                                }
 
-                                if (spring.Waler != null && spring.HasWaler)
-                                {
-                                    description += CreateWalerDescription(spring.Waler, "Waler");
+                                    if (spring.Waler != null && spring.HasWaler)
+                                    {
+                                        description += CreateWalerDescription(spring.Waler, "Waler");
+                                    }
                                 }
                             }
 
