@@ -78,6 +78,32 @@ namespace ParatiePlus.Tests.Program
         }
 
         [Fact]
+        public void APlasticWallMomentIsWrittenWithAPointOnACommaDecimalMachine()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var wall = new WallElement
+            {
+                Wall = new Wall(), Z = new PhysicalLength(0.0), ZMin = new PhysicalLength(-10.0), HasPlasticBehaviour = true, Mp = new PhysicalMomentPerUnit(1500.0),
+                Flac_wallSoilFrictionUphill = new PhysicalAngle(25.0), Flac_wallSoilFrictionDownhill = new PhysicalAngle(20.0),
+                Section = new GeneralSection { SectionType = WallSectionTypeEnum.GENERIC, CustomArea = new PhysicalAreaPerUnit(0.5), CustomInertia = new PhysicalMomentOfInertiaPerUnit(0.01),
+                    ConcreteMaterial = new ConcreteMaterial { Density = new PhysicalUnitWeight(25.0), Elastic = new PhysicalPressure(3e7) } }
+            };
+            var script = new List<string>();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+            try
+            {
+                Run(service, "AssignWallPropertiesForFlac", script, new Flac2DInterfacePropertiesTO { Gravity = new PhysicalAcceleration(10.0) }, wall, 0);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Contains(script, line => line.Contains(" plastic-moment 1.5000e+003 "));
+        }
+
+        [Fact]
         public void AContourThroughTwoRepeatedVerticesSplitsIntoItsThreeLoops()
         {
             var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));

@@ -125,12 +125,12 @@ namespace ParatiePlus.Service.Engine
 
             localStage.Add("; Adding properties the retaining wall Wall_" + wallElement.Wall.WallPlacement.ToString().ToLower());
             // The plastic-moment keyword is written only for plastic walls, using 4-digit exponent
-            // formatting rather than DoubleToStringInvariant. Every liner command is restricted to
+            // formatting (invariant culture) rather than DoubleToStringInvariant. Every liner command is restricted to
             // group Liner_<wallIndex> between ZMin and Z, so wallIndex must match the group names
             // used when the liner was created.
             localStage.Add("struct liner property young " + DoubleToStringInvariant(wallYoung) + " poisson " + DoubleToStringInvariant(wallPoisson) + " " +
                             "cross-sectional-area " + DoubleToStringInvariant(crossArea) + " moi " + DoubleToStringInvariant(moi) + " " +
-                            "density " + DoubleToStringInvariant(wallDensity) + "  " + (wallElement.HasPlasticBehaviour ? "plastic-moment " + minPlasticMoment.ToString("e4") + " " : " ") +
+                            "density " + DoubleToStringInvariant(wallDensity) + "  " + (wallElement.HasPlasticBehaviour ? "plastic-moment " + minPlasticMoment.ToString("e4", System.Globalization.CultureInfo.InvariantCulture) + " " : " ") +
                             "range group \"Liner_" + wallIndex + "\" position-y " + DoubleToStringInvariant(wallElement.ZMin.Value.Value) + " " + DoubleToStringInvariant(wallElement.Z.Value.Value));
             localStage.Add(string.Empty);
 
