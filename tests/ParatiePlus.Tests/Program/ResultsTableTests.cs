@@ -1,11 +1,23 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using System.Xml.Linq;
+using ParatieAnalysis.Output;
+using ParatiePlus.Service.Engine;
+using ParatiePlus.TransferObject.Result;
 using ParatiePlus.UI.ViewModel;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
+using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
 namespace ParatiePlus.Tests.Program
@@ -47,6 +59,50 @@ namespace ParatiePlus.Tests.Program
             Assert.Equal(new double[] { -4, -3, -2, -1, 0 }, rows.Select(r => r.Item1));
             Assert.Equal(new double?[] { null, 30, 20, 10, 0 }, rows.Select(r => r.Item2));
             Assert.Equal(new double?[] { 12, 10, 8, 6, 4 }, rows.Select(r => r.Item3));
+        }
+
+        [Fact]
+        public void PorePressureAndSigmaHAtADepthPlotByStagesAsTheAnalysisGaveThem()
+        {
+            // Stage 1, uphill (right) side of the left wall: at Z -2, sigma-h 15 and pore pressure 10.
+            const string xml = @"<postpara><output_data>
+  <result_set><info><keyword>15</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>LeftWall_1_R</group>
+    <result_record_content><entry><item>sigma-h</item><unit>kPa</unit></entry><entry><item>pore</item><unit>kPa</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>0</z><sigma-h>5</sigma-h><state>ELASTIC</state><pore>0</pore></entry>
+      <entry><step>1</step><z>-4</z><sigma-h>25</sigma-h><state>ELASTIC</state><pore>20</pore></entry>
+    </result_body></result_set>
+</output_data></postpara>";
+            Postpara postpara;
+            using (var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(xml)), new XmlDictionaryReaderQuotas()))
+                postpara = (Postpara)new DataContractSerializer(typeof(Postpara)).ReadObject(reader, true);
+            var section = new DesignSection { Id = 9601, WallLeft = new Wall(1) { Name = "Left" } };
+            section.StageList.Add(new Stage("S1") { Id = 9602 });
+            var assumption = new DesignAssumption(9603);
+            // The analysis service's constructor reads the engine's registry keys, which are not here: one holding
+            // only these results stands in for it through the service locator.
+            var analysis = (AnalysisService)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisService));
+            GC.SuppressFinalize(analysis); // its finalizer would dispose the background worker it never got
+            typeof(AnalysisService).GetField("_resultListByDesignSectionAndDesignAssumption", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(analysis, new Dictionary<int, Dictionary<int, Postpara>> { [section.Id] = new() { [assumption.Id] = postpara } });
+            var provider = ServiceLocator.Provider;
+            var accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
+            var key = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
+                .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IAnalysisService) })!;
+            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
+            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => analysis));
+            accessors[key] = accessor;
+            try
+            {
+                var depth = new PhysicalLength(-2.0);
+                var plot = new XYdata().Bystages(section, assumption, "PORE", "Left", "UPHILL", depth, "SIGMA_H", "Left", "UPHILL", depth);
+
+                Assert.Equal((10.0, 15.0), (plot.xypts[0].x, plot.xypts[0].y));
+            }
+            finally
+            {
+                accessors.Remove(key);
+            }
         }
     }
 }

@@ -679,11 +679,7 @@ namespace ParatiePlus.TransferObject.Result
                             foreach (Stage stage in ds.StageList)
                             {
                                 List<ZValuePair> ztb = new List<ZValuePair>();
-                                List<ZValuePair> ztbLiquid = new List<ZValuePair>();
 
-                                // Pore pressure is read on the same side and subtracted from the
-                                // chosen result below. A missing pore table counts as 0.
-                                ztbLiquid = soilService.GetResult(ResultType.SOIL_PORE, wid, stage.Id, sd, da.Id);
                                 if (result.Contains(SoilResultsEnum.SIGMA_H.ToString()))
                                 {
                                     uom = soilService.GetUom(ResultType.SOIL_SIGMAH);
@@ -708,16 +704,11 @@ namespace ParatiePlus.TransferObject.Result
                                 if (ztb != null)
                                 {
                                     double value = Interpolate((double)Z.Value, ztb);
-                                    double valueLiquid = 0;
-                                    if (ztbLiquid != null)
-                                    {
-                                        valueLiquid = Interpolate((double)Z.Value, ztbLiquid);
-                                    }
 
-                                    // The plotted value is the chosen result minus the
-                                    // interpolated pore pressure at the same Z. Choosing PORE
-                                    // itself therefore gives 0 wherever both tables match.
-                                    ret.Add(value - valueLiquid);
+                                    // The plotted value is the chosen result itself, interpolated
+                                    // at Z, as the plot along the wall shows it: the stresses are
+                                    // already effective, so no pore pressure is taken off.
+                                    ret.Add(value);
                                 }
                             }
                         }
