@@ -446,9 +446,11 @@ namespace ParatiePlus.TransferObject
             if (otherObject.SlopeStabilityMethod != this.SlopeStabilityMethod)
                 return false;
 
-            // Only the top-region segments are compared by content here.
-            // BottomRegionCriticalSurfaceSegments takes no part in this comparison.
+            // The top- and bottom-region segments are compared by content here.
             if (!ParatiePlus.Util.ContentListComparer.AreEqualByContents(otherObject.TopRegionCriticalSurfaceSegments, this.TopRegionCriticalSurfaceSegments))
+                return false;
+
+            if (!ParatiePlus.Util.ContentListComparer.AreEqualByContents(otherObject.BottomRegionCriticalSurfaceSegments, this.BottomRegionCriticalSurfaceSegments))
                 return false;
 
             if (otherObject.X == null && this.X != null)

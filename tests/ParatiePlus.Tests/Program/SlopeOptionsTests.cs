@@ -3,6 +3,7 @@ using System.Reflection;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.ViewModel;
 using ParatiePlusModel.Model;
+using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
 using Xunit;
 
@@ -57,6 +58,26 @@ namespace ParatiePlus.Tests.Program
             options.CriticalSurfaceMethod = CriticalSurfaceMethodTypeEnum.POLYLINE;
             options.PolylinePointGrids = new List<PointGrid> { new PointGrid { Point = new PointXZ(1.0, -1.0) }, new PointGrid { Point = new PointXZ(null, -1.0) }, new PointGrid { Point = new PointXZ(3.0, -1.0) } };
             Assert.Contains("POLYLINE POINT COORD IS NULL", (string)check.Invoke(viewModel, null)!);
+        }
+
+        [Fact]
+        public void AnEditOfOnlyTheBottomRegionSegmentsCountsAsAChange()
+        {
+            // The modify action's HasDataChanged is this comparison of the edited options with the stored ones.
+            StandInModel.Use(new Project());
+            try
+            {
+                var before = new SlopeStabilityAnalysisPropertyTO().Clone();
+                var after = before.Clone();
+                after.BottomRegionCriticalSurfaceSegments.Add(new PointXZ(1.0, -2.0));
+
+                Assert.True(before.Clone().EqualsByContent(before));
+                Assert.False(after.EqualsByContent(before));
+            }
+            finally
+            {
+                StandInModel.Restore();
+            }
         }
     }
 }
