@@ -49,9 +49,8 @@ namespace ParatiePlus.UI.Converter
         }
         public object ConvertBack(object value, Type targetType, object? parameter, CultureInfo culture)
         {
-            // useVisible is not read: the parameter's mode is returned whether the button was
-            // checked or unchecked.
-            bool useVisible = (bool)value;
+            // Only the checked button writes its mode; the button WPF clears writes nothing.
+            if (!(value is bool useVisible && useVisible)) return Binding.DoNothing;
             // A null or unrecognised parameter falls back to WOOD.
             SeismicManualModeEnum manualModalityEnum = SeismicManualModeEnum.WOOD;
 
