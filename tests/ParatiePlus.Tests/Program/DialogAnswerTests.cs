@@ -46,6 +46,27 @@ namespace ParatiePlus.Tests.Program
             Assert.Same(section, ServiceLocator.MainModelService.GetDesignSectionByAnalysisPropertyId(viewModel.AnalysisPropertyTO.Id));
         }
 
+        // Opened from the soils of the new wall wizard: no current stage at all, or one left from the project closed
+        // before, whose section the wizard's project does not hold. Apply then changes nothing and says so.
+        [Fact]
+        public void AnalysisSettingsApplyWithoutASectionOfTheProjectAppliesNothing()
+        {
+            Environment.SetEnvironmentVariable("PARATIEPLUSMAPSERVICE", "DISABLED");
+            StandInModel.Use(new Project());
+            var init = typeof(AnalysisPropertyViewModel).GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic)!;
+            var apply = typeof(AnalysisPropertyViewModel).GetMethod("ApplyModification", BindingFlags.Instance | BindingFlags.NonPublic)!;
+            var withoutStage = (AnalysisPropertyViewModel)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisPropertyViewModel));
+            Record.Exception(() => init.Invoke(withoutStage, null));
+            Assert.False((bool)apply.Invoke(withoutStage, null)!);
+
+            var closedSection = new DesignSection { Id = 960, Stratigraphy = new Stratigraphy(961) };
+            closedSection.StageList.Add(new Stage("S1") { Id = 962, Parent = closedSection });
+            ServiceLocator.ApplicationService.CurrentStage = closedSection.StageList[0];
+            var staleStage = (AnalysisPropertyViewModel)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisPropertyViewModel));
+            Record.Exception(() => init.Invoke(staleStage, null));
+            Assert.False((bool)apply.Invoke(staleStage, null)!);
+        }
+
         [Fact]
         public void DredgingOfASectionWithoutAnalysisSettingsHasAStageRowAndIsFoundByTheIdApplyLooksUp()
         {

@@ -53,8 +53,8 @@ namespace ParatiePlus.UI.ViewModel
             ContactAlgorithms.Add(ContactAlgorithmTypeEnum.PENALTY);
 
             // With no current stage there is no design section, so AnalysisPropertyTO stays null
-            // and StageActivation stays empty. Apply and the preset handlers then fail on the null
-            // TO.
+            // and StageActivation stays empty. Apply then changes nothing and the preset handlers
+            // set nothing.
             var _stage = ServiceLocator.ApplicationService.CurrentStage;
             DesignSection _ds = _stage is null ? null : _stage.Parent;
             StageActivation = new WERows();
@@ -286,6 +286,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             // Clearing the canvas closes the preset list after a pick.
             RelationListCanvas.Children.RemoveRange(0, RelationListCanvas.Children.Count);
+            if (AnalysisPropertyTO == null) { return; }
             AnalysisPropertyTO.Alpha_up = new PhysicalPure(value);
             
             // The TO reference itself is unchanged, so a change notification is raised by hand to
@@ -333,6 +334,7 @@ namespace ParatiePlus.UI.ViewModel
             }
 
             RelationListCanvas.Children.RemoveRange(0, RelationListCanvas.Children.Count);
+            if (AnalysisPropertyTO == null) { return; }
             AnalysisPropertyTO.Alpha_down = new PhysicalPure(value);
             
             RaisePropertyChanged(AnalysisPropertyTOPropertyName);
@@ -393,12 +395,15 @@ namespace ParatiePlus.UI.ViewModel
         }
 
         /// <summary>
-        /// Returns false without changing the model if the user declines the equivalent-surcharge
-        /// warning or a clay layer conflicts with the total stress path option. Otherwise it
-        /// registers one undoable command, broadcasts MODIFY and runs the callback.
+        /// Returns false without changing the model if there are no settings to edit (no current
+        /// stage), they belong to no section of the project, the user declines the
+        /// equivalent-surcharge warning or a clay layer conflicts with the total stress path
+        /// option. Otherwise it registers one undoable command, broadcasts MODIFY and runs the
+        /// callback.
         /// </summary>
         private bool ApplyModification()
         {
+            if (AnalysisPropertyTO == null) { return false; }
             if (AnalysisPropertyTO.SlopeContribution == SlopeContributionCalculationMode.SURCHARGE)
             {
                 string _caption = "Warning";
@@ -407,6 +412,7 @@ namespace ParatiePlus.UI.ViewModel
             }
             // here considering the design section from the __current working project__, making sure analysis properties are set onto it
             var parent = ServiceLocator.MainModelService.GetDesignSectionByAnalysisPropertyId(this.AnalysisPropertyTO.Id);
+            if (parent == null) { return false; }
 
             #region verify soil option on TSP, only available for undrained clay with a valid Eu
             // Layers with a non-zero Eu are skipped. An undrained layer with Eu missing or zero
@@ -459,7 +465,7 @@ namespace ParatiePlus.UI.ViewModel
         /// </summary>
         public void CheckTSP()
         {
-            if (SoilAnalyzer.HasDrainedClay(ServiceLocator.MainModelService.GetProject()))
+            if (AnalysisPropertyTO != null && SoilAnalyzer.HasDrainedClay(ServiceLocator.MainModelService.GetProject()))
             {
                 string s = AnalysisPropertyRes.TspAndClayDrained_Caption;
                 MessageBox.Show(AnalysisPropertyRes.Warning_SoilDrainedTSP, s, MessageBoxButton.OK, MessageBoxImage.Warning);
