@@ -45,7 +45,7 @@ namespace ParatiePlus.UI.ViewModel
 
       /// <summary>
       /// This works the same way as the slab Init. Rows follow StageList order, stages without data
-      /// are skipped, and a missing current stage makes DesignSection null and the loop throw.
+      /// are skipped, and a missing current stage makes DesignSection null and builds no rows.
       /// </summary>
       public void Init(SlipRestraint slipRestraint)
       {
