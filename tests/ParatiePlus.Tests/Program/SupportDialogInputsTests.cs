@@ -92,5 +92,19 @@ namespace ParatiePlus.Tests.Program
 
             Assert.True(applied);
         }
+
+        [Fact]
+        public void EmptyWalerCatalogIsAppliedWithArmatureIncluded()
+        {
+            // No sections, so none is selected for the armature checks to look at.
+            StandInModel.Use(new Project());
+            var viewModel = new WalerSectionCatalogViewModel { IncludeArmature = true };
+            bool applied = false;
+            viewModel.SetCallback(() => applied = true);
+
+            viewModel.ApplyCommand.Execute(null);
+
+            Assert.True(applied);
+        }
     }
 }

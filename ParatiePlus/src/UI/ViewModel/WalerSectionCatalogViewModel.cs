@@ -451,7 +451,7 @@ namespace ParatiePlus.UI.ViewModel
             }
 
             //verification
-            if (this.IncludeArmature && this.WalerSectionTO.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
+            if (this.IncludeArmature && this.WalerSectionTO?.WalerSectionType == WalerSectionTypeEnum.RECTANGULAR)
             {
                 bool isRebarGuideInformationPopulated =
                 this.WalerSectionTO.RebarCover?.Value != null && 
