@@ -490,18 +490,12 @@ namespace ParatiePlus.UI.ViewModel {
             if (MessageBox.Show(ParatiePlusLocalization.StratigraphyPropertyRes.DeleteSoilLayer_confirmation, caption1, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes) {
                 int currentIndex = StratigraphyTO.SoilLayerTOs.IndexOf(SoilLayerTO);
                 if (currentIndex != -1) {
+                    int layerToBeRemoved = SoilLayerTO.Id;
                     StratigraphyTO.SoilLayerTOs.Remove(SoilLayerTO);
 
                     SoilLayerTO = StratigraphyTO.SoilLayerTOs.Count > currentIndex ? StratigraphyTO.SoilLayerTOs[currentIndex] : StratigraphyTO.SoilLayerTOs[StratigraphyTO.SoilLayerTOs.Count - 1];
 
-                    int layerToBeRemoved = 0;
-                    // Finds the position of the removed index in the mapping's enumeration order.
-                    foreach (int i in MappingLayerPosition[StratigraphyTO].Values) {
-                        if (i == currentIndex)
-                            break;
-                        layerToBeRemoved++;
-                    }
-
+                    // The mapping is keyed by layer Id; a layer added since Init has no entry.
                     MappingLayerPosition[StratigraphyTO].Remove(layerToBeRemoved);
                     // Removes the entry at the deleted index from every stage of each design
                     // section using this stratigraphy. This keeps the per-stage lists aligned with
