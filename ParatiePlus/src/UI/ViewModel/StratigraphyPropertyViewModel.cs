@@ -36,8 +36,8 @@ namespace ParatiePlus.UI.ViewModel {
 
         /// <summary>
         /// For each stratigraphy copy, maps every layer Id to that layer's index when Init ran. The
-        /// enumeration order of the inner dictionary is kept in step with the current layer order
-        /// by the move commands.
+        /// move commands swap its enumeration order with the layers, but layers added since Init
+        /// have no entry; it is read only by Id.
         /// </summary>
         private Dictionary<StratigraphyTO, Dictionary<int, int>> MappingLayerPosition;
         /// <summary>
@@ -729,9 +729,10 @@ namespace ParatiePlus.UI.ViewModel {
         }
 
         /// <summary>
-        /// The layer list and the mapping's enumeration order are swapped together, so the two
-        /// always match. Keys keep their values; only their order changes. The command is only
-        /// meant to run while CanMoveLayerUp is true, since index 0 has no row above.
+        /// The mapping's enumeration order is swapped with the layer list where it has entries at
+        /// both rows (layers added since Init have none). Keys keep their values; only their order
+        /// changes. The command is only meant to run while CanMoveLayerUp is true, since index 0
+        /// has no row above.
         /// </summary>
         private void ExecuteSoilLayerUpCommand() {
             logger.Debug("ExecuteSoilLayerUpCommand()");
@@ -742,10 +743,12 @@ namespace ParatiePlus.UI.ViewModel {
                     StratigraphyTO.SoilLayerTOs.Move(index, index - 1);
 
                     var tmp_mapping = MappingLayerPosition[StratigraphyTO].ToList();
-                    var tmp = tmp_mapping[index];
-                    tmp_mapping[index] = tmp_mapping[index - 1];
-                    tmp_mapping[index - 1] = tmp;
-                    this.MappingLayerPosition[StratigraphyTO] = tmp_mapping.ToDictionary(x => x.Key, x => x.Value);
+                    if (index < tmp_mapping.Count) {
+                        var tmp = tmp_mapping[index];
+                        tmp_mapping[index] = tmp_mapping[index - 1];
+                        tmp_mapping[index - 1] = tmp;
+                        this.MappingLayerPosition[StratigraphyTO] = tmp_mapping.ToDictionary(x => x.Key, x => x.Value);
+                    }
 
                     SetCanMoveLayer();
                 }
@@ -775,10 +778,12 @@ namespace ParatiePlus.UI.ViewModel {
                     StratigraphyTO.SoilLayerTOs.Move(index, index + 1);
 
                     var tmp_mapping = MappingLayerPosition[StratigraphyTO].ToList();
-                    var tmp = tmp_mapping[index];
-                    tmp_mapping[index] = tmp_mapping[index + 1];
-                    tmp_mapping[index + 1] = tmp;
-                    MappingLayerPosition[StratigraphyTO] = tmp_mapping.ToDictionary(x => x.Key, x => x.Value);
+                    if (index + 1 < tmp_mapping.Count) {
+                        var tmp = tmp_mapping[index];
+                        tmp_mapping[index] = tmp_mapping[index + 1];
+                        tmp_mapping[index + 1] = tmp;
+                        MappingLayerPosition[StratigraphyTO] = tmp_mapping.ToDictionary(x => x.Key, x => x.Value);
+                    }
 
                     SetCanMoveLayer();
                 }
