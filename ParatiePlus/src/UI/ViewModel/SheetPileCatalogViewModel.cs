@@ -743,7 +743,7 @@ namespace ParatiePlus.UI.ViewModel;
         }
 
         /// <summary>
-        /// Writes the list to a new file and then makes that file the current one.
+        /// Writes the list to a new file and, once it is written, makes that file the current one.
         /// </summary>
         private void ExecuteSaveAsCommand()
         {
@@ -764,11 +764,19 @@ namespace ParatiePlus.UI.ViewModel;
             {
                 // _dBfile must be set before UpdateDBUponConfirmation, because that method writes
                 // to _dBfile.
+                string? currentFile = _dBfile;
                 _dBfile = fileName;
-                UpdateDBUponConfirmation(true);
-                // The notification reloads the list through the DBfile getter, so the grid then
-                // shows exactly what was written.
-                RaisePropertyChanged(DBfilePropertyName); 
+                if (UpdateDBUponConfirmation(true))
+                {
+                    // The notification reloads the list through the DBfile getter, so the grid then
+                    // shows exactly what was written.
+                    RaisePropertyChanged(DBfilePropertyName);
+                }
+                else
+                {
+                    // The write failed: the previous file stays current and the edits stay shown.
+                    _dBfile = currentFile;
+                }
             }
         }
 
@@ -1225,9 +1233,11 @@ namespace ParatiePlus.UI.ViewModel;
         /// <summary>
         /// Asks whether to write the user list when it differs from the last read or save.
         /// forcesave skips both the change test and the question and writes straight away.
+        /// Returns false only when a write failed.
         /// </summary>
-        public void UpdateDBUponConfirmation(bool forcesave = false)
+        public bool UpdateDBUponConfirmation(bool forcesave = false)
         {
+            bool written = true;
             // A false flag is not trusted on its own. Grid cell edits do not set _dbchanged, so
             // the list is compared field by field with the snapshot.
             if (_dbchanged == false && forcesave == false)
@@ -1242,10 +1252,10 @@ namespace ParatiePlus.UI.ViewModel;
                 // With no file path there is nowhere to write. The method returns here, so
                 // _dbchanged keeps its current value.
                 if (_dBfile == String.Empty)
-                {return; }
+                {return true; }
                 else if (forcesave == true)
                 {
-                    UpdateDB(_dBfile);
+                    written = UpdateDB(_dBfile);
                 }
                 else
                 {
@@ -1257,7 +1267,7 @@ namespace ParatiePlus.UI.ViewModel;
 
                     if (result == MessageBoxResult.Yes)
                     {
-                        UpdateDB(_dBfile);
+                        written = UpdateDB(_dBfile);
                     }
                 }
             }
@@ -1265,12 +1275,14 @@ namespace ParatiePlus.UI.ViewModel;
             // same edits are not asked about again unless comparedbrecords finds them later.
             _dbchanged = false;
             RaisePropertyChanged(DBchangedPropertyName);
+            return written;
         }
         /// <summary>
         /// Writes the current unit system first and then every user section, the layout ReadfromDB
         /// expects. No conversion is applied, so values are saved in the units they are shown in.
+        /// Returns false, after telling the user, when the file cannot be written.
         /// </summary>
-        private void UpdateDB(string? fileName)
+        private bool UpdateDB(string? fileName)
         {
             System.Xml.XmlWriter? writer = null;
 
@@ -1294,14 +1306,15 @@ namespace ParatiePlus.UI.ViewModel;
                 // detection.
                 _justread = _userSheetPileProfileList.Copy();
 
-                return;
+                return true;
             }
             catch (System.Exception ex)
             {
                 logger.Error("WriteSoilsCatalogueFile Exception. ", ex);
-                // The exception is logged and rethrown, so callers such as the save commands see
-                // the failure. _justread keeps its old content in that case.
-                throw;
+                // The failure is logged and shown to the user. _justread keeps its old content, so
+                // the edits still count as unsaved.
+                MessageBox.Show("<" + fileName + "> " + ParatiePlusLocalization.GlobalRes.SaveError_Message, ParatiePlusLocalization.WallSectionsCatalogRes.UserSheetpileDBcaption, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return false;
             }
             finally
             {
