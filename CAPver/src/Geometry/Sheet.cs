@@ -469,7 +469,7 @@ namespace CAPver.Geometry
         /// <summary>
         /// create a generic sheet for shear passing geometric features
         /// </summary>
-        public SheetForShear(double tf, double bf, Material material, int nf = 1, double pf = 0, double beta = 0, bool open = true, double rc = 20)
+        public SheetForShear(double tf, double bf, Material material, int nf = 1, double pf = 0, double beta = 90, bool open = true, double rc = 20)
         {
             Bf = bf;
             Nf = nf;
@@ -478,8 +478,8 @@ namespace CAPver.Geometry
             Beta = beta;
             if (Pf == 0)
             {
-                // Default length is Bf / sin(Beta). Beta is in degrees, and the default Beta of 0
-                // divides by zero and gives infinity.
+                // Default length is Bf / sin(Beta), Beta in degrees; with the default Beta of 90
+                // (fibres perpendicular to the axis) it is Bf.
                 Pf = Bf / Math.Sin(Beta * Math.PI / 180);
             }
             Material = material;

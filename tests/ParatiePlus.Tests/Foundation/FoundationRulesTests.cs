@@ -171,5 +171,23 @@ namespace ParatiePlus.Tests.Foundation
             double? perF = UomSystem.Convert(new PhysicalLinearThermalExpansion(1.2e-5), UomSystemEnum.M_KN_S_K, UomSystemEnum.FT_KIPS_S_F);
             Assert.Equal(6.667e-6, perF.Value, 9);
         }
+
+        [Fact]
+        public void AShearSheetGivenWithoutAngleOrLengthHasItsFibresAcrossTheAxis()
+        {
+            // 300 x 500 beam (mm, N), three 16 mm bars 40 from the bottom put in tension by My = -50 kNm, with an
+            // open U-wrap 100 wide: given without angle and length it must act as a 90° sheet of length Bf.
+            double ShearStrength(SheetForShear sheet)
+            {
+                var steel = new Steel { fyk = 450, Es = 200000, LawType = StressStrainLawType.BILINEAR };
+                Section section = new RSection(300, 500, new Concrete(StressStrainLawType.PARABOLIC_RECTANGLE) { fck = 30, FC = 1 });
+                section.AddRebars(3, 16, -110, 40, 110, 40, steel);
+                section.Add(sheet);
+                return section.GetDesignShearStrength(-50e6, geoLimit: false).Vrd;
+            }
+            Frp Cfrp() => new Frp(230000, 0.01, 1.1, 1.3, 0.95, 1) { kG = 0.037 };
+
+            Assert.Equal(ShearStrength(new SheetForShear(0.165, 100, Cfrp(), pf: 100, beta: 90)), ShearStrength(new SheetForShear(0.165, 100, Cfrp())), 6);
+        }
     }
 }
