@@ -843,9 +843,9 @@ namespace QuaveVia
                         m1 = m1 + PPinterpolated * zBTemp;
                     }
 
-                    // If the Jacobian is singular, the previous step's coefficients are reused. On
-                    // the first iteration these are all zero, so det stays zero and the step
-                    // divides by zero.
+                    // If the Jacobian is singular, the previous step's coefficients are reused. When
+                    // there are none (first iteration, pressure zero at a guess), both guesses move
+                    // halfway to the bottom of their range and the step is retried.
                     det = v0 * m1 - v1 * m0;   //Determinant
                     if (det == 0)
                     {
@@ -854,6 +854,13 @@ namespace QuaveVia
                         m0 = m0Old;
                         m1 = m1Old;
                         det = v0 * m1 - v1 * m0;
+                    }
+                    if (det == 0)
+                    {
+                        zTemp = (zTemp + elt) / 2;
+                        zBTemp = (zBTemp + el) / 2;
+                        itry++;
+                        continue;
                     }
 
                     zdplace = (m1 * vSum - v1 * mSum) / det;           //Displacement step

@@ -255,5 +255,19 @@ namespace ParatiePlus.Tests.SlopeStability
 
             Assert.Equal(7.0 / 9, QuaveVia.PeldeRo_Utility.PeldeRo_Utility.CalculateCentroidOfSlice(slice).Value.Value, 9);
         }
+
+        [Fact]
+        public void APileWhosePressuresStartBelowTheFirstGuessStillFindsItsPivotCase()
+        {
+            // Pile 10 long, load at depth 6 (the first guesses are depths 3 and 8), no pressure above depth 3, then
+            // 10 and 30 per metre below it downstream and upstream. The pivot case B balances at z1 = 4.750,
+            // z2 = 9.5335: V = 5 (6.5335² - 3²) - 15 (7² - 6.5335²) = 73.7, below the other cases.
+            var z = Enumerable.Range(0, 21).Select(i => -0.5 * i).ToArray();
+            var (name, load, _, _, _, _, _, _) = Geopile_utils.UltimateLoad(UomSystemEnum.M_KN_S_K, -6, z,
+                z.Select(e => Math.Max(0, 10 * (-e - 3))).ToArray(), z.Select(e => Math.Max(0, 30 * (-e - 3))).ToArray(), 100);
+
+            Assert.Equal("B", name);
+            Assert.Equal(73.7, load, 1);
+        }
     }
 }
