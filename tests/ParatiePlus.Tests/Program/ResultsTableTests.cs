@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,7 +13,6 @@ using ParatieAnalysis.Output;
 using ParatiePlus.Service.Engine;
 using ParatiePlus.TransferObject.Result;
 using ParatiePlus.UI.ViewModel;
-using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -85,13 +83,7 @@ namespace ParatiePlus.Tests.Program
             GC.SuppressFinalize(analysis); // its finalizer would dispose the background worker it never got
             typeof(AnalysisService).GetField("_resultListByDesignSectionAndDesignAssumption", BindingFlags.Instance | BindingFlags.NonPublic)!
                 .SetValue(analysis, new Dictionary<int, Dictionary<int, Postpara>> { [section.Id] = new() { [assumption.Id] = postpara } });
-            var provider = ServiceLocator.Provider;
-            var accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
-            var key = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
-                .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IAnalysisService) })!;
-            var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
-            accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => analysis));
-            accessors[key] = accessor;
+            StandInModel.UseService(typeof(IAnalysisService), analysis);
             try
             {
                 var depth = new PhysicalLength(-2.0);
@@ -101,7 +93,7 @@ namespace ParatiePlus.Tests.Program
             }
             finally
             {
-                accessors.Remove(key);
+                StandInModel.RemoveService(typeof(IAnalysisService));
             }
         }
     }

@@ -15,21 +15,30 @@ namespace ParatiePlus.Tests.Program
     {
         private static readonly object provider = ServiceLocator.Provider;
         private static readonly IDictionary accessors = (IDictionary)provider.GetType().GetField("_serviceAccessors", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider)!;
-        private static readonly object mainModelServiceKey = provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
-            .GetMethod("FromServiceType")!.Invoke(null, new object[] { typeof(IMainModelService) })!;
 
         public static void Use(Project project)
         {
             var service = (MainModelService)RuntimeHelpers.GetUninitializedObject(typeof(MainModelService));
             typeof(MainModelService).GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(service, project);
+            UseService(typeof(IMainModelService), service);
+        }
+
+        // Any other service the locator hands out, until RemoveService.
+        public static void UseService(Type serviceType, object service)
+        {
             var accessor = Activator.CreateInstance(provider.GetType().GetNestedType("ServiceAccessor", BindingFlags.NonPublic)!)!;
             accessor.GetType().GetProperty("RealizedService")!.SetValue(accessor, (Func<object, object>)(_ => service));
-            accessors[mainModelServiceKey] = accessor;
+            accessors[Key(serviceType)] = accessor;
         }
+
+        public static void RemoveService(Type serviceType) => accessors.Remove(Key(serviceType));
+
+        private static object Key(Type serviceType) => provider.GetType().Assembly.GetType("Microsoft.Extensions.DependencyInjection.ServiceLookup.ServiceIdentifier")!
+            .GetMethod("FromServiceType")!.Invoke(null, new object[] { serviceType })!;
 
         public static void Restore()
         {
-            accessors.Remove(mainModelServiceKey);
+            RemoveService(typeof(IMainModelService));
             typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
             typeof(ApplicationService).GetField("_currentSelection", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, null);
         }
