@@ -42,9 +42,7 @@ namespace ParatiePlus.Tests.Analysis
         [Fact]
         public void ResultsOfOneStageAreReadThroughBeamAndDisplacementServices()
         {
-            Postpara postpara;
-            using (var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(ResultsXml)), new XmlDictionaryReaderQuotas()))
-                postpara = (Postpara)new DataContractSerializer(typeof(Postpara)).ReadObject(reader, true);
+            Postpara postpara = Read(ResultsXml);
 
             var stage = new Stage("Excavation") { Id = 7 };
             var section = new DesignSection();
@@ -154,7 +152,8 @@ namespace ParatiePlus.Tests.Analysis
             Assert.Equal(10.0, x);
         }
 
-        private static Postpara Read(string xml)
+        // The results file as AnalysisService reads it.
+        internal static Postpara Read(string xml)
         {
             using var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(xml)), new XmlDictionaryReaderQuotas());
             return (Postpara)new DataContractSerializer(typeof(Postpara)).ReadObject(reader, true);

@@ -77,9 +77,7 @@ namespace ParatiePlus.Tests.Analysis
         [Fact]
         public void MomentEnvelopeOverStagesKeepsTheLargestOfEachSignAndItsMaximum()
         {
-            Postpara postpara;
-            using (var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(TwoStagesXml)), new XmlDictionaryReaderQuotas()))
-                postpara = (Postpara)new DataContractSerializer(typeof(Postpara)).ReadObject(reader, true);
+            Postpara postpara = AnalysisResultsTests.Read(TwoStagesXml);
             var section = new DesignSection();
             section.StageList.Add(new Stage("Dig 1") { Id = 11 });
             section.StageList.Add(new Stage("Dig 2") { Id = 12 });

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Runtime.Serialization;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Xml;
 using System.Xml.Linq;
 using ParatieAnalysis.Output;
 using ParatiePlus.Service.Engine;
@@ -71,9 +67,7 @@ namespace ParatiePlus.Tests.Program
       <entry><step>1</step><z>-4</z><sigma-h>25</sigma-h><state>ELASTIC</state><pore>20</pore></entry>
     </result_body></result_set>
 </output_data></postpara>";
-            Postpara postpara;
-            using (var reader = XmlDictionaryReader.CreateTextReader(new MemoryStream(Encoding.UTF8.GetBytes(xml)), new XmlDictionaryReaderQuotas()))
-                postpara = (Postpara)new DataContractSerializer(typeof(Postpara)).ReadObject(reader, true);
+            Postpara postpara = ParatiePlus.Tests.Analysis.AnalysisResultsTests.Read(xml);
             var section = new DesignSection { Id = 9601, WallLeft = new Wall(1) { Name = "Left" } };
             section.StageList.Add(new Stage("S1") { Id = 9602 });
             var assumption = new DesignAssumption(9603);
