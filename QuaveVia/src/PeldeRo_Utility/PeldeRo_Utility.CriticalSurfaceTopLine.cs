@@ -37,8 +37,8 @@ namespace QuaveVia.PeldeRo_Utility
         {
             // The ground height is read at the X of SliceList[1]. If the ground there is at or
             // above SliceList[1], IntersectionList[0] and [1] become the boundaries; otherwise [1]
-            // and [2] do. With fewer than two slice points nothing is added and the list stays
-            // empty.
+            // and [2] do. With fewer than two slice points, or when no segment holds the crossing,
+            // nothing is added and the surface is rejected with null.
             List<PointXZ> criticalsurface = new List<PointXZ>();
             bool Start = false;
             if (SliceList.Count >= 2)
@@ -94,6 +94,9 @@ namespace QuaveVia.PeldeRo_Utility
                     }
                 }
 
+            if (criticalsurface.Count < 2)
+                return null;
+
             // The thickness retry runs only for the grid search, and only when the end-point
             // check is not skipped. When the first boundaries fail it, IntersectionList[1] and [2]
             // are tried instead. Admissibility is then checked against these new boundaries.
@@ -121,8 +124,7 @@ namespace QuaveVia.PeldeRo_Utility
             }
             else
             {
-                // This reads the first two boundary points, so it relies on the top line scan
-                // having added them.
+                // This reads the first two boundary points that the top line scan added.
                 if (IsCriticalSurfaceAdmittable(Stage, criticalSurface, criticalsurface[0], criticalsurface[1]))
                 {
                     return criticalsurface;

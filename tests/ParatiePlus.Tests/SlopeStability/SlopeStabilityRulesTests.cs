@@ -269,5 +269,19 @@ namespace ParatiePlus.Tests.SlopeStability
             Assert.Equal("B", name);
             Assert.Equal(73.7, load, 1);
         }
+
+        [Fact]
+        public void ASliceLineMissingTheGroundGivesNoSurfaceInsteadOfThrowing()
+        {
+            // The ground runs from x = 0 to 10 only, so the slice line at x = 14 crosses none of its segments.
+            var stage = new Stage("Stage 1") { SlopeStabilityAnalysisProperty = new SlopeStabilityAnalysisProperty(1, null) };
+            stage.TopLine = new TopLine(1)
+            {
+                TopLineParts = new List<TopLinePart> { new TopLinePart(1) { TopLinePartType = TopLinePartTypeEnum.LEFT, Points = new List<PointXZ> { P(0, 10), P(10, 10) } } }
+            };
+
+            Assert.Null(QuaveVia.PeldeRo_Utility.PeldeRo_Utility.DefineSlopeStabilitySurface(new CriticalSurface(12, 20, 12, new List<PointXZ>()),
+                new List<PointXZ> { P(2, 10), P(9, 10) }, new List<PointXZ> { P(12, 9), P(14, 8) }, stage, false));
+        }
     }
 }
