@@ -883,6 +883,9 @@ namespace SlopeStabilityModule.Engine
                 Random rand = new Random(sC);
                 if ((double)slopeProperty.MaxNumberOfPolylineSurfaces > 1)
                 {
+                    // Boxes whose variations are (almost) never admissible would loop forever, so
+                    // the search stops after 1000 draws per requested surface.
+                    int attempts = 0;
                     do
                     {
                         criticalSurface = new CriticalSurface();
@@ -942,7 +945,7 @@ namespace SlopeStabilityModule.Engine
                                 listOfCriticalSurfaces.Add(criticalSurface);
                             }
                         }
-                    } while (listOfCriticalSurfaces.Count < (double)slopeProperty.MaxNumberOfPolylineSurfaces);
+                    } while (listOfCriticalSurfaces.Count < (double)slopeProperty.MaxNumberOfPolylineSurfaces && ++attempts < 1000 * (double)slopeProperty.MaxNumberOfPolylineSurfaces);
                 }
             }
 

@@ -283,5 +283,27 @@ namespace ParatiePlus.Tests.SlopeStability
             Assert.Null(QuaveVia.PeldeRo_Utility.PeldeRo_Utility.DefineSlopeStabilitySurface(new CriticalSurface(12, 20, 12, new List<PointXZ>()),
                 new List<PointXZ> { P(2, 10), P(9, 10) }, new List<PointXZ> { P(12, 9), P(14, 8) }, stage, false));
         }
+
+        [Fact]
+        public void PolylineBoxesThatNeverGiveAnAdmissibleSurfaceEndTheSearch()
+        {
+            // Three 1 x 1 boxes listed right to left: every varied polyline runs towards decreasing X and is refused.
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                MaxNumberOfPolylineSurfaces = new PhysicalPure(20),
+                PolylinePointGrids = new List<PointGrid>
+                {
+                    new PointGrid { Point = P(30, 0), Width = new PhysicalLength(1), Height = new PhysicalLength(1) },
+                    new PointGrid { Point = P(15, 2), Width = new PhysicalLength(1), Height = new PhysicalLength(1) },
+                    new PointGrid { Point = P(5, 10), Width = new PhysicalLength(1), Height = new PhysicalLength(1) },
+                }
+            };
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), property);
+
+            var search = System.Threading.Tasks.Task.Run(() => SlopeStabilityEngine.CreateGenericCriticalSurfaceListFromPolyline(stage));
+
+            Assert.True(search.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Empty(search.Result);
+        }
     }
 }
