@@ -311,11 +311,13 @@ namespace QuaveVia.PeldeRo_Utility
                                     else
                                     {
                                         // With at most one wall enabled, water stops at the left
-                                        // wall if it is enabled, and otherwise at the right wall.
-                                        // rw is used without a null check.
+                                        // wall if it is enabled, otherwise at the right wall, and
+                                        // with no right wall at the section's right edge.
                                         if (lw is not null && lw.IsEnabled)
                                             P2 = new PointXZ(lw.X.Value.Value, wlp.Elevation.Value.Value);
-                                        else P2 = new PointXZ(rw.X.Value.Value, wlp.Elevation.Value.Value);
+                                        else if (rw is not null)
+                                            P2 = new PointXZ(rw.X.Value.Value, wlp.Elevation.Value.Value);
+                                        else P2 = new PointXZ(Xmax, wlp.Elevation.Value.Value);
 
                                     }
 
@@ -354,7 +356,9 @@ namespace QuaveVia.PeldeRo_Utility
                                     {
                                         if (lw is not null && lw.IsEnabled)
                                             P1 = new PointXZ(lw.X.Value.Value, wlp.Elevation.Value.Value);
-                                        else P1 = new PointXZ(rw.X.Value.Value, wlp.Elevation.Value.Value);
+                                        else if (rw is not null)
+                                            P1 = new PointXZ(rw.X.Value.Value, wlp.Elevation.Value.Value);
+                                        else P1 = new PointXZ(Xmin, wlp.Elevation.Value.Value);
                                     }
 
                                     break;

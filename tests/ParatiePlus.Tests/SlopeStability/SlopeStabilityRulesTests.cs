@@ -305,5 +305,19 @@ namespace ParatiePlus.Tests.SlopeStability
             Assert.True(search.Wait(TimeSpan.FromSeconds(60)));
             Assert.Empty(search.Result);
         }
+
+        [Fact]
+        public void AWaterLineInASectionWithoutWallsSpansTheWholeSection()
+        {
+            // No wall at all: the left water at 5 runs across the section and meets the slope face at (15, 5),
+            // which is a calculation point of the slice from x = 12 to 18.
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), new SlopeStabilityAnalysisProperty(1, null));
+            stage.Water.WaterLineParts[0].Elevation = new PhysicalLength(5);
+
+            var points = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.DefineElementaryTrapezium(stage.Parent, stage,
+                new List<SliceProperties> { new SliceProperties(12, 18, 1, -1, 8, 2, 0, 0, null) }, stage.Parent.Stratigraphy, stage.TopLine, new CriticalSurface(), new List<PointXZ>());
+
+            Assert.Contains(points, p => Math.Abs(p.X.Value.Value - 15) < 1e-9 && Math.Abs(p.Z.Value.Value - 5) < 1e-9);
+        }
     }
 }
