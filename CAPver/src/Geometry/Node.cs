@@ -323,9 +323,8 @@ namespace CAPver.Geometry
             {
                 Hc = this.UpperColumnSection.H;
                 // Column resisting moments use each column's own axial load, with the sign
-                // reversed for compression, scaled by half the column height; Mb1 scales the upper
-                // column by the lower height.
-                Mb1 = -this.UpperColumnSection.GetMyForAxial(-NsdUpper, ref ssr, positive: false, earthquake: true).My * (this.LowerColumnHeight / 2) / (this.LowerColumnHeight / 2 - Hb / 2);
+                // reversed for compression, scaled by half that column's own height.
+                Mb1 = -this.UpperColumnSection.GetMyForAxial(-NsdUpper, ref ssr, positive: false, earthquake: true).My * (this.UpperColumnHeight / 2) / (this.UpperColumnHeight / 2 - Hb / 2);
                 Mb2 = this.UpperColumnSection.GetMyForAxial(-NsdUpper, ref ssr, positive: true, earthquake: true).My * (this.UpperColumnHeight / 2) / (this.UpperColumnHeight / 2 - Hb / 2);
             }
             if (this.LowerColumnSection != null)
@@ -333,7 +332,7 @@ namespace CAPver.Geometry
                 if (Hc == 0)
                     Hc = this.LowerColumnSection.H;
                 Mb1 += this.LowerColumnSection.GetMyForAxial(-NsdLower, ref ssr, positive: true, earthquake: true).My * (this.LowerColumnHeight / 2) / (this.LowerColumnHeight / 2 - Hb / 2);
-                Mb2 -= this.LowerColumnSection.GetMyForAxial(-NsdLower, ref ssr, positive: false, earthquake: true).My * (this.UpperColumnHeight / 2) / (this.UpperColumnHeight / 2 - Hb / 2);
+                Mb2 -= this.LowerColumnSection.GetMyForAxial(-NsdLower, ref ssr, positive: false, earthquake: true).My * (this.LowerColumnHeight / 2) / (this.LowerColumnHeight / 2 - Hb / 2);
             }
             double Mb = Math.Min(Mb1, Mb2);
             // H0 is the sum of the column heights, halved only when both columns are present with

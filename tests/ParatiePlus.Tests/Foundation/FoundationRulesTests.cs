@@ -189,5 +189,34 @@ namespace ParatiePlus.Tests.Foundation
 
             Assert.Equal(ShearStrength(new SheetForShear(0.165, 100, Cfrp(), pf: 100, beta: 90)), ShearStrength(new SheetForShear(0.165, 100, Cfrp())), 6);
         }
+
+        [Fact]
+        public void AJointColumnMomentIsMovedToTheAxisOverItsOwnColumnHeight()
+        {
+            // Two 0.4 x 0.4 columns, the upper with 4 bars of 25 mm on each face, the lower with 2 of 16 mm, and a
+            // strong 0.4 x 0.6 beam of span 6. Each column's face moment goes to the axis by h / (h - Hb), larger
+            // for the shorter column, so the joint shear is larger when the stronger column is the shorter one.
+            double JointStress(double upperHeight, double lowerHeight)
+            {
+                var steel = new Steel { fyk = 450, Es = 200000, LawType = StressStrainLawType.BILINEAR };
+                Section Rc(double h, int bars, double d)
+                {
+                    Section section = new RSection(0.4, h, new Concrete(StressStrainLawType.PARABOLIC_RECTANGLE) { fck = 30 });
+                    section.AddRebars(bars, d, -0.15, 0.04, 0.15, 0.04, steel);
+                    section.AddRebars(bars, d, -0.15, h - 0.04, 0.15, h - 0.04, steel);
+                    return section;
+                }
+                var node = new Node
+                {
+                    UpperColumnSection = Rc(0.4, 4, 0.025), UpperColumnHeight = upperHeight,
+                    LowerColumnSection = Rc(0.4, 2, 0.016), LowerColumnHeight = lowerHeight,
+                    LeftBeamSection = Rc(0.6, 6, 0.025), LeftBeamSpan = 6, gammaRd = 1.2
+                };
+                // With no axial load the third item is the shear stress in the joint.
+                return node.Check(CheckType.JOINTFRP, 1).UsedPercentage;
+            }
+
+            Assert.True(JointStress(3, 5) > JointStress(5, 3) * 1.01);
+        }
     }
 }
