@@ -269,5 +269,55 @@ namespace ParatiePlus.Tests.SlopeStability
             Assert.Equal("B", name);
             Assert.Equal(73.7, load, 1);
         }
+
+        [Fact]
+        public void ASliceLineMissingTheGroundGivesNoSurfaceInsteadOfThrowing()
+        {
+            // The ground runs from x = 0 to 10 only, so the slice line at x = 14 crosses none of its segments.
+            var stage = new Stage("Stage 1") { SlopeStabilityAnalysisProperty = new SlopeStabilityAnalysisProperty(1, null) };
+            stage.TopLine = new TopLine(1)
+            {
+                TopLineParts = new List<TopLinePart> { new TopLinePart(1) { TopLinePartType = TopLinePartTypeEnum.LEFT, Points = new List<PointXZ> { P(0, 10), P(10, 10) } } }
+            };
+
+            Assert.Null(QuaveVia.PeldeRo_Utility.PeldeRo_Utility.DefineSlopeStabilitySurface(new CriticalSurface(12, 20, 12, new List<PointXZ>()),
+                new List<PointXZ> { P(2, 10), P(9, 10) }, new List<PointXZ> { P(12, 9), P(14, 8) }, stage, false));
+        }
+
+        [Fact]
+        public void PolylineBoxesThatNeverGiveAnAdmissibleSurfaceEndTheSearch()
+        {
+            // Three 1 x 1 boxes listed right to left: every varied polyline runs towards decreasing X and is refused.
+            var property = new SlopeStabilityAnalysisProperty(1, null)
+            {
+                MaxNumberOfPolylineSurfaces = new PhysicalPure(20),
+                PolylinePointGrids = new List<PointGrid>
+                {
+                    new PointGrid { Point = P(30, 0), Width = new PhysicalLength(1), Height = new PhysicalLength(1) },
+                    new PointGrid { Point = P(15, 2), Width = new PhysicalLength(1), Height = new PhysicalLength(1) },
+                    new PointGrid { Point = P(5, 10), Width = new PhysicalLength(1), Height = new PhysicalLength(1) },
+                }
+            };
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), property);
+
+            var search = System.Threading.Tasks.Task.Run(() => SlopeStabilityEngine.CreateGenericCriticalSurfaceListFromPolyline(stage));
+
+            Assert.True(search.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Empty(search.Result);
+        }
+
+        [Fact]
+        public void AWaterLineInASectionWithoutWallsSpansTheWholeSection()
+        {
+            // No wall at all: the left water at 5 runs across the section and meets the slope face at (15, 5),
+            // which is a calculation point of the slice from x = 12 to 18.
+            var stage = Slope(Clay(SoilClayBehaviourEnum.UNDRAINED, 40, 0, 0), new SlopeStabilityAnalysisProperty(1, null));
+            stage.Water.WaterLineParts[0].Elevation = new PhysicalLength(5);
+
+            var points = QuaveVia.PeldeRo_Utility.PeldeRo_Utility.DefineElementaryTrapezium(stage.Parent, stage,
+                new List<SliceProperties> { new SliceProperties(12, 18, 1, -1, 8, 2, 0, 0, null) }, stage.Parent.Stratigraphy, stage.TopLine, new CriticalSurface(), new List<PointXZ>());
+
+            Assert.Contains(points, p => Math.Abs(p.X.Value.Value - 15) < 1e-9 && Math.Abs(p.Z.Value.Value - 5) < 1e-9);
+        }
     }
 }
