@@ -150,5 +150,23 @@ namespace ParatiePlus.Tests.Program
             Assert.Equal(2 * single, doubleChannel, 6);
             Assert.Equal(doubleChannel, doubleH, 6);
         }
+
+        [Fact]
+        public void ASheetPileWallWhoseSteelHasNoDensityKeepsItsStiffness()
+        {
+            var service = (FiltrationService)RuntimeHelpers.GetUninitializedObject(typeof(FiltrationService));
+            var wall = new WallElement
+            {
+                Wall = new Wall(), Z = new PhysicalLength(0.0), ZMin = new PhysicalLength(-10.0),
+                Flac_wallSoilFrictionUphill = new PhysicalAngle(25.0), Flac_wallSoilFrictionDownhill = new PhysicalAngle(20.0),
+                Section = new GeneralSection { SectionType = WallSectionTypeEnum.SHEETPILES, SteelMaterial = new SteelMaterial { Elastic = new PhysicalPressure(2.1e8) },
+                    SheetPileProfile = new SheetPileSection { A = new PhysicalAreaPerUnit(0.5), Ix = new PhysicalMomentOfInertiaPerUnit(0.01) } }
+            };
+            var script = new List<string>();
+            Run(service, "AssignWallPropertiesForFlac", script, new Flac2DInterfacePropertiesTO { Gravity = new PhysicalAcceleration(10.0) }, wall, 0);
+
+            Assert.Contains(script, line => line.StartsWith("struct liner property young 210000000 "));
+            Assert.Contains(script, line => line.StartsWith("structure liner property coupling-stiffness-normal 420000000 "));
+        }
     }
 }

@@ -31,16 +31,15 @@ namespace ParatiePlus.Service.Engine
             double wallDensity = 0, wallYoung = 0, wallPoisson = 0;
             double deltaSoilWall, deltaAlphaSoilWallWithAngles, minPlasticMoment;
 
-            // For cap sections, density and modulus are set only when the steel density is
-            // present; otherwise both stay 0, and the later division by crossArea yields a zero
-            // stiffness.
+            // For sheet pile sections, the density is set only when the steel density is
+            // present, otherwise it stays 0; Young's modulus is always the steel one.
             if (wallElement.Section.SectionType == WallSectionTypeEnum.SHEETPILES)
             {
                 if (wallElement.Section.SteelMaterial.Density != null && wallElement.Section.SteelMaterial.Density?.Value != null)
                 {
                     wallDensity = wallElement.Section.SteelMaterial.Density.Value.Value;
-                    wallYoung = wallElement.Section.SteelMaterial.Elastic.Value.Value;
                 }
+                wallYoung = wallElement.Section.SteelMaterial.Elastic.Value.Value;
             }
             else
             {
@@ -170,11 +169,11 @@ namespace ParatiePlus.Service.Engine
                 if (currentSlab.Section.SteelMaterial.Density != null && currentSlab.Section.SteelMaterial.Density?.Value != null)
                 {
                     slabDensity = currentSlab.Section.SteelMaterial.Density.Value.Value;
-                    slabYoung = currentSlab.Section.SteelMaterial.Elastic.Value.Value;
                     // The interface delta is chosen by material, from steel or concrete defaults;
                     // it is computed but not written to any command in this method.
                     delta = flac2DInterfacePropertiesTO.DefaultDeltaForSteel.Value.Value;
                 }
+                slabYoung = currentSlab.Section.SteelMaterial.Elastic.Value.Value;
             }
             else
             {
