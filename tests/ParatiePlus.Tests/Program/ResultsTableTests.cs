@@ -90,5 +90,16 @@ namespace ParatiePlus.Tests.Program
                 StandInModel.RemoveService(typeof(IAnalysisService));
             }
         }
+
+        [Fact]
+        public void APlotAlongTheWallWithNoDesignAssumptionHasNoPoints()
+        {
+            var section = new DesignSection { WallLeft = new Wall(1) { Name = "Left" } };
+            section.StageList.Add(new Stage("S1"));
+
+            var plot = new XYdata().ByWall(section, null, section.StageList[0], "Y_DISPLACEMENT", "Left", "node");
+
+            Assert.Empty(plot.xypts);
+        }
     }
 }

@@ -148,9 +148,7 @@ namespace ParatiePlus.TransferObject.Result
             }
             XYdataobj.yheader = "Z [" + zUom + "]";
             XYdataobj.yshortheader = XYdataobj.yheader;
-            // da.Name is read here before the null check below, so a null design assumption
-            // throws.
-            XYdataobj.CurveNameInLegend = "DA <" + da.Name + "> - Stage <" + stagereq.Name + ">";
+            XYdataobj.CurveNameInLegend = "DA <" + da?.Name + "> - Stage <" + stagereq.Name + ">";
 
             if (da != null && wsel != string.Empty)
             {
