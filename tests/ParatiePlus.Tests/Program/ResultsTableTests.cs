@@ -92,6 +92,45 @@ namespace ParatiePlus.Tests.Program
         }
 
         [Fact]
+        public void AWallMomentPlotsByStagesWithZeroForAStageTheElementHasNoResultsIn()
+        {
+            // Wall element WE1_5 has moments in stage 1 only.
+            const string xml = @"<postpara><output_data>
+  <result_set><info><keyword>12</keyword><stage>STEP 1</stage><wall>LeftWall_1</wall><group>WE1_5</group>
+    <result_record_content><entry><item>moment</item><unit>kN*m/m</unit></entry></result_record_content></info>
+    <result_body>
+      <entry><step>1</step><z>0</z><moment>0</moment><shear>0</shear></entry>
+      <entry><step>1</step><z>-5</z><moment>-100</moment><shear>0</shear></entry>
+    </result_body></result_set>
+</output_data></postpara>";
+            var wall = new Wall(1) { Name = "Left" };
+            var section = new DesignSection { Id = 9611, WallLeft = wall };
+            section.StageList.Add(new Stage("S1") { Id = 9612 });
+            section.StageList.Add(new Stage("S2") { Id = 9613 });
+            section.StructuralElementList.Add(new WallElement(5) { Name = "W", Wall = wall, Z = new PhysicalLength(0.0), ZMin = new PhysicalLength(-10.0) });
+            var project = new Project();
+            project.DesignSectionList.Add(section);
+            var assumption = new DesignAssumption(9614);
+            var analysis = (AnalysisService)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisService));
+            GC.SuppressFinalize(analysis);
+            typeof(AnalysisService).GetField("_resultListByDesignSectionAndDesignAssumption", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(analysis, new Dictionary<int, Dictionary<int, Postpara>> { [section.Id] = new() { [assumption.Id] = ParatiePlus.Tests.Analysis.AnalysisResultsTests.Read(xml) } });
+            StandInModel.UseService(typeof(IAnalysisService), analysis);
+            StandInModel.Use(project);
+            try
+            {
+                var plot = new XYdata().Bystages(section, assumption, "STAGE", "", "", null, "MAX_WALL_MOMENT", "Left", "Wallelem :W (5)", null);
+
+                Assert.Equal(new[] { 100.0, 0.0 }, plot.xypts.Select(p => p.y));
+            }
+            finally
+            {
+                StandInModel.RemoveService(typeof(IAnalysisService));
+                StandInModel.Restore();
+            }
+        }
+
+        [Fact]
         public void APlotAlongTheWallWithNoDesignAssumptionHasNoPoints()
         {
             var section = new DesignSection { WallLeft = new Wall(1) { Name = "Left" } };

@@ -822,8 +822,10 @@ namespace ParatiePlus.TransferObject.Result
                                         {
                                             ztb = beamservice.GetResult(ResultType.BEAM_AXIAL, walelreq.Id, stage.Id, da.Id);
                                         }
+                                        // A stage with no table for this element adds 0, so
+                                        // ret keeps one value per stage.
                                         double value = 0;
-                                        if (maximum)
+                                        if (ztb != null && maximum)
                                         {
                                             // The maximum mode plots the largest absolute value,
                                             // so the sign is dropped. An empty table would leave
@@ -835,7 +837,7 @@ namespace ParatiePlus.TransferObject.Result
                                             }
                                             value = retmax;
                                         }
-                                        else
+                                        else if (ztb != null)
                                             value = Interpolate((double)Z.Value, ztb);
                                         ret.Add(value);
                                     }
