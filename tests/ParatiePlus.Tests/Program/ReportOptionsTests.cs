@@ -88,5 +88,26 @@ namespace ParatiePlus.Tests.Program
                 currentStage.SetValue(null, null);
             }
         }
+
+        [Fact]
+        public void TheWizardTogglesTheSlopeStabilityRowOfTheClickedDesignAssumption()
+        {
+            // As InitVspSelectionGrid builds it: the name, then one column per stage.
+            var vsp = new DataTable();
+            vsp.Columns.Add("Design Assumption");
+            vsp.Columns.Add("S1", typeof(bool));
+            vsp.Columns.Add("S2", typeof(bool));
+            vsp.Rows.Add("DA1", true, false);
+            vsp.Rows.Add("DA2", true, true);
+
+            var type = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
+            var wizard = RuntimeHelpers.GetUninitializedObject(type);
+            type.GetProperty("EnvelopeTable")!.SetValue(wizard, new DataTable());
+            type.GetProperty("VspTable")!.SetValue(wizard, vsp);
+            type.GetMethod("SelectOrDeselectRowItems")!.Invoke(wizard, new object[] { "DA2" });
+
+            Assert.Equal(new object[] { "DA1", true, false }, vsp.Rows[0].ItemArray);
+            Assert.Equal(new object[] { "DA2", false, false }, vsp.Rows[1].ItemArray);
+        }
     }
 }

@@ -247,10 +247,10 @@ public partial class ReportWizardView : Window
             var dataGridCell = addedCells[0];
             if (dataGridCell.Column.DisplayIndex == 0)
             {
-                // Same rule as the envelope grid: a selection in display column 0 toggles the row
-                // by the value in its second field.
+                // As in the envelope grid, a selection in display column 0 toggles the row; this
+                // table has no Id, so the row is found by its design assumption name.
                 DataRow dataRow = ((DataRowView)dataGridCell.Item).Row;
-                (DataContext as ReportWizardViewModel).SelectOrDeselectRowItems(dataRow.ItemArray[1].ToString());
+                (DataContext as ReportWizardViewModel).SelectOrDeselectRowItems(dataRow.ItemArray[0].ToString());
             }
         }
     }

@@ -2713,9 +2713,10 @@ namespace ParatiePlus.UI.ViewModel
 
         /// <summary>
         /// Inverts the ticks of one row in each selection table. The row is found by comparing the
-        /// given text with the row's column 1, which in the envelope table is the design assumption
-        /// Id as text. Each bool cell is flipped on its own, so a row with mixed ticks stays mixed
-        /// but inverted. Only the first matching row is changed in each table.
+        /// given text with the envelope row's column 1, the design assumption Id as text, or with
+        /// the slope stability row's column 0, the design assumption name. Each bool cell is flipped
+        /// on its own, so a row with mixed ticks stays mixed but inverted. Only the first matching
+        /// row is changed in each table.
         /// </summary>
         public void SelectOrDeselectRowItems(string DA)
         {
@@ -2744,11 +2745,11 @@ namespace ParatiePlus.UI.ViewModel
                 }
             }
 
-            // The slope stability table is searched with the same column 1 comparison and the same
-            // toggle.
+            // The slope stability table has no Id column, so its rows are searched by the design
+            // assumption name in column 0, with the same toggle.
             foreach (DataRow dataRow in VspTable.Rows)
             {
-                object row1colValue = dataRow[1];
+                object row1colValue = dataRow[0];
                 string row1colString = row1colValue.ToString();
 
                 if (DA.Equals(row1colString))
