@@ -109,5 +109,32 @@ namespace ParatiePlus.Tests.Program
             Assert.Equal(new object[] { "DA1", true, false }, vsp.Rows[0].ItemArray);
             Assert.Equal(new object[] { "DA2", false, false }, vsp.Rows[1].ItemArray);
         }
+
+        [Fact]
+        public void TheWizardRestoresTheAnnularRingAndPreviewColumnChoices()
+        {
+            var section = new DesignSection();
+            section.StageList.Add(new Stage("S1") { Id = 1, Parent = section });
+            var envelope = new DataTable();
+            envelope.Columns.Add("Design Assumption");
+            envelope.Columns.Add("Id");
+            envelope.Columns.Add("S1", typeof(bool));
+            var saved = new ReportOptions { InsertAnnularRingDescription = true, ColumnsPreviewImages = 3, EnvelopeTable = envelope };
+
+            StandInModel.Use(new Project());
+            typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, section.StageList[0]);
+            try
+            {
+                var type = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
+                var wizard = RuntimeHelpers.GetUninitializedObject(type);
+                type.GetMethod("LoadLastReportOptions", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(wizard, new object[] { saved });
+                Assert.True((bool)type.GetProperty("InsertAnnularRingDescription")!.GetValue(wizard)!);
+                Assert.Equal(3, type.GetProperty("ColumnsPreviewImages")!.GetValue(wizard));
+            }
+            finally
+            {
+                StandInModel.Restore();
+            }
+        }
     }
 }

@@ -2917,6 +2917,7 @@ namespace ParatiePlus.UI.ViewModel
         private void LoadLastReportOptions(ReportOptions reportOptions)
         {
             InsertAnalysisDescription = reportOptions.InsertAnalysisDescription;
+            InsertAnnularRingDescription = reportOptions.InsertAnnularRingDescription;
             InsertCageDescription = reportOptions.InsertCageDescription;
             InsertCaverReportFile = reportOptions.InsertCaverReportFile;
             InsertDisplacementDescription = reportOptions.InsertDisplacementDescription;
@@ -2989,6 +2990,7 @@ namespace ParatiePlus.UI.ViewModel
             InsertWaterDescription = reportOptions.InsertWaterDescription;
             InsertWireDescription = reportOptions.InsertWireDescription;
             ProjectDescription = reportOptions.ProjectDescription;
+            ColumnsPreviewImages = reportOptions.ColumnsPreviewImages;
             InsertVspDescription = reportOptions.InsertVspDescription;
 
             // Check if the design assumptions are enabled/disabled
