@@ -165,5 +165,28 @@ namespace ParatiePlus.Tests.Program
             // 2 (2.39 + 0.69) and four hooks of 0.1 make 12.72 m each, 39.2 kg of steel.
             Assert.Contains($"{ReinfLongitRectPropertyRes.BoqLinkWeight} {39.2} kg", viewModel.Boq);
         }
+
+        [Fact]
+        public void ApplyOfTheCombinedWallSectionCatalogueChecksEverySectionItSaves()
+        {
+            StandInModel.Use(new Project());
+            try
+            {
+                var viewModel = new CombinedWallSectionCatalogViewModel();
+                // A sheet pile section needs a profile: the first was left without one, then the second was selected.
+                var unfinished = new CombinedWallSectionTO(1) { SectionType = WallSectionTypeEnum.SHEETPILES };
+                var finished = new CombinedWallSectionTO(2) { SectionType = WallSectionTypeEnum.SHEETPILES, SheetPileProfile = new SheetPileSection { Shape = "Z" } };
+                viewModel.CombinedWallSectionTOList.Add(unfinished);
+                viewModel.CombinedWallSectionTOList.Add(finished);
+                viewModel.CombinedWallSectionTO = finished;
+
+                Record.Exception(() => viewModel.ApplyCommand.Execute(null));
+                Assert.False(viewModel.CanCommit);
+            }
+            finally
+            {
+                StandInModel.Restore();
+            }
+        }
     }
 }

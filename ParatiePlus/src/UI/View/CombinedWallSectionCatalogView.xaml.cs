@@ -509,7 +509,7 @@ public partial class CombinedWallSectionCatalogView : Window
     {
         // Marking the event handled blocks the selection change, so the user cannot leave a
         // section that fails the commit check.
-        if (!((CombinedWallSectionCatalogViewModel)this.DataContext).CheckIfCanCommit())
+        if (!((CombinedWallSectionCatalogViewModel)this.DataContext).CheckIfCanCommit(((CombinedWallSectionCatalogViewModel)this.DataContext).CombinedWallSectionTO))
         {
             e.Handled = true;
         }

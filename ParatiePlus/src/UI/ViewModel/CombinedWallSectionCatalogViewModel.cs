@@ -885,7 +885,7 @@ namespace ParatiePlus.UI.ViewModel
         {
             // Validation runs first, and the dialog closes only when the commit succeeds. A failed
             // check leaves the dialog open so the user can correct the data.
-            CanCommit = CheckIfCanCommit();
+            CanCommit = CombinedWallSectionTOList.All(CheckIfCanCommit);
             logger.Debug("ExecuteOkCommand");
             if (CanCommit)
             {
@@ -903,7 +903,7 @@ namespace ParatiePlus.UI.ViewModel
             logger.Debug("ExecuteApplyCommand");
             // Apply does the same validation and commit as OK but keeps the dialog open, so it can
             // be used repeatedly.
-            CanCommit = CheckIfCanCommit();
+            CanCommit = CombinedWallSectionTOList.All(CheckIfCanCommit);
             if (CanCommit)
             {
                 ApplyModification();
@@ -1505,11 +1505,11 @@ namespace ParatiePlus.UI.ViewModel
         }
 
         /// <summary>
-        /// This validates only the currently selected section, not every entry in the list. Missing
-        /// required values silently block the commit. Only the pile cross distance and the
-        /// reinforcement conflicts show messages.
+        /// This validates one section of the list; OK and Apply run it on every entry, because they
+        /// commit the whole list. Missing required values silently block the commit. Only the pile
+        /// cross distance and the reinforcement conflicts show messages.
         /// </summary>
-        public bool CheckIfCanCommit()
+        public bool CheckIfCanCommit(CombinedWallSectionTO _combinedWallSectionTO)
         {
             bool can_commit = true;
 
