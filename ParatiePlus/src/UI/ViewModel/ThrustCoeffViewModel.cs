@@ -841,9 +841,10 @@ namespace ParatiePlus.UI.ViewModel
             set
             {
                 Set(IncludeKp_M_OPropertyName, ref _includeKp_M_O, value, true);
-                // This setter calls update() rather than updateXY() because the Kp flags also
-                // decide which methods enter the averaged Kp on the main tab.
+                // The Kp flags pick the curves of the plot and also decide which methods enter the
+                // averaged Kp on the main tab, so both are redrawn.
                 update();
+                updateXY();
             }
         }
         public bool IncludeKp_Lancellotta
@@ -853,6 +854,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 Set(IncludeKp_LancellottaPropertyName, ref _includeKp_Lancellotta, value, true);
                 update();
+                updateXY();
             }
         }
         public bool IncludeKp_Soubra
@@ -862,6 +864,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 Set(IncludeKp_SoubraPropertyName, ref _includeKp_Soubra, value, true);
                 update();
+                updateXY();
             }
         }
         public bool IncludeKp_ChenLiu
@@ -871,6 +874,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 Set(IncludeKp_ChenLiuPropertyName, ref _includeKp_ChenLiu, value, true);
                 update();
+                updateXY();
             }
         }
         public bool IncludeKp_Caquot
@@ -880,6 +884,7 @@ namespace ParatiePlus.UI.ViewModel
             {
                 Set(IncludeKp_CaquotPropertyName, ref _includeKp_Caquot, value, true);
                 update();
+                updateXY();
             }
         }
         public List<XYplotsViewModel.AvailableLegendOptions> AvailableLegendPos
