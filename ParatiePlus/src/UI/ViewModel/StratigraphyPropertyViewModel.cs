@@ -37,7 +37,8 @@ namespace ParatiePlus.UI.ViewModel {
         /// <summary>
         /// For each stratigraphy copy, maps every layer Id to that layer's index when Init ran. The
         /// move commands swap its enumeration order with the layers, but layers added since Init
-        /// have no entry; it is read only by Id.
+        /// have no entry, and a stratigraphy added or cloned since gets an empty map; it is read
+        /// only by Id.
         /// </summary>
         private Dictionary<StratigraphyTO, Dictionary<int, int>> MappingLayerPosition;
         /// <summary>
@@ -326,6 +327,7 @@ namespace ParatiePlus.UI.ViewModel {
             stratigraphyTO.Name = NamingUtil.GetNewName<StratigraphyTO>("Stratigraphy", ref stratigraphyCounter, StratigraphyTOList);
 
             StratigraphyTOList.Add(stratigraphyTO);
+            MappingLayerPosition.Add(stratigraphyTO, new Dictionary<int, int>());
             StratigraphyTO = stratigraphyTO;
 
             UpdateGroupSoilLayers();
@@ -376,6 +378,7 @@ namespace ParatiePlus.UI.ViewModel {
             }
 
             StratigraphyTOList.Add(stratigraphyTO);
+            MappingLayerPosition.Add(stratigraphyTO, new Dictionary<int, int>());
             StratigraphyTO = stratigraphyTO;
 
             UpdateGroupSoilLayers();
