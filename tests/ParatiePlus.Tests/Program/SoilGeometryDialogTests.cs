@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.ViewModel;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -130,6 +131,21 @@ namespace ParatiePlus.Tests.Program
             typeof(StratigraphyPropertyViewModel).GetMethod("ModifySoilLayerStageDependentData", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, null);
 
             Assert.Equal(new[] { 977, 978 }, section.StageSoilLayerStageDependentData[stage].Select(data => data.Id));
+        }
+
+        [Fact]
+        public void OpenedWithoutACurrentSectionTheDialogEditsAStratigraphyItApplies()
+        {
+            var project = new Project();
+            project.StratigraphyList.Add(new Stratigraphy(980));
+            StandInModel.Use(project);
+
+            // No current stage; opening stops where it reaches the window to clear the layer selection.
+            var viewModel = new StratigraphyPropertyViewModel();
+            Record.Exception(() => viewModel.SetView(null, null, null));
+            viewModel.StratigraphyTO.Name = "Edited";
+
+            Assert.Equal("Edited", Assert.Single(viewModel.StratigraphyTOList).Name);
         }
     }
 }

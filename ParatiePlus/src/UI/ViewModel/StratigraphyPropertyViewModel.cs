@@ -923,7 +923,7 @@ namespace ParatiePlus.UI.ViewModel {
                 }
                 //fallback
                 if (currentDesignSection == null && stratigraphy_ == null) {
-                    StratigraphyTO = StratigraphyTO.CreateTO(stratigraphies[0]);
+                    StratigraphyTO = StratigraphyTOList[0];
                     SoilLayerTO = null;
                 }
             }
