@@ -147,5 +147,28 @@ namespace ParatiePlus.Tests.Program
 
             Assert.Equal("Edited", Assert.Single(viewModel.StratigraphyTOList).Name);
         }
+
+        [Fact]
+        public void SwitchingACloneOfHorizontalLayersToPolygonsGivesItsLayerTheSectionRectangle()
+        {
+            var section = new DesignSection("D", new PhysicalLength(0), new PhysicalLength(10), new PhysicalLength(-10), new PhysicalLength(0), false, null);
+            var stage = new Stage("S1") { Parent = section };
+            section.StageList.Add(stage);
+            var horizontal = new Stratigraphy(985) { HorizontalLayers = true };
+            horizontal.SoilLayers.Add(new SoilLayer(986) { SoilLayerType = SoilLayerTypeEnum.HORIZONTAL, HorizontalElevation = new PhysicalLength(-2) });
+            var project = new Project();
+            project.StratigraphyList.Add(horizontal);
+            StandInModel.Use(project);
+            ServiceLocator.ApplicationService.CurrentStage = stage;
+            // Opening stops where it reaches the window to clear the layer selection.
+            var viewModel = new StratigraphyPropertyViewModel();
+            Record.Exception(() => viewModel.SetView(null, horizontal, null));
+
+            viewModel.CloneStratigraphyCommand.Execute(null);
+            viewModel.StratigraphyTO.HorizontalLayers = false;
+            viewModel.CheckPointsForComplexStratigraphy();
+
+            Assert.Equal(new double?[] { -2, -2, -10, -10 }, viewModel.StratigraphyTO.SoilLayerTOs[0].PointTOs.Select(p => p.Z.Value));
+        }
     }
 }

@@ -1180,7 +1180,7 @@ namespace ParatiePlus.UI.ViewModel {
                                 DesignSection curDesignSection = ServiceLocator.MainModelService.GetCurrentDesignSection();
 
                                 curSoilLayerTO.SoilLayerType = SoilLayerTypeEnum.POLYLINE;
-                                curSoilLayerTO.PointTOs.Clear();
+                                curSoilLayerTO.PointTOs?.Clear();
 
                                 //if property prointTOs is null, then add points based on horizontalElevation
                                 if (curSoilLayerTO.PointTOs == null || curSoilLayerTO.PointTOs.Count == 0) {
