@@ -83,9 +83,14 @@ namespace ParatiePlus.UI.View
          if (e.EditAction == DataGridEditAction.Commit && e.Column.Header.ToString() == ParatiePlusLocalization.AnalysisStratigraphyPropertyRes.Elevation)
          {
             double d = 0;
-            // If parsing fails, d stays 0 and 0 is passed on as the elevation. Parsing uses the
-            // current culture, so "1,5" reads as 1.5 in a comma-decimal locale.
-            Double.TryParse((e.EditingElement as System.Windows.Controls.TextBox).Text, NumberStyles.Any, CultureInfo.CurrentCulture, out d);
+            // Text that is not a number is refused: the cell stays in editing and nothing is
+            // stored. Parsing uses the current culture, so "1,5" reads as 1.5 in a comma-decimal
+            // locale.
+            if (!Double.TryParse((e.EditingElement as System.Windows.Controls.TextBox).Text, NumberStyles.Any, CultureInfo.CurrentCulture, out d))
+            {
+               e.Cancel = true;
+               return;
+            }
 
 
 
@@ -104,7 +109,11 @@ namespace ParatiePlus.UI.View
          if (e.EditAction == DataGridEditAction.Commit && e.Column.Header.ToString() == ParatiePlusLocalization.AnalysisStratigraphyPropertyRes.Elevation)
          {
             double d = 0;
-            Double.TryParse((e.EditingElement as System.Windows.Controls.TextBox).Text, NumberStyles.Any, CultureInfo.CurrentCulture, out d);
+            if (!Double.TryParse((e.EditingElement as System.Windows.Controls.TextBox).Text, NumberStyles.Any, CultureInfo.CurrentCulture, out d))
+            {
+               e.Cancel = true;
+               return;
+            }
 
 
 
