@@ -95,8 +95,8 @@ namespace ParatiePlus.UI.View
 
 
             (sender as DataGrid).CellEditEnding -= Left_Grid_CellEditEnding;
-            (sender as DataGrid).CommitEdit();
             (DataContext as AnalysisStratigraphyPropertyViewModel).SetLeftModified(d, e.Row.Item);
+            (sender as DataGrid).CommitEdit();
             (sender as DataGrid).CellEditEnding += Left_Grid_CellEditEnding;
 
 
@@ -118,8 +118,8 @@ namespace ParatiePlus.UI.View
 
 
             (sender as DataGrid).CellEditEnding -= Right_Grid_CellEditEnding;
-            (sender as DataGrid).CommitEdit();
             (DataContext as AnalysisStratigraphyPropertyViewModel).SetRightModified(d, e.Row.Item);
+            (sender as DataGrid).CommitEdit();
             (sender as DataGrid).CellEditEnding += Right_Grid_CellEditEnding;
 
 
