@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using ParatiePlus.TransferObject;
 using ParatiePlus.UI.Component.View;
 using ParatiePlus.UI.ViewModel;
+using ParatiePlus.Util;
 using ParatiePlusModel.Model;
 using ParatiePlusModel.Model.ModelObject;
 using ParatiePlusModel.Model.PhysicalQuantities;
@@ -130,6 +131,44 @@ namespace ParatiePlus.Tests.Program
             typeof(StratigraphyPropertyViewModel).GetMethod("ModifySoilLayerStageDependentData", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, null);
 
             Assert.Equal(new[] { 977, 978 }, section.StageSoilLayerStageDependentData[stage].Select(data => data.Id));
+        }
+
+        [Fact]
+        public void OpenedWithoutACurrentSectionTheDialogEditsAStratigraphyItApplies()
+        {
+            var project = new Project();
+            project.StratigraphyList.Add(new Stratigraphy(980));
+            StandInModel.Use(project);
+
+            // No current stage; opening stops where it reaches the window to clear the layer selection.
+            var viewModel = new StratigraphyPropertyViewModel();
+            Record.Exception(() => viewModel.SetView(null, null, null));
+            viewModel.StratigraphyTO.Name = "Edited";
+
+            Assert.Equal("Edited", Assert.Single(viewModel.StratigraphyTOList).Name);
+        }
+
+        [Fact]
+        public void SwitchingACloneOfHorizontalLayersToPolygonsGivesItsLayerTheSectionRectangle()
+        {
+            var section = new DesignSection("D", new PhysicalLength(0), new PhysicalLength(10), new PhysicalLength(-10), new PhysicalLength(0), false, null);
+            var stage = new Stage("S1") { Parent = section };
+            section.StageList.Add(stage);
+            var horizontal = new Stratigraphy(985) { HorizontalLayers = true };
+            horizontal.SoilLayers.Add(new SoilLayer(986) { SoilLayerType = SoilLayerTypeEnum.HORIZONTAL, HorizontalElevation = new PhysicalLength(-2) });
+            var project = new Project();
+            project.StratigraphyList.Add(horizontal);
+            StandInModel.Use(project);
+            ServiceLocator.ApplicationService.CurrentStage = stage;
+            // Opening stops where it reaches the window to clear the layer selection.
+            var viewModel = new StratigraphyPropertyViewModel();
+            Record.Exception(() => viewModel.SetView(null, horizontal, null));
+
+            viewModel.CloneStratigraphyCommand.Execute(null);
+            viewModel.StratigraphyTO.HorizontalLayers = false;
+            viewModel.CheckPointsForComplexStratigraphy();
+
+            Assert.Equal(new double?[] { -2, -2, -10, -10 }, viewModel.StratigraphyTO.SoilLayerTOs[0].PointTOs.Select(p => p.Z.Value));
         }
     }
 }
