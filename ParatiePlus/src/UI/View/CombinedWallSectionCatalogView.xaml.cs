@@ -509,7 +509,8 @@ public partial class CombinedWallSectionCatalogView : Window
     {
         // Marking the event handled blocks the selection change, so the user cannot leave a
         // section that fails the commit check.
-        if (!((CombinedWallSectionCatalogViewModel)this.DataContext).CheckIfCanCommit(((CombinedWallSectionCatalogViewModel)this.DataContext).CombinedWallSectionTO))
+        var viewModel = (CombinedWallSectionCatalogViewModel)this.DataContext;
+        if (!viewModel.CheckIfCanCommit(viewModel.CombinedWallSectionTO))
         {
             e.Handled = true;
         }

@@ -2749,10 +2749,10 @@ namespace ParatiePlus.UI.ViewModel
             // assumption name in column 0, with the same toggle.
             foreach (DataRow dataRow in VspTable.Rows)
             {
-                object row1colValue = dataRow[0];
-                string row1colString = row1colValue.ToString();
+                object row0colValue = dataRow[0];
+                string row0colString = row0colValue.ToString();
 
-                if (DA.Equals(row1colString))
+                if (DA.Equals(row0colString))
                 {
                     for (int i = 1; i < dataRow.ItemArray.Length; i++)
                     {
