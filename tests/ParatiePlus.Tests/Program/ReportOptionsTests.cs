@@ -16,6 +16,9 @@ namespace ParatiePlus.Tests.Program
 {
     public class ReportOptionsTests
     {
+        // The wizard's view model is internal to the program, so it is reached by name.
+        private static readonly Type Wizard = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
+
         [Fact]
         public void EveryResultTypeTheReportPassesFollowsItsFlagAndHasAHeading()
         {
@@ -76,11 +79,9 @@ namespace ParatiePlus.Tests.Program
             currentStage.SetValue(null, section.StageList[0]);
             try
             {
-                // The wizard's view model is internal to the program, so it is reached by name.
-                var type = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
-                var wizard = RuntimeHelpers.GetUninitializedObject(type);
-                type.GetProperty("EnvelopeTable")!.SetValue(wizard, table);
-                Assert.False((bool)type.GetMethod("SomethingHasChanged", BindingFlags.Instance | BindingFlags.NonPublic)!
+                var wizard = RuntimeHelpers.GetUninitializedObject(Wizard);
+                Wizard.GetProperty("EnvelopeTable")!.SetValue(wizard, table);
+                Assert.False((bool)Wizard.GetMethod("SomethingHasChanged", BindingFlags.Instance | BindingFlags.NonPublic)!
                     .Invoke(wizard, new object[] { table })!);
             }
             finally
@@ -100,11 +101,10 @@ namespace ParatiePlus.Tests.Program
             vsp.Rows.Add("DA1", true, false);
             vsp.Rows.Add("DA2", true, true);
 
-            var type = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
-            var wizard = RuntimeHelpers.GetUninitializedObject(type);
-            type.GetProperty("EnvelopeTable")!.SetValue(wizard, new DataTable());
-            type.GetProperty("VspTable")!.SetValue(wizard, vsp);
-            type.GetMethod("SelectOrDeselectRowItems")!.Invoke(wizard, new object[] { "DA2" });
+            var wizard = RuntimeHelpers.GetUninitializedObject(Wizard);
+            Wizard.GetProperty("EnvelopeTable")!.SetValue(wizard, new DataTable());
+            Wizard.GetProperty("VspTable")!.SetValue(wizard, vsp);
+            Wizard.GetMethod("SelectOrDeselectRowItems")!.Invoke(wizard, new object[] { "DA2" });
 
             Assert.Equal(new object[] { "DA1", true, false }, vsp.Rows[0].ItemArray);
             Assert.Equal(new object[] { "DA2", false, false }, vsp.Rows[1].ItemArray);
@@ -125,11 +125,10 @@ namespace ParatiePlus.Tests.Program
             typeof(ApplicationService).GetField("_currentStage", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, section.StageList[0]);
             try
             {
-                var type = typeof(MenuViewModel).Assembly.GetType("ParatiePlus.UI.ViewModel.ReportWizardViewModel")!;
-                var wizard = RuntimeHelpers.GetUninitializedObject(type);
-                type.GetMethod("LoadLastReportOptions", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(wizard, new object[] { saved });
-                Assert.True((bool)type.GetProperty("InsertAnnularRingDescription")!.GetValue(wizard)!);
-                Assert.Equal(3, type.GetProperty("ColumnsPreviewImages")!.GetValue(wizard));
+                var wizard = RuntimeHelpers.GetUninitializedObject(Wizard);
+                Wizard.GetMethod("LoadLastReportOptions", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(wizard, new object[] { saved });
+                Assert.True((bool)Wizard.GetProperty("InsertAnnularRingDescription")!.GetValue(wizard)!);
+                Assert.Equal(3, Wizard.GetProperty("ColumnsPreviewImages")!.GetValue(wizard));
             }
             finally
             {

@@ -71,13 +71,7 @@ namespace ParatiePlus.Tests.Program
             var section = new DesignSection { Id = 9601, WallLeft = new Wall(1) { Name = "Left" } };
             section.StageList.Add(new Stage("S1") { Id = 9602 });
             var assumption = new DesignAssumption(9603);
-            // The analysis service's constructor reads the engine's registry keys, which are not here: one holding
-            // only these results stands in for it through the service locator.
-            var analysis = (AnalysisService)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisService));
-            GC.SuppressFinalize(analysis); // its finalizer would dispose the background worker it never got
-            typeof(AnalysisService).GetField("_resultListByDesignSectionAndDesignAssumption", BindingFlags.Instance | BindingFlags.NonPublic)!
-                .SetValue(analysis, new Dictionary<int, Dictionary<int, Postpara>> { [section.Id] = new() { [assumption.Id] = postpara } });
-            StandInModel.UseService(typeof(IAnalysisService), analysis);
+            UseResults(section, assumption, postpara);
             try
             {
                 var depth = new PhysicalLength(-2.0);
@@ -111,11 +105,7 @@ namespace ParatiePlus.Tests.Program
             var project = new Project();
             project.DesignSectionList.Add(section);
             var assumption = new DesignAssumption(9614);
-            var analysis = (AnalysisService)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisService));
-            GC.SuppressFinalize(analysis);
-            typeof(AnalysisService).GetField("_resultListByDesignSectionAndDesignAssumption", BindingFlags.Instance | BindingFlags.NonPublic)!
-                .SetValue(analysis, new Dictionary<int, Dictionary<int, Postpara>> { [section.Id] = new() { [assumption.Id] = ParatiePlus.Tests.Analysis.AnalysisResultsTests.Read(xml) } });
-            StandInModel.UseService(typeof(IAnalysisService), analysis);
+            UseResults(section, assumption, ParatiePlus.Tests.Analysis.AnalysisResultsTests.Read(xml));
             StandInModel.Use(project);
             try
             {
@@ -139,6 +129,17 @@ namespace ParatiePlus.Tests.Program
             var plot = new XYdata().ByWall(section, null, section.StageList[0], "Y_DISPLACEMENT", "Left", "node");
 
             Assert.Empty(plot.xypts);
+        }
+
+        // The analysis service's constructor reads the engine's registry keys, which are not here: one holding only
+        // these results stands in for it through the service locator, until RemoveService.
+        private static void UseResults(DesignSection section, DesignAssumption assumption, Postpara postpara)
+        {
+            var analysis = (AnalysisService)RuntimeHelpers.GetUninitializedObject(typeof(AnalysisService));
+            GC.SuppressFinalize(analysis); // its finalizer would dispose the background worker it never got
+            typeof(AnalysisService).GetField("_resultListByDesignSectionAndDesignAssumption", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(analysis, new Dictionary<int, Dictionary<int, Postpara>> { [section.Id] = new() { [assumption.Id] = postpara } });
+            StandInModel.UseService(typeof(IAnalysisService), analysis);
         }
     }
 }
